@@ -1,0 +1,13 @@
+using UnityEngine;
+using myCSPacket;
+
+public enum AutoShowType
+{
+    /// <summary>
+    /// These are implicit values 0 to 3, with ShowAll placed last.
+    /// </summary>
+    ShowNone,
+    ShowCar,
+    ShowCharacter,
+    ShowAll,
+}

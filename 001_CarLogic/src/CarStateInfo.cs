@@ -1,0 +1,20 @@
+using CarLogic;
+using CarRaceLogic;
+using DataResource;
+using Engine.Utility;
+using UnityEngine;
+
+
+/// <summary>
+/// Holds a car's lap count, distances, path nodes and world position.
+/// </summary>
+public class CarStateInfo
+{
+    public int PastLapCount;
+    public float PastDistance;
+    public RacePathNode CurNode;
+    public RacePathNode ClosestNode;
+    public RacePathNode LastCorrectNode;
+    public float LapPastDistance;
+    public Vector3 Position;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Chat_MsgItem_Font : Chat_BaseMsgItem
+{
+	/// <summary>
+	/// Carries font markup only; it creates no object and takes no width.
+	/// </summary>
+	public override void Generate(Transform parent, Vector3 localPos)
+	{
+	}
+	public override float GetWidth()
+	{
+		return 0;
+	}
+}

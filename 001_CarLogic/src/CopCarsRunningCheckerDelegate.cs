@@ -1,0 +1,4 @@
+/// <summary>
+/// 警车状态
+/// </summary>
+public delegate bool CopCarsRunningCheckerDelegate(); 

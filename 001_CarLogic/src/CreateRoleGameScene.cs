@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A scene type that adds nothing to SceneGame.
+/// </summary>
+public class CreateRoleGameScene : SceneGame
+{
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public enum GambleCurrencyType
+{
+    /// <summary>
+    /// NOSET is -1, so COUPON is implicitly 0 and DIAMOND is 1.
+    /// </summary>
+    NOSET = -1,
+    COUPON,
+    DIAMOND,
+}
+public enum GambleNumberType
+{
+    ONE,
+    TEN,
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+/// <summary>
+/// Empty placeholder with no members.
+/// </summary>
+public class GooglePlayDownloader {
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public enum ItemMainType
+{		
+	CAR = 1,
+	DRESS = 2,
+	FITTING = 3,
+	PROPS = 4,
+	DRAWING = 5,
+	PART = 6,
+    /// <summary>
+    /// Values 7 and 8 are unused; CarPart jumps to 9.
+    /// </summary>
+    CarPart = 9,
+}

@@ -1,0 +1,7 @@
+public enum SHOP_CannotBuy_TYPE
+{
+    /// <summary>
+    /// Car is the only member, with value 0.
+    /// </summary>
+    Car,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker scene with no behaviour of its own.
+/// </summary>
+public class SceneActivitiesReward : SceneGame
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the base scene behaviour unchanged.
+/// </summary>
+public class SceneNewSign : SceneGame {
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the base scene behaviour unchanged.
+/// </summary>
+public class SceneRank : SceneGame
+{
+
+}

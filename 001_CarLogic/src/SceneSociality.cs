@@ -1,0 +1,6 @@
+/// <summary>
+/// Uses only the SceneGame defaults, with no overrides.
+/// </summary>
+public class SceneSociality : SceneGame
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UIAvatarData : MonoBehaviour
+{
+    public string Avatar;
+
+    public int PlayerId;
+}

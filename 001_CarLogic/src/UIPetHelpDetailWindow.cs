@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty window type, no members of its own.
+/// </summary>
+public class UIPetHelpDetailWindow : UIWindow
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Champion tasks use the base table as it is.
+/// </summary>
+public class UITaskChampionTask : UITaskTable
+{
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class test : MonoBehaviour
+{
+	void Start()
+	{
+
+	}
+
+	void Update()
+	{
+
+	}
+}
