@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CarRaceGlobal;
-using Glow;
 using NetModule;
 using SimpleJSON;
 using UnityEngine;

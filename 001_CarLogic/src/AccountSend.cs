@@ -454,7 +454,7 @@ public class AccountSend
 
 	public static void SendCheckAddiction()
 	{
-		if (GlobalConfig.IsOpenPreventaddict && !Singleton<CarRaceGlobal.GlobalData>.Instance.isPopPreventaddict && Singleton<SceneManager>.Instance.CurrentScene.ParentScene.Id != SceneId.CommonRace && Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.SelectedRole)
+		if (GlobalConfig.IsOpenPreventaddict && !Singleton<CarRaceGlobal.GlobalData>.Instance.isPopPreventaddict && Singleton<SceneManager>.Instance.CurrentScene.ParentScene.Id != SceneId.CommonRace && Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.Main)
 		{
 			NetModule.NetPacket netPacket = new NetModule.NetPacket();
 			NetManager.Instance.GSend(netPacket, 10, 161);

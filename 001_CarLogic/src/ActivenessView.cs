@@ -2,12 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using ClientServerCommon;
-using com.game.vo;
-using com.u2d.type;
-using com.game.Public.Message;
-using com.u2d.trigger;
-using Com.Game.Module;
-using com.game.manager;
 
 public class ActivenessView : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using myCSPacket;
 
 /// <summary>
 /// Members take implicit values 0 to 4 in declaration order, so inserting a member renumbers every

@@ -1,5 +1,4 @@
 using AdditionalMethod;
-using Assets.Script.Common.Tools;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Glow;
 using Glow11;
 using CarLogic;
 

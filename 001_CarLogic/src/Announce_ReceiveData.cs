@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using CallavelImpl;
 /**
  * 
  *  公告接收

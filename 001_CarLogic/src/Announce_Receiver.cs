@@ -1,4 +1,3 @@
-using CallavelImpl;
 
 /**
  * 接收解析模块

@@ -1,4 +1,3 @@
-using CallavelImpl;
 public class Announce_Sender
 {
 		public Announce_Sender ()

@@ -147,7 +147,7 @@ public class AnnouncementViewCtrl : MonoBehaviour
     {
         D.Log("item click");
         MailShowStruct mailShowStruct = new MailShowStruct(announData);
-        SceneMailEx.createWindow(EditType.Edit_Annouce, mailShowStruct);
+        SceneMailEx.createWindow(MailExInfoViewCtrl.EditType.Edit_Annouce, mailShowStruct);
     }
 
     void UpdateShowInBoxMail(MailType mainType)

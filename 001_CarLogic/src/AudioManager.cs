@@ -1,5 +1,4 @@
 using CarRaceGlobal;
-using Glow;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using System;
@@ -41,7 +40,7 @@ using System;
             var clip = Resources.Load(path) as AudioClip;
             if (clip == null)
             {
-                Glow.D.LogWarning("SoundPaht:\t" + path + "not found");
+                D.LogWarning("SoundPaht:\t" + path + "not found");
                 return null;
             }
             return getPlaySound(path,clip, delay);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using myCSPacket;
 
 public enum Background3DType
 {

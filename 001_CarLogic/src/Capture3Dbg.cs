@@ -1,5 +1,4 @@
 using UnityEngine;
-using CarRaceCmd;
 
 /// <summary>
 /// Screenshot-share screen. It hides the surrounding UI, captures the capture texture's area and

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CarRaceCmd;
 using CarRaceGlobal;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using CarLogic;
 using System;
 using UnityEngine;
-using ZhUnityTools1.DesignPatterns;
 
 
     /// <summary>

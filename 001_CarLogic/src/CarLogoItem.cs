@@ -1,5 +1,4 @@
 using UnityEngine;
-using LG;
 
 /// <summary>
 /// One car emblem entry: template id, owned count and time of getting it.

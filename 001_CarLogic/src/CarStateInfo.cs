@@ -1,7 +1,5 @@
 using CarLogic;
 using CarRaceLogic;
-using DataResource;
-using Engine.Utility;
 using UnityEngine;
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using NetModule;
 using CarRaceGlobal;
-using CarRaceCommonData;
 
 public class ShipRankInfoReceiveData
 {

@@ -1,16 +1,11 @@
 using CarLogic;
 using CarRaceGlobal;
-using Glow11.Async;
-using Glow11.Async.Implemention;
-using Glow11.BasicStructure;
-using Glow11.Embedding;
-using Glow11.Framework;
-using Glow11.Core.Hash;
 using NetModule;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using test;
 
 public class ChampionShipData : IData
 {
@@ -88,7 +83,7 @@ public class ChampionShipData : IData
             for (int i = 0; i < ItemList.Count; ++i)
             {
                 QuestData One = ItemList[i];
-                if (One.status == (int)TBoardListTaskForClientStatus.ETBLTFCS_PRIZE_CAN_GET)//可领取
+                if (One.status == (int)QuestState.Complete)//可领取
                 {
                     return true;
                 }
@@ -483,8 +478,8 @@ public class ChampionShipData : IData
                      // The end time is start plus duration, in the same units that GetHourMin
                      // reads, and both are shown as "HH:MM-HH:MM".
                      long endTime = startTime + durations[i];
-                     string start = Glow11.Utils.GetHourMin(startTime, "{0:D2}:{1:D2}");
-                     string end = Glow11.Utils.GetHourMin(endTime, "{0:D2}:{1:D2}");
+                     string start = Utils.GetHourMin(startTime, "{0:D2}:{1:D2}");
+                     string end = Utils.GetHourMin(endTime, "{0:D2}:{1:D2}");
                      one.starTimes = starts[i];
                      one.Time = string.Format("{0}-{1}", start, end);
                      one.raceState = raceStates[i];

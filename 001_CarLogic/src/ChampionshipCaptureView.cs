@@ -1,5 +1,4 @@
 using UnityEngine;
-using CarRaceCommon.vo;
 using CarRaceGlobal;
 /// <summary>
 /// 冠军赛分享预览视图

@@ -740,7 +740,7 @@ public class ChatHelpfulUtil
     public static void PreLoadChatMsg(ChannelMsgDefine define)
     {
         // Warming up the message pool is skipped while in a common race.
-        if (Singleton<SceneManager>.Instance.CurrentScene.ParentScene.Id != CarRaceGlobal.SceneId.CommonRace)
+        if (Singleton<SceneManager>.Instance.CurrentScene.ParentScene.Id != SceneId.CommonRace)
         {
             Singleton<ChatMsgGameObjectPool>.Instance.SpawnMsg(define, null, true);
         }
@@ -1039,12 +1039,12 @@ public class ChatHelpfulUtil
 
         // Champion and Cops channel messages are kept only while the player is in that parent
         // scene.
-        if (Chat_MsgItem_Regex.m_Regex_CurrChannel_Champion == define.m_ChannelId && sceneID != CarRaceGlobal.SceneId.Champion)
+        if (Chat_MsgItem_Regex.m_Regex_CurrChannel_Champion == define.m_ChannelId && sceneID != SceneId.Champion)
         {
             return true;
         }
 
-        if (Chat_MsgItem_Regex.m_Channel_Cops == define.m_ChannelId && sceneID != CarRaceGlobal.SceneId.Cops)
+        if (Chat_MsgItem_Regex.m_Channel_Cops == define.m_ChannelId && sceneID != SceneId.Cops)
         {
             return true;
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CMD = CarRaceCommonV3.Protocol.PvpProto;
 
 using System.Collections.Generic;
 using System;

@@ -1,4 +1,3 @@
-using CtClient;
 
 [TableFile(PK = "Id")]
 public class ChatQuickMsgCfg : DUniqueInfo

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ChatUI;
 
 /// <summary>
 /// Lazily created singleton holding the system, speaker and super speaker queues and the views that

@@ -190,9 +190,9 @@ public class ChatSystem
         }
         #endregion
 
-        // The bottom bar only exists from the StartGame scene onward. Scenes with a lower id skip
+        // The bottom bar only exists from the Main scene onward. Scenes with a lower id skip
         // it.
-        if (Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.StartGame)
+        if (Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.Main)
             UIBottomWidget.Current.AddMsg(channelType, msg.GetMiniStr());
 
         Chat_MsgDataPool.Instance.PushMsg(channelType, msg);
@@ -530,7 +530,7 @@ public class ChatSystem
         ChatHelpfulUtil.PreLoadChatMsg(channelMsg);
         ChatMain.GetInstance().addMsg(channel, channelMsg);
 
-        if (Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.StartGame)
+        if (Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.Main)
             UIBottomWidget.Current.AddMsg(channel, channelMsg.GetMiniStr());
 
         Chat_MsgDataPool.Instance.AddChannelMsgs(channel, channelMsg);
@@ -546,7 +546,7 @@ public class ChatSystem
         if (msg == null) { return; }
 
         // 只显示内侧界面的消息
-        if (Singleton<SceneManager>.Instance.CurrentScene.Id < SceneId.StartGame)
+        if (Singleton<SceneManager>.Instance.CurrentScene.Id < SceneId.Main)
             return;
 
         // 存储到消息缓存池
@@ -561,7 +561,7 @@ public class ChatSystem
         // 实际推送消息
         ChatHelpfulUtil.PreLoadChatMsg(channelMsg);
 
-        if (Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.StartGame)
+        if (Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.Main)
             UIBottomWidget.Current.AddMsg(ChatChannelType.System, channelMsg.GetMiniStr());
 
         Chat_MsgDataPool.Instance.AddChannelMsgs(ChatChannelType.System, channelMsg);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using logic.logicinterface;
 using System;
 
 

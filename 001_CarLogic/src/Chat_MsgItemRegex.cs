@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Cross;
 
 /// <summary>
 /// Base parser: turns one matched tag at text[i..i+length) into a display piece, or into a change

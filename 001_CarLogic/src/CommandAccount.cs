@@ -50,7 +50,7 @@ using UnityEngine;
                     Singleton<LoginUtily>.Instance.Login(acc, pass);
                     // The success toast is shown right after Login is called, whatever the login
                     // outcome turns out to be.
-                    Glow.Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("Text_Switch_success"), 2f, Glow.ToastMark.correct);
+                    Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("Text_Switch_success"), 2f, ToastMark.correct);
                 }
             }
         }

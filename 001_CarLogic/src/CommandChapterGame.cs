@@ -63,26 +63,26 @@ public class CommandChapterGame : CommandBase
         int nsec = 0;
         if (!Int32.TryParse(theChapter, out ncha))
         {
-            Glow.Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("Not_a_legitimate_chapter"),2,Glow.ToastMark.correct);
+            Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("Not_a_legitimate_chapter"),2,ToastMark.correct);
             return;
         }
         if (!Int32.TryParse(theSection, out nsec))
         {
-            Glow.Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("Not_a_legal_level"), 2, Glow.ToastMark.correct);
+            Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("Not_a_legal_level"), 2, ToastMark.correct);
             return;
         }
         List<ThroughStyleInfo> lstStyle = ThroughDefines.StyleInfo;
         int nindex = ncha - 1;
         if (nindex < 0 || nindex >= lstStyle.Count)
         {
-            Glow.Toast.MakeText(string.Format("不存第{0}章", ncha), 2, Glow.ToastMark.correct);
+            Toast.MakeText(string.Format("不存第{0}章", ncha), 2, ToastMark.correct);
             return;
         }
         int len = lstStyle[nindex].CardInfo.Count;
         // Only the upper bound of the section is checked; 0 or a negative section passes.
         if (nsec > len)
         {
-            Glow.Toast.MakeText(string.Format("第{0}章最最多{1}关",ncha,len), 2, Glow.ToastMark.correct);
+            Toast.MakeText(string.Format("第{0}章最最多{1}关",ncha,len), 2, ToastMark.correct);
             return;
         }
         bool bFlag = false;

@@ -19,7 +19,7 @@ public class CommandLog : CommandBase
     public CommandLog()
     {
         // Logs once at construction so the listener records output from then on.
-        Glow.D.LogError("Create");
+        D.LogError("Create");
         Singleton<GlobalManager>.Instance.AddLogCallBack(LogListener);
     }
     void LogListener(string condition, string stackTrace, UnityEngine.LogType type)

@@ -1,5 +1,4 @@
 using SwipeDirection = FingerGestures.SwipeDirection;
-using Glow;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -221,7 +220,7 @@ public class CommandPaneManager : MonoBehaviour
     {
         yield return new WaitForSeconds(1);
         lastFingerGestures = SwipeDirection.None;
-        Glow.D.Log("恢得手势 命令面板左侧栏显示/隐藏");
+        D.Log("恢得手势 命令面板左侧栏显示/隐藏");
     }
 
     //手势操作

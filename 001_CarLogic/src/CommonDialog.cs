@@ -1,11 +1,9 @@
 #region
 
 using CarRaceGlobal;
-using GlowLogic;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ViewManager;
 
 #endregion
 

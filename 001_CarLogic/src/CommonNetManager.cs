@@ -131,13 +131,13 @@ public class CommonNetManager : AbstractView {
         {
             sock.addListener(OnRaceSuccess, SocketEvent.CONNECT_SUCCESS);
            
-            sock.addListener<byte[]>(RaceRead, SocketEvent.ON_READ);
+            sock.addListener(RaceRead, SocketEvent.ON_READ);
         }
         else
         {
             sock.addListener(OnSuccess, SocketEvent.CONNECT_SUCCESS);
-            sock.addListener<string>(OnError, SocketEvent.CONNECT_ERROR);
-            sock.addListener<byte[]>(Read, SocketEvent.ON_READ);
+            sock.addListener(OnError, SocketEvent.CONNECT_ERROR);
+            sock.addListener(Read, SocketEvent.ON_READ);
         }
 		
 		return sock;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using CarRace;
 
 /// <summary>
 /// Completion popup that grows from 0.1 to full scale in 0.3 s.

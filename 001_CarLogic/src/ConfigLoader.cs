@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using Holoville.HOTween;
-using HoloTweenAsync;
 using UnityEngine;
 using CarRaceGlobal;
 using cn.sharesdk.unity3d;
@@ -589,7 +587,7 @@ public class ConfigLoader : MonoBehaviour
             AddToQueue(() =>
             {
                 CarLogic.AnimationsManager.GetInstance().ConfigInfo =
-                    CarLogic.AnimationsInfoFactory.CreateInstance(CarLogic.ConfigType.ConfigCsv);
+                    AnimationsInfoFactory.CreateInstance(ConfigType.ConfigCsv);
             });
             AddToQueue(AnimationsExclusiveConfig.Init);
 

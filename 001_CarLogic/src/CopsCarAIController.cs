@@ -621,7 +621,7 @@ public class CopsCarAIController : MonoBehaviour
         }));
     }
 
-    public static IEnumerator PlayCarDestroyedAnimation(CarView car, int loopTimes, float duration, Action finished)
+    public static IEnumerator PlayCarDestroyedAnimation(CarView car, int loopTimes, float duration = 1f, Action finished = null)
     {
         // Each half-blink lasts duration / (loops*2). For 1 second and 4 loops that is 8 toggles
         // of 0.125s. The model starts hidden and ends visible.

@@ -10,5 +10,6 @@ public enum CopsLineType
     Start,
     End,
     Cops,
-	Slow
+	Slow,
+	Po = Alarm,
 }

@@ -1,6 +1,4 @@
-using Net;
 using NetModule;
-using CarCommonData;
 
 /// <summary>
 /// Routes protocol 97 packets to the badge view model by sub id.

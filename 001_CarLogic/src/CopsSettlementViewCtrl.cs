@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LG;
 
 /// <summary>
 /// Settlement screen: a winner picks logoCount rival emblems before a 15 second countdown, and a

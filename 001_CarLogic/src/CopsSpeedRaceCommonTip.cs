@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Mogo.Util;
 using UnityEngine;
 
 /// <summary>
@@ -457,7 +456,7 @@ public class CopsSpeedRaceCommonTip : MonoBehaviour
     /// <param name="level"></param>
     /// <param name="deltaLevel"></param>
     /// <param name="duration"></param>
-    public void ShowLevelAdd(int level, int deltaLevel, float duration)
+    public void ShowLevelAdd(int level, int deltaLevel, float duration = 3f)
     {
         if (null != _levelAdd && null != _levelValue)
         {

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using CarRaceDefine;
-using CarRaceCommonData;
 using NetModule;
 using CarRaceGlobal;
 

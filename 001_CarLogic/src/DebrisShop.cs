@@ -1,4 +1,3 @@
-using CarLogic.Business;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

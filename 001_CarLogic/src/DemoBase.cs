@@ -150,7 +150,7 @@ public class DemoBase
     }
 
 
-    protected virtual bool drawSlider(string name, float min, float max, ref float val, ref string strValue, float width)
+    protected virtual bool drawSlider(string name, float min, float max, ref float val, ref string strValue, float width = 100f)
     {
         GUILayout.BeginHorizontal();
         GUILayout.Box(name);

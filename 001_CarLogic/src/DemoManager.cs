@@ -5,7 +5,6 @@ using System.Linq;
 using System.Collections.Generic;
 using LitJson;
 using System;
-using INTERFACE_SEGMENT;
 
 [AddComponentMenu("Demo/Demo Manager")]
 public class DemoManager : AbstractView

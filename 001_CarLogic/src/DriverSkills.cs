@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using AdditionalMethod;
-using Gameplay;
 
 using UnityEngine;
 

@@ -484,7 +484,7 @@ public class DynamicGallery {
             var cam = UICamera.currentCamera.transform;
             // Drag plane faces the camera through the hit point, so later drag rays are projected
             // onto it.
-            mPlane = new global::Plane(cam.rotation * Vector3.back, mLastPos);
+            mPlane = new Plane(cam.rotation * Vector3.back, mLastPos);
             mPressed = true;
             mMomentum.Set(0, 0, 0);
             isDrag = false;

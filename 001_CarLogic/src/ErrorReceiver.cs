@@ -1,5 +1,4 @@
 using System;
-using os;
 
 public class ErrorReceiver : IModuleReceive
 {
@@ -61,18 +60,18 @@ public class ErrorReceiver : IModuleReceive
                 {
                     VipTipPopWindow wnd = new VipTipPopWindow();
                     wnd.StrTip = msg;
-                    os.Singleton<os.PopWindowList>.Instance.Insert(wnd);
+                    Singleton<PopWindowList>.Instance.Insert(wnd);
                 }
                 else if (code == 9999)
                 {
                     // Level is stored before the popup is queued so the popup can read it.
-                    os.Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.Sviplevel = pack.GetField<int>("level");
+                    Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.Sviplevel = pack.GetField<int>("level");
                     SVipTipPopWindow sVipTip = new SVipTipPopWindow();
-                    os.Singleton<os.PopWindowList>.Instance.Insert(sVipTip);
+                    Singleton<PopWindowList>.Instance.Insert(sVipTip);
                 }
                 else if (code == 1028)
                 {
-                    CarRaceGlobal.Toast.MakeText(msg, 2f, CarRaceGlobal.ToastMark.correct);
+                    Toast.MakeText(msg, 2f, ToastMark.correct);
                 }
                 else
                 {
@@ -86,7 +85,7 @@ public class ErrorReceiver : IModuleReceive
             string msg = pack.GetField("rtMsg") as string;
             if (!string.IsNullOrEmpty(msg))
             {
-                CarRaceGlobal.Toast.MakeText(msg, 2f, CarRaceGlobal.ToastMark.correct);
+                Toast.MakeText(msg, 2f, ToastMark.correct);
             }
         }
         return false;
@@ -126,7 +125,7 @@ public class ErrorReceiver : IModuleReceive
                 Singleton<CarRaceGlobal.GlobalData>.Instance.ZoneConfig.RequestServerList(delegate
                 {
                     D.Log("Loading LoginUpdate", null);
-                    os.Singleton<os.SceneManager>.Instance.SetScene(SceneId.LoginUpdate);
+                    Singleton<SceneManager>.Instance.SetScene(SceneId.LoginUpdate);
                 });
             });
         }, 1f);

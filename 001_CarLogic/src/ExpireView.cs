@@ -1,5 +1,3 @@
-using PDK;
-using ProtoDataType;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using LitJson;
-using Protocol;
-using Games.GlobeDefine;
 
 /// <summary>
 /// 公会荒野默认手势控制脚本.

@@ -1,6 +1,4 @@
 using System;
-using NetModel;
-using CrasnovaModel;
 
 public class FriendCommon 
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NetModel;
-using CrasnovaModel;
-using OptimizeVo;
 
 /// <summary>
 /// Lazily created singleton holding the friend and blacklist state. The blacklist ids are mirrored

@@ -1,4 +1,3 @@
-using CarLogic.Msg;
 using System;
 using System.Collections;
 using System.Collections.Generic;

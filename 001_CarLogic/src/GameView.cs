@@ -1,4 +1,3 @@
-using os;
 using UnityEngine;
 
 /// <summary>

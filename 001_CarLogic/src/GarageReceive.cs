@@ -5,7 +5,6 @@ using System.Reflection;
 using NetModule;
 
 using CarRaceGlobal;
-using com.nucleus.xigua.logic;
 
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SRF;
 using CarLogic;
 using Glow11;
 using CarRaceGlobal;

@@ -8,7 +8,7 @@ public class GlobalDefines
     /// <summary>
     /// Fixed language used wherever GlobalDefines.Lang is read; there is no runtime switch here.
     /// </summary>
-    public const Languague Lang = Languague.CNz;
+    public const Languague Lang = Languague.zh_CN;
     /// <summary>
     ///游戏背景音乐路径
     /// </summary>

@@ -1,11 +1,9 @@
 #region
 using System;
-using Carlogic.Update;
 using CarRaceGlobal;
 using ICSharpCode.SharpZipLib.Zip;
 using NetModule;
 using UnityEngine;
-using ViewManager;
 
 #endregion
 

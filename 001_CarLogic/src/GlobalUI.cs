@@ -22,6 +22,7 @@ public abstract class GlobalUI<T> : Singleton<T>
     protected DataState targetState;
     protected AbstractView view;
     protected UIHandler uiHandler;
+    protected UIHandler bfg { get { return uiHandler; } set { uiHandler = value; } }
 
     public const string RootName = "GlobalUIRoot";
 

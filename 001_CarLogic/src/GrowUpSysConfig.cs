@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TNetSdk;
 
 // 成长计划各子分类对象
 [TableFile(PK = "itemId")]

@@ -272,7 +272,7 @@ public static class GuildDefine
 	/// <returns><c>true</c>, if input too long was ised, <c>false</c> otherwise.</returns>
 	/// <param name="input">Input.</param>
 	/// <param name="length">Length.</param>
-	public static bool IsInputTooLong(UIInput input, int length, string keyErrorMsg)
+	public static bool IsInputTooLong(this UIInput input, int length, string keyErrorMsg)
 	{
 		// Input that is too long is cut to the limit in place and a toast is shown, so the caller
 		// sees the trimmed value even when true is returned.

@@ -7,7 +7,6 @@ using System.Text;
 using CarLogic;
 using Glow11;
 using UnityEngine;
-using D = DLog.Logger;
 
 /// <summary>
 /// One HTTP transfer (GET to memory or file, HEAD, or upload). Results arrive on a worker callback,

@@ -1,4 +1,3 @@
-using MiniJSON;
 
 /// <summary>
 /// 文件下载返回状态

@@ -14,7 +14,7 @@ public class HttpImageLoader : IHttpLoader
     /// Holds the in-flight downloads so pause and rate changes reach them. Each entry is removed
     /// when its download finishes.
     /// </summary>
-    private LinkedList<HttpHandle> list = new LinkedList<HttpHandle>();
+    private LinkedList<HttpCore.HttpHandle> list = new LinkedList<HttpCore.HttpHandle>();
     public virtual void SetPause(bool val)
     {
         for(var it = list.First;it != null;it = it.Next)
@@ -125,7 +125,7 @@ public class HttpImageLoader : IHttpLoader
 
     private void LoadFromNet(string url,string md5,Action<object> cb)
     {
-        HttpHandle handle = null;
+        HttpCore.HttpHandle handle = null;
         handle = HttpHelper.DownloadFile(url, null, (status, bs) =>
         {
             // The callback runs whatever the status is and always rechecks through the local

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Every callback receives its result as one string message.
 /// </summary>
-public interface IWydPPCallbackDelegate
+public interface IWelverenPPCallbackDelegate
 {
     void OnInitSDK(string msg);
     void OnLogin(string msg);

@@ -1,4 +1,3 @@
-using Glo;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,9 +1,5 @@
 using System;
-using Logic;
 using CarRaceLogic;
-using Network;
-using CarRaceCommon.proto;
-using CarRaceLogic.Data;
 
 public static class LGUtils
 {

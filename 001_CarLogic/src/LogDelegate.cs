@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using CarRaceProtocol;
 using CarRaceGlobal;
 using System;
 

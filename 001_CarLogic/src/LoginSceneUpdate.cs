@@ -1,7 +1,4 @@
-using Capcom.Web;
 using CarRaceGlobal;
-using Ionic.Zip;
-using Maiprincipal;
 using System;
 using System.Collections.Generic;
 using System.IO;

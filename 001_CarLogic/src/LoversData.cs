@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GS2C;
 using EventSpace;
 using CarRaceGlobal;
 using NetModule;

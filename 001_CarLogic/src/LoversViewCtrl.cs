@@ -1,4 +1,3 @@
-using SXB;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

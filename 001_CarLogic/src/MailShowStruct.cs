@@ -1,4 +1,3 @@
-using Apollo;
 
 public class MailShowStruct
 {

@@ -4,9 +4,6 @@ using NetModule;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Resources;
-using LogView;
-using SyneNex;
 
 public class ShoppingMallSend
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CarRaceLogic;
 using CarRaceGlobal;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// Lists recordings to race against for a map and starts a challenge against the chosen one.

@@ -3,9 +3,7 @@ using System.IO;
 using LitJson;
 using System;
 using Glow11;
-using Bowhead;
 using UnityEngine;
-using UnityBowhead;
 
 /// <summary>
 /// Holds map-challenge ranking state plus the server ghost list, and starts ranked and replay

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CarRaceGlobal;
 using CarLogic;
 using UnityEngine;
-using Game.Sound;
 using ICSharpCode.SharpZipLib.Zip;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using KartGame.KartSystem;
 using NetModule;
 using CarRaceGlobal;
 

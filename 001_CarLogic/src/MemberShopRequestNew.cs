@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using NetModule;
-using CMSProtoBuf;
-using ProtoBuf;
 
 public class MemberShopRequestNew: MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using CarRaceGlobal;
-using N7Logic;
-using om;
 using UnityEngine;
 using CarLogic;
 using CarRace;
@@ -9,8 +7,6 @@ using LitJson;
 using Glow11;
 using Module_JsonProtocol;
 using System;
-using com.maple.Character;
-using com.maple.AdventureMap;
 using System.Linq;
 
 /// <summary>
@@ -132,11 +128,11 @@ public class ModuleReceiveManager : Singleton<ModuleReceiveManager>, IInit
         RegisterReceiver(88, account);
         GarageReceive garageData = new GarageReceive();
         RegisterReceiver(Protocol.MAIN_PROPERTY, garageData);
-        RegisterReceiver(Protocol.MAIN_GARAGE, garageData);
+        RegisterReceiver(Protocol.MAIN_SHOPPINGMALL, garageData);
         PersonInfoReceiver personInfo = new PersonInfoReceiver();
         RegisterReceiver(Protocol.MAIN_CHARACTER, personInfo);
         RegisterReceiver(Protocol.MAIN_MESSAGE, personInfo);
-        RegisterReceiver(Protocol.MAIN_GARAGE, personInfo);
+        RegisterReceiver(Protocol.MAIN_SHOPPINGMALL, personInfo);
         RegisterReceiver(Protocol.MAIN_USERGUIDE, personInfo);
         RegisterReceiver(87, personInfo);
         FriendReceiveData friendData = new FriendReceiveData();
@@ -145,7 +141,7 @@ public class ModuleReceiveManager : Singleton<ModuleReceiveManager>, IInit
         adReceiver ad = new adReceiver();
         RegisterReceiver(Protocol.MAIN_PCACTIVE, ad);
         ShoppingMallReceive shoppingMall = new ShoppingMallReceive();
-        RegisterReceiver(Protocol.MAIN_GARAGE, shoppingMall);
+        RegisterReceiver(Protocol.MAIN_SHOPPINGMALL, shoppingMall);
         RegisterReceiver(Protocol.MAIN_SHOP, shoppingMall);
         Announce_Receiver announce_NetReceive = new Announce_Receiver();
         RegisterReceiver(Protocol.MAIN_BULLETIN, announce_NetReceive);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MobaHeros;
 
 public class MonthCardData
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using D;
+using Logger = D;
 using EventSpace;
 using UnityEngine;
 using System.Collections;
@@ -64,9 +64,9 @@ public class MsgBox : GlobalUI<MsgBox>, IInit
     /// <param name="next"></param>
     public void RemoveShowed(SceneGame next)
     {
-        // Pop-up scenes and the Empty and Login scenes keep the head dialog even if it was already
+        // Pop-up scenes, no scene (None) and the Login scene keep the head dialog even if it was already
         // shown, and simply redisplay it.
-        if (next.IsPop||next.Id==SceneId.Empty||next.Id==SceneId.Login)
+        if (next.IsPop||next.Id==SceneId.None||next.Id==SceneId.Login)
         {
             ShowNext();
             return;
@@ -87,7 +87,7 @@ public class MsgBox : GlobalUI<MsgBox>, IInit
         if (!NetManager.GateWay.IsConnected()) //断成功
         {
             //未连接的情况下要弹出掉线弹框
-            D.Logger.LogError(
+            D.LogError(
                 "UISceneLoaded Poped");
             ShowNext();
         }
@@ -388,7 +388,7 @@ public class MsgBox : GlobalUI<MsgBox>, IInit
 
     public static void ShowDebug(string message)
     {
-        D.Logger.Log("[DEBUG] " + message);
+        D.Log("[DEBUG] " + message);
         if (EnvUtil.IsDebug())
         {
             Show("[DEBUG]", message,"OK", null);

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using CarClient;
 using CarRaceGlobal;
-using Tutorial;
-using DataSimple;
 using UnityEngine;
 using EventSpace;
 

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using EventSpace;
 using CarRaceGlobal;
-using Protocol;
 
 
 public class MsgBoxPurchase : MonoBehaviour

@@ -1,4 +1,3 @@
-using CarClient;
 using UnityEngine;
 
 /// <summary>

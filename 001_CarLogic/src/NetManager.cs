@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using CarLogic;
-using com.maple.Try;
 
 /// <summary>
 /// Owns the gateway socket and the optional battle socket as persistent singletons. It also handles

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UDataLog;
 using Assets.Scripts.Custom.Utils;
 
 public class NewSignViewCtrl : MonoBehaviour

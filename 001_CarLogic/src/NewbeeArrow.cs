@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using CarClient;
 
 /// <summary>
 /// Tutorial highlight: clones a cached prefab, places an arrow and a frame over fouce, and follows

@@ -1,6 +1,4 @@
-using CondIdDefine;
 using NetModule;
-using TorlaLor.Option;
 
 public class OptionQuestManager
 {

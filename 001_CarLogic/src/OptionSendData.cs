@@ -1,4 +1,3 @@
-using com.nucleus.P1.PVDZ.client;
 
 /// <summary>
 /// Empty placeholder with no members.

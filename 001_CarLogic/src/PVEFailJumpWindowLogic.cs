@@ -32,13 +32,13 @@ public class PVEFailJumpWindowLogic : UIBehaviour
         switch (target.name)
         {
             case "0ButtonGoToShop":
-                Singleton<SceneManager>.Instance.AutoPush<SceneId>(SceneId.Shop, 0, false);
+                Singleton<SceneManager>.Instance.AutoPush<SceneGame>(SceneId.Shop, 0, false);
                 break;
             case "1ButtonGoToRefit":
-                Singleton<SceneManager>.Instance.AutoPush<SceneId>(SceneId.Garage, 0, false);
+                Singleton<SceneManager>.Instance.AutoPush<SceneGame>(SceneId.Garage, 0, false);
                 break;
             case "2ButtonGoToDriverLicense":
-                Singleton<SceneManager>.Instance.AutoPush<SceneId>(SceneId.DriveLicense, 0, false);
+                Singleton<SceneManager>.Instance.AutoPush<SceneGame>(SceneId.DriveLicense, 0, false);
                 break;
         }
     }

@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
-using BL.Components;
 using UnityEngine;
 using System.IO;
 using System.Xml.Serialization;
-using BL;
 
 /// <summary>
 /// Panelmanager with assetbundle support

@@ -1,4 +1,3 @@
-using Rennolia.Game;
 
 
 /// <summary>

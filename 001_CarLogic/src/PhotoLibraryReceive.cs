@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using NetModule;
 using ClientServiceCommon;
 
-public class PhotoLibraryReceive : NetModule.IModuleReceive {
+public class PhotoLibraryReceive : IModuleReceive {
     #region IModuleReceive Members
 
     public bool Process(NetPacket pack) {

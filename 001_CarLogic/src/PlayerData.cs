@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Collections.Generic;
-using GS2C;
 using NetModule;
 using UnityEngine;
 using Mono.Xml;

@@ -484,6 +484,28 @@ public class Protocol
     public const int GUILD_getWeekConditionsOK = 102; //response
     public const int GUILD_getWeekMileReward = 103; //request: 领取周马上积分奖励
     public const int GUILD_getWeekMileRewardOK = 104; //response
+    // The same guild codes under the names the guild sender uses.
+    public const int GUILD = MAIN_GUILD;
+    public const int GUILD_GetApplicantCount = GUILD_GetApplicantNum;
+    public const int GUILD_GetLogoList = GUILD_GetGuildLogoList;
+    public const int GUILD_ChangeCondition = GUILD_updateGuildSet;
+    public const int GUILD_GetRecordInfo = GUILD_getDonateInfo;
+    public const int GUILD_GetRecordInfoById = GUILD_getDonateInfoById;
+    public const int GUILD_GetRecord = GUILD_getDonateList;
+    public const int GUILD_DoDonate = GUILD_doDonate;
+    public const int GUILD_GetSkillInfo = GUILD_GetSkills;
+    public const int GUILD_UpdateSkill = GUILD_upSkill;
+    public const int GUILD_77 = GUILD_GuildAndMemberInfoById;
+    public const int GUILD_QuickJoin = GUILD_quickAdd;
+    public const int GUILD_GetHistory = GUILD_getOperationRecord;
+    public const int GUILD_sendGuildInvitation = GUILD_doInvate;
+    public const int GUILD_agreeGuildInvitation = GUILD_onInvite;
+    public const int GUILD_sendGuildRecruit = GUILD_doRecruit;
+    public const int GUILD_GetWeekTargetStatus = GUILD_getWeekTargetStatus;
+    public const int GUILD_GetSetWeekMilePointInfo = GUILD_getSetWeekMilePointInfo;
+    public const int GUILD_GetWeekConditionsCanSetting = GUILD_getWeekConditionsCanSetting;
+    public const int GUILD_SendWeekMileStones = GUILD_getWeekConditions;
+    public const int GUILD_GetWeekMileReward = GUILD_getWeekMileReward;
 
 
     public const int MAIN_FRIEND = 27;
@@ -594,6 +616,41 @@ public class Protocol
     public const int CHAT_GetPrivateOffBack = 32; //获取私聊开关返回
     public const int CHAT_CheckCanPrivateChat = 33; //检查能否私聊
     public const int CHAT_CheckCanPrivateChatBack = 34; //检查能否私聊返回
+
+    // The chat codes under the names the chat sender and receiver use. World and horn sends are
+    // answered on the broadcast codes 15 and 16; a received horn message comes as 27.
+    public const int PROTOCOL_MAIN_CHAT = Main_Chat;
+    public const int PROTOCOL_SUB_JOIN_CHANNEL = CHAT_JoinChannel;
+    public const int PROTOCOL_SUB_JOIN_CHANNELOK = CHAT_JoinChannelOK;
+    public const int PROTOCOL_SUB_QUIT_CHANNEL = CHAT_QuitChannel;
+    public const int PROTOCOL_SUB_QUIT_CHANNELOK = CHAT_QuitChannelOK;
+    public const int PROTOCOL_SUB_SEND_CHANNELMSG = CHAT_SendChannelMsg;
+    public const int PROTOCOL_SUB_SEND_CHANNELMSGOK = CHAT_SendChannelMsgOK;
+    public const int PROTOCOL_SUB_SEND_CHAT_CURRENT = CHAT_SendChannelMsgCurrent;
+    public const int PROTOCOL_SUB_REPORT_CHANNELMSG = CHAT_ChannelMsg;
+    public const int PROTOCOL_SUB_SEND_TRUMPET = CHAT_RevolvingMsgBrocast;
+    public const int PROTOCOL_SUB_SEND_WORLDMSGOK = CHAT_NormalBrocastOK;
+    public const int PROTOCOL_SUB_SEND_TRUMPETOK = CHAT_RevolvingMsgBrocastOK;
+    public const int PROTOCOL_SUB_GETPRIVATERECORD = CHAT_GetFriendRecords;
+    public const int PROTOCOL_SUB_GETPRIVATERECORDOK = CHAT_GetFriendRecordsOK;
+    public const int PROTOCOL_SUB_DELETEPRIVATERECORD = CHAT_DeleteFriendRecords;
+    public const int PROTOCOL_SUB_QUERY_SPEAKTABLE = CHAT_RequestHornAuthInfo;
+    public const int PROTOCol_MAIN_USESPEAKER = Main_Chat;
+    public const int PROTOCol_SUB_USESPEAKER = CHAT_UseHorn;
+    public const int PROTOCOL_SUB_USE_SPEAKOK = CHAT_UseHornBack;
+    public const int PROTOCOL_SUB_REPORT_SPEAKER = CHAT_HornMsgBack;
+    public const int PROTOCOL_SUB_RECEIVE_SPEAKER = CHAT_HornMsgBack;
+    public const int PROTOCOL_SUB_RECEIVE_SYSTEM = CHAT_SystemMsgBack;
+    public const int PROTOCOL_SUB_ACCEPT_PRIVATE_CHAT_MSG = CHAT_UpdatePrivateOff;
+    public const int PROTOCOL_SUB_ACCEPT_PRIVATE_CHAT_MSG_OK = CHAT_UpdatePrivateOffBack;
+    public const int PROTOCOL_SUB_GET_PRIVATE_OFF = CHAT_GetPrivateOff;
+    public const int PROTOCOL_SUB_GET_PRIVATE_OFF_OK = CHAT_GetPrivateOffBack;
+    public const int PROTOCOL_SUB_CAN_PRIVATE_CHAT = CHAT_CheckCanPrivateChat;
+    public const int PROTOCL_SUB_CAN_PRIVATE_CHAT_OK = CHAT_CheckCanPrivateChatBack;
+    public const int PROTOCOL_MAIN_COMMAND = MAIN_SYSTEM;
+    public const int PROTOCOL_SUB_COMMAND_SEND = SYSTEM_CheatCommand;
+    public const string ChatVoiceBeg = "<*Speech*:";
+
     /// <summary>
     /// These alias the account module: 10 equals MAIN_ACCOUNT, 59 equals ACCOUNT_GetRoleBasicInfo,
     /// and 45 equals ACCOUNT_SendBasicInfo. Changing one set without the other splits the two names
@@ -1488,11 +1545,41 @@ public class Protocol
     /**
 	 * 宠物模块
 	 */
-    public static int MAIN_PET = 84;		//宠物模块
+    public const int MAIN_PET = 84;		//宠物模块
 
     public static int PET_GetPetList = 1; //请求宠物列表
     public static int PET_GetPetListOk = 2; //请求宠物列表返回
     public static int PET_GetPetInfo = 3; //请求宠物详细信息
     public static int PET_GetPetInfoOk = 4; //请求宠物详细信息返回
     public static int PET_ChangeCurrentPet = 5; // 设置当前要使用的宠物
+
+    // Main codes under the names the receiver registration uses.
+    public const int ERROR_STATE = MAIN_ERROR;
+    public const int MAIN_GAME = MAIN_STATE;
+    public const int MAIN_CHARACTER = MAIN_ACCOUNT;
+    public const int MAIN_SERVAD = MAIN_NewMsg;
+    public const int MAIN_SURVEY = MAIN_CDKEY;
+    public const int MAIN_PROPERTY = MAIN_GARAGE;
+    public const int MAIN_MESSAGE = MAIN_INVENTROY;
+    public const int MAIN_USERGUIDE = MAIN_BUFF;
+    public const int MAIN_SHOP = MAIN_DEBRISSHOP;
+    public const int MAIN_PCACTIVE = MAIN_Admob;
+    public const int MAIN_BULLETIN = MAIN_NOTICE;
+    public const int MAIN_DAILY_SIGNIN = MAIN_DAILYLOG;
+    public const int MAIN_CHALLENGE = MAIN_PVE;
+    public const int MAIN_BLUELEAGUE = Main_Shadow;
+    public const int MAIN_ACHIVEMENT = MAIN_REQUEST;
+    public const int MAIN_ACTIVITY = MAIN_Activity;
+    public const int MAIN_GIFT_PRIVILEGE = MAIN_SPECIALGIFT;
+    public const int MAIN_QUEST_PRIVATESURVEY = MAIN_QUESTION;
+    public const int MAIN_SERVERCONTENT = MAIN_IPD;
+    public const int MAIN_MARQUEE = MAIN_HOUSE;
+    public const int MAIN_LOVER = MAIN_LOVERS;
+    public const int MAIN_SECONDARYKILL = MAIN_PUSHGIFT;
+    public const int MAIN_SHOP_SEVENDAY = MAIN_CARNIVAL;
+    public const int MAIN_POLICECHASE = MAIN_COPS;
+    public const int MAIN_RECHARGE = MAIN_PAY;
+    public const int MAIN_MONEYFIGHT = MAIN_VIP;
+    public const int MAIN_ALITVPRIVILEGE = MAIN_PRIVILEGE;
+    public const int MAIN_LIBRARY = MAIN_PICTUREWALL;
 }

@@ -1,6 +1,3 @@
-using NetModel;
-using CrasnovaModel;
-using OptimizeVo;
 
 /// <summary>
 /// Data carried with a match invite: the inviter, the room and its modes, and the password needed

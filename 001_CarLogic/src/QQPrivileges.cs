@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Blink;
 
 /// <summary>
 /// Membership page with help, daily, newcomer and level tabs and buy buttons. It opens either

@@ -20,4 +20,6 @@ public enum RaceMode
     CoupleRace,      //情侣赛
     ChampionRace,	 //大赛赛事
     CopsRace,        //警匪追逃
+    FriendRace = PVP,
+    Practice = PVP,
 }

@@ -1,5 +1,4 @@
 using CarLogic;
-using Change;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using CarLogic;
+using CarRaceLogic;
 
 /// <summary>
 /// Switches parts of a racer on and off by their distance from the active race camera. The distance

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using LitJson;
-using UnityBowhead;
-using Bowhead;
 using Glow11;
-using UI.Widget;
 using UnityEngine;
 
 // 排行榜排名条目信息结构

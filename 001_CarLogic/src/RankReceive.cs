@@ -1,4 +1,3 @@
-using Bowhead;
 using Glow11;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using GameEvent;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

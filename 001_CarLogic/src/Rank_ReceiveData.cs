@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MobaHeros;
-using Games.GlobalDefine;
-using AppDto;
-using Protocol;
 using NetModule;
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ConfigData;
 using CarRaceGlobal;
 
 /// <summary>
@@ -369,7 +368,7 @@ public class RefitUtily
 
     private float CalcuGasDigit(CarItemInfo carInfo, float addValue = 0)
     {
-        int num4 = carInfo.m_gas_collection;
+        int num4 = (int)carInfo.m_gas_collection;
         float a = num4 + addValue;
         // Example: a gas collection of 4 gives 4 * 150 - 320 = 280.
         a = a * 150 - 320;

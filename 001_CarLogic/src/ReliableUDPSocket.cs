@@ -120,8 +120,7 @@ public class ReliableUDPSocket : AbsSocket
 
     public override void Disconnect()
     {
-        if (threadRead != null && threadRead.IsAlive)
-            threadRead.Abort();
+        // Closing the adapter ends the read loop, which runs while IsConnected.
         if (udpClient != null)
         {
             udpClient.close();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GDBEntry;
 using System.Collections.Generic;
 using CarRaceLogic;
 

@@ -245,7 +245,7 @@ public class ResourcesManager : Singleton<ResourcesManager> ,IInit
 	/// <summary>
 	/// On an unknown id the callback is still invoked, with a null pet, so it must not be null.
 	/// </summary>
-	public  void Pet(int id, PetPerformer.PerformPlace place,Action<PetView, object> loadPetFinish, object arg, bool isRacing = false)
+	public  void Pet(int id, PetPerformer.PerformPlace place,Action<PetView, object> loadPetFinish, object arg = null, bool isRacing = false)
 	{
 		PetCfgVo petVo = PetData.GetCfgPet (id);
 		if (petVo == null)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ItemTemplateProto;
 
 public class Reward
 {

@@ -1,4 +1,3 @@
-using GAMEAPI;
 
 /// <summary>
 /// One slot on a wheel. The value is either a count or a duration, depending on awardType.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GAMEAPI;
 
 /// <summary>
 /// Turns roulette server packets into client data and passes it on through the delegates. Each

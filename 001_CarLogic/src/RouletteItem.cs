@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using CarRaceCmd;
-using CarRaceDefine;
 using CarRaceGlobal;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Game.UI.UIComponent;
 using System;
 
 class SceneActivityRank : SceneGame

@@ -1,4 +1,3 @@
-using Rank.Message;
 using System;
 using UnityEngine;
 

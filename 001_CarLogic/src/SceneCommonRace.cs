@@ -1,13 +1,8 @@
 using UnityEngine;
-using Crux;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using cc;
 using Glow11;
-using Sdk;
-using carOnline;
-using commonProto;
 using CarRaceLogic;
 using CarRaceGlobal;
 using CarLogic;

@@ -1,8 +1,5 @@
 using UnityEngine;
-using KartGame.Item;
 using System;
-using KartGame;
-using KartGame.KartSystem;
 
 public class SceneCops : SceneGame
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Security;
 using Mono.Xml;
-using Task = UTask.Task;
 
 public partial class SceneManager : Singleton<SceneManager>, IInit
 {
@@ -13,7 +12,7 @@ public partial class SceneManager : Singleton<SceneManager>, IInit
     public bool IsReloadUIScene { get; set; }
 
     /// <summary>
-    /// True only when a current scene exists, its id is at or past MainWithBg, it is not
+    /// True only when a current scene exists, its id is at or past Main, it is not
     /// CommonRace, and the loaded Unity level is named "UIScene".
     /// </summary>
     public bool IsInUIScene
@@ -27,7 +26,7 @@ public partial class SceneManager : Singleton<SceneManager>, IInit
             }
 
             D.Log("isLoading = " + Application.isLoadingLevel + "\t LevelName = " + Application.loadedLevelName);
-            return nowScene.Id >= SceneId.MainWithBg && nowScene.Id != SceneId.CommonRace && Application.loadedLevelName == "UIScene";
+            return nowScene.Id >= SceneId.Main && nowScene.Id != SceneId.CommonRace && Application.loadedLevelName == "UIScene";
         }
     }
 

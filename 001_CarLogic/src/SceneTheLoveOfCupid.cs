@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using DG.Tweening;
 using System.Collections.Generic;
-using CarRace.TheLoveOfCupid;
 
 public class SceneTheLoveOfCupid : SceneGame
 {

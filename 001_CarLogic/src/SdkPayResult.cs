@@ -7,4 +7,5 @@ public enum SdkPayResult:int
     Failure=0,
     Susscess=1,
    Cancel=2,
+    AmountErr=3,
 }

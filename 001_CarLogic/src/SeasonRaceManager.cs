@@ -67,7 +67,7 @@ public class SeasonRaceManager:SpeedRaceManager
 		if(Application.platform==RuntimePlatform.OSXEditor
 			||Application.platform==RuntimePlatform.WindowsEditor)
 		{
-			Toast.MakeText("结算将在"+delay + "秒后显示，数量" + raceResult.Length+"(此信息只会在PC显示)", 1.5f, ToastMark.correct);
+			Toast.MakeText("结算将在"+delay + "秒后显示，数量" + raceResult.players.Length+"(此信息只会在PC显示)", 1.5f, ToastMark.correct);
 		}
 		}
 		

@@ -1,5 +1,4 @@
 using EventSpace;
-using GOCommon;
 
 
 	/// <summary>

@@ -3,8 +3,6 @@ using System;
 using UnityEngine;
 
 using CarLogic;
-using CarUiEvent;
-using DotA2;
 
 /// <summary>
 /// 黑边挂载

@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using CarLogic;
-using CarUiEvent;
 
-using DotA2;
 using CarRace;
-using CarAI;
 
 
 /// <summary>

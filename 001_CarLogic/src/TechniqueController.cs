@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CarLogic;
-using MyGame3DSkill;
 using UnityEngine;
 /// <summary>
 /// Per-car component that owns the techniques, throttles speed checks and feeds completions to the

@@ -9,4 +9,5 @@ public enum TechniqueState
 	Ready = 0,
 	Running = 1,
 	Stop = 2,
+	Idle = Ready,
 }

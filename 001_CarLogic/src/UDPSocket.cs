@@ -292,10 +292,6 @@ public class TCPSocket : AbsSocket
 
     public override void Disconnect()
     {
-		if( threadConnect != null && threadConnect.IsAlive )
-		{
-    		threadConnect.Abort();
-		}
         // Closing the client during Connecting makes the blocking Connect on the connect thread
         // fail.
         if( IsConnected || state == TCPSocketState.Connecting )

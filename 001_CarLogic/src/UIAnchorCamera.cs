@@ -55,7 +55,7 @@ public class UIAnchorCamera : MonoBehaviour
 	{
 		// The nearest camera in the parents is used both to retarget legacy UIAnchor and UIStretch
 		// children and, when auto-anchoring, as the anchor target.
-		Camera cam = AIR.Common.NGUITools.FindInParents<Camera>(gameObject);
+		Camera cam = NGUITools.FindInParents<Camera>(gameObject);
 
 		if (cam != null)
 		{

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CustomLitJson;
 using UnityEngine;
 using CarRaceGlobal;
 

@@ -1,4 +1,3 @@
-using CustomLitJson;
 using UnityEngine;
 using CarRaceGlobal;
 

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Glow11;
 using UnityEngine;
-using CarRaceGlobal.UI;
 
 using Object = UnityEngine.Object;
-using D = Glow11.GDebug;
 
 /// <summary>
 /// Bounty race entry screen: shows entries left and the shared featured car, sends the join

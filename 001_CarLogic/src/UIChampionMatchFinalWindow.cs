@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using test;
 
 /// <summary>
 /// 冠军赛晋级层：准决赛，决赛，仅为流程窗口，不提供界面回调处理

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using test;
 
 /// <summary>
 /// Progress screen for the normal elimination rounds. It shows rank, score and the rank needed to

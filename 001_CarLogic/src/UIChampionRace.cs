@@ -1,5 +1,3 @@
-using Assets.Scripts.Common.Plugins;
-using Assets.Scripts.Common.Util;
 using Assets.Scripts.Custom.Utils;
 using UnityEngine;
 

@@ -1,9 +1,7 @@
 using System;
 using Glow11;
 using UnityEngine;
-using CarRaceGlobal.UI;
 using Object = UnityEngine.Object;
-using D = Glow11.GDebug;
 
 public class UIChampionRaceHelp : UIBase
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using CarLogic;
+using test;
 
 /// <summary>
 /// Lobby view for one championship race. All race state comes from the shared ChampionShipData, so

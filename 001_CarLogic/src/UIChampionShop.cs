@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using CarLogic;
 using CarRaceGlobal;
 using UnityEngine;
-using FireLayout;
-using Social;
 using System.Linq;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using CarLogic;
 using CarRaceGlobal;
 using UnityEngine;
-using FireLayout;
 
 /// <summary>
 /// One row of the shop list; redrawn fully on every UIContent call.

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CarRace.Friend;
-using CarRaceCmd;
 using CarRaceGlobal;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 using Object = UnityEngine.Object;
-using GeneralDefine;
 using CarRaceGlobal;
 
 /// <summary>

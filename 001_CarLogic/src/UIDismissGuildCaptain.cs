@@ -1,4 +1,3 @@
-using CarDefines;
 using UnityEngine;
 using System.Collections.Generic;
 using System;

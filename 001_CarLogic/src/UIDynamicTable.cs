@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using AIR.Common;
 
 /// <summary>
 /// UI动态布局

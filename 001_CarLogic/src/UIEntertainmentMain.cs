@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using CarRaceGlobal;
 using Glow11;
-using NetModel;
-using OptimizeVo;
-using GuildRankVo;
-using CrasnovaModel;
 using DG.Tweening;
 
 /// <summary>
@@ -122,7 +118,7 @@ public class UIEntertainmentMain : UIBehaviour
             // current data.
             UpdateLock();
             UpdateMatchInfo();
-            container.FlyInMenu(400, 0, 0.4f);
+            UIHelper.FlyInMenu(container, 400, 0, 0.4f);
         }
     }
 

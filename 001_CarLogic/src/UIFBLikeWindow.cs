@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Glow11;
 
 using UnityEngine;
+using CarRaceGlobal;
 
 /// <summary>
 /// Handles only protocol 101/2, the like total. It returns true for every packet.
@@ -157,7 +158,7 @@ public class UIFBLikeWindow : UIBase
         {
             // A task already claimed wins over progress; a completed one is claimable; otherwise
             // the reward button shows disabled.
-            if (taskData.status == (int)QuestDefine.TASK_FINISH)
+            if (taskData.status == (int)QuestState.Receive)
             { //已领取 
                 buttonReward.SetActive(false);
                 invalidButtonReward.SetActive(false);

@@ -187,11 +187,11 @@ public class UIFriendList : MonoBehaviour
                 // no server call.
                 var newbeefriend = new List<FriendVO>();
                 var friend = new FriendVO();
-                friend.id = CarLogic.GrabParkingNewBee.FriendId;
-                friend.name = CarLogic.GrabParkingNewBee.FriendName;
-                friend.level = CarLogic.GrabParkingNewBee.FriendLevel;
-                friend.online = CarLogic.GrabParkingNewBee.FriendOnline;
-                friend.sex = CarLogic.GrabParkingNewBee.FriendSex;
+                friend.id = GrabParkingNewBee.FriendId;
+                friend.name = GrabParkingNewBee.FriendName;
+                friend.level = GrabParkingNewBee.FriendLevel;
+                friend.online = GrabParkingNewBee.FriendOnline;
+                friend.sex = GrabParkingNewBee.FriendSex;
                 newbeefriend.Add(friend);
                 SetFriendList(newbeefriend);
                 break;

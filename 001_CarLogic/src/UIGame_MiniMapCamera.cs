@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameLogic;
 using Glow11;
 
 #pragma warning disable 0618

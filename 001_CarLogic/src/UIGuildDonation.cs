@@ -3,7 +3,6 @@ using Glow11;
 using System.Collections.Generic;
 using System.Linq;
 using CarRaceGlobal;
-using EaseAction;
 using UnityEngine;
 
 public class UIGuildDonation : UIBehaviour

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using NGUITools = NGUITools_;
+using NGUITools = global::NGUITools;
 using CarRaceGlobal;
 
 /// <summary>

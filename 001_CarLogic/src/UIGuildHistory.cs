@@ -1,8 +1,7 @@
 using UnityEngine;
-using UnityExtension;
 using System.Collections.Generic;
 using System;
-using NGUITools = NGUITools_;
+using NGUITools = global::NGUITools;
 using CarRaceGlobal;
 
 /// <summary>

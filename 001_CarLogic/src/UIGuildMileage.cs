@@ -1,7 +1,6 @@
 using UnityEngine;
 using NetModule;
 using System.Linq;
-using DoozyUI;
 using System.Collections.Generic;
 using System;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using NetModule;
 using System.Collections.Generic;
-using DBDefines;
 
 [TableFile(PK = "id")]
 public class GuildMileageDate : DUniqueInfo

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using CarRaceGlobal;
-using Glow;
 using System;
 using CarLogic;
 using DG.Tweening;

@@ -1,7 +1,4 @@
 using UnityEngine;
-using CarLogic.Services.Templates;
-using CarLogic.Process.ItemLogic;
-using CarLogic.Data;
 
 /// <summary>
 /// ui列表图片的控制类 

@@ -1,9 +1,5 @@
 using UnityEngine;
-using CarLogic.Services.UISystem;
-using CarLogic.Process.ItemLogic;
 using TextureBuffer = UnityEngine.Texture;
-using CarLogic.Services.Templates;
-using CarLogic.Data;
 /// <summary>
 /// 全文的物品展示（需求：对于宝箱、等级大礼包之类，允许客户端设置物品的Icon
 /// 物品类型： 1.商店物品 2.内容物品

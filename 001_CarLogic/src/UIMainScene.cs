@@ -4,12 +4,8 @@ using System.Collections.Generic;
 using System;
 using System.Timers;
 using CarRaceGlobal;
-using CoinRace.ResModule;
 using DG.Tweening;
-using GameResModule;
 using NetModule;
-using Protocol;
-using AsyncLambdaFramework;
 using Glow11;
 
 public enum MainUnreadType{
@@ -1102,9 +1098,9 @@ public class UIMainScene : MonoBehaviour
 
         GameObject BindBtn = transform.Find<GameObject>("RootTween/Content/RootLeft/RootTweenHead/ConPlayerHead/PlayerHead/ButtonBindAccount");
         D.Log("ButtonBindAccount:" + BindBtn);
-        D.Log("SelrevikSdkInstance.Instance.SdkLoginMode:" + SelrevikSdkInstance.Instance.SdkLoginMode);
+        D.Log("DdfcSdkInstance.Instance.SdkLoginMode:" + DdfcSdkInstance.Instance.SdkLoginMode);
         // The bind-account button shows only for guest logins.
-        if (SelrevikSdkInstance.Instance.SdkLoginMode == SdkLoginMode.GuestAccount)
+        if (DdfcSdkInstance.Instance.SdkLoginMode == SdkLoginMode.GuestAccount)
         {
             BindBtn.SetActive(true);
         }

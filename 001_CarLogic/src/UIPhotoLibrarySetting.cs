@@ -1,11 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
-using CarRaceHttp;
 using CarRaceGlobal;
-using CarRaceMessage;
-using CarRaceCommon;
-using CarRaceCommon.enums;
 
 /// <summary>
 /// Photo slot editor: asks the server for an upload slot, hands capture to the native plugin, then

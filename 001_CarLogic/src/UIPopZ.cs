@@ -131,8 +131,8 @@ public class UIPopZ : MonoBehaviour {
 		que.AddLast(ui);
 		_Repaint(que);
 		
-		// The top widget is re-stacked only in scenes from Channel onward.
-		if(Singleton<SceneManager>.Instance.CurrentScene != null && Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.Channel)
+		// The top widget is re-stacked only in scenes from Main onward.
+		if(Singleton<SceneManager>.Instance.CurrentScene != null && Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.Main)
 		{
 			ResetTopWidget();
 		}
@@ -145,7 +145,7 @@ public class UIPopZ : MonoBehaviour {
 		Adjust(ui);
 		_Repaint(que);
 
-		if(Singleton<SceneManager>.Instance.CurrentScene != null && Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.Channel)
+		if(Singleton<SceneManager>.Instance.CurrentScene != null && Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.Main)
 		{
 			ResetTopWidget();
 		}

@@ -67,7 +67,7 @@ public static class UIPrefabAssetBundleLoader
     /// after reading its main asset. The callback always receives null on failure or when no view
     /// is available.
     /// </summary>
-    public static void AsyncLoadUIPrefab(string Path, System.Action<GameObject, object> finishedCallback, object userData, bool AlwaysThere = false, bool preCacheLoadAsset = false)
+    public static void AsyncLoadUIPrefab(string Path, System.Action<GameObject, object> finishedCallback, object userData = null, bool AlwaysThere = false, bool preCacheLoadAsset = false)
     {
         if (null != Singleton<GlobalDelegate>.Instance.View)
         {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using CarRaceGlobal;
 using NetModule;
 using UnityEngine;
-using UI;
 
 
 public class UIPvpHallGame : UIBase

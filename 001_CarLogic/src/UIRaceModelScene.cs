@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CarRaceMessage;
-using CarRaceCommon.enums;
 using CarRaceGlobal;
 using Glow11;
 using System;

@@ -1,7 +1,4 @@
 using System;
-using CarRace.Story;
-using CarRaceChampionship;
-using CarRaceCommon.vo;
 using CarRaceGlobal;
 using UnityEngine;
 

@@ -1,7 +1,4 @@
-using BehaviorAI;
 using CarRaceLogic;
-using Car;
-using GameData;
 using UnityEngine;
 using System.Collections.Generic;
 

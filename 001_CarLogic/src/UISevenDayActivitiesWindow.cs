@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DTC.Data;
-using DTC;
-using FlyEffect;
 
 public class UISevenDayActivitiesWindow : UIWindow
 {

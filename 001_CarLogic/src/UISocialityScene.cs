@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using CarRaceGlobal;
 using Assets.Scripts.Custom.Utils;
 using DG.Tweening;
-using HeroPluginGlobal;
-using Logic;
 using UnityEngine;
 
 /// <summary>

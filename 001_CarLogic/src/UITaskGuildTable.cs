@@ -30,11 +30,11 @@ public class UITaskGuildTable :UITaskTable
         _btnGoto.parameter = data;
         _btnJoinGuild.parameter = data;
         // isSubmitTask and isSubmitedTask are computed but not read here.
-        bool isSubmitTask = data.status == (int)QuestData.Status.Active;
-        bool isCanSubmitTask = data.status == (int)QuestData.Status.Complete;
+        bool isSubmitTask = data.status == (int)QuestState.Active;
+        bool isCanSubmitTask = data.status == (int)QuestState.Complete;
         // jump of -1 means no destination, so no go-to or join button is shown.
         bool isShowGoto = !isCanSubmitTask && (data.jump != -1);
-        bool isSubmitedTask = data.status == (int)QuestData.Status.SubmitReward;
+        bool isSubmitedTask = data.status == (int)QuestState.Receive;
         bool isSystemOpen = GuildDefine.HadGuild() && TipManager.IsSystemOpen(SystemLimitType.Guild);
 
         LableTaskTitle.text = data.name;

@@ -31,11 +31,11 @@ public class UITaskLoverTable:UITaskTable
         _btnGoto.parameter = data;
         _btnJoinLover.parameter = data;
         PlayerData playerInfo = Singleton<GlobalData>.Instance.PlayerInfo;
-        bool isSubmitTask = data.status == (int)QuestData.Status.Active;
-        bool isCanSubmitTask = data.status == (int)QuestData.Status.Complete;
+        bool isSubmitTask = data.status == (int)QuestState.Active;
+        bool isCanSubmitTask = data.status == (int)QuestState.Complete;
         // Go-to or join appears only for tasks not yet claimable that have a jump target.
         bool isShowGoto = !isCanSubmitTask && (data.jump != -1);
-        bool isSubmitedTask = data.status == (int)QuestData.Status.SubmitReward;
+        bool isSubmitedTask = data.status == (int)QuestState.Receive;
         bool isSystemOpen =playerInfo.HadLover() && TipManager.IsSystemOpen(SystemLimitType.Lovers);
 
         LableTaskTitle.text = data.name;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Glow11;
-using RedDotNS;
 using UnityEngine;
 using System.Collections.Generic;
 

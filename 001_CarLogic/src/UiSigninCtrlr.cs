@@ -1,6 +1,5 @@
 using UnityEngine;
 using CarRaceGlobal;
-using GT;
 using System;
 using System.Collections.Generic;
 

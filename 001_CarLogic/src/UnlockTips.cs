@@ -128,7 +128,7 @@ public class UnlockTips : MonoBehaviour {
             // adding a second one.
             UnlockTips unlockTips = go.GetComponent<UnlockTips>() ?? go.AddComponent<UnlockTips>();
             unlockTips.UpdateUI(unlockLimitInfo, previewMode);
-            go.transform.PingPongShow(unlockTips.container, null, false, null);
+            UIHelper.PingPongShow(go.transform, unlockTips.container, null, false, null);
             // Wrapped in Once so the timer, mask and button together close the popup and run
             // callback once.
             Action<Action> closeWinOnce = _.Once<Action>((Action onComplate) =>

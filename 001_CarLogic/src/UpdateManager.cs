@@ -1,9 +1,7 @@
-using Capcom.Web;
 using CarRaceGlobal;
 using Glow11;
 using System;
 using UnityEngine;
-using zlib;
 
 /// <summary>
 /// Runs the config load and reports its progress to LoginSceneUpdate. onFinishedEvent is the second

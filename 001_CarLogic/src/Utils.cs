@@ -830,7 +830,7 @@ public static class Utils
         FileTool.CreateDirectoryIfNoExists(targetDir);
         // Entry names are decoded as UTF-8 (code page 65001), so non-ASCII file names in the
         // archive come out as written.
-        ZipConstants.DefaultCodePage = 65001;
+        ZipStrings.CodePage = 65001;
         using (ZipInputStream zipStream = new ZipInputStream(zipFs))
         {
             long zipSize = zipFs.Length;
@@ -1130,7 +1130,7 @@ public static class Utils
     /// Activates the target, restarts each animator's current state from the beginning on every
     /// layer, and restarts all particle systems below it.
     /// </summary>
-    public static void PlayAnimator(GameObject target)
+    public static void PlayAnimator(this GameObject target)
     {
         if (target == null)
         {

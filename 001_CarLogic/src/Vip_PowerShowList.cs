@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CarRaceCmd;
 using System;
 
 public class Vip_PowerShowItem

@@ -37,9 +37,9 @@ public class ZoneInfo : DUniqueInfo
 				infos[value] = zoneInfo;
 			}
 		}
-		// Blank addresses fall back to the ENGLISH zone, so that row must exist and be loaded
+		// Blank addresses fall back to the en_ASIA zone, so that row must exist and be loaded
 		// first.
-		ZoneInfo zoneInfo2 = Get(Languague.ENGLISH);
+		ZoneInfo zoneInfo2 = Get(Languague.en_ASIA);
 		foreach (KeyValuePair<string, ZoneInfo> info in infos)
 		{
 			ZoneInfo value4 = info.Value;

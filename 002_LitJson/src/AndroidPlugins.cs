@@ -2,7 +2,6 @@ using UnityEngine;
 using TelsaVel;
 using System;
 
-#if UNITY_ANDROID
 // 安卓相关注译
 public static class AndroidPlugins
 {
@@ -358,4 +357,3 @@ public static class AndroidPlugins
 		jc.CallStatic("TakePhoto", method);	
 	}
 }
-#endif

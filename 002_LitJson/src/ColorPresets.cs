@@ -133,7 +133,7 @@ public static class ColorPresets
     /// becomes "[FFFFFFFF]". Numbers with no preset are left as written. string.Format runs only
     /// when args are passed, so braces in src survive a call without args.
     /// </summary>
-    public static string FormatColor(string src, params  object[] args)
+    public static string FormatColor(this string src, params  object[] args)
     {
 
         if (string.IsNullOrEmpty(src))

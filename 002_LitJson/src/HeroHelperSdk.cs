@@ -16,7 +16,7 @@ public class HeroHelperSdk : SdkInstance
     /// Builds the helper's JSON config from the downloaded settings and starts the plugin, which
     /// accepts only the first InitSDK.
     /// </summary>
-    public override void OnDownloadFinished(JsonData cfgData)
+    public void OnDownloadFinished(JsonData cfgData)
     {
         if (EnvUtil.IsSdk() == false)
             return;
@@ -53,7 +53,7 @@ public class HeroHelperSdk : SdkInstance
             HeroHelperPlugin.Instance.InitSDK(helperCfg.ToJson());
         }
     }
-    public override void OnGameAwake(JsonData cfgData)
+    public void OnGameAwake(JsonData cfgData)
     {
 
     }

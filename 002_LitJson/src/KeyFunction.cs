@@ -12,4 +12,7 @@ public enum KeyFunction
 	Alt = 6,
 	Reset = 7,
 	QTE = 8,
+	// The same keys under the names GameSetting and GameButtonSetting use.
+	油门 = Forward, 刹车 = BackOff, 左 = TurnLeft, 右 = TurnRight, 漂移 = Elegant, 武器道具1 = Item, 武器道具2 = Alt, 原地跳 = Reset,
+	Launch = Forward, GoBack = BackOff, Drift = Elegant, SelfItem = Item, ItemChange = Alt, RESET = Reset,
 }

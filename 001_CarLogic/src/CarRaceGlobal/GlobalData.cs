@@ -1,4 +1,3 @@
-using CarRaceCfg;
 using System;
 using System.Collections.Generic;
 using System.Security;
@@ -7,7 +6,6 @@ using EventSpace;
 using bellera;
 using UnityEngine;
 using CarLogic;
-using wydbundle;
 using System.Collections;
 namespace CarRaceGlobal
 {

@@ -375,7 +375,7 @@ namespace CarRaceLogic
         protected override void update()
         {
             base.update();
-            if (GameState.Status < RaceStatus.COUNT)
+            if (GameState.Status < RaceStatus.START_REVERT_COUNT)
             {
                 return;
             }

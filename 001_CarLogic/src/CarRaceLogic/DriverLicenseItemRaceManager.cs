@@ -1,7 +1,6 @@
 using CarLogic;
 using UnityEngine;
 using CarRaceGlobal;
-using CarRace.Handler.DriverLicense;
 namespace CarRaceLogic
 {
     /// <summary>

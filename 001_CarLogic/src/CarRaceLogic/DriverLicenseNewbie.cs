@@ -1,5 +1,4 @@
 using CarLogic;
-using CarRaceLogic.RaceItemLogic;
 using System;
 using System.Text;
 using UnityEngine;
@@ -29,7 +28,7 @@ namespace CarRaceLogic
             _skipTimeScaleCheck = true;
 			// Read once at construction. At driver level 7 or above, AllFinish pops back to the
 			// previous scene; below it, AllFinish goes to the main scene.
-			mbOpenC = Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.OpenedDriverLevel >= 7;
+			mbOpenC = (int)Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.OpenedDriverLevel >= 7;
         }
 
         protected override bool CheckNetDelayOnStart

@@ -1,5 +1,4 @@
 using CarLogic;
-using CarRaceLogic.RaceItemLogic;
 using System;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using CarLogic;
 using CarRaceGlobal;
 using CarRaceLogic;
-using SelfUI.Event;
 using System;
 using UnityEngine;
 

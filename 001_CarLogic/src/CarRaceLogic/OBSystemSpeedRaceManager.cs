@@ -267,7 +267,7 @@ namespace CarRaceLogic
             }
         }
 
-        public override void OnLapFinish(CarRaceLogic.CarState state)
+        public override void OnLapFinish(CarState state)
         {
             base.OnLapFinish(state);
 
@@ -347,7 +347,7 @@ namespace CarRaceLogic
         /// <summary>
         /// Only the viewed car's items reach the HUD.
         /// </summary>
-        protected void OnItemsChange(CarRaceLogic.CarState state)
+        protected void OnItemsChange(CarState state)
         {
             if (GameData.SelfCar.carState == state)
             {

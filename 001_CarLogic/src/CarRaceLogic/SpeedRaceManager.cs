@@ -1,8 +1,6 @@
 using UnityEngine;
 using CarLogic;
-using CarCamera;
 using CarRaceLogic;
-using CarAudio;
 using CarRaceGlobal;
 
 namespace CarRaceLogic

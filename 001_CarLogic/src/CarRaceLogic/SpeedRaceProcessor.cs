@@ -1,10 +1,7 @@
 using System;
 using CarLogic;
 using UnityEngine;
-using CarAudio;
 using CarRaceGlobal;
-using AOSGlobal;
-using CarGame3DAssetMgr;
 
 namespace CarRaceLogic
 {

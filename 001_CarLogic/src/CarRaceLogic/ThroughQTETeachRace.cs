@@ -55,7 +55,7 @@ namespace CarRaceLogic
         protected override void update()
         {
              // Nothing runs until the race has started.
-             if (GameState.Status < CarGameStatus.STARTED)
+             if (GameState.Status < RaceStatus.START_REVERT_COUNT)
                  return;
              if (ActionStep.Count > 0)
              {

@@ -4,7 +4,6 @@ using System.Net;
 using System.Collections.Generic;
 using Glow11;
 using UnityEngine;
-using D = DLog.Logger;
 
 namespace HttpCore
 {

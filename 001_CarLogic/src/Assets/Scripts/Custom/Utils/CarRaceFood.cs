@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CarRaceGlobal;
 using UnityEngine;
-using CarRaceConfig;
 using CarRaceLogic;
 
 public enum TipDirection
@@ -403,6 +402,7 @@ namespace CarRaceLogic
 
     public enum PVEConditionID
     {
+        INVALID = -1,
         NONE = 0,
         RANK = 1,       // 排名
         HITWALL = 2,    // 碰撞

@@ -1,0 +1,4 @@
+public interface IInit
+{
+    void Init();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Tutorial red point on focus, offset by pos.
+/// </summary>
+public class NewbieRedPoint : NewbeeWidget
+{
+    protected override string PrefabPath { get { return "ResUIPrefabs/Common/NewbieRedPoint"; } }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// 游戏介绍(UIGameIntroduce)
+/// </summary>
+public class SceneGameIntroduce : SceneGame
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// 抢占泊车(UIGrabParking)
+/// </summary>
+public class SceneGrabParking : SceneGame
+{
+}

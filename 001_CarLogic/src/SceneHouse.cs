@@ -1,0 +1,6 @@
+/// <summary>
+/// 房屋(HouseViewCtrl)
+/// </summary>
+public class SceneHouse : SceneGame
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 加速检测开关
+/// </summary>
+public static class TimerGuard
+{
+    public static bool IsOpen = false;
+}

@@ -1,0 +1,149 @@
+// Stand-in for NGUI's controls (UIButton, UIToggle, UIInput, UISlider, UIProgressBar, UIPopupList...): keep their state and raise their events.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIWidgetContainer : MonoBehaviour { }
+
+public class UIButtonColor : UIWidgetContainer
+{
+	public enum State { Normal, Hover, Pressed, Disabled }
+	public Color defaultColor = Color.white, hover = Color.white, pressed = Color.white;
+	public State state;
+	bool mIsEnabled = true;
+	public virtual bool isEnabled { get { return enabled && mIsEnabled; } set { mIsEnabled = value; SetState(value ? State.Normal : State.Disabled, false); } }
+	public virtual void SetState(State state, bool instant) { this.state = state; }
+}
+
+public class UIButton : UIButtonColor
+{
+	public static UIButton current;
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+	public void OnClick()
+	{
+		if (current != null || !isEnabled) return;
+		current = this;
+		EventDelegate.Execute(onClick);
+		current = null;
+	}
+}
+
+public class UIImageButton : MonoBehaviour { }
+
+public class UIButtonScale : MonoBehaviour
+{
+	public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f), pressed = new Vector3(1.05f, 1.05f, 1.05f);
+}
+
+public class UIPlaySound : MonoBehaviour
+{
+	public void Play() { }
+}
+
+public class UIToggle : UIWidgetContainer
+{
+	public delegate bool Validate(bool choice);
+	public static List<UIToggle> list = new List<UIToggle>();
+	public static UIToggle current;
+	public int group;
+	public bool startsActive;
+	public Validate validator;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	bool mValue, mStarted;
+	public bool value { get { return mStarted ? mValue : startsActive; } set { if (!mStarted || group == 0 || value) Set(value); } }
+	public void Start() { if (!mStarted) Set(startsActive); }
+	public void OnEnable() { if (!list.Contains(this)) list.Add(this); }
+	public void OnDisable() { list.Remove(this); }
+	public void OnClick() { if (enabled) value = !value; }
+	public void Set(bool state)
+	{
+		if (!mStarted) { mStarted = true; mValue = !state; OnEnable(); }
+		if (validator != null && !validator(state)) return;
+		if (mValue == state) return;
+		if (state && group != 0)
+			foreach (UIToggle t in list.ToArray()) if (t != null && t != this && t.group == group) t.Set(false);
+		mValue = state;
+		UIToggle prev = current;
+		current = this;
+		EventDelegate.Execute(onChange);
+		current = prev;
+	}
+}
+
+public class UIToggledObjects : MonoBehaviour
+{
+	public List<GameObject> activate = new List<GameObject>(), deactivate = new List<GameObject>();
+	public void Awake() { UIToggle t = GetComponent<UIToggle>(); if (t != null) EventDelegate.Add(t.onChange, Toggle); }
+	public void Toggle() { if (UIToggle.current != null) FlToggle(UIToggle.current.value); }
+	public void FlToggle(bool val)
+	{
+		foreach (GameObject go in activate) if (go != null) NGUITools.SetActive(go, val);
+		foreach (GameObject go in deactivate) if (go != null) NGUITools.SetActive(go, !val);
+	}
+}
+
+public class UIProgressBar : UIWidgetContainer
+{
+	public enum FillDirection { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+	public static UIProgressBar current;
+	public FillDirection fillDirection;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	float mValue = 1f;
+	public float value
+	{
+		get { return mValue; }
+		set
+		{
+			float v = Mathf.Clamp01(value);
+			if (mValue == v) return;
+			mValue = v;
+			UIProgressBar prev = current;
+			current = this;
+			EventDelegate.Execute(onChange);
+			current = prev;
+		}
+	}
+}
+
+public class UISlider : UIProgressBar
+{
+	public float sliderValue { get { return value; } set { this.value = value; } }
+}
+
+public class UIScrollBar : UIProgressBar { }
+
+public class UIInput : MonoBehaviour
+{
+	public static UIInput current;
+	public UILabel label;
+	public string defaultText = "";
+	public int characterLimit;
+	public bool isSelected;
+	public List<EventDelegate> onSubmit = new List<EventDelegate>(), onChange = new List<EventDelegate>();
+	string mValue = "";
+	public string text { get { return value; } set { this.value = value; } }
+	public string value
+	{
+		get { return mValue; }
+		set
+		{
+			if (value == null) value = "";
+			if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
+			if (mValue == value) return;
+			mValue = value;
+			if (label != null) label.text = value.Length > 0 ? value : defaultText;
+			UIInput prev = current;
+			current = this;
+			EventDelegate.Execute(onChange);
+			current = prev;
+		}
+	}
+	public void Submit()
+	{
+		UIInput prev = current;
+		current = this;
+		EventDelegate.Execute(onSubmit);
+		current = prev;
+	}
+}
+
+public class UIPopupList : UIWidgetContainer { }

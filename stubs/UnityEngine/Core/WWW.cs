@@ -1,0 +1,154 @@
+// Stand-ins for UnityEngine.WWW and UnityEngine.Networking.UnityWebRequest: a request is carried out at once and
+// synchronously (isDone is true after construction or Send): http(s) through System.Net.Http, "file://" and plain paths
+// from disk, "jar:file://<apk>!/assets/<path>" from <streamingAssetsPath>/<path>.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using UnityEngine.StandIn;
+
+namespace UnityEngine.StandIn
+{
+	internal static class Fetch
+	{
+		static readonly HttpClient s_Http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+		internal static string LocalPath(string url)
+		{
+			if (url.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase))
+			{
+				int i = url.IndexOf("!/assets/", StringComparison.Ordinal);
+				return i < 0 ? url.Substring(11) : Application.streamingAssetsPath + "/" + url.Substring(i + 9);
+			}
+			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+			{
+				var p = Uri.UnescapeDataString(url.Substring(7));
+				return p.Length > 2 && p[0] == '/' && p[2] == ':' ? p.Substring(1) : p;
+			}
+			return url;
+		}
+
+		// Returns the body; error is null on success.
+		internal static byte[] Run(string url, string method, byte[] body, IDictionary<string, string> headers, out string error, out long code, Dictionary<string, string> responseHeaders)
+		{
+			error = null; code = 0;
+			if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+			{
+				try
+				{
+					using (var req = new HttpRequestMessage(new HttpMethod(method), url))
+					{
+						if (body != null) req.Content = new ByteArrayContent(body);
+						if (headers != null)
+							foreach (var h in headers)
+								if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
+								{
+									req.Content.Headers.Remove(h.Key);
+									req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+								}
+						using (var resp = s_Http.Send(req))
+						{
+							code = (int)resp.StatusCode;
+							foreach (var h in resp.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+							foreach (var h in resp.Content.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+							var ms = new MemoryStream();
+							resp.Content.ReadAsStream().CopyTo(ms);
+							if (!resp.IsSuccessStatusCode) error = code + " " + resp.ReasonPhrase;
+							return ms.ToArray();
+						}
+					}
+				}
+				catch (Exception e)
+				{
+					error = e is TaskCanceledException ? "The request timed out" : (e.InnerException ?? e).Message;
+					return new byte[0];
+				}
+			}
+			var path = LocalPath(url);
+			try { return File.ReadAllBytes(path); }
+			catch (Exception) { error = "Couldn't open file " + path; return new byte[0]; }
+		}
+	}
+}
+
+namespace UnityEngine
+{
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		readonly string m_Url;
+		readonly byte[] m_Bytes;
+		readonly string m_Error;
+		AssetBundle m_Bundle;
+
+		public WWW(string url) : this(url, null, null) { }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			m_Url = url;
+			m_Bytes = Fetch.Run(url, postData == null ? "GET" : "POST", postData, headers, out m_Error, out long code, new Dictionary<string, string>());
+		}
+
+		public override bool keepWaiting { get { return false; } }
+		public bool isDone { get { return true; } }
+		public float progress { get { return 1f; } }
+		public int size { get { return m_Bytes.Length; } }
+		public string error { get { return m_Error; } }
+		public byte[] bytes { get { return m_Bytes; } }
+		public string text { get { using (var r = new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true)) return r.ReadToEnd(); } }
+		public Texture2D texture { get { return (Texture2D)AssetFile.Blank(typeof(Texture2D), Path.GetFileNameWithoutExtension(m_Url)); } }
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (m_Bundle != null) return m_Bundle;
+				try { m_Bundle = AssetBundle.FromZip(m_Bytes, Path.GetFileName(m_Url)); }
+				catch (InvalidDataException) { Debug.LogError("The AssetBundle '" + m_Url + "' can't be loaded because it is not a valid AssetBundle."); }
+				return m_Bundle;
+			}
+		}
+		public void Dispose() { }
+
+		public static string EscapeURL(string s) { return System.Web.HttpUtility.UrlEncode(s, Encoding.UTF8); }
+		public static string UnEscapeURL(string s) { return System.Web.HttpUtility.UrlDecode(s, Encoding.UTF8); }
+	}
+}
+
+namespace UnityEngine.Networking
+{
+	public class UploadHandler
+	{
+		internal byte[] m_Data;
+		public string contentType { get; set; }
+	}
+	public sealed class UploadHandlerRaw : UploadHandler
+	{
+		public UploadHandlerRaw(byte[] data) { m_Data = data; }
+	}
+
+	public class UnityWebRequest : IDisposable
+	{
+		readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
+		public string url { get; set; }
+		public string method { get; set; }
+		public UploadHandler uploadHandler { get; set; }
+		public string error { get; private set; }
+		public bool isError { get; private set; }
+		public bool isDone { get; private set; }
+
+		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+		public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, "PUT") { uploadHandler = new UploadHandlerRaw(bodyData) }; }
+		public void SetRequestHeader(string name, string value) { m_Headers[name] = value; }
+		public AsyncOperation Send()
+		{
+			var headers = new Dictionary<string, string>(m_Headers);
+			if (uploadHandler?.contentType != null && !headers.ContainsKey("Content-Type")) headers["Content-Type"] = uploadHandler.contentType;
+			Fetch.Run(url, method, uploadHandler?.m_Data, headers, out var err, out var code, new Dictionary<string, string>());
+			error = err;
+			isError = err != null && code == 0;
+			isDone = true;
+			return new AsyncOperation().Complete();
+		}
+		public void Dispose() { }
+	}
+}

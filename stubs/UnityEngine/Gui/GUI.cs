@@ -1,0 +1,52 @@
+// Stand-in for UnityEngine.GUI and GUILayout (immediate-mode GUI): nothing is drawn, no button is pressed,
+// edit controls hand back the value they were given.
+namespace UnityEngine
+{
+	public static class GUI
+	{
+		static GUISkin s_Skin;
+		public delegate void WindowFunction(int id);
+		public static GUISkin skin { get { return s_Skin ?? (s_Skin = new GUISkin()); } set { s_Skin = value; } }
+		public static int depth { get; set; }
+		public static Color color { get; set; } = Color.white;
+		public static bool Button(Rect position, string text) { return false; }
+		public static void Box(Rect position, string text) { }
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void DrawTexture(Rect position, Texture image) { }
+		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return selected; }
+		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
+	}
+
+	public static class GUILayout
+	{
+		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		public static void Box(string text, params GUILayoutOption[] options) { }
+		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static void Label(GUIContent content, params GUILayoutOption[] options) { }
+		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
+		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+		public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
+		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
+		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
+		public static void Space(float pixels) { }
+		public static void BeginHorizontal(params GUILayoutOption[] options) { }
+		public static void EndHorizontal() { }
+		public static void BeginVertical(params GUILayoutOption[] options) { }
+		public static void EndVertical() { }
+		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
+		public static void EndScrollView() { }
+		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+		public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption(); }
+		public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(); }
+		public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption(); }
+		public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption(); }
+		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(); }
+		public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(); }
+	}
+
+	public sealed class GUILayoutOption
+	{
+	}
+}
