@@ -315,7 +315,7 @@ public bool Process(NetPacket pack)
                     case 136:
                     {
                         int result = (int) pack.GetField("result");
-                        DrivingAction.Current.onReceiveChooseDefaultCarOk(result);
+                        CarRace.DrivingAction.Current.onReceiveChooseDefaultCarOk(result);
                     }
                         break;
 

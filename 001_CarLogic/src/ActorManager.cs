@@ -124,8 +124,8 @@ public class ActorManager : Singleton<ActorManager>, IInit
     /// </summary>
     private void CreateActor(SexType sex, string[] dress, bool isRacing, Action<ActorView> finishCallback)
     {
-        string bonePath = Assets.Script.Common.Tools.ChangeClothesLogic.GetBonePath(sex, isRacing);
-        Assets.Script.Common.Tools.ChangeClothesLogic.SetupDefaultClothes(sex, ref dress);
+        string bonePath = ChangeClothesLogic.GetBonePath(sex, isRacing);
+        ChangeClothesLogic.SetupDefaultClothes(sex, ref dress);
         CharacterGenerate actorGenerate = new CharacterGenerate(bonePath, dress);
         actorGenerate.IsDoneEx(() =>
         {

@@ -91,7 +91,7 @@ public class ActorView : AbstractView
         // Reset first so a waiting coroutine stops polling once this build has started.
         _rebuildMesh = false;
         _generate.BuildActor();
-        float height = Assets.Script.Common.Tools.ChangeClothesLogic.GetClothesHeight(_generate.ClothesPath, _isRacing);
+        float height = ChangeClothesLogic.GetClothesHeight(_generate.ClothesPath, _isRacing);
         _generate.RaiseHeight = height;
 
         if (_buildMeshFinish != null)

@@ -729,6 +729,9 @@ public enum AmbushEvent
     shareFromLoversZone = 3119,
     shareFromLoversZoneSuccess = 3120,
     clossLoversZone = 3121,
+    // keys of the share groups in DataCenterAdapter, not sent; unused numbers
+    popShareCarGet = 3122,
+    popShareClassGet = 3123,
 
     /// <summary>
     /// The values 4001 to 4006 skip 4002, so that number is currently unused.

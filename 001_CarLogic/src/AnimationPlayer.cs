@@ -57,7 +57,10 @@ public class AnimationPlayer : MonoBehaviour
         /// <summary>
         /// 不走这个流程
         /// </summary>
-        All
+        All,
+        // The VIP show window's names: with wings the model is shown from the back.
+        Sit = VipBackShow,
+        Ironsight = VipMallShow
     }
 
     //为保证执行顺序同AnimationGroup定义保持一致
@@ -123,6 +126,11 @@ public class AnimationPlayer : MonoBehaviour
     /// 临时变量，用于判断是情侣区，是由PersonInfoWnidnow播放还是由大厅背景播放
     /// </summary>
     public bool tempBoolIsFrom = false;
+    public void SetCurAnimGroup(AnimationGroup group)
+    {
+        SetCurAnimGroup(group, group == AnimationGroup.MallScene);
+    }
+
     /// <summary>
     /// 设置动画组
     /// </summary>

@@ -45,7 +45,7 @@ public static class AssetBundleLoader
     /// <param name="path">Bundle的相对路径 AssetBundle分发目录设为相对目录根目录。例如="art/123.pkg"</param>
     /// <param name="finishedCallback">Bundle加载完成回调</param>
     /// <param name="userData">传递参数</param>
-    public static void AsyncLoad(string path, Action<AssetBundle, object> finishedCallback, object userData, bool cache = false, int Version = -1, uint crc = 0)
+    public static void AsyncLoad(string path, Action<AssetBundle, object> finishedCallback, object userData = null, bool cache = false, int Version = -1, uint crc = 0)
     {
         if (crc != 0)
         {
@@ -72,7 +72,7 @@ public static class AssetBundleLoader
     /// Loads the bundle without caching and hands back its main asset; GetMainAsset unloads the
     /// bundle afterwards unless global bundle caching is on.
     /// </summary>
-    public static void AsyncLoadMainAsset<T>(string path, Action<T, object> finishedCallback, object userData) where T : UnityEngine.Object
+    public static void AsyncLoadMainAsset<T>(string path, Action<T, object> finishedCallback, object userData = null) where T : UnityEngine.Object
     {
 
         if (null != Singleton<GlobalDelegate>.Instance.View)

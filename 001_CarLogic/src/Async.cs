@@ -33,15 +33,6 @@ public class Async
         return this;
     }
 
-    public Async Then(Action fn)
-    {
-        return Then(next =>
-        {
-            fn();
-            next();
-        });
-    }
-
     public Async WaitForSeconds(float seconds)
     {
         return Then(next => Singleton<GlobalDelegate>.Instance.View.StartCoroutine(Wait(new WaitForSeconds(seconds), next)));
@@ -134,6 +125,26 @@ public class Async
     {
         yield return wait;
         next();
+    }
+}
+
+/// <summary>
+/// Steps of other shapes; as extensions they bind only where Then(AsyncThenDelegate) cannot, so delegate { } stays a step.
+/// </summary>
+public static class AsyncThen
+{
+    public static Async Then(this Async a, Action fn)
+    {
+        return a.Then(next =>
+        {
+            fn();
+            next();
+        });
+    }
+
+    public static Async Then(this Async a, AsyncDelegateAction.AsyncThenDelegateEvent fn)
+    {
+        return a.Then(next => fn(next, a.Cancel));
     }
 }
 

@@ -93,7 +93,7 @@ public class AvatarUtil
 	/// <param name="textureAvatar">展示贴图的UI对象</param>
 	/// <param name="miniPictrue">是否下载小图（用于图压缩）</param>
 	/// <param name="isPhotosLibrary">是否是其它玩家的资源（图片库照片或个人）</param>
-	public static void GetPhotoLibraryTexture(PlayerData player, string avatar, UITexture textureAvatar, bool miniPictrue, bool isPhotosLibrary = false)
+	public static void GetPhotoLibraryTexture(PlayerData player, string avatar, UITexture textureAvatar, bool miniPictrue = true, bool isPhotosLibrary = false)
 	{
 		var playerId = player.PlayerId;
 		var sex = (SexType)player.Sex;
@@ -106,7 +106,7 @@ public class AvatarUtil
 	/// <param name="textureAvatar"></param>
 	/// <param name="miniPictrue"></param>
 	/// <param name="isPhotosLibrary">是否是其它玩家的资源（图片库照片或个人）</param>
-	public static void GetAvatarTexture(PlayerData player, UITexture textureAvatar, bool miniPictrue, bool isPhotosLibrary = false)
+	public static void GetAvatarTexture(PlayerData player, UITexture textureAvatar, bool miniPictrue = true, bool isPhotosLibrary = false)
 	{
 		var playerId = player.PlayerId;
 		var avatar = player.Avatar;
@@ -123,7 +123,7 @@ public class AvatarUtil
 	/// <param name="textureAvatar"></param>
 	/// <param name="miniPictrue"></param>
 	/// <param name="isPhotosLibrary">是否是其它玩家的资源（图片库照片或个人）</param>
-	public static void GetAvatarTexture(int playerId, string avatar, SexType sex, UITexture textureAvatar, bool miniPictrue, bool isPhotosLibrary = false)
+	public static void GetAvatarTexture(int playerId, string avatar, SexType sex, UITexture textureAvatar, bool miniPictrue = true, bool isPhotosLibrary = false)
 	{
 		try
 		{

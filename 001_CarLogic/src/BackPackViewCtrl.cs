@@ -713,7 +713,7 @@ public class BackPackViewCtrl : MonoBehaviour
 	private void LoadPetModel()
 	{
 		int cid = GlobalData.Instance.PlayerInfo.petId;
-		cfgPet pet = PetData.GetCfgPet(cid);
+		PetCfgVo pet = PetData.GetCfgPet(cid);
 		if (pet != null)
 		{
             ShowLoadingForAsyn();

@@ -10,4 +10,5 @@ public enum ButtonState
     STATE_PRESSED,
     STATE_DISABLE,
     STATE_OTHER,
+    STATE_SELECT = STATE_OTHER,
 }

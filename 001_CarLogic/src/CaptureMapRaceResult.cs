@@ -49,7 +49,7 @@ public class CaptureMapRaceResult : MonoBehaviour
             mapId = mapList[0].mapId;
         }
         MapInfo MapInfo = MapConfig.Config[mapId];
-        Singleton<ResourcesManager>.Instance.CreatBase(Utils.GetIconPath(MapInfo.mapIcon), (object)MapInfo.mapIcon, (bg, extra) =>
+        Singleton<ResourcesManager>.Instance.CreatBase(Utils.GetIconPath(MapInfo.mapIcon), MapInfo.mapIcon, (bg, extra) =>
         {
             // The load is asynchronous. If this screen has been destroyed in the meantime, the
             // loaded resource is freed instead of being assigned.

@@ -79,7 +79,7 @@ public class CaptureViewCtrlNewCar : MonoBehaviour
         ShareSdkInterface.Instance.ssdk.shareHandler -= OnShareResultHandler;
         if (state == ResponseState.Success)
         {
-            DataAmbush.OnEvent(AmbushEvent.shareFromCarGetSuccess, null);
+            DataAmbush.OnEvent(AmbushEvent.shareFromCarGetSuccess);
         }
         gObjCapture.SetActive(false);
     }

@@ -110,21 +110,21 @@ using UnityEngine;
 
         public void Show(CarVO carVo)
         {
-            tipTech.Click(FocusId.TechNologyFocus_State_CarChipsViewCtrl_Show);
-            tipTech.Register(ChipIcons[0].gameObject, FocusId.TechNologyFocus_State_ChipIconLargeCtrl_InitParams);
-            tipTech.Register(null, FocusId.TechNologyFocus_State_CarChipsViewCtrl_OnClickChipUnlock);
-            tipTech.Register(ChipIcons[0].gameObject, FocusId.TechNologyFocus_State_CarChiplock_OnClickChipUnlock);
+            tipTech.Click(FocusStep.TechNologyFocus_State_CarChipsViewCtrl_Show);
+            tipTech.Register(ChipIcons[0].gameObject, FocusStep.TechNologyFocus_State_ChipIconLargeCtrl_InitParams);
+            tipTech.Register(null, FocusStep.TechNologyFocus_State_CarChipsViewCtrl_OnClickChipUnlock);
+            tipTech.Register(ChipIcons[0].gameObject, FocusStep.TechNologyFocus_State_CarChiplock_OnClickChipUnlock);
             // The two focus checks are independent, so at most one tip step is displayed depending
             // on the current actual step.
             if (TipManager.CanTechNologyFocus() && tipTech.ActualStep == 1)
             {
-                tipTech.CurStep = FocusId.TechNologyFocus_State_ChipIconLargeCtrl_InitParams;
-                tipTech.Display(FocusId.TechNologyFocus_State_ChipIconLargeCtrl_InitParams);
+                tipTech.CurStep = FocusStep.TechNologyFocus_State_ChipIconLargeCtrl_InitParams;
+                tipTech.Display(FocusStep.TechNologyFocus_State_ChipIconLargeCtrl_InitParams);
             }
-            if (TipManager.CanTechNologyFocus() && tipTech.ActualStep == FocusId.TechNologyFocus_State_CarChipsViewCtrl_OnClickChipUnlock)
+            if (TipManager.CanTechNologyFocus() && tipTech.ActualStep == FocusStep.TechNologyFocus_State_CarChipsViewCtrl_OnClickChipUnlock)
             {
-                tipTech.CurStep = FocusId.TechNologyFocus_State_CarChiplock_OnClickChipUnlock;
-                tipTech.Display(FocusId.TechNologyFocus_State_CarChiplock_OnClickChipUnlock);
+                tipTech.CurStep = FocusStep.TechNologyFocus_State_CarChiplock_OnClickChipUnlock;
+                tipTech.Display(FocusStep.TechNologyFocus_State_CarChiplock_OnClickChipUnlock);
             }
             // The view becomes active only after the chip list reply arrives, so it never shows
             // stale icons.

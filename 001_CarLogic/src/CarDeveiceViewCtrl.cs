@@ -2,15 +2,6 @@ using UnityEngine;
 using System;
 
 
-/// <summary>
-/// Slot states: no part owned, a part owned and ready to fit, or a part already fitted.
-/// </summary>
-public enum DeviceState
-{
-    NotHaveDevice,
-    HaveDevice,
-    HadEmbed
-}
 public class CarDeveiceViewCtrl : MonoBehaviour {
 
     public DeviceType _deviceType;
@@ -128,8 +119,8 @@ public class CarDeveiceViewCtrl : MonoBehaviour {
             // Only the LineSpeed slot advances the gold gamble tip and logs the part-select event.
             if (_deviceType == DeviceType.LineSpeed)
 			{
-				Singleton<TipManager>.Instance.Click(FocusId.GoldGambleFocus, FocusId.GoldGambleFocus_State_CarDeveiceViewCtrl_ChooseDevice, false, 1);
-                DataAmbush.OnEvent(AmbushEvent.ModifySelectPart, null);
+				Singleton<TipManager>.Instance.Click(FocusId.GoldGambleFocus, FocusStep.GoldGambleFocus_State_CarDeveiceViewCtrl_ChooseDevice, false, 1);
+                DataAmbush.OnEvent(AmbushEvent.ModifySelectPart);
 			}
 			Singleton<TipManager>.Instance.Display(FocusId.GoldGambleFocus, 5);
         }

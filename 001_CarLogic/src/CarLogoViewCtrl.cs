@@ -55,7 +55,7 @@ public class CarLogoViewCtrl : MonoBehaviour
     }
 
     //刷新车标
-    public void UpdateAll(List<int> logoList, bool _isSelf)
+    public void UpdateAll(List<int> logoList, bool _isSelf = true)
     {
         isSelf = _isSelf;
         carLogoList = logoList;

@@ -1234,7 +1234,7 @@ public class CarVO : System.ICloneable
         }
         else
         {
-            long currentTime = Utils.GetCurrentData();
+            long currentTime = (long)Utils.GetCurrentData();
             return currentTime <= this.end_time;
         }
     }

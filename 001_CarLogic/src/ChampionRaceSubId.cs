@@ -16,5 +16,7 @@ public enum ChampionRaceSubId
     // 淘汰赛
     PKRace,
     // 赛季赛
-    SeasonRace
+    SeasonRace,
+    // 冠军赛菜单 (no value shown by callers: next in order)
+    Extend
 }

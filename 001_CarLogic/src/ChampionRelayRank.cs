@@ -494,7 +494,7 @@ public class ChampionRelayRank : DynamicAdapter
         int minute = -1, second = -1, msecond = -1;
         // Score is in milliseconds and is split into minutes, seconds and milliseconds for
         // display.
-        Singleton<ChampionRaceUtily>.Instance.ConvertMsToMinSecMs(vo.Data.score, out minute, out second, out msecond);
+        Singleton<ChampionRaceUtily>.Instance.ConvertMsToMinSecMs(vo.Data.score, ref minute, ref second, ref msecond);
         lbScore.text = Singleton<ChampionRaceUtily>.Instance.GetRaceScoreString(minute, second, msecond);
 
         vo.SpriteChoosed = bg; // 便于操作，联动。

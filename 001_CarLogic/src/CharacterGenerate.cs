@@ -287,7 +287,7 @@ public class CharacterGenerate : BaseGenerate
 
     private bool IsCombineMesh(ClothesIdentifier id)
     {
-        return id == ClothesIdentifier.Head || id == ClothesIdentifier.UBody ||
+        return id == ClothesIdentifier.Body || id == ClothesIdentifier.UBody ||
             id == ClothesIdentifier.LBody || id == ClothesIdentifier.Shoes;
     }
 

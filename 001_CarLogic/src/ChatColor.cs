@@ -32,5 +32,6 @@ public class ChatColor
     /// </summary>
     public static string COLOR_START = "<ColorStart:{0}>";
     public static string COLOR_END = "<ColorEnd:0>"; 
+    public const Chat_Color_Define eCOLOR_DEFAULT = Chat_Color_Define.None;
 
 }

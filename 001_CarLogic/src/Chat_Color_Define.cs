@@ -18,4 +18,6 @@ public enum Chat_Color_Define
     Green,
     Purple,
     Pink,
+    // No colour chosen: the White default, shown in Black.
+    None = White,
 }

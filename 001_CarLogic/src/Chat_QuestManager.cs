@@ -28,7 +28,7 @@ public class Chat_QuestManager
     public void Done_Chat_SendTrumpet()
     {
         D.LogError("--------------Done_Chat_SendTrumpet");
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_SendTrumpet) != null)
+        if (CondContainerManager.Manager(CondId.Chat_SendTrumpet) != null)
         {
             Singleton<ListenerManager>.Instance.listener.Invoke(CondId.Chat_SendTrumpet, true, BaseId.Chat_SendTrumpet, null);
         }
@@ -39,7 +39,7 @@ public class Chat_QuestManager
     /// </summary>
     public void Done_Chat_ChatShowPersonInfo()
     {
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_ChatShowPersonInfo) != null)
+        if (CondContainerManager.Manager(CondId.Chat_ChatShowPersonInfo) != null)
         {
             Singleton<ListenerManager>.Instance.listener.Invoke(CondId.Chat_ChatShowPersonInfo, true, BaseId.Chat_ChatShowPersonInfo, null);
         }
@@ -50,7 +50,7 @@ public class Chat_QuestManager
     /// </summary>
     public void Done_Chat_ChatShowObjectInfo()
     {
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_ChatShowObjectInfo) != null)
+        if (CondContainerManager.Manager(CondId.Chat_ChatShowObjectInfo) != null)
         {
             Singleton<ListenerManager>.Instance.listener.Invoke(CondId.Chat_ChatShowObjectInfo, true, BaseId.Chat_ChatShowObjectInfo, null);
         }
@@ -61,7 +61,7 @@ public class Chat_QuestManager
     /// </summary>
     public void Done_Chat_SendObject()
     {
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_SendObject) != null)
+        if (CondContainerManager.Manager(CondId.Chat_SendObject) != null)
         {
             Singleton<ListenerManager>.Instance.listener.Invoke(CondId.Chat_SendObject, true, BaseId.Chat_SendObject, null);
         }
@@ -73,7 +73,7 @@ public class Chat_QuestManager
     public void Done_Chat_SendFace()
     {
         D.Log("Done_Chat_SendFace1");
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_SendFace) != null)
+        if (CondContainerManager.Manager(CondId.Chat_SendFace) != null)
         {
             D.Log("Done_Chat_SendFace2");
             Singleton<ListenerManager>.Instance.listener.Invoke(CondId.Chat_SendFace, true, BaseId.Chat_SendFace, null);
@@ -87,15 +87,15 @@ public class Chat_QuestManager
     {
         // Sending quick chat, guild and world messages creates their containers on demand, so
         // these three always report; the others report only if some quest created the container.
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_SendQuick) == null)
+        if (CondContainerManager.Manager(CondId.Chat_SendQuick) == null)
         {
             BaseId[] baseIds = {BaseId.Chat_SendQuick};
-            Assets.Scripts.Custom.Condition.CondContainer.CreateContainer(CondId.Chat_SendQuick, baseIds, true, true);
+            CondContainer.CreateContainer(CondId.Chat_SendQuick, baseIds, true, true);
         }
 
         // Checked again so a failed CreateContainer skips the Invoke instead of reporting to a
         // missing container.
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_SendQuick) != null)
+        if (CondContainerManager.Manager(CondId.Chat_SendQuick) != null)
         {
             Singleton<ListenerManager>.Instance.listener.Invoke(CondId.Chat_SendQuick, true, BaseId.Chat_SendQuick, null);
         }
@@ -106,7 +106,7 @@ public class Chat_QuestManager
     /// </summary>
     public void Done_Chat_SetQuick()
     {
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_SetQuick) != null)
+        if (CondContainerManager.Manager(CondId.Chat_SetQuick) != null)
         {
             Singleton<ListenerManager>.Instance.listener.Invoke(CondId.Chat_SetQuick, true, BaseId.Chat_SetQuick, null);
         }
@@ -117,7 +117,7 @@ public class Chat_QuestManager
     /// </summary>
     public void Done_Chat_SendPrivate()
     {
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_SendPrivate) != null)
+        if (CondContainerManager.Manager(CondId.Chat_SendPrivate) != null)
         {
             Singleton<ListenerManager>.Instance.listener.Invoke(CondId.Chat_SendPrivate, true, BaseId.Chat_SendPrivate, null);
         }
@@ -128,13 +128,13 @@ public class Chat_QuestManager
     /// </summary>
     public void Done_Chat_SendGuild()
     {
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_SendGuild) == null)
+        if (CondContainerManager.Manager(CondId.Chat_SendGuild) == null)
         {
             BaseId[] baseIds = {BaseId.Chat_SendGuild};
-            Assets.Scripts.Custom.Condition.CondContainer.CreateContainer(CondId.Chat_SendGuild, baseIds, true, true);
+            CondContainer.CreateContainer(CondId.Chat_SendGuild, baseIds, true, true);
         }
 
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_SendGuild) != null)
+        if (CondContainerManager.Manager(CondId.Chat_SendGuild) != null)
         {
             Singleton<ListenerManager>.Instance.listener.Invoke(CondId.Chat_SendGuild, true, BaseId.Chat_SendGuild, null);
         }
@@ -145,13 +145,13 @@ public class Chat_QuestManager
     /// </summary>
     public void Done_Chat_SendWorldMsg()
     {
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_SendWorldMsg) == null)
+        if (CondContainerManager.Manager(CondId.Chat_SendWorldMsg) == null)
         {
             BaseId[] baseIds = {BaseId.Chat_SendWorldMsg};
-            Assets.Scripts.Custom.Condition.CondContainer.CreateContainer(CondId.Chat_SendWorldMsg, baseIds, true, true);
+            CondContainer.CreateContainer(CondId.Chat_SendWorldMsg, baseIds, true, true);
         }
 
-        if (Assets.Scripts.Custom.Condition.CondContainerManager.Manager(CondId.Chat_SendWorldMsg) != null)
+        if (CondContainerManager.Manager(CondId.Chat_SendWorldMsg) != null)
         {
             Singleton<ListenerManager>.Instance.listener.Invoke(CondId.Chat_SendWorldMsg, true, BaseId.Chat_SendWorldMsg, null);
         }

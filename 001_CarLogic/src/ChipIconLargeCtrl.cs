@@ -94,7 +94,7 @@ public class ChipIconLargeCtrl : MonoBehaviour
 		tipTech = Singleton<TipManager>.Instance.GetTip(FocusId.TechNologyFocus);
 	}
 
-	public void InitParams(CarVO vCarVo, int vIndex, bool simpleModel)
+	public void InitParams(CarVO vCarVo, int vIndex, bool simpleModel = false)
 	{
 		tipTech = Singleton<TipManager>.Instance.GetTip(FocusId.TechNologyFocus);
 		carVo = vCarVo;

@@ -29,5 +29,6 @@ public enum ClothesIdentifier
     Effect,             //身体效果
     Pet,                //宠物
     Mouth,              //手拿食物
+    Len,
 
 }

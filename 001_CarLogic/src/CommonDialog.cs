@@ -648,7 +648,7 @@ public class CommonDialogSeq<T> where T : CommonDialog, new()
     /// Only the first line plays the show tween and only the last plays the hide tween, so the box
     /// stays open across the middle lines.
     /// </summary>
-    public static CommonDialogSeq<DriverLicenseDialog> PlayDriverLicene(List<DriverLicenseDialogData> list, Action onFinish)
+    public static CommonDialogSeq<DriverLicenseDialog> PlayDriverLicene(List<DriverLicenseDialogData> list, Action onFinish = null)
     {
         // Check whether list is empty.
         if(list.Count <= 0)

@@ -10,6 +10,11 @@ using UnityEngine;
 /// </summary>
 public static class CommonExtension
 {
+    public static bool IsNullOrEmpty(this string s)
+    {
+        return string.IsNullOrEmpty(s);
+    }
+
     public static int ToInt32(this string s)
     {
         int v;
@@ -136,6 +141,14 @@ public static class CommonExtension
     public static T Find<T>(this T[] array, Predicate<T> match)
     {
         return array == null ? default(T) : Array.Find(array, match);
+    }
+
+    public static T Find<T>(this Queue<T> queue, Predicate<T> match)
+    {
+        foreach (var item in queue)
+            if (match(item))
+                return item;
+        return default(T);
     }
 
     public static T Max<T>(this T[] array, Func<T, int> value)

@@ -34,7 +34,7 @@ public class ConfigFile
 		get
 		{
 			// Outside the editor, the network is always tried first, whatever the load mode.
-			return (LoadMode == LoadMode.NetWork || !Application.isEditor);
+			return (LoadMode == LoadMode.NetFirst || !Application.isEditor);
 		}
 	}
 

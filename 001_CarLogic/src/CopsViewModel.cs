@@ -10,6 +10,11 @@ using NetModule;
 /// </summary>
 public class CopsViewModel : Singleton<CopsViewModel>, IInit
 {
+    // 0 不能领，1 能领，2 已领
+    public enum BoxStatus { NotTaken = 0, Taken = 1, Opened = 2 }
+    // 0 and 1 as OnResponseMatching reads them; the other codes are numbered in the order of use
+    public enum MatchResponse { ResponseMatchSuccess, ResponseWaitForOther, ResponseMatchCancel, ResponseMatchFail, ResponseNotInOpenTimeRange, WaitForOtherTimeout }
+
     // 房间ID
     public int roomId;
     // 生成两个人，还是生成六个人

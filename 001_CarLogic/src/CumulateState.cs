@@ -14,5 +14,6 @@ public enum CumulateState
     /// <summary>
     /// 已获得
     /// </summary>
-    HadGet = 2
+    HadGet = 2,
+    Cannot = WaitGet
 }

@@ -17,4 +17,5 @@ public enum DressUpType : int
     DressUpFloat,
     DressUpFacepiece = 11,
     DressUpShoulderFly,
+    WeaponPartners,     // value not shown by callers: last, as AnimationPlayer walks up to it
 }

@@ -9,5 +9,10 @@ public enum DriverLevelType
     LicenseB = 8,
     LicenseA = 9,
     LicenseS = 10,
-    LicenseTop = 11
+    LicenseTop = 11,
+    // other names the callers use for the same values
+    Unknow = None,
+    DL = LicenseD, RPL = LicenseTop, A = LicenseD, SS = LicenseTop,
+    D = LicenseD, C = LicenseC, B = LicenseB,
+    DICO = LicenseD, BICO = LicenseB, AICO = LicenseA, SICO = LicenseS, ULTIMATE_1 = LicenseTop
 }

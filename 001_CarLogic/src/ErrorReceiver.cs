@@ -118,8 +118,8 @@ public class ErrorReceiver : IModuleReceive
                 UITopWidget.Current.Visable = false;
                 UIBottomWidget.Current.Visable = false;
                 Singleton<CarRaceGlobal.GlobalData>.Instance.bIsLoginOut = true;
-                CarRaceGlobal.TableReader.ReleaseAll();
-                CarRaceGlobal.ConfigLoader.ConfigState = CarRaceGlobal.DataState.NONE;
+                TableReader.ReleaseAll();
+                ConfigLoader.ConfigState = CarRaceGlobal.DataState.NONE;
                 Singleton<LoginUtily>.Instance.ClearPlayerData();
 
                 Singleton<CarRaceGlobal.GlobalData>.Instance.ZoneConfig.RequestServerList(delegate

@@ -35,4 +35,9 @@ public struct Float
     {
         return ((float)this).ToString();
     }
+
+    public string ToString(string format)
+    {
+        return ((float)this).ToString(format);
+    }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CarRaceGlobal;
 
 /// <summary>
 /// Lazily created singleton holding the friend and blacklist state. The blacklist ids are mirrored

@@ -8,6 +8,7 @@ public enum GambleCurrencyType
     NOSET = -1,
     COUPON,
     DIAMOND,
+    COINS = COUPON, GOLD = COUPON,
 }
 public enum GambleNumberType
 {

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class GambleDefine {
+    // Draw reply codes, as UIDiamondGamble tests them: result 0, and 1 in parms[4] for a free draw.
+    public enum Result { SUCCESS = 0 }
+    public enum FreeResultType { SUCCESS = 1 }
 
     /// <summary>
     /// Returns one entry per car prize, in the same order as GetCarIds, so index i in both arrays

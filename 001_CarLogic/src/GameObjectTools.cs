@@ -77,7 +77,7 @@ public static class GameObjectTools
         }
         return path;
     }
-    public static string NodePathUtilParent(this GameObject target, Transform parent, char split = '/')
+    public static string NodePathUtilParent(this GameObject target, Transform parent = null, char split = '/')
     {
         if (target == null) return null;
         return NodePathUtilParent(target.transform, parent, split);

@@ -97,7 +97,7 @@ public class GetPathViewCtrl : MonoBehaviour
             NoPathText.gameObject.SetActive(itemPathVoList.Count <= 0);
         }
 
-        if (itemVC != null) itemVC.UpdateAllUI(templateId, 0, 0, isShowJian: true, isShowCountText: true, isShowEnhanceLevel: false);
+        if (itemVC != null) itemVC.UpdateAllUI(templateId, 0, 0);
         // Setting ItemCount makes the wrap table call OnItemChange for each visible row.
         wrapTable.ItemCount = itemPathVoList.Count;
     }

@@ -149,17 +149,17 @@ public class GrabParkingShopModelView : UIBehaviour
 		praiseCount.text = Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.prasie.ToString();
 
 		UIButton btnRefresh = GetTransformByName("ButtonRefresh").GetComponent<UIButton>();
-		GrabParkingShopModelView.AddButtonClick(btnRefresh, "onBtnRefresh", null, -1);
+		this.AddButtonClick(btnRefresh, "onBtnRefresh", null, -1);
 
 		UIButton btnClose = GetTransformByName("SpriteNormalBack").GetComponent<UIButton>();
-		GrabParkingShopModelView.AddButtonClick(btnClose, "onBtnClose", null, -1);
+		this.AddButtonClick(btnClose, "onBtnClose", null, -1);
 
 
 		GameObject itemInfoObj = GetTransformByName("ConItemInfo").gameObject;
 		itemInfoObj.SetActive(false);
 
 		UIButton btnBoxCollider = GetTransformByName("ConBoxCollider").GetComponent<UIButton>();
-		GrabParkingShopModelView.AddButtonClick(btnBoxCollider, "onBtnShowItemClose", null, -1);
+		this.AddButtonClick(btnBoxCollider, "onBtnShowItemClose", null, -1);
 
 		// The array has eight slots, so a list of more than eight items overflows it in
 		// updateShopItem.
@@ -202,10 +202,10 @@ public class GrabParkingShopModelView : UIBehaviour
 
 			UIButton btnItemIcon = newItem.transform.Find("TextureIcon").GetComponent<UIButton>();
 			// The row index is bound at creation time, so row i always maps to listItemData[i].
-			GrabParkingShopModelView.AddButtonClick(btnItemIcon, "onItemBtnShowInfoClick", newItem.transform, i);
+			this.AddButtonClick(btnItemIcon, "onItemBtnShowInfoClick", newItem.transform, i);
 
 			UIButton btnBuyItem = newItem.transform.Find("HasNotBuy/SpriteBackgroudPrice").GetComponent<UIButton>();
-			GrabParkingShopModelView.AddButtonClick(btnBuyItem, "onItemBtnBuyClick", newItem.transform, i);
+			this.AddButtonClick(btnBuyItem, "onItemBtnBuyClick", newItem.transform, i);
 
 			allItemTrans[i] = newItem.transform;
 

@@ -31,4 +31,9 @@ public static class GuildErrorKey
 		}
 		
 	}
+
+	public static void HandleErrorKey(GuildErrorCode errorKey)
+	{
+		HandleErrorKey((int)errorKey);
+	}
 }

@@ -237,7 +237,7 @@ public class GuildSendData
 	}
 
 	/// <summary> 查询工会成员申请列表 </summary>
-	public static void GetApplicantList(int guildId, int index, int count)
+	public static void GetApplicantList(int guildId, int index = 1, int count = GuildDefine.PAGE_COUNT)
 	{
 		NetPacket pack = new NetPacket();
 		pack.SetField("guild_id", guildId);

@@ -19,8 +19,9 @@ public class HourGlass : MonoBehaviour {
 
     /// <summary>
     /// Each call creates a new object, so Stop by name finds only the first object with that name.
+    /// It always counts real time (Time.realtimeSinceStartup), which is what realTime asks for.
     /// </summary>
-    public static void Start(string name, int timeCount, HourGlassInterval onEverySeconds, System.Action onDownCountEnd = null, bool reverse = false, int interval = 1)
+    public static void Start(string name, int timeCount, HourGlassInterval onEverySeconds, System.Action onDownCountEnd = null, bool reverse = false, int interval = 1, bool realTime = true)
     {
         GameObject go = new GameObject(name);
         HourGlass hourGlass = go.GetComponent<HourGlass>() ?? go.AddComponent<HourGlass>();

@@ -175,7 +175,7 @@ public class ItemInfo : MonoBehaviour
     {
         // Items that are hidden in the catalog and do not exist there cannot be bought. They show
         // only the "where to get it" button, with no membership badges.
-        if (itemVo.Catalog_isHide == 1 && !itemVo.Catalog_isExist) //特殊条件不显示购买
+        if (itemVo.Catalog_isHide && !itemVo.Catalog_isExist) //特殊条件不显示购买
         {
             ((Component)SpriteSvipBuy).gameObject.SetActive(false);
             ((Component)SpriteSvipIcon).gameObject.SetActive(false);

@@ -51,7 +51,7 @@ public class ItemViewCtrl : MonoBehaviour
         UpdateAllUI(int.Parse(temp[0]), int.Parse(temp[2]), int.Parse(temp[3]));
     }
 
-    public void UpdateAllUI(int id, int count, int timeHour, bool isShowPrefix = true, bool isUsePrefabPrefix = true,bool isShowBackpackNum = false)
+    public void UpdateAllUI(int id, int count, int timeHour = 0, bool isShowPrefix = true, bool isUsePrefabPrefix = true,bool isShowBackpackNum = false)
     {
         // Runs before itemId is assigned so UpdateBasicUI can compare the new id with the
         // previously shown one.

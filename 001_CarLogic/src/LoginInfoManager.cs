@@ -291,7 +291,7 @@ public class LoginUtily : Singleton<LoginUtily>, IInit
             }
         }
 
-        if (TipManager.IsRuningFocus() && Singleton<GlobalData>.Instance.PlayerInfo.OpenedDriverLevel >= 7)
+        if (TipManager.IsRuningFocus() && (int)Singleton<GlobalData>.Instance.PlayerInfo.OpenedDriverLevel >= 7)
         {
             SceneMain.m_IsFirst = true;
             Singleton<SceneManager>.Instance.SetScene(SceneId.Main, 0, true);
@@ -306,7 +306,7 @@ public class LoginUtily : Singleton<LoginUtily>, IInit
             case SceneGame.GameSceneType.SubScene:
             case SceneGame.GameSceneType.SubPop:
                 SceneMain.m_IsFirst = true;
-                if (Singleton<GlobalData>.Instance.PlayerInfo.OpenedDriverLevel >= 7)
+                if ((int)Singleton<GlobalData>.Instance.PlayerInfo.OpenedDriverLevel >= 7)
                 {
                     Singleton<SceneManager>.Instance.SetScene(SceneId.Main, 0, true);
                 }
@@ -478,7 +478,7 @@ public class LoginUtily : Singleton<LoginUtily>, IInit
             zoneConfig.HostUrl, zoneConfig.RedirectZoneId, uid, channelId, version);
         HttpUtil.LoadWithStatus(url, (status, msg) =>
         {
-            if (status == HttpStatus.OK)
+            if (status == HttpStatus.Success)
             {
                 JSONNode node = JSON.Parse(msg);
                 int rtCode = node["rtCode"].AsInt;

@@ -54,7 +54,7 @@ public class LoginSceneCtrl : UIBase
     public override void OnInit()
     {
         // 埋点: 进入登录关卡
-        DataAmbush.OnEvent(AmbushEvent.EnterSdkLoginScene, null);
+        DataAmbush.OnEvent(AmbushEvent.EnterSdkLoginScene);
 
         // Set before the notice can hide, because the enter-game UI is shown only from that
         // callback.
@@ -91,7 +91,7 @@ public class LoginSceneCtrl : UIBase
     {
         base.OnEnable();
         // 埋点: 打开服务器列表关卡
-        DataAmbush.OnEvent(AmbushEvent.EnterServerChooseScene, null);
+        DataAmbush.OnEvent(AmbushEvent.EnterServerChooseScene);
     }
 
     public override void OnRelease()
@@ -139,7 +139,7 @@ public class LoginSceneCtrl : UIBase
         D.Log("开始请求ServerList");
         VideoTools.StopLogVideo();
         var startTime = Time.realtimeSinceStartup;
-        DataAmbush.OnEvent(AmbushEvent.RequestServerStatus, null);
+        DataAmbush.OnEvent(AmbushEvent.RequestServerStatus);
         Singleton<GlobalData>.Instance.ZoneConfig.RequestServerList(() =>
             {
                 Loading.DismissSimple();
@@ -208,7 +208,7 @@ public class LoginSceneCtrl : UIBase
     {
         D.Log("OnEnterGameClick()");
 
-        DataAmbush.OnEvent(AmbushEvent.ClickStart, null);
+        DataAmbush.OnEvent(AmbushEvent.ClickStart);
         // Clears pending HTTP requests and the global loading view so an earlier attempt cannot
         // interfere.
         HttpUtil.ClearQueue();
@@ -254,7 +254,7 @@ public class LoginSceneCtrl : UIBase
         #region 配置热更新
         // Testing servers with their own config URL reload config at once. ConfigState is reset
         // first so the loader does not skip it, and the 600s spinner closes when loading ends.
-        if (selectedVo.State == ServerState.TESTING)
+        if (selectedVo.State == global::ServerState.TESTING)
         {
             string customCfg = selectedVo.ConfigUrl;
             if (!string.IsNullOrEmpty(customCfg))
@@ -276,7 +276,7 @@ public class LoginSceneCtrl : UIBase
         _gObjServerSelected.transform.FindChild("ServerZone_label").GetComponent<UILabel>().text = selectedVo.ServerName;
         UISprite ServerState = _gObjServerSelected.Find<UISprite>("SpriteServerState");
 
-        DataAmbush.OnEvent(AmbushEvent.GG_GetLoginServerSuccess, null);
+        DataAmbush.OnEvent(AmbushEvent.GG_GetLoginServerSuccess);
         switch (selectedVo.Load)
         {
             case ServerLoad.FREE:
@@ -337,7 +337,7 @@ public class LoginSceneCtrl : UIBase
             item.gameObject.GetComponent<UIToggle>().Set(false);
         }
         
-        DataAmbush.OnEvent(AmbushEvent.GG_ShowServerListView, null);
+        DataAmbush.OnEvent(AmbushEvent.GG_ShowServerListView);
         // Count is read before the null check, so a null list would throw here before the null
         // test is reached.
         if (Singleton<ServerListConfig>.Instance.GetLoginedServerList().Count == 0
@@ -367,6 +367,6 @@ public class LoginSceneCtrl : UIBase
         // opens.
         _gObjServerList.GetComponent<ServerChooseMenu>().clear();
         _gObjServerSelected.SetActive(true);
-        DataAmbush.OnEvent(AmbushEvent.GG_CloseServerListView, null);
+        DataAmbush.OnEvent(AmbushEvent.GG_CloseServerListView);
     }
 }

@@ -266,7 +266,7 @@ public class LoginSceneUpdate : MonoBehaviour
 		{
 			// With no cancel callback the box gets only an OK button, so a cancel event can never
 			// come back.
-			MsgBox.Show(msg, (!(onClickCancel != null)) ? MsgBoxType.OK_ONLY : MsgBoxType.OK_OR_NOT, onEvent);
+			MsgBox.Show(msg, (!(onClickCancel != null)) ? MsgBoxType.OK_ONLY : MsgBoxType.OK_CANCEL, onEvent);
 		}
 		else
 		{

@@ -2,14 +2,6 @@ using System;
 using System.Collections.Generic;
 
 
-public enum LoversGlobalShowType
-{
-    ONLINE,
-    PROPOSE,
-    MARRY,
-    LOGIN,
-};
-
 [TableFile(PK = "actionId")]
 public class LoversActInfo : DUniqueInfo
 {
@@ -151,7 +143,7 @@ public class LoversGloablShowData
         toPlayerId = _toPlayerId;
     }
 
-    public LoversGloablShowData(LoversGlobalShowType type,string _loverName, int _ringId, int _countTime, int _startTime = -1, string _strCustom = "")
+    public LoversGloablShowData(LoversGlobalShowType type,string _loverName, int _ringId = 0, int _countTime = -1, int _startTime = -1, string _strCustom = "")
     {
         showType = type;
         loverName = _loverName;

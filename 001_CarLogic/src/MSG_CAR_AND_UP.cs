@@ -8,4 +8,5 @@ public enum MSG_CAR_AND_UP
     ALL = 0,
     CAR = 1,
     DRESS = 2,
+    DressUp = DRESS,
 }

@@ -141,7 +141,7 @@ public class MatchRaceData
     /// without waiting for the reply. The callback joins the room listeners, which run when a room
     /// notice arrives while in SeasonRoom.
     /// </summary>
-    public void ReqSeasonMatchCancel(System.Action callback)
+    public void ReqSeasonMatchCancel(System.Action callback = null)
     {
         hasWaitingMatchGameTime = 0;
         IsSeasonRaceMatching = false;

@@ -101,7 +101,7 @@ public class MemberShopRequestNew: MonoBehaviour
             NetManager.Instance.GSend(pack, Protocol.MAIN_Membership, Protocol.MS_RequestFreshItemList);
         };
         //刷新
-        if (UtilsEx.HasEnoughMoney((MoneyType)curType, needMoney, tips: true, coinCb: HandleBuyAndRefresh, cbParam: null, cbParams: null, isNotCloseWin:true))
+        if (UtilsEx.HasEnoughMoney((MoneyType)curType, needMoney, true, HandleBuyAndRefresh, null, null, true))
 	    {
 	        Loading.ShowSimple(-1f, true);
 	        NetManager.Instance.GSend(pack, Protocol.MAIN_Membership,Protocol.MS_RequestFreshItemList);

@@ -617,7 +617,7 @@ public class MembershipCardData
     /// <param name="mem">会员卡类型</param>
     /// <param name="type">要判断的type</param>
     /// <returns></returns>
-    public int GetLimitNumber(ID_MEMBERSHIP_CARD mem, int type)
+    public int GetLimitNumber(ID_MEMBERSHIP_CARD mem, int type = (int)MoneyType.GOLD)
     {
 
         switch (mem)

@@ -10,4 +10,5 @@ public enum MoneyType
     DIAMOND = -2,
     CASHCOUPON = -12,
     CHAMPION = -15,
+    TCGold = GOLD,
 }

@@ -379,8 +379,7 @@ public class MsgBox : GlobalUI<MsgBox>, IInit
             }
             
         }
-        // onShowed also runs once the whole chain has completed by OK clicks, so after a cancel it
-        // can run twice.
+        // onShowed also runs once the whole chain has completed by OK clicks; a cancel drops it.
         a.Then(onShowed);
     }
 

@@ -29,9 +29,9 @@ public class MsgBoxInfo
     {
         Title = title;
         Message = message;
-        // Exactly one button gives OK_ONLY; any other count gives YES_NO. The button array must
+        // Exactly one button gives OK_ONLY; any other count gives OK_CANCEL. The button array must
         // not be null.
-        Type = button.Length == 1 ? MsgBoxType.OK_ONLY : MsgBoxType.YES_NO;
+        Type = button.Length == 1 ? MsgBoxType.OK_ONLY : MsgBoxType.OK_CANCEL;
         ButtonNames = button;
         Callbacks.Add(callback);
     }

@@ -329,7 +329,7 @@ public class MsgBoxPurchase : MonoBehaviour
 
                     lablePrice2.text = nPrice2.ToString();
                     UISprite spritetype2 = transform.Find(sTemplate + "/SvipTwo/ConMoneyType2/SpriteMoneyType").GetComponent<UISprite>();
-                    string type2 = ShoppingMall_Utils.GetMoneyType(_curMallItemVo.mallItemVo.ShopItemList[_curSelect].m_currencyType2);
+                    type2 = ShoppingMall_Utils.GetMoneyType(_curMallItemVo.mallItemVo.ShopItemList[_curSelect].m_currencyType2);
                     spritetype2.spriteName = type2;
                 }
                 else
@@ -1022,7 +1022,7 @@ public class MsgBoxPurchase : MonoBehaviour
             return;
         }
 
-        if (curMallItemVo.Catalog_shopItemStatus == (int)CatalogShopItemStatus.eDAILY_LIMIT)
+        if (curMallItemVo.Catalog_shopItemStatus == (int)SHOP_ITEM_STATUS.LIMITBYVIP)
         {
             if (curMallItemVo.Catalog_VIPLevelNeeded > Singleton<GlobalData>.Instance.PlayerInfo.VipLevel)
             {

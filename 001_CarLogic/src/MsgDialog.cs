@@ -42,7 +42,7 @@ public class MsgDialog : MonoBehaviour {
         LabelTitle.text = this.title;
         ButtonGo.gameObject.SetActive(true);
         LabelContent.text = message;
-        UIHelper.PingPongShow(transform,NGUIExtension.Find<GameObject>(this, "RootTween").transform);
+        UIHelper.PingPongShow(transform,NGUIExtension.Find<GameObject>(this, "RootTween").transform, null);
     }
 
     /// <summary>

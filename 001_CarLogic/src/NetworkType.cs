@@ -11,6 +11,8 @@ public enum NetworkType
     /// 未知
     /// </summary>
     None = 0, //TYPE_NONE
+    Unknown = None,
+    Unavailable = None,
     /// <summary>
     /// 手机网络
     /// </summary>

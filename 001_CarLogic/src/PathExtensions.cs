@@ -34,4 +34,9 @@ public static class PathExtensions
         }
         return sb.ToString();
     }
+
+    public static string Ext(this string path, string ext)
+    {
+        return System.IO.Path.ChangeExtension(path, ext);
+    }
 }

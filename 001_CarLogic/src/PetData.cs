@@ -1632,7 +1632,7 @@ public class PetData : IData
     /// </summary>
     /// <param name="newPetId"></param>
     /// <returns></returns>
-    public static void ShowGotWindow(int oldPetId, int newPetId, Action onDestroyDel)
+    public static void ShowGotWindow(int oldPetId, int newPetId, Action onDestroyDel = null)
     {
         ResourcesManager.Instance.CreateWindow<UIPet3DShowWindow>(@"ResUIPrefabs/Pet/Pet3DShow", wnd=>
         {

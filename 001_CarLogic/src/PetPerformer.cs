@@ -46,6 +46,8 @@ public class PetPerformer : MonoBehaviour
         RaceEnd = 19,
         CoupleRaceEndLeft = 20,
         CoupleRaceEndRight = 21,
+        PlayerInfoMale = 22,//玩家信息男方一侧 (22, 23: next free values, nothing shows them)
+        PlayerInfoFemale = 23,//玩家信息女方一侧
     }
 
     public const int RandomMinTimes = 1;//随机的时候随机数最小

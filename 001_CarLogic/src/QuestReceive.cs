@@ -50,7 +50,7 @@ public class QuestReceive : IModuleReceive
 
                             // Condition ids and progress are only read for quests in progress; for
                             // other states they stay at their defaults.
-                            if (singleStatus.statue == (int)QuestStatusType.Doing)
+                            if (singleStatus.statue == (int)QuestState.Current)
                             {
                                 singleStatus.condCount = item.GetField<int>("condCount");
                                 // GetField must return a List<int> here; a missing field gives a

@@ -508,7 +508,7 @@ public class RankExViewCtrl : MonoBehaviour
             this.carId = carId; 
             this.carParts1 = carParts1;
             string path = CarGenerate.GetCarPath(carId);
-            CarGenerate.getInstance().LoadModifyCar(carId, carParts1, true, LoadCarCallBack, carData: carId);
+            CarGenerate.getInstance().LoadModifyCar(carId, carParts1, true, LoadCarCallBack, obj: carId);
         }
         else
         {
@@ -922,7 +922,7 @@ public class RankExViewCtrl : MonoBehaviour
             {
                 callback();
             }
-        }, carData: carId);
+        }, obj: carId);
     }
 
     private void DestroyLoverModels()

@@ -12,4 +12,5 @@ public enum RechargeType
     MembershipCard=5,//会员卡套装 
     Svip = 6,           //皇室贵宾
     QQPrivileges = 7,   //QQ特权
+    Box = FirstRecharge,
 }

@@ -420,7 +420,7 @@ public class RefitUtily
     {
         CarItemInfo carInfo = vo != null ? vo.carInfo : null;
         // On missing input, both outputs are zeroed instead of left at the caller's values.
-        if (vo == null || vo.carInfo == null || deviceType == DeviceType.None)
+        if (vo == null || vo.carInfo == null || deviceType == DeviceType.NONE)
         {
             percent = 0;
             digit = 0;

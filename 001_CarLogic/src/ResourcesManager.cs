@@ -182,7 +182,7 @@ public class ResourcesManager : Singleton<ResourcesManager> ,IInit
 	/// <summary>
 	/// 换装
 	/// </summary>
-	public void ChangeCloth(string path, CharacterGenerate cg, Action<object> replaceCloth, object obj, bool isRelease = false, bool isRemove = false)
+	public void ChangeCloth(string path, CharacterGenerate cg, Action<object> replaceCloth, object obj = null, bool isRelease = false, bool isRemove = false)
 	{
 		if (string.IsNullOrEmpty(path))
 		{
@@ -215,7 +215,7 @@ public class ResourcesManager : Singleton<ResourcesManager> ,IInit
 	/// <param name="BodyPath">Body path.</param>
 	/// <param name="loadCharacter">Load character.</param>
 	/// <param name="obj">Object.</param>
-	public void Character(string[] BodyPath, Action<CharacterGenerate, object> loadCharacter, object obj, bool pack = false,bool isRacing=false)
+	public void Character(string[] BodyPath, Action<CharacterGenerate, object> loadCharacter, object obj = null, bool pack = false,bool isRacing=false)
 	{
 		// Passes isRacing in the position of the ActorView overload's isRacing parameter. pack is
 		// not passed on.
@@ -339,14 +339,14 @@ public class ResourcesManager : Singleton<ResourcesManager> ,IInit
 
 
 
-	public void CreatBase(string Path, Action<BaseGenerate, object> loadBaseGenerate, object obj, bool mainAsset = true, bool local = true, bool isGameObject = true, bool isMultLangLoad = false, bool isDependence = false)
+	public void CreatBase(string Path, Action<BaseGenerate, object> loadBaseGenerate, object obj = null, bool mainAsset = true, bool local = true, bool isGameObject = true, bool isMultLangLoad = false, bool isDependence = false)
 	{
 		// A dash in the path is read as a folder separator. For example, "a-b" becomes "a/b".
 		Path = Path.Replace("-", "/");
 		view.StartCoroutine(CreateBaseGenerate(new BaseGenerate(Path, local, isMultLangLoad, isDependence), loadBaseGenerate, obj, isGameObject));
 	}
 
-	public void CreatBase(string Path, string name, Action<BaseGenerate, object> loadBaseGenerate, object obj, bool mainAsset = true, bool local = true, bool isGameObject = true, bool isMultLangLoad = false, bool isDependence = false)
+	public void CreatBase(string Path, string name, Action<BaseGenerate, object> loadBaseGenerate, object obj = null, bool mainAsset = true, bool local = true, bool isGameObject = true, bool isMultLangLoad = false, bool isDependence = false)
 	{
 		Path = Path.Replace("-", "/");
 		view.StartCoroutine(CreateBaseGenerate(new BaseGenerate(Path, name, local, isMultLangLoad, isDependence), loadBaseGenerate, obj, isGameObject));

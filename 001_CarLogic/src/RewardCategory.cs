@@ -15,4 +15,5 @@ public enum RewardCategory
     /// 冲值活动
     /// </summary>
     RechargeActivity,
+    ShoppingMall,
 }

@@ -340,7 +340,7 @@ public class RoomHallReceive : IModuleReceive
 
         roomData.seatDatas = GetSeatesData(pack);
         roomData.observerDatas = GetObserverData(pack);
-        roomData.racerole = _.Contains(roomData.observerDatas, Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.PlayerId, m => m.Player.PlayerId) ? RaceRole.RACE_ROLE_OBSERVER : 0;
+        roomData.racerole = _.Contains(roomData.observerDatas, Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.PlayerId, m => m.Player.PlayerId) ? RaceRole.Observer : 0;
         roomData.roomHallVo = room;
 
         RoomHallVo.RoomDataCopy(room, Singleton<CarRaceGlobal.GlobalData>.Instance.RoomDataTmp.roomHallVo);

@@ -824,7 +824,7 @@ public class RouletteViewCtrl : MonoBehaviour
 
         // Only a success code passes the winning slot to ShowEffect. On any other code the spin is
         // torn down here and the input mask is lifted.
-        if (curAwardData.rtCode == (int) EventCode.Code_Success)
+        if (curAwardData.rtCode == (int) CarRaceGlobal.ResultCode.Success)
         {
             newAwardIndex = curAwardData.itemIndex;
             giftItems = curAwardData.giftItems;

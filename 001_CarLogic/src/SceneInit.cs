@@ -96,7 +96,7 @@ public class SceneInit : MonoBehaviour
         // The current UTC file time is sent as a query value so the request URL differs each time.
         string url = string.Format(AssetUrl.PackageBundleUrl + "/zip/{0}.txt?v={1}", FileConfig.ZipFileName, DateTime.UtcNow.ToFileTimeUtc().ToString());
         string downLoadUrl = string.Format(Application.persistentDataPath + "/{0}/", FileConfig.ResVersion);
-        stWydHttpClient.AsyncDownloadZip(url, downLoadUrl, "zhCN", null);
+        stWelverenHttpClient.AsyncDownloadZip(url, downLoadUrl, "zhCN", null);
     }
 
     private IEnumerator LoadPreConfig(Action callBack)

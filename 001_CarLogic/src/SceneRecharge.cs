@@ -68,7 +68,7 @@ internal class SceneRecharge : SceneGame
 			{
 				if (!val)
 				{
-					Singleton<global::TipManager>.Instance.Click(global::TipManager.FocusId.DiamondGambleFocus, 16, false, 1);
+					Singleton<global::TipManager>.Instance.Click(global::FocusId.DiamondGambleFocus, 16, false, 1);
 				}
 			};
 		});
@@ -78,7 +78,7 @@ internal class SceneRecharge : SceneGame
 	/// Returns false when the type is switched off, or when VIP is maxed and onVIPLevelMax is
 	/// given; with no callback a maxed VIP still opens.
 	/// </summary>
-	public static bool CreateRechargeWindow(RechargeType rechargeType, global::RechargeDataAmbush.RechargeReason rechargeReason = global::RechargeDataAmbush.RechargeReason.None, Action onVIPLevelMax = null)
+	public static bool CreateRechargeWindow(RechargeType rechargeType = RechargeType.Recharge, global::RechargeDataAmbush.RechargeReason rechargeReason = global::RechargeDataAmbush.RechargeReason.None, Action onVIPLevelMax = null)
 	{
 		if (CheckNoOpenWithTips(rechargeType))
 		{

@@ -108,7 +108,7 @@ public class RoomMember
     {
         return Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.PlayerId == Player.PlayerId &&
                 Singleton<AliPrivilegeModel>.Instance.hasALiPrivilege
-                ? Privilege.AliPrivilege : Privilege.NotHas;
+                ? Privilege.Ali : Privilege.None;
     }
     public List<int> carLogos;              //搜索对方位置获取的车标Id列表
 }

@@ -6,4 +6,5 @@ public enum SexType
     None,
     male,
     female,
+    ST_MALE = male, ST_FEMALE = female, Boy = male, Girl = female, MALE = male, FEMALE = female,
 }

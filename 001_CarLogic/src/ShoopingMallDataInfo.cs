@@ -643,6 +643,8 @@ public class ItemTemplateInfo : DUniqueInfo
 
     [TableColumn(Name = "mainItemType")]
     public int m_mainItemType;
+    // As the bags are kept: 2 dress-up, 6 parts, 9 car parts (skins).
+    public enum MainItemMode { Costume = 2, Part = 6, CarSkin = 9 }
 
     [TableColumn(Name = "subItemType")]
     public int m_subItemType;

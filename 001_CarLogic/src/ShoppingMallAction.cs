@@ -7,6 +7,12 @@ using System.Collections.Generic;
 /// </summary>
 public class ShoppingMallAction
 {
+    // The shop's category numbers (SceneShop subId % 1000).
+    public enum DataType
+    {
+        sDataTypeCategoryRecommend = 0, sDataTypeCategoryCar = 1, sDataTypeCategoryDressup = 2, sDataTypeCategoryProps = 3,
+        sDataTypeCategoryPet = 7, sDataTypeCategoryCannotBuyShop = 10, sDataTypeCategorySvip = 11, sDataTypeCategoryDebrisShop = 18
+    }
 
     #region 碎片商店
     public System.Action<List<int>, List<string>, List<int>> DEBRISSHOP_onReceiveGetDebrislist;
@@ -191,15 +197,6 @@ public class ShoppingMallAction
         Init();
     }
 
-}
-
-public class ItemBuyResult
-{
-    public int shopItemId;
-    public int templateId;
-    public int nCount;
-    public int nValidTime;
-    public int nfree;
 }
 
 public class LimitBuItem

@@ -138,12 +138,12 @@ public class SoundUtily : Singleton<SoundUtily>, IInit
     }
 
     /// <summary>
-    /// Returns null for an empty path or when sound effects are off, so callers must handle a null
-    /// source.
+    /// Returns null for an empty path, when a random draw misses probability or when sound effects
+    /// are off, so callers must handle a null source.
     /// </summary>
-    public AudioSource PlaySound(string path, Action<AudioSource> finish = null, float delay = -1F)
+    public AudioSource PlaySound(string path, Action<AudioSource> finish = null, float delay = -1F, float probability = 1F)
     {
-        if (string.IsNullOrEmpty(path))
+        if (string.IsNullOrEmpty(path) || UnityEngine.Random.value > probability)
         {
             return null;
         }

@@ -3,7 +3,6 @@ using System;
 using CarLogic;
 using UnityEngine;
 
-using D = D;
 
 public static class SystemInfoUtil
 {

@@ -142,6 +142,11 @@ public abstract class Tip
     protected abstract void OnDisplay(int step);
     protected abstract void OnClick(int step, bool next = true, int overStep = 1);
 
+    public void Display()
+    {
+        Display(CurStep);
+    }
+
     public void Display(int step)
     {
         if (!CanShowStep(step))

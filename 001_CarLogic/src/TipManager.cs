@@ -290,7 +290,7 @@ public class TipManager : Singleton<TipManager>, IInit
 
     public static bool CanPVEFocus()
     {
-        if (Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.OpenedDriverLevel >= 7)
+        if ((int)Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.OpenedDriverLevel >= 7)
         {
             return true;
         }

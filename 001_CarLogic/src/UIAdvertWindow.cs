@@ -182,8 +182,8 @@ public class UIAdvertWindow : MonoBehaviour
         }
 
         UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(
-            assetbundlePath: "ResUIPrefabs/Advert/UIAdvertWindow",
-            complete: (obj, data) =>
+            "ResUIPrefabs/Advert/UIAdvertWindow",
+            (obj, data) =>
             {
                 var go = UnityEngine.Object.Instantiate(obj) as GameObject;
                 var window = go.GetComponent<UIAdvertWindow>();

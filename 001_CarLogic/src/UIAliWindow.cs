@@ -34,8 +34,8 @@ public class UIAliWindow : MonoBehaviour
     public static void Create()
     {
         UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(
-            assetbundlePath: PRAFAB_PATH,
-            complete: (obj, data) =>
+            PRAFAB_PATH,
+            (obj, data) =>
                 {
                     GameObject.Instantiate(obj);
                 }, null);

@@ -55,7 +55,7 @@ public class UICellChatFace : MonoBehaviour {
             Singleton<ResourcesManager>.Instance.CreatBase(Info.AtlasName,
                 (BaseGenerate obj, object data) =>
                 {
-                    UIAtlas _atlas = obj.BaseLoadObject.GetComponent<UIAtlas>();
+                    UIAtlas _atlas = ((GameObject)obj.BaseLoadObject).GetComponent<UIAtlas>();
                     // The loaded atlas is renamed to the requested name so it matches the name
                     // lookup in ListAtlas.
                     _atlas.name = data as string;

@@ -467,7 +467,7 @@ public class UICharacterScene : UIBehaviour
         }
 
         AccountSend.CreateRoleActor(InputPlayerName.value, _nSelectSex);
-        DataAmbush.OnEvent(AmbushEvent.SelectCharaSendCreate, null);
+        DataAmbush.OnEvent(AmbushEvent.SelectCharaSendCreate);
 
         PersonInfoData.m_trueSex = _nSelectSex;
 

@@ -13,7 +13,8 @@ public abstract class UIChatMsg : MonoBehaviour
 
     public enum MsgRefreshType
     {
-        TYPE_NAME = 0
+        TYPE_NAME = 0,
+        PLAYER_INFO
     }
 
     protected ChannelMsgDefine _msgDefine;

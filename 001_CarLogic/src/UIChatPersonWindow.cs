@@ -317,7 +317,7 @@ public class UIChatPersonWindow : MonoBehaviour
     /// zoneId is stored as the server id. Every call rebuilds the whole layout from the position
     /// given.
     /// </summary>
-    public void SetShow(Vector3 position, int playerId, int zoneId, int guildId, string playerName, bool isPrivate)
+    public void SetShow(Vector3 position, int playerId, int zoneId, int guildId, string playerName, bool isPrivate = false)
     {
         this.transform.position = position;
         _isPrivate = isPrivate;

@@ -85,7 +85,7 @@ public class UIDismissGuildCaptain : MonoBehaviour
 
         GuildMemberVO memberVO = membersApplied[index];
 
-        AvatarUtil.GetAvatarTexture(memberVO.player_id, memberVO.avatar, (SexType)memberVO.player_sex, TextureAvatar, mIsNeedShopIcon: true);
+        AvatarUtil.GetAvatarTexture(memberVO.player_id, memberVO.avatar, (SexType)memberVO.player_sex, TextureAvatar, miniPictrue: true);
         LblName.text = memberVO.player_name;
         LblLevel.text = GuildDefine.GetOfficialLevel(memberVO.office_level);
         string sprName = GuildDefine.GetChampionSeasonIconName(memberVO.qualifyRank);
@@ -170,7 +170,7 @@ public class UIDismissGuildCaptain : MonoBehaviour
                         // When the timer runs out, the guild scene is rebuilt to show the result
                         // of the vote.
                         UIGuildScene.Instance.ResetSceneGuild();
-                    }, showUI: true, ticklength: 60);
+                    }, reverse: true, interval: 60);
                 }
             }
             else

@@ -126,7 +126,7 @@ public class UIGrabParkingChooseCar : UIBase
 	{
 		_chooseId = carId;
 		
-		if(_chooseType == GrabParkingChooseCarType.Choose)
+		if(_chooseType == GrabParkingChooseCarType.Simple)
 		{
 			close();
 		}

@@ -24,7 +24,7 @@ public class UIGuildApplicantsItem : MonoBehaviour
 
     public void UIContent(GuildApplicantVO applicant)
     {
-        AvatarUtil.GetAvatarTexture(applicant.player_id, applicant.avatar, (SexType)applicant.player_sex, TextureHead, mIsNeedShopIcon: true);
+        AvatarUtil.GetAvatarTexture(applicant.player_id, applicant.avatar, (SexType)applicant.player_sex, TextureHead, miniPictrue: true);
         GuildApplicant = applicant;
         LblName.text = applicant.player_name;
 

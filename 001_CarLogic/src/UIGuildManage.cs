@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using CarRaceGlobal;
 
 /// <summary>
 /// Appointment dialog: it lists the ranks the local player may assign to TargetGuildMember, and

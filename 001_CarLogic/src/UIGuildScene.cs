@@ -77,11 +77,11 @@ public class UIGuildScene : MonoBehaviour {
         // The scene stack is popped back to the guild scene before being replaced with the join
         // view, so no guild-only screens stay stacked above it.
         Singleton<SceneManager>.Instance.PopSceneUntil(lhs => lhs.Id == SceneId.Guild);
-        Singleton<SceneManager>.Instance.ReplaceScene(SceneId.Guild, (int)GuildSubId.JoinGuild, true);
+        Singleton<SceneManager>.Instance.ReplaceScene(SceneId.Guild, (int)GuildSubId.RANKING, true);
     }
     //回到有公会的场景
     public void ResetSceneGuild() {
-        Singleton<SceneManager>.Instance.ReplaceScene(SceneId.Guild, (int)GuildSubId.GuildInfo, true);
+        Singleton<SceneManager>.Instance.ReplaceScene(SceneId.Guild, (int)GuildSubId.INFO, true);
     }
 
     void OnEnable() {

@@ -1043,7 +1043,7 @@ public class UIHelper
 			level = info.grade;
 		}
 		// When the season is locked, icon 0 is shown whatever the rank grade.
-		if (!CanChampionSeason(data.Level, data.OpenedDriverLevel))
+		if (!CanChampionSeason(data.Level, (int)data.OpenedDriverLevel))
 		{
 			// 这里最坏的结果是赛季不开放的情况下显示D，结果打开了后显示对啊段位
 			return "ChampionScene_paiweisaiico_Background_Normal0";

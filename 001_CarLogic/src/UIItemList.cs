@@ -84,7 +84,7 @@ public class UIItemList : MonoBehaviour
     /// <summary>
     /// 显示物品列表
     /// </summary>
-    public void Set(int[] ids, int[] counts, Texture[] buffers, int[] time = null)
+    public void Set(int[] ids, int[] counts, Texture[] buffers = null, int[] time = null)
     {
         // The difference is only logged; BuildItems then resizes the list to match ids.
         if (items.Count != ids.Length)

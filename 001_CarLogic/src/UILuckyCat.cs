@@ -280,7 +280,7 @@ public class UILuckyCat : UIBase
 					UITexture uITexture = multiplyUI.transform.FindChild("GameObject/HalfBoard").gameObject.GetComponent<UITexture>();
 					baseObjectInstance.transform.FindChild("Panel/anim").gameObject.GetComponent<RenderQueueUtilEx>().basicWidget = uITexture;
 					DoPlayMultiEffect(isPlay, multiTime, totalGold);
-				}, string.Empty, preLoad: true, isFindAsset: true, notDestroy: false);
+				}, string.Empty);
 			}
 			else
 			{
@@ -397,7 +397,7 @@ public class UILuckyCat : UIBase
 					UISprite uISprite = base.transform.FindChild("RootTween/Root/SpriteBg").gameObject.GetComponent<UISprite>();
 					baseObjectInstance.GetComponent<RenderQueueUtilEx>().basicWidget = uISprite;
 					DoPlayEffectAnimation(state);
-				}, string.Empty, preLoad: true, isFindAsset: true, notDestroy: false);
+				}, string.Empty);
 			}
 			else
 			{
@@ -501,7 +501,7 @@ public class UILuckyCat : UIBase
 		}
 		else
 		{
-			LuckyCatSend.LuckyCatUse(bFlag: false);
+			LuckyCatSend.LuckyCatUse(false);
 		}
 	}
 
@@ -547,7 +547,7 @@ public class UILuckyCat : UIBase
 		}
 		else
 		{
-			LuckyCatSend.LuckyCatUse(bFlag: true);
+			LuckyCatSend.LuckyCatUse(true);
 		}
 		// Closed in every branch, including when a confirmation or recharge prompt has just
 		// opened.

@@ -208,7 +208,7 @@ public class UIMainScene : MonoBehaviour
 
 	void dealWithAbnormalCondition(){
 		//对异常数据进行恢复，如接近0级时最后一个界面关闭后退出时开启崩溃 bug
-		if(Singleton <GlobalData>.Instance.PlayerInfo.OpenedDriverLevel <= 6){
+		if((int)Singleton <GlobalData>.Instance.PlayerInfo.OpenedDriverLevel <= 6){
 			// Restarts the app when OpenedDriverLevel is 6 or lower.
 			SystemInfoUtil.RestartApp(200);
 		}
@@ -479,7 +479,7 @@ public class UIMainScene : MonoBehaviour
 	/// the next step as its callback and calls it only when its window closes or is skipped.
 	/// </summary>
 	void ShowWindows(Action callback){
-		DataAmbush.OnEvent (AmbushEvent.EnterMain, null);
+		DataAmbush.OnEvent (AmbushEvent.EnterMain);
 
 		if (isFirstPopWin) {
 			isFirstPopWin = false;

@@ -83,7 +83,7 @@ public class UIPhotoLibrarySetting : MonoBehaviour
         Texture2D _tex = null;
         // The 8 second timeout only shows a toast; it does not stop the chain, so a late upload
         // can still finish afterwards.
-        Loading.ShowSimple(8f, timeoutCallback: delegate()
+        Loading.ShowSimple(8f, onAutoDismiss: delegate()
         {
             Toast.MakeKeyText("网络不稳定，请稍候重试");
         });
@@ -120,7 +120,7 @@ public class UIPhotoLibrarySetting : MonoBehaviour
                     D.Log("上传小图片回调：" + code);
                     if (code == AliYunRepCode.Success)
                     {
-                        string _cachePath = AvatarUtil.SaveAvatarTexture(playerId, avatar, miniPicPath, true, isMiniPic: true);
+                        string _cachePath = AvatarUtil.SaveAvatarTexture(playerId, avatar, miniPicPath, true, isPhotosLibrary: true);
                         D.Log("生成图片成功回调");
                         // The texture is built from the cached mini copy, and the chain goes on
                         // only once it has loaded.

@@ -471,7 +471,7 @@ public class UIPvpHallGame : UIBase
 
 	private void OnInitToggle(bool backFromRoom = false)
 	{
-		if (Singleton<GlobalData>.Instance.PlayerInfo.RoomPower == RoomPower.None)
+		if (Singleton<GlobalData>.Instance.PlayerInfo.RoomPower == RoomPower.Normal)
 		{
 			TglsRoomChannel[4].gameObject.SetActive(value: false);
 			RootRoomLevel.repositionNow = true;

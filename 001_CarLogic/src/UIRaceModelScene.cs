@@ -330,7 +330,7 @@ public class UIRaceModelScene : UIBase
     {
         if (tipPve.CurStep == (int)TipAction.ShowPVETip)
         {
-            DataAmbush.OnEvent(AmbushEvent.EnterPve, null);
+            DataAmbush.OnEvent(AmbushEvent.EnterPve);
             D.LogError("埋点（新）：点击进入剧情模式");
         }
         SceneManager.Instance.PushScene(SceneId.Through);

@@ -431,7 +431,7 @@ public class UIRoomMember : MonoBehaviour {
                 bg.OnDestory();
             }
             if (next != null) next();
-        },showFirstPart: false);
+        });
     }
 
     public void SetCarInfoVisable(bool isVisable) {
@@ -484,7 +484,7 @@ public class UIRoomMember : MonoBehaviour {
                 CharactorGens.Remove(player.PlayerId.ToString());
             } else {
                 // ResetClothes calls next itself, so there is no direct call to next on this path.
-                actorO.ResetClothes(player.PlayerClothes, next: next);
+                actorO.ResetClothes(player.PlayerClothes, false, next);
                 return;
             }
         }

@@ -183,7 +183,7 @@ public class UIServerChooseTable : MonoBehaviour
 
 	public void SetSelectedServerVo(LoginServerVo vo, bool isFromAllServer = true, GameObject serverItem = null)
 	{
-		DataAmbush.OnEvent(AmbushEvent.GG_SelectServer, null);
+		DataAmbush.OnEvent(AmbushEvent.GG_SelectServer);
 		selectedLoginServerData = vo;
 
 		// The gateway is disconnected before its target changes so no connection stays open to the

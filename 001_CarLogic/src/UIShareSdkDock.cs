@@ -21,7 +21,7 @@ public class UIShareSdkDock : MonoBehaviour
     /// <summary>
     /// Has no body, so it neither creates a dock nor invokes callBack.
     /// </summary>
-    public static void Create(ShareSdkConfigItem item, Transform parent, Action<UIShareSdkDock> callBack)
+    public static void Create(ShareSdkConfigItem item, Transform parent, Action<UIShareSdkDock> callBack = null)
     {
     }
 
@@ -116,7 +116,7 @@ public class UIShareSdkDock : MonoBehaviour
 
         if (item.type == ShareType.DriverLicense)
         {
-            DataAmbush.OnEvent(AmbushEvent.shareFromClassGet, null);
+            DataAmbush.OnEvent(AmbushEvent.shareFromClassGet);
         }
 
         string URL = item.url;
@@ -147,7 +147,7 @@ public class UIShareSdkDock : MonoBehaviour
         {
             if (item.type == ShareType.DriverLicense)
             {
-                DataAmbush.OnEvent(AmbushEvent.shareFromClassGetSuccess, null);
+                DataAmbush.OnEvent(AmbushEvent.shareFromClassGetSuccess);
             }
         }
     }

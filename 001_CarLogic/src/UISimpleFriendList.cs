@@ -259,7 +259,7 @@ public class UISimpleFriendList : MonoBehaviour
                 {
                     // Recent players still in the student licence state skip both the cross-server
                     // check and the licence check.
-                    if (typeCurrent == FriendListType.Recent&&info.driversLicence == DriversLicense.Student)
+                    if (typeCurrent == FriendListType.Recent&&info.driversLicence == DriverLevelType.None)
                     {
                         // 学车状态不做驾照判断
                     }

@@ -131,7 +131,7 @@ public class UIUserLogin : MonoBehaviour
         }
         else
         {
-            DataAmbush.OnEvent(AmbushEvent.EnterSdkLoginScene, null);
+            DataAmbush.OnEvent(AmbushEvent.EnterSdkLoginScene);
 
             if (!logSubmitting)
             {

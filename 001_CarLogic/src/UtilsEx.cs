@@ -115,7 +115,7 @@ public static class UtilsEx
     /// </summary>
     public static long CulServerUtcTimeSecond()
     {
-        return Singleton<GlobalManager>.Instance.CurrServerTimeSpan / 1000;
+        return (long)Singleton<GlobalManager>.Instance.CurrServerTimeSpan / 1000;
     }
 
 
@@ -375,7 +375,7 @@ public static class UtilsEx
     public static bool IsGameServerNight(int beginHour, int continueHours)
     {
         bool isNight = false;
-        long currServerTimeSpan = Singleton<GlobalManager>.Instance.CurrServerTimeSpan;
+        long currServerTimeSpan = (long)Singleton<GlobalManager>.Instance.CurrServerTimeSpan;
 
         // One tick is 100 ns, so milliseconds times 10000 gives ticks; the DateTime then holds UTC
         // clock fields.

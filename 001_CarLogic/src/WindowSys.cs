@@ -15,5 +15,7 @@ public enum MsgBoxEvent
     /// <summary>
     /// BLACKGROUND_CLICK is 3, separate from the three button clicks.
     /// </summary>
-    BLACKGROUND_CLICK
+    BLACKGROUND_CLICK,
+    // Other names the callers give the OK button.
+    OK = OK_CLICK, Ok = OK_CLICK, OK_EVT = OK_CLICK, YES = OK_CLICK, Yes = OK_CLICK, BTN_YES = OK_CLICK, CONFIRM = OK_CLICK, BUTTON1 = OK_CLICK
 }

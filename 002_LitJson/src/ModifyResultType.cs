@@ -6,4 +6,5 @@ public enum ModifyResultType
 	Fail = 0,
 	Success = 1,
 	Repeat = 2,
+	repeat = Repeat, failure = Fail,
 }

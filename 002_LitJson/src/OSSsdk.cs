@@ -8,7 +8,9 @@ using LitJson;
 public enum AliYunRepCode
 {
     SUCCESS,
-    FAILED
+    FAILED,
+    OK = SUCCESS,
+    Success = SUCCESS,
 }
 
 /// <summary>

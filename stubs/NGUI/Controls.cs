@@ -118,6 +118,8 @@ public class UIInput : MonoBehaviour
 	public string defaultText = "";
 	public int characterLimit;
 	public bool isSelected;
+	public enum KeyboardType { Default }
+	public KeyboardType keyboardType = KeyboardType.Default;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>(), onChange = new List<EventDelegate>();
 	string mValue = "";
 	public string text { get { return value; } set { this.value = value; } }

@@ -37,6 +37,7 @@ public class UIWidget : UIRect
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 	public delegate void OnDimensionsChanged();
 	public OnDimensionsChanged onChange;
+	public UIDrawCall.OnRenderCallback onRender;
 	protected Color mColor = Color.white;
 	protected int mWidth = 100, mHeight = 100;
 	public Pivot pivot = Pivot.Center;
@@ -138,6 +139,7 @@ public class UIDrawCall : MonoBehaviour
 	public Material baseMaterial;
 	public int renderQueue;
 	public int finalRenderQueue { get { return renderQueue; } }
+	public delegate void OnRenderCallback(Material mat);
 }
 
 public class UIPanel : UIRect

@@ -3,7 +3,6 @@ using UnityEngine;
 namespace CarRaceLogic
 {
     using CarLogic;
-    using UnityEngine.UI;
 
     public class ChampionRelayRaceManager : DisableSynCtrlSpeedRaceManager
     {

@@ -2,7 +2,6 @@ namespace CarRaceLogic
 {
     using UnityEngine; 
     using CarLogic;
-    using UnityEngine.UI;
 
     public class ChampionShipRaceManager : DisableSynCtrlSpeedRaceManager
     {

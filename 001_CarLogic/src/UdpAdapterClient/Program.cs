@@ -16,7 +16,7 @@ namespace UdpAdapterClient
         {
             try
             {
-                adapter.connect("192.168.1.101", 5678);
+                adapter.connect(args.Length > 0 ? args[0] : "192.168.1.101", 5678); // the first argument overrides the address
 
 				Thread version_tid = new Thread(new ThreadStart(recv_loop));
 				version_tid.IsBackground = true;

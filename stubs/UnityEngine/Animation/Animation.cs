@@ -31,6 +31,7 @@ namespace UnityEngine
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
 		public bool Play() { return m_Clip != null && Play(m_Clip.name); }
 		public bool Play(PlayMode mode) { return Play(); }
+		public bool Play(string animation, PlayMode mode) { return Play(animation); }
 		public bool Play(string animation)
 		{
 			AnimationState s = this[animation];

@@ -4,7 +4,7 @@ namespace UnityEngine
 	public static class Graphics
 	{
 		public static void Blit(Texture source, RenderTexture dest) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
+		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { }
 		public static void DrawTexture(Rect screenRect, Texture texture) { }
 	}
 

@@ -30,6 +30,7 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { Put(Shader.PropertyToID(name), value); }
 		public void SetFloat(int id, float value) { Put(id, value); }
 		public void SetColor(string name, Color value) { Put(Shader.PropertyToID(name), value); }
+		public void SetColor(int id, Color value) { Put(id, value); }
 		public Color GetColor(string name) { return Get<Color>(Shader.PropertyToID(name)); }
 		public void SetVector(string name, Vector4 value) { SetVector(Shader.PropertyToID(name), value); }
 		public void SetVector(int id, Vector4 value) { Put(id, value); }

@@ -56,7 +56,7 @@ namespace UnityEngine
 			float tx = fx - x, ty = fy - y;
 			return Color.Lerp(Color.Lerp(GetPixel(x, y), GetPixel(x + 1, y), tx), Color.Lerp(GetPixel(x, y + 1), GetPixel(x + 1, y + 1), tx), ty);
 		}
-		public void Apply() { }
+		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 		public void Compress(bool highQuality) { }
 		public bool Resize(int width, int height) { m_Width = width; m_Height = height; m_Pixels = null; m_Png = null; return true; }
 		public void ReadPixels(Rect source, int destX, int destY)

@@ -4,18 +4,6 @@ using CarRaceGlobal;
 using UnityEngine;
 using CarRaceLogic;
 
-public enum TipDirection
-{
-	/// <summary>
-	/// None = 0 means no direction; the four sides go clockwise from Left = 1.
-	/// </summary>
-	None = 0,
-	Left = 1,
-	Top = 2,
-	Right = 3,
-	Bottom = 4,
-}
-
 public enum TitleLevel
 {
 	/// <summary>
@@ -101,14 +89,6 @@ public enum Through_SkillPractice
     /// 减速训练
     /// </summary>
     SkillPractice_WaterBomb = 4,
-}
-public enum UIInviteMode
-{
-    None,
-    Pvp,
-    Guide,
-    Couple,
-	Blacklist,
 }
 
 public enum UIPersonInfoWindowSubId
@@ -226,6 +206,7 @@ namespace Assets.Scripts.Custom.Utils
     {
         FRONT = 0,
         BACK,
+        positive = FRONT,
     }
 }
 

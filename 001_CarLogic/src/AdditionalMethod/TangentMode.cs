@@ -1,0 +1,8 @@
+namespace AdditionalMethod
+{
+    // Keyframe.tangentMode value of a linear key
+    public enum TangentMode
+    {
+        Linear = 2,
+    }
+}
