@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop: the live objects, the script lifecycle (Awake, OnEnable, Start, Update, LateUpdate,
-// FixedUpdate, OnDisable, OnDestroy), coroutines, Invoke, deferred Destroy and scene loads. Player is the host's handle on it.
+// OnGUI, FixedUpdate, OnDisable, OnDestroy), coroutines, Invoke, deferred Destroy and scene loads. Player is the host's handle on it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -456,6 +456,9 @@ namespace UnityEngine.StandIn
 				RunInvokes();
 				ResumeCoroutines(Coroutine.Wait.Frame);
 				Run("LateUpdate");
+				Gui.Drawn.Clear();
+				Run("OnGUI");
+				Gui.Press = null;
 				RunDestroys();
 				ResumeCoroutines(Coroutine.Wait.EndOfFrame);
 				RunDestroys();

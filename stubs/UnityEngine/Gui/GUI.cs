@@ -1,7 +1,28 @@
-// Stand-in for UnityEngine.GUI and GUILayout (immediate-mode GUI): nothing is drawn, no button is pressed,
-// edit controls hand back the value they were given.
+// Stand-in for UnityEngine.GUI and GUILayout (immediate-mode GUI): nothing is drawn; the texts of the controls of
+// the last OnGUI pass are kept in StandIn.Gui.Drawn, and the control whose text is StandIn.Gui.Press is pressed in
+// the next pass (a button returns true, a toggle flips, a grid selects it). Edit controls hand back their value.
+using System.Collections.Generic;
+
+namespace UnityEngine.StandIn
+{
+	public static class Gui
+	{
+		public static string Press;
+		public static readonly List<string> Drawn = new List<string>();
+		internal static bool Hit(string text) { Drawn.Add(text); return text != null && text == Press; }
+		internal static int Select(int selected, string[] texts)
+		{
+			int i = -1;
+			foreach (var t in texts) if (Hit(t) && i < 0) i = System.Array.IndexOf(texts, t);
+			return i < 0 ? selected : i;
+		}
+	}
+}
+
 namespace UnityEngine
 {
+	using UnityEngine.StandIn;
+
 	public static class GUI
 	{
 		static GUISkin s_Skin;
@@ -9,26 +30,26 @@ namespace UnityEngine
 		public static GUISkin skin { get { return s_Skin ?? (s_Skin = new GUISkin()); } set { s_Skin = value; } }
 		public static int depth { get; set; }
 		public static Color color { get; set; } = Color.white;
-		public static bool Button(Rect position, string text) { return false; }
-		public static void Box(Rect position, string text) { }
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static bool Button(Rect position, string text) { return Gui.Hit(text); }
+		public static void Box(Rect position, string text) { Gui.Hit(text); }
+		public static void Label(Rect position, string text) { Gui.Hit(text); }
+		public static void Label(Rect position, string text, GUIStyle style) { Gui.Hit(text); }
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return selected; }
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
+		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return Gui.Select(selected, texts); }
+		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { Gui.Hit(text); func(id); return clientRect; }
 	}
 
 	public static class GUILayout
 	{
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static void Box(string text, params GUILayoutOption[] options) { }
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static void Label(GUIContent content, params GUILayoutOption[] options) { }
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
+		public static bool Button(string text, params GUILayoutOption[] options) { return Gui.Hit(text); }
+		public static void Box(string text, params GUILayoutOption[] options) { Gui.Hit(text); }
+		public static void Label(string text, params GUILayoutOption[] options) { Gui.Hit(text); }
+		public static void Label(GUIContent content, params GUILayoutOption[] options) { Gui.Hit(content.text); }
+		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return Gui.Hit(text) != value; }
 		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
 		public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
-		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
+		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return Gui.Select(selected, texts); }
 		public static void Space(float pixels) { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }

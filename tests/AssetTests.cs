@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    public class AssetTests : GameTest
+    {
+        readonly WebServer cdn = new WebServer();
+
+        public override void Dispose()
+        {
+            cdn.Dispose();
+            Player.Platform = RuntimePlatform.LinuxPlayer;
+            base.Dispose();
+        }
+
+        internal static byte[] Zip(params string[] nameAndText)
+        {
+            var ms = new MemoryStream();
+            using (var zip = new ZipArchive(ms, ZipArchiveMode.Create))
+                for (int i = 0; i < nameAndText.Length; i += 2)
+                    using (var w = new StreamWriter(zip.CreateEntry(nameAndText[i]).Open())) w.Write(nameAndText[i + 1]);
+            return ms.ToArray();
+        }
+
+        internal static void Write(string path, string text)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
+        }
+
+        // The asset paths the game keeps from an earlier run are dropped, as at a fresh start.
+        internal static void FreshPaths()
+        {
+            foreach (var f in new[] { "pDataPath", "cachePath" }) typeof(AssetPath).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            GameSetting.Clean();
+            AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
+            DownloadAssetUtil.ClearCache();
+        }
+
+        // As the boot scene does on a phone: settings naming the CDN, file.txt, then the bundle MD5 list from the CDN.
+        void Boot(params object[] bundles)
+        {
+            Player.Platform = RuntimePlatform.Android;
+            Write(Path.Combine(Application.dataPath, "Resources", "Settings.txt"), "version=1.0.0\nres_version=1\nCdnUrl=" + cdn.Url + "/cdn/{0}");
+            FreshPaths();
+            Write(Path.Combine(Application.streamingAssetsPath, "file.txt"), "v=7\nABMd5FileName=resmd5\n");
+            var md5 = new StringBuilder();
+            for (int i = 0; i < bundles.Length; i += 2)
+            {
+                md5.Append(bundles[i]).Append(".assetbundle=m").Append(i).Append(",10\n");
+                cdn.Files["/cdn/7/" + bundles[i] + "=m" + i + ".assetbundle"] = (byte[])bundles[i + 1];
+            }
+            cdn.Files["/cdn/7/resmd5.txt"] = Encoding.UTF8.GetBytes(md5.ToString());
+            ResetSingleton<GlobalDelegate>();
+            ResetSingleton<ResourcesManager>();
+            ResetSingleton<Loading>();
+            Assert.NotNull(Singleton<Loading>.Instance);
+            var view = Singleton<GlobalDelegate>.Instance.View;
+            bool done = false;
+            view.StartCoroutine(FileConfig.LoadFile(() => view.StartCoroutine(FileConfig.LoadAssetBundleMD5File(() => done = true))));
+            Assert.True(Player.RunUntil(() => done, 10));
+        }
+
+        [Fact]
+        public void CarModelComesFromTheCdnOnceThenFromItsSavedCopy()
+        {
+            Boot("Prefab/car/model/70008", (Zip("car70008.prefab", "{\"name\":\"Car70008\"}")));
+            GameObject car = null;
+            Singleton<ResourcesManager>.Instance.CreatBase("Prefab-car-model-70008", (bg, o) => car = bg.BaseObjectInstance, null, true, false);
+            Assert.True(Player.RunUntil(() => car != null, 20));
+            Assert.Equal("Car70008(Clone)", car.name);
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "7", "70008=m0.assetbundle")));
+            // Two loads at once: the second waits for the first; both read the saved copy.
+            var names = new List<string>();
+            for (int i = 0; i < 2; i++) AssetBundleLoader.AsyncLoad("Prefab/car/model/70008", (b, o) => names.Add(b.mainAsset.name));
+            Assert.True(Player.RunUntil(() => names.Count == 2, 20));
+            Assert.Equal(new[] { "Car70008", "Car70008" }, names);
+            Assert.Equal(1, cdn.Count("GET /cdn/7/Prefab/car/model/70008=m0.assetbundle"));
+            // A bundle the CDN lacks answers null and shows the error.
+            object missing = 1;
+            AssetBundleLoader.AsyncLoad("Prefab/car/model/1", (b, o) => missing = b);
+            Assert.True(Player.RunUntil(() => missing == null, 20));
+        }
+
+        [Fact]
+        public void DownloadedBundleWinsOverThePackagedOne()
+        {
+            Boot();
+            Write(Path.Combine(AssetPath.DownloadBundlePath, "ui", "a.assetbundle"), "x");
+            Assert.Equal(AssetUrl.DownloadBundleUrl + "/ui/a.assetbundle", DownloadAssetUtil.TryGetAssetsBundleUrl("ui/a.assetbundle"));
+            Assert.Equal(AssetUrl.PackageBundleUrl + "/ui/b.assetbundle", DownloadAssetUtil.TryGetAssetsBundleUrl("ui/b.assetbundle"));
+            Assert.True(DownloadAssetUtil.HasAssetsBundle(AssetUrl.DownloadBundleUrl + "/ui/a.assetbundle", true, true));
+            Assert.False(DownloadAssetUtil.HasAssetsBundle("ui/c.txt", false));
+            // Answers are kept until the cache is cleared.
+            Write(Path.Combine(AssetPath.DownloadBundlePath, "ui", "b.assetbundle"), "x");
+            Assert.StartsWith(AssetUrl.PackageBundleUrl, DownloadAssetUtil.TryGetAssetsBundleUrl("ui/b.assetbundle"));
+            DownloadAssetUtil.ClearCache();
+            Assert.StartsWith(AssetUrl.DownloadBundleUrl, DownloadAssetUtil.TryGetAssetsBundleUrl("ui/b.assetbundle"));
+        }
+
+        [Fact]
+        public void WindowPrefabLoadsAfterItsAtlas()
+        {
+            Boot("UIPrefab/Atlas/common", (Zip("common.mat", "")), "UIPrefab/Prefab/shop", (Zip("shop.prefab", "{\"name\":\"Shop\"}")));
+            cdn.Files["/cdn/7/UIPrefab/UIPrefabDependencesData.txt"] = Encoding.UTF8.GetBytes(
+                "{\"ResUIPrefabs/Shop\":{\"Name\":\"shop\",\"Atlas\":[\"common\"],\"TTF\":[],\"image\":[],\"Icon\":[],\"Version\":\"1\",\"CRC\":\"0\"}}");
+            cdn.Files["/cdn/7/UIPrefab/BaseAssetsData.txt"] = Encoding.UTF8.GetBytes("{\"common\":{\"Version\":\"1\",\"CRC\":\"0\"}}");
+            bool ready = false;
+            UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx(() => ready = true);
+            Assert.True(Player.RunUntil(() => ready, 10));
+            GameObject shop = null;
+            Singleton<ResourcesManager>.Instance.LoadPrefab("Assets/RawResources/ResUIPrefabs/Shop", go => shop = go);
+            Assert.True(Player.RunUntil(() => shop != null, 30));
+            Assert.Equal("Shop(Clone)", shop.name);
+            var atlas = cdn.Requests.IndexOf("GET /cdn/7/UIPrefab/Atlas/common=m0.assetbundle");
+            Assert.InRange(atlas, 0, cdn.Requests.IndexOf("GET /cdn/7/UIPrefab/Prefab/shop=m2.assetbundle") - 1);
+            Assert.NotNull(UIPrefabAssetBundleLoader.DependenceBundleContainsBundle("UIPrefab/Atlas/common.assetbundle"));
+        }
+    }
+}
