@@ -4,6 +4,7 @@ using System.IO.Compression;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -35,9 +36,10 @@ namespace Tests
             File.WriteAllText(path, text);
         }
 
-        // The asset paths the game keeps from an earlier run are dropped, as at a fresh start.
-        internal static void FreshPaths()
+        // The settings in Resources, and the asset paths the game keeps from an earlier run dropped, as at a fresh start.
+        internal static void FreshPaths(string cdn = "")
         {
+            Write(Path.Combine(Application.dataPath, "Resources", "Settings.txt"), "version=1.0.0\nres_version=1\nCdnUrl=" + cdn);
             foreach (var f in new[] { "pDataPath", "cachePath" }) typeof(AssetPath).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             GameSetting.Clean();
             AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
@@ -48,8 +50,7 @@ namespace Tests
         void Boot(params object[] bundles)
         {
             Player.Platform = RuntimePlatform.Android;
-            Write(Path.Combine(Application.dataPath, "Resources", "Settings.txt"), "version=1.0.0\nres_version=1\nCdnUrl=" + cdn.Url + "/cdn/{0}");
-            FreshPaths();
+            FreshPaths(cdn.Url + "/cdn/{0}");
             Write(Path.Combine(Application.streamingAssetsPath, "file.txt"), "v=7\nABMd5FileName=resmd5\n");
             var md5 = new StringBuilder();
             for (int i = 0; i < bundles.Length; i += 2)
@@ -122,6 +123,51 @@ namespace Tests
             var atlas = cdn.Requests.IndexOf("GET /cdn/7/UIPrefab/Atlas/common=m0.assetbundle");
             Assert.InRange(atlas, 0, cdn.Requests.IndexOf("GET /cdn/7/UIPrefab/Prefab/shop=m2.assetbundle") - 1);
             Assert.NotNull(UIPrefabAssetBundleLoader.DependenceBundleContainsBundle("UIPrefab/Atlas/common.assetbundle"));
+        }
+        [Fact]
+        public void PanelBundleLoadsAfterItsParentAndAllAreDroppedOverBudget()
+        {
+            FreshPaths();
+            GlobalConfig.SetPath();
+            var root = GlobalConfig.RealStreamingAssetsPath;
+            Write(Path.Combine(root, "dependencies.txt"), "[{\"guid\":\"g1\",\"name\":\"common\",\"bundlePath\":\"UI/Panel/common.data\",\"parents\":[]}," +
+                "{\"guid\":\"g2\",\"name\":\"Shop\",\"bundlePath\":\"UI/Panel/Shop.data\",\"parents\":[\"g1\"]}," +
+                "{\"guid\":\"g3\",\"name\":\"Bag\",\"bundlePath\":\"UI/Panel/Bag.data\",\"parents\":[\"g1\"]}]");
+            Directory.CreateDirectory(Path.Combine(root, "UI/Panel"));
+            foreach (var n in new[] { "common", "Shop", "Bag" }) File.WriteAllBytes(Path.Combine(root, "UI/Panel/" + n + ".data"), Zip(n + ".prefab", "{\"name\":\"" + n + "\"}"));
+            foreach (var t in new[] { typeof(AssetBundleManager), typeof(AssetManager) }) t.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            var bundles = AssetBundleManager.getInstance();
+            Object shop = null, bag = null;
+            PanelManager.StartCreatePanel("Shop", BundleType.UI_PANEL, (o, u) => shop = o);
+            Assert.True(Player.RunUntil(() => shop != null, 20));
+            Assert.Equal("Shop(Clone)", shop.name);
+            Assert.NotNull(bundles.tryGetAssetBundle(Path.Combine(root, "UI/Panel/common.data")));
+            bundles.setMaxAssetBundleSize(1);
+            PanelManager.StartCreatePanel("Bag", BundleType.UI_PANEL, (o, u) => bag = o);
+            Assert.True(Player.RunUntil(() => bag != null, 20));
+            Assert.Null(bundles.tryGetAssetBundle(Path.Combine(root, "UI/Panel/common.data")));
+            Assert.Null(bundles.tryGetAssetBundle(Path.Combine(root, "UI/Panel/Shop.data")));
+        }
+        [Fact]
+        public void UiSoundsPlayFromTheirBundleWhileEffectsAreOn()
+        {
+            Boot("Audio/UISounds/UISounds", Zip("sound_change.wav", "", "sfx_menu_buy.wav", ""));
+            ResetSingleton<SoundUtily>();
+            var sounds = Singleton<SoundUtily>.Instance;
+            Assert.True(Player.RunUntil(() => sounds.UiSoundsBundle != null, 20));
+            var settings = Singleton<CarRaceGlobal.GlobalData>.Instance.GameSettings;
+            settings.soundEffectOn = true;
+            var played = sounds.PlayShowNewCar();
+            Assert.Null(played);
+            played = sounds.PlaySound(SoundUtily.GARAGE_SELECT_CAR_PATH);
+            Assert.Equal("sound_change", played.clip.name);
+            Write(Path.Combine(Application.dataPath, "Resources", "Audio", "Race", "go.wav"), "");
+            Assert.Equal("go", new AudioManager().PlaySound("Audio/Race/go").clip.name);
+            settings.soundEffectOn = false;
+            Assert.Null(sounds.PlaySound(SoundUtily.BUY_SUCCESS_PATH));
+            Assert.Null(new AudioManager().PlaySound("Audio/Race/go"));
+            Player.RunFrames(160);
+            Assert.True(played == null);
         }
     }
 }

@@ -3,11 +3,95 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using HttpCore;
+using LitJson;
+using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Tests
 {
+    public class HttpTests : GameTest
+    {
+        readonly WebServer web = new WebServer();
+
+        public HttpTests()
+        {
+            AssetTests.FreshPaths();
+            ResetSingleton<GlobalDelegate>();
+            ResetSingleton<Loading>();
+            Assert.NotNull(Singleton<Loading>.Instance);
+        }
+
+        public override void Dispose()
+        {
+            web.Dispose();
+            base.Dispose();
+        }
+
+        // Frames with a short real pause, so the socket threads get their turn.
+        internal static bool Until(Func<bool> done)
+        {
+            return Player.RunUntil(() => { Thread.Sleep(2); return done(); }, 1500);
+        }
+
+        [Fact]
+        public void HelperSavesTheFileResumesItAndDoesNotRetryAMissingOne()
+        {
+            var data = new byte[20000];
+            new System.Random(1).NextBytes(data);
+            web.Files["/f.bin"] = data;
+            var path = Path.Combine(Dir, "dl", "f.bin");
+            HttpStatusCode? code = null;
+            byte[] got = null;
+            HttpHelper.DownloadFile(web.Url + "/f.bin", path, (c, b) => code = c);
+            Assert.True(Until(() => code != null));
+            Assert.Equal(HttpStatusCode.OK, code);
+            Assert.Equal(data, File.ReadAllBytes(path));
+            // A broken-off file is completed from one buffer before its end.
+            File.WriteAllBytes(path, data[..15000]);
+            code = null;
+            HttpHelper.DownloadFileAppend(web.Url + "/f.bin", path, (c, b) => code = c);
+            Assert.True(Until(() => code != null));
+            Assert.Equal(HttpStatusCode.OK, code);
+            Assert.Equal(data, File.ReadAllBytes(path));
+            Assert.Equal("GET /f.bin bytes=6808-", web.Requests[^1]);
+            code = null;
+            HttpHelper.DownloadFile(web.Url + "/none.bin", Path.Combine(Dir, "dl", "none.bin"), (c, b) => { code = c; got = b; });
+            Assert.True(Until(() => code != null));
+            Player.RunFrames(10);
+            Assert.Equal(HttpStatusCode.NotFound, code);
+            Assert.Empty(got);
+            Assert.Equal(1, web.Count("GET /none.bin"));
+        }
+
+        [Fact]
+        public void UtilKeepsCachedCopiesAndReadsTheJsonReplyCode()
+        {
+            web.Files["/a.txt"] = Encoding.UTF8.GetBytes("abc");
+            string first = null, second = null;
+            HttpUtil.LoadFromCacheOrDownload(web.Url + "/a.txt", b => first = Encoding.UTF8.GetString(b));
+            Assert.True(Until(() => first != null));
+            HttpUtil.LoadFromCacheOrDownload(web.Url + "/a.txt", b => second = Encoding.UTF8.GetString(b));
+            Assert.True(Until(() => second != null));
+            Assert.Equal("abc", second);
+            Assert.Equal(1, web.Count("GET /a.txt"));
+            Assert.True(HttpUtil.IsCaches(web.Url + "/a.txt"));
+            var answers = new List<HttpStatus>();
+            web.Files["/ok"] = Encoding.UTF8.GetBytes("{\"rtCode\":\"0\",\"n\":5}");
+            web.Files["/refused"] = Encoding.UTF8.GetBytes("{\"rtCode\":\"2\",\"rtMsg\":\"no\"}");
+            JsonData ok = null;
+            HttpUtil.LoadJson(web.Url + "/ok", (st, j) => { answers.Add(st); ok = j; });
+            HttpUtil.LoadJson(web.Url + "/refused", (st, j) => answers.Add(st));
+            HttpUtil.LoadJson(web.Url + "/gone", (st, j) => answers.Add(st), false);
+            Assert.True(Until(() => answers.Count == 3));
+            Assert.Equal(new[] { HttpStatus.Success, HttpStatus.Failure, HttpStatus.NotFound }, answers);
+            Assert.Equal(5, (int)ok["n"]);
+        }
+    }
+
     // A loopback HTTP server for the tests: serves Files by path (GET, HEAD, "Range: bytes=N-"), 404
     // otherwise, and keeps each request as "METHOD /path" with its body.
     sealed class WebServer : IDisposable
@@ -40,14 +124,14 @@ namespace Tests
                 var body = new MemoryStream();
                 c.Request.InputStream.CopyTo(body);
                 var path = c.Request.Url.AbsolutePath;
-                lock (Requests) { Requests.Add(c.Request.HttpMethod + " " + path); Bodies.Add(body.ToArray()); }
+                var range = c.Request.Headers["Range"];
+                lock (Requests) { Requests.Add(c.Request.HttpMethod + " " + path + (range == null ? "" : " " + range)); Bodies.Add(body.ToArray()); }
                 byte[] data;
                 lock (Files) Files.TryGetValue(path, out data);
                 if (data == null) c.Response.StatusCode = 404;
                 else
                 {
                     long from = 0;
-                    var range = c.Request.Headers["Range"];
                     if (range != null && long.TryParse(range.Substring(6).TrimEnd('-'), out from)) c.Response.StatusCode = 206;
                     c.Response.ContentLength64 = data.Length - from;
                     if (c.Request.HttpMethod != "HEAD") c.Response.OutputStream.Write(data, (int)from, (int)(data.Length - from));

@@ -476,6 +476,7 @@ public sealed class Http : IDisposable
             finally
             {
                 response.Close();
+                isDone = true;
                 // onFinish always fires once per request, including on errors and non-2xx
                 // statuses. It is queued for the main thread.
                 InvokeFinish(onFinish, status, bytes);
