@@ -90,6 +90,35 @@ namespace Tests
             Assert.Equal(new[] { HttpStatus.Success, HttpStatus.Failure, HttpStatus.NotFound }, answers);
             Assert.Equal(5, (int)ok["n"]);
         }
+
+        [Fact]
+        public void AdvertImagesAreFetchedCheckedAndKept()
+        {
+            ResetSingleton<CarRaceGlobal.GlobalData>();
+            var png = new Texture2D(3, 2).EncodeToPNG();
+            web.Files["/ad.png"] = png;
+            web.Files["/bad.png"] = png;
+            var caches = HttpDownloadCaches.Data;
+            caches.PreLoadAdvert(new[] { new AdvertVo { ImageUrl = web.Url + "/ad.png", md5 = FileTool.CreateHash(png) } });
+            Assert.True(Until(() => caches.Get(web.Url + "/ad.png", false).IsDoned));
+            Texture2D tex = null;
+            caches.Load<Texture2D>(web.Url + "/ad.png", t => tex = t);
+            Assert.Equal(3, tex.width);
+            Assert.Equal(1, web.Count("GET /ad.png"));
+            // A kept copy whose MD5 does not match is fetched again over it.
+            var newer = new Texture2D(4, 4).EncodeToPNG();
+            var info = caches.Get(web.Url + "/bad.png", true);
+            info.md5 = FileTool.CreateHash(newer);
+            bool answered = false;
+            caches.Load<Texture2D>(web.Url + "/bad.png", t => { answered = true; tex = t; });
+            Assert.True(Until(() => answered));
+            Assert.Null(tex);
+            web.Files["/bad.png"] = newer;
+            caches.Load<Texture2D>(web.Url + "/bad.png", t => tex = t);
+            Assert.True(Until(() => tex != null));
+            Assert.Equal(4, tex.width);
+            Assert.Equal(2, web.Count("GET /bad.png"));
+        }
     }
 
     // A loopback HTTP server for the tests: serves Files by path (GET, HEAD, "Range: bytes=N-"), 404

@@ -126,7 +126,7 @@ public class HttpImageLoader : IHttpLoader
     private void LoadFromNet(string url,string md5,Action<object> cb)
     {
         HttpCore.HttpHandle handle = null;
-        handle = HttpHelper.DownloadFile(url, null, (status, bs) =>
+        handle = HttpHelper.DownloadFile(url, HttpUtil.CachePath(url), (status, bs) =>
         {
             // The callback runs whatever the status is and always rechecks through the local
             // cache. If the download keeps failing the checksum, Load's null branch starts another
