@@ -69,6 +69,16 @@ namespace Tests
             Assert.True(Player.RunUntil(() => done, 10));
         }
 
+        // The UI prefab tables on the CDN, read as the boot scene does.
+        void UiPrefabs(string dependencies, string baseAssets)
+        {
+            cdn.Files["/cdn/7/UIPrefab/UIPrefabDependencesData.txt"] = Encoding.UTF8.GetBytes(dependencies);
+            cdn.Files["/cdn/7/UIPrefab/BaseAssetsData.txt"] = Encoding.UTF8.GetBytes(baseAssets);
+            bool ready = false;
+            UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx(() => ready = true);
+            Assert.True(Player.RunUntil(() => ready, 10));
+        }
+
         [Fact]
         public void CarModelComesFromTheCdnOnceThenFromItsSavedCopy()
         {
@@ -110,12 +120,8 @@ namespace Tests
         public void WindowPrefabLoadsAfterItsAtlas()
         {
             Boot("UIPrefab/Atlas/common", (Zip("common.mat", "")), "UIPrefab/Prefab/shop", (Zip("shop.prefab", "{\"name\":\"Shop\"}")));
-            cdn.Files["/cdn/7/UIPrefab/UIPrefabDependencesData.txt"] = Encoding.UTF8.GetBytes(
-                "{\"ResUIPrefabs/Shop\":{\"Name\":\"shop\",\"Atlas\":[\"common\"],\"TTF\":[],\"image\":[],\"Icon\":[],\"Version\":\"1\",\"CRC\":\"0\"}}");
-            cdn.Files["/cdn/7/UIPrefab/BaseAssetsData.txt"] = Encoding.UTF8.GetBytes("{\"common\":{\"Version\":\"1\",\"CRC\":\"0\"}}");
-            bool ready = false;
-            UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx(() => ready = true);
-            Assert.True(Player.RunUntil(() => ready, 10));
+            UiPrefabs("{\"ResUIPrefabs/Shop\":{\"Name\":\"shop\",\"Atlas\":[\"common\"],\"TTF\":[],\"image\":[],\"Icon\":[],\"Version\":\"1\",\"CRC\":\"0\"}}",
+                "{\"common\":{\"Version\":\"1\",\"CRC\":\"0\"}}");
             GameObject shop = null;
             Singleton<ResourcesManager>.Instance.LoadPrefab("Assets/RawResources/ResUIPrefabs/Shop", go => shop = go);
             Assert.True(Player.RunUntil(() => shop != null, 30));
@@ -168,6 +174,35 @@ namespace Tests
             Assert.Null(new AudioManager().PlaySound("Audio/Race/go"));
             Player.RunFrames(160);
             Assert.True(played == null);
+        }
+        [Fact]
+        public void ConfigTablesComeFromTheConfigBundle()
+        {
+            // The loader names its tables as it is made; the bundle holds each of them.
+            new GameObject("ConfigLoader").AddComponent<ConfigLoader>();
+            var tables = new Dictionary<string, string> { ["loading_tips.txt"] = "", ["illegal.bytes"] = "word\nBadWord\n",
+                ["face_infos.bytes"] = "ID\tAtlasName\tFaceShowString\tFaceSpriteTemplateName\tFPS\n7\tfaces\tsmile\tsmile_\t12\n",
+                ["scenes_config.xml"] = "<?xml version=\"1.0\"?><Scenes><Scene id=\"Main\"/></Scenes>" };
+            foreach (var name in TableReader.TableTypes.Values) tables.TryAdd(name, "");
+            var entries = new List<string>();
+            foreach (var t in tables) { entries.Add(t.Key); entries.Add(t.Value); }
+            Boot("Xml/Configs", Zip(entries.ToArray()), "UIPrefab/Prefab/carlight", Zip("carlight.prefab", "{}"));
+            // The global manager, with its light, is up before the tables come.
+            UiPrefabs("{\"ResPublicMisc/CarLight\":{\"Name\":\"carlight\",\"Atlas\":[],\"TTF\":[],\"image\":[],\"Icon\":[],\"Version\":\"1\",\"CRC\":\"0\"}}", "{}");
+            ResetSingleton<CarRaceGlobal.GlobalData>();
+            ResetSingleton<GlobalManager>();
+            Assert.NotNull(Singleton<GlobalManager>.Instance);
+            ConfigLoader.ConfigState = CarRaceGlobal.DataState.NONE;
+            bool done = false;
+            ConfigLoader.Load(cdn.Url + "/config.zip", n => done = true);
+            Assert.True(Player.RunUntil(() => done, 300));
+            Assert.True(ConfigLoader.ConfigLoaded);
+            Assert.Equal(12, TableReader.GetInfo<ChatFaceInfos>(7).FPS);
+            Assert.Equal("<smile>", TableReader.GetInfo<ChatFaceInfos>("7").ShowString);
+            Assert.Null(TableReader.GetInfo<ChatFaceInfos>(8));
+            Assert.Equal("a *******!", Singleton<GlobalManager>.Instance.DeleteIllegal("a badword!"));
+            Assert.Equal("Main", Singleton<CarRaceGlobal.GlobalData>.Instance.GetXml("scenes_config.xml").SearchForChildByTag("Scene").Attribute("id"));
+            Assert.Equal(0, cdn.Count("GET /config.zip"));
         }
     }
 }
