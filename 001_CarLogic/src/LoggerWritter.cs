@@ -91,7 +91,7 @@ public class LoggerWritter
         var allpath = FileTool.GetAllSubFilePaths(filePath, "log");
         foreach (var path in allpath)
         {
-            if (path.Length < "client_xxxx_xx_xx.log".Length)
+            if (Path.GetFileName(path).Length < "client_xxxx_xx_xx.log".Length)
             {
                 //少于这个长度的名字是不合法的形式
                 //"client_xxxx_xx_xx.log"

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using CarRaceGlobal;
+using Kogarasi.WebView;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    public class ToolTests : GameTest
+    {
+        // What the hall has up before these tools run: the settings, SDK.conf, the UI prefab list with the global light,
+        // the global view, the global manager (which hooks the engine's log), the UI camera and the network manager.
+        void Hall()
+        {
+            AssetTests.FreshPaths();
+            SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKType\":\"basic\",\"SDKchannelId\":\"0\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
+            var ui = Path.Combine(AssetPath.PackageBundlePath, "UIPrefab");
+            AssetTests.Write(Path.Combine(ui, "UIPrefabDependencesData.txt"), "{\"ResPublicMisc/CarLight\":{\"Name\":\"carlight\",\"Atlas\":[],\"TTF\":[],\"image\":[],\"Icon\":[],\"Version\":\"1\",\"CRC\":\"0\"}}");
+            AssetTests.Write(Path.Combine(ui, "BaseAssetsData.txt"), "{}");
+            Directory.CreateDirectory(Path.Combine(ui, "Prefab"));
+            File.WriteAllBytes(Path.Combine(ui, "Prefab", "carlight=.assetbundle"), AssetTests.Zip("carlight.prefab", "{}"));
+            ResetSingleton<GlobalDelegate>();
+            ResetSingleton<GlobalData>();
+            ResetSingleton<Loading>();
+            Assert.NotNull(Singleton<Loading>.Instance);
+            bool ready = false;
+            UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx(() => ready = true);
+            Assert.True(Player.RunUntil(() => ready, 10));
+            ResetSingleton<GlobalManager>();
+            Assert.NotNull(Singleton<GlobalManager>.Instance);
+            new GameObject("UI Root").AddComponent<UICamera>();
+            new GameObject("NetManager").AddComponent<NetManager>();
+        }
+
+        [Fact]
+        public void LogLinesGoToTodaysFileAndOldFilesAreCut()
+        {
+            // A phone without the Bugly agent (the JNI stand-in would answer that any Java class is there).
+            foreach (var f in new[] { "_buglyAgantChecked", "_hasBuglyAgant" })
+                typeof(LoggerWritter).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, f[1] == 'b');
+            Hall();
+            LoggerWritter.Init();
+            D.LogWarning("ready to race");
+            Debug.LogError("engine failed");
+            var text = File.ReadAllText(LoggerWritter.LogPath);
+            Assert.Contains("ready to race---", text);
+            Assert.Contains("engine failed", text);
+            Assert.StartsWith("client_" + DateTime.Now.ToString("yyyy_MM_dd"), Path.GetFileName(LoggerWritter.LogPath));
+            Assert.EndsWith("-\n", LoggerWritter.ReadLogContent(10));
+            // Past 100 MB the oldest file goes, and so does a name not in the dated form.
+            var dir = Path.GetDirectoryName(LoggerWritter.LogPath);
+            foreach (var n in new[] { "client_2020_01_01.log", "client_2020_01_02.log" })
+                using (var f = File.Create(Path.Combine(dir, n))) f.SetLength(60L << 20);
+            File.WriteAllText(Path.Combine(dir, "x.log"), "");
+            LoggerWritter.DeleteOldLogFile();
+            Assert.False(File.Exists(Path.Combine(dir, "client_2020_01_01.log")));
+            Assert.True(File.Exists(Path.Combine(dir, "client_2020_01_02.log")));
+            Assert.False(File.Exists(Path.Combine(dir, "x.log")));
+        }
+
+        [Fact]
+        public void AnalyticsEventsArePostedToTheAmbushUrl()
+        {
+            using (var web = new WebServer())
+            {
+                Hall();
+                AssetTests.Write(ZoneConfig.ExtraZoneListFilePath, web.Url + ";1;0;" + web.Url + "/ambush");
+                ResetSingleton<DataCenterSender>();
+                DataAmbush.Instance.Clear();
+                Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = 42;
+                DataAmbush.OnEvent(AmbushEvent.ClickStart);
+                DataAmbush.OnEvent(AmbushEvent.ClickStart);
+                DataAmbush.OnEvent(AmbushEvent.popCarGet);
+                DataAmbush.OnEvent(AmbushEvent.closeCarGet);
+                DataAmbush.Instance.OnLevelUp(65);
+                DataAmbush.Instance.OnLevelUp(61);
+                Assert.True(HttpTests.Until(() => web.Bodies.Count == 4));
+                var posts = web.Bodies.ConvertAll(b => System.Web.HttpUtility.ParseQueryString(Encoding.UTF8.GetString(b)));
+                Assert.All(web.Requests, r => Assert.Equal("POST /ambush", r));
+                Assert.Equal(new[] { "ClickStart", "popCarGet", "closeCarGet", "playerLv % 5 == 0" }, posts.ConvertAll(p => p["eventName"]));
+                Assert.Equal(((int)AmbushEvent.ClickStart).ToString(), posts[0]["eventId"]);
+                Assert.Equal("42", posts[0]["playerId"]);
+                Assert.Equal(posts[1]["key"], posts[2]["key"]);
+                Assert.Equal("60065", posts[3]["eventId"]);
+            }
+        }
+
+        [Fact]
+        public void AutomaticQualityStepsDownAtOnceAndUpAfterTwoGoodCounts()
+        {
+            // The level table, as the config loader leaves it.
+            ResetSingleton<GlobalData>();
+            TableReader.Release<PerformanceLevelConfig>();
+            TableReader.TableTypes[typeof(PerformanceLevelConfig)] = "performance_level_config.bytes";
+            Singleton<GlobalData>.Instance.XmlDatas["performance_level_config.bytes"] = "PerformanceLevel\tShaderLOD\n4\t300\n5\t600\n";
+            ResetSingleton<PerformanceLevelManager>();
+            var settings = Singleton<GlobalData>.Instance.GameSettings;
+            var levels = Singleton<PerformanceLevelManager>.Instance;
+            var adapter = AutoPerformanceAdapter.Insatnce;
+            settings.performanType = 4;
+            settings.xmlPerformanLevel = 5;
+            levels.CurrentLevel = 5;
+            adapter.DealWithPerformanceLevelByFrameCount(0.5f, 0f);
+            Assert.Equal(4, levels.CurrentLevel);
+            Assert.Equal(300, Shader.globalMaximumLOD);
+            Assert.Equal(4, adapter.GetPerformanceLevelByAutoAdjust());
+            adapter.DealWithPerformanceLevelByFrameCount(1f, 0.96f);
+            Assert.Equal(4, levels.CurrentLevel);
+            adapter.DealWithPerformanceLevelByFrameCount(1f, 0.96f);
+            Assert.Equal(5, levels.CurrentLevel);
+            Assert.Equal(600, Shader.globalMaximumLOD);
+            adapter.DealWithPerformanceLevelByFrameCount(1f, 0.5f);
+            Assert.Equal(5, levels.CurrentLevel);
+            // By hand, a slow count only marks the drop; the adapter asks first.
+            settings.performanType = 1;
+            adapter.DealWithPerformanceLevelByFrameCount(0.5f, 0f);
+            Assert.True(adapter.ShouldDownLevel);
+            Assert.Equal(5, levels.CurrentLevel);
+        }
+
+        [Fact]
+        public void DebugPaneShowsItsPagesAndTakesTheInputWhileOpen()
+        {
+            Hall();
+            var cam = UICamera.eventHandler;
+            var pane = CommandPaneManager.Instance;
+            Assert.False(pane.Visable);
+            Assert.True(cam.useMouse && cam.useTouch);
+            D.LogError("engine hot");
+            pane.Toggle();
+            Player.RunFrame();
+            Assert.False(cam.useMouse || cam.useTouch);
+            Assert.Contains("账户信息", Gui.Drawn);
+            Assert.DoesNotContain("比赛杂项", Gui.Drawn);
+            Gui.Press = "日志输出";
+            Player.RunFrame();
+            Assert.Contains(Gui.Drawn, t => t != null && t.Contains("engine hot"));
+            Gui.Press = "自定义GM";
+            Player.RunFrame();
+            Gui.Press = "新增GM";
+            Player.RunFrame();
+            Player.RunFrame();
+            Assert.Contains("保存", Gui.Drawn);
+            pane.Toggle();
+            Player.RunFrame();
+            Assert.True(cam.useMouse && cam.useTouch);
+            Assert.DoesNotContain("账户信息", Gui.Drawn);
+        }
+    }
+}
