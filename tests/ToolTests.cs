@@ -16,6 +16,9 @@ namespace Tests
         // the global view, the global manager (which hooks the engine's log), the UI camera and the network manager.
         void Hall()
         {
+            // A phone without the Bugly agent (the JNI stand-in would answer that any Java class is there).
+            foreach (var f in new[] { "_buglyAgantChecked", "_hasBuglyAgant" })
+                typeof(LoggerWritter).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, f[1] == 'b');
             AssetTests.FreshPaths();
             SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKType\":\"basic\",\"SDKchannelId\":\"0\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
             var ui = Path.Combine(AssetPath.PackageBundlePath, "UIPrefab");
@@ -39,9 +42,6 @@ namespace Tests
         [Fact]
         public void LogLinesGoToTodaysFileAndOldFilesAreCut()
         {
-            // A phone without the Bugly agent (the JNI stand-in would answer that any Java class is there).
-            foreach (var f in new[] { "_buglyAgantChecked", "_hasBuglyAgant" })
-                typeof(LoggerWritter).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, f[1] == 'b');
             Hall();
             LoggerWritter.Init();
             D.LogWarning("ready to race");
