@@ -150,5 +150,74 @@ namespace Tests
             Assert.True(cam.useMouse && cam.useTouch);
             Assert.DoesNotContain("账户信息", Gui.Drawn);
         }
+
+        static void Texts(string rows)
+        {
+            LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\tArabic\n" + rows));
+            LanguageLoader.ClearLangTexts();
+        }
+
+        [Fact]
+        public void RewardedAdNeverPlaysAndTheServerCountLimitsIt()
+        {
+            Hall();
+            Texts("ADMOB_LIMIT_MSG\t今日次数已用完\n");
+            typeof(adManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            ResetSingleton<ModuleReceiveManager>();
+            var ads = adManager.Instance;
+            ads.OnBtnRewardedAdClick(true);
+            Assert.True(ads.isCloseSerAd);
+            Singleton<ModuleReceiveManager>.Instance.Process(GameServer.Pack(44, 4, "leftCount", 0));
+            Assert.Equal(0, ads.GetRewardVideoCount());
+            ads.OnBtnRewardedAdClick(true);
+            Assert.Equal("今日次数已用完", Toast.Recent[^1]);
+            Singleton<ModuleReceiveManager>.Instance.Process(GameServer.Pack(44, 2, "rtCode", 1, "leftCount", 2,
+                "templateIds", new List<int>(), "counts", new List<int>(), "timeLefts", new List<int>()));
+            Assert.Equal(2, ads.GetRewardVideoCount());
+        }
+
+        [Fact]
+        public void WebPageShowsWhileItsPanelIsOpen()
+        {
+            Hall();
+            Texts("CAR_GENERALERROR_LOADFAILD\t加载失败\n");
+            GlobalConfig.WebURL = "http://localhost/notice";
+            var panel = new GameObject("WebPanel");
+            panel.SetActive(false);
+            var web = new GameObject("WebView").AddComponent<WebViewBehavior>();
+            web.transform.parent = new GameObject("RootWebView").transform;
+            web.transform.parent.parent = panel.transform;
+            var ctrl = panel.AddComponent<WebViewCtrl>();
+            panel.SetActive(true);
+            Assert.Equal("http://localhost/notice", web.Url);
+            Assert.True(web.Visible);
+            Assert.Equal(new[] { 50, 50, 130, 50 }, web.Margins);
+            Assert.Equal("加载失败", Toast.Recent[^1]);
+            ctrl.OnCloseWebView();
+            Assert.False(web.Visible);
+        }
+
+        [Fact]
+        public void IntroVideoPlaysThenMovesOn()
+        {
+            Hall();
+            var logo = new GameObject(VideoTools.C_VIDEOLOG_NAME).AddComponent<VideoController>();
+            bool ended = false;
+            VideoTools.PlayLogoVideo("Video/heroLoginVideo.mp4", logo, () => ended = true);
+            Assert.True(ended);
+            Assert.Equal("Video/heroLoginVideo.mp4", logo.VideoUrl);
+            VideoTools.StopLogVideo();
+            Player.RunFrame();
+            Assert.True(logo == null);
+            GlobalConfig.IsPlayVideo = true;
+            var intro = new GameObject("GameIntroduce");
+            var video = new GameObject("Video").AddComponent<VideoController>();
+            video._videoUrl = "Video/intro.mp4";
+            video.transform.parent = intro.transform;
+            intro.AddComponent<UIGameIntroduce>();
+            Player.RunFrame();
+            Assert.Equal(AssetUrl.PackageBundleUrl + "/Video/intro.mp4", video._videoUrl);
+            Assert.False(GlobalConfig.IsPlayVideo);
+        }
     }
 }
