@@ -69,6 +69,17 @@ namespace Tests
             Assert.True(Player.RunUntil(() => done, 10));
         }
 
+        // The config bundle, with every table the loader names as it is made (empty unless given).
+        internal static byte[] ConfigBundle(Dictionary<string, string> tables)
+        {
+            new GameObject("ConfigLoader").AddComponent<ConfigLoader>();
+            var entries = new List<string>();
+            tables.TryAdd("scenes_config.xml", "<?xml version=\"1.0\"?><Scenes/>");
+            foreach (var name in new List<string>(TableReader.TableTypes.Values) { "loading_tips.txt" }) tables.TryAdd(name, "");
+            foreach (var t in tables) { entries.Add(t.Key); entries.Add(t.Value); }
+            return Zip(entries.ToArray());
+        }
+
         // The UI prefab tables on the CDN, read as the boot scene does.
         void UiPrefabs(string dependencies, string baseAssets)
         {
@@ -178,15 +189,10 @@ namespace Tests
         [Fact]
         public void ConfigTablesComeFromTheConfigBundle()
         {
-            // The loader names its tables as it is made; the bundle holds each of them.
-            new GameObject("ConfigLoader").AddComponent<ConfigLoader>();
-            var tables = new Dictionary<string, string> { ["loading_tips.txt"] = "", ["illegal.bytes"] = "word\nBadWord\n",
+            var tables = new Dictionary<string, string> { ["illegal.bytes"] = "word\nBadWord\n",
                 ["face_infos.bytes"] = "ID\tAtlasName\tFaceShowString\tFaceSpriteTemplateName\tFPS\n7\tfaces\tsmile\tsmile_\t12\n",
                 ["scenes_config.xml"] = "<?xml version=\"1.0\"?><Scenes><Scene id=\"Main\"/></Scenes>" };
-            foreach (var name in TableReader.TableTypes.Values) tables.TryAdd(name, "");
-            var entries = new List<string>();
-            foreach (var t in tables) { entries.Add(t.Key); entries.Add(t.Value); }
-            Boot("Xml/Configs", Zip(entries.ToArray()), "UIPrefab/Prefab/carlight", Zip("carlight.prefab", "{}"));
+            Boot("Xml/Configs", ConfigBundle(tables), "UIPrefab/Prefab/carlight", Zip("carlight.prefab", "{}"));
             // The global manager, with its light, is up before the tables come.
             UiPrefabs("{\"ResPublicMisc/CarLight\":{\"Name\":\"carlight\",\"Atlas\":[],\"TTF\":[],\"image\":[],\"Icon\":[],\"Version\":\"1\",\"CRC\":\"0\"}}", "{}");
             ResetSingleton<CarRaceGlobal.GlobalData>();

@@ -219,5 +219,36 @@ namespace Tests
             Assert.Equal(AssetUrl.PackageBundleUrl + "/Video/intro.mp4", video._videoUrl);
             Assert.False(GlobalConfig.IsPlayVideo);
         }
+
+        // The developer's demo scene: a camera and the demo manager with its skin, over the hall.
+        [Fact]
+        public void DemoSceneWaitsForTheTablesThenItsPanelsWork()
+        {
+            Hall();
+            var configs = AssetTests.ConfigBundle(new Dictionary<string, string>());
+            AssetTests.Write(Path.Combine(AssetPath.PackageBundlePath, "Xml", "Configs=.assetbundle"), "");
+            File.WriteAllBytes(Path.Combine(AssetPath.PackageBundlePath, "Xml", "Configs=.assetbundle"), configs);
+            foreach (var n in new[] { "suit_config", "shop_catalog_list", "item_template_list" })
+                AssetTests.Write(Path.Combine(Application.dataPath, "RawResources", "Configs", n + ".bytes"), "");
+            AssetTests.Write(Path.Combine(Application.dataPath, "Resources", "DemoSkin.asset"), "{\"type\":\"GUISkin\"}");
+            AssetTests.Write(Path.Combine(Application.dataPath, "Scenes", "Demo.scene"), "[{\"name\":\"Main Camera\",\"tag\":\"MainCamera\",\"components\":[{\"type\":\"Camera\"},{\"type\":\"AudioListener\"}]}," +
+                "{\"name\":\"Demo\",\"components\":[{\"type\":\"DemoManager\",\"fields\":{\"skin\":\"res:DemoSkin\"}}]}]");
+            ConfigLoader.ConfigState = DataState.NONE;
+            Player.LoadScene("Demo");
+            Player.RunFrame();
+            Assert.Contains("配置表正在加载中", Gui.Drawn);
+            Assert.Equal(3000, Camera.main.farClipPlane);
+            Assert.True(Player.RunUntil(() => Gui.Drawn.Contains("操作类型"), 300));
+            Assert.Contains("赛车参数", Gui.Drawn);
+            Gui.Press = "操作类型";
+            Player.RunFrame();
+            Assert.Contains("LeftHand", Gui.Drawn);
+            Gui.Press = "LeftHand";
+            Player.RunFrame();
+            Assert.Equal(CarLogic.ControlType.FLIP_HANDED, Singleton<GlobalData>.Instance.GameSettings.controlType);
+            Gui.Press = "\n\tFix Camera\t\n";
+            Player.RunFrame();
+            Assert.Equal(1000, Camera.main.farClipPlane);
+        }
     }
 }
