@@ -250,5 +250,43 @@ namespace Tests
             Player.RunFrame();
             Assert.Equal(1000, Camera.main.farClipPlane);
         }
+
+        // A scene of the developer's test components: the lifecycle logger, the JSON round trip and the local
+        // packet server, told its port by the scene.
+        [Fact]
+        public void TestSceneLogsItsLifecycleAndServesPacketsToOneClient()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            AssetTests.Write(Path.Combine(Application.dataPath, "Scenes", "Tests.scene"), "[{\"name\":\"Lic\",\"components\":[{\"type\":\"LicTest\"},{\"type\":\"Test\",\"fields\":{\"reset\":true}}]}," +
+                "{\"name\":\"Net\",\"components\":[{\"type\":\"NetworkTest\",\"fields\":{\"Port\":" + port + "}}]}]");
+            var logs = new List<string>();
+            Application.RegisterLogCallback((text, stack, type) => logs.Add(text));
+            Player.LoadScene("Tests");
+            Player.RunFrame();
+            Assert.Equal(new[] { "Awake Lic", "OnEnable Lic", "Start Lic" }, logs.FindAll(l => l.EndsWith(" Lic")));
+            Assert.Contains("{\"name\":\"sampleuser\",\"sex\":\"male\",\"age\":28}", logs);
+            using (var client = new System.Net.Sockets.TcpClient())
+            {
+                Assert.True(Player.RunUntil(() => { try { client.Connect("127.0.0.1", port); return true; } catch (System.Net.Sockets.SocketException) { return false; } }, 100));
+                var stream = client.GetStream();
+                Assert.True(HttpTests.Until(() => client.Available > 64));
+                var head = new byte[7];
+                stream.ReadExactly(head, 0, 7);
+                if (head[0] == 'W')
+                {
+                    var frame = new byte[BitConverter.ToInt32(head, 3)];
+                    Array.Copy(head, frame, 7);
+                    stream.ReadExactly(frame, 7, frame.Length - 7);
+                    var pack = new NetModule.NetPacket();
+                    pack.AddByteArr(frame);
+                    Assert.StartsWith("GGG", pack.GetField<string>("string"));
+                }
+                else
+                    Assert.Equal(7, head[4]);
+            }
+        }
     }
 }
