@@ -119,6 +119,52 @@ namespace Tests
             Assert.Equal(4, tex.width);
             Assert.Equal(2, web.Count("GET /bad.png"));
         }
+
+        // The pictures the game server names after login are fetched, and a screen shows its own.
+        [Fact]
+        public void ServerPicturesAreFetchedAfterLoginAndShown()
+        {
+            var server = new GameServer();
+            server.Start();
+            try
+            {
+                web.Files["/bg/pvp.png"] = new Texture2D(8, 4).EncodeToPNG();
+                server.On(63, 3, req => new[] { GameServer.Pack(63, 4, "ids", new List<int> { (int)raceModelBGType._BGPvp }, "subIds", new List<int> { 0 },
+                    "priorities", new List<int> { 1 }, "urls", new List<string> { web.Url + "/bg/pvp.png" }, "titles", new List<string> { "pvp" }) });
+                // What the boot scene has ready before the login, then the login screen's server choice.
+                AssetTests.Write(ZoneConfig.ExtraZoneListFilePath, server.HostUrl + ";1;0");
+                SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKType\":\"basic\",\"SDKchannelId\":\"0\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
+                GlobalDefines.SceneConfigContent = "<Scenes><Scene id=\"Main\" GameSceneType=\"Scene\" path=\"Main\" DestroyWeight=\"0\" Background=\"f\"" +
+                    " BackgroundMusic=\"\" TopWidgetGoBack=\"f\" TopWidgetMenu=\"f\" BottomWidgetChat=\"f\" BottomWidgetQChat=\"f\"" +
+                    " BottomWidgetJump=\"f\" PopTopWidget=\"f\" ShowLoading=\"f\"/></Scenes>";
+                var ui = Path.Combine(AssetPath.PackageBundlePath, "UIPrefab");
+                AssetTests.Write(Path.Combine(ui, "UIPrefabDependencesData.txt"), "{\"ResPublicMisc/CarLight\":{\"Name\":\"carlight\"}}");
+                AssetTests.Write(Path.Combine(ui, "BaseAssetsData.txt"), "{}");
+                bool ready = false;
+                UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx(() => ready = true);
+                Assert.True(Player.RunUntil(() => ready, 30));
+                LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\tArabic"));
+                LanguageLoader.ClearLangTexts();
+                foreach (var reset in new Action[] { ResetSingleton<GlobalManager>, ResetSingleton<CarRaceGlobal.GlobalData>, ResetSingleton<ModuleReceiveManager>,
+                    ResetSingleton<ServerListConfig>, ResetSingleton<LoginUtily>, ResetSingleton<SceneManager> }) reset();
+                var go = new GameObject("NetManager");
+                go.SetActive(false);
+                go.AddComponent<NetManager>().HeartInterval = 5;
+                go.SetActive(true);
+                bool listed = false;
+                Singleton<CarRaceGlobal.GlobalData>.Instance.ZoneConfig.RequestServerList(() => listed = true);
+                Assert.True(Until(() => listed));
+                var vo = Singleton<ServerListConfig>.Instance.GetRecommendServerVos()[0];
+                NetManager.GateWay.ServerName = vo.Key;
+                NetManager.GateWay.ServerID = vo.ServerId;
+                Singleton<LoginUtily>.Instance.Login("alice", "secret");
+                Assert.True(Until(() => web.Count("GET /bg/pvp.png") > 0 && HttpDownloadCaches.Data.Get(web.Url + "/bg/pvp.png", false).IsDoned));
+                var bg = new GameObject("BGPvp").AddComponent<UITexture>();
+                HttpDownloadCaches.Data.LoadImage(raceModelBGType._BGPvp, bg);
+                Assert.Equal(8, bg.mainTexture.width);
+            }
+            finally { server.Stop(); }
+        }
     }
 
     // A loopback HTTP server for the tests: serves Files by path (GET, HEAD, "Range: bytes=N-"), 404
