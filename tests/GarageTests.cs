@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using CarRaceGlobal;
 using NetModule;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -12,7 +13,8 @@ namespace Tests
         void Cars()
         {
             Items("1011 1 0 Rook p 0 0 _ 0", "1012 1 0 Rook+ p 0 0 _ 0", "2021 1 0 Hawk p 0 0 _ 0", "3031 1 0 Lynx p 0 0 _ 0",
-                "7001 6 0 Shard p 0 0 _ 0", "50026 4 0 Card p 0 0 _ 0");
+                "7001 6 0 Shard p 0 0 _ 0", "7101 6 0 Ash p 0 0 _ 0",
+                "50026 4 0 Card p 0 0 _ 0", "50025 4 0 Card2 p 0 0 _ 0", "50024 4 0 Card3 p 0 0 _ 0");
             const string chips = " 901 902 903 904 1 -1 -1 -1";
             Table<CarItemInfo>("car_config_s.bytes", "tmpid name carlevel rank is_car_graphic pieceneed is_keep is_upgrade gasclt acctime mindriftspd engineCurve gasCurve chip1 chip2 chip3 chip4 chipLevel1 chipLevel2 chipLevel3 chipLevel4",
                 "1011 Rook R1 C 1 0 1 1 4 3 0.27 (0,0.8);(1,2.6) (0,0);(1,0.2);(2,0.5)" + chips, "1012 Rook+ R2 C 0 0 1 1 4 3 0.27 _ _" + chips,
@@ -151,6 +153,181 @@ namespace Tests
             Assert.Equal(250f, digit, 3);
             RefitUtily.Instance.GetPerformance(null, 1, DeviceType.GasRate, ref percent, ref digit);
             Assert.Equal(0f, digit);
+        }
+
+        const string Compound = @"{ ""components"": [ { ""type"": ""CarCompoundCtrl"", ""fields"": { ""texCtrl"": ""Tex"", ""proBarSpall"": ""Bar"", ""spriteMask"": ""Mask"", ""labelName"": ""Name"", ""labelCount"": ""Count"" } } ],
+ ""children"": [ { ""name"": ""Tex"", ""components"": [ { ""type"": ""TextureTemplateViewCtrl"" } ] }, { ""name"": ""Bar"", ""components"": [ { ""type"": ""UIProgressBar"" } ] },
+  { ""name"": ""Mask"", ""components"": [ { ""type"": ""UISprite"" } ] }, { ""name"": ""Name"", ""components"": [ { ""type"": ""UILabel"" } ] }, { ""name"": ""Count"", ""components"": [ { ""type"": ""UILabel"" } ] } ] }";
+
+        [Fact]
+        public void CompoundBuildsACarFromItsParts()
+        {
+            Connect();
+            Garage(Car(1011));
+            Bag(Item(1, 6, 7001, 4));
+            var ctrl = Prefab("Compound", Compound).GetComponent<CarCompoundCtrl>();
+            ctrl.InitUI(GarageViewModel.Instance.allCarVODicById[2021]);
+            Assert.Equal("[60D92B]4[-]/10", ctrl.labelCount.text);
+            Assert.Equal(0.4f, ctrl.proBarSpall.value, 3);
+            Assert.True(ctrl.spriteMask.gameObject.activeSelf);
+
+            server.On(71, 57, req => new[] { GameServer.Pack(71, 58, "result", 0, "car_id", req.GetField<int>("car_id"), "endTime", 0) });
+            int unlocked = 0;
+            GarageViewModel.Instance._delegateOnReceiveCarUnlock = (r, id) => unlocked = id;
+            ctrl.OnCompound();
+            Assert.True(Until(() => unlocked == 2021));
+            Assert.Equal(2021, GarageViewModel.Instance.ShowCar.car_id);
+            Assert.True(GarageViewModel.Instance.ShowCar.IsHave);
+            Assert.Equal(2, GarageViewModel.Instance.OwnCarList.Count);
+        }
+
+        // The chip panel and, beside it, the charge window; the four chip icons bare (their art is not read here).
+        const string Chips = @"{ ""children"": [ { ""name"": ""Chips"", ""components"": [ { ""type"": ""CarChipsViewCtrl"", ""fields"": { ""ChipIcons"": [ ""Chips/A"", ""Chips/B"", ""Chips/C"", ""Chips/D"" ] } } ],
+   ""children"": [ { ""name"": ""A"", ""components"": [ { ""type"": ""ChipIconLargeCtrl"" } ] }, { ""name"": ""B"", ""components"": [ { ""type"": ""ChipIconLargeCtrl"" } ] },
+    { ""name"": ""C"", ""components"": [ { ""type"": ""ChipIconLargeCtrl"" } ] }, { ""name"": ""D"", ""components"": [ { ""type"": ""ChipIconLargeCtrl"" } ] } ] },
+  { ""name"": ""ChipUpgradeWindow"", ""components"": [ { ""type"": ""ChipUpgradeViewCtrl"", ""fields"": { ""LblChipName"": ""ChipUpgradeWindow/N"", ""LblLevel"": ""ChipUpgradeWindow/L"",
+   ""LblExp"": ""ChipUpgradeWindow/E"", ""LblSpallCount"": ""ChipUpgradeWindow/S"" } } ], ""children"": [ { ""name"": ""N"", ""components"": [ { ""type"": ""UILabel"" } ] },
+   { ""name"": ""L"", ""components"": [ { ""type"": ""UILabel"" } ] }, { ""name"": ""E"", ""components"": [ { ""type"": ""UILabel"" } ] }, { ""name"": ""S"", ""components"": [ { ""type"": ""UILabel"" } ] } ] } ] }";
+
+        [Fact]
+        public void ChipsListUnlockAndCharge()
+        {
+            Connect();
+            Garage(Car(1011));
+            List<ChipVo> list = null;
+            CarSend.RequestChipVoList(9999, l => list = l);
+            Assert.Empty(list);
+            list = null;
+            server.On(71, 49, req => new[] { GameServer.Pack(71, 50, "car_id", 1011, "chipList", new List<NetPacket> {
+                GameServer.Pack(0, 0, "chipId", 901, "chipLevel", 2, "chipExp", 150, "chipSlot", 1) }) });
+            CarSend.RequestChipVoList(1011, l => list = l);
+            Assert.True(Until(() => list != null));
+            Assert.Equal(2, Singleton<TechViewModel>.Instance.GetChipVo(1011, 901).Level);
+            Assert.Null(server.Received.Find(p => p.protocolMain == 71 && p.protocolSub == 49 && p.GetField<int>("car_id") == 9999));
+
+            var chips = Prefab("Chips", Chips).transform.Find("Chips").GetComponent<CarChipsViewCtrl>();
+            chips.InitDelegate();
+            server.On(71, 53, req => new[] { GameServer.Pack(71, 54, "result", 0, "car_id", 1011, "chipSlot", req.GetField<int>("chipSlot"), "chipLevel", 1) });
+            int slot = 0;
+            bool updated = false;
+            chips.OnChipUpdateAction = () => updated = true;
+            GarageViewModel.Instance._delegateOnReceiveCarChipUnlockOrUpgrade = (s, id, lvl, r) => slot = s;
+            chips.ChipIcons[1].OnChipUnlock(1011, 2);
+            Assert.True(Until(() => slot == 2));
+            Assert.True(updated);
+            Assert.Equal(1, Singleton<TechViewModel>.Instance.GetChipVo(1011, 902).Level);
+            Assert.Equal(new[] { 2, 1, -1, -1 }, GarageViewModel.Instance.ShowCar.ChipSkillLevels);
+
+            Bag(Item(1, 6, 7101, 3));
+            chips.ChipIcons[1].OnClickIcon(1011, 2);
+            var window = chips.transform.parent.Find("ChipUpgradeWindow").GetComponent<ChipUpgradeViewCtrl>();
+            Assert.Equal("Shield", window.LblChipName.text);
+            Assert.Equal("3", window.LblSpallCount.text);
+            server.On(71, 51, req => new[] { GameServer.Pack(71, 52, "result", 0, "chipId", 902, "chipLevel", 1, "chipExp", 50, "expAdd", 50, "multiply", 1) });
+            window.OnBtnCharge();
+            var charge = Sent(71, 51);
+            Assert.Equal(7101, charge.GetField<int>("spall_id"));
+            Assert.Equal(2, charge.GetField<int>("chipSlot"));
+            Assert.True(Until(() => window.LblExp.text == "50"));
+        }
+
+        const string Maintain = @"{ ""components"": [ { ""type"": ""CarMaintainViewCtrl"", ""fields"": { ""gObjWarnView"": ""Warn"", ""gObjRuleView"": ""Rule"", ""gObjRecordView"": ""Record"",
+ ""soundGetForeverCar"": """", ""wrapTableRecord"": ""Table"", ""textNormal"": ""T1"", ""textAdvanced"": ""T2"", ""textDiamond"": ""T3"", ""labelCountNormal"": ""L1"",
+ ""labelCountAdvanced"": ""L2"", ""labelCountDiamond"": ""L3"" } }, { ""type"": ""UIPlaySound"" } ],
+ ""children"": [ { ""name"": ""Warn"", ""active"": false, ""children"": [ { ""name"": ""Content"", ""children"": [ { ""name"": ""LabelCardName"", ""components"": [ { ""type"": ""UILabel"" } ] } ] } ] },
+  { ""name"": ""Rule"" }, { ""name"": ""Record"", ""components"": [ { ""type"": ""UIPlayTween"" } ] }, { ""name"": ""Table"", ""components"": [ { ""type"": ""UIWrapTable"" } ] },
+  { ""name"": ""T1"", ""components"": [ { ""type"": ""TextureTemplateViewCtrl"" } ] }, { ""name"": ""T2"", ""components"": [ { ""type"": ""TextureTemplateViewCtrl"" } ] },
+  { ""name"": ""T3"", ""components"": [ { ""type"": ""TextureTemplateViewCtrl"" } ] }, { ""name"": ""L1"", ""components"": [ { ""type"": ""UILabel"" } ] },
+  { ""name"": ""L2"", ""components"": [ { ""type"": ""UILabel"" } ] }, { ""name"": ""L3"", ""components"": [ { ""type"": ""UILabel"" } ] } ] }";
+
+        [Fact]
+        public void MaintainSpendsACardAndListsTheRecords()
+        {
+            Connect();
+            int later = (int)UtilsEx.CulServerUtcTimeSecond() + 3600;
+            Garage(Car(1011, later));
+            var view = Prefab("Maintain", Maintain).GetComponent<CarMaintainViewCtrl>();
+            view.OnMaintainNormal();
+            Assert.True(view.gObjWarnView.activeSelf);
+            Assert.Null(server.Last(71, 59));
+
+            Bag(Item(1, 4, 50026, 1));
+            view.UpdateCardCount();
+            Assert.Equal("x1", view.labelCountNormal.text);
+            server.On(71, 59, req => new[] { GameServer.Pack(71, 60, "result", 0, "carId", req.GetField<int>("carId"), "addHour", 0, "endTime", 0) });
+            view.OnMaintainNormal();
+            Assert.Equal(50026, Sent(71, 59).GetField<int>("mcType"));
+            Assert.True(Until(() => GarageViewModel.Instance.ShowCar.end_time == 0));
+            Assert.False(GarageViewModel.Instance.ShowCar.IsTimeLimitCar());
+
+            server.On(71, 61, req => new[] { GameServer.Pack(71, 62, "carIds", new List<int> { 1011 }, "cardIds", new List<int> { 50026 },
+                "mcTypes", new List<int> { 1 }, "addHours", new List<int> { 0 }, "times", new List<int> { later }) });
+            List<CarMaintainRecordData> records = null;
+            RefitAction.Instance.onReceiveMaintainRecord += r => records = r;
+            view.OnShowRecordView();
+            Assert.True(Until(() => records != null));
+            Assert.Equal(50026, records[0].cardId);
+            Assert.Equal(1, view.wrapTableRecord.ItemCount);
+        }
+
+        [Fact]
+        public void SuitPartsComeWithTheCarAndEquipAnswers()
+        {
+            Connect();
+            Table<CarEffectConfigInfo>("car_effect_config.bytes", "CarId suitIsOpen suitOpenPart suitIds", "1011 1 1:1:0:0:0 1:2");
+            Table<CarSuitTemplate>("car_suit_config.bytes", "suitId suitName needNum suitItem sortValue", "1 Fire 2 8101:8102 1", "2 Ice 2 8201 2");
+            Singleton<CarSuitConfig>.Instance.Init();
+            var car = Car(1011);
+            car.SetField("hyun", new List<int> { 8101, 8102, 0, 0, 0 });
+            Garage(car);
+            var shown = GarageViewModel.Instance.ShowCar;
+            Assert.Equal(new[] { 8101, 8102, 0, 0, 0 }, shown.equipSuitPartIds);
+            Assert.Equal(new[] { 2, 1 }, shown.AllSuitIds);
+            Assert.Equal(new[] { true, true, false, false, false }, shown.SuitPartOpen);
+            Assert.Equal(2, Singleton<CarSuitConfig>.Instance.SuitIdAndNum(shown.equipSuitPartIds)[1]);
+
+            int equipped = -1;
+            GarageViewModel.Instance.isNeedUpdateSourceBook = false;
+            GarageViewModel.Instance.callbackOfEquipSuitPart = (r, id) => equipped = r == 0 ? id : -2;
+            server.Push(GameServer.Pack(71, 66, "rtCode", 0, "itemId", 8201));
+            Assert.True(Until(() => equipped == 8201));
+            Assert.True(GarageViewModel.Instance.isNeedUpdateSourceBook);
+        }
+
+        [Fact]
+        public void CarViewDataComesBackOnTheCarsClone()
+        {
+            var car = new GameObject("Car7");
+            var human = new GameObject("Seat").transform;
+            human.parent = car.transform;
+            var wheel = new GameObject("FL").transform;
+            wheel.parent = new GameObject("Wheels").transform;
+            wheel.parent.parent = car.transform;
+            var view = car.AddComponent<CarView>();
+            view.Human = human;
+            human.localPosition = new Vector3(0, 0.5f, -0.25f);
+            view.frontWheels = new[] { wheel };
+            view.CarRenders = new Renderer[0];
+            view.CarLightAnchors = new[] { new CarLogic.EffectAnchor { Position = new Vector3(1, 2, 3) } };
+            view.carModel.Gravity = 9.5f;
+            view.carModel.NumberOfGears = 5;
+            view.carModel.SteerCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0.5f));
+            var json = CarViewData.ConvertToJson(new CarViewData(view));
+
+            // As BaseGenerate makes a car: the data registered under the asset's name, then its clone's CarView.
+            var clone = UnityEngine.Object.Instantiate(car);
+            clone.name = "Car7(Clone)";
+            UnityEngine.Object.DestroyImmediate(clone.GetComponent<CarView>());
+            CarViewDataManager.AddData("Car7", CarViewData.CreateFromJson(json));
+            var copy = clone.AddComponent<CarView>();
+            Assert.Equal("Wheels/FL", CarViewDataManager.GetCarViewData("Car7").FrontWheels[0]);
+            Assert.Same(clone.transform.Find("Wheels/FL"), copy.frontWheels[0]);
+            Assert.Same(clone.transform.Find("Seat"), copy.Human);
+            Assert.Equal(new Vector3(0, 0.5f, -0.25f), copy.Human.localPosition);
+            Assert.Equal(new Vector3(1, 2, 3), copy.CarLightAnchors[0].Position);
+            Assert.Equal(9.5f, (float)copy.carModel.Gravity);
+            Assert.Equal(5, copy.carModel.NumberOfGears);
+            Assert.Equal(0.5f, copy.carModel.SteerCurve.Evaluate(1));
         }
     }
 }

@@ -19,6 +19,8 @@ namespace Tests
         protected GatewayTest()
         {
             TableReader.ReleaseAll();
+            TableReader.TableTypes.Clear();
+            Singleton<GlobalData>.Instance.XmlDatas.Clear();
             Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources"));
             File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "Settings.txt"), "version=1.0.0\nres_version=1");
             GameSetting.Clean();
@@ -193,6 +195,58 @@ namespace Tests
             Assert.Equal(5001, award[0].id);
             Assert.Equal(3, award[0].count);
             Assert.Equal(2, award[0].nSpecial);
+        }
+
+        // Clothes: a hair and a body piece, and a suit box (main 4, sub 15) holding a body and shoes.
+        static void Clothes()
+        {
+            Items("20001 2 3 Cap male_1_hair 0 0 _ 0", "20002 2 1 Coat male_2_body 0 0 _ 0", "20003 2 4 Boots male_3_shoes 0 0 _ 0",
+                "20004 2 2 Jeans male_4_lbody 0 0 _ 0", "30001 4 15 Suit _ 0 0 _ 0");
+            Table<BoxConfigInfo>("box_config.bytes", "m_id m_box_id m_item_id", "30001 1 20002", "30001 2 20003");
+            Singleton<BoxConfig>.Instance.Init();
+        }
+
+        [Fact]
+        public void ClothesArePutOnAndTakenOffFromTheBag()
+        {
+            Connect();
+            Clothes();
+            Bag(Item(1, 2, 20001, 1));
+            server.On(66, 8, req => new[] { GameServer.Pack(66, 12, "result", 0) });
+            int equip = -1;
+            BackPackModel.Instance.onResponseEquip = r => equip = r;
+            BackPackModel.Instance.RequestPutOnClothes(BackPackModel.Instance.BagDressList[0]);
+            Assert.Equal(1, Sent(66, 8).GetField<int>("place"));
+            Assert.True(Until(() => equip == 0));
+            BackPackModel.Instance.RequestGetOffClothes(BackPackModel.Instance.BagDressList[0]);
+            Assert.Equal(3, Sent(66, 9).GetField<int>("subItemType"));
+        }
+
+        [Fact]
+        public void TryingOnASuitAndTakingItOff()
+        {
+            Clothes();
+            var player = Singleton<GlobalData>.Instance.PlayerInfo;
+            player.Sex = 1;
+            player.SetPlayerClothes(new PlayerData().PlayerClothes);
+            var worn = (string[])player.PlayerClothes.Clone();
+            ChangeClothesLogic.DressUpClothes(1, worn, 30001);
+            Assert.Equal("male_2_body", worn[(int)ClothesIdentifier.Body]);
+            Assert.Equal("male_3_shoes", worn[(int)ClothesIdentifier.Shoes]);
+            Assert.Equal(player.PlayerClothes[(int)ClothesIdentifier.Hair], worn[(int)ClothesIdentifier.Hair]);
+            var suit = Singleton<BoxConfig>.Instance.GetClothesBoxStr(30001);
+            Assert.False(ChangeClothesLogic.IsDifferent_Suit(worn, suit));
+            ChangeClothesLogic.TakeOffSuit(1, worn, suit);
+            Assert.Equal(player.PlayerClothes[(int)ClothesIdentifier.Body], worn[(int)ClothesIdentifier.Body]);
+
+            var res = new string[21];
+            ChangeClothesLogic.ChangeClothes(SexType.male, new[] { "male_2_body" }, ref res);
+            Assert.Equal("", res[(int)ClothesIdentifier.LBody]);
+            ChangeClothesLogic.ChangeClothes(SexType.male, new[] { "male_4_lbody" }, ref res);
+            Assert.Equal("", res[(int)ClothesIdentifier.Body]);
+            Assert.Equal("male_4_lbody", res[(int)ClothesIdentifier.LBody]);
+            Assert.Equal(GlobalDefines.DefaultMalePicPath[(int)ClothesIdentifier.UBody], res[(int)ClothesIdentifier.UBody]);
+            Assert.Null(ChangeClothesLogic.GetRaceClothes(new[] { "male_9_tail", "male_1_hair" })[0]);
         }
     }
 }

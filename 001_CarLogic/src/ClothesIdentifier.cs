@@ -27,8 +27,8 @@ public enum ClothesIdentifier
     Waist,              //腰 (itemType = 10 , subtype = 18) 
     Calf,               //小腿 (itemType = 10 , subtype = 19) 
     Effect,             //身体效果
+    Len,
     Pet,                //宠物
     Mouth,              //手拿食物
-    Len,
 
 }
