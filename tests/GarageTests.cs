@@ -182,6 +182,20 @@ namespace Tests
         }
 
         // The chip panel and, beside it, the charge window; the four chip icons bare (their art is not read here).
+        [Fact]
+        public void ANewCarNoticeAddsTheCar()
+        {
+            Connect();
+            Garage(Car(1011));
+            CarVO got = null;
+            GarageViewModel.Instance._delegateOnReceiveNewCar = car => got = car;
+            server.Push(GameServer.Pack(71, 10, "result", 0, "car_id", 2021, "end_time", 0, "car_power", 1));
+            Assert.True(Until(() => got != null));
+            Assert.True(GarageViewModel.Instance.allCarVODicById[2021].IsHave);
+            Assert.Equal(1011, GarageViewModel.Instance.ShowCar.car_id);
+            Assert.Equal(1, (int)Singleton<GlobalData>.Instance.PlayerInfo.carList.Find(c => c.car_id == 2021).maxSpeedLevel);
+        }
+
         const string Chips = @"{ ""children"": [ { ""name"": ""Chips"", ""components"": [ { ""type"": ""CarChipsViewCtrl"", ""fields"": { ""ChipIcons"": [ ""Chips/A"", ""Chips/B"", ""Chips/C"", ""Chips/D"" ] } } ],
    ""children"": [ { ""name"": ""A"", ""components"": [ { ""type"": ""ChipIconLargeCtrl"" } ] }, { ""name"": ""B"", ""components"": [ { ""type"": ""ChipIconLargeCtrl"" } ] },
     { ""name"": ""C"", ""components"": [ { ""type"": ""ChipIconLargeCtrl"" } ] }, { ""name"": ""D"", ""components"": [ { ""type"": ""ChipIconLargeCtrl"" } ] } ] },
