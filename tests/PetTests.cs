@@ -79,6 +79,10 @@ namespace Tests
         public void APetGotPushedIsAddedAndAnnounced()
         {
             Pets();
+            server.On(84, 1, req => new[] { GameServer.Pack(84, 2, "petList", new List<NetPacket>()) });
+            bool listed = false;
+            pets.ReqPets(() => listed = true);
+            Assert.True(Until(() => listed));
             int got = 0;
             pets.OnGotNewPet += id => got = id;
             server.Push(GameServer.Pack(84, 4, "pet", Pet(600201, 1)));
