@@ -117,6 +117,12 @@ namespace Tests
             Assert.Equal(1, (int)model.ShowCar.gasCollectionLevel);
             Assert.Equal(1, (int)Singleton<GlobalData>.Instance.PlayerInfo.carList[0].gasCollectionLevel);
 
+            model.RequestStarLevelUp(1011, ref error);
+            Assert.Equal("GarageScene_RefitPrefab_RefitNotFinish", error);
+            model.RequestCarLevelUp(ref error);
+            Assert.Equal("Garage_RefitRepack_CanNotCarUpgrade", error);
+            Assert.Null(server.Last(71, 46));
+            Assert.Null(server.Last(71, 42));
             server.On(71, 46, req => new[] { GameServer.Pack(71, 47, "result", 0, "car_id", 1011, "starLevel", 1) });
             model.RequestStarLevelUp(1011, ref error, true);
             Assert.True(Sent(71, 46).GetField<bool>("isTest"));
