@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class GameButtonSetting : MonoBehaviour
 {
-	private List<KeyCode> UseNotKey;
+	private List<KeyCode> UseNotKey = new List<KeyCode>();
 
 	public UIWrapTable KeyWrapTable;
 

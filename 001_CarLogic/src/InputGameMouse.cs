@@ -40,13 +40,9 @@ public static class InputGameMouse
         return IsKeyDownConfirm();
     }
 
-    /// <summary>
-    /// Reads the down state through IsKeyDownConfirm, so it is true on the press frame, not the
-    /// release frame.
-    /// </summary>
     public static bool KeyUpConfirm()
     {
-        return IsKeyDownConfirm();
+        return IsKeyUpConfirm();
     }
 
     public static bool KeyConfirm()

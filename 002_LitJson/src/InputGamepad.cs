@@ -58,7 +58,7 @@ public class InputGamepad : WelverenGamepad
 
         if (vertical <=-THRESHOLD)
         {
-            ks |= 1;
+            ks |= 4;
         }
         else if (vertical_raw >= KEY_HANDLE_EXCURSION)
         {

@@ -46,6 +46,7 @@ namespace UnityEngine.StandIn
 		public static void Reset()
 		{
 			Engine.Reset();
+			Keys.Clear();
 			QuitRequested = false;
 		}
 		internal static void RaiseSceneLoaded(string name) { SceneLoaded?.Invoke(name); }

@@ -1,4 +1,8 @@
-// Stand-in for UnityEngine.Input: no keyboard, mouse, touch or sensor input; nothing is ever pressed.
+// Stand-in for UnityEngine.Input: no keyboard, mouse, touch or sensor device; the host presses keys and sets axes through
+// StandIn.Keys (a press or release shows in GetKeyDown/GetKeyUp until the end of the next frame).
+using System.Collections.Generic;
+using UnityEngine.StandIn;
+
 namespace UnityEngine
 {
 	public enum KeyCode
@@ -23,17 +27,32 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
-		public static float GetAxisRaw(string axisName) { return 0f; }
+		public static bool GetKey(KeyCode key) { return Keys.s_Held.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return Keys.Recent(Keys.s_Down, key); }
+		public static bool GetKeyUp(KeyCode key) { return Keys.Recent(Keys.s_Up, key); }
+		public static float GetAxis(string axisName) { return Keys.Axes.TryGetValue(axisName, out var v) ? v : 0f; }
+		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool anyKeyDown { get { return false; } }
+		public static bool anyKeyDown { get { foreach (var k in Keys.s_Down.Keys) if (GetKeyDown(k)) return true; return false; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
+	}
+}
+
+namespace UnityEngine.StandIn
+{
+	public static class Keys
+	{
+		internal static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
+		internal static readonly Dictionary<KeyCode, int> s_Down = new Dictionary<KeyCode, int>(), s_Up = new Dictionary<KeyCode, int>();
+		public static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
+
+		public static void Press(KeyCode key) { s_Held.Add(key); s_Down[key] = Time.frameCount; }
+		public static void Release(KeyCode key) { s_Held.Remove(key); s_Up[key] = Time.frameCount; }
+		public static void Clear() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); Axes.Clear(); }
+		internal static bool Recent(Dictionary<KeyCode, int> d, KeyCode key) { return d.TryGetValue(key, out var f) && f <= Time.frameCount && Time.frameCount <= f + 1; }
 	}
 }

@@ -24,7 +24,8 @@ namespace UnityEngine.StandIn
 			}
 			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 			{
-				var p = Uri.UnescapeDataString(url.Substring(7));
+				// A query (the game's "?v=" cache breaker) is not part of a local file's name.
+				var p = Uri.UnescapeDataString(url.Substring(7).Split('?')[0]);
 				return p.Length > 2 && p[0] == '/' && p[2] == ':' ? p.Substring(1) : p;
 			}
 			return url;

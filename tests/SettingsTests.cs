@@ -1,0 +1,237 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using ArabicSupport;
+using CarLogic;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Base of the settings, login and hall tests: the language table that SceneInit hands to
+    /// LanguageLoader, fresh settings, and windows built from plain objects.
+    /// </summary>
+    public abstract class UiTest : GameTest
+    {
+        protected UiTest()
+        {
+            Texts();
+            GameSetting.Clean();
+            ResetSingleton<GlobalDelegate>();
+            Assert.NotNull(Singleton<Loading>.Instance);
+            Toast.Recent.Clear();
+        }
+
+        /// <summary>Rows of key, zh_CN and Arabic text, tab separated.</summary>
+        protected static void Texts(params string[] rows)
+        {
+            LanguageLoader.ClearLangTexts();
+            LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\tzh_CN\tArabic\n" + string.Join("\n", rows)));
+        }
+
+        /// <summary>The object at path under root, made where missing.</summary>
+        protected static GameObject Node(GameObject root, string path)
+        {
+            var t = root.transform;
+            foreach (var n in path.Split('/'))
+            {
+                var c = t.Find(n);
+                if (c == null)
+                {
+                    c = new GameObject(n).transform;
+                    c.parent = t;
+                }
+                t = c;
+            }
+            return t.gameObject;
+        }
+
+        protected static T Add<T>(GameObject root, string path) where T : Component
+        {
+            return Node(root, path).AddComponent<T>();
+        }
+
+        /// <summary>UI prefabs where the UI loader finds them: its dependency table and a bundle (a zip) each.</summary>
+        protected static void UIPrefabs(params (string path, string prefab)[] prefabs)
+        {
+            var dir = AssetUrl.PackageBundleUrl.Replace("file:///", "/") + "/UIPrefab/";
+            var table = new List<string>();
+            foreach (var p in prefabs)
+            {
+                var name = Path.GetFileName(p.path).ToLower();
+                table.Add("\"" + p.path + "\": { \"Name\": \"" + name + "\", \"Atlas\": [], \"TTF\": [], \"image\": [], \"Icon\": [], \"Version\": \"0\", \"CRC\": \"0\" }");
+                Directory.CreateDirectory(dir + "Prefab");
+                using (var zip = ZipFile.Open(dir + "Prefab/" + name + "=.assetbundle", ZipArchiveMode.Create))
+                using (var w = new StreamWriter(zip.CreateEntry(name + ".prefab").Open()))
+                    w.Write(p.prefab);
+            }
+            File.WriteAllText(dir + "UIPrefabDependencesData.txt", "{" + string.Join(",", table) + "}");
+            File.WriteAllText(dir + "BaseAssetsData.txt", "{}");
+            UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx();
+            Player.RunFrames(2);
+        }
+
+        protected static void Resource(string name, string text)
+        {
+            var path = Path.Combine(Application.dataPath, "Resources", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
+        }
+    }
+
+    public class SettingsTests : UiTest
+    {
+        [Fact]
+        public void TextsComeFromTheArabicColumnWithColoursAndLineBreaks()
+        {
+            Texts("greet\t你好\t[#8]مرحبا {0}\\n!", "hidden\tx\t[notShow]");
+
+            Assert.Equal("[FFFFFFFF]مرحبا Ali\n!", UIText.Str("greet", "Ali"));
+            Assert.Equal("", UIText.Str("hidden"));
+            Assert.Equal("no such key", UIText.Str("no such key"));
+            Assert.Equal(ArabicFixerTool.FixLine("سلام ") + "hello ", ArabicFixer.Fix("سلام hello", false));
+            Assert.Equal(ArabicFixerTool.FixLine("a") + "\n" + ArabicFixerTool.FixLine("b"), ArabicFixer.Fix("a\nb"));
+        }
+
+        [Fact]
+        public void SettingsFileIsReadAndWrittenBack()
+        {
+            Resource("Settings.txt", "version=1.2.3\nres_version=9\nlang=Arabic\nzone=z1\nCdnUrl=cdn-a\n");
+            var s = GameSetting.Instance;
+            Assert.Equal(new[] { 1, 2, 3 }, new[] { s.Version.Major, s.Version.Minor, s.Version.Revision });
+            Assert.Equal("9", s.Version.ResVersion);
+            Assert.Equal(Languague.Arabic, s.DefaultLang);
+            Assert.Equal("z1", s.DefaultZone);
+
+            s.CdnUrl = "cdn-b";
+            s.Save();
+            var saved = File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "Settings.txt"));
+            Assert.Contains("CdnUrl=cdn-b\n", saved);
+            Assert.Contains("zone=z1\n", saved);
+            Assert.Contains("res_version=9\n", saved);
+        }
+
+        [Fact]
+        public void AKeyIsRemappedInTheWindowAndKeptForTheNextStart()
+        {
+            var table = new GameObject("Table");
+            table.SetActive(false);
+            var window = new GameObject("Window");
+            window.SetActive(false);
+            var buttons = window.AddComponent<GameButtonSetting>();
+            buttons.KeyWrapTable = table.AddComponent<UIWrapTable>();
+            window.SetActive(true);
+            Player.RunFrame();
+
+            var row = new GameObject("Row");
+            foreach (var p in new[] { "Function", "MainKey", "SideKey" })
+                Add<UILabel>(row, p);
+            Node(row, "MainKey/back");
+            Node(row, "SideKey/back");
+            buttons.KeyWrapTable.OnItemChange((int)KeyFunction.TurnLeft, row.transform);
+            var mainKey = row.transform.Find("MainKey").GetComponent<UILabel>();
+            Assert.Equal("向左转", row.transform.Find("Function").GetComponent<UILabel>().text);
+            Assert.Equal("←", mainKey.text);
+
+            UICamera.Click(Node(row, "MainKey/back"));
+            Assert.Equal("请按下要使用的按键", mainKey.text);
+            Keys.Press(KeyCode.R);
+            Player.RunFrame();
+            // R was the reset key: the window asks before it takes it away.
+            Assert.Equal(KeyCode.LeftArrow, GameSetting.Instance.GetMainKeys()[(int)KeyFunction.TurnLeft]);
+
+            UICamera.Click(Node(row, "MainKey/back"));
+            Keys.Press(KeyCode.Menu);
+            Player.RunFrame();
+            GameSetting.Clean();
+            Assert.Equal(KeyCode.Menu, GameSetting.Instance.GetMainKeys()[(int)KeyFunction.TurnLeft]);
+            Assert.Equal(KeyCode.Menu, GameSetting.Instance.GetMainKeyFunction(InputCommandType.SteerLeft));
+        }
+
+        [Fact]
+        public void AKeyBoundElsewhereIsTakenOnlyWhenCovering()
+        {
+            var s = GameSetting.Instance;
+            var results = new List<ModifyResultType>();
+            s.ModifyGameKey(false, KeyFunction.Item, KeyCode.W, results.Add);
+            Assert.Equal(KeyCode.None, s.GetSideKeys()[(int)KeyFunction.Item]);
+            s.ModifyGameKey(false, KeyFunction.Item, KeyCode.W, results.Add, true);
+            s.ModifyGameKey(true, KeyFunction.Forward, KeyCode.UpArrow, results.Add);
+
+            Assert.Equal(new[] { ModifyResultType.Repeat, ModifyResultType.Success, ModifyResultType.Success }, results);
+            Assert.Equal(KeyCode.W, s.GetSideKeys()[(int)KeyFunction.Item]);
+            Assert.Equal(KeyCode.None, s.GetSideKeys()[(int)KeyFunction.Forward]);
+        }
+
+        [Fact]
+        public void TheRaceOptionsCancelPutsBackTheControlType()
+        {
+            UIPrefabs(("ResPublicMisc/CarLight", "{}"));
+            var settings = Singleton<CarRaceGlobal.GlobalData>.Instance.GameSettings;
+            settings.controlType = ControlType.eVirtualControlRightButton;
+            var panel = new GameObject("RaceOptionMain");
+            const string modes = "RootTween/Content/RootTweenOperationMode/";
+            var touch = Add<UIToggle>(panel, modes + "ToggleTouch");
+            var buttons = Add<UIToggle>(panel, modes + "ToggleVirtualkey2");
+            var right = Add<UIToggle>(panel, modes + "RightHandModel/ToggleRightControl");
+            panel.SetActive(false);
+            var options = new RaceOptionMain { _raceOptionGameObject = panel };
+            bool ok = false;
+
+            options.Show(() => ok = true);
+            Assert.True(panel.activeSelf);
+            Assert.True(buttons.value && right.value);
+            Assert.Equal(Vector3.one, right.transform.localScale);
+
+            settings.controlType = ControlType.eScreenTouch;
+            options.OnCloseClick(null);
+            Assert.False(ok || panel.activeSelf);
+            Assert.Equal(ControlType.eVirtualControlRightButton, settings.controlType);
+            Assert.Equal("eVirtualControlRightButton", PlayerPrefs.GetString(GlobalManager.CONFIG_CONTROL_TYPE));
+        }
+
+        [Fact]
+        public void PadAndKeyboardGiveTheRaceCommands()
+        {
+            Keys.Axes["Horizontal_5th"] = -0.5f;
+            Keys.Axes["Vertical_6th"] = -0.5f;
+            Keys.Press(KeyCode.JoystickButton7);
+            Assert.Equal(InputCommandType.SteerLeft | InputCommandType.Throttle | InputCommandType.Drift,
+                (InputCommandType)WelverenGamepad.TheInputGamepad.GetInputCommandType());
+
+            Keys.Clear();
+            Keys.Axes["Horizontal"] = 1f;
+            Assert.Equal(InputCommandType.SteerRigh, (InputCommandType)WelverenGamepad.TheInputGamepad.GetInputCommandType());
+            Assert.True(InputGameMouse.JoyStickRight() && !InputGameMouse.JoyStickLeft());
+            Assert.Equal(30f, InputGameMouse.Vecility);
+        }
+
+        [Fact]
+        public void ThePadConfirmKeyIsDownOnPressAndUpOnRelease()
+        {
+            Keys.Press(KeyCode.Joystick1Button0);
+            Assert.True(InputGameMouse.KeyDownConfirm() && InputGameMouse.KeyConfirm());
+            Assert.False(InputGameMouse.KeyUpConfirm());
+            Player.RunFrames(2);
+            Keys.Release(KeyCode.Joystick1Button0);
+            Assert.False(InputGameMouse.KeyDownConfirm() || InputGameMouse.KeyConfirm());
+            Assert.True(InputGameMouse.KeyUpConfirm());
+        }
+
+        [Fact]
+        public void PadEventsFromTheNativeListenerSetTheKeyState()
+        {
+            NGGamepadListener.Create();
+            var pad = new GameObject("NGGamepadListener").AddComponent<NGGamepadListener>();
+            NGGamepadListener.keyState = 0;
+            pad.SendMessage("receiveKeycode", "{\"element\":\"buttonA\",\"value\":{\"pressed\":1}}");
+            pad.SendMessage("receiveKeycode", "{\"element\":\"leftThumbStick\",\"value\":{\"xAxis\":-0.8,\"yAxis\":0.9}}");
+            Assert.Equal(1024 | 4 | 1, NGGamepadListener.keyState);
+            pad.SendMessage("receiveKeycode", "{\"element\":\"leftThumbStick\",\"value\":{\"xAxis\":0.1,\"yAxis\":0}}");
+            pad.SendMessage("receiveKeycode", "{\"element\":\"buttonA\",\"value\":{\"pressed\":0}}");
+            Assert.Equal(0, NGGamepadListener.keyState);
+        }
+    }
+}
