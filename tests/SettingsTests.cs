@@ -89,6 +89,7 @@ namespace Tests
             Texts("greet\t你好\t[#8]مرحبا {0}\\n!", "hidden\tx\t[notShow]");
 
             Assert.Equal("[FFFFFFFF]مرحبا Ali\n!", UIText.Str("greet", "Ali"));
+            Assert.Equal("你好", UIText.StrLang(Languague.zh_CN, "greet"));
             Assert.Equal("", UIText.Str("hidden"));
             Assert.Equal("no such key", UIText.Str("no such key"));
             Assert.Equal(ArabicFixerTool.FixLine("سلام ") + "hello ", ArabicFixer.Fix("سلام hello", false));

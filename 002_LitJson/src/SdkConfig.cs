@@ -258,19 +258,20 @@ public class SdkConfig
         {
             sdk_configs[item.Key] = item.Value;
         }
-        json["SDKConfig"] = sdk_configs;
+        json["SDKConfig"] = new JsonData();
+        json["SDKConfig"].Add(sdk_configs);
 
         foreach (var item in SDKInitConfig)
         {
             sdk_initConfig[item.Key] = item.Value;
         }
-        json["SDKInitConfig"] = sdk_initConfig;
+        sdk_configs["SDKInitConfig"] = sdk_initConfig;
 
         foreach (var item in SDKOtherConfig)
         {
             sdk_otherConfig[item.Key] = item.Value;
         }
-        json["SDKOtherConfig"] = sdk_otherConfig;
+        sdk_configs["SDKOtherConfig"] = sdk_otherConfig;
 
         foreach (var confs in LocalNotificationConfigs)
         {

@@ -36,7 +36,7 @@ public class UIText : Singleton<UIText>, IInit
     /// <returns></returns>
     public string GetTextValueLang(Languague lang, string key)
     {
-        return LanguageLoader.GetTextValue(Languague.Arabic, key);
+        return LanguageLoader.GetTextValue(lang, key);
     }
 
     public static string Str (string key, params object[] args)
