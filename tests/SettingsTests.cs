@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Compression;
 using ArabicSupport;
 using CarLogic;
+using CarRaceGlobal;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -20,8 +21,70 @@ namespace Tests
             Texts();
             GameSetting.Clean();
             ResetSingleton<GlobalDelegate>();
+            ResetSingleton<GlobalManager>();
+            ResetSingleton<GlobalData>();
+            ResetSingleton<ModuleReceiveManager>();
+            ResetSingleton<ServerListConfig>();
+            ResetSingleton<LoginUtily>();
+            ResetSingleton<SceneManager>();
+            ResetSingleton<Loading>();
             Assert.NotNull(Singleton<Loading>.Instance);
             Toast.Recent.Clear();
+            SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKType\":\"basic\",\"SDKchannelId\":\"0\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
+        }
+
+        protected GameServer Server;
+        protected StorageServer Storage;
+
+        public override void Dispose()
+        {
+            Server?.Stop();
+            Storage?.Dispose();
+            base.Dispose();
+        }
+
+        /// <summary>
+        /// As the boot scene and the login screen leave the game: settings, the screens of scenes_config,
+        /// a NetManager, the server list from the entry server that the extrazonelist setting names, its
+        /// server chosen. The screens' prefabs are served as the UI loader finds them.
+        /// </summary>
+        protected LoginServerVo Boot(string scenes = "", params (string path, string prefab)[] prefabs)
+        {
+            Server = new GameServer();
+            Server.Start();
+            Storage = new StorageServer();
+            Resource("Settings.txt", "version=1.0.0\nres_version=1\nAliyunBucket=avatars\nAliyunEndPoint=" + Storage.EndPoint + "\n");
+            AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
+            GlobalDefines.SceneConfigContent = "<Scenes>" + scenes + "</Scenes>";
+            var all = new List<(string, string)>(prefabs) { ("ResPublicMisc/CarLight", "{}") };
+            UIPrefabs(all.ToArray());
+            var settings = Path.Combine(Application.persistentDataPath, "Settings");
+            Directory.CreateDirectory(settings);
+            File.WriteAllText(Path.Combine(settings, "extrazonelist.welveren"), Server.HostUrl + ";1;0");
+            var go = new GameObject("NetManager");
+            go.SetActive(false);
+            go.AddComponent<NetManager>().HeartInterval = 5;
+            go.SetActive(true);
+            bool listed = false;
+            Singleton<GlobalData>.Instance.ZoneConfig.RequestServerList(() => listed = true);
+            Assert.True(Until(() => listed));
+            var vo = Singleton<ServerListConfig>.Instance.GetRecommendServerVos()[0];
+            NetManager.GateWay.ServerName = vo.Key;
+            NetManager.GateWay.ServerID = vo.ServerId;
+            return vo;
+        }
+
+        /// <summary>A scenes_config entry: a screen of a type, its prefab at path.</summary>
+        protected static string Scene(string id, string type = "Scene", string path = null)
+        {
+            return "<Scene id=\"" + id + "\" GameSceneType=\"" + type + "\" path=\"" + (path ?? "UI/" + id) + "\" DestroyWeight=\"0\" Background=\"0\"" +
+                " BackgroundMusic=\"\" TopWidgetGoBack=\"1\" TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/>";
+        }
+
+        /// <summary>Frames with a short real pause, so the socket and HTTP threads get their turn.</summary>
+        protected static bool Until(System.Func<bool> done)
+        {
+            return Player.RunUntil(() => { System.Threading.Thread.Sleep(2); return done(); }, 2500);
         }
 
         /// <summary>Rows of key, zh_CN and Arabic text, tab separated.</summary>
@@ -61,7 +124,7 @@ namespace Tests
             foreach (var p in prefabs)
             {
                 var name = Path.GetFileName(p.path).ToLower();
-                table.Add("\"" + p.path + "\": { \"Name\": \"" + name + "\", \"Atlas\": [], \"TTF\": [], \"image\": [], \"Icon\": [], \"Version\": \"0\", \"CRC\": \"0\" }");
+                table.Add("\"" + p.path.Replace("Assets/RawResources/", "") + "\": { \"Name\": \"" + name + "\", \"Atlas\": [], \"TTF\": [], \"image\": [], \"Icon\": [], \"Version\": \"0\", \"CRC\": \"0\" }");
                 Directory.CreateDirectory(dir + "Prefab");
                 using (var zip = ZipFile.Open(dir + "Prefab/" + name + "=.assetbundle", ZipArchiveMode.Create))
                 using (var w = new StreamWriter(zip.CreateEntry(name + ".prefab").Open()))

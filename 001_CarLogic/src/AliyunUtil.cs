@@ -8,6 +8,11 @@ public class AliyunUtil
     private static AliyunUtil _instance;
     private AliyunUtil()
     {
+        // The keys, address and bucket come from the Settings file.
+        AliyunSupport.AppKey = GameSetting.Instance.AliyunAppKey;
+        AliyunSupport.AppId = GameSetting.Instance.AliyunAppId;
+        AliyunSupport.EndPoint = GameSetting.Instance.AliyunEndPoint;
+        AliyunSupport.Bucket = GameSetting.Instance.AliyunBucket;
         // Hand-built JSON; the key, id and endpoint are inserted without escaping, so they must
         // not contain quotes or backslashes.
         string initConfigJsonStr = "{\"SDKInitConfig\":{\"AppKey\":\"" + AliyunSupport.AppKey +

@@ -32,4 +32,13 @@ public class UnityPlayerMessgeReceiver : MonoBehaviour
             OnTakePhotoFinish(filePath);
         }
     }
+
+    /// <summary>
+    /// Native message of the OSS plug-in: "&lt;event&gt;|&lt;code&gt;", the event as AliyunSupport keyed it.
+    /// </summary>
+    public void AliyunEvent(string msg)
+    {
+        int i = msg.LastIndexOf('|');
+        AliyunSupport.HandleAliYunEvent(msg.Substring(0, i), (AliYunRepCode)int.Parse(msg.Substring(i + 1)));
+    }
 }

@@ -1,16 +1,23 @@
-// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass (the Android JNI bridge): there is no Java VM here,
-// so calls do nothing and answer the default value.
+// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass (the Android JNI bridge): there is no Java VM here.
+// A Java class that has a stand-in of the same full name in this assembly (a static class, e.g. stubs/Storage) gets the
+// static calls by method name; every other call does nothing and answers the default value.
 using System;
+using System.Reflection;
 
 namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
+		readonly Type m_StandIn;
+		public AndroidJavaObject(string className, params object[] args) { m_StandIn = typeof(AndroidJavaObject).Assembly.GetType(className); }
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+		public void CallStatic(string methodName, params object[] args) { CallStatic<object>(methodName, args); }
+		public T CallStatic<T>(string methodName, params object[] args)
+		{
+			var m = m_StandIn == null ? null : m_StandIn.GetMethod(methodName, BindingFlags.Public | BindingFlags.Static);
+			return m == null ? default(T) : (T)m.Invoke(null, args);
+		}
 		public T Get<T>(string fieldName) { return default(T); }
 		public T GetStatic<T>(string fieldName) { return default(T); }
 		public void Dispose() { }
