@@ -55,6 +55,11 @@ namespace Tests
             Storage = new StorageServer();
             Resource("Settings.txt", "version=1.0.0\nres_version=1\nAliyunBucket=avatars\nAliyunEndPoint=" + Storage.EndPoint + "\n");
             AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
+            // The config table that the start reads when a level loads, as the config loader leaves it.
+            TableReader.TableTypes[typeof(PerformanceLevelConfig)] = "performance_level_config.bytes";
+            Singleton<GlobalData>.Instance.XmlDatas["performance_level_config.bytes"] = "PerformanceLevel";
+            TableReader.Release<PerformanceLevelConfig>();
+            ResetSingleton<PerformanceLevelManager>();
             GlobalDefines.SceneConfigContent = "<Scenes>" + scenes + "</Scenes>";
             var all = new List<(string, string)>(prefabs) { ("ResPublicMisc/CarLight", "{}") };
             UIPrefabs(all.ToArray());
@@ -132,6 +137,7 @@ namespace Tests
             }
             File.WriteAllText(dir + "UIPrefabDependencesData.txt", "{" + string.Join(",", table) + "}");
             File.WriteAllText(dir + "BaseAssetsData.txt", "{}");
+            DownloadAssetUtil.ClearCache();
             UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx();
             Player.RunFrames(2);
         }

@@ -1,6 +1,6 @@
 // Stand-in for the Java OSS plug-in com.welveren.aliyun.AliyunOssSupport that the game calls through the JNI bridge:
-// putFile and downFile PUT and GET "http://<bucket>.<endpoint host>/<object>" (the endpoint and bucket that initSDK and
-// createBucket were given), and each result goes to the game's UnityPlayerMessgeReceiver as AliyunEvent("<event>|<code>"),
+// putFile and downFile PUT and GET "<endpoint>/<bucket>/<object>" (the endpoint and bucket that initSDK and createBucket
+// were given), and each result goes to the game's UnityPlayerMessgeReceiver as AliyunEvent("<event>|<code>"),
 // code 0 done, 1 failed, as the plug-in answers through UnitySendMessage.
 using System;
 using System.IO;
@@ -30,11 +30,7 @@ namespace com.welveren.aliyun
 			Report("downFile" + obj, () => File.WriteAllBytes(Field(json, "filePath"), s_Http.GetByteArrayAsync(Url(obj)).Result));
 		}
 
-		static string Url(string obj)
-		{
-			var end = new Uri(s_EndPoint);
-			return end.Scheme + "://" + s_Bucket + "." + end.Authority + "/" + obj;
-		}
+		static string Url(string obj) { return s_EndPoint + "/" + s_Bucket + "/" + obj; }
 
 		static void Report(string @event, Action work)
 		{

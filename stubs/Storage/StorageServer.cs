@@ -1,5 +1,5 @@
-// Stand-in for the OSS storage service, on this machine: keeps what it is sent. PUT "<bucket>.localhost:<port>/<object>"
-// keeps the body under "<bucket>/<object>", GET gives it back (404 when there is none), DELETE drops it.
+// Stand-in for the OSS storage service, on this machine: keeps what it is sent. PUT "/<bucket>/<object>" keeps the body
+// under "<bucket>/<object>", GET gives it back (404 when there is none), DELETE drops it.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -33,7 +33,7 @@ public class StorageServer : IDisposable
 			while (true)
 			{
 				var c = m_Listener.GetContext();
-				string key = c.Request.Url.Host.Split('.')[0] + c.Request.Url.AbsolutePath;
+				string key = c.Request.Url.AbsolutePath.Substring(1);
 				byte[] body;
 				if (c.Request.HttpMethod == "PUT")
 				{

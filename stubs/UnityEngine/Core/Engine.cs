@@ -419,6 +419,7 @@ namespace UnityEngine.StandIn
 			var file = System.IO.Path.Combine(Application.dataPath, "Scenes", name + ".scene");
 			if (System.IO.File.Exists(file)) PrefabFile.Read(System.IO.File.ReadAllText(file), true);
 			Player.RaiseSceneLoaded(name);
+			Broadcast("OnLevelWasLoaded", Player.Scenes.IndexOf(name), 1);
 		}
 
 		// The frame
