@@ -19,6 +19,15 @@ namespace Tests
         protected UiTest()
         {
             Texts();
+            Fresh();
+            Assert.NotNull(Singleton<Loading>.Instance);
+            Toast.Recent.Clear();
+            SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKType\":\"basic\",\"SDKchannelId\":\"0\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
+        }
+
+        /// <summary>The managers the start makes, dropped so that the next start makes them again.</summary>
+        static void Fresh()
+        {
             GameSetting.Clean();
             ResetSingleton<GlobalDelegate>();
             ResetSingleton<GlobalManager>();
@@ -28,9 +37,6 @@ namespace Tests
             ResetSingleton<LoginUtily>();
             ResetSingleton<SceneManager>();
             ResetSingleton<Loading>();
-            Assert.NotNull(Singleton<Loading>.Instance);
-            Toast.Recent.Clear();
-            SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKType\":\"basic\",\"SDKchannelId\":\"0\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
         }
 
         protected GameServer Server;
@@ -41,6 +47,7 @@ namespace Tests
             Server?.Stop();
             Storage?.Dispose();
             base.Dispose();
+            Fresh();
         }
 
         /// <summary>
