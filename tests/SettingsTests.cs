@@ -131,6 +131,7 @@ namespace Tests
         /// <summary>UI prefabs where the UI loader finds them: its dependency table and a bundle (a zip) each.</summary>
         protected static void UIPrefabs(params (string path, string prefab)[] prefabs)
         {
+            AssetPath.VERSION_NAME = AssetPath.VERSION_NAME ?? "1.0.0";
             var dir = AssetUrl.PackageBundleUrl.Replace("file:///", "/") + "/UIPrefab/";
             var table = new List<string>();
             foreach (var p in prefabs)
@@ -147,6 +148,32 @@ namespace Tests
             DownloadAssetUtil.ClearCache();
             UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx();
             Player.RunFrames(2);
+        }
+
+        /// <summary>A stand-in prefab of empty objects at the paths, "path=Component" adding one.</summary>
+        protected static string Prefab(params string[] paths)
+        {
+            var root = new GameObject("prefab");
+            foreach (var p in paths)
+            {
+                var parts = p.Split('=');
+                var node = Node(root, parts[0]);
+                if (parts.Length > 1)
+                    node.AddComponent(System.Type.GetType(parts[1] + ", Stubs"));
+            }
+            string Json(Transform t)
+            {
+                var c = new List<string>();
+                foreach (var m in t.GetComponents<MonoBehaviour>())
+                    c.Add("{ \"type\": \"" + m.GetType().Name + "\" }");
+                var k = new List<string>();
+                foreach (Transform child in t)
+                    k.Add(Json(child));
+                return "{ \"name\": \"" + t.name + "\", \"components\": [" + string.Join(",", c) + "], \"children\": [" + string.Join(",", k) + "] }";
+            }
+            var json = Json(root.transform);
+            Object.DestroyImmediate(root);
+            return json;
         }
 
         protected static void Resource(string name, string text)
@@ -243,28 +270,30 @@ namespace Tests
         }
 
         [Fact]
-        public void TheRaceOptionsCancelPutsBackTheControlType()
+        public void TheRaceOptionsChangeTheControlTypeAndCancelPutsItBack()
         {
-            UIPrefabs(("ResPublicMisc/CarLight", "{}"));
-            var settings = Singleton<CarRaceGlobal.GlobalData>.Instance.GameSettings;
-            settings.controlType = ControlType.eVirtualControlRightButton;
-            var panel = new GameObject("RaceOptionMain");
             const string modes = "RootTween/Content/RootTweenOperationMode/";
-            var touch = Add<UIToggle>(panel, modes + "ToggleTouch");
-            var buttons = Add<UIToggle>(panel, modes + "ToggleVirtualkey2");
-            var right = Add<UIToggle>(panel, modes + "RightHandModel/ToggleRightControl");
-            panel.SetActive(false);
-            var options = new RaceOptionMain { _raceOptionGameObject = panel };
+            UIPrefabs(("ResPublicMisc/CarLight", "{}"), ("ResUIPrefabs/RaceScene/RaceOptionMain", Prefab("RootTween/Template/ButtonSubmit=UIButton",
+                "RootTween/Template/ButtonExitRace=UIButton", "RootTween/CloseButton=UIButton", "RootTween/Content/SoundSetting/ButtonChangeBGM=UIButton",
+                "RootTween/Content/SoundSetting/ToggleMusic=UIToggle", "RootTween/Content/SoundSetting/ToggleEffect=UIToggle", modes + "ToggleGravity=UIToggle",
+                modes + "ToggleTouch=UIToggle", modes + "ToggleVirtualkey1=UIToggle", modes + "ToggleVirtualkey2=UIToggle", modes + "RightHandModel/ToggleRightControl=UIToggle")));
+            var settings = Singleton<GlobalData>.Instance.GameSettings;
+            settings.controlType = ControlType.eVirtualControlRightButton;
+            var options = new RaceOptionMain();
             bool ok = false;
 
             options.Show(() => ok = true);
-            Assert.True(panel.activeSelf);
-            Assert.True(buttons.value && right.value);
-            Assert.Equal(Vector3.one, right.transform.localScale);
+            Assert.True(Player.RunUntil(() => options.GetActive(), 30));
+            Player.RunFrame();
+            var panel = options._raceOptionGameObject.transform;
+            Assert.True(panel.Find(modes + "ToggleVirtualkey2").GetComponent<UIToggle>().value && options.RightControlToggle.value);
+            Assert.Equal(Vector3.one, options.RightControlToggle.transform.localScale);
 
-            settings.controlType = ControlType.eScreenTouch;
-            options.OnCloseClick(null);
-            Assert.False(ok || panel.activeSelf);
+            UICamera.Click(panel.Find(modes + "ToggleTouch").gameObject);
+            Assert.Equal(ControlType.eScreenTouch, settings.controlType);
+            Assert.Equal(Vector3.zero, options.RightControlToggle.transform.localScale);
+            UICamera.Click(panel.Find("RootTween/CloseButton").gameObject);
+            Assert.False(ok || options.GetActive());
             Assert.Equal(ControlType.eVirtualControlRightButton, settings.controlType);
             Assert.Equal("eVirtualControlRightButton", PlayerPrefs.GetString(GlobalManager.CONFIG_CONTROL_TYPE));
         }

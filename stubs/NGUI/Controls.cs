@@ -50,14 +50,15 @@ public class UIToggle : UIWidgetContainer
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	bool mValue, mStarted;
 	public bool value { get { return mStarted ? mValue : startsActive; } set { if (!mStarted || group == 0 || value) Set(value); } }
-	public void Start() { if (!mStarted) Set(startsActive); }
+	// As in NGUI, a toggle that has not started yet only keeps the state; its Start reports it to onChange.
+	public void Start() { if (!mStarted) { mStarted = true; mValue = !startsActive; OnEnable(); Set(startsActive); } }
 	public void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	public void OnDisable() { list.Remove(this); }
 	public void OnClick() { if (enabled) value = !value; }
 	public void Set(bool state)
 	{
-		if (!mStarted) { mStarted = true; mValue = !state; OnEnable(); }
 		if (validator != null && !validator(state)) return;
+		if (!mStarted) { startsActive = state; return; }
 		if (mValue == state) return;
 		if (state && group != 0)
 			foreach (UIToggle t in list.ToArray()) if (t != null && t != this && t.group == group) t.Set(false);
