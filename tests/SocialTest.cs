@@ -23,8 +23,11 @@ namespace Tests
                 foreach (var f in t.GetFields(Any)) if (f.IsStatic && f.FieldType == t) f.SetValue(null, null);
             ResetSingleton<GlobalDelegate>(); ResetSingleton<ModuleReceiveManager>(); ResetSingleton<SceneManager>(); ResetSingleton<GlobalData>(); ResetSingleton<Loading>();
             var loading = Singleton<Loading>.Instance;
+            AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
             SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
             TableReader.ReleaseAll();
+            LanguageLoader.ClearLangTexts();
+            LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key"));
             Table<ChatQuickMsgCfg>("chat_quick_data.bytes", "Id\tnormal\tcouple");
             new GameObject("Net").AddComponent<NetManager>();
             Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = 7;
@@ -48,9 +51,28 @@ namespace Tests
             var g = new SceneGame { Id = id, GId = id.ToString(), SceneType = SceneGame.GameSceneType.Scene };
             ((LinkedList<SceneGame>)Get(sm, "scenes")).AddLast(g);
             Set(sm, "current", g);
-            var bar = new GameObject("Bottom");
-            bar.SetActive(false);
-            typeof(UIBottomWidget).GetField("_Current", Any).SetValue(null, bar.AddComponent<UIBottomWidget>());
+            typeof(UIBottomWidget).GetField("_Current", Any).SetValue(null, View<UIBottomWidget>(false, "_tweenChatPrivate", "rootChatMini",
+                "GobjRedPointSociality", "GobjRedPointGuild", "GobjRedPointMission"));
+        }
+
+        /// <summary>
+        /// A view as its prefab would hold it: the component on an object, each named field given a child of
+        /// that name (with the field's component). The object wakes when active is true.
+        /// </summary>
+        protected static T View<T>(bool active, params string[] fields) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            var view = go.AddComponent<T>();
+            foreach (var name in fields)
+            {
+                var f = typeof(T).GetField(name, Any);
+                var child = new GameObject(name);
+                child.transform.parent = go.transform;
+                f.SetValue(view, f.FieldType == typeof(GameObject) ? (object)child : f.FieldType == typeof(Transform) ? child.transform : child.AddComponent(f.FieldType));
+            }
+            go.SetActive(active);
+            return view;
         }
 
         protected static object Get(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }

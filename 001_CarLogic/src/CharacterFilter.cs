@@ -14,7 +14,7 @@ public static class CharacterFilter
     #region emoji
     // 表情
     // U+1F601-U+1F64F
-    static bool IsEmojiCharacter(char codePoint) {
+    static bool IsEmojiCharacter(int codePoint) {
         return (codePoint >= 0x1F601  && codePoint <= 0x1F64F);
     }
 	
@@ -25,7 +25,7 @@ public static class CharacterFilter
         int len = source.Length;
         char[] chars = source.ToCharArray();
         for (int i = 0;i < len; i ++) {
-            char codePoint = chars[i];
+            int codePoint = char.IsSurrogatePair(source, i) ? char.ConvertToUtf32(source, i) : chars[i];
             if (IsEmojiCharacter (codePoint)) {
                 return true;
             }

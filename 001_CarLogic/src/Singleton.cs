@@ -1,6 +1,6 @@
 /// <summary>
 /// Lazy singleton: the first Instance access creates T and calls its Init once. While T is being
-/// built, Instance is null (PlayerData's field initialiser reads GlobalData.Instance).
+/// built, Instance is null (PlayerData, built by GlobalData, checks for that).
 /// </summary>
 public class Singleton<T> where T : class, IInit, new()
 {
