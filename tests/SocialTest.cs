@@ -19,11 +19,13 @@ namespace Tests
         protected SocialTest()
         {
             foreach (var t in new[] { typeof(ChatSystem), typeof(ChatMain), typeof(ChatPrivateMain), typeof(Chat_MsgDataPool), typeof(ChatPrivate_MsgDataPool),
-                typeof(MaintenanceAnnounce), typeof(ChatQuickManager), typeof(FriendManager), typeof(Chat_ChannelLogic) })
+                typeof(MaintenanceAnnounce), typeof(ChatQuickManager), typeof(FriendManager), typeof(Chat_ChannelLogic), typeof(GuildModel), typeof(HouseViewModel), typeof(HouseReceive),
+                typeof(GrabParkingDataManager), typeof(ChatSpeakerPool), typeof(FriendAction), typeof(GrabParkingAction), typeof(SocialityData) })
                 foreach (var f in t.GetFields(Any)) if (f.IsStatic && f.FieldType == t) f.SetValue(null, null);
-            ResetSingleton<GlobalDelegate>(); ResetSingleton<ModuleReceiveManager>(); ResetSingleton<SceneManager>(); ResetSingleton<GlobalData>(); ResetSingleton<Loading>();
+            ResetSingleton<GlobalDelegate>(); ResetSingleton<ModuleReceiveManager>(); ResetSingleton<SceneManager>(); ResetSingleton<GlobalData>(); ResetSingleton<Loading>(); ResetSingleton<MailViewModel>(); ResetSingleton<LoversViewModel>();
+            Toast.Recent.Clear();
             var loading = Singleton<Loading>.Instance;
-            AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
+            AssetPath.VERSION_NAME = "1.0.0";
             SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
             TableReader.ReleaseAll();
             LanguageLoader.ClearLangTexts();

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.Linq;
+using CarRaceGlobal;
+using NetModule;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class SocialTests : SocialTest
+    {
+        static NetPacket FriendList(params int[] ids)
+        {
+            var n = ids.Length;
+            System.Func<int, List<int>> z = v => Enumerable.Repeat(v, n).ToList();
+            return Pack(27, 2, "groupId", 1, "friendMax", 50, "friendNum", n, "fereId", 0, "friendCount", n, "friendIds", ids.ToList(),
+                "friendNames", ids.Select(i => "F" + i).ToList(), "levels", z(3), "sexs", z(1), "status", ids.Select(i => i % 2).ToList(),
+                "guildNames", ids.Select(i => "").ToList(), "rankLogos", z(0), "vips", z(0), "memLevels", z(0), "blacks", z(0),
+                "professionRoomPowers", z(0), "driverLevels", z(0), "friendDegree", z(5), "logoutTimes", z(0), "zoneIds", z(1),
+                "avatars", ids.Select(i => "").ToList(), "nobleGrades", z(0), "nobleLevels", z(0));
+        }
+
+        [Fact]
+        public void FriendListAddAndDelete()
+        {
+            InScene(SceneId.Main);
+            Receive(FriendList(21, 22));
+            var fm = FriendManager.GetInstance();
+            Assert.Equal(new[] { 21, 22 }, fm.getFriendList().Select(f => f.id).OrderBy(i => i));
+            Assert.True(fm.getFriendVO(21).online);
+            Assert.False(fm.getFriendVO(22).online);
+            Receive(Pack(27, 4, "result", 1, "friendId", 23, "friendName", "F23", "level", 1, "sex", 2, "online", true, "vip", 0, "memLevel", 0, "guildName", ""));
+            Assert.True(fm.checkIsFriend(23));
+            Receive(Pack(27, 4, "result", -1, "message", "full"));
+            Assert.Equal("full", Toast.Recent.Last());
+            Receive(Pack(27, 6, "playerId", 21));
+            Assert.False(fm.checkIsFriend(21));
+        }
+
+        [Fact]
+        public void BlacklistPageReplacesBlacklist()
+        {
+            Receive(Pack(27, 32, "index", 0, "count", 1, "totalCount", 1, "limitCount", 100, "roleIds", new List<int> { 31 }, "roleNames", new List<string> { "X" },
+                "levels", new List<int> { 1 }, "sexs", new List<int> { 1 }, "status", new List<int> { 0 }, "vips", new List<int> { 0 },
+                "memLevels", new List<int> { 0 }, "datetimes", new List<int> { 9 }, "zoneIds", new List<int> { 1 }, "avatars", new List<string> { "" },
+                "nobleGrades", new List<int> { 0 }, "nobleLevels", new List<int> { 0 }));
+            Assert.True(FriendManager.GetInstance().IsInBlacklist(31));
+            Assert.True(ChatSystem.GetInstance().IsInBlackList(31));
+            Assert.Equal(100, SocialityData.Data.BlacklistMax);
+        }
+
+        [Fact]
+        public void GuildInfoFillsOwnGuild()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
+            int seen = -1;
+            GuildModel.Instance.OnGetGuildInfoByNameOrIdReceive += (count, vo) => seen = vo.guild_id;
+            Receive(Pack(77, 8, "guild_count", 1, "guild_id", 42, "guild_name", "Fast", "guild_level", 3, "guild_member_count", 9));
+            Assert.Equal(42, seen);
+            Assert.Equal("Fast", Singleton<GlobalData>.Instance.PlayerInfo.GuildName);
+            Receive(Pack(77, 8, "guild_count", 1, "guild_id", 43, "guild_name", "Other"));
+            Assert.Equal("Fast", Singleton<GlobalData>.Instance.PlayerInfo.GuildName);
+        }
+
+        [Fact]
+        public void LoverSpaceInfoOrdersCouple()
+        {
+            bool pushed = false;
+            Singleton<LoversViewModel>.Instance.callbackResponseSpaceInfo = () => pushed = true;
+            Receive(Pack(92, 2, "rtCode", 0, "isMaster", 0, "hasLover", 0, "loverDegree", 12, "loverActIds", new List<int> { 4, 5 }, "defaultActId", 0,
+                "playerIdMaster", 7, "sexMaster", 1, "NameMaster", "Me", "playerIdLover", 8, "sexLover", 2, "NameLover", "You", "isPush", 1));
+            var info = Singleton<LoversViewModel>.Instance.info;
+            Assert.True(pushed);
+            Assert.True(info.isMaster && info.hasLover);
+            Assert.Equal(4, info.loverDefaultActId);
+            Assert.Equal(new[] { 8, 7 }, info.loverDatas.Select(d => d.playerId));
+            Assert.False(info.IsSameSex());
+        }
+
+        [Fact]
+        public void HouseEnterThenInfo()
+        {
+            InScene(SceneId.Main);
+            var model = HouseViewModel.Instance;
+            Receive(Pack(91, 2, "rtCode", 0, "houseId", 5));
+            Assert.Equal(5, model.HouseIdWillVisit);
+            Receive(Pack(91, 13, "rtCode", 0, "sceneGlamour", 3, "popularity", 4, "playerList",
+                new List<NetPacket> { Pack(0, 0, "playerId", 7, "playerName", "Me", "posX", 1, "posY", 2) }, "furnitureList", new List<NetPacket>()));
+            Assert.Equal(4, model.houseInfo.popularity);
+            Assert.Equal("Me", model.houseInfo.playersInfo.Single().name);
+        }
+
+        [Fact]
+        public void ParkingCarportsOfAFriend()
+        {
+            GrabParkingDataManager.Instance.Enable = true;
+            Singleton<ModuleReceiveManager>.Instance.RegisterReceiver(ModuleID.GarbParking, new GrabParkingReceiver());
+            int shown = 0;
+            GrabParkingAction.Instance.onReceiveCarportList += id => shown = id;
+            Receive(Pack(83, 32, "friendId", 21, "carportList", new List<NetPacket> {
+                Pack(0, 0, "ownerId", 21, "cpId", 1, "unlocked", true, "carId", 300, "roleName", "Bob"), Pack(0, 0, "ownerId", 21, "cpId", 2) }));
+            Assert.Equal(21, shown);
+            var ports = GrabParkingDataManager.Instance.GetCarportList(21);
+            Assert.Equal(300, ports[0].carId);
+            Assert.Equal(2, ports.Count);
+        }
+
+        [Fact]
+        public void MailInboxAndAttachment()
+        {
+            Receive(Pack(38, Protocol.MAIL_GetInboxMailOk, FieldName.Mail_MailList, new List<NetPacket> {
+                Pack(0, 0, FieldName.Mail_MailId, 3, FieldName.Mail_SenderName, "SYSTEM", FieldName.Mail_Theme, "Gift", FieldName.Mail_Annex, "1001*2*0") }));
+            var mail = MailViewModel.Instance.InboxMails.Single();
+            Assert.Equal("Gift", mail.theme);
+            List<ObtainItemData> got = null;
+            MailViewModel.Instance._delegateGetMailAttachmentByIDOK = (id, items) => got = items;
+            Receive(Pack(38, Protocol.MAIL_GetMailAttachmentOK, FieldName.Mail_MailId, 3, FieldName.Mail_Annex, "1001*2*0"));
+            Assert.Equal(1001, got.Single().nTemplateId);
+            Assert.Equal(2, got.Single().nCount);
+        }
+    }
+}
