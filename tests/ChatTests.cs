@@ -15,6 +15,63 @@ namespace Tests
                 "msgType", type, "toPlayerId", to, "toPlayerName", "P" + to, "datetime", 5, "sex", 1, "zoneid", 3);
         }
 
+        UIChatMain ChatView(ChatChannelType channel)
+        {
+            var view = View<UIChatMain>(false, "sendBtnLabel", "normalInput");
+            Set(view, "_channelType", channel);
+            Set(view, "_frequencyState", Chat_FrequencyState.Calm);
+            return view;
+        }
+
+        [Fact]
+        public void ChatWindowSendsToItsChannel()
+        {
+            var view = ChatView(ChatChannelType.World);
+            view.send("a bad [ff0000]red");
+            var p = Sent(73, Protocol.CHAT_SendChannelMsg);
+            Assert.Equal("a *** 【ff0000】red", p.GetField<string>("msg"));
+            Assert.Equal(1, p.GetField<int>("channelId"));
+            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
+            Set(view, "_channelType", ChatChannelType.Guild);
+            view.send("team");
+            Assert.True(Until(() => Server.Last(73, Protocol.CHAT_SendChannelMsg).GetField<string>("msg") == "team"));
+            Assert.Equal("guild_42", Server.Last(73, Protocol.CHAT_SendChannelMsg).GetField<string>("channelId"));
+        }
+
+        [Fact]
+        public void QuickMessagesAreHeldBack()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
+            var view = ChatView(ChatChannelType.Guild);
+            for (int i = 0; i < 4; i++) view.send("m" + i);
+            Assert.Equal("Chat_SendMsgFrequencyHigh", Toast.Recent.Last());
+            Assert.True(Until(() => Server.Received.Count(p => p.protocolMain == 73 && p.protocolSub == Protocol.CHAT_SendChannelMsg) == 3));
+            view.send("");
+            Assert.Equal("Chat_SendMsgFrequencyHigh", Toast.Recent.Last());
+        }
+
+        [Fact]
+        public void GmCommandsRunHereOrOnServer()
+        {
+            var view = ChatView(ChatChannelType.World);
+            view.send("#gm帮助");
+            Assert.StartsWith("支持命令", Answer(MsgBoxEvent.OK));
+            view.send("#gm addgold 100");
+            Assert.Equal("#gm addgold 100", Sent(Protocol.PROTOCOL_MAIN_COMMAND, Protocol.PROTOCOL_SUB_COMMAND_SEND).GetField<string>("command"));
+            Assert.Null(Server.Last(73, Protocol.CHAT_SendChannelMsg));
+        }
+
+        [Fact]
+        public void SpeakerSendAnswered()
+        {
+            Server.On(73, Protocol.CHAT_UseHorn, req => new[] { GameServer.Pack(73, Protocol.CHAT_UseHornBack, "rtCode", 2) });
+            bool done = false;
+            ChatSystem.GetInstance().SendSpeakerMsg(5, -1, "hey", 1, 0, "", RoomMode.None, GameMode.None, RoomChannel.NewBee, 0, () => done = true);
+            Assert.Equal(5, Sent(73, Protocol.CHAT_UseHorn).GetField<int>("hornId"));
+            Assert.True(Until(() => done));
+            Assert.Equal("Chat_NO_Money", Answer(MsgBoxEvent.OK));
+        }
+
         [Fact]
         public void WorldMessageReachesPool()
         {
@@ -85,7 +142,6 @@ namespace Tests
         [Fact]
         public void SystemNoticesQueueByPriority()
         {
-            InScene(SceneId.Main);
             foreach (int p in new[] { 5, 7, 3 })
                 Receive(Pack(73, Protocol.CHAT_SystemMsgBack, "msg", "n" + p, "priority", p, "extraChannelIds", new List<int>()));
             Assert.Equal(new[] { "n5", "n3", "n7" }, ChatSpeakerPool.Instance.systemMsgDatas.Select(m => m.Msg));
@@ -94,7 +150,6 @@ namespace Tests
         [Fact]
         public void SpeakerListPutsUsableFirst()
         {
-            InScene(SceneId.Main);
             bool answered = false;
             ChatSystem.GetInstance().RequestUpdateSpeakerList(() => answered = true);
             Receive(Pack(73, Protocol.CHAT_HornAuthInfoBack, "itemIds", new List<int> { 1, 2, 3 }, "hornTypes", new List<int> { 1, 2, 1 }, "auths", new List<int> { 0, 1, 0 }));

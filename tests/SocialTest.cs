@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Reflection;
+using System.Threading;
 using CarRaceGlobal;
 using NetModule;
 using UnityEngine;
@@ -22,7 +24,7 @@ namespace Tests
                 typeof(MaintenanceAnnounce), typeof(ChatQuickManager), typeof(FriendManager), typeof(Chat_ChannelLogic), typeof(GuildModel), typeof(HouseViewModel), typeof(HouseReceive),
                 typeof(GrabParkingDataManager), typeof(ChatSpeakerPool), typeof(FriendAction), typeof(GrabParkingAction), typeof(SocialityData) })
                 foreach (var f in t.GetFields(Any)) if (f.IsStatic && f.FieldType == t) f.SetValue(null, null);
-            ResetSingleton<GlobalDelegate>(); ResetSingleton<ModuleReceiveManager>(); ResetSingleton<SceneManager>(); ResetSingleton<GlobalData>(); ResetSingleton<Loading>(); ResetSingleton<MailViewModel>(); ResetSingleton<LoversViewModel>();
+            ResetSingleton<GlobalDelegate>(); ResetSingleton<ModuleReceiveManager>(); ResetSingleton<SceneManager>(); ResetSingleton<GlobalData>(); ResetSingleton<Loading>(); ResetSingleton<MailViewModel>(); ResetSingleton<LoversViewModel>(); ResetSingleton<MsgBox>();
             Toast.Recent.Clear();
             var loading = Singleton<Loading>.Instance;
             AssetPath.VERSION_NAME = "1.0.0";
@@ -31,11 +33,63 @@ namespace Tests
             LanguageLoader.ClearLangTexts();
             LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key"));
             Table<ChatQuickMsgCfg>("chat_quick_data.bytes", "Id\tnormal\tcouple");
+            Table<UnlockLimitInfo>("unlock_limit.bytes", "Id\tPlayerLevel");
+            Table<IllegalInfo>("illegal.bytes", "word\nbad");
+            ((List<string>)typeof(GlobalManager).GetField("illegals", Any).GetValue(null)).Clear();
+            try { Singleton<GlobalManager>.Instance.LoadIllegalList(); }
+            catch (ArgumentException) { Singleton<GlobalManager>.Instance.LoadIllegalList(); } // its first Init finds no lights prefab (art)
+            Singleton<GlobalDelegate>.Instance.View.name = "GlobalDelegate";
             new GameObject("Net").AddComponent<NetManager>();
+            Server = new GameServer();
+            Server.Start();
+            NetManager.GateWay.Url = IPAddress.Loopback.ToString();
+            NetManager.GateWay.Port = Server.TcpPort;
+            bool connected = false;
+            NetManager.GateWay.OnConnectSuccess += () => connected = true;
+            NetManager.GateWay.Connect();
+            Until(() => connected);
             Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = 7;
             Singleton<GlobalData>.Instance.PlayerInfo.PlayerName = "Me";
             Singleton<ModuleReceiveManager>.Instance.Init();
             ChatSystem.GetInstance().ResetReceiver();
+            InScene(SceneId.Main);
+        }
+
+        protected readonly GameServer Server;
+
+        public override void Dispose()
+        {
+            NetManager.GateWay.Disconnect();
+            Server.Stop();
+            base.Dispose();
+        }
+
+        /// <summary>Runs frames, as the network's time passes, until the condition holds (false after two seconds).</summary>
+        protected static bool Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 200 && !condition(); i++)
+            {
+                Thread.Sleep(10);
+                Player.RunFrame();
+            }
+            return condition();
+        }
+
+        /// <summary>The last packet main/sub the game sent to the server (null if none came).</summary>
+        protected NetPacket Sent(int main, int sub)
+        {
+            Until(() => Server.Last(main, sub) != null);
+            return Server.Last(main, sub);
+        }
+
+        /// <summary>Answers the first queued message box as its button would.</summary>
+        protected static string Answer(MsgBoxEvent e)
+        {
+            var list = (LinkedList<MsgBoxInfo>)Get(Singleton<MsgBox>.Instance, "msgList");
+            var box = list.First.Value;
+            list.RemoveFirst();
+            box.Callback(e);
+            return box.Message;
         }
 
         /// <summary>Gives the config table of T the rows of a tab-separated text (first line: the columns).</summary>

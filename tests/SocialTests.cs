@@ -23,7 +23,6 @@ namespace Tests
         [Fact]
         public void FriendListAddAndDelete()
         {
-            InScene(SceneId.Main);
             Receive(FriendList(21, 22));
             var fm = FriendManager.GetInstance();
             Assert.Equal(new[] { 21, 22 }, fm.getFriendList().Select(f => f.id).OrderBy(i => i));
@@ -80,7 +79,6 @@ namespace Tests
         [Fact]
         public void HouseEnterThenInfo()
         {
-            InScene(SceneId.Main);
             var model = HouseViewModel.Instance;
             Receive(Pack(91, 2, "rtCode", 0, "houseId", 5));
             Assert.Equal(5, model.HouseIdWillVisit);

@@ -135,6 +135,7 @@ public class GameServer
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { } // stopped before this thread first waited
         }) { IsBackground = true }.Start();
     }
 
