@@ -73,6 +73,29 @@ namespace Tests
         }
 
         [Fact]
+        public void VoiceWithoutMicrophoneSendsNothing()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.Level = (Int)10;
+            var view = ChatView(ChatChannelType.World);
+            var voice = view.voiceViewCtrl = View<ChatVoiceViewCtrl>(true, "gObjSpeakingView", "gObjCancelView", "labelCountDown", "spriteMaskCyclic");
+            view.OnBtnVoicePress();
+            Assert.True(voice.gObjSpeakingView.activeSelf);
+            Player.RunFrames(5 * 30);
+            view.OnBtnVoiceRelease();
+            Assert.False(voice.gObjSpeakingView.activeSelf);
+            Assert.Equal("网络不稳定，发送语音超时", Toast.Recent.Last());
+            view.OnBtnVoicePress();
+            view.OnBtnVoiceRelease();
+            Assert.Equal("Length_greater_than_2", Toast.Recent.Last());
+            view.OnBtnVoicePress();
+            view.OnBtnVoiceDragOut();
+            Assert.True(voice.gObjCancelView.activeSelf);
+            view.OnBtnVoiceRelease();
+            Assert.False(voice.gObjCancelView.activeSelf);
+            Assert.Null(Sent(73, Protocol.CHAT_SendChannelMsg));
+        }
+
+        [Fact]
         public void WorldMessageReachesPool()
         {
             InScene(SceneId.CommonRace);

@@ -1,12 +1,12 @@
 namespace norlarel
 {
     /// <summary>
-    /// Hands out the voice backend of the platform. No native backend is built here, so none is given.
+    /// Hands out the voice backend of the platform; here that is the stand-in, as no native SDK is built.
     /// </summary>
     public class MessageVoiceEngine
     {
         private static MessageVoiceEngine instance;
-        private IMessageVoice messageVoice;
+        private IMessageVoice messageVoice = new MessageVoiceStandIn();
 
         public static MessageVoiceEngine getinstance()
         {
