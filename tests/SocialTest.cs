@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Reflection;
 using System.Threading;
@@ -20,6 +22,12 @@ namespace Tests
 
         protected SocialTest()
         {
+            Player.LoadScene(SceneGame.UI_SCENE);
+            GlobalDefines.SceneConfigContent = "<Scenes>";
+            foreach (var id in new[] { "Guild", "House", "Lovers" })
+                GlobalDefines.SceneConfigContent += "<Scene id=\"" + id + "\" GameSceneType=\"Scene\" path=\"Scenes/" + id + "\" DestroyWeight=\"0\" Background=\"0\""
+                    + " BackgroundMusic=\"\" TopWidgetGoBack=\"0\" TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/>";
+            GlobalDefines.SceneConfigContent += "</Scenes>";
             foreach (var t in new[] { typeof(ChatSystem), typeof(ChatMain), typeof(ChatPrivateMain), typeof(Chat_MsgDataPool), typeof(ChatPrivate_MsgDataPool),
                 typeof(MaintenanceAnnounce), typeof(ChatQuickManager), typeof(FriendManager), typeof(Chat_ChannelLogic), typeof(GuildModel), typeof(HouseViewModel), typeof(HouseReceive),
                 typeof(GrabParkingDataManager), typeof(ChatSpeakerPool), typeof(FriendAction), typeof(GrabParkingAction), typeof(SocialityData) })
@@ -38,6 +46,8 @@ namespace Tests
             ((List<string>)typeof(GlobalManager).GetField("illegals", Any).GetValue(null)).Clear();
             try { Singleton<GlobalManager>.Instance.LoadIllegalList(); }
             catch (ArgumentException) { Singleton<GlobalManager>.Instance.LoadIllegalList(); } // its first Init finds no lights prefab (art)
+            DownloadAssetUtil.ClearCache();
+            foreach (var id in new[] { "Guild", "House", "Lovers" }) Prefab("Scenes/" + id);
             Singleton<GlobalDelegate>.Instance.View.name = "GlobalDelegate";
             new GameObject("Net").AddComponent<NetManager>();
             Server = new GameServer();
@@ -81,6 +91,8 @@ namespace Tests
             Until(() => Server.Last(main, sub) != null);
             return Server.Last(main, sub);
         }
+
+        protected static int Boxes() { return ((LinkedList<MsgBoxInfo>)Get(Singleton<MsgBox>.Instance, "msgList")).Count; }
 
         /// <summary>Answers the first queued message box as its button would.</summary>
         protected static string Answer(MsgBoxEvent e)
@@ -129,6 +141,26 @@ namespace Tests
             }
             go.SetActive(active);
             return view;
+        }
+
+        /// <summary>
+        /// Puts a UI prefab where the game's UI loader finds it: its entry in the dependency table and its
+        /// bundle (a zip holding the prefab file, see the stand-in's prefab format) among the packed assets.
+        /// </summary>
+        protected static void Prefab(string path, string json = "{}")
+        {
+            var loader = typeof(UIPrefabAssetBundleLoader);
+            var name = (string)loader.GetMethod("GetFilePathNameForPath", Any).Invoke(null, new object[] { path });
+            var bundle = name.Replace('/', '_');
+            var deps = (quicksdk.SimpleJSON.JSONClass)loader.GetField("UIDependenciesData", Any).GetValue(null) ?? new quicksdk.SimpleJSON.JSONClass();
+            deps[name] = quicksdk.SimpleJSON.JSONNode.Parse("{\"Name\":\"" + bundle + "\",\"Version\":\"1\",\"CRC\":\"0\",\"Atlas\":[],\"TTF\":[],\"image\":[],\"Icon\":[]}");
+            loader.GetField("UIDependenciesData", Any).SetValue(null, deps);
+            loader.GetField("BaseAssetsData", Any).SetValue(null, new quicksdk.SimpleJSON.JSONClass());
+            var file = FileTool.GetReadAssetUrl(AssetBundleLoader.GetBundleUrl("UIPrefab/Prefab/" + bundle + ".assetbundle"));
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            using (var zip = new ZipArchive(File.Create(file), ZipArchiveMode.Create))
+            using (var w = new StreamWriter(zip.CreateEntry(Path.GetFileName(name) + ".prefab").Open()))
+                w.Write(json);
         }
 
         protected static object Get(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }

@@ -37,6 +37,41 @@ namespace Tests
         }
 
         [Fact]
+        public void SearchByNameShowsNotFound()
+        {
+            var view = View<UIFriendSearch>(true, "inputSearch", "tableSearchList", "spriteNotFind", "buttonBack", "labelSearch", "cellFriendHeadTemplate");
+            view.inputSearch.value = "Bob\U0001F602";
+            view.onSearch();
+            Assert.Equal("Bob", Sent(10, 60).GetField<string>("role_name_id"));
+            Server.Push(GameServer.Pack(10, 61, "playerCount", 0));
+            Assert.True(Until(() => view.spriteNotFind.gameObject.activeSelf));
+            Assert.True(view.buttonBack.gameObject.activeSelf);
+            view.inputSearch.value = "";
+            view.onSearch();
+            Assert.False(view.buttonBack.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void GuildCreatedAfterNameCheck()
+        {
+            Server.On(77, Protocol.GUILD_CheckGuildName, req => new[] { GameServer.Pack(77, Protocol.GUILD_CheckGuildName_Result, "result", 0) });
+            Server.On(77, Protocol.GUILD_CreateGuild, req => new[] { GameServer.Pack(77, 2, "result", 0, "guild_id", 42, "guild_name", req.GetField<string>("guild_name")) });
+            UIGuildScene.Instance = View<UIGuildScene>(false, "GuildBgMsgbox");
+            var create = View<UIGuildCreateAndModify>(false, "BtnSetLogo", "GuildLogo", "IptGuildName", "BtnCheckAvail", "BtnModifyName", "BtnModifyMenifesto",
+                "IptMenifesto", "BtnClose", "BtnConfirm", "LblCondition", "BtnSetCondition", "LblPriceCreate", "SprPriceCreateCurrency", "RootCreate", "RootModify");
+            foreach (var n in new[] { "SpriteBg", "SpriteFg" }) new GameObject(n).AddComponent<UISprite>().transform.parent = create.GuildLogo.transform;
+            create.Show(UIGuildCreateAndModify.Type.CREATE);
+            create.IptGuildName.value = "Racers";
+            EventDelegate.Execute(create.BtnConfirm.onClick);
+            Assert.Equal("Racers", Sent(77, Protocol.GUILD_CheckGuildName).GetField<string>("guild_name"));
+            Assert.True(Until(() => Boxes() > 0));
+            Assert.Equal("Determine_team", Answer(MsgBoxEvent.OK));
+            Assert.Equal("Racers", Sent(77, Protocol.GUILD_CreateGuild).GetField<string>("guild_name"));
+            Assert.Equal("guild_42", Sent(73, Protocol.CHAT_JoinChannel).GetField<string>("channelId"));
+            Assert.Equal(42, Singleton<GlobalData>.Instance.PlayerInfo.GuildID);
+        }
+
+        [Fact]
         public void BlacklistPageReplacesBlacklist()
         {
             Receive(Pack(27, 32, "index", 0, "count", 1, "totalCount", 1, "limitCount", 100, "roleIds", new List<int> { 31 }, "roleNames", new List<string> { "X" },
@@ -101,6 +136,29 @@ namespace Tests
             var ports = GrabParkingDataManager.Instance.GetCarportList(21);
             Assert.Equal(300, ports[0].carId);
             Assert.Equal(2, ports.Count);
+        }
+
+        [Fact]
+        public void MailWrittenToFriendIsSent()
+        {
+            SceneMailEx.editType = MailExInfoViewCtrl.EditType.Edit_WriteWithReceiver;
+            SceneMailEx.friendVO = new FriendVO { id = 21, name = "Ann" };
+            var view = View<MailExInfoViewCtrl>(false, "_labelMailType", "_labelPlayerType", "_gObjReceive", "_gObjAddFriend", "_bcTitle", "_bcContent",
+                "_tableReceiverList", "_receiveTempalte", "_labelName", "_labelReceiverCount", "_inputTopic", "_inputContent", "_gObjSubmit", "_gObjCancel", "_gObjAttachment");
+            view.gameObject.AddComponent<UIPlayTween>();
+            view._gObjSubmit.AddComponent<UIPlayTween>();
+            foreach (var go in new[] { view._gObjSubmit, view._gObjCancel, view._receiveTempalte })
+                new GameObject("Label").AddComponent<UILabel>().transform.parent = go.transform;
+            view.gameObject.SetActive(true);
+            Assert.Equal("1", view._labelReceiverCount.text);
+            view._inputTopic.value = "Hi";
+            view._inputContent.value = "race at eight";
+            view.OnSubmit();
+            var mail = Sent(38, Protocol.MAIL_SendMail);
+            Assert.Equal(new List<int> { 21 }, mail.GetField<List<int>>(FieldName.Mail_ReceiverId));
+            Assert.Equal("race at eight", mail.GetField<string>(FieldName.Mail_Content));
+            Server.Push(GameServer.Pack(38, Protocol.MAIL_SendMailOK));
+            Assert.True(Until(() => Toast.Recent.Contains("MailExView_SendSuccess")));
         }
 
         [Fact]

@@ -56,6 +56,7 @@ namespace SimpleJSON
 
         public override string ToString()
         {
+            if (missing) return string.Empty;
             if (this is C) return "{" + string.Join(",", dict.Select(p => JsonSerializer.Serialize(p.Key) + ":" + p.Value.ToString())) + "}";
             if (this is A) return "[" + string.Join(",", list) + "]";
             return JsonSerializer.Serialize(Value);
