@@ -97,14 +97,17 @@ namespace Tests
         }
 
         [Fact]
-        public void LoverSpaceInfoOrdersCouple()
+        public void LoversSpaceOpensItsScene()
         {
-            bool pushed = false;
-            Singleton<LoversViewModel>.Instance.callbackResponseSpaceInfo = () => pushed = true;
-            Receive(Pack(92, 2, "rtCode", 0, "isMaster", 0, "hasLover", 0, "loverDegree", 12, "loverActIds", new List<int> { 4, 5 }, "defaultActId", 0,
-                "playerIdMaster", 7, "sexMaster", 1, "NameMaster", "Me", "playerIdLover", 8, "sexLover", 2, "NameLover", "You", "isPush", 1));
+            Server.On(92, 1, req => new[] { GameServer.Pack(92, 2, "rtCode", 3, "msg", "not now") });
+            SceneLovers.EnterLoversScene();
+            Assert.Equal(7, Sent(92, 1).GetField<int>("masterId"));
+            Assert.True(Until(() => Toast.Recent.Contains("not now")));
+            Server.On(92, 1, req => new[] { GameServer.Pack(92, 2, "rtCode", 0, "isMaster", 0, "hasLover", 0, "loverDegree", 12, "loverActIds", new List<int> { 4, 5 },
+                "defaultActId", 0, "playerIdMaster", 7, "sexMaster", 1, "NameMaster", "Me", "playerIdLover", 8, "sexLover", 2, "NameLover", "You", "isPush", 0) });
+            SceneLovers.EnterLoversScene();
+            Assert.True(Until(() => Singleton<SceneManager>.Instance.CurrentScene.Id == SceneId.Lovers));
             var info = Singleton<LoversViewModel>.Instance.info;
-            Assert.True(pushed);
             Assert.True(info.isMaster && info.hasLover);
             Assert.Equal(4, info.loverDefaultActId);
             Assert.Equal(new[] { 8, 7 }, info.loverDatas.Select(d => d.playerId));
@@ -112,13 +115,18 @@ namespace Tests
         }
 
         [Fact]
-        public void HouseEnterThenInfo()
+        public void HouseEnteredThenItsInfo()
         {
+            Server.On(91, 1, req => new[] { GameServer.Pack(91, 2, "rtCode", 0, "houseId", req.GetField<int>("visitId")) });
+            Server.On(91, 12, req => new[] { GameServer.Pack(91, 13, "rtCode", 0, "sceneGlamour", 3, "popularity", 4, "playerList",
+                new List<NetPacket> { GameServer.Pack(0, 0, "playerId", 7, "playerName", "Me", "posX", 1, "posY", 2) }, "furnitureList", new List<NetPacket>()) });
             var model = HouseViewModel.Instance;
-            Receive(Pack(91, 2, "rtCode", 0, "houseId", 5));
-            Assert.Equal(5, model.HouseIdWillVisit);
-            Receive(Pack(91, 13, "rtCode", 0, "sceneGlamour", 3, "popularity", 4, "playerList",
-                new List<NetPacket> { Pack(0, 0, "playerId", 7, "playerName", "Me", "posX", 1, "posY", 2) }, "furnitureList", new List<NetPacket>()));
+            model.RequestEnterHouse(7, 21);
+            Assert.True(Until(() => Singleton<SceneManager>.Instance.CurrentScene.Id == SceneId.House));
+            Assert.Equal(21, model.HouseIdWillVisit);
+            model.RequestEnterHouse(7, 22);
+            Assert.Equal(22, Sent(91, 12).GetField<int>("visitId"));
+            Assert.True(Until(() => model.houseInfo != null));
             Assert.Equal(4, model.houseInfo.popularity);
             Assert.Equal("Me", model.houseInfo.playersInfo.Single().name);
         }
@@ -126,16 +134,30 @@ namespace Tests
         [Fact]
         public void ParkingCarportsOfAFriend()
         {
+            Server.On(83, 31, req => new[] { GameServer.Pack(83, 32, "friendId", req.GetField<int>("friendId"), "carportList", new List<NetPacket> {
+                GameServer.Pack(0, 0, "ownerId", 21, "cpId", 1, "unlocked", true, "carId", 300, "roleName", "Bob"), GameServer.Pack(0, 0, "ownerId", 21, "cpId", 2) }) });
             GrabParkingDataManager.Instance.Enable = true;
             Singleton<ModuleReceiveManager>.Instance.RegisterReceiver(ModuleID.GarbParking, new GrabParkingReceiver());
             int shown = 0;
             GrabParkingAction.Instance.onReceiveCarportList += id => shown = id;
-            Receive(Pack(83, 32, "friendId", 21, "carportList", new List<NetPacket> {
-                Pack(0, 0, "ownerId", 21, "cpId", 1, "unlocked", true, "carId", 300, "roleName", "Bob"), Pack(0, 0, "ownerId", 21, "cpId", 2) }));
-            Assert.Equal(21, shown);
+            GrabParkingSender.RequestCarportList(21);
+            Assert.True(Until(() => shown == 21));
             var ports = GrabParkingDataManager.Instance.GetCarportList(21);
             Assert.Equal(300, ports[0].carId);
             Assert.Equal(2, ports.Count);
+        }
+
+        [Fact]
+        public void GuildShopPurchaseAnswered()
+        {
+            Server.On(77, Protocol.GUILD_BuyGuildShopItem, req => new[] { GameServer.Pack(77, Protocol.GUILD_BuyGuildShopItem_Result, "result", 0, "guildPoint", 80,
+                "index", req.GetField<int>("index"), "item_id", 5001, "item_count", req.GetField<int>("num")) });
+            GuildShop.Item bought = null;
+            int left = 0;
+            GuildSendData.BuyGuildShopItem(3, 2, 0, (result, point, item, resolve) => { left = point; bought = item; });
+            Assert.True(Until(() => bought != null));
+            Assert.Equal(80, left);
+            Assert.Equal(new[] { 3, 5001, 2 }, new[] { bought.ItemId, bought.TemplateId, bought.Count });
         }
 
         [Fact]
@@ -159,6 +181,50 @@ namespace Tests
             Assert.Equal("race at eight", mail.GetField<string>(FieldName.Mail_Content));
             Server.Push(GameServer.Pack(38, Protocol.MAIL_SendMailOK));
             Assert.True(Until(() => Toast.Recent.Contains("MailExView_SendSuccess")));
+        }
+
+        [Fact]
+        public void FacebookAnswersAndLikeCount()
+        {
+            string id = null;
+            FacebookFun.login((ok, fbId) => id = fbId);
+            FacebookInstance.Instance.loginCallBack("{\"id\":\"fb1\",\"name\":\"Ann\",\"picture\":{\"data\":{\"url\":\"u\"}}}");
+            Assert.Equal("fb1", id);
+            Assert.True(FacebookFun.isLogin());
+            List<FBFrinedInfo> friends = null;
+            FacebookFun.GetFriendList(list => friends = list);
+            FacebookInstance.Instance.GetFriendListCallBack("{\"data\":[{\"id\":\"fb2\",\"name\":\"Bo\",\"picture\":{\"data\":{\"url\":\"v\"}}}]}");
+            Assert.Equal("Bo", FacebookFun.GetFaceBookIcon("fb2").facebookName);
+            FacebookFun.like((ok, n) => { });
+            FacebookInstance.Instance.likeCallBack("12");
+            Assert.True(FacebookFun.isLike());
+            Assert.Equal(12, Sent(101, 3).GetField<int>("fbLikeNum"));
+            Server.On(101, 1, req => new[] { GameServer.Pack(101, 2, "fbLikeNum", 13) });
+            int total = 0;
+            FacebookFun.GetLikeTotalNum(n => total = n);
+            Assert.True(Until(() => total == 13));
+        }
+
+        [Fact]
+        public void ShareAnswersNothingShared()
+        {
+            Prefab("ResUIPrefabs/ShareSdk/ShareSdk", "{\"components\":[{\"type\":\"ShareSDK\"}]}");
+            Assert.True(Until(() => ShareSdkInterface.Instance.ssdk != null));
+            ShareSdkInterface.Instance.ShareContentByImagePath(cn.sharesdk.unity3d.PlatformType.WeChatMoments, "win", "a.png", "title");
+            Assert.Equal("ShareSDK is not available", Toast.Recent.Last());
+            Assert.Null(Sent(75, 19));
+        }
+
+        [Fact]
+        public void CaptureFillsItsPicture()
+        {
+            var view = View<CaptureViewCtrl>(true, "camBg", "cam3D", "capTex", "gObjCapture", "labelServer", "labelPlayer", "tranAnchorSdk");
+            Texture2D shot = null;
+            view.FullScreenCapture(t => shot = t);
+            Assert.True(Until(() => shot != null));
+            Assert.Same(shot, view.capTex.mainTexture);
+            Assert.True(view.gObjCapture.activeSelf);
+            Assert.Equal(Screen.width, shot.width);
         }
 
         [Fact]

@@ -184,6 +184,8 @@ public class ModuleReceiveManager : Singleton<ModuleReceiveManager>, IInit
         Singleton<ModuleReceiveManager>.Instance.RegisterReceiver(Protocol.MAIN_NOBLE, svip);
         GlobalServerTip globalServerTipReceiver = new GlobalServerTip();
         Singleton<ModuleReceiveManager>.Instance.RegisterReceiver(99, globalServerTipReceiver);
+        FacebookReceive facebook = new FacebookReceive();
+        Singleton<ModuleReceiveManager>.Instance.RegisterReceiver(101, facebook);
         Singleton<ModuleReceiveManager>.instance.RegisterReceiver(Protocol.MAIN_MARQUEE, HouseReceive.Instance );
         //到期提醒
         ExpireViewReceiver ExpireReceiver = new ExpireViewReceiver();
