@@ -118,6 +118,21 @@ namespace Tests
         }
 
         [Fact]
+        public void PrivateChatOpenedWithAPlayer()
+        {
+            Prefab("ResUIPrefabs/ChatWindow/ChatPrivateMain");
+            var pool = ChatPrivate_MsgDataPool.GetInstance();
+            ChatMain.GetInstance().showPrivateChat(9, 3, "Bob");
+            ChatMain.GetInstance().showPrivateChat(9, 3, "Bob");
+            Assert.Equal(9, pool.GetAllShowMsg().Single().playerId);
+            pool.RemoveShowMsg(9);
+            Assert.Empty(pool.GetAllShowMsg());
+            ChatSystem.GetInstance().AddBlackList(12);
+            ChatMain.GetInstance().showPrivateChat(12, 3, "Cy");
+            Assert.Equal(12, Sent(27, 35).GetField<int>("toPlayerId"));
+        }
+
+        [Fact]
         public void StoredPrivateRecordsSplitByCounts()
         {
             InScene(SceneId.CommonRace);

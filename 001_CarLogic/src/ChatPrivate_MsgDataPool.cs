@@ -130,7 +130,7 @@ public class ChatPrivate_MsgDataPool
 	}
 
 	public void AddShowMsg(PrivateShowMsgData msg) {
-		if (listShowMsg.Contains(msg)) {
+		if (!listShowMsg.Contains(msg)) {
 			listShowMsg.Insert(0, msg);
 		}
 	}
