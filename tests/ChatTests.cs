@@ -186,6 +186,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ServerNoticeRollsIntoChat()
+        {
+            Prefab(UIChatSystemMsg.PrefabLocation, "{\"components\":[{\"type\":\"UIChatSystemMsg\"}]}");
+            Server.On(11, (int)CSNoticeSubId.ReadyRecvFlag, req => new[] { GameServer.Pack(11, (int)CSNoticeSubId.GetGameNoticeList_R, "NoticeList", new List<NetPacket> {
+                GameServer.Pack(0, 0, "msg", "restart at 5", "noticeId", 4, "rate", 10, "startCount", 0, "endCount", 600, "index", 1, "priority", 0, "extraChannelIds", new List<int> { 1 }) }) });
+            MaintenanceAnnounce.Instance.SendThisModuleReady();
+            Assert.True(Until(() => ChatSpeakerPool.Instance.systemMsgDatas.Count == 1));
+            Assert.Equal("restart at 5", Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.System).Single().m_Msg);
+            Assert.Equal("restart at 5", Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.World).Single().m_Msg);
+            Player.RunFrames(30);
+            Assert.Single(ChatSpeakerPool.Instance.systemMsgDatas);
+        }
+
+        [Fact]
         public void SpeakerListPutsUsableFirst()
         {
             bool answered = false;
