@@ -28,12 +28,7 @@ namespace Tests
                 GlobalDefines.SceneConfigContent += "<Scene id=\"" + id + "\" GameSceneType=\"Scene\" path=\"Scenes/" + id + "\" DestroyWeight=\"0\" Background=\"0\""
                     + " BackgroundMusic=\"\" TopWidgetGoBack=\"0\" TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/>";
             GlobalDefines.SceneConfigContent += "</Scenes>";
-            foreach (var t in new[] { typeof(ChatSystem), typeof(ChatMain), typeof(ChatPrivateMain), typeof(Chat_MsgDataPool), typeof(ChatPrivate_MsgDataPool),
-                typeof(MaintenanceAnnounce), typeof(ChatQuickManager), typeof(FriendManager), typeof(Chat_ChannelLogic), typeof(GuildModel), typeof(HouseViewModel), typeof(HouseReceive),
-                typeof(GrabParkingDataManager), typeof(ChatSpeakerPool), typeof(FriendAction), typeof(GrabParkingAction), typeof(SocialityData),
-                typeof(ShareSdkInterface), typeof(FacebookInstance) })
-                foreach (var f in t.GetFields(Any)) if (f.IsStatic && f.FieldType == t) f.SetValue(null, null);
-            ResetSingleton<GlobalDelegate>(); ResetSingleton<ModuleReceiveManager>(); ResetSingleton<SceneManager>(); ResetSingleton<GlobalData>(); ResetSingleton<Loading>(); ResetSingleton<MailViewModel>(); ResetSingleton<LoversViewModel>(); ResetSingleton<MsgBox>();
+            Forget();
             Toast.Recent.Clear();
             var loading = Singleton<Loading>.Instance;
             AssetPath.VERSION_NAME = "1.0.0";
@@ -68,11 +63,27 @@ namespace Tests
 
         protected readonly GameServer Server;
 
+        /// <summary>Drops the game's singletons these tests fill, so each test, and the tests after them, start afresh.</summary>
+        static void Forget()
+        {
+            foreach (var t in new[] { typeof(ChatSystem), typeof(ChatMain), typeof(ChatPrivateMain), typeof(Chat_MsgDataPool), typeof(ChatPrivate_MsgDataPool),
+                typeof(MaintenanceAnnounce), typeof(ChatQuickManager), typeof(FriendManager), typeof(Chat_ChannelLogic), typeof(GuildModel), typeof(HouseViewModel), typeof(HouseReceive),
+                typeof(GrabParkingDataManager), typeof(ChatSpeakerPool), typeof(FriendAction), typeof(GrabParkingAction), typeof(SocialityData),
+                typeof(ShareSdkInterface), typeof(FacebookInstance) })
+                foreach (var f in t.GetFields(Any)) if (f.IsStatic && f.FieldType == t) f.SetValue(null, null);
+            ResetSingleton<GlobalDelegate>(); ResetSingleton<ModuleReceiveManager>(); ResetSingleton<SceneManager>(); ResetSingleton<GlobalData>(); ResetSingleton<Loading>(); ResetSingleton<MailViewModel>(); ResetSingleton<LoversViewModel>(); ResetSingleton<MsgBox>();
+            typeof(UIBottomWidget).GetField("_Current", Any).SetValue(null, null);
+        }
+
         public override void Dispose()
         {
             NetManager.GateWay.Disconnect();
             Server.Stop();
             base.Dispose();
+            Forget();
+            GlobalDefines.SceneConfigContent = string.Empty;
+            typeof(UIPrefabAssetBundleLoader).GetField("UIDependenciesData", Any).SetValue(null, null);
+            TableReader.ReleaseAll();
         }
 
         /// <summary>Runs frames, as the network's time passes, until the condition holds (false after two seconds).</summary>
