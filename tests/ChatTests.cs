@@ -15,6 +15,7 @@ namespace Tests
                 "msgType", type, "toPlayerId", to, "toPlayerName", "P" + to, "datetime", 5, "sex", 1, "zoneid", 3);
         }
 
+        // The chat window with the channel its toggle chose and the calm rate state its OnInit sets.
         UIChatMain ChatView(ChatChannelType channel)
         {
             var view = View<UIChatMain>(false, "sendBtnLabel", "normalInput");
