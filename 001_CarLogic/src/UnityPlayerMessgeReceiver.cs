@@ -34,7 +34,7 @@ public class UnityPlayerMessgeReceiver : MonoBehaviour
     }
 
     /// <summary>
-    /// Native message of the OSS plug-in: "&lt;event&gt;|&lt;code&gt;", the event as AliyunSupport keyed it.
+    /// Native message of the OSS plug-in: "event|code", the event as AliyunSupport keyed it.
     /// </summary>
     public void AliyunEvent(string msg)
     {
