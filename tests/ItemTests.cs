@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Threading;
 using CarRaceGlobal;
@@ -20,19 +21,28 @@ namespace Tests
         {
             TableReader.ReleaseAll();
             TableReader.TableTypes.Clear();
-            Singleton<GlobalData>.Instance.XmlDatas.Clear();
+            ResetSingleton<GlobalData>();
+            ResetSingleton<GlobalDelegate>();
+            ResetSingleton<GlobalManager>();
+            ResetSingleton<ModuleReceiveManager>();
+            ResetSingleton<TipManager>();
+            ResetSingleton<Loading>();
             Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources"));
             File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "Settings.txt"), "version=1.0.0\nres_version=1");
             GameSetting.Clean();
             AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
             LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key"));
-            ResetSingleton<GlobalDelegate>();
-            ResetSingleton<Loading>();
+            LanguageLoader.ClearLangTexts();
             Assert.NotNull(Singleton<Loading>.Instance);
+            // The UI prefab list and the one prefab the game loads on its own (GlobalManager's light), as a bundle.
             var ui = Path.Combine(AssetPath.PackageBundlePath, "UIPrefab");
-            Directory.CreateDirectory(ui);
-            File.WriteAllText(Path.Combine(ui, "UIPrefabDependencesData.txt"), "{}");
+            Directory.CreateDirectory(Path.Combine(ui, "Prefab"));
+            File.WriteAllText(Path.Combine(ui, "UIPrefabDependencesData.txt"), "{\"ResPublicMisc/CarLight\": { \"Name\": \"carlight\", \"Atlas\": [], \"TTF\": [], \"image\": [], \"Icon\": [], \"Version\": \"0\", \"CRC\": \"0\" } }");
             File.WriteAllText(Path.Combine(ui, "BaseAssetsData.txt"), "{}");
+            using (var zip = ZipFile.Open(Path.Combine(ui, "Prefab", "carlight=.assetbundle"), ZipArchiveMode.Create))
+            using (var w = new StreamWriter(zip.CreateEntry("carlight.prefab").Open()))
+                w.Write("{}");
+            DownloadAssetUtil.ClearCache();
             bool deps = false;
             UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx(() => deps = true);
             Assert.True(Until(() => deps));

@@ -85,6 +85,8 @@ namespace Tests
             Assert.True(Until(() => listed));
             int got = 0;
             pets.OnGotNewPet += id => got = id;
+            // The got-pet window (a 3D scene, not here) held back, as while boxes are opened in a row.
+            pets.CanShowGotsWindow = false;
             server.Push(GameServer.Pack(84, 4, "pet", Pet(600201, 1)));
             Assert.True(Until(() => got == 600201));
             Assert.True(pets.HasPet(600201));
