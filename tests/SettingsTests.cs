@@ -1,0 +1,343 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using ArabicSupport;
+using CarLogic;
+using CarRaceGlobal;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Base of the settings, login and hall tests: the language table that SceneInit hands to
+    /// LanguageLoader, fresh settings, and windows built from plain objects.
+    /// </summary>
+    public abstract class UiTest : GameTest
+    {
+        protected UiTest()
+        {
+            Texts();
+            Fresh();
+            Assert.NotNull(Singleton<Loading>.Instance);
+            Toast.Recent.Clear();
+            SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKType\":\"basic\",\"SDKchannelId\":\"0\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
+        }
+
+        /// <summary>The managers the start makes, dropped so that the next start makes them again.</summary>
+        static void Fresh()
+        {
+            GameSetting.Clean();
+            ResetSingleton<GlobalDelegate>();
+            ResetSingleton<GlobalManager>();
+            ResetSingleton<GlobalData>();
+            ResetSingleton<ModuleReceiveManager>();
+            ResetSingleton<ServerListConfig>();
+            ResetSingleton<LoginUtily>();
+            ResetSingleton<SceneManager>();
+            ResetSingleton<Loading>();
+        }
+
+        protected GameServer Server;
+        protected StorageServer Storage;
+
+        public override void Dispose()
+        {
+            Server?.Stop();
+            Storage?.Dispose();
+            base.Dispose();
+            Fresh();
+        }
+
+        /// <summary>
+        /// As the boot scene and the login screen leave the game: settings, the screens of scenes_config,
+        /// a NetManager, the server list from the entry server that the extrazonelist setting names, its
+        /// server chosen. The screens' prefabs are served as the UI loader finds them.
+        /// </summary>
+        protected LoginServerVo Boot(string scenes = "", params (string path, string prefab)[] prefabs)
+        {
+            Server = new GameServer();
+            Server.Start();
+            Storage = new StorageServer();
+            Resource("Settings.txt", "version=1.0.0\nres_version=1\nAliyunBucket=avatars\nAliyunEndPoint=" + Storage.EndPoint + "\n");
+            AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
+            // The config table that the start reads when a level loads, as the config loader leaves it.
+            TableReader.TableTypes[typeof(PerformanceLevelConfig)] = "performance_level_config.bytes";
+            Singleton<GlobalData>.Instance.XmlDatas["performance_level_config.bytes"] = "PerformanceLevel";
+            TableReader.Release<PerformanceLevelConfig>();
+            ResetSingleton<PerformanceLevelManager>();
+            GlobalDefines.SceneConfigContent = "<Scenes>" + scenes + "</Scenes>";
+            var all = new List<(string, string)>(prefabs) { ("ResPublicMisc/CarLight", "{}") };
+            UIPrefabs(all.ToArray());
+            var settings = Path.Combine(Application.persistentDataPath, "Settings");
+            Directory.CreateDirectory(settings);
+            File.WriteAllText(Path.Combine(settings, "extrazonelist.welveren"), Server.HostUrl + ";1;0");
+            var go = new GameObject("NetManager");
+            go.SetActive(false);
+            go.AddComponent<NetManager>().HeartInterval = 5;
+            go.SetActive(true);
+            bool listed = false;
+            Singleton<GlobalData>.Instance.ZoneConfig.RequestServerList(() => listed = true);
+            Assert.True(Until(() => listed));
+            var vo = Singleton<ServerListConfig>.Instance.GetRecommendServerVos()[0];
+            NetManager.GateWay.ServerName = vo.Key;
+            NetManager.GateWay.ServerID = vo.ServerId;
+            return vo;
+        }
+
+        /// <summary>A scenes_config entry: a screen of a type, its prefab at path.</summary>
+        protected static string Scene(string id, string type = "Scene", string path = null)
+        {
+            return "<Scene id=\"" + id + "\" GameSceneType=\"" + type + "\" path=\"" + (path ?? "UI/" + id) + "\" DestroyWeight=\"0\" Background=\"0\"" +
+                " BackgroundMusic=\"\" TopWidgetGoBack=\"1\" TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/>";
+        }
+
+        /// <summary>Frames with a short real pause, so the socket and HTTP threads get their turn.</summary>
+        protected static bool Until(System.Func<bool> done)
+        {
+            return Player.RunUntil(() => { System.Threading.Thread.Sleep(2); return done(); }, 2500);
+        }
+
+        /// <summary>Rows of key, zh_CN and Arabic text, tab separated.</summary>
+        protected static void Texts(params string[] rows)
+        {
+            LanguageLoader.ClearLangTexts();
+            LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\tzh_CN\tArabic\n" + string.Join("\n", rows)));
+        }
+
+        /// <summary>The object at path under root, made where missing.</summary>
+        protected static GameObject Node(GameObject root, string path)
+        {
+            var t = root.transform;
+            foreach (var n in path.Split('/'))
+            {
+                var c = t.Find(n);
+                if (c == null)
+                {
+                    c = new GameObject(n).transform;
+                    c.parent = t;
+                }
+                t = c;
+            }
+            return t.gameObject;
+        }
+
+        protected static T Add<T>(GameObject root, string path) where T : Component
+        {
+            return Node(root, path).AddComponent<T>();
+        }
+
+        /// <summary>UI prefabs where the UI loader finds them: its dependency table and a bundle (a zip) each.</summary>
+        protected static void UIPrefabs(params (string path, string prefab)[] prefabs)
+        {
+            AssetPath.VERSION_NAME = AssetPath.VERSION_NAME ?? "1.0.0";
+            var dir = AssetUrl.PackageBundleUrl.Replace("file:///", "/") + "/UIPrefab/";
+            var table = new List<string>();
+            foreach (var p in prefabs)
+            {
+                var name = Path.GetFileName(p.path).ToLower();
+                table.Add("\"" + p.path.Replace("Assets/RawResources/", "") + "\": { \"Name\": \"" + name + "\", \"Atlas\": [], \"TTF\": [], \"image\": [], \"Icon\": [], \"Version\": \"0\", \"CRC\": \"0\" }");
+                Directory.CreateDirectory(dir + "Prefab");
+                using (var zip = ZipFile.Open(dir + "Prefab/" + name + "=.assetbundle", ZipArchiveMode.Create))
+                using (var w = new StreamWriter(zip.CreateEntry(name + ".prefab").Open()))
+                    w.Write(p.prefab);
+            }
+            File.WriteAllText(dir + "UIPrefabDependencesData.txt", "{" + string.Join(",", table) + "}");
+            File.WriteAllText(dir + "BaseAssetsData.txt", "{}");
+            DownloadAssetUtil.ClearCache();
+            UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx();
+            Player.RunFrames(2);
+        }
+
+        /// <summary>A stand-in prefab of empty objects at the paths, "path=Component" adding one.</summary>
+        protected static string Prefab(params string[] paths)
+        {
+            var root = new GameObject("prefab");
+            foreach (var p in paths)
+            {
+                var parts = p.Split('=');
+                var node = Node(root, parts[0]);
+                if (parts.Length > 1)
+                    node.AddComponent(System.Type.GetType(parts[1] + ", Stubs"));
+            }
+            string Json(Transform t)
+            {
+                var c = new List<string>();
+                foreach (var m in t.GetComponents<MonoBehaviour>())
+                    c.Add("{ \"type\": \"" + m.GetType().Name + "\" }");
+                var k = new List<string>();
+                foreach (Transform child in t)
+                    k.Add(Json(child));
+                return "{ \"name\": \"" + t.name + "\", \"components\": [" + string.Join(",", c) + "], \"children\": [" + string.Join(",", k) + "] }";
+            }
+            var json = Json(root.transform);
+            Object.DestroyImmediate(root);
+            return json;
+        }
+
+        protected static void Resource(string name, string text)
+        {
+            var path = Path.Combine(Application.dataPath, "Resources", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
+        }
+    }
+
+    public class SettingsTests : UiTest
+    {
+        [Fact]
+        public void TextsComeFromTheArabicColumnWithColoursAndLineBreaks()
+        {
+            Texts("greet\t你好\t[#8]مرحبا {0}\\n!", "hidden\tx\t[notShow]");
+
+            Assert.Equal("[FFFFFFFF]مرحبا Ali\n!", UIText.Str("greet", "Ali"));
+            Assert.Equal("你好", UIText.StrLang(Languague.zh_CN, "greet"));
+            Assert.Equal("", UIText.Str("hidden"));
+            Assert.Equal("no such key", UIText.Str("no such key"));
+            Assert.Equal(ArabicFixerTool.FixLine("سلام ") + "hello ", ArabicFixer.Fix("سلام hello", false));
+            Assert.Equal(ArabicFixerTool.FixLine("a") + "\n" + ArabicFixerTool.FixLine("b"), ArabicFixer.Fix("a\nb"));
+        }
+
+        [Fact]
+        public void SettingsFileIsReadAndWrittenBack()
+        {
+            Resource("Settings.txt", "version=1.2.3\nres_version=9\nlang=Arabic\nzone=z1\nCdnUrl=cdn-a\n");
+            var s = GameSetting.Instance;
+            Assert.Equal(new[] { 1, 2, 3 }, new[] { s.Version.Major, s.Version.Minor, s.Version.Revision });
+            Assert.Equal("9", s.Version.ResVersion);
+            Assert.Equal(Languague.Arabic, s.DefaultLang);
+            Assert.Equal("z1", s.DefaultZone);
+
+            s.CdnUrl = "cdn-b";
+            s.Save();
+            var saved = File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "Settings.txt"));
+            Assert.Contains("CdnUrl=cdn-b\n", saved);
+            Assert.Contains("zone=z1\n", saved);
+            Assert.Contains("res_version=9\n", saved);
+        }
+
+        [Fact]
+        public void AKeyIsRemappedInTheWindowAndKeptForTheNextStart()
+        {
+            var table = new GameObject("Table");
+            table.SetActive(false);
+            var window = new GameObject("Window");
+            window.SetActive(false);
+            var buttons = window.AddComponent<GameButtonSetting>();
+            buttons.KeyWrapTable = table.AddComponent<UIWrapTable>();
+            window.SetActive(true);
+            Player.RunFrame();
+
+            var row = new GameObject("Row");
+            foreach (var p in new[] { "Function", "MainKey", "SideKey" })
+                Add<UILabel>(row, p);
+            Node(row, "MainKey/back");
+            Node(row, "SideKey/back");
+            buttons.KeyWrapTable.OnItemChange((int)KeyFunction.TurnLeft, row.transform);
+            var mainKey = row.transform.Find("MainKey").GetComponent<UILabel>();
+            Assert.Equal("向左转", row.transform.Find("Function").GetComponent<UILabel>().text);
+            Assert.Equal("←", mainKey.text);
+
+            UICamera.Click(Node(row, "MainKey/back"));
+            Assert.Equal("请按下要使用的按键", mainKey.text);
+            Keys.Press(KeyCode.R);
+            Player.RunFrame();
+            // R was the reset key: the window asks before it takes it away.
+            Assert.Equal(KeyCode.LeftArrow, GameSetting.Instance.GetMainKeys()[(int)KeyFunction.TurnLeft]);
+
+            UICamera.Click(Node(row, "MainKey/back"));
+            Keys.Press(KeyCode.Menu);
+            Player.RunFrame();
+            GameSetting.Clean();
+            Assert.Equal(KeyCode.Menu, GameSetting.Instance.GetMainKeys()[(int)KeyFunction.TurnLeft]);
+            Assert.Equal(KeyCode.Menu, GameSetting.Instance.GetMainKeyFunction(InputCommandType.SteerLeft));
+        }
+
+        [Fact]
+        public void AKeyBoundElsewhereIsTakenOnlyWhenCovering()
+        {
+            var s = GameSetting.Instance;
+            var results = new List<ModifyResultType>();
+            s.ModifyGameKey(false, KeyFunction.Item, KeyCode.W, results.Add);
+            Assert.Equal(KeyCode.None, s.GetSideKeys()[(int)KeyFunction.Item]);
+            s.ModifyGameKey(false, KeyFunction.Item, KeyCode.W, results.Add, true);
+            s.ModifyGameKey(true, KeyFunction.Forward, KeyCode.UpArrow, results.Add);
+
+            Assert.Equal(new[] { ModifyResultType.Repeat, ModifyResultType.Success, ModifyResultType.Success }, results);
+            Assert.Equal(KeyCode.W, s.GetSideKeys()[(int)KeyFunction.Item]);
+            Assert.Equal(KeyCode.None, s.GetSideKeys()[(int)KeyFunction.Forward]);
+        }
+
+        [Fact]
+        public void TheRaceOptionsChangeTheControlTypeAndCancelPutsItBack()
+        {
+            const string modes = "RootTween/Content/RootTweenOperationMode/";
+            UIPrefabs(("ResPublicMisc/CarLight", "{}"), ("ResUIPrefabs/RaceScene/RaceOptionMain", Prefab("RootTween/Template/ButtonSubmit=UIButton",
+                "RootTween/Template/ButtonExitRace=UIButton", "RootTween/CloseButton=UIButton", "RootTween/Content/SoundSetting/ButtonChangeBGM=UIButton",
+                "RootTween/Content/SoundSetting/ToggleMusic=UIToggle", "RootTween/Content/SoundSetting/ToggleEffect=UIToggle", modes + "ToggleGravity=UIToggle",
+                modes + "ToggleTouch=UIToggle", modes + "ToggleVirtualkey1=UIToggle", modes + "ToggleVirtualkey2=UIToggle", modes + "RightHandModel/ToggleRightControl=UIToggle")));
+            var settings = Singleton<GlobalData>.Instance.GameSettings;
+            settings.controlType = ControlType.eVirtualControlRightButton;
+            var options = new RaceOptionMain();
+            bool ok = false;
+
+            options.Show(() => ok = true);
+            Assert.True(Player.RunUntil(() => options.GetActive(), 30));
+            Player.RunFrame();
+            var panel = options._raceOptionGameObject.transform;
+            Assert.True(panel.Find(modes + "ToggleVirtualkey2").GetComponent<UIToggle>().value && options.RightControlToggle.value);
+            Assert.Equal(Vector3.one, options.RightControlToggle.transform.localScale);
+
+            UICamera.Click(panel.Find(modes + "ToggleTouch").gameObject);
+            Assert.Equal(ControlType.eScreenTouch, settings.controlType);
+            Assert.Equal(Vector3.zero, options.RightControlToggle.transform.localScale);
+            UICamera.Click(panel.Find("RootTween/CloseButton").gameObject);
+            Assert.False(ok || options.GetActive());
+            Assert.Equal(ControlType.eVirtualControlRightButton, settings.controlType);
+            Assert.Equal("eVirtualControlRightButton", PlayerPrefs.GetString(GlobalManager.CONFIG_CONTROL_TYPE));
+        }
+
+        [Fact]
+        public void PadAndKeyboardGiveTheRaceCommands()
+        {
+            Keys.Axes["Horizontal_5th"] = -0.5f;
+            Keys.Axes["Vertical_6th"] = -0.5f;
+            Keys.Press(KeyCode.JoystickButton7);
+            Assert.Equal(InputCommandType.SteerLeft | InputCommandType.Throttle | InputCommandType.Drift,
+                (InputCommandType)WelverenGamepad.TheInputGamepad.GetInputCommandType());
+
+            Keys.Clear();
+            Keys.Axes["Horizontal"] = 1f;
+            Assert.Equal(InputCommandType.SteerRigh, (InputCommandType)WelverenGamepad.TheInputGamepad.GetInputCommandType());
+            Assert.True(InputGameMouse.JoyStickRight() && !InputGameMouse.JoyStickLeft());
+            Assert.Equal(30f, InputGameMouse.Vecility);
+        }
+
+        [Fact]
+        public void ThePadConfirmKeyIsDownOnPressAndUpOnRelease()
+        {
+            Keys.Press(KeyCode.Joystick1Button0);
+            Assert.True(InputGameMouse.KeyDownConfirm() && InputGameMouse.KeyConfirm());
+            Assert.False(InputGameMouse.KeyUpConfirm());
+            Player.RunFrames(2);
+            Keys.Release(KeyCode.Joystick1Button0);
+            Assert.False(InputGameMouse.KeyDownConfirm() || InputGameMouse.KeyConfirm());
+            Assert.True(InputGameMouse.KeyUpConfirm());
+        }
+
+        [Fact]
+        public void PadEventsFromTheNativeListenerSetTheKeyState()
+        {
+            NGGamepadListener.Create();
+            var pad = new GameObject("NGGamepadListener").AddComponent<NGGamepadListener>();
+            NGGamepadListener.keyState = 0;
+            pad.SendMessage("receiveKeycode", "{\"element\":\"buttonA\",\"value\":{\"pressed\":1}}");
+            pad.SendMessage("receiveKeycode", "{\"element\":\"leftThumbStick\",\"value\":{\"xAxis\":-0.8,\"yAxis\":0.9}}");
+            Assert.Equal(1024 | 4 | 1, NGGamepadListener.keyState);
+            pad.SendMessage("receiveKeycode", "{\"element\":\"leftThumbStick\",\"value\":{\"xAxis\":0.1,\"yAxis\":0}}");
+            pad.SendMessage("receiveKeycode", "{\"element\":\"buttonA\",\"value\":{\"pressed\":0}}");
+            Assert.Equal(0, NGGamepadListener.keyState);
+        }
+    }
+}
