@@ -19,6 +19,26 @@ namespace Tests
             cdn.Dispose();
             Player.Platform = RuntimePlatform.LinuxPlayer;
             base.Dispose();
+            Forget();
+        }
+
+        // The managers these tests start, dropped so that no later test finds them.
+        internal static void Forget()
+        {
+            GameSetting.Clean();
+            ResetSingleton<GlobalDelegate>();
+            ResetSingleton<GlobalManager>();
+            ResetSingleton<CarRaceGlobal.GlobalData>();
+            ResetSingleton<ModuleReceiveManager>();
+            ResetSingleton<SceneManager>();
+            ResetSingleton<Loading>();
+            ResetSingleton<ResourcesManager>();
+            ResetSingleton<SoundUtily>();
+            ResetSingleton<DataCenterSender>();
+            ResetSingleton<PerformanceLevelManager>();
+            ResetSingleton<LoginUtily>();
+            ResetSingleton<ServerListConfig>();
+            ConfigLoader.ConfigState = CarRaceGlobal.DataState.NONE;
         }
 
         internal static byte[] Zip(params string[] nameAndText)
@@ -199,6 +219,7 @@ namespace Tests
             ResetSingleton<GlobalManager>();
             Assert.NotNull(Singleton<GlobalManager>.Instance);
             ConfigLoader.ConfigState = CarRaceGlobal.DataState.NONE;
+            ((List<string>)typeof(GlobalManager).GetField("illegals", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             bool done = false;
             ConfigLoader.Load(cdn.Url + "/config.zip", n => done = true);
             Assert.True(Player.RunUntil(() => done, 300));

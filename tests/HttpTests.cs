@@ -29,6 +29,7 @@ namespace Tests
         {
             web.Dispose();
             base.Dispose();
+            AssetTests.Forget();
         }
 
         // Frames with a short real pause, so the socket threads get their turn.

@@ -12,20 +12,34 @@ namespace Tests
 {
     public class ToolTests : GameTest
     {
-        // What the hall has up before these tools run: the settings, SDK.conf, the UI prefab list with the global light,
+        public override void Dispose()
+        {
+            base.Dispose();
+            AssetTests.Forget();
+            Application.RegisterLogCallback(null);
+            Bugly(null);
+        }
+
+        // Whether the phone has the Bugly agent; null: not yet asked (the JNI stand-in would answer that any Java class is there).
+        static void Bugly(bool? present)
+        {
+            foreach (var f in new[] { "_buglyAgantChecked", "_hasBuglyAgant" })
+                typeof(LoggerWritter).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                    .SetValue(null, f[1] == 'b' ? present.HasValue : present == true);
+        }
+
+        // What the hall of a phone without the Bugly agent has up before these tools run: the settings, SDK.conf, the UI prefab list with the global light,
         // the global view, the global manager (which hooks the engine's log), the UI camera and the network manager.
         void Hall()
         {
-            // A phone without the Bugly agent (the JNI stand-in would answer that any Java class is there).
-            foreach (var f in new[] { "_buglyAgantChecked", "_hasBuglyAgant" })
-                typeof(LoggerWritter).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, f[1] == 'b');
+            Bugly(false);
             AssetTests.FreshPaths();
             SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKType\":\"basic\",\"SDKchannelId\":\"0\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
             var ui = Path.Combine(AssetPath.PackageBundlePath, "UIPrefab");
             AssetTests.Write(Path.Combine(ui, "UIPrefabDependencesData.txt"), "{\"ResPublicMisc/CarLight\":{\"Name\":\"carlight\",\"Atlas\":[],\"TTF\":[],\"image\":[],\"Icon\":[],\"Version\":\"1\",\"CRC\":\"0\"}}");
             AssetTests.Write(Path.Combine(ui, "BaseAssetsData.txt"), "{}");
             Directory.CreateDirectory(Path.Combine(ui, "Prefab"));
-            File.WriteAllBytes(Path.Combine(ui, "Prefab", "carlight=.assetbundle"), AssetTests.Zip("carlight.prefab", "{}"));
+            File.WriteAllBytes(Path.Combine(ui, "Prefab", FileConfig.GetAssetBundleName("UIPrefab/Prefab/carlight.assetbundle")), AssetTests.Zip("carlight.prefab", "{}"));
             ResetSingleton<GlobalDelegate>();
             ResetSingleton<GlobalData>();
             ResetSingleton<Loading>();
@@ -226,8 +240,9 @@ namespace Tests
         {
             Hall();
             var configs = AssetTests.ConfigBundle(new Dictionary<string, string>());
-            AssetTests.Write(Path.Combine(AssetPath.PackageBundlePath, "Xml", "Configs=.assetbundle"), "");
-            File.WriteAllBytes(Path.Combine(AssetPath.PackageBundlePath, "Xml", "Configs=.assetbundle"), configs);
+            var file = Path.Combine(AssetPath.PackageBundlePath, "Xml", FileConfig.GetAssetBundleName("Xml/Configs.assetbundle"));
+            AssetTests.Write(file, "");
+            File.WriteAllBytes(file, configs);
             foreach (var n in new[] { "suit_config", "shop_catalog_list", "item_template_list" })
                 AssetTests.Write(Path.Combine(Application.dataPath, "RawResources", "Configs", n + ".bytes"), "");
             AssetTests.Write(Path.Combine(Application.dataPath, "Resources", "DemoSkin.asset"), "{\"type\":\"GUISkin\"}");
