@@ -24,7 +24,7 @@ namespace UnityEngine.StandIn
 			}
 			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 			{
-				var p = Uri.UnescapeDataString(url.Substring(7));
+				var p = Uri.UnescapeDataString(url.Substring(7).Split('?')[0]);
 				return p.Length > 2 && p[0] == '/' && p[2] == ':' ? p.Substring(1) : p;
 			}
 			return url;

@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The game's scripts on the Unity and NGUI stand-ins: their messages in Unity's order, coroutines, and a window clicked.
+    /// </summary>
+    public class EngineTests : UiTest
+    {
+        [Fact]
+        public void ScriptsGetTheirMessagesInOrderAndCoroutinesWait()
+        {
+            Player.RunFrames(3);
+            var go = new GameObject("Effect");
+            var spark = new GameObject("Spark").AddComponent<ParticleSystem>();
+            spark.transform.parent = go.transform;
+            go.AddComponent<ParticleRealTimeAnimator>();
+            var tip = go.AddComponent<CopsSpeedRaceStartTip>();
+            tip._duration = 0.5f;
+            Player.RunFrame();
+            var started = Time.realtimeSinceStartup;
+            Player.RunFrames(5);
+            Assert.Equal(Time.realtimeSinceStartup - started, spark.time, 4);
+            Assert.True(go != null);
+            Assert.True(Player.RunUntil(() => go == null, 30));
+            Assert.InRange(Time.time - started, 0.5f, 0.6f);
+        }
+
+        const string MsgBoxPrefab = "ResPublicUI/Prefabs/MsgBox";
+
+        static string Button(string name)
+        {
+            return Node(name, "UIImageButtonEx UIImageButtonExSender", Node("Label", "UILabel"));
+        }
+
+        [Fact]
+        public void MessageBoxButtonAnswersTheBoxOnTopAndShowsTheNext()
+        {
+            ResetSingleton<MsgBox>();
+            Prefabs(MsgBoxPrefab, Node("MsgBox", "", Node("RootTween", "UIMessageSender",
+                Node("Title", "UILabel UIMessageSender"), Node("Message", "UILabel UIMessageSender"),
+                Button("#MsgOk_UIButton"), Button("#MsgCancel_UIButton"))));
+            var answers = new List<string>();
+            MsgBox.Show("Mail", "Delete 3 mails?", new[] { "Yes", "No" }, e => answers.Add("delete " + e));
+            Player.RunFrames(5);
+            MsgBox.Show("Mail", "Saved", new[] { "Fine" }, e => answers.Add("saved " + e));
+            var root = "MsgBox(Clone)/RootTween/";
+            Assert.Equal(("Mail", "Delete 3 mails?", "Yes", "No"), (Find<UILabel>(root + "Title").text, Find<UILabel>(root + "Message").text,
+                Find<UILabel>(root + "#MsgOk_UIButton/Label").text, Find<UILabel>(root + "#MsgCancel_UIButton/Label").text));
+
+            UICamera.Click(Find<Transform>(root + "#MsgCancel_UIButton").gameObject);
+            Assert.Equal(new[] { "delete CANCEL_CLICK" }, answers);
+            Assert.Equal(("Saved", "Fine", false), (Find<UILabel>(root + "Message").text, Find<UILabel>(root + "#MsgOk_UIButton/Label").text,
+                Find<Transform>(root + "#MsgCancel_UIButton").gameObject.activeSelf));
+
+            UICamera.Click(Find<Transform>(root + "#MsgOk_UIButton").gameObject);
+            Assert.Equal(new[] { "delete CANCEL_CLICK", "saved OK_CLICK" }, answers);
+            Assert.Null(GameObject.Find("MsgBox(Clone)"));
+        }
+    }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using ArabicSupport;
+using LitJson;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The 002_LitJson part and the build tooling: JSON, AES, MD5, tables and texts, properties, Arabic, SDK.conf, shell.
+    /// </summary>
+    public class LibraryTests : GameTest
+    {
+        [Fact]
+        public void ServerEntryReadAndCarDataWrittenAsJson()
+        {
+            var vo = new LoginServerVo();
+            vo.Parse(JsonData.Parse("{\"id\":3,\"name\":\"S3\",\"load\":\"BUSY\",\"state\":\"NEW\",\"loginIdx\":1," +
+                "\"services\":{\"order\":\"o\",\"shadow\":\"s\",\"config\":{\"file\":\"c.zip\"}}," +
+                "\"logins\":[{\"host\":\"a\",\"port\":1},{\"host\":\"b\",\"port\":\"2\"}]}"));
+            Assert.Equal((3, "S3", ServerLoad.BUSY, ServerState.NEW, "c.zip", null), (vo.ServerId, vo.ServerName, vo.Load, vo.State, vo.ConfigUrl, vo.IapReceiptUrl));
+            vo.SetLoginServer(out string url, out int port);
+            Assert.Equal(("b", 2), (url, port));
+            vo.SetLoginServer(out url, out port);
+            Assert.Equal(("a", 1), (url, port));
+
+            var car = new CarViewData { CarName = "Car1", FrontWheels = new List<string> { "W/FL", "W/FR" }, Gravity = "9.8" };
+            var back = CarViewData.CreateFromJson(CarViewData.ConvertToJson(car));
+            Assert.Equal(("Car1", "9.8", null), (back.CarName, back.Gravity, back.RearWheels));
+            Assert.Equal(car.FrontWheels, back.FrontWheels);
+        }
+
+        [Fact]
+        public void AesFileComesBackAsWritten()
+        {
+            var path = Path.Combine(Dir, "account.txt");
+            AesTool.WriteAllText(path, "账号=ann;token=42");
+            var stored = File.ReadAllBytes(Path.ChangeExtension(path, "welveren"));
+            Assert.DoesNotContain("token", Encoding.UTF8.GetString(stored));
+            Assert.True(AesTool.Exists(path));
+            Assert.Equal("账号=ann;token=42", AesTool.ReadAllText(path));
+        }
+
+        [Fact]
+        public void FileMd5AndItsListLine()
+        {
+            var path = Path.Combine(Dir, "a.bundle");
+            File.WriteAllText(path, "abc");
+            var md5 = FileTool.GetFileMd5(path);
+            Assert.Equal("900150983CD24FB0D6963F7D28E17F72", md5);
+            var info = new FileMd5Info { FileName = "ui/a.bundle", Md5 = md5, Size = 3, Version = 2401011200 };
+            var list = FileMd5Info.ParseMd5File(info + "\nold\tx\n" + new FileMd5Info { FileName = "b", Md5 = "m", Size = 9 });
+            Assert.Equal(2, list.Count);
+            Assert.Equal((md5, 3, 2401011200L), (list["ui/a.bundle"].Md5, list["ui/a.bundle"].Size, list["ui/a.bundle"].Version));
+        }
+
+        [Fact]
+        public void LanguageTextFromTable()
+        {
+            var table = TableData.LoadFromContent(Encoding.UTF8.GetPreamble().Concat(Encoding.UTF8.GetBytes(
+                "Key\tzh_CN\tArabic\r\nHello\t你好\tمرحبا {0}\\nيا\r\nHidden\tx\t[notShow]\r\n")).ToArray());
+            Assert.Equal(("Hidden", "[notShow]"), (table.GetValue(1, 0), table.GetValue(1, "Arabic")));
+            LanguageLoader.ClearLangTexts();
+            LanguageLoader.SetLanguageTableData(table);
+            Assert.Equal("مرحبا 5\nيا", UIText.Str("Hello", 5));
+            Assert.Equal("", UIText.Str("Hidden"));
+            Assert.Equal("Missing", UIText.Str("Missing"));
+        }
+
+        [Fact]
+        public void AndroidPropertiesEdited()
+        {
+            var path = Path.Combine(Dir, "project.properties");
+            File.WriteAllText(path, "# generated\ntarget=android-19\nandroid.library.reference.1=./sdk\n");
+            PropertiesUtil.AddPropsPair(path, "manifestmerger.enabled", "true");
+            PropertiesUtil.AddLibProject("push", path);
+            PropertiesUtil.AddLibProject("push", path);
+            PropertiesUtil.SetTargetVersion(26, path);
+            Assert.Equal(new[] { "target=android-26", "android.library.reference.1=./sdk", "manifestmerger.enabled=true", "android.library.reference.2=./push", "" },
+                File.ReadAllText(path).Split(Environment.NewLine));
+            PropertiesUtil.RemoveLibProject("sdk", path);
+            Assert.Contains("android.library.reference.1=./push", File.ReadAllText(path));
+        }
+
+        [Fact]
+        public void ArabicLinesShapedRightToLeft()
+        {
+            Assert.Equal("\uFEE1\uFEFC\uFEB3" + Environment.NewLine + "\uFE8E\uFEA4\uFEE3", ArabicFixer.Fix("سلام\nمحا"));
+        }
+
+        [Fact]
+        public void SdkConfigReadFromJsonText()
+        {
+            typeof(SdkConfig).GetField("m_sdk", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            var sdk = SdkConfig.LoadDefault("{\"SDKConfig\":[{\"ZoneId\":\"hero_tw\",\"SDKType\":\"quick\",\"SDKchannelId\":7," +
+                "\"SDKInitConfig\":{\"AppKey\":\"k1\"},\"SDKOtherConfig\":{\"Prefix\":\"tw_\"}}]}");
+            Assert.Equal(("hero_tw", "quick", "7"), (sdk.GetSDKConfig("ZoneId"), sdk.GetSDKConfig("SDKType"), sdk.GetSDKConfig("SDKchannelId")));
+            Assert.Equal(("k1", "tw_", "true"), (sdk.GetSDKInitConfig("AppKey"), sdk.GetSDKOtherConfig("Prefix"), sdk.GetSDKOtherConfig("isChannelLogin")));
+            Assert.Same(sdk, SdkConfig.LoadDefault("{}"));
+        }
+
+        [Fact]
+        public void ShellCommandRuns()
+        {
+            var target = Path.Combine(Dir, "out dir", "made.txt");
+            CommandExecutor.Exec("mkdir -p '" + Path.GetDirectoryName(target) + "' && echo built > '" + target + "'");
+            Assert.Equal("built\n", File.ReadAllText(target));
+        }
+
+        [Fact]
+        public void MissingFilesGiveEmptyAnswers()
+        {
+            var path = Path.Combine(Dir, "none.txt");
+            Assert.Equal("", FileTool.GetFileMd5(path));
+            Assert.Empty(FileMd5Info.ParseMd5FilePath(path));
+            Assert.Null(AesTool.ReadAllText(path));
+        }
+    }
+}
