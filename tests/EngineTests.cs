@@ -29,20 +29,10 @@ namespace Tests
             Assert.InRange(Time.time - started, 0.5f, 0.6f);
         }
 
-        const string MsgBoxPrefab = "ResPublicUI/Prefabs/MsgBox";
-
-        static string Button(string name)
-        {
-            return Node(name, "UIImageButtonEx UIImageButtonExSender", Node("Label", "UILabel"));
-        }
-
         [Fact]
         public void MessageBoxButtonAnswersTheBoxOnTopAndShowsTheNext()
         {
-            ResetSingleton<MsgBox>();
-            Prefabs(MsgBoxPrefab, Node("MsgBox", "", Node("RootTween", "UIMessageSender",
-                Node("Title", "UILabel UIMessageSender"), Node("Message", "UILabel UIMessageSender"),
-                Button("#MsgOk_UIButton"), Button("#MsgCancel_UIButton"))));
+            MsgBoxPrefab();
             var answers = new List<string>();
             MsgBox.Show("Mail", "Delete 3 mails?", new[] { "Yes", "No" }, e => answers.Add("delete " + e));
             Player.RunFrames(5);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -21,23 +22,30 @@ namespace Tests
             AssetPath.VERSION_NAME = "1.0";
         }
 
-        /// <summary>Bundles each prefab (pairs of its path as the game names it and its JSON) with the UI root, and loads them as the start-up does.</summary>
+        /// <summary>
+        /// Bundles each prefab (pairs of its path as the game names it, with "@Atlas" for each shared atlas it uses, and its
+        /// JSON) with the UI root, and loads them as the start-up does.
+        /// </summary>
         protected static void Prefabs(params string[] pathsAndJson)
         {
             pathsAndJson = pathsAndJson.Concat(new[] { "ResPublicUI/Prefabs/UIRoot", Node("UIRoot", "UIRoot", Node("Camera", "Camera UICamera")) }).ToArray();
             var root = AssetPath.PackageBundlePath + "/UIPrefab/";
-            Directory.CreateDirectory(root + "Prefab");
             var deps = new string[pathsAndJson.Length / 2];
+            var shared = new List<string>();
             for (int i = 0; i < deps.Length; i++)
             {
-                var name = "ui" + i;
-                deps[i] = "\"" + pathsAndJson[2 * i] + "\":{\"Name\":\"" + name + "\",\"Atlas\":[],\"TTF\":[],\"image\":[],\"Icon\":[],\"Version\":\"1\",\"CRC\":\"0\"}";
-                using (var zip = ZipFile.Open(root + "Prefab/" + name + "=.assetbundle", ZipArchiveMode.Create))
-                using (var w = new StreamWriter(zip.CreateEntry(name + ".prefab").Open()))
-                    w.Write(pathsAndJson[2 * i + 1]);
+                var parts = pathsAndJson[2 * i].Split('@');
+                var atlases = parts.Skip(1).Select(a => "\"" + a + "\"");
+                deps[i] = "\"" + parts[0] + "\":{\"Name\":\"" + parts[0] + "\",\"Atlas\":[" + string.Join(",", atlases) + "],\"TTF\":[],\"image\":[],\"Icon\":[],\"Version\":\"1\",\"CRC\":\"0\"}";
+                Bundle(root + "Prefab/" + parts[0], "main.prefab", pathsAndJson[2 * i + 1]);
+                foreach (var a in parts.Skip(1))
+                {
+                    shared.Add("\"" + a + "\":{\"Version\":\"2\",\"CRC\":\"0\"}");
+                    Bundle(root + "Atlas/" + a, a + ".txt", a);
+                }
             }
             File.WriteAllText(root + "UIPrefabDependencesData.txt", "{" + string.Join(",", deps) + "}");
-            File.WriteAllText(root + "BaseAssetsData.txt", "{}");
+            File.WriteAllText(root + "BaseAssetsData.txt", "{" + string.Join(",", shared) + "}");
             bool done = false;
             UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx(() => done = true);
             Assert.True(Player.RunUntil(() => done, 10));
@@ -45,6 +53,25 @@ namespace Tests
             typeof(Utils).GetField("UtilsUIRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Utils.InitUIRoot(() => done = true);
             Assert.True(Player.RunUntil(() => done, 10));
+        }
+
+        // A bundle as the game finds it: no MD5 list is loaded, so its file is named "<name>=.assetbundle".
+        static void Bundle(string path, string entry, string content)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (var zip = ZipFile.Open(path + "=.assetbundle", ZipArchiveMode.Create))
+            using (var w = new StreamWriter(zip.CreateEntry(entry).Open()))
+                w.Write(content);
+        }
+
+        /// <summary>The game's message box (MsgBox) with its title, message and two buttons.</summary>
+        protected static void MsgBoxPrefab()
+        {
+            ResetSingleton<MsgBox>();
+            Prefabs("ResPublicUI/Prefabs/MsgBox", Node("MsgBox", "", Node("RootTween", "UIMessageSender",
+                Node("Title", "UILabel UIMessageSender"), Node("Message", "UILabel UIMessageSender"),
+                Node("#MsgOk_UIButton", "UIImageButtonEx UIImageButtonExSender", Node("Label", "UILabel")),
+                Node("#MsgCancel_UIButton", "UIImageButtonEx UIImageButtonExSender", Node("Label", "UILabel")))));
         }
 
         /// <summary>A prefab node: its name, component types, then child nodes.</summary>

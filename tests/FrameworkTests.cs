@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using System.Threading;
+using NetModule;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The game's framework and the libraries under it: singletons, the screen stack from the scenes XML, Async chains,
+    /// zip and gzip, and the UI prefabs' dependency JSON.
+    /// </summary>
+    public class FrameworkTests : UiTest
+    {
+        [Fact]
+        public void ReceiverManagerMadeAndInitialisedOnceOnFirstUse()
+        {
+            ResetSingleton<ModuleReceiveManager>();
+            var got = new List<int>();
+            SurveyReceive.delegateOfReceiveStatusOK = s => got.Add(s);
+            var pack = new NetPacket { protocolMain = Protocol.MAIN_QUEST_PRIVATESURVEY, protocolSub = 2 };
+            pack.SetField("status", 3);
+            var manager = Singleton<ModuleReceiveManager>.Instance;
+            manager.Process(pack);
+            manager.Init();
+            Assert.Same(manager, ModuleReceiveManager.Instance);
+            ModuleReceiveManager.Instance.Process(pack);
+            Assert.Equal(new[] { 3, 3 }, got);
+        }
+
+        static string Scene(string id, string type, string path = "")
+        {
+            return "<Scene id=\"" + id + "\" GameSceneType=\"" + type + "\" path=\"" + path + "\" DestroyWeight=\"0\" Background=\"0\" BackgroundMusic=\"\" TopWidgetGoBack=\"1\" " +
+                "TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/>";
+        }
+
+        [Fact]
+        public void ScreensPushedAndPoppedFromTheScenesXml()
+        {
+            ResetSingleton<GlobalManager>();
+            Prefabs("ResUI/LoginUpdate", Node("LoginUpdate", ""), "ResUI/Login", Node("Login", ""), "ResPublicMisc/CarLight", Node("CarLight", "Light"));
+            GlobalDefines.SceneConfigContent = "<Scenes>" + Scene("LoginUpdate", "Scene", "Assets/RawResources/ResUI/LoginUpdate") +
+                Scene("Login", "Scene", "ResUI/Login") + Scene("Notice", "SubPop") + "</Scenes>";
+            ResetSingleton<SceneManager>();
+            var sm = Singleton<SceneManager>.Instance;
+            var entered = new List<string>();
+            System.Action<SceneGame> onEnter = g => entered.Add(g.GId);
+            SceneGame.OnEnterScene += onEnter;
+            try
+            {
+                sm.PushScene(SceneId.LoginUpdate);
+                Player.RunFrames(3);
+                Assert.IsType<SceneLoginUpdate>(sm.CurrentScene);
+                Assert.NotNull(GameObject.Find("LoginUpdate(Clone)"));
+
+                sm.PushScene(SceneId.Login);
+                Player.RunFrames(3);
+                var login = GameObject.Find("Login(Clone)");
+                Assert.Null(GameObject.Find("LoginUpdate(Clone)"));
+                Assert.IsType<SceneLoginUpdate>(sm.CurrentScene.PreviousScene);
+
+                sm.PushScene<SceneGame>("Notice");
+                Assert.Equal((SceneId.PopSub, SceneId.Login, 3), (sm.CurrentScene.Id, sm.CurrentScene.ParentSceneId, sm.Count));
+                sm.PopScene();
+                Player.RunFrames(3);
+                Assert.Equal((SceneId.Login, true), (sm.CurrentScene.Id, login != null));
+
+                sm.PopScene();
+                Player.RunFrames(3);
+                Assert.Equal((SceneId.LoginUpdate, 1, false), (sm.CurrentScene.Id, sm.Count, login != null));
+                Assert.NotNull(GameObject.Find("LoginUpdate(Clone)"));
+                Assert.Equal(new[] { "LoginUpdate", "Login", "Notice", "LoginUpdate" }, entered);
+            }
+            finally
+            {
+                SceneGame.OnEnterScene -= onEnter;
+            }
+        }
+
+        [Fact]
+        public void CachedMessagesShownOneAfterAnotherUntilCancelled()
+        {
+            MsgBoxPrefab();
+            foreach (var m in new[] { "one", "two", "three", "four" })
+                MsgBox.CacheMsg("T", m, false, false);
+            int shown = 0;
+            MsgBox.CacheMsgShow(() => shown++);
+            var root = "MsgBox(Clone)/RootTween/";
+            var seen = new List<string>();
+            for (int i = 0; i < 4; i++)
+            {
+                Player.RunFrames(3);
+                seen.Add(Find<UILabel>(root + "Message").text);
+                UICamera.Click(Find<Transform>(root + (i < 3 ? "#MsgOk_UIButton" : "#MsgCancel_UIButton")).gameObject);
+            }
+            Player.RunFrames(3);
+            Assert.Equal(new[] { "one", "two", "three", "four" }, seen);
+            Assert.Equal(1, shown);
+            Assert.Null(GameObject.Find("MsgBox(Clone)"));
+        }
+
+        [Fact]
+        public void UiPrefabLoadedWithTheSharedAtlasItsDependencyDataNames()
+        {
+            Prefabs("ResUI/Bag@Common", Node("Bag", "", Node("Grid", "UIGrid")));
+            GameObject bag = null, none = new GameObject();
+            UIPrefabAssetBundleLoader.AsyncLoadUIPrefab("Assets/RawResources/ResUI/Bag", (go, d) => bag = go);
+            UIPrefabAssetBundleLoader.AsyncLoadUIPrefab("ResUI/Missing", (go, d) => none = go);
+            Player.RunFrames(5);
+            Assert.Null(none);
+            Assert.NotNull(bag.transform.Find("Grid").GetComponent<UIGrid>());
+            var atlas = UIPrefabAssetBundleLoader.DependenceBundle["Common"];
+            Assert.Equal((2, "Common", false), (atlas.Vesrion, ((TextAsset)atlas.retBundle.LoadAsset("Common")).text, atlas.NeddUnload()));
+
+            UIPrefabAssetBundleLoader.InstantiateUIPrefab("ResUI/Bag");
+            UIPrefabAssetBundleLoader.DestroyUIPrefab("ResUI/Bag");
+            Player.RunFrames(2);
+            Assert.False(UIPrefabAssetBundleLoader.DependenceBundle.ContainsKey("Common"));
+        }
+
+        [Fact]
+        public void ZipsAndGzipUnpackedByTheGame()
+        {
+            var zipPath = Path.Combine(Dir, "cfg.zip");
+            using (var zip = ZipFile.Open(zipPath, ZipArchiveMode.Create))
+            {
+                foreach (var name in new[] { "xml/地图.xml", "a.bytes", "../out.txt" })
+                    using (var w = new StreamWriter(zip.CreateEntry(name).Open()))
+                        w.Write("data of " + name + new string('.', 1000));
+            }
+            Assert.True(UploadForZip.UnZipFile(zipPath, Path.Combine(Dir, "one"), out string err), err);
+            Assert.StartsWith("data of xml/地图.xml.", File.ReadAllText(Path.Combine(Dir, "one", "xml", "地图.xml")));
+            Assert.False(File.Exists(Path.Combine(Dir, "out.txt")));
+
+            bool? ok = null;
+            float progress = 0;
+            Utils.UnzipAsync(File.ReadAllBytes(zipPath), Path.Combine(Dir, "two"), r => ok = r, p => progress = p);
+            Assert.True(Player.RunUntil(() => { Thread.Sleep(2); return ok != null; }, 1000));
+            Assert.Equal((true, 1f), (ok, progress));
+            Assert.StartsWith("data of a.bytes.", File.ReadAllText(Path.Combine(Dir, "two", "a.bytes")));
+
+            var text = Encoding.UTF8.GetBytes("packed table text");
+            Assert.Equal(text, Utils.Decompress(Utils.CompressBytes(text)));
+            Assert.False(UploadForZip.UnZipFile(Path.Combine(Dir, "none.zip"), "", out err));
+        }
+    }
+}
