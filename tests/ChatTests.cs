@@ -1,0 +1,213 @@
+using System.Collections.Generic;
+using System.Linq;
+using CarRaceGlobal;
+using NetModule;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    public class ChatTests : SocialTest
+    {
+        static NetPacket ChannelMsg(int from, string channel, string text, int type = 0, int to = 0)
+        {
+            return Pack(73, Protocol.CHAT_ChannelMsg, "channelId", channel, "playerName", "P" + from, "playerId", from, "msg", text,
+                "msgType", type, "toPlayerId", to, "toPlayerName", "P" + to, "datetime", 5, "sex", 1, "zoneid", 3);
+        }
+
+        // The chat window with the channel its toggle chose and the calm rate state its OnInit sets.
+        UIChatMain ChatView(ChatChannelType channel)
+        {
+            var view = View<UIChatMain>(false, "sendBtnLabel", "normalInput");
+            Set(view, "_channelType", channel);
+            Set(view, "_frequencyState", Chat_FrequencyState.Calm);
+            return view;
+        }
+
+        [Fact]
+        public void ChatWindowSendsToItsChannel()
+        {
+            var view = ChatView(ChatChannelType.World);
+            view.send("a bad [ff0000]red");
+            var p = Sent(73, Protocol.CHAT_SendChannelMsg);
+            Assert.Equal("a *** 【ff0000】red", p.GetField<string>("msg"));
+            Assert.Equal(1, p.GetField<int>("channelId"));
+            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
+            Set(view, "_channelType", ChatChannelType.Guild);
+            view.send("team");
+            Assert.True(Until(() => Server.Last(73, Protocol.CHAT_SendChannelMsg).GetField<string>("msg") == "team"));
+            Assert.Equal("guild_42", Server.Last(73, Protocol.CHAT_SendChannelMsg).GetField<string>("channelId"));
+        }
+
+        [Fact]
+        public void QuickMessagesAreHeldBack()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
+            var view = ChatView(ChatChannelType.Guild);
+            for (int i = 0; i < 4; i++) view.send("m" + i);
+            Assert.Equal("Chat_SendMsgFrequencyHigh", Toast.Recent.Last());
+            Assert.True(Until(() => Server.Received.Count(p => p.protocolMain == 73 && p.protocolSub == Protocol.CHAT_SendChannelMsg) == 3));
+            view.send("");
+            Assert.Equal("Chat_SendMsgFrequencyHigh", Toast.Recent.Last());
+        }
+
+        [Fact]
+        public void GmCommandsRunHereOrOnServer()
+        {
+            var view = ChatView(ChatChannelType.World);
+            view.send("#gm帮助");
+            Assert.StartsWith("支持命令", Answer(MsgBoxEvent.OK));
+            view.send("#gm addgold 100");
+            Assert.Equal("#gm addgold 100", Sent(Protocol.PROTOCOL_MAIN_COMMAND, Protocol.PROTOCOL_SUB_COMMAND_SEND).GetField<string>("command"));
+            Assert.Null(Server.Last(73, Protocol.CHAT_SendChannelMsg));
+        }
+
+        [Fact]
+        public void SpeakerSendAnswered()
+        {
+            Server.On(73, Protocol.CHAT_UseHorn, req => new[] { GameServer.Pack(73, Protocol.CHAT_UseHornBack, "rtCode", 2) });
+            bool done = false;
+            ChatSystem.GetInstance().SendSpeakerMsg(5, -1, "hey", 1, 0, "", RoomMode.None, GameMode.None, RoomChannel.NewBee, 0, () => done = true);
+            Assert.Equal(5, Sent(73, Protocol.CHAT_UseHorn).GetField<int>("hornId"));
+            Assert.True(Until(() => done));
+            Assert.Equal("Chat_NO_Money", Answer(MsgBoxEvent.OK));
+        }
+
+        [Fact]
+        public void VoiceWithoutMicrophoneSendsNothing()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.Level = (Int)10;
+            var view = ChatView(ChatChannelType.World);
+            var voice = view.voiceViewCtrl = View<ChatVoiceViewCtrl>(true, "gObjSpeakingView", "gObjCancelView", "labelCountDown", "spriteMaskCyclic");
+            view.OnBtnVoicePress();
+            Assert.True(voice.gObjSpeakingView.activeSelf);
+            Player.RunFrames(5 * 30);
+            view.OnBtnVoiceRelease();
+            Assert.False(voice.gObjSpeakingView.activeSelf);
+            Assert.Equal("网络不稳定，发送语音超时", Toast.Recent.Last());
+            view.OnBtnVoicePress();
+            view.OnBtnVoiceRelease();
+            Assert.Equal("Length_greater_than_2", Toast.Recent.Last());
+            view.OnBtnVoicePress();
+            view.OnBtnVoiceDragOut();
+            Assert.True(voice.gObjCancelView.activeSelf);
+            view.OnBtnVoiceRelease();
+            Assert.False(voice.gObjCancelView.activeSelf);
+            Assert.Null(Sent(73, Protocol.CHAT_SendChannelMsg));
+        }
+
+        [Fact]
+        public void WorldMessageReachesPool()
+        {
+            InScene(SceneId.CommonRace);
+            Receive(ChannelMsg(9, "1", "hello"));
+            Receive(ChannelMsg(7, "1", "mine"));
+            var q = Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.World);
+            Assert.Equal(new[] { "hello", "mine" }, q.Select(m => m.m_Msg));
+            Assert.Equal(1, Chat_MsgDataPool.Instance.GetMsgToRead(ChatChannelType.World));
+        }
+
+        [Fact]
+        public void PrivateMessageOpensConversation()
+        {
+            InScene(SceneId.CommonRace);
+            Receive(ChannelMsg(9, "0", "psst", 1, 7));
+            var pool = ChatPrivate_MsgDataPool.GetInstance();
+            Assert.Equal("psst", pool.getPlayerMsg(9).Single().m_Msg);
+            Assert.True(pool.checkHasNewMsg(9));
+            Assert.Equal(9, pool.GetAllShowMsg().Single().playerId);
+        }
+
+        [Fact]
+        public void PrivateChatOpenedWithAPlayer()
+        {
+            Prefab("ResUIPrefabs/ChatWindow/ChatPrivateMain");
+            var pool = ChatPrivate_MsgDataPool.GetInstance();
+            ChatMain.GetInstance().showPrivateChat(9, 3, "Bob");
+            ChatMain.GetInstance().showPrivateChat(9, 3, "Bob");
+            Assert.Equal(9, pool.GetAllShowMsg().Single().playerId);
+            pool.RemoveShowMsg(9);
+            Assert.Empty(pool.GetAllShowMsg());
+            ChatSystem.GetInstance().AddBlackList(12);
+            ChatMain.GetInstance().showPrivateChat(12, 3, "Cy");
+            Assert.Equal(12, Sent(27, 35).GetField<int>("toPlayerId"));
+        }
+
+        [Fact]
+        public void StoredPrivateRecordsSplitByCounts()
+        {
+            InScene(SceneId.CommonRace);
+            Receive(Pack(73, Protocol.CHAT_GetFriendRecordsOK, "playerNames", new List<string> { "A", "B" }, "playerIds", new List<int> { 11, 12 },
+                "vipLvls", new List<int> { 0, 0 }, "guildLogos", new List<int> { 0, 0 }, "counts", new List<int> { 2, 1 },
+                "msgs", new List<string> { "a1", "a2", "b1" }, "tms", new List<int> { 1, 2, 3 }, "sexs", new List<int> { 1, 2 }));
+            var pool = ChatPrivate_MsgDataPool.GetInstance();
+            Assert.Equal(new[] { "a1", "a2" }, pool.getPlayerMsg(11).Select(m => m.m_Msg));
+            Assert.Equal(new[] { "b1" }, pool.getPlayerMsg(12).Select(m => m.m_Msg));
+        }
+
+        [Fact]
+        public void BlacklistedSenderIsNotShown()
+        {
+            InScene(SceneId.CommonRace);
+            Receive(Pack(27, 34, "result", 0, "toPlayerId", 9));
+            Receive(ChannelMsg(9, "1", "spam"));
+            Assert.Empty(Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.World));
+            Receive(Pack(27, 36, "result", 0, "toPlayerId", 9));
+            Receive(ChannelMsg(9, "1", "sorry"));
+            Assert.Single(Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.World));
+        }
+
+        [Fact]
+        public void RichTextTagsAreFound()
+        {
+            int len; ChatMsgItemType type;
+            Assert.True(Singleton<ChatTreeParser>.Instance.Parsing("hi<Face:12>!", 2, out len, out type));
+            Assert.Equal(ChatMsgItemType.Face, type);
+            Assert.Equal(9, len);
+            Assert.True(Singleton<ChatTreeParser>.Instance.Parsing("<OutlineEnd:1>", 0, out len, out type));
+            Assert.Equal(ChatMsgItemType.OutlineEnd, type);
+            Assert.False(Singleton<ChatTreeParser>.Instance.Parsing("<Face:12", 0, out len, out type));
+        }
+
+        [Fact]
+        public void FilterFindsEmojiAndTrims()
+        {
+            Assert.True(CharacterFilter.IsContainsEmoji("go\U0001F602"));
+            Assert.False(CharacterFilter.IsContainsEmoji("go"));
+            Assert.Equal("go车", CharacterFilter.TrimNotSupport("g\U0001F602o车ж"));
+            Assert.True(CharacterFilter.IsNotSupported("abcж"));
+        }
+
+        [Fact]
+        public void SystemNoticesQueueByPriority()
+        {
+            foreach (int p in new[] { 5, 7, 3 })
+                Receive(Pack(73, Protocol.CHAT_SystemMsgBack, "msg", "n" + p, "priority", p, "extraChannelIds", new List<int>()));
+            Assert.Equal(new[] { "n5", "n3", "n7" }, ChatSpeakerPool.Instance.systemMsgDatas.Select(m => m.Msg));
+        }
+
+        [Fact]
+        public void ServerNoticeRollsIntoChat()
+        {
+            Prefab(UIChatSystemMsg.PrefabLocation, "{\"components\":[{\"type\":\"UIChatSystemMsg\"}]}");
+            Server.On(11, (int)CSNoticeSubId.ReadyRecvFlag, req => new[] { GameServer.Pack(11, (int)CSNoticeSubId.GetGameNoticeList_R, "NoticeList", new List<NetPacket> {
+                GameServer.Pack(0, 0, "msg", "restart at 5", "noticeId", 4, "rate", 10, "startCount", 0, "endCount", 600, "index", 1, "priority", 0, "extraChannelIds", new List<int> { 1 }) }) });
+            MaintenanceAnnounce.Instance.SendThisModuleReady();
+            Assert.True(Until(() => ChatSpeakerPool.Instance.systemMsgDatas.Count == 1));
+            Assert.Equal("restart at 5", Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.System).Single().m_Msg);
+            Assert.Equal("restart at 5", Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.World).Single().m_Msg);
+            Player.RunFrames(30);
+            Assert.Single(ChatSpeakerPool.Instance.systemMsgDatas);
+        }
+
+        [Fact]
+        public void SpeakerListPutsUsableFirst()
+        {
+            bool answered = false;
+            ChatSystem.GetInstance().RequestUpdateSpeakerList(() => answered = true);
+            Receive(Pack(73, Protocol.CHAT_HornAuthInfoBack, "itemIds", new List<int> { 1, 2, 3 }, "hornTypes", new List<int> { 1, 2, 1 }, "auths", new List<int> { 0, 1, 0 }));
+            Assert.True(answered);
+            Assert.Equal(new[] { 2, 1, 3 }, ChatMain.GetInstance().SpeakerList.Select(s => s.ItemId));
+        }
+    }
+}
