@@ -78,6 +78,7 @@ namespace Tests
             finally
             {
                 SceneGame.OnEnterScene -= onEnter;
+                GlobalDefines.SceneConfigContent = string.Empty;
             }
         }
 

@@ -16,6 +16,19 @@ namespace Tests
     /// </summary>
     public class LibraryTests : GameTest
     {
+        static readonly FieldInfo Sdk = typeof(SdkConfig).GetField("m_sdk", BindingFlags.NonPublic | BindingFlags.Static);
+        static readonly FieldInfo Texts = typeof(LanguageLoader).GetField("mLanguageTableData", BindingFlags.NonPublic | BindingFlags.Static);
+        readonly object sdk = Sdk.GetValue(null), texts = Texts.GetValue(null);
+
+        // SDK.conf and the language table are read once per run: other tests get theirs back.
+        public override void Dispose()
+        {
+            Sdk.SetValue(null, sdk);
+            Texts.SetValue(null, texts);
+            LanguageLoader.ClearLangTexts();
+            base.Dispose();
+        }
+
         [Fact]
         public void ServerEntryReadAndCarDataWrittenAsJson()
         {
@@ -96,7 +109,7 @@ namespace Tests
         [Fact]
         public void SdkConfigReadFromJsonText()
         {
-            typeof(SdkConfig).GetField("m_sdk", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Sdk.SetValue(null, null);
             var sdk = SdkConfig.LoadDefault("{\"SDKConfig\":[{\"ZoneId\":\"hero_tw\",\"SDKType\":\"quick\",\"SDKchannelId\":7," +
                 "\"SDKInitConfig\":{\"AppKey\":\"k1\"},\"SDKOtherConfig\":{\"Prefix\":\"tw_\"}}]}");
             Assert.Equal(("hero_tw", "quick", "7"), (sdk.GetSDKConfig("ZoneId"), sdk.GetSDKConfig("SDKType"), sdk.GetSDKConfig("SDKchannelId")));

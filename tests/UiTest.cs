@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -17,9 +18,26 @@ namespace Tests
     {
         protected UiTest()
         {
+            ForgetBundles();
             ResetSingleton<GlobalDelegate>();
             DownloadAssetUtil.ClearCache();
             AssetPath.VERSION_NAME = "1.0";
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            ForgetBundles();
+        }
+
+        // The loaders keep their tables and in-flight marks in statics; a test's player reset stops their coroutines midway.
+        static void ForgetBundles()
+        {
+            foreach (var t in new[] { typeof(UIPrefabAssetBundleLoader), typeof(AssetBundleLoader) })
+                foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (f.GetValue(null) is IDictionary d) d.Clear();
+                    else if (f.GetValue(null) is IList l) l.Clear();
+                    else if (f.FieldType == typeof(quicksdk.SimpleJSON.JSONClass)) f.SetValue(null, null);
         }
 
         /// <summary>
