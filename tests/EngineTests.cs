@@ -50,5 +50,23 @@ namespace Tests
             Assert.Equal(new[] { "delete CANCEL_CLICK", "saved OK_CLICK" }, answers);
             Assert.Null(GameObject.Find("MsgBox(Clone)"));
         }
+
+        [Fact]
+        public void MessagesShownInOneFrameShareOneBoxAndRepeatsMerge()
+        {
+            MsgBoxPrefab();
+            var answers = new List<string>();
+            MsgBox.Show("Net", "Lost", new[] { "OK" }, e => answers.Add("a"));
+            MsgBox.Show("Net", "Lost", new[] { "OK" }, e => answers.Add("b"));
+            MsgBox.Show("Net", "Retry?", new[] { "OK" }, null);
+            Player.RunFrames(5);
+            Assert.Single(Object.FindObjectsOfType<AbstractView>(), v => v.name == "MsgBox(Clone)");
+            var root = "MsgBox(Clone)/RootTween/";
+            UICamera.Click(Find<Transform>(root + "Title").gameObject);
+            Assert.Empty(answers);
+            UICamera.Click(Find<Transform>(root + "#MsgOk_UIButton").gameObject);
+            Assert.Equal(new[] { "a", "b" }, answers);
+            Assert.Equal("Retry?", Find<UILabel>(root + "Message").text);
+        }
     }
 }

@@ -60,6 +60,9 @@ namespace Tests
                 sm.PushScene(SceneId.Login);
                 Player.RunFrames(3);
                 var login = GameObject.Find("Login(Clone)");
+                sm.PushScene(SceneId.Login);
+                Assert.Null(sm.PushScene<SceneGame>("Nowhere"));
+                Assert.Equal(2, sm.Count);
                 Assert.Null(GameObject.Find("LoginUpdate(Clone)"));
                 Assert.IsType<SceneLoginUpdate>(sm.CurrentScene.PreviousScene);
 
@@ -113,12 +116,16 @@ namespace Tests
             UIPrefabAssetBundleLoader.AsyncLoadUIPrefab("ResUI/Missing", (go, d) => none = go);
             Player.RunFrames(5);
             Assert.Null(none);
-            Assert.NotNull(bag.transform.Find("Grid").GetComponent<UIGrid>());
             var atlas = UIPrefabAssetBundleLoader.DependenceBundle["Common"];
-            Assert.Equal((2, "Common", false), (atlas.Vesrion, ((TextAsset)atlas.retBundle.LoadAsset("Common")).text, atlas.NeddUnload()));
+            Assert.Equal((2, "Common"), (atlas.Vesrion, ((TextAsset)atlas.retBundle.LoadAsset("Common")).text));
 
-            UIPrefabAssetBundleLoader.InstantiateUIPrefab("ResUI/Bag");
-            UIPrefabAssetBundleLoader.DestroyUIPrefab("ResUI/Bag");
+            var one = Object.Instantiate(bag);
+            var two = Object.Instantiate(bag);
+            Assert.NotNull(one.transform.Find("Grid").GetComponent<UIGrid>());
+            Object.Destroy(one);
+            Player.RunFrames(2);
+            Assert.False(atlas.NeddUnload());
+            Object.Destroy(two);
             Player.RunFrames(2);
             Assert.False(UIPrefabAssetBundleLoader.DependenceBundle.ContainsKey("Common"));
         }

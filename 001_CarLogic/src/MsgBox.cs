@@ -131,10 +131,11 @@ public class MsgBox : GlobalUI<MsgBox>, IInit
 
     protected virtual void ShowDialog(MsgBoxInfo info)
     {
-        if (target == null)
+        if (target == null && targetState != CarRaceGlobal.DataState.LOADING)
         {
             // The first show builds the prefab asynchronously, and content is filled in only
             // inside the build callback.
+            targetState = CarRaceGlobal.DataState.LOADING;
             buildObject((a, b) =>
             {
                 InitContent(info);
