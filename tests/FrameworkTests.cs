@@ -30,6 +30,7 @@ namespace Tests
             Assert.Same(manager, ModuleReceiveManager.Instance);
             ModuleReceiveManager.Instance.Process(pack);
             Assert.Equal(new[] { 3, 3 }, got);
+            SurveyReceive.delegateOfReceiveStatusOK = null;
         }
 
         static string Scene(string id, string type, string path = "")
