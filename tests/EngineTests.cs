@@ -8,7 +8,7 @@ namespace Tests
     /// <summary>
     /// The game's scripts on the Unity and NGUI stand-ins: their messages in Unity's order, coroutines, and a window clicked.
     /// </summary>
-    public class EngineTests : UiTest
+    public class EngineTests : WindowTest
     {
         [Fact]
         public void ScriptsGetTheirMessagesInOrderAndCoroutinesWait()

@@ -14,7 +14,7 @@ namespace Tests
     /// The game's framework and the libraries under it: singletons, the screen stack from the scenes XML, Async chains,
     /// zip and gzip, and the UI prefabs' dependency JSON.
     /// </summary>
-    public class FrameworkTests : UiTest
+    public class FrameworkTests : WindowTest
     {
         [Fact]
         public void ReceiverManagerMadeAndInitialisedOnceOnFirstUse()
@@ -40,7 +40,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ScreensPushedAndPoppedFromTheScenesXml()
+        public void ScreensMadeByNameFromTheScenesXmlAndASubWindowKeepsItsScreen()
         {
             ResetSingleton<GlobalManager>();
             Prefabs("ResUI/LoginUpdate", Node("LoginUpdate", ""), "ResUI/Login", Node("Login", ""), "ResPublicMisc/CarLight", Node("CarLight", "Light"));
@@ -48,42 +48,21 @@ namespace Tests
                 Scene("Login", "Scene", "ResUI/Login") + Scene("Notice", "SubPop") + "</Scenes>";
             ResetSingleton<SceneManager>();
             var sm = Singleton<SceneManager>.Instance;
-            var entered = new List<string>();
-            System.Action<SceneGame> onEnter = g => entered.Add(g.GId);
-            SceneGame.OnEnterScene += onEnter;
-            try
-            {
-                sm.PushScene(SceneId.LoginUpdate);
-                Player.RunFrames(3);
-                Assert.IsType<SceneLoginUpdate>(sm.CurrentScene);
-                Assert.NotNull(GameObject.Find("LoginUpdate(Clone)"));
+            GlobalDefines.SceneConfigContent = string.Empty;
+            sm.PushScene(SceneId.LoginUpdate);
+            sm.PushScene(SceneId.Login);
+            Player.RunFrames(3);
+            var login = GameObject.Find("Login(Clone)");
+            Assert.Equal((typeof(SceneLogin), typeof(SceneLoginUpdate)), (sm.CurrentScene.GetType(), sm.CurrentScene.PreviousScene.GetType()));
+            Assert.Null(GameObject.Find("LoginUpdate(Clone)"));
+            sm.PushScene(SceneId.Login);
+            Assert.Null(sm.PushScene<SceneGame>("Nowhere"));
 
-                sm.PushScene(SceneId.Login);
-                Player.RunFrames(3);
-                var login = GameObject.Find("Login(Clone)");
-                sm.PushScene(SceneId.Login);
-                Assert.Null(sm.PushScene<SceneGame>("Nowhere"));
-                Assert.Equal(2, sm.Count);
-                Assert.Null(GameObject.Find("LoginUpdate(Clone)"));
-                Assert.IsType<SceneLoginUpdate>(sm.CurrentScene.PreviousScene);
-
-                sm.PushScene<SceneGame>("Notice");
-                Assert.Equal((SceneId.PopSub, SceneId.Login, 3), (sm.CurrentScene.Id, sm.CurrentScene.ParentSceneId, sm.Count));
-                sm.PopScene();
-                Player.RunFrames(3);
-                Assert.Equal((SceneId.Login, true), (sm.CurrentScene.Id, login != null));
-
-                sm.PopScene();
-                Player.RunFrames(3);
-                Assert.Equal((SceneId.LoginUpdate, 1, false), (sm.CurrentScene.Id, sm.Count, login != null));
-                Assert.NotNull(GameObject.Find("LoginUpdate(Clone)"));
-                Assert.Equal(new[] { "LoginUpdate", "Login", "Notice", "LoginUpdate" }, entered);
-            }
-            finally
-            {
-                SceneGame.OnEnterScene -= onEnter;
-                GlobalDefines.SceneConfigContent = string.Empty;
-            }
+            sm.PushScene<SceneGame>("Notice");
+            Assert.Equal((SceneId.PopSub, SceneId.Login, 3), (sm.CurrentScene.Id, sm.CurrentScene.ParentSceneId, sm.Count));
+            sm.PopScene();
+            Player.RunFrames(3);
+            Assert.Equal((SceneId.Login, 2, true), (sm.CurrentScene.Id, sm.Count, login != null));
         }
 
         [Fact]

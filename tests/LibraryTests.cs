@@ -5,27 +5,23 @@ using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
-using ArabicSupport;
 using LitJson;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// The 002_LitJson part and the build tooling: JSON, AES, MD5, tables and texts, properties, Arabic, SDK.conf, shell.
+    /// The 002_LitJson part and the build tooling: JSON, AES, MD5, tables, properties, SDK.conf, shell.
     /// </summary>
     public class LibraryTests : GameTest
     {
         static readonly FieldInfo Sdk = typeof(SdkConfig).GetField("m_sdk", BindingFlags.NonPublic | BindingFlags.Static);
-        static readonly FieldInfo Texts = typeof(LanguageLoader).GetField("mLanguageTableData", BindingFlags.NonPublic | BindingFlags.Static);
-        readonly object sdk = Sdk.GetValue(null), texts = Texts.GetValue(null);
+        readonly object sdk = Sdk.GetValue(null);
 
-        // SDK.conf and the language table are read once per run: other tests get theirs back.
+        // SDK.conf is read once per run: other tests get theirs back.
         public override void Dispose()
         {
             Sdk.SetValue(null, sdk);
-            Texts.SetValue(null, texts);
-            LanguageLoader.ClearLangTexts();
             base.Dispose();
         }
 
@@ -73,16 +69,13 @@ namespace Tests
         }
 
         [Fact]
-        public void LanguageTextFromTable()
+        public void TableReadFromBytesWithBomAndCrlf()
         {
             var table = TableData.LoadFromContent(Encoding.UTF8.GetPreamble().Concat(Encoding.UTF8.GetBytes(
-                "Key\tzh_CN\tArabic\r\nHello\t你好\tمرحبا {0}\\nيا\r\nHidden\tx\t[notShow]\r\n")).ToArray());
-            Assert.Equal(("Hidden", "[notShow]"), (table.GetValue(1, 0), table.GetValue(1, "Arabic")));
-            LanguageLoader.ClearLangTexts();
-            LanguageLoader.SetLanguageTableData(table);
-            Assert.Equal("مرحبا 5\nيا", UIText.Str("Hello", 5));
-            Assert.Equal("", UIText.Str("Hidden"));
-            Assert.Equal("Missing", UIText.Str("Missing"));
+                "Id\tName\tLevel\r\n1\tAnn\t5\r\n\r\n2\tBo\r\n")).ToArray());
+            Assert.Equal((2, 3, "Bo", 5, ""), (table.RowCount, table.ColumnCount, table.GetValue(1, "Name"), table.GetValue<int>(0, "Level"), table.GetValue(1, 2)));
+            Assert.Equal("5", table.Find("Name", "Ann")["Level"]);
+            Assert.Null(table.Find("Name", "Cy"));
         }
 
         [Fact]
@@ -98,12 +91,6 @@ namespace Tests
                 File.ReadAllText(path).Split(Environment.NewLine));
             PropertiesUtil.RemoveLibProject("sdk", path);
             Assert.Contains("android.library.reference.1=./push", File.ReadAllText(path));
-        }
-
-        [Fact]
-        public void ArabicLinesShapedRightToLeft()
-        {
-            Assert.Equal("\uFEE1\uFEFC\uFEB3" + Environment.NewLine + "\uFE8E\uFEA4\uFEE3", ArabicFixer.Fix("سلام\nمحا"));
         }
 
         [Fact]

@@ -107,9 +107,16 @@ public class SceneGame
     {
         ScenesCreator.AsyncGetScene(this, (go, data) =>
         {
+            TargetObject = go;
+            // Left, or covered by a full scene, while loading: dropped as OnExit or OnBreak would have.
+            var sm = Singleton<SceneManager>.Instance;
+            if (!sm.Exits(this) || sm.Parent(sm.CurrentScene) != ParentScene)
+            {
+                DropTarget();
+                return;
+            }
             if (go != null)
                 go.SetActive(true);
-            TargetObject = go;
             OnEnter(go);
             CallEnterEvent();
         });

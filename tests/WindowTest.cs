@@ -14,9 +14,9 @@ namespace Tests
     /// Base of the tests that open the game's windows: its UI prefabs put in the package's bundles with their
     /// dependency table, loaded as the start-up loads them.
     /// </summary>
-    public abstract class UiTest : GameTest
+    public abstract class WindowTest : GameTest
     {
-        protected UiTest()
+        protected WindowTest()
         {
             ForgetBundles();
             ResetSingleton<GlobalDelegate>();
