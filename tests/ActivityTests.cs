@@ -1,0 +1,192 @@
+using System.Collections.Generic;
+using CarRaceGlobal;
+using NetModule;
+using Xunit;
+
+namespace Tests
+{
+    public class ActivityTests : ReceiveTest
+    {
+        static NetPacket ActivityList(int pkgCount, int boxId, params int[] actStates)
+        {
+            var n = actStates.Length;
+            var ints = new List<int>(); for (int i = 0; i < n; i++) ints.Add(0);
+            var acts = new List<int>(); for (int i = 0; i < n; i++) acts.Add(boxId * 10 + i);
+            var one = L(0); var str = L(""); var ones = L(1);
+            return Pack(86, 12, "receivePkgCount", pkgCount, "catalogIds", L(1), "catalogNames", L("Hot"), "currentTime", 50,
+                "boxIds", L(boxId), "boxIdxs", one, "connorFlags", one, "hideTime", one, "cataIds", ones, "showTypes", L(2), "names", L("Box"),
+                "descs", str, "beginTimes", one, "endTimes", one, "showBgs", str, "jumps", str, "ranks", one, "toUpgrades", one, "upgradeStrs", str,
+                "cumulateReachs", one, "cumulateCounts", one, "cumulateItems", new List<int>(), "cumulateItemCounts", new List<int>(),
+                "cumulateItemTimes", new List<int>(), "cumulateTimes", new List<int>(), "cumulateMultis", new List<int>(), "cumulateGets", new List<int>(),
+                "boxCounts", L(n), "actIds", acts, "actIdxs", ints, "actTitles", new List<string>(new string[n]).ConvertAll(s => "t"),
+                "states", new List<int>(actStates), "progLens", ints, "progs", ints, "showProgs", ints, "actTypes", ints, "conditionCounts", ints,
+                "rewardCounts", ints, "rewardIds", new List<int>(), "rewardValues", new List<int>(), "rewardDays", new List<int>(), "redPoints", L(0));
+        }
+
+        [Fact]
+        public void ActivityListComesInPacketsAndAwardsClearTheDot()
+        {
+            var model = ActivitySceneViewModel.Instance;
+            model.Init();
+            int done = 0;
+            model._callBackOnReceiveActivityDicOk = () => done++;
+            Singleton<ModuleReceiveManager>.Instance.Process(ActivityList(2, 7, (int)AwardState.CanGet, (int)AwardState.WaitGet));
+            Assert.Equal(0, done);
+            Singleton<ModuleReceiveManager>.Instance.Process(ActivityList(2, 8, (int)AwardState.HadGet));
+            Assert.Equal(1, done);
+            Assert.Equal(new[] { 7, 8 }, model.boxCategoryList[0].activityBoxList.ConvertAll(b => b.id));
+            Assert.True(model.boxDic[7].hasAward);
+            Assert.False(model.boxDic[8].hasAward);
+
+            Recv(86, 16, "actId", 70);
+            Assert.Equal(AwardState.HadGet, model.activityActDic[70].awardState);
+            Assert.False(model.boxDic[7].hasAward);
+
+            Recv(86, 28, "result", true);
+            Assert.True(model.hasActivity);
+            model.Destroy();
+        }
+
+        [Fact]
+        public void TaskListIsKeptByTypeAndFinishedTasksLeave()
+        {
+            NetPacket Task(int id, int type, string jump) => Pack(0, 0, "id", id, "status", 1, "r_type", type, "name", "n" + id, "desc", "",
+                "condCount", 1, "condIds", L(5), "condNames", L("c"), "progLens", L(3), "progs", L(1), "rewardCount", 1, "rewardIds", L(-1), "rewardValues", L(100), "jump", jump);
+            NetPacket Structs(params NetPacket[] t) { var p = new NetPacket(); for (int i = 0; i < t.Length; i++) p.SetField("_" + i, t[i]); return p; }
+
+            Recv(75, 2, "count", 2, "reqStucts", Structs(Task(1, 3, "12_3"), Task(2, 1, "")));
+            var data = TaskListData.Data;
+            var daily = data.GetList(QuestType.DailyQuest);
+            Assert.Equal(12, daily[0].jump);
+            Assert.Equal(3, daily[0].subId);
+            Assert.Equal(1, data.GetDailyTaskJumpCount());
+
+            Recv(75, 4, "count", 1, "reqStucts", Structs(Pack(0, 0, "id", 1, "status", 2, "condCount", 1, "condIds", L(5), "progs", L(3))));
+            Assert.Equal(3, data.GetList(QuestType.DailyQuest)[0].progs[0]);
+
+            Recv(75, 18, "reqCmpCount", 1, "reqCmpIds", L(1), "reqAwardId", 0, "count", 1, "reqStucts", Structs(Task(3, 3, "4")));
+            Assert.Equal(new[] { 3 }, data.GetList(QuestType.DailyQuest).ConvertAll(q => q.id));
+            Assert.True(Singleton<GlobalData>.Instance.QuestDataTmp.ContainsKey(3));
+        }
+
+        [Fact]
+        public void ActivenessInfoReachesTheBoxes()
+        {
+            Dictionary<int, int> today = null;
+            ActivenessView.theTodayActivenessInfoCallback = d => today = d;
+            Recv(86, 30, "type", 1, "liveness", 40, "hasTakeIds", L(2, 5));
+            Assert.Equal(new[] { 2, 5 }, today.Keys);
+            Recv(86, 32, "rtCode", 2);
+            Assert.Equal("活跃度未达到要求", Toast.Recent[0]);
+            ActivenessView.theTodayActivenessInfoCallback = null;
+        }
+
+        [Fact]
+        public void AchievementListMayComeInPieces()
+        {
+            NetPacket Item(int id, int status) => Pack(0, 0, "id", id, "status", status, "name", "a", "desc", "", "achiType", id % 2, "star", 1,
+                "progLen", 5, "prog", 1, "title", "");
+            int lists = 0;
+            Achive_Action.Instance.onReceiveAchiveList = () => lists++;
+            Achive_Data.AchiveItemList.Clear();
+            Recv(75, 42, "count", 1, "reqStucts", Pack(0, 0, "_0", Item(1, 4)), "titleId", 3, "receivePkgCount", 2);
+            Assert.Equal(0, lists);
+            Recv(75, 42, "count", 2, "reqStucts", Pack(0, 0, "_0", Item(2, 4), "_1", Item(3, 1)), "titleId", 3, "receivePkgCount", 2);
+            Assert.Equal(1, lists);
+            Assert.Equal(3, Achive_Data.TotalAchiveNumber);
+            Assert.Equal(2, Achive_Data.StarNumber);
+
+            Recv(75, 44, "count", 1, "reqStatusStucts", Pack(0, 0, "_0", Pack(0, 0, "id", 3, "status", 4, "prog", 5)));
+            Assert.Equal(5, Achive_Data.AchiveItemList.Find(a => a.achiveItem_Id == 3).achiveItem_Prog);
+        }
+
+        [Fact]
+        public void NewSignStateAndSigning()
+        {
+            var m = Singleton<NewSignViewModel>.Instance;
+            int signed = -1;
+            m.callbackOfSign = (result, day, re) => signed = result;
+            // Three days of the month, then two milestone awards.
+            Recv(89, 12, "shouldOpenOldSign", 0, "signs", L(1, 0, 0), "ids", L(10, 11, 12, 20, 21), "values", L(1, 1, 1, 5, 9),
+                "days", L(0, 0, 0, 0, 0), "vips", L(0, 0, 2), "signRewardDays", L(2, 3), "signGets", L(0, 0), "date", 20240302,
+                "resign_type", 1, "resign_cost", 50, "resign_vip", 3);
+            Assert.Equal(3, m.totalDaysOfMonth);
+            Assert.Equal(2, m.curDayOfMonth);
+            Assert.Equal(1, m.hadSignDays);
+            Assert.False(m.HadSignToday);
+
+            Recv(89, 14, "result", 0, "day", 2, "isResign", 0, "resign_type", 1, "resign_cost", 60);
+            Assert.Equal(0, signed);
+            Assert.True(m.HadSignToday);
+            Assert.Equal(2f / 2, m.SignProBar() * 2, 3);
+
+            Recv(89, 14, "result", 3, "day", 3, "isResign", 1, "resign_type", 1, "resign_cost", 60);
+            Assert.Equal(3, signed);
+            Assert.False(m.signDataList[2].hadSign);
+
+            int index = -2;
+            m.callbackOfTotalSignAward = (r, day, i) => index = i;
+            Recv(89, 16, "result", 0, "day", 303);
+            Assert.Equal(1, index);
+            Assert.True(m.totalSignAwardList[1].HadGet);
+        }
+
+        [Fact]
+        public void DailySignInfoTurnsHoursIntoDays()
+        {
+            Recv(89, 2, "day", 4, "state", 1, "specials", L(0, 1), "ids", L(7, 8), "values", L(1, 2), "days", L(30, 0), "vips", L(0, 3));
+            var info = DailySignBuff.Instance.DataDailySign;
+            Assert.True(info.hadSigned);
+            Assert.Equal(1, info.list[0].timeLimit);
+            Assert.True(info.list[1].isSpecialEffect);
+        }
+
+        [Fact]
+        public void AnnouncementsAreSortedAndBroadcastsChangeThem()
+        {
+            NetPacket N(int id, int idx, int type) => Pack(0, 0, "noticeId", id, "idx", idx, "type", type, "title", "T" + id, "msg", "m", "beginTime", 0, "endTime", 0);
+            Recv(11, 2, "NoticeList", L(N(1, 1, 1), N(2, 0, 1), N(3, 5, 1), N(4, 3, 1), N(5, 1, 2), N(6, 9, 9)));
+            Assert.Equal(new[] { 2, 3, 4, 1 }, Announce_Data.AnnounceSystemList.ConvertAll(a => a.noticeId));
+            Assert.Single(Announce_Data.AnnounceHuoDongList);
+
+            Recv(11, 5, "noticeId", 4, "idx", 3, "type", 1, "title", "New", "msg", "x", "beginTime", 0, "endTime", 0);
+            Assert.Equal("New", Announce_Data.AnnounceSystemList.Find(a => a.noticeId == 4).title);
+            Recv(11, 7, "noticeIds", L(4));
+            Assert.Equal(3, Announce_Data.AnnounceSystemList.Count);
+        }
+
+        [Fact]
+        public void ExpireListIsSortedByStateThenType()
+        {
+            var items = ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo>();
+            for (int id = 1; id <= 3; id++) items[id] = new ItemTemplateInfo { m_templateId = id, m_mainItemType = 5 - id };
+            int called = 0;
+            ExpireViewData.Instance.RequestCallBack = b => called++;
+            Recv(93, 2, "itemIds", L(1, 2, 3), "states", L(1, 0, 0), "leftTimes", L(5, 9, 4), "sendTime", 10);
+            Assert.Equal(1, called);
+            Assert.Equal(new[] { 3, 2, 1 }, ExpireViewData.Instance.ids);
+        }
+
+        [Fact]
+        public void RankListNumbersFromTheStartRank()
+        {
+            Recv(72, 2, "rank_type", 1, "start_rank", 21, "count", 2, "best", 300, "role_rank", 22, "rank_up", 1, "new_up", 0,
+                "ids", L(5, 6), "names", L("a", "b"), "scores", L(9, 8), "vips", L(0, 0), "fereNobleGrades", L(0, 0), "fereNobleLevels", L(0, 0));
+            Assert.Equal(new[] { 21, 22 }, Rank_Data.RankItemList.ConvertAll(r => r.rankIndex));
+            Assert.Equal(22, Rank_Data.playerRank);
+        }
+
+        [Fact]
+        public void CrossRegionRankAndVote()
+        {
+            var m = Singleton<GlobalServerViewModel>.Instance;
+            bool? voted = null;
+            m.callBackVoteSuccess = ok => voted = ok;
+            Recv(72, 86, "regions", L(1, 2), "icons", L("", ""), "names", L("A", "B"), "votes", L(10, 3), "rankChanges", L(0, 1), "voteRegion", 2, "voteNum", 1);
+            Assert.True(m.isVote);
+            Assert.Equal(2, m.voteRegion);
+            Recv(72, 88, "rtCode", 5);
+            Assert.False(voted);
+        }
+    }
+}
