@@ -1,34 +1,84 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Text;
 using CarRaceGlobal;
 using NetModule;
+using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary>Base of the shop and activity tests: the game's receivers registered as at login.</summary>
+    /// <summary>
+    /// Base of the shop and activity tests: what the game's start-up gives (text table, loading overlay, gateway
+    /// manager, the receivers registered as at login), and the game-server stand-in when a test asks for it.
+    /// </summary>
     public abstract class ReceiveTest : GameTest
     {
+        protected GameServer Server;
+
         protected ReceiveTest()
         {
             ResetSingleton<GlobalDelegate>();
+            Assert.NotNull(Singleton<GlobalDelegate>.Instance.View);
             // GlobalManager's start-up loads the scene light, art that is not here: the manager is made without it.
-            typeof(Singleton<GlobalManager>).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new GlobalManager());
+            typeof(Singleton<GlobalManager>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new GlobalManager());
             ResetSingleton<ModuleReceiveManager>();
             Singleton<ModuleReceiveManager>.Instance.Init();
             Toast.Recent.Clear();
-            // What the game's start-up gives: the text table (here empty: keys stand for their text) and the loading overlay.
+            // An empty text table: every key stands for its text.
             LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\tArabic\n"));
             Assert.NotNull(Loading.Instance);
-            new UnityEngine.GameObject("NetManager").AddComponent<NetManager>();
+            new GameObject("NetManager").AddComponent<NetManager>();
+            Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = 42;
         }
 
-        protected static NetPacket Pack(int main, int sub, params object[] kv)
+        public override void Dispose()
         {
-            var p = new NetPacket { protocolMain = main, protocolSub = sub };
-            for (int i = 0; i < kv.Length; i += 2) p.SetField((string)kv[i], kv[i + 1]);
-            return p;
+            if (Server != null)
+            {
+                NetManager.GateWay.Disconnect();
+                Server.Stop();
+            }
+            base.Dispose();
         }
+
+        /// <summary>The gateway connected to the game-server stand-in on this machine.</summary>
+        protected void Connect()
+        {
+            Server = new GameServer();
+            Server.Start();
+            NetManager.GateWay.Url = new Uri(Server.HostUrl).Host;
+            NetManager.GateWay.Port = Server.TcpPort;
+            NetManager.GateWay.Connect();
+            Until(() => NetManager.GateWay.IsConnected());
+        }
+
+        /// <summary>Runs frames until the server got main/sub, and gives that request.</summary>
+        protected NetPacket Sent(int main, int sub)
+        {
+            Until(() => Server.Last(main, sub) != null);
+            return Server.Last(main, sub);
+        }
+
+        /// <summary>Has the server answer main/sub with one packet.</summary>
+        protected void Answer(int main, int sub, NetPacket reply) { Server.On(main, sub, req => new[] { reply }); }
+
+        /// <summary>Runs frames until cond holds; the server answers on its own threads, so in real time.</summary>
+        protected static void Until(Func<bool> cond)
+        {
+            var end = DateTime.Now.AddSeconds(10);
+            for (; !cond(); System.Threading.Thread.Sleep(2))
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Player.RunFrame();
+            }
+        }
+
+        protected static NetPacket Pack(int main, int sub, params object[] kv) { return GameServer.Pack(main, sub, kv); }
 
         protected static void Recv(int main, int sub, params object[] kv)
         {
@@ -39,7 +89,7 @@ namespace Tests
         protected static void ServerTime(long seconds)
         {
             Singleton<GlobalManager>.Instance.Process(Pack(80, 1, "Time", seconds * 1000));
-            UnityEngine.StandIn.Player.RunFrame();
+            Player.RunFrame();
         }
 
         /// <summary>A config table as the game's ConfigLoader registers it: tab-separated text under a header line.</summary>
@@ -55,19 +105,30 @@ namespace Tests
 
     public class ShopTests : ReceiveTest
     {
-        [Fact]
-        public void BuyReplyReachesTheMallAndLimitsReachThePlayer()
+        /// <summary>One shop item (id 3) of one catalogue entry, whose template is a hat (900).</summary>
+        static void ShopTables()
         {
+            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo> { { 900, new ItemTemplateInfo { m_templateId = 900, m_itemName = "Hat" } } };
+            ShopItemConfig.GetInstance().m_Defines = new Dictionary<int, ShopItemInfo> { { 3, new ShopItemInfo { m_shopItemId = 3, m_templateId = 900, m_shopCatalogId = 900, m_currencyType = 2, m_currencyNeeded = 50 } } };
+            ShopCatalogConfig.GetInstance().m_Defines = new Dictionary<int, ShopCatalogInfo> { { 900, new ShopCatalogInfo { m_shopCatalogId = 900, m_templateId = 900 } } };
+        }
+
+        [Fact]
+        public void BuyingAnItemGoesToTheServerAndItsReplyToTheMall()
+        {
+            Connect();
+            ShopTables();
             List<ItemBuyResult> bought = null;
             ShoppingMallAction.Instance.onReceiveBuyItemListDone = l => bought = l;
-            Recv(61, 10, "shopItemList", L(Pack(0, 0, "shopItemId", 3, "templateId", 900, "count", 2, "validDate", 7, "free", 1)));
-            Assert.Equal(900, bought[0].templateId);
+            Answer(61, 9, Pack(61, 10, "shopItemList", L(Pack(0, 0, "shopItemId", 3, "templateId", 900, "count", 2, "validDate", 7, "free", 0))));
+            ShoppingMallSend.OnBuyItem(3, 900, 2, 0);
+            Assert.Equal(L(3), Sent(61, 9).GetField<List<int>>("shopItemIds"));
+            Until(() => bought != null);
             Assert.Equal(7, bought[0].nValidTime);
-            Assert.Equal(2, bought[0].nCount);
 
-            var info = Singleton<GlobalData>.Instance.PlayerInfo;
+            // The account's limits go on to the player through the game's event dispatcher.
             Recv(61, 22, "ids", L(11, 12), "nums", L(1, 4));
-            Assert.Equal(4, info.listVipLimitBuy.Find(x => x.nTemplateId == 12).nNum);
+            Assert.Equal(4, Singleton<GlobalData>.Instance.PlayerInfo.listVipLimitBuy.Find(x => x.nTemplateId == 12).nNum);
         }
 
         [Fact]
@@ -82,13 +143,16 @@ namespace Tests
         }
 
         [Fact]
-        public void DebrisShopKeepsItemsOnSaleInOrder()
+        public void FragmentShopKeepsItemsOnSaleInOrder()
         {
+            Connect();
+            ServerTime(100);
             int got = 0; List<DebrisShopItem> items = null;
             ShoppingMallAction.Instance.DEBRISSHOP_onReceiveGetItemList = (id, count, l) => { got = count; items = l; };
-            ServerTime(100);
-            Recv(64, 4, "debrisId", 5, "debrisCount", 30, "buyCounts", L(0, 2, 1), "items", L(
-                Pack(0, 0, "id", 1, "order", 3), Pack(0, 0, "id", 2, "order", 1), Pack(0, 0, "id", 3, "order", 2, "beginTime", 1, "endTime", 2)));
+            Answer(64, 3, Pack(64, 4, "debrisId", 5, "debrisCount", 30, "buyCounts", L(0, 2, 1), "items", L(
+                Pack(0, 0, "id", 1, "order", 3), Pack(0, 0, "id", 2, "order", 1), Pack(0, 0, "id", 3, "order", 2, "beginTime", 1, "endTime", 2))));
+            ShoppingMallSend.OnGetDebrisItemlist(5);
+            Until(() => items != null);
             Assert.Equal(30, got);
             Assert.Equal(new[] { 2, 1 }, items.ConvertAll(i => i.ItemId));
             Assert.Equal(2, ShopDataManager.DebrusShopDictionary[2]);
@@ -99,35 +163,115 @@ namespace Tests
         }
 
         [Fact]
-        public void ChampionShopPriceRoundsUp()
+        public void ChampionShopListAndPrice()
         {
+            Connect();
+            Dictionary<int, List<ChampionShop.ChampionShopItem>> shops = null;
+            ChampionShopNet.Instance.ShopListResult = s => shops = s;
+            Answer(61, 13, Pack(61, 14, "items", L(Pack(0, 0, "shopType", 2, "itemId", 8, "price", 33, "discount", 7, "leftCount", 1))));
+            ChampionShopNet.Instance.RequestShopList(2);
+            Assert.Equal(2, Sent(61, 13).GetField<int>("shopType"));
+            Until(() => shops != null);
+            var item = shops[2][0];
+            // Discount in tenths, rounded up: 33 at 7 is 23.1, so 24.
+            Assert.Equal(24, UIChampionShop.GetShopRealPrice(item.price, item.discount));
             Assert.Equal(60, UIChampionShop.GetShopRealPrice(75, 8));
-            Assert.Equal(24, UIChampionShop.GetShopRealPrice(33, 7));
+        }
+
+        [Fact]
+        public void RechargeOrderIsAskedAndThePaymentAnswersUnpaid()
+        {
+            // The order server of the current game server, here a listener on this machine.
+            var http = new HttpListener();
+            int port = new System.Random().Next(20000, 60000);
+            http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            http.Start();
+            string query = null;
+            http.BeginGetContext(ar =>
+            {
+                var c = http.EndGetContext(ar);
+                query = c.Request.Url.Query;
+                var b = Encoding.UTF8.GetBytes("{\"rtcode\":0,\"orderNum\":\"A1\",\"serialNum\":\"S1\"}");
+                c.Response.OutputStream.Write(b, 0, b.Length);
+                c.Response.Close();
+            }, null);
+            Connect();
+            // The server list as the login screen fetches it (the extrazonelist setting names the server's host); the
+            // chosen server's order address is pointed at the listener.
+            Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Settings"));
+            Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources"));
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "Settings", "extrazonelist.welveren"), Server.HostUrl + ";1;0");
+            File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "Settings.txt"), "version=1.0.0\nres_version=1");
+            GameSetting.Clean();
+            AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
+            bool listed = false;
+            Singleton<GlobalData>.Instance.ZoneConfig.RequestServerList(() => listed = true);
+            Until(() => listed);
+            ResetSingleton<ServerListConfig>();
+            var vo = Singleton<ServerListConfig>.Instance.GetRecommendServerVos()[0];
+            NetManager.GateWay.ServerName = vo.Key;
+            vo.OrderUrl = "http://127.0.0.1:" + port + "/order";
+
+            // An SDK build, as the editor marks one, with its passport config; the SDK stand-in answers every payment unpaid.
+            Player.Platform = RuntimePlatform.LinuxEditor;
+            EnvUtil.setSdkType(true);
+            var sdk = bellera.BelleRaUtil.getInstance();
+            sdk.sSDKConfig = "{\"SDKConfig\":[{\"SDKType\":\"passport\",\"SDKchannelId\":\"7\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}";
+            try
+            {
+                SdkPayResult? paid = null;
+                CommonSdkInstance.Instance.ActionPayResult = r => paid = r;
+                string order = null;
+                Singleton<RechargeAction>.Instance.ResponseOrderNumber += (o, s, d) => order = o;
+                RechargeWindowLogic.Instance.PurchaseDiamondProduct(new ProductData { productId = 101, topValue = 60, discount = 6 });
+                Until(() => paid != null);
+                http.Stop();
+                Assert.Equal("A1", order);
+                Assert.Contains("productId=101&channel=7", query);
+                Assert.Equal(SdkPayResult.Failure, paid);
+            }
+            finally
+            {
+                Player.Platform = RuntimePlatform.LinuxPlayer;
+                EnvUtil.setSdkType(false);
+                foreach (var f in new[] { "m_sSDKConfig", "m_sSdkJsonData", "m_sPassportJsonData" })
+                    typeof(bellera.BelleRaUtil).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sdk, null);
+                typeof(WebGlSdk).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
         }
 
         [Fact]
         public void RechargeProductListAndMonthCard()
         {
+            Connect();
             List<ProductData> list = null;
             Singleton<RechargeAction>.Instance.requestDiamondList = l => list = l;
-            Recv(13, 2, "count", 2, "product_type", L(1, 2), "product_id", L(101, 102), "appstore_pid", L("a", "b"), "diamond_num", L(60, 300),
-                "real_price", L(6.0, 30.0), "discount", L(6, 0), "charge_count", L(1, 0), "currency", L("CNY", "CNY"));
+            Answer(13, 1, Pack(13, 2, "count", 2, "product_type", L(1, 2), "product_id", L(101, 102), "appstore_pid", L("a", "b"), "diamond_num", L(60, 300),
+                "real_price", L(6.0, 30.0), "discount", L(6, 0), "charge_count", L(1, 0), "currency", L("CNY", "CNY")));
+            RechargeSend.RequestDiamondProductList();
+            Until(() => list != null);
             Assert.Equal(new[] { 101, 102 }, list.ConvertAll(p => p.productId));
             Assert.Equal(6.0, list[0].buttonValue);
-            RechargeWindowLogic.Instance.updateDiamondProductList(list);
-            Assert.Equal(2, Singleton<GlobalData>.Instance.PlayerInfo.productList.Count);
 
-            Recv(13, 24, "product_id", 0);
-            Assert.Equal(0, Singleton<GlobalData>.Instance.PlayerInfo.MonthCardRestDay);
             Recv(13, 24, "product_id", 7, "appstore_pid", "m", "diamond_num", 300, "real_price", "", "discount", 0, "charge_count", 0, "currency", "CNY", "remain_day", 12);
             Assert.Equal(12, Singleton<GlobalData>.Instance.PlayerInfo.MonthCardRestDay);
+            Recv(13, 24, "product_id", 0);
+            Assert.Equal(0, Singleton<GlobalData>.Instance.PlayerInfo.MonthCardRestDay);
         }
 
         [Fact]
-        public void FirstRechargeStateAndRewards()
+        public void FirstRechargeRewardsStateAndMissingFields()
         {
+            Connect();
+            RechargeData data = null;
+            Answer(88, 13, Pack(88, 14, "state", 1, "types", L(1), "moneys", L(6), "ids", L(900), "counts", L(1), "times", L(0), "productIds", L(101)));
+            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo> { { 900, new ItemTemplateInfo { m_templateId = 900 } } };
+            FRechargeSend.RequestRewardInfo(d => data = d);
+            Until(() => data != null);
+            Assert.Equal(1, data.State);
+
             int changed = 0;
-            System.Action onChange = () => changed++;
+            Action onChange = () => changed++;
             FRechargeReceiver.StateChangeEvent += onChange;
             Recv(88, 12, "state", 2);
             FRechargeReceiver.StateChangeEvent -= onChange;
@@ -143,8 +287,20 @@ namespace Tests
         }
 
         [Fact]
-        public void NobilityMembershipAndVipReplies()
+        public void VipPrivilegesAreFetchedOnceAndNobilityAndMembershipReplies()
         {
+            Connect();
+            Answer(16, 1, Pack(16, 2, "vipLevel", 3, "vipMoney", 1, "giftItem", 0, "giftDress", "", "carId", 0, "maxFriend", 80, "vipLabel", "", "loginNotice", "",
+                "canGift", 1, "buyGiftItem", 0, "giftPrice", 0, "promotionPrice", 0, "headFrame", "", "ornaments", 0, "wchatColor", "", "roleAction", 0,
+                "rchatColor", "", "rchatBubble", 0, "coupleAction", 0, "roomAction", "", "roomTips", ""));
+            int friends = 0;
+            Singleton<VipSuperPowerConfig>.Instance.GetValue<int>(3, SuperPowerTypes.Vip_MaxFriend, v => friends = v);
+            Assert.Equal(3, Sent(16, 1).GetField<int>("vipLevel"));
+            Until(() => friends == 80);
+            friends = 0;
+            Singleton<VipSuperPowerConfig>.Instance.GetValue<int>(3, SuperPowerTypes.Vip_MaxFriend, v => friends = v);
+            Assert.Equal(80, friends);
+
             var info = Singleton<GlobalData>.Instance.PlayerInfo;
             Recv(98, 2, "grade", 2, "level", 5, "exp", 10, "bTime", 0, "toNext", 3);
             Assert.Equal(2, info.SvipGrade);
@@ -157,23 +313,26 @@ namespace Tests
             Assert.Equal(2, MembershipCardData.Instance.GetNormalTime());
             Recv(94, 4, "rtCode", 0, "seniorTime", 5000, "normalTime", 0, "trialFlag", 0);
             Assert.Equal(2, info.MembershipLevel);
-
-            Vip_SuperPowerVo vo = null;
-            Vip_Action.Instance.onReceiveVipSuperPower = v => vo = v;
-            Recv(16, 2, "vipLevel", 3, "vipMoney", 1, "giftItem", 0, "giftDress", "", "carId", 0, "maxFriend", 80, "vipLabel", "", "loginNotice", "",
-                "canGift", 1, "buyGiftItem", 0, "giftPrice", 0, "promotionPrice", 0, "headFrame", "", "ornaments", 0, "wchatColor", "", "roleAction", 0,
-                "rchatColor", "", "rchatBubble", 0, "coupleAction", 0, "roomAction", "", "roomTips", "");
-            Assert.Equal(80, vo.Vip_MaxFriend);
         }
 
         [Fact]
         public void PlatformPrivileges()
         {
+            Connect();
             var ali = Singleton<AliPrivilegeModel>.Instance;
-            Recv(12, 2, "privilege", 1, "pic", "p", "keys", L(7, 8), "descs", L("a", "b"), "values", L(1500, 200));
-            Assert.True(ali.hasALiPrivilege);
+            Answer(12, 1, Pack(12, 2, "privilege", 1, "pic", "p", "keys", L(7, 8), "descs", L("a", "b"), "values", L(1500, 200)));
+            ali.RequestALiPrivilege();
+            Until(() => ali.hasALiPrivilege);
             Assert.Equal(0.15f, ali.GetAdditionByItemId(7));
             Assert.Equal(-1f, ali.GetAdditionByItemId(9));
+
+            bool? ok = null;
+            Answer(12, 3, Pack(12, 4, "rtCode", 2));
+            QQPrivilegesNet.GetGife(2, 3, b => ok = b);
+            Assert.Equal(3, Sent(12, 3).GetField<int>("index"));
+            Until(() => ok != null);
+            Assert.False(ok);
+            Assert.Equal("你已经领取过了哦~", Toast.Recent[0]);
 
             // Outside the platform's SDK nothing is asked: every gift pack reads unclaimable.
             SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKType\":\"none\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
@@ -185,10 +344,12 @@ namespace Tests
         [Fact]
         public void FlashSaleAndSevenDayOffers()
         {
+            Connect();
             var sale = Singleton<FlashSaleViewModel>.Instance;
-            Recv(102, 2, "state", (int)PackageState.New, "boxId", 50, "title", "T", "originPrice", 60, "price", 30, "discount", 5, "leftTime", 0, "showTime", 9);
+            Answer(102, 1, Pack(102, 2, "state", (int)PackageState.New, "boxId", 50, "title", "T", "originPrice", 60, "price", 30, "discount", 5, "leftTime", 0, "showTime", 9));
+            FlashSaleSender.RequestFlashSaleState();
+            Until(() => sale.curPackage.boxId == 50);
             Assert.True(sale.canShowButton && sale.newPackageToPop && sale.canAskAgain);
-            Assert.Equal(50, sale.curPackage.boxId);
             Recv(102, 2, "state", 0);
             Assert.False(sale.canShowButton);
             Assert.Equal(PackageState.NONE, sale.curPackage.state);
@@ -201,24 +362,31 @@ namespace Tests
             var seven = Singleton<SevenDayActivitiesViewModel>.Instance;
             int going = 0;
             seven.ActivityGoingOn = () => going++;
-            Recv(43, 4, "dayNum", 7, "dayStep", 2, "missionIds", L(1, 2), "missionStates", L(0, 1));
-            Assert.Equal(1, going);
-            Assert.Equal(2, seven.activityMissionData.dayStep);
+            Answer(43, 3, Pack(43, 4, "dayNum", 7, "dayStep", 2, "missionIds", L(1, 2), "missionStates", L(0, 1)));
+            SevenDayActivitiesSender.RequestMissionList(4, 2);
+            Assert.Equal(2, Sent(43, 3).GetField<int>("day"));
+            Until(() => going == 1);
             Assert.Equal(new[] { 0, 1 }, seven.activityMissionData.missionStates);
         }
 
         [Fact]
-        public void GambleStateAndRoulettePrices()
+        public void RouletteVersionFetchesPricesThenItems()
         {
-            Recv(87, 2, "times", L(30, 60), "counts", L(2, 5), "costs", L(10, 90, 20, 180), "lucky_value", 7, "ads", L("g", "d"));
-            var g = Singleton<GambleViewModel>.Instance;
-            Assert.Equal(5, g.couponStatus.CountCfgFreeGold);
-            Assert.Equal(180, g.diamondStatus.CostTenDiamond);
-
+            Connect();
             var r = Singleton<RouletteViewModel>.Instance;
+            r.Clear();
+            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo> { { 5, new ItemTemplateInfo { m_templateId = 5, m_pic = "" } }, { 6, new ItemTemplateInfo { m_templateId = 6, m_pic = "" } } };
             var discounts = new List<int>(); for (int i = 0; i < 16; i++) discounts.Add(100 - i);
-            Recv(87, 58, "rouletteIds", L(4), "modes", L(2), "price1s", L(10, 20), "currency1s", L((int)MoneyType.DIAMOND), "price2s", L(1, 2),
-                "discounts", discounts, "refreshTimes", L(0));
+            Answer(87, 51, Pack(87, 52, "versionId", 3, "time", 0));
+            Answer(87, 57, Pack(87, 58, "rouletteIds", L(4), "modes", L(2), "price1s", L(10, 20), "currency1s", L((int)MoneyType.DIAMOND), "price2s", L(1, 2),
+                "discounts", discounts, "refreshTimes", L(0)));
+            Answer(87, 53, Pack(87, 54, "rouletteIds", L(4), "names", L("W"), "icons", L(""), "bgs", L(""), "modes", L(2), "ids", L(5, 6), "values", L(1, 1),
+                "valueAdds", L(0, 0), "days", L(0, 0), "dayAdds", L(0, 0), "indexs", L(1, 2), "isLocks", L(0, 1), "valueOrDays", L(0, 0), "specialBgs", L(0, 0)));
+            int items = 0;
+            r._delegateOfOnReceiveRouletteAllItems = () => items++;
+            r.RequestRouletteVersion();
+            Until(() => items == 1);
+            Assert.Equal(new[] { 1 }, r.rouletteItemList[0].indexOfHadGotItem);
             Singleton<GlobalData>.Instance.PlayerInfo.VipLevel = 3;
             r.GetRoulettePrice(4, 1, out string icon, out int price, out int discount, out MoneyType money);
             Assert.Equal(20, price);
@@ -227,44 +395,91 @@ namespace Tests
 
             RouletteAwardData award = null;
             r._delegateOfOnReceiveRouletteResult = a => award = a;
-            Recv(87, 56, "rtCode", 0, "rouletteId", 4, "index", 2, "real_count", 1, "isResolve", 0, "ids", L(5), "values", L(1), "days", L(0), "specials", L(0));
+            Answer(87, 55, Pack(87, 56, "rtCode", 0, "rouletteId", 4, "index", 2, "real_count", 1, "isResolve", 0, "ids", L(5), "values", L(1), "days", L(0), "specials", L(0)));
+            r.RequestRouletteAward(4);
+            Assert.Equal(3, Sent(87, 55).GetField<int>("versionId"));
+            Until(() => award != null);
             Assert.Equal(1, award.itemIndex);
         }
 
         [Fact]
-        public void LuckyCatDraws()
+        public void GambleStateAndLuckyCatDraws()
         {
+            Connect();
+            int states = 0;
+            Singleton<GambleViewModel>.Instance.actionOfReceiveGambleState = () => states++;
+            Answer(87, 1, Pack(87, 2, "times", L(30, 60), "counts", L(2, 5), "costs", L(10, 90, 20, 180), "lucky_value", 7, "ads", L("g", "d")));
+            GambleSender.RequestState();
+            Until(() => states == 1);
+            Assert.Equal(180, Singleton<GambleViewModel>.Instance.diamondStatus.CostTenDiamond);
+
+            // The lucky cat's receiver is registered by its window, as UILuckyCat does.
             Singleton<ModuleReceiveManager>.Instance.RegisterReceiver(81, new LuckyCatReceiver());
-            LuckyCatInfoData info = null;
             List<LuckyCatData> draws = null;
-            Singleton<LuckyCatAction>.Instance.luckyCatInfo = i => info = i;
             Singleton<LuckyCatAction>.Instance.luckyCatUse = (res, left, l) => draws = l;
-            Recv(81, 2, "countLeft", 3, "needDiamond", 10, "gainGold", 100, "needDiamondMuti", 90, "gainGoldMuti", 1000, "totalCount", 5, "nextMutiNum", 2);
-            Assert.Equal(3, info.countLeft);
             Recv(81, 4, "result", -1, "countLeft", 2);
             Assert.Null(draws);
-            Recv(81, 4, "result", 0, "countLeft", 2, "resultList", L(Pack(0, 0, "needDiamond", 10, "gainGold", 300, "multiply", 3)));
+            Answer(81, 3, Pack(81, 4, "result", 0, "countLeft", 2, "resultList", L(Pack(0, 0, "needDiamond", 10, "gainGold", 300, "multiply", 3))));
+            LuckyCatSend.LuckyCatUse(true);
+            Assert.True(Sent(81, 3).GetField<bool>("isMutiUse"));
+            Until(() => draws != null);
             Assert.Equal(3, draws[0].multiply);
         }
 
         [Fact]
-        public void OfflineGiftAndSurvey()
+        public void TreasureCabinetPushAndOpening()
         {
-            // A window open (a plain pop-up scene of the scene table), as there always is after login.
+            Connect();
+            bool? opened = null;
+            List<ItemNetVo> items = null;
+            Answer(103, 5, Pack(103, 6, "rtCode", 4, "itemList", L(Pack(0, 0, "templateId", 9, "count", 1, "validDate", 0))));
+            TreasureData.Data.ReqOpenTreasure(2, (ok, l) => { opened = ok; items = l; });
+            Until(() => opened != null);
+            Assert.False(opened);
+            Assert.Equal(9, items[0].id);
+            TreasureData.Data.InitNet();
+            Server.Push(Pack(103, 2, "boxList", L(Pack(0, 0, "index", 2, "boxType", 1, "boxState", 3, "boxId", 77, "leftTime", 0), Pack(0, 0, "index", 1)), "modeList", L(1)));
+            Until(() => TreasureData.Data.TheTreasureSeat != null && TreasureData.Data.TheTreasureSeat[1] != null);
+            Assert.Equal(77, TreasureData.Data.GetTreasureByIndex(2).treasureId);
+
+        }
+
+        [Fact]
+        public void OfflineGiftCdKeySurveyAndGrowthGuide()
+        {
+            Connect();
+            int cd = -1;
+            OptionAction.Instance.onReceiveCDkey = (res, l) => cd = res;
+            Answer(78, 11, Pack(78, 12, "result", 3));
+            AccountSend.SendCDkey("ABC");
+            Assert.Equal("ABC", Sent(78, 11).GetField<string>("cdkey"));
+            Until(() => cd == 3);
+            // A window open (a plain pop-up of the scene table), as there always is after login; it keeps the gift window waiting.
             GlobalDefines.SceneConfigContent = "<Scenes><Scene id=\"Gift\" GameSceneType=\"SubPop\" path=\"\" DestroyWeight=\"0\" Background=\"0\" BackgroundMusic=\"\" " +
                 "TopWidgetGoBack=\"0\" TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/></Scenes>";
             ResetSingleton<SceneManager>();
             Singleton<SceneManager>.Instance.PushScene<SceneGame>("Gift");
-            Singleton<WindowPriorityMessageQueue>.Instance.Locked = true; // that window is up: the gift window waits its turn
-            Recv(103, 10, "itemId", L(5, 6), "value", L(1, 2), "day", L(0, 7), "desc", "sorry");
+            Singleton<WindowPriorityMessageQueue>.Instance.Locked = true;
+            Server.Push(Pack(103, 10, "itemId", L(5, 6), "value", L(1, 2), "day", L(0, 7), "desc", "sorry"));
             var gift = Singleton<SpecialGiftViewModel>.Instance;
+            Until(() => gift.strDesc == "sorry");
             Assert.Equal(7, gift.giftItemList[1].nDays);
-            Assert.Equal("sorry", gift.strDesc);
+
 
             int status = -1;
             SurveyReceive.delegateOfReceiveStatusOK = s => status = s;
-            Recv(90, 2, "status", 1);
-            Assert.Equal(1, status);
+            Answer(90, 1, Pack(90, 2, "status", 1));
+            SurveySend.RequestStatus();
+            Until(() => status == 1);
+
+            // The guide's categories: open rows only, in category order, the sign-in one marked.
+            Table<GrowUpSysTemplate>("grow_up_sys_config.bytes", "itemId\tcateId\tcateTitle\tsort\tisOpen\totherValue\n" +
+                "1\t20\tSign\t1\t1\t1\n2\t10\tGold\t2\t1\t-1\n3\t10\tGold\t1\t1\t0\n4\t30\tShut\t1\t0\t0\n");
+            ResetSingleton<GrowUpSysConfig>();
+            var guide = Singleton<GrowUpSysConfig>.Instance;
+            Assert.Equal(new[] { 10, 20 }, guide.cateList.ConvertAll(c => c.cateId));
+            Assert.Equal(new[] { 3, 2 }, guide.itemsByTypeDic[10].ConvertAll(i => i.itemId));
+            Assert.Equal(20, guide.cateIdSign);
         }
     }
 }

@@ -135,6 +135,7 @@ public class GameServer
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { } // stopped between two accepts
         }) { IsBackground = true }.Start();
     }
 
