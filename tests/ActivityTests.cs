@@ -26,19 +26,22 @@ namespace Tests
         [Fact]
         public void ActivityListComesInPacketsAndAwardsClearTheDot()
         {
+            Connect();
             var model = ActivitySceneViewModel.Instance;
             model.Init();
             int done = 0;
             model._callBackOnReceiveActivityDicOk = () => done++;
-            Singleton<ModuleReceiveManager>.Instance.Process(ActivityList(2, 7, (int)AwardState.CanGet, (int)AwardState.WaitGet));
-            Assert.Equal(0, done);
-            Singleton<ModuleReceiveManager>.Instance.Process(ActivityList(2, 8, (int)AwardState.HadGet));
-            Assert.Equal(1, done);
+            Server.On(86, 11, req => new[] { ActivityList(2, 7, (int)AwardState.CanGet, (int)AwardState.WaitGet), ActivityList(2, 8, (int)AwardState.HadGet) });
+            model.RequestActivitiesList();
+            Assert.Equal(42, Sent(86, 11).GetField<int>("playerId"));
+            Until(() => done == 1);
             Assert.Equal(new[] { 7, 8 }, model.boxCategoryList[0].activityBoxList.ConvertAll(b => b.id));
             Assert.True(model.boxDic[7].hasAward);
             Assert.False(model.boxDic[8].hasAward);
 
-            Recv(86, 16, "actId", 70);
+            Answer(86, 15, Pack(86, 16, "actId", 70));
+            model.RequestActivityAward(70);
+            Until(() => model.activityActDic[70].awardState == AwardState.HadGet);
             Assert.Equal(AwardState.HadGet, model.activityActDic[70].awardState);
             Assert.False(model.boxDic[7].hasAward);
 
@@ -54,8 +57,12 @@ namespace Tests
                 "condCount", 1, "condIds", L(5), "condNames", L("c"), "progLens", L(3), "progs", L(1), "rewardCount", 1, "rewardIds", L(-1), "rewardValues", L(100), "jump", jump);
             NetPacket Structs(params NetPacket[] t) { var p = new NetPacket(); for (int i = 0; i < t.Length; i++) p.SetField("_" + i, t[i]); return p; }
 
-            Recv(75, 2, "count", 2, "reqStucts", Structs(Task(1, 3, "12_3"), Task(2, 1, "")));
+            Connect();
             var data = TaskListData.Data;
+            Answer(75, 1, Pack(75, 2, "count", 2, "reqStucts", Structs(Task(1, 3, "12_3"), Task(2, 1, ""))));
+            data.RequestTaskList();
+            Assert.Equal(42, Sent(75, 1).GetField<int>("playerId"));
+            Until(() => data.GetList(QuestType.DailyQuest).Count == 1);
             var daily = data.GetList(QuestType.DailyQuest);
             Assert.Equal(12, daily[0].jump);
             Assert.Equal(3, daily[0].subId);
@@ -67,6 +74,15 @@ namespace Tests
             Recv(75, 18, "reqCmpCount", 1, "reqCmpIds", L(1), "reqAwardId", 0, "count", 1, "reqStucts", Structs(Task(3, 3, "4")));
             Assert.Equal(new[] { 3 }, data.GetList(QuestType.DailyQuest).ConvertAll(q => q.id));
             Assert.True(Singleton<GlobalData>.Instance.QuestDataTmp.ContainsKey(3));
+
+            // A client-side condition: opening the rank window counts once and reports its condition id.
+            var rank = new Rank_QuestManager();
+            rank.Init();
+            rank.OpenRankDone();
+            var update = Sent(75, 19);
+            Assert.Equal(4, update.GetField<int>("condId"));
+            Assert.Equal(1, update.GetField<int>("value"));
+            Assert.Null(CondContainerManager.Manager(CondId.OpenRank));
         }
 
         [Fact]
@@ -86,13 +102,13 @@ namespace Tests
         {
             NetPacket Item(int id, int status) => Pack(0, 0, "id", id, "status", status, "name", "a", "desc", "", "achiType", id % 2, "star", 1,
                 "progLen", 5, "prog", 1, "title", "");
+            Connect();
             int lists = 0;
             Achive_Action.Instance.onReceiveAchiveList = () => lists++;
-            Achive_Data.AchiveItemList.Clear();
-            Recv(75, 42, "count", 1, "reqStucts", Pack(0, 0, "_0", Item(1, 4)), "titleId", 3, "receivePkgCount", 2);
-            Assert.Equal(0, lists);
-            Recv(75, 42, "count", 2, "reqStucts", Pack(0, 0, "_0", Item(2, 4), "_1", Item(3, 1)), "titleId", 3, "receivePkgCount", 2);
-            Assert.Equal(1, lists);
+            Server.On(75, 41, req => new[] { Pack(75, 42, "count", 1, "reqStucts", Pack(0, 0, "_0", Item(1, 4)), "titleId", 3, "receivePkgCount", 2),
+                Pack(75, 42, "count", 2, "reqStucts", Pack(0, 0, "_0", Item(2, 4), "_1", Item(3, 1)), "titleId", 3, "receivePkgCount", 2) });
+            Achive_Sender.RequestAchivementList(42);
+            Until(() => lists == 1);
             Assert.Equal(3, Achive_Data.TotalAchiveNumber);
             Assert.Equal(2, Achive_Data.StarNumber);
 
@@ -103,20 +119,26 @@ namespace Tests
         [Fact]
         public void NewSignStateAndSigning()
         {
+            Connect();
             var m = Singleton<NewSignViewModel>.Instance;
-            int signed = -1;
+            int signed = -1, states = 0;
             m.callbackOfSign = (result, day, re) => signed = result;
+            m.callbackOfSignState = () => states++;
             // Three days of the month, then two milestone awards.
-            Recv(89, 12, "shouldOpenOldSign", 0, "signs", L(1, 0, 0), "ids", L(10, 11, 12, 20, 21), "values", L(1, 1, 1, 5, 9),
+            Answer(89, 11, Pack(89, 12, "shouldOpenOldSign", 0, "signs", L(1, 0, 0), "ids", L(10, 11, 12, 20, 21), "values", L(1, 1, 1, 5, 9),
                 "days", L(0, 0, 0, 0, 0), "vips", L(0, 0, 2), "signRewardDays", L(2, 3), "signGets", L(0, 0), "date", 20240302,
-                "resign_type", 1, "resign_cost", 50, "resign_vip", 3);
+                "resign_type", 1, "resign_cost", 50, "resign_vip", 3));
+            m.RequestNewSignState();
+            Until(() => states == 1);
             Assert.Equal(3, m.totalDaysOfMonth);
             Assert.Equal(2, m.curDayOfMonth);
             Assert.Equal(1, m.hadSignDays);
             Assert.False(m.HadSignToday);
 
-            Recv(89, 14, "result", 0, "day", 2, "isResign", 0, "resign_type", 1, "resign_cost", 60);
-            Assert.Equal(0, signed);
+            Answer(89, 13, Pack(89, 14, "result", 0, "day", 2, "isResign", 0, "resign_type", 1, "resign_cost", 60));
+            m.RequestRepairSign(2, 0);
+            Assert.Equal(2, Sent(89, 13).GetField<int>("day"));
+            Until(() => signed == 0);
             Assert.True(m.HadSignToday);
             Assert.Equal(2f / 2, m.SignProBar() * 2, 3);
 
@@ -134,7 +156,11 @@ namespace Tests
         [Fact]
         public void DailySignInfoTurnsHoursIntoDays()
         {
-            Recv(89, 2, "day", 4, "state", 1, "specials", L(0, 1), "ids", L(7, 8), "values", L(1, 2), "days", L(30, 0), "vips", L(0, 3));
+            Connect();
+            DailySignBuff.Instance.DataDailySign = null;
+            Answer(89, 1, Pack(89, 2, "day", 4, "state", 1, "specials", L(0, 1), "ids", L(7, 8), "values", L(1, 2), "days", L(30, 0), "vips", L(0, 3)));
+            DailySignSend.RequestDailyTodaySign();
+            Until(() => DailySignBuff.Instance.DataDailySign != null);
             var info = DailySignBuff.Instance.DataDailySign;
             Assert.True(info.hadSigned);
             Assert.Equal(1, info.list[0].timeLimit);
@@ -145,7 +171,12 @@ namespace Tests
         public void AnnouncementsAreSortedAndBroadcastsChangeThem()
         {
             NetPacket N(int id, int idx, int type) => Pack(0, 0, "noticeId", id, "idx", idx, "type", type, "title", "T" + id, "msg", "m", "beginTime", 0, "endTime", 0);
-            Recv(11, 2, "NoticeList", L(N(1, 1, 1), N(2, 0, 1), N(3, 5, 1), N(4, 3, 1), N(5, 1, 2), N(6, 9, 9)));
+            Connect();
+            int lists = 0;
+            Announce_Action.Instance.onReceiveAnnounceList = () => lists++;
+            Answer(11, 1, Pack(11, 2, "NoticeList", L(N(1, 1, 1), N(2, 0, 1), N(3, 5, 1), N(4, 3, 1), N(5, 1, 2), N(6, 9, 9))));
+            Announce_Sender.RequestAnnounceList();
+            Until(() => lists == 1);
             Assert.Equal(new[] { 2, 3, 4, 1 }, Announce_Data.AnnounceSystemList.ConvertAll(a => a.noticeId));
             Assert.Single(Announce_Data.AnnounceHuoDongList);
 
@@ -170,8 +201,14 @@ namespace Tests
         [Fact]
         public void RankListNumbersFromTheStartRank()
         {
-            Recv(72, 2, "rank_type", 1, "start_rank", 21, "count", 2, "best", 300, "role_rank", 22, "rank_up", 1, "new_up", 0,
-                "ids", L(5, 6), "names", L("a", "b"), "scores", L(9, 8), "vips", L(0, 0), "fereNobleGrades", L(0, 0), "fereNobleLevels", L(0, 0));
+            Connect();
+            int got = 0;
+            Rank_Action.Instance.onReceiveRankList = (type, start, count) => got = count;
+            Answer(72, 1, Pack(72, 2, "rank_type", 1, "start_rank", 21, "count", 2, "best", 300, "role_rank", 22, "rank_up", 1, "new_up", 0,
+                "ids", L(5, 6), "names", L("a", "b"), "scores", L(9, 8), "vips", L(0, 0), "fereNobleGrades", L(0, 0), "fereNobleLevels", L(0, 0)));
+            RankSend.RequestRankListByType(1, 21, 2);
+            Assert.Equal(21, Sent(72, 1).GetField<int>("start_rank"));
+            Until(() => got == 2);
             Assert.Equal(new[] { 21, 22 }, Rank_Data.RankItemList.ConvertAll(r => r.rankIndex));
             Assert.Equal(22, Rank_Data.playerRank);
         }
@@ -185,7 +222,11 @@ namespace Tests
             Recv(72, 86, "regions", L(1, 2), "icons", L("", ""), "names", L("A", "B"), "votes", L(10, 3), "rankChanges", L(0, 1), "voteRegion", 2, "voteNum", 1);
             Assert.True(m.isVote);
             Assert.Equal(2, m.voteRegion);
-            Recv(72, 88, "rtCode", 5);
+            Connect();
+            Answer(72, 87, Pack(72, 88, "rtCode", 5));
+            GlobalServerSender.RequestGlobalRankVote(1);
+            Assert.Equal(1, Sent(72, 87).GetField<int>("region"));
+            Until(() => voted != null);
             Assert.False(voted);
         }
     }
