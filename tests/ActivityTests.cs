@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using CarRaceGlobal;
 using NetModule;
+using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Tests
@@ -83,6 +85,32 @@ namespace Tests
             Assert.Equal(4, update.GetField<int>("condId"));
             Assert.Equal(1, update.GetField<int>("value"));
             Assert.Null(CondContainerManager.Manager(CondId.OpenRank));
+        }
+
+        [Fact]
+        public void TaskWindowListsTheTasksOfItsTypeAndClaimsAReward()
+        {
+            Connect();
+            NetPacket Structs(params NetPacket[] t) { var p = new NetPacket(); for (int i = 0; i < t.Length; i++) p.SetField("_" + i, t[i]); return p; }
+            NetPacket Task(int id, int status) => Pack(0, 0, "id", id, "status", status, "r_type", (int)QuestType.DailyQuest, "name", "n" + id, "desc", "d",
+                "condCount", 1, "condIds", L(5), "progLens", L(3), "progs", L(1), "rewardCount", 0, "rewardIds", L<int>(), "rewardValues", L<int>(), "jump", "");
+            Recv(75, 2, "count", 2, "reqStucts", Structs(Task(1, (int)QuestState.Complete), Task(2, (int)QuestState.Current)));
+            var table = WrapTable("LableTaskTitle", "LableTaskDesc", "LableTaskProgress", "ButtonReward/", "ButtonGoTo/");
+            var window = new GameObject("Daily");
+            window.SetActive(false);
+            var view = window.AddComponent<UITaskTable>();
+            view.questType = QuestType.DailyQuest;
+            view.TaskTableList = table;
+            window.SetActive(true);
+            UnityEngine.StandIn.Player.RunFrames(3);
+            var rows = table.GetComponentsInChildren<UILabel>();
+            Assert.Contains(rows, l => l.text == "n2");
+            Assert.Contains(rows, l => l.text == "[1/3]");
+            // The finished task's row offers its reward, the other one does not.
+            var done = System.Array.Find(rows, l => l.text == "n1").transform.parent;
+            Assert.False(System.Array.Find(rows, l => l.text == "n2").transform.parent.Find("ButtonReward").gameObject.activeSelf);
+            UICamera.Click(done.Find("ButtonReward").gameObject);
+            Assert.Equal(1, Sent(75, 15).GetField<int>("reqId"));
         }
 
         [Fact]
@@ -184,6 +212,37 @@ namespace Tests
             Assert.Equal("New", Announce_Data.AnnounceSystemList.Find(a => a.noticeId == 4).title);
             Recv(11, 7, "noticeIds", L(4));
             Assert.Equal(3, Announce_Data.AnnounceSystemList.Count);
+        }
+
+        [Fact]
+        public void AnnouncementWindowListsNoticesAndBroadcastsGoOnAfterItCloses()
+        {
+            Connect();
+            Answer(11, 1, Pack(11, 2, "NoticeList", L(Pack(0, 0, "noticeId", 1, "idx", 0, "type", 1, "title", "Maintenance tonight", "msg",
+                "The servers stop at ten tonight for two hours of upkeep work", "beginTime", 0, "endTime", 0))));
+            var go = new GameObject("Announcement");
+            go.SetActive(false);
+            var table = Child(go, "Table").AddComponent<UIDynamicTable>();
+            var row = Child(go, "Row");
+            row.AddComponent<UIButton>();
+            Child(Child(row, "RightTop"), "title").AddComponent<UILabel>();
+            Child(Child(row, "RightButtom"), "content").AddComponent<UILabel>();
+            table.template = row.transform;
+            table.panel = Child(go, "Panel").AddComponent<UIPanel>();
+            table.panel.clipping = UIDrawCall.Clipping.SoftClip;
+            table.panel.baseClipRegion = new Vector4(0, 0, 400, 400);
+            table.rowHeight = 100;
+            table.container = Child(go, "Container").transform;
+            go.AddComponent<AnnouncementViewCtrl>()._announceTable = table;
+            go.SetActive(true);
+            Until(() => table.container.GetComponentsInChildren<UILabel>().Length == 2);
+            var labels = System.Array.ConvertAll(table.container.GetComponentsInChildren<UILabel>(), l => l.text);
+            Assert.Equal(new[] { "Maintenance tonight", "The servers stop at ten tonight for two hours of u..." }, labels);
+
+            Object.Destroy(go);
+            Player.RunFrame();
+            Recv(11, 3, "noticeId", 2, "idx", 1, "type", 1, "title", "Later", "msg", "m", "beginTime", 0, "endTime", 0);
+            Assert.Equal(2, Announce_Data.AnnounceSystemList.Count);
         }
 
         [Fact]

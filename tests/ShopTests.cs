@@ -100,6 +100,40 @@ namespace Tests
             TableReader.Release<T>();
         }
 
+        /// <summary>
+        /// A UIWrapTable laid out as in its prefabs (UnitTemplate grid, clipped Content panel with its WrapContent), rows
+        /// cloned from a template that has a UILabel child per name ("Name/" for a plain object).
+        /// </summary>
+        protected static UIWrapTable WrapTable(params string[] rowChildren)
+        {
+            var go = new GameObject("Table");
+            go.SetActive(false);
+            Child(go, "UnitTemplate").AddComponent<UIGrid>();
+            var content = Child(go, "Content");
+            var panel = content.AddComponent<UIPanel>();
+            panel.clipping = UIDrawCall.Clipping.SoftClip;
+            panel.baseClipRegion = new Vector4(0, 0, 400, 400);
+            content.AddComponent<UIScrollView>();
+            Child(content, "WrapContent").AddComponent<UIWrapContent>();
+            var row = Child(go, "Row");
+            foreach (var c in rowChildren)
+            {
+                var o = Child(row, c.TrimEnd('/'));
+                if (!c.EndsWith("/")) o.AddComponent<UILabel>();
+            }
+            var table = go.AddComponent<UIWrapTable>();
+            table.itemTemplate = row;
+            go.SetActive(true);
+            return table;
+        }
+
+        protected static GameObject Child(GameObject parent, string name)
+        {
+            var o = new GameObject(name);
+            o.transform.SetParent(parent.transform, false);
+            return o;
+        }
+
         protected static List<T> L<T>(params T[] v) { return new List<T>(v); }
     }
 

@@ -31,14 +31,9 @@ public class AnnouncementViewCtrl : MonoBehaviour
 
     public void OnDestroy()
     {
-        // Clearing the shared singleton delegates stops the receive data class from calling into a
-        // destroyed view. Three of those handlers call their callback without a null check, so any
-        // packet arriving after this point throws.
-        Announce_Action.Instance.onReceiveAnnounceList = null;
-        Announce_Action.Instance.onReceiveBrocastSingle = null;
-        Announce_Action.Instance.onUpdateBrocast = null;
-
-        Announce_Action.Instance.onDeleteBrocast = null;
+        // Resetting the shared singleton delegates to empty ones stops the receive data class from
+        // calling into a destroyed view; broadcasts arriving later are still stored.
+        Announce_Action.Instance.ClearActions();
     }
 
 
