@@ -38,6 +38,8 @@ namespace Tests
 
         public override void Dispose()
         {
+            ResetSingleton<SceneManager>();
+            Singleton<WindowPriorityMessageQueue>.Instance.Clear();
             if (Server != null)
             {
                 NetManager.GateWay.Disconnect();
@@ -250,6 +252,13 @@ namespace Tests
             Player.Platform = RuntimePlatform.LinuxEditor;
             EnvUtil.setSdkType(true);
             var sdk = bellera.BelleRaUtil.getInstance();
+            Action forget = () =>
+            {
+                foreach (var f in new[] { "m_sSDKConfig", "m_sSdkJsonData", "m_sPassportJsonData" })
+                    typeof(bellera.BelleRaUtil).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sdk, null);
+                typeof(WebGlSdk).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            };
+            forget();
             sdk.sSDKConfig = "{\"SDKConfig\":[{\"SDKType\":\"passport\",\"SDKchannelId\":\"7\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}";
             try
             {
@@ -268,9 +277,7 @@ namespace Tests
             {
                 Player.Platform = RuntimePlatform.LinuxPlayer;
                 EnvUtil.setSdkType(false);
-                foreach (var f in new[] { "m_sSDKConfig", "m_sSdkJsonData", "m_sPassportJsonData" })
-                    typeof(bellera.BelleRaUtil).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sdk, null);
-                typeof(WebGlSdk).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                forget();
             }
         }
 
