@@ -214,10 +214,12 @@ namespace Tests
             Assert.Equal(60, UIChampionShop.GetShopRealPrice(75, 8));
         }
 
-        [Fact]
-        public void RechargeOrderIsAskedAndThePaymentAnswersUnpaid()
+        /// <summary>
+        /// Runs buy in an SDK build (as the editor marks one, with its passport config) whose current game server has its
+        /// order server on this machine; gives the order query once the SDK stand-in answered the payment, unpaid.
+        /// </summary>
+        string PayThroughOrderServer(Action buy)
         {
-            // The order server of the current game server, here a listener on this machine.
             var http = new HttpListener();
             int port = new System.Random().Next(20000, 60000);
             http.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -231,9 +233,7 @@ namespace Tests
                 c.Response.OutputStream.Write(b, 0, b.Length);
                 c.Response.Close();
             }, null);
-            Connect();
-            // The server list as the login screen fetches it (the extrazonelist setting names the server's host); the
-            // chosen server's order address is pointed at the listener.
+            // The server list as the login screen fetches it (the extrazonelist setting names the server's host).
             Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Settings"));
             Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources"));
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "Settings", "extrazonelist.welveren"), Server.HostUrl + ";1;0");
@@ -248,7 +248,6 @@ namespace Tests
             NetManager.GateWay.ServerName = vo.Key;
             vo.OrderUrl = "http://127.0.0.1:" + port + "/order";
 
-            // An SDK build, as the editor marks one, with its passport config; the SDK stand-in answers every payment unpaid.
             Player.Platform = RuntimePlatform.LinuxEditor;
             EnvUtil.setSdkType(true);
             var sdk = bellera.BelleRaUtil.getInstance();
@@ -263,22 +262,46 @@ namespace Tests
             try
             {
                 SdkPayResult? paid = null;
-                CommonSdkInstance.Instance.ActionPayResult = r => paid = r;
-                string order = null;
-                Singleton<RechargeAction>.Instance.ResponseOrderNumber += (o, s, d) => order = o;
-                RechargeWindowLogic.Instance.PurchaseDiamondProduct(new ProductData { productId = 101, topValue = 60, discount = 6 });
+                CommonSdkInstance.Instance.ActionPayResult += r => paid = r;
+                buy();
                 Until(() => paid != null);
-                http.Stop();
-                Assert.Equal("A1", order);
-                Assert.Contains("productId=101&channel=7", query);
                 Assert.Equal(SdkPayResult.Failure, paid);
+                return query;
             }
             finally
             {
+                http.Stop();
                 Player.Platform = RuntimePlatform.LinuxPlayer;
                 EnvUtil.setSdkType(false);
                 forget();
             }
+        }
+
+        [Fact]
+        public void RechargeOrderIsAskedAndThePaymentAnswersUnpaid()
+        {
+            Connect();
+            string order = null;
+            Singleton<RechargeAction>.Instance.ResponseOrderNumber += (o, s, d) => order = o;
+            var query = PayThroughOrderServer(() => RechargeWindowLogic.Instance.PurchaseDiamondProduct(new ProductData { productId = 101, topValue = 60, discount = 6 }));
+            Assert.Equal("A1", order);
+            Assert.Contains("productId=101&channel=7", query);
+        }
+
+        [Fact]
+        public void FlashSaleBuyAsksProductsAndPayTogetherThenPaysUnpaid()
+        {
+            Connect();
+            Answer(13, 1, Pack(13, 2, "count", 1, "product_type", L(1), "product_id", L(101), "appstore_pid", L("a"), "diamond_num", L(60),
+                "real_price", L(6.0), "discount", L(0), "charge_count", L(0), "currency", L("CNY")));
+            Answer(102, 5, Pack(102, 6, "rtCode", 0, "product_id", 101, "boxId", 50, "giftId", 3));
+            var window = new GameObject("FlashSale");
+            window.SetActive(false);
+            var view = window.AddComponent<FlashSaleViewCtrl>();
+            var query = PayThroughOrderServer(view.OnBuyClick);
+            Assert.Contains("productId=101&channel=7", query);
+            Assert.Contains("boxid=50&giftid=3", query);
+            Assert.Null(Singleton<FlashSaleViewModel>.Instance.callbackResponsePayBack);
         }
 
         [Fact]
