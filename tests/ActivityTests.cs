@@ -30,6 +30,7 @@ namespace Tests
         {
             Connect();
             var model = ActivitySceneViewModel.Instance;
+            model.Destroy(); // a receiver registered by an earlier login went with that login's manager
             model.Init();
             int done = 0;
             model._callBackOnReceiveActivityDicOk = () => done++;

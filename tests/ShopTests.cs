@@ -32,7 +32,11 @@ namespace Tests
             // An empty text table: every key stands for its text.
             LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\tArabic\n"));
             Assert.NotNull(Loading.Instance);
-            new GameObject("NetManager").AddComponent<NetManager>();
+            // The boot scene's gateway manager, with its heartbeat interval.
+            var net = new GameObject("NetManager");
+            net.SetActive(false);
+            net.AddComponent<NetManager>().HeartInterval = 5;
+            net.SetActive(true);
             Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = 42;
         }
 
@@ -221,7 +225,10 @@ namespace Tests
         string PayThroughOrderServer(Action buy)
         {
             var http = new HttpListener();
-            int port = new System.Random().Next(20000, 60000);
+            var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
             http.Prefixes.Add("http://127.0.0.1:" + port + "/");
             http.Start();
             string query = null;
