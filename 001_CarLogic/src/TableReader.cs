@@ -110,8 +110,8 @@ public class TableReader
     {
         List<T> result = new List<T>();
         Type type = typeof (T);
-        // A public ParseDataInfo method takes over loading completely: filter is ignored and
-        // nothing is cached.
+        // A public ParseDataInfo method takes over loading: nothing is cached, and the filter is
+        // applied to what it returns.
         var method = type.GetMethod("ParseDataInfo");
         if (method != null)
         {
@@ -126,6 +126,14 @@ public class TableReader
             var methodResult = method.Invoke(obj, new object[]{ tableData } );
             // If ParseDataInfo does not return List<T>, result becomes null.
             result = methodResult as List<T>;
+            if (result != null && filter != null)
+            {
+                foreach (T t in result)
+                {
+                    if (filter(t)) newResult.Add(t);
+                }
+                result = newResult;
+            }
         }
         else if (typeof(T).IsSubclassOf(typeof(DUniqueInfo)))
         {
