@@ -46,6 +46,7 @@ namespace UnityEngine.StandIn
 		public static void Reset()
 		{
 			Engine.Reset();
+			Keys.Clear();
 			QuitRequested = false;
 		}
 		internal static void RaiseSceneLoaded(string name) { SceneLoaded?.Invoke(name); }
@@ -418,6 +419,7 @@ namespace UnityEngine.StandIn
 			var file = System.IO.Path.Combine(Application.dataPath, "Scenes", name + ".scene");
 			if (System.IO.File.Exists(file)) PrefabFile.Read(System.IO.File.ReadAllText(file), true);
 			Player.RaiseSceneLoaded(name);
+			Broadcast("OnLevelWasLoaded", Player.Scenes.IndexOf(name), 1);
 		}
 
 		// The frame
