@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using CarLogic;
+using CarRaceGlobal;
+using CarRaceLogic;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Base of the race tests: what the race scene holds when RaceView starts (the signed-in
+    /// player, the room's racers, a car bundle, a square track of 240 m) and the race server's frames.
+    /// </summary>
+    public abstract class RaceTest : GameTest
+    {
+        protected const int Self = 1001, Bot = 1002, Other = 1003;
+
+        protected RaceTest()
+        {
+            new GameObject("GlobalDelegate").AddComponent<AbstractView>();
+            Singleton<Loading>.Instance.ToString();
+            new GameObject("NetManager").AddComponent<NetManager>();
+            AssetPath.VERSION_NAME = "1.0";
+            Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = Self;
+        }
+
+        protected static RoomMember Member(int id, bool robot = false)
+        {
+            var m = new RoomMember();
+            m.Player.PlayerId = id;
+            m.Player.PlayerName = "P" + id;
+            m.Player.IsRobot = robot;
+            return m;
+        }
+
+        /// <summary>Writes an asset bundle (a zip of stand-in prefabs) where the game looks for it.</summary>
+        protected static void Bundle(string path, string prefab)
+        {
+            var file = AssetUrl.PackageBundleUrl.Replace("file:///", "/") + "/" + path + "=.assetbundle";
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            using (var zip = ZipFile.Open(file, ZipArchiveMode.Create))
+            using (var w = new StreamWriter(zip.CreateEntry(Path.GetFileName(path) + ".prefab").Open()))
+                w.Write(prefab);
+        }
+
+        /// <summary>The room and track of a race, the race scene current; returns the started race view.</summary>
+        protected static RaceView StartRace(RaceMode race, GameMode game, params RoomMember[] members)
+        {
+            var room = Singleton<GlobalData>.Instance.RoomDataTmp = new RoomData();
+            room.roomHallVo.raceMode = race;
+            room.roomHallVo.gameMode = game;
+            room.roomHallVo.mapLap = 1;
+            room.seatDatas.AddRange(members);
+            CarItemConfig.GetInstance().m_Defines = new Dictionary<int, CarItemInfo> { { 1, new CarItemInfo { m_carResourceName = "t" } } };
+            Bundle("Race/car/car_t_high", "{ \"name\": \"car_t_high\" }");
+            var path = new GameObject("Path");
+            path.SetActive(false);
+            foreach (var p in new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 60), new Vector3(60, 0, 60), new Vector3(60, 0, 0) })
+            {
+                var n = new GameObject("Node");
+                n.transform.parent = path.transform;
+                n.transform.position = p;
+                n.AddComponent<RacePathNode>();
+            }
+            path.AddComponent<RacePathManager>().MapId = room.roomHallVo.mapId;
+            path.SetActive(true);
+            GlobalDefines.SceneConfigContent = "<Scenes>" + SceneXml("Main") + SceneXml("CommonRace") + "</Scenes>";
+            ResetSingleton<SceneManager>();
+            var scenes = Singleton<SceneManager>.Instance;
+            // The race scene's assets are not here: it is made current as its load would.
+            typeof(SceneManager).GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(scenes, scenes[SceneId.CommonRace.ToString()]);
+            var view = new GameObject("Race").AddComponent<RaceView>();
+            Player.RunUntil(() => view.Manager != null && view.Manager.GameState.Status >= RaceStatus.WAIT_FOR_RACING, 100);
+            return view;
+        }
+
+        static string SceneXml(string id)
+        {
+            return "<Scene id=\"" + id + "\" GameSceneType=\"Scene\" path=\"\" DestroyWeight=\"0\" Background=\"0\" BackgroundMusic=\"\" TopWidgetGoBack=\"0\" TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/>";
+        }
+
+        /// <summary>A race server frame: "CAR", flag, type, length, op, checksum, then the body.</summary>
+        protected static byte[] Frame(byte type, params byte[] body)
+        {
+            var f = new byte[10 + body.Length];
+            f[0] = (byte)'C'; f[1] = (byte)'A'; f[2] = (byte)'R'; f[4] = type;
+            f[5] = (byte)f.Length; f[6] = (byte)(f.Length >> 8);
+            body.CopyTo(f, 10);
+            int cks = RacePack.CalCKS(f);
+            f[8] = (byte)cks; f[9] = (byte)(cks >> 8);
+            return f;
+        }
+
+        protected static byte[] Bytes(params object[] values)
+        {
+            var ms = new MemoryStream();
+            var w = new BinaryWriter(ms);
+            foreach (dynamic v in values)
+                w.Write(v);
+            return ms.ToArray();
+        }
+
+        /// <summary>The race server's result: per player id, time, then ten awards and the record flag.</summary>
+        protected static byte[] Result(params (int id, uint ms)[] players)
+        {
+            var body = new List<byte>(Bytes(0, (byte)players.Length));
+            foreach (var p in players)
+            {
+                body.AddRange(Bytes((uint)p.id, p.ms, 10u, 1u, 100u, 5u, 0u, 0u, 0u, 0u, 0u, 0u, (byte)0));
+            }
+            return Frame(14, body.ToArray());
+        }
+    }
+
+    public class RaceTests : RaceTest
+    {
+        [Fact]
+        public void PvpSpeedRaceRunsFromStartToResult()
+        {
+            var view = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Bot, true));
+            var race = view.Manager;
+            var self = race.GameData.SelfCar;
+            Assert.IsType<SpeedRaceManager>(race);
+            Assert.Equal(RaceStatus.WAIT_FOR_RACING, race.GameState.Status);
+            Assert.Equal(2, race.GameData.Rank.Count);
+            Assert.Equal(PlayerType.AI, race.GameData.AllPlayers[Bot].view.CarPlayerType);
+
+            NetManager.GameBattle.Read(Frame(12));
+            Player.RunFrames(2);
+            Assert.Equal(RaceStatus.START_REVERT_COUNT, race.GameState.Status);
+            Vector3 grid = self.transform.position;
+            Player.RunFrames(60);
+            Assert.Equal(grid, self.transform.position);
+            Player.RunFrames(60);
+            Assert.Equal(RaceStatus.RACING, race.GameState.Status);
+            Assert.True(self.SelfControlEnable);
+
+            self.gameObject.AddComponent<RaceCarAutoMove>();
+            Assert.True(Player.RunUntil(() => race.GameState.ReachEnd, 1500));
+            Assert.Equal(1, self.carState.PastLapCount);
+            Assert.True(race.GameData.AllPlayers[Bot].ReachedEnd);
+
+            NetManager.GameBattle.Read(Result((Bot, 15000), (Self, 16000)));
+            Player.RunFrames(2);
+            Assert.True(race.GameState.GameOver && race.GameState.GotGameResult);
+            Assert.Equal("P1001", race.GameData.Results[1].Info<RoomMember>().Player.PlayerName);
+            Assert.False(self.MovementEnabled);
+            Player.RunFrames(9 * 30);
+            Assert.Equal(SceneId.Main, Singleton<SceneManager>.Instance.CurrentScene.Id);
+        }
+    }
+}
