@@ -22,11 +22,35 @@ namespace Tests
 
         protected RaceTest()
         {
+            ResetSingleton<GlobalDelegate>();
+            ResetSingleton<GlobalData>();
+            ResetSingleton<GlobalManager>();
+            ResetSingleton<Loading>();
+            ResetSingleton<TechniqueConfigManager>();
+            DownloadAssetUtil.ClearCache();
             new GameObject("GlobalDelegate").AddComponent<AbstractView>();
             Singleton<Loading>.Instance.ToString();
             new GameObject("NetManager").AddComponent<NetManager>();
             AssetPath.VERSION_NAME = "1.0";
             Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = Self;
+            UIPrefabs(("ResPublicMisc/CarLight", "{}"), ("ResUIPrefabs/RaceScene/TechniqueUI", TechniqueUI));
+            gateway = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            gateway.Start();
+            NetManager.GateWay.Url = "127.0.0.1";
+            NetManager.GateWay.Port = ((System.Net.IPEndPoint)gateway.LocalEndpoint).Port;
+            NetManager.GateWay.Connect();
+            peer = gateway.AcceptTcpClient();
+            Player.RunUntil(() => NetManager.GateWay.IsConnected(), 100);
+        }
+
+        System.Net.Sockets.TcpListener gateway;
+        System.Net.Sockets.TcpClient peer;
+
+        public override void Dispose()
+        {
+            peer.Close();
+            gateway.Stop();
+            base.Dispose();
         }
 
         protected static RoomMember Member(int id, bool robot = false)
@@ -43,9 +67,29 @@ namespace Tests
         {
             var file = AssetUrl.PackageBundleUrl.Replace("file:///", "/") + "/" + path + "=.assetbundle";
             Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.Delete(file);
             using (var zip = ZipFile.Open(file, ZipArchiveMode.Create))
             using (var w = new StreamWriter(zip.CreateEntry(Path.GetFileName(path) + ".prefab").Open()))
                 w.Write(prefab);
+        }
+
+        const string TechniqueUI = "{ \"components\": [ { \"type\": \"TechniqueUI\", \"fields\": { \"_main\": \"Main\", \"_techniqueName\": \"Main\", \"_stars\": [], \"_nameAnimation\": \"Main\" } } ], \"children\": [ { \"name\": \"Main\", \"components\": [ { \"type\": \"UISprite\" }, { \"type\": \"AnimationEx\" } ] } ] }";
+
+        /// <summary>UI prefabs where the UI loader finds them: its dependency table and one bundle each.</summary>
+        protected static void UIPrefabs(params (string path, string prefab)[] prefabs)
+        {
+            var table = new List<string>();
+            foreach (var p in prefabs)
+            {
+                var name = Path.GetFileName(p.path).ToLower();
+                table.Add("\"" + p.path + "\": { \"Name\": \"" + name + "\", \"Atlas\": [], \"TTF\": [], \"image\": [], \"Icon\": [], \"Version\": \"0\", \"CRC\": \"0\" }");
+                Bundle("UIPrefab/Prefab/" + name, p.prefab);
+            }
+            var dir = AssetUrl.PackageBundleUrl.Replace("file:///", "/") + "/UIPrefab/";
+            File.WriteAllText(dir + "UIPrefabDependencesData.txt", "{" + string.Join(",", table) + "}");
+            File.WriteAllText(dir + "BaseAssetsData.txt", "{}");
+            UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx();
+            Player.RunFrames(2);
         }
 
         /// <summary>The room and track of a race, the race scene current; returns the started race view.</summary>
@@ -56,7 +100,10 @@ namespace Tests
             room.roomHallVo.gameMode = game;
             room.roomHallVo.mapLap = 1;
             room.seatDatas.AddRange(members);
+            Singleton<GlobalData>.Instance.RaceScoreData.roomData = room.roomHallVo;
             CarItemConfig.GetInstance().m_Defines = new Dictionary<int, CarItemInfo> { { 1, new CarItemInfo { m_carResourceName = "t" } } };
+            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo>();
+            ItemTemplateConfig.GetInstance().m_DicPicDefines = new Dictionary<string, ItemTemplateInfo>();
             Bundle("Race/car/car_t_high", "{ \"name\": \"car_t_high\" }");
             var path = new GameObject("Path");
             path.SetActive(false);
@@ -69,6 +116,7 @@ namespace Tests
             }
             path.AddComponent<RacePathManager>().MapId = room.roomHallVo.mapId;
             path.SetActive(true);
+            new GameObject("RaceCamera").AddComponent<UICamera>();
             GlobalDefines.SceneConfigContent = "<Scenes>" + SceneXml("Main") + SceneXml("CommonRace") + "</Scenes>";
             ResetSingleton<SceneManager>();
             var scenes = Singleton<SceneManager>.Instance;
@@ -77,6 +125,14 @@ namespace Tests
             var view = new GameObject("Race").AddComponent<RaceView>();
             Player.RunUntil(() => view.Manager != null && view.Manager.GameState.Status >= RaceStatus.WAIT_FOR_RACING, 100);
             return view;
+        }
+
+        /// <summary>A config table as the config loader leaves it: tab-separated text under its file name.</summary>
+        protected static void Table<T>(string file, params string[] rows) where T : DBaseInfo
+        {
+            TableReader.TableTypes[typeof(T)] = file;
+            Singleton<GlobalData>.Instance.XmlDatas[file] = string.Join("\n", rows);
+            TableReader.Release<T>();
         }
 
         static string SceneXml(string id)
@@ -152,6 +208,26 @@ namespace Tests
             Assert.False(self.MovementEnabled);
             Player.RunFrames(9 * 30);
             Assert.Equal(SceneId.Main, Singleton<SceneManager>.Instance.CurrentScene.Id);
+        }
+    
+        [Fact]
+        public void MapChallengeRecordsTheRunAndEndsItself()
+        {
+            Table<TechniqueCfgVo>("technique_cfg.bytes", "Id\tmain_Id\tsub_Id\ttype\tname\taddPoint\tdifficulty\ttime\tparameters\tenable", "-1\t0\t0\t0\t\t0\t0\t0\t1|2\t0");
+            var view = StartRace(RaceMode.MapRank, GameMode.Speed, Member(Self));
+            var race = view.Manager;
+            var self = race.GameData.SelfCar;
+            Assert.IsType<RankChallegeRaceManager>(race);
+            // The player drives (straight on, as nothing steers) while the run is recorded.
+            Assert.True(Player.RunUntil(() => self.transform.position.z > 70, 600));
+            Assert.True(self.transform.position.x < 0);
+            self.gameObject.AddComponent<RaceCarAutoMove>();
+            Assert.True(Player.RunUntil(() => race.GameState.ReachEnd, 1500));
+            Player.RunFrames(60);
+            var record = new CarShadowRecor();
+            record.Load(Singleton<GlobalData>.Instance.MapRankData.MapRankRecordBuffer);
+            Assert.Equal(Self, record.PlayerId);
+            Assert.True(record.Points.Count > 100);
         }
     }
 }

@@ -131,7 +131,7 @@ public class CarView : AbstractView
 		{
 			if (CarPlayerType == PlayerType.Other && SyncEnable)
 				SyncController.UpdateReceive(dt);
-			else if ((AiEnable || autoMove) && raceStarted())
+			else if ((AiEnable && !Ai.recording || autoMove) && raceStarted())
 				Ai.Drive(dt);
 			else if (SelfControlEnable)
 				Controller.Drive(dt);

@@ -16,7 +16,7 @@ namespace SimpleJSON
         string data = string.Empty;
         bool missing;
 
-        // A key or index that is not there gives an empty node that equals null.
+        // A key or index that is not there gives an empty node that equals null and writes as "".
         static N Missing() { var n = new D(); n.missing = true; return n; }
 
         public N this[string aKey]
@@ -58,7 +58,7 @@ namespace SimpleJSON
         {
             if (this is C) return "{" + string.Join(",", dict.Select(p => JsonSerializer.Serialize(p.Key) + ":" + p.Value.ToString())) + "}";
             if (this is A) return "[" + string.Join(",", list) + "]";
-            return JsonSerializer.Serialize(Value);
+            return missing ? string.Empty : JsonSerializer.Serialize(Value);
         }
 
         public static N Parse(string aJSON)

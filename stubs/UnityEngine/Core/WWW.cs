@@ -1,6 +1,6 @@
 // Stand-ins for UnityEngine.WWW and UnityEngine.Networking.UnityWebRequest: a request is carried out at once and
 // synchronously (isDone is true after construction or Send): http(s) through System.Net.Http, "file://" and plain paths
-// from disk, "jar:file://<apk>!/assets/<path>" from <streamingAssetsPath>/<path>.
+// from disk (a "?query" after a file path is not part of it), "jar:file://<apk>!/assets/<path>" from <streamingAssetsPath>/<path>.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +24,7 @@ namespace UnityEngine.StandIn
 			}
 			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 			{
-				var p = Uri.UnescapeDataString(url.Substring(7));
+				var p = Uri.UnescapeDataString(url.Substring(7).Split('?')[0]);
 				return p.Length > 2 && p[0] == '/' && p[2] == ':' ? p.Substring(1) : p;
 			}
 			return url;
