@@ -34,6 +34,8 @@ namespace Tests
             AssetPath.VERSION_NAME = "1.0";
             Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = Self;
             UIPrefabs(("ResPublicMisc/CarLight", "{}"), ("ResUIPrefabs/RaceScene/TechniqueUI", TechniqueUI));
+            // One socket: the race frames go over the gateway too.
+            GlobalConfig.IsOpenTwoSocket = false;
             gateway = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             gateway.Start();
             NetManager.GateWay.Url = "127.0.0.1";
@@ -46,10 +48,63 @@ namespace Tests
         System.Net.Sockets.TcpListener gateway;
         System.Net.Sockets.TcpClient peer;
 
+        readonly List<byte> inbox = new List<byte>();
+        readonly List<NetModule.NetPacket> packets = new List<NetModule.NetPacket>();
+        readonly List<byte[]> frames = new List<byte[]>();
+
+        // Takes what the game sent over its gateway: its packets and its race frames.
+        void receive()
+        {
+            var s = peer.GetStream();
+            var buf = new byte[65536];
+            // The game's socket may hold small writes back a little (Nagle): read until it is quiet.
+            while (peer.Client.Poll(100000, System.Net.Sockets.SelectMode.SelectRead) && peer.Available > 0)
+                inbox.AddRange(new ArraySegment<byte>(buf, 0, s.Read(buf, 0, buf.Length)));
+            while (inbox.Count >= 7)
+            {
+                bool car = inbox[0] == 'C';
+                int len = car ? BitConverter.ToUInt16(inbox.ToArray(), 5) : BitConverter.ToInt32(inbox.ToArray(), 3);
+                if (len > inbox.Count)
+                    break;
+                var f = inbox.GetRange(0, len).ToArray();
+                inbox.RemoveRange(0, len);
+                if (car)
+                    frames.Add(f);
+                else
+                {
+                    var p = new NetModule.NetPacket();
+                    p.AddByteArr(f);
+                    packets.Add(p);
+                }
+            }
+        }
+
+        /// <summary>The last packet main/sub the game sent over its gateway, or null.</summary>
+        protected NetModule.NetPacket Sent(int main, int sub)
+        {
+            receive();
+            return packets.FindLast(p => p.protocolMain == main && p.protocolSub == sub);
+        }
+
+        /// <summary>The race frames of a type the game sent.</summary>
+        protected List<byte[]> SentRace(byte type)
+        {
+            receive();
+            return frames.FindAll(f => f[4] == type);
+        }
+
+        /// <summary>Sends bytes to the game as the server would, and lets it read them.</summary>
+        protected void Push(byte[] data)
+        {
+            peer.GetStream().Write(data, 0, data.Length);
+            Player.RunUntil(() => false, 3);
+        }
+
         public override void Dispose()
         {
             peer.Close();
             gateway.Stop();
+            GlobalConfig.IsOpenTwoSocket = true;
             base.Dispose();
         }
 
@@ -186,7 +241,8 @@ namespace Tests
             Assert.Equal(2, race.GameData.Rank.Count);
             Assert.Equal(PlayerType.AI, race.GameData.AllPlayers[Bot].view.CarPlayerType);
 
-            NetManager.GameBattle.Read(Frame(12));
+            Assert.Equal(Self, (int)new RaceCheckConnection(SentRace(3)[0]).PlayerId);
+            Push(Frame(12));
             Player.RunFrames(2);
             Assert.Equal(RaceStatus.START_REVERT_COUNT, race.GameState.Status);
             Vector3 grid = self.transform.position;
@@ -201,7 +257,9 @@ namespace Tests
             Assert.Equal(1, self.carState.PastLapCount);
             Assert.True(race.GameData.AllPlayers[Bot].ReachedEnd);
 
-            NetManager.GameBattle.Read(Result((Bot, 15000), (Self, 16000)));
+            Assert.Contains(SentRace(7), f => new RaceReachEnd(f).PlayerId == Self);
+            Assert.Contains(SentRace(7), f => new RaceReachEnd(f).PlayerId == Bot);
+            Push(Result((Bot, 15000), (Self, 16000)));
             Player.RunFrames(2);
             Assert.True(race.GameState.GameOver && race.GameState.GotGameResult);
             Assert.Equal("P1001", race.GameData.Results[1].Info<RoomMember>().Player.PlayerName);
@@ -226,6 +284,9 @@ namespace Tests
             Player.RunFrames(60);
             var record = new CarShadowRecor();
             record.Load(Singleton<GlobalData>.Instance.MapRankData.MapRankRecordBuffer);
+            var score = Sent(72, 53);
+            Assert.Equal(20, score.GetField<int>("map_id"));
+            Assert.Equal(record.RaceTime, (uint)score.GetField<int>("score"));
             Assert.Equal(Self, record.PlayerId);
             Assert.True(record.Points.Count > 100);
         }
