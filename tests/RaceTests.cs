@@ -93,11 +93,18 @@ namespace Tests
             return frames.FindAll(f => f[4] == type);
         }
 
-        /// <summary>Sends bytes to the game as the server would, and lets it read them.</summary>
-        protected void Push(byte[] data)
+        /// <summary>Sends bytes to the game as the server would, and runs frames until it has read the whole frames among them.</summary>
+        protected void Push(byte[] data, int whole = -1)
         {
+            long until = NetManager.GateWay.ReceiveBytes + (whole < 0 ? data.Length : whole);
             peer.GetStream().Write(data, 0, data.Length);
-            Player.RunUntil(() => false, 3);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            do
+            {
+                System.Threading.Thread.Sleep(1);
+                Player.RunFrame();
+            }
+            while (NetManager.GateWay.ReceiveBytes < until && clock.ElapsedMilliseconds < 1000);
         }
 
         public override void Dispose()
@@ -289,6 +296,70 @@ namespace Tests
             Assert.Equal(record.RaceTime, (uint)score.GetField<int>("score"));
             Assert.Equal(Self, record.PlayerId);
             Assert.True(record.Points.Count > 100);
+        }
+    
+        [Fact]
+        public void FramesSplitOrJoinedOnTheSocketReachTheRace()
+        {
+            var race = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Other)).Manager;
+            var start = Frame(12);
+            var otherEnd = new RaceReachEnd(Other, 15000).ToArray();
+            var selfEnd = new RaceReachEnd(Self, 15000).ToArray();
+            Push(new ArraySegment<byte>(start, 0, 4).ToArray(), 0);
+            Assert.Equal(RaceStatus.WAIT_FOR_RACING, race.GameState.Status);
+            var rest = new List<byte>(new ArraySegment<byte>(start, 4, start.Length - 4));
+            rest.AddRange(start);
+            rest.AddRange(selfEnd);
+            Push(rest.ToArray());
+            Player.RunFrames(4 * 30);
+            Assert.Equal(RaceStatus.RACING, race.GameState.Status);
+            Assert.Equal(0, race.GameState.ReachEndCount);
+
+            // Someone else finished: the rest race on for ten seconds, then the race is over.
+            Push(otherEnd);
+            Assert.Equal(RaceStatus.END_REVERT_COUNT, race.GameState.Status);
+            Assert.True(race.GameData.AllPlayers[Other].ReachedEnd);
+            Player.RunFrames(9 * 30);
+            Assert.False(race.GameState.GameOver);
+            Player.RunFrames(2 * 30);
+            Assert.True(race.GameState.GameOver);
+            Assert.False(race.GameData.SelfCar.MovementEnabled);
+        }
+
+        [Fact]
+        public void CommonNetManagerJoinsRaceFramesAcrossReads()
+        {
+            var net = new GameObject("Net").AddComponent<CommonNetManager>();
+            var got = new List<byte[]>();
+            net.OnProcess = got.Add;
+            var a = new RaceGainGas(Self, 12.5f, 1).ToArray();
+            var b = new RacePlayerExitRoom(Other).ToArray();
+            var both = new List<byte>(a);
+            both.AddRange(b);
+            net.RaceRead(both.GetRange(0, 5).ToArray());
+            net.RaceRead(both.GetRange(5, both.Count - 5).ToArray());
+            Player.RunFrames(2);
+            Assert.Equal(2, got.Count);
+            Assert.Equal(12.5f, new RaceGainGas(got[0]).Value);
+            Assert.Equal(Other, (int)new RacePlayerExitRoom(got[1]).PlayerId);
+        }
+
+        [Fact]
+        public void RaceMessagesComeBackFromTheirFrames()
+        {
+            var use = new RaceUseItem(Self, 7, new uint[] { Bot, Other }, (byte)RaceItemId.ROCKET, new Vector3(1, 2, 3)).ToArray();
+            Assert.Equal("CAR", System.Text.Encoding.ASCII.GetString(use, 0, 3));
+            Assert.Equal(8, RacePack.GetSubType(use));
+            Assert.Equal(use.Length, BitConverter.ToUInt16(use, 5));
+            Assert.Equal(0, RacePack.CalCKS(use));
+            var back = new RaceUseItem(use);
+            Assert.Equal(((uint)Self, (ushort)7, (byte)RaceItemId.ROCKET, new Vector3(1, 2, 3)), (back.PlayerId, back.InstanceId, back.ItemId, back.Position));
+            Assert.Equal(new uint[] { Bot, Other }, back.TargetIds);
+            // Positions travel in whole hundredths.
+            var pos = new RaceFinalPosition(new RaceFinalPosition(Self, new Vector3(1.239f, -2.5f, 30f), 99.991f).ToArray());
+            Assert.Equal((1.23f, -2.5f, 30f, 99.99f), (pos.x, pos.y, pos.z, pos.distance));
+            var check = new RaceCheckConnection(Self);
+            Assert.Equal(check.client_time, new RaceCheckConnection(check.ToArray()).client_time);
         }
     }
 }
