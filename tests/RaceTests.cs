@@ -22,6 +22,7 @@ namespace Tests
 
         protected RaceTest()
         {
+            Mode = RoomMode.None;
             ResetSingleton<GlobalDelegate>();
             ResetSingleton<GlobalData>();
             ResetSingleton<GlobalManager>();
@@ -154,6 +155,10 @@ namespace Tests
             Player.RunFrames(2);
         }
 
+        protected static RoomMode Mode;
+
+        protected const string TechniqueHead = "Id\tmain_Id\tsub_Id\ttype\tname\taddPoint\tdifficulty\ttime\tparameters\tenable";
+
         /// <summary>The room and track of a race, the race scene current; returns the started race view.</summary>
         protected static RaceView StartRace(RaceMode race, GameMode game, params RoomMember[] members)
         {
@@ -161,6 +166,7 @@ namespace Tests
             room.roomHallVo.raceMode = race;
             room.roomHallVo.gameMode = game;
             room.roomHallVo.mapLap = 1;
+            room.roomHallVo.roomMode = Mode;
             room.seatDatas.AddRange(members);
             Singleton<GlobalData>.Instance.RaceScoreData.roomData = room.roomHallVo;
             CarItemConfig.GetInstance().m_Defines = new Dictionary<int, CarItemInfo> { { 1, new CarItemInfo { m_carResourceName = "t" } } };
@@ -278,7 +284,7 @@ namespace Tests
         [Fact]
         public void MapChallengeRecordsTheRunAndEndsItself()
         {
-            Table<TechniqueCfgVo>("technique_cfg.bytes", "Id\tmain_Id\tsub_Id\ttype\tname\taddPoint\tdifficulty\ttime\tparameters\tenable", "-1\t0\t0\t0\t\t0\t0\t0\t1|2\t0");
+            Table<TechniqueCfgVo>("technique_cfg.bytes", TechniqueHead);
             var view = StartRace(RaceMode.MapRank, GameMode.Speed, Member(Self));
             var race = view.Manager;
             var self = race.GameData.SelfCar;
@@ -360,6 +366,69 @@ namespace Tests
             Assert.Equal((1.23f, -2.5f, 30f, 99.99f), (pos.x, pos.y, pos.z, pos.distance));
             var check = new RaceCheckConnection(Self);
             Assert.Equal(check.client_time, new RaceCheckConnection(check.ToArray()).client_time);
+        }
+    
+        [Fact]
+        public void GasItemTappedOnTheHudBoostsTheCarUntilItEnds()
+        {
+            var race = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Bot, true)).Manager;
+            var self = race.GameData.SelfCar;
+            Push(Frame(12));
+            Player.RunFrames(5 * 30);
+            float top = self.carModel.MaxSpeeds[0];
+            var button = new GameObject("ButtonItem0").AddComponent<UIMessageSender>().gameObject;
+            self.AddItem(new CommonGasItem(1, self.carModel.N2ForceTime));
+            UICamera.Click(button);
+            Assert.Empty(self.carState.Items);
+            Assert.Equal(1, self.carState.N2State.Level);
+            Player.RunFrames(2 * 30);
+            Assert.True(self.carState.LinearVelocity > top + 1);
+            var use = new RaceUseItem(SentRace(8)[0]);
+            Assert.Equal(((uint)Self, (byte)RaceItemId.GAS), (use.PlayerId, use.ItemId));
+            Assert.NotEqual(0, use.InstanceId);
+            Player.RunFrames(2 * 30);
+            Assert.Equal(0, self.carState.N2State.Level);
+            Assert.Empty(self.carState.ApplyItems);
+        }
+    
+        [Fact]
+        public void EveryTechniqueTypeIsBuilt()
+        {
+            var techniques = new TechniqueManager();
+            foreach (TechniqueType type in Enum.GetValues(typeof(TechniqueType)))
+                Assert.Equal(type, type == TechniqueType.None ? TechniqueType.None : techniques.BuildTechnique(type).Type);
+            Assert.Null(techniques.BuildTechnique(TechniqueType.None));
+        }
+
+        [Fact]
+        public void GoodStartCompletesTheStartTechniqueAndBoosts()
+        {
+            Table<TechniqueCfgVo>("technique_cfg.bytes", TechniqueHead, "5\t1\t1\t16\tqte\t10\t3\t0\t\t1", "6\t2\t1\t15\trank\t5\t1\t0\t\t0");
+            Mode = RoomMode.Single;
+            var race = StartRace(RaceMode.Practice, GameMode.Speed, Member(Self), Member(Bot, true)).Manager;
+            var self = race.GameData.SelfCar;
+            var qte = new GameObject("QTETip").AddComponent<UIMessageSender>().gameObject;
+            Push(Frame(12));
+            Player.RunUntil(() => race.UIManager.QTETipPanel.Cursor >= 2.9f, 200);
+            UICamera.Click(qte);
+            Player.RunFrames(10);
+            Assert.Equal(RaceStatus.RACING, race.GameState.Status);
+            Assert.Equal(2, self.carState.N2State.Level);
+            var shown = UnityEngine.Object.FindObjectOfType<TechniqueUI>().transform.Find("Main").gameObject;
+            Assert.True(shown.activeSelf);
+        }
+
+        [Fact]
+        public void DriverSkillFromItsTableRowWorksInItsModes()
+        {
+            var skill = DriverSkillBase.CreateDriverSkill("7", "104", "gas time", "1;3", "2", "", "", "", "icon");
+            Assert.IsType<DriverSkillAddGasTime>(skill);
+            Assert.True(skill.IsInScope(3) && !skill.IsInScope(2));
+            var model = new CarModel();
+            float time = model.N2ForceTime;
+            skill.ApplySkill(model);
+            Assert.Equal(time + 2, model.N2ForceTime);
+            Assert.Null(DriverSkillBase.CreateDriverSkill("8", "99", "", "1", "", "", "", "", ""));
         }
     }
 }
