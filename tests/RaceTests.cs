@@ -29,6 +29,8 @@ namespace Tests
             ResetSingleton<Loading>();
             ResetSingleton<TechniqueConfigManager>();
             DownloadAssetUtil.ClearCache();
+            LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\t" + GameSetting.Instance.Lang));
+            LanguageLoader.ClearLangTexts();
             new GameObject("GlobalDelegate").AddComponent<AbstractView>();
             Singleton<Loading>.Instance.ToString();
             new GameObject("NetManager").AddComponent<NetManager>();
