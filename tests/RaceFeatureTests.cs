@@ -36,5 +36,37 @@ namespace Tests
             Assert.True(Player.RunUntil(() => race.GameData.SelfCar.carState.ReachedEnd, 1500));
             Assert.Equal(0, Sent(71, 7).GetField<int>("success"));
         }
+    
+        // The race view's manager for the room's modes (no race scene: only the manager is made).
+        static RaceManager ManagerFor(RaceMode race, GameMode game, RaceRole role = 0)
+        {
+            var room = Singleton<GlobalData>.Instance.RoomDataTmp = new RoomData { racerole = role };
+            room.roomHallVo.raceMode = race;
+            room.roomHallVo.gameMode = game;
+            var view = new GameObject("Race").AddComponent<RaceView>();
+            Player.RunFrame();
+            var manager = view.Manager;
+            UnityEngine.Object.Destroy(view.gameObject);
+            Player.RunFrame();
+            return manager;
+        }
+
+        [Fact]
+        public void EachRaceModeGetsItsManager()
+        {
+            var expected = new Dictionary<RaceMode, Type>
+            {
+                { RaceMode.ChampionShip, typeof(ChampionShipRaceManager) }, { RaceMode.RelayRace, typeof(ChampionRelayRaceManager) },
+                { RaceMode.BountyRace, typeof(ChampionBountyRaceManager) }, { RaceMode.MapRank, typeof(RankChallegeRaceManager) },
+                { RaceMode.BossRace, typeof(BossRaceManager) }, { RaceMode.MapRankRecord, typeof(SpeedRecordRaceManager) },
+                { RaceMode.QualifyingRace, typeof(SeasonRaceManager) }, { RaceMode.CoupleRace, typeof(CoupleRaceManager) },
+                { RaceMode.ChampionRace, typeof(ChampionRaceManager) }, { RaceMode.CopsRace, typeof(CopsSpeedRaceManager) },
+            };
+            foreach (var e in expected)
+                Assert.Equal(e.Value, ManagerFor(e.Key, GameMode.Speed).GetType());
+            Assert.Equal(typeof(ItemRaceManager), ManagerFor(RaceMode.PVP, GameMode.Item).GetType());
+            Assert.Equal(typeof(SpeedRaceManager), ManagerFor(RaceMode.PVP, GameMode.Speed).GetType());
+            Assert.Equal(typeof(OBSystemSpeedRaceManager), ManagerFor(RaceMode.PVP, GameMode.Speed, RaceRole.Observer).GetType());
+        }
     }
 }
