@@ -28,14 +28,19 @@ namespace Tests
             ResetSingleton<GlobalManager>();
             ResetSingleton<Loading>();
             ResetSingleton<TechniqueConfigManager>();
+            ResetSingleton<ModuleReceiveManager>();
             DownloadAssetUtil.ClearCache();
             LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\t" + GameSetting.Instance.Lang));
             LanguageLoader.ClearLangTexts();
+            Table<TechniqueCfgVo>("technique_cfg.bytes", TechniqueHead);
             new GameObject("GlobalDelegate").AddComponent<AbstractView>();
             Singleton<Loading>.Instance.ToString();
             new GameObject("NetManager").AddComponent<NetManager>();
             AssetPath.VERSION_NAME = "1.0";
             Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = Self;
+            CarItemConfig.GetInstance().m_Defines = new Dictionary<int, CarItemInfo> { { 1, new CarItemInfo { m_carResourceName = "t" } } };
+            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo>();
+            ItemTemplateConfig.GetInstance().m_DicPicDefines = new Dictionary<string, ItemTemplateInfo>();
             UIPrefabs(("ResPublicMisc/CarLight", "{}"), ("ResUIPrefabs/RaceScene/TechniqueUI", TechniqueUI));
             // One socket: the race frames go over the gateway too.
             GlobalConfig.IsOpenTwoSocket = false;
@@ -94,6 +99,23 @@ namespace Tests
         {
             receive();
             return frames.FindAll(f => f[4] == type);
+        }
+
+        /// <summary>A packet of main/sub with name, value pairs.</summary>
+        protected static NetModule.NetPacket Pack(int main, int sub, params object[] fields)
+        {
+            var p = new NetModule.NetPacket();
+            p.protocolMain = main;
+            p.protocolSub = sub;
+            for (int i = 0; i + 1 < fields.Length; i += 2)
+                p.SetField((string)fields[i], fields[i + 1]);
+            return p;
+        }
+
+        /// <summary>Sends a packet to the game as the server would, and lets it handle it.</summary>
+        protected void Push(NetModule.NetPacket pack)
+        {
+            Push(pack.ToByteArr());
         }
 
         /// <summary>Sends bytes to the game as the server would, and runs frames until it has read the whole frames among them.</summary>
@@ -171,9 +193,6 @@ namespace Tests
             room.roomHallVo.roomMode = Mode;
             room.seatDatas.AddRange(members);
             Singleton<GlobalData>.Instance.RaceScoreData.roomData = room.roomHallVo;
-            CarItemConfig.GetInstance().m_Defines = new Dictionary<int, CarItemInfo> { { 1, new CarItemInfo { m_carResourceName = "t" } } };
-            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo>();
-            ItemTemplateConfig.GetInstance().m_DicPicDefines = new Dictionary<string, ItemTemplateInfo>();
             Bundle("Race/car/car_t_high", "{ \"name\": \"car_t_high\" }");
             var path = new GameObject("Path");
             path.SetActive(false);
@@ -286,7 +305,6 @@ namespace Tests
         [Fact]
         public void MapChallengeRecordsTheRunAndEndsItself()
         {
-            Table<TechniqueCfgVo>("technique_cfg.bytes", TechniqueHead);
             var view = StartRace(RaceMode.MapRank, GameMode.Speed, Member(Self));
             var race = view.Manager;
             var self = race.GameData.SelfCar;

@@ -354,7 +354,7 @@ public class TipManager : Singleton<TipManager>, IInit
         return false;
     }
 
-    public static bool CanRaceHitWall()
+    public static bool CanRaceHitWallFocus()
     {
         return true;
     }
