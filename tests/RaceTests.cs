@@ -325,6 +325,29 @@ namespace Tests
         }
     
         [Fact]
+        public void RecordedRunIsWatchedAsAGhostToItsEnd()
+        {
+            // A run round the square track, a point every half second.
+            var corners = new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 60), new Vector3(60, 0, 60), new Vector3(60, 0, 0), new Vector3(0, 0, 0) };
+            var record = new CarShadowRecor();
+            for (int i = 0; i <= 36; i++)
+            {
+                float d = i * 7f;
+                int leg = Mathf.Min((int)(d / 60), 3);
+                record.AddPoint(i * 0.5f, Vector3.Lerp(corners[leg], corners[leg + 1], (d - leg * 60) / 60), Quaternion.identity, 14f);
+            }
+            var ghost = Member(Other, true);
+            ghost.Player.IsRecord = true;
+            ghost.Player.RecordFilebyte = record.ToBytes();
+            var race = StartRace(RaceMode.MapRankRecord, GameMode.Speed, ghost).Manager;
+            var car = race.GameData.SelfCar;
+            Assert.Equal(Other, (int)car.PlayerInfo.PlayerId);
+            Assert.True(Player.RunUntil(() => car.carState.ReachedEnd, 1500));
+            // The ghost keeps to its record: the lap takes the recorded 17 s.
+            Assert.InRange(Time.realtimeSinceStartup - race.GameData.GameStartTime, 16.5f, 17.5f);
+        }
+
+        [Fact]
         public void FramesSplitOrJoinedOnTheSocketReachTheRace()
         {
             var race = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Other)).Manager;
