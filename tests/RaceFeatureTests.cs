@@ -81,6 +81,7 @@ namespace Tests
             RoomHallReceive.Unregister();
             RoomHallReceive.Register();
             Table<BoxConfigInfo>("box_config.bytes", "m_id");
+            InScene(new SceneGame { Id = SceneId.Main });
             RoomData seats = null;
             bool started = false;
             int failed = -1;

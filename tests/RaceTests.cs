@@ -23,12 +23,7 @@ namespace Tests
         protected RaceTest()
         {
             Mode = RoomMode.None;
-            ResetSingleton<GlobalDelegate>();
-            ResetSingleton<GlobalData>();
-            ResetSingleton<GlobalManager>();
-            ResetSingleton<Loading>();
-            ResetSingleton<TechniqueConfigManager>();
-            ResetSingleton<ModuleReceiveManager>();
+            Forget();
             DownloadAssetUtil.ClearCache();
             LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\t" + GameSetting.Instance.Lang));
             LanguageLoader.ClearLangTexts();
@@ -44,61 +39,47 @@ namespace Tests
             UIPrefabs(("ResPublicMisc/CarLight", "{}"), ("ResUIPrefabs/RaceScene/TechniqueUI", TechniqueUI));
             // One socket: the race frames go over the gateway too.
             GlobalConfig.IsOpenTwoSocket = false;
-            gateway = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            gateway.Start();
-            NetManager.GateWay.Url = "127.0.0.1";
-            NetManager.GateWay.Port = ((System.Net.IPEndPoint)gateway.LocalEndpoint).Port;
+            Server = new GameServer();
+            Server.Start();
+            NetManager.GateWay.Url = System.Net.IPAddress.Loopback.ToString();
+            NetManager.GateWay.Port = Server.TcpPort;
             NetManager.GateWay.Connect();
-            peer = gateway.AcceptTcpClient();
             Player.RunUntil(() => NetManager.GateWay.IsConnected(), 100);
+            Wait(() => Server.Clients > 0 ? Server : null);
         }
 
-        System.Net.Sockets.TcpListener gateway;
-        System.Net.Sockets.TcpClient peer;
+        protected readonly GameServer Server;
 
-        readonly List<byte> inbox = new List<byte>();
-        readonly List<NetModule.NetPacket> packets = new List<NetModule.NetPacket>();
-        readonly List<byte[]> frames = new List<byte[]>();
-
-        // Takes what the game sent over its gateway: its packets and its race frames.
-        void receive()
+        // The game's singletons these tests fill start afresh, and are left so for the tests after them.
+        static void Forget()
         {
-            var s = peer.GetStream();
-            var buf = new byte[65536];
-            // The game's socket may hold small writes back a little (Nagle): read until it is quiet.
-            while (peer.Client.Poll(100000, System.Net.Sockets.SelectMode.SelectRead) && peer.Available > 0)
-                inbox.AddRange(new ArraySegment<byte>(buf, 0, s.Read(buf, 0, buf.Length)));
-            while (inbox.Count >= 7)
-            {
-                bool car = inbox[0] == 'C';
-                int len = car ? BitConverter.ToUInt16(inbox.ToArray(), 5) : BitConverter.ToInt32(inbox.ToArray(), 3);
-                if (len > inbox.Count)
-                    break;
-                var f = inbox.GetRange(0, len).ToArray();
-                inbox.RemoveRange(0, len);
-                if (car)
-                    frames.Add(f);
-                else
-                {
-                    var p = new NetModule.NetPacket();
-                    p.AddByteArr(f);
-                    packets.Add(p);
-                }
-            }
+            ResetSingleton<GlobalDelegate>();
+            ResetSingleton<GlobalData>();
+            ResetSingleton<GlobalManager>();
+            ResetSingleton<Loading>();
+            ResetSingleton<TechniqueConfigManager>();
+            ResetSingleton<ModuleReceiveManager>();
+            ResetSingleton<SceneManager>();
+        }
+
+        // Waits (without running frames) for what the game wrote to reach the server.
+        static T Wait<T>(Func<T> got) where T : class
+        {
+            for (int i = 0; i < 100 && got() == null; i++)
+                System.Threading.Thread.Sleep(10);
+            return got();
         }
 
         /// <summary>The last packet main/sub the game sent over its gateway, or null.</summary>
         protected NetModule.NetPacket Sent(int main, int sub)
         {
-            receive();
-            return packets.FindLast(p => p.protocolMain == main && p.protocolSub == sub);
+            return Wait(() => Server.Last(main, sub));
         }
 
         /// <summary>The race frames of a type the game sent.</summary>
-        protected List<byte[]> SentRace(byte type)
+        protected List<byte[]> SentRace(byte type, int count = 1)
         {
-            receive();
-            return frames.FindAll(f => f[4] == type);
+            return Wait(() => Server.RaceFrames.FindAll(f => f[4] == type) is var l && l.Count >= count ? l : null) ?? new List<byte[]>();
         }
 
         /// <summary>A packet of main/sub with name, value pairs.</summary>
@@ -122,7 +103,7 @@ namespace Tests
         protected void Push(byte[] data, int whole = -1)
         {
             long until = NetManager.GateWay.ReceiveBytes + (whole < 0 ? data.Length : whole);
-            peer.GetStream().Write(data, 0, data.Length);
+            Server.Push(data);
             var clock = System.Diagnostics.Stopwatch.StartNew();
             do
             {
@@ -134,10 +115,12 @@ namespace Tests
 
         public override void Dispose()
         {
-            peer.Close();
-            gateway.Stop();
+            NetManager.GateWay.Disconnect();
+            Server.Stop();
             GlobalConfig.IsOpenTwoSocket = true;
+            typeof(UIPrefabAssetBundleLoader).GetField("UIDependenciesData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             base.Dispose();
+            Forget();
         }
 
         protected static RoomMember Member(int id, bool robot = false)
@@ -208,9 +191,8 @@ namespace Tests
             new GameObject("RaceCamera").AddComponent<UICamera>();
             GlobalDefines.SceneConfigContent = "<Scenes>" + SceneXml("Main") + SceneXml("CommonRace") + "</Scenes>";
             ResetSingleton<SceneManager>();
-            var scenes = Singleton<SceneManager>.Instance;
             // The race scene's assets are not here: it is made current as its load would.
-            typeof(SceneManager).GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(scenes, scenes[SceneId.CommonRace.ToString()]);
+            InScene(Singleton<SceneManager>.Instance[SceneId.CommonRace.ToString()]);
             var view = new GameObject("Race").AddComponent<RaceView>();
             Player.RunUntil(() => view.Manager != null && view.Manager.GameState.Status >= RaceStatus.WAIT_FOR_RACING, 100);
             return view;
@@ -222,6 +204,12 @@ namespace Tests
             TableReader.TableTypes[typeof(T)] = file;
             Singleton<GlobalData>.Instance.XmlDatas[file] = string.Join("\n", rows);
             TableReader.Release<T>();
+        }
+
+        /// <summary>Makes a scene current, as the scene stack does once it is loaded.</summary>
+        protected static void InScene(SceneGame scene)
+        {
+            typeof(SceneManager).GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Singleton<SceneManager>.Instance, scene);
         }
 
         static string SceneXml(string id)
@@ -291,8 +279,8 @@ namespace Tests
             Assert.Equal(1, self.carState.PastLapCount);
             Assert.True(race.GameData.AllPlayers[Bot].ReachedEnd);
 
-            Assert.Contains(SentRace(7), f => new RaceReachEnd(f).PlayerId == Self);
-            Assert.Contains(SentRace(7), f => new RaceReachEnd(f).PlayerId == Bot);
+            Assert.Contains(SentRace(7, 2), f => new RaceReachEnd(f).PlayerId == Self);
+            Assert.Contains(SentRace(7, 2), f => new RaceReachEnd(f).PlayerId == Bot);
             Push(Result((Bot, 15000), (Self, 16000)));
             Player.RunFrames(2);
             Assert.True(race.GameState.GameOver && race.GameState.GotGameResult);
