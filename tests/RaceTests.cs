@@ -324,9 +324,15 @@ namespace Tests
                 int leg = Mathf.Min((int)(d / 60), 3);
                 record.AddPoint(i * 0.5f, Vector3.Lerp(corners[leg], corners[leg + 1], (d - leg * 60) / 60), Quaternion.identity, 14f);
             }
+            record.PlayerId = Other;
+            record.MapId = 20;
+            record.CarId = 1;
+            record.RaceTime = 61234;
+            var item = new RecordTableItem(record, record.ToBytes());
+            Assert.Equal("1003-20-1-010123-19700101080000", item.EncodeFile);
             var ghost = Member(Other, true);
             ghost.Player.IsRecord = true;
-            ghost.Player.RecordFilebyte = record.ToBytes();
+            ghost.Player.RecordFilebyte = item.RecordFilebyte;
             var race = StartRace(RaceMode.MapRankRecord, GameMode.Speed, ghost).Manager;
             var car = race.GameData.SelfCar;
             Assert.Equal(Other, (int)car.PlayerInfo.PlayerId);
