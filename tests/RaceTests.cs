@@ -345,6 +345,10 @@ namespace Tests
         public void FramesSplitOrJoinedOnTheSocketReachTheRace()
         {
             var race = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Other)).Manager;
+            // The time check comes back with the client's time: the round trip is measured from it.
+            long sent = new RaceCheckConnection(SentRace(3)[0]).client_time;
+            Push(Frame(3, Bytes((uint)Self, 0u, 0u, sent - 300)));
+            Assert.InRange(race.GameData.NetDelay, 300, 1300);
             var start = Frame(12);
             var otherEnd = new RaceReachEnd(Other, 15000).ToArray();
             var selfEnd = new RaceReachEnd(Self, 15000).ToArray();
