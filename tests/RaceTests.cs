@@ -60,6 +60,13 @@ namespace Tests
             ResetSingleton<TechniqueConfigManager>();
             ResetSingleton<ModuleReceiveManager>();
             ResetSingleton<SceneManager>();
+            ResourcesCollect.ReleaseMemory();
+            ResetSingleton<ResourcesManager>();
+            // Loads cut short when the last player was reset are not waited for.
+            foreach (var f in new[] { typeof(UIPrefabAssetBundleLoader).GetField("_loadingBundles", BindingFlags.NonPublic | BindingFlags.Static),
+                typeof(UIPrefabAssetBundleLoader).GetField("_loadingBaseBundles", BindingFlags.NonPublic | BindingFlags.Static),
+                typeof(AssetBundleLoader).GetField("_loadingBundles", BindingFlags.NonPublic | BindingFlags.Static) })
+                ((Dictionary<string, bool>)f.GetValue(null)).Clear();
         }
 
         // Waits (without running frames) for what the game wrote to reach the server.
