@@ -95,7 +95,7 @@ public class Loading : GlobalUI<Loading>, IInit
         
         
         // Also returns before ShowSimple, so no count is added before the prefab has loaded.
-        if (instance.OBjLoading == null)
+        if (Instance.OBjLoading == null)
             return;
 
         // ShowSimple adds a simple count, and AddTransCount adds a second one for the same area,
@@ -123,7 +123,7 @@ public class Loading : GlobalUI<Loading>, IInit
             return;
 
 
-        if (instance.OBjLoading == null)
+        if (Instance.OBjLoading == null)
             return;
 
         ShowSimple(15, false, () =>
@@ -171,7 +171,7 @@ public class Loading : GlobalUI<Loading>, IInit
 
         SceneGame scene = SceneManager.Instance.CurrentScene;
         
-        if (instance.OBjLoading == null)
+        if (Instance.OBjLoading == null)
             return;
 
         // If no view is built and the state is NONE, counts left from an earlier view are dropped
@@ -304,7 +304,7 @@ public class Loading : GlobalUI<Loading>, IInit
     public static void DismissTransparent(LoadingKey nSpace)
     {
 
-        if (instance.OBjLoading == null)
+        if (Instance.OBjLoading == null)
             return;
 
         counter.SubTransCount(nSpace);
@@ -316,7 +316,7 @@ public class Loading : GlobalUI<Loading>, IInit
     public static void DismissDownLoadparent(LoadingKey nSpace = LoadingKey.Global)
     {
 
-        if (instance.OBjLoading == null)
+        if (Instance.OBjLoading == null)
             return;
 
         counter.SubDownLoadCount(nSpace);
@@ -349,7 +349,7 @@ public class Loading : GlobalUI<Loading>, IInit
     {
         LogDismiss("DismissSimple");
 
-        if (instance.OBjLoading == null)
+        if (Instance.OBjLoading == null)
             return;
 
         // Does nothing for an area with no entry, but an existing entry can drop below zero.

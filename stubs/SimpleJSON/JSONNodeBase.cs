@@ -58,7 +58,7 @@ namespace SimpleJSON
         {
             if (this is C) return "{" + string.Join(",", dict.Select(p => JsonSerializer.Serialize(p.Key) + ":" + p.Value.ToString())) + "}";
             if (this is A) return "[" + string.Join(",", list) + "]";
-            return JsonSerializer.Serialize(Value);
+            return missing ? string.Empty : JsonSerializer.Serialize(Value);
         }
 
         public static N Parse(string aJSON)

@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop: the live objects, the script lifecycle (Awake, OnEnable, Start, Update, LateUpdate,
-// FixedUpdate, OnDisable, OnDestroy), coroutines, Invoke, deferred Destroy and scene loads. Player is the host's handle on it.
+// FixedUpdate, OnDisable, OnDestroy, OnLevelWasLoaded), coroutines, Invoke, deferred Destroy and scene loads. Player is the host's handle on it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -417,6 +417,7 @@ namespace UnityEngine.StandIn
 			s_SceneName = name;
 			var file = System.IO.Path.Combine(Application.dataPath, "Scenes", name + ".scene");
 			if (System.IO.File.Exists(file)) PrefabFile.Read(System.IO.File.ReadAllText(file), true);
+			Broadcast("OnLevelWasLoaded", Application.loadedLevel, 1);
 			Player.RaiseSceneLoaded(name);
 		}
 

@@ -50,7 +50,14 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type) { var a = Engine.FindObjects(type, true); return a.Count > 0 ? a[0] : null; }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjects(type, false).ToArray(); }
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			// As in Unity, the array's element type is the asked type (callers cast it to T[]).
+			var l = Engine.FindObjects(type, false);
+			var a = (Object[])Array.CreateInstance(type, l.Count);
+			l.CopyTo(a);
+			return a;
+		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindObjects(typeof(T), false).ConvertAll(o => (T)o).ToArray(); }
 		public static Object[] FindSceneObjectsOfType(Type type) { return FindObjectsOfType(type); }
 	}

@@ -20,11 +20,12 @@ namespace UnityEngine.StandIn
 			if (url.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase))
 			{
 				int i = url.IndexOf("!/assets/", StringComparison.Ordinal);
-				return i < 0 ? url.Substring(11) : Application.streamingAssetsPath + "/" + url.Substring(i + 9);
+				return (i < 0 ? url.Substring(11) : Application.streamingAssetsPath + "/" + url.Substring(i + 9)).Split('?')[0];
 			}
 			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 			{
-				var p = Uri.UnescapeDataString(url.Substring(7));
+				// A query (the game's "?v=" cache breaker) is not part of a local file's name.
+				var p = Uri.UnescapeDataString(url.Substring(7).Split('?')[0]);
 				return p.Length > 2 && p[0] == '/' && p[2] == ':' ? p.Substring(1) : p;
 			}
 			return url;

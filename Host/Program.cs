@@ -1,0 +1,122 @@
+// The host: what the Unity player does with the boot scene. It lays out the data folder of the package
+// (bundle folders zipped, with their MD5 list), keeps the device's saved folder, writes the server
+// address where the game reads it, loads the boot scene (NetManager, SceneInit) and runs the frames;
+// on the login screen it presses and types what a player would.
+//   Host [--server http://127.0.0.1:PORT] [--zone Z] [--channel C] [--account A] [--password P] [--frames N] [--run DIR]
+// Without --server it starts the game-server stand-in on loopback.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static class Program
+{
+	public const string BootScene = "Boot";
+	const string Cdn = "StreamingAssets/CDN";
+
+	static int Main(string[] args)
+	{
+		var opt = new Dictionary<string, string> { ["zone"] = "1", ["channel"] = "0", ["account"] = "player1", ["password"] = "123456", ["frames"] = "0", ["run"] = "run" };
+		for (int i = 0; i + 1 < args.Length; i += 2) opt[args[i].TrimStart('-')] = args[i + 1];
+		var run = Path.GetFullPath(opt["run"]);
+		Prepare(Path.Combine(AppContext.BaseDirectory, "Data"), run);
+		Boot(opt["server"], opt["zone"], opt["channel"]);
+		var user = new User(opt["account"], opt["password"]);
+		int frames = int.Parse(opt["frames"]);
+		Console.CancelKeyPress += (s, e) => { e.Cancel = true; Player.Quit(); };
+		var clock = Stopwatch.StartNew();
+		for (int i = 0; (frames <= 0 || i < frames) && !Player.QuitRequested; i++)
+		{
+			user.Frame();
+			var wait = (i + 1) * Player.FrameTime * 1000 - clock.ElapsedMilliseconds;
+			if (wait > 0) Thread.Sleep((int)wait);
+		}
+		Player.Quit();
+		return 0;
+	}
+
+	/// <summary>
+	/// Copies the package's data from source into run/Data, each "name.assetbundle" folder zipped to
+	/// "name=md5.assetbundle" and listed in the MD5 list, and points the player's folders into run.
+	/// </summary>
+	public static void Prepare(string source, string run)
+	{
+		var data = Path.Combine(run, "Data");
+		if (Directory.Exists(data)) Directory.Delete(data, true);
+		Copy(source, data);
+		foreach (var cdn in Directory.GetDirectories(Path.Combine(data, Cdn)))
+		{
+			var list = new StringBuilder();
+			foreach (var dir in Directory.GetDirectories(cdn, "*.assetbundle", SearchOption.AllDirectories))
+			{
+				var ms = new MemoryStream();
+				using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+					foreach (var f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+						using (var e = zip.CreateEntry(Path.GetRelativePath(dir, f).Replace('\\', '/')).Open())
+						using (var s = File.OpenRead(f)) s.CopyTo(e);
+				var bytes = ms.ToArray();
+				var md5 = Convert.ToHexString(MD5.HashData(bytes)).ToLowerInvariant();
+				Directory.Delete(dir, true);
+				File.WriteAllBytes(dir.Substring(0, dir.Length - ".assetbundle".Length) + "=" + md5 + ".assetbundle", bytes);
+				list.Append(Path.GetRelativePath(cdn, dir).Replace('\\', '/') + "=" + md5 + "," + bytes.Length + "\n");
+			}
+			File.WriteAllText(Path.Combine(cdn, "res.md5.txt"), list.ToString());
+		}
+		Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(run, "Persistent"));
+		Environment.SetEnvironmentVariable("UNITY_TEMPORARY_CACHE_PATH", Path.Combine(run, "Cache"));
+		Player.Platform = RuntimePlatform.Android;
+	}
+
+	static void Copy(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (var f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+		foreach (var d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+	}
+
+	/// <summary>Writes the server address where the game reads it (host;zone;channel) and loads the boot scene.</summary>
+	public static void Boot(string hostUrl, string zone, string channel)
+	{
+		var settings = Path.Combine(Application.persistentDataPath, "Settings");
+		Directory.CreateDirectory(settings);
+		File.WriteAllText(Path.Combine(settings, "extrazonelist.welveren"), hostUrl + ";" + zone + ";" + channel);
+		GC.KeepAlive(typeof(SceneInit)); // loads the game's scripts, where the scene's types are looked up
+		Player.LoadScene(BootScene);
+	}
+
+	/// <summary>The player at the screen: on the login screen presses Enter, types the account and password and logs in.</summary>
+	public sealed class User
+	{
+		readonly string account, password;
+		bool entered, loggedIn;
+		public User(string account, string password) { this.account = account; this.password = password; }
+
+		public void Frame()
+		{
+			Player.RunFrame();
+			var scene = UnityEngine.Object.FindObjectOfType<LoginSceneCtrl>();
+			if (scene == null) return;
+			var enter = scene.transform.Find("LoginRoot/Login/EnterGame").gameObject;
+			if (!entered && enter.activeInHierarchy)
+			{
+				entered = true;
+				UICamera.Click(enter);
+			}
+			var panel = scene.transform.Find("LoginRoot/RootLogin/RootTween");
+			if (!loggedIn && panel.gameObject.activeInHierarchy)
+			{
+				loggedIn = true;
+				panel.Find("InputName").GetComponent<UIInput>().value = account;
+				panel.Find("InputPasswd").GetComponent<UIInput>().value = password;
+				UICamera.Click(panel.Find("BtnEnter").gameObject);
+			}
+		}
+	}
+}
