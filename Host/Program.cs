@@ -91,32 +91,27 @@ public static class Program
 		Player.LoadScene(BootScene);
 	}
 
-	/// <summary>The player at the screen: on the login screen presses Enter, types the account and password and logs in.</summary>
+	/// <summary>
+	/// The player at the screen: on the login screen, a second after each is shown, presses Enter, then types the
+	/// account and password and logs in.
+	/// </summary>
 	public sealed class User
 	{
 		readonly string account, password;
-		bool entered, loggedIn;
+		int step, shown;
 		public User(string account, string password) { this.account = account; this.password = password; }
 
 		public void Frame()
 		{
 			Player.RunFrame();
 			var scene = UnityEngine.Object.FindObjectOfType<LoginSceneCtrl>();
-			if (scene == null) return;
-			var enter = scene.transform.Find("LoginRoot/Login/EnterGame").gameObject;
-			if (!entered && enter.activeInHierarchy)
-			{
-				entered = true;
-				UICamera.Click(enter);
-			}
-			var panel = scene.transform.Find("LoginRoot/RootLogin/RootTween");
-			if (!loggedIn && panel.gameObject.activeInHierarchy)
-			{
-				loggedIn = true;
-				panel.Find("InputName").GetComponent<UIInput>().value = account;
-				panel.Find("InputPasswd").GetComponent<UIInput>().value = password;
-				UICamera.Click(panel.Find("BtnEnter").gameObject);
-			}
+			var at = scene == null || step > 1 ? null : scene.transform.Find(step == 0 ? "LoginRoot/Login/EnterGame" : "LoginRoot/RootLogin/RootTween");
+			if (at == null || !at.gameObject.activeInHierarchy) { shown = 0; return; }
+			if (++shown < 1 / Player.FrameTime) return;
+			if (step++ == 0) { UICamera.Click(at.gameObject); return; }
+			at.Find("InputName").GetComponent<UIInput>().value = account;
+			at.Find("InputPasswd").GetComponent<UIInput>().value = password;
+			UICamera.Click(at.Find("BtnEnter").gameObject);
 		}
 	}
 }
