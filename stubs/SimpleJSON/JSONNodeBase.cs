@@ -56,9 +56,10 @@ namespace SimpleJSON
 
         public override string ToString()
         {
+            if (missing) return string.Empty;
             if (this is C) return "{" + string.Join(",", dict.Select(p => JsonSerializer.Serialize(p.Key) + ":" + p.Value.ToString())) + "}";
             if (this is A) return "[" + string.Join(",", list) + "]";
-            return missing ? string.Empty : JsonSerializer.Serialize(Value);
+            return JsonSerializer.Serialize(Value);
         }
 
         public static N Parse(string aJSON)

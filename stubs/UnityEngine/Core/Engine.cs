@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop: the live objects, the script lifecycle (Awake, OnEnable, Start, Update, LateUpdate,
-// FixedUpdate, OnDisable, OnDestroy, OnLevelWasLoaded), coroutines, Invoke, deferred Destroy and scene loads. Player is the host's handle on it.
+// FixedUpdate, OnDisable, OnDestroy), coroutines, Invoke, deferred Destroy and scene loads. Player is the host's handle on it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -46,6 +46,7 @@ namespace UnityEngine.StandIn
 		public static void Reset()
 		{
 			Engine.Reset();
+			Keys.Clear();
 			QuitRequested = false;
 		}
 		internal static void RaiseSceneLoaded(string name) { SceneLoaded?.Invoke(name); }
@@ -417,8 +418,8 @@ namespace UnityEngine.StandIn
 			s_SceneName = name;
 			var file = System.IO.Path.Combine(Application.dataPath, "Scenes", name + ".scene");
 			if (System.IO.File.Exists(file)) PrefabFile.Read(System.IO.File.ReadAllText(file), true);
-			Broadcast("OnLevelWasLoaded", Application.loadedLevel, 1);
 			Player.RaiseSceneLoaded(name);
+			Broadcast("OnLevelWasLoaded", Player.Scenes.IndexOf(name), 1);
 		}
 
 		// The frame
