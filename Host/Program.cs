@@ -22,10 +22,16 @@ public static class Program
 
 	static int Main(string[] args)
 	{
-		var opt = new Dictionary<string, string> { ["zone"] = "1", ["channel"] = "0", ["account"] = "player1", ["password"] = "123456", ["frames"] = "0", ["run"] = "run" };
+		var opt = new Dictionary<string, string> { ["zone"] = "1", ["channel"] = "0", ["account"] = "player1", ["password"] = "123456", ["frames"] = "0" };
 		for (int i = 0; i + 1 < args.Length; i += 2) opt[args[i].TrimStart('-')] = args[i + 1];
-		var run = Path.GetFullPath(opt["run"]);
-		Prepare(Path.Combine(AppContext.BaseDirectory, "Data"), run);
+		GameServer server = null;
+		if (!opt.ContainsKey("server"))
+		{
+			server = new GameServer { Log = Console.WriteLine };
+			server.Start();
+			opt["server"] = server.HostUrl;
+		}
+		Prepare(Path.Combine(AppContext.BaseDirectory, "Data"), opt.TryGetValue("run", out var run) ? run : Path.Combine(AppContext.BaseDirectory, "run"));
 		Boot(opt["server"], opt["zone"], opt["channel"]);
 		var user = new User(opt["account"], opt["password"]);
 		int frames = int.Parse(opt["frames"]);
@@ -38,6 +44,7 @@ public static class Program
 			if (wait > 0) Thread.Sleep((int)wait);
 		}
 		Player.Quit();
+		server?.Stop();
 		return 0;
 	}
 
@@ -47,6 +54,7 @@ public static class Program
 	/// </summary>
 	public static void Prepare(string source, string run)
 	{
+		run = Path.GetFullPath(run);
 		var data = Path.Combine(run, "Data");
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 		Copy(source, data);

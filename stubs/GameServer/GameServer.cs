@@ -116,7 +116,9 @@ public class GameServer
         lock (names) names.TryGetValue(req.GetField<int>("accountId"), out name);
         return new[]
         {
-            Pack(10, 23, "playerId", id, "name", name, "rCity", "", "rBirth", "", "rSign", "", "fBlacks", new List<int>()),
+            // A player past the first licence test (DLvl 6) with every tutorial done (step 30 of each guide).
+            Pack(10, 23, "playerId", id, "name", name, "rCity", "", "rBirth", "", "rSign", "", "fBlacks", new List<int>(),
+                "DLvl", 6, "WGFs", new List<int> { 30, 30, 30, 30, 30, 30, 30, 30, 30, 30, 30, 0, 30, 0 }),
             Pack(80, 1, "Time", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()),
         };
     }
@@ -214,7 +216,7 @@ public class GameServer
             string host = ((IPEndPoint)c.Client.LocalEndPoint).Address.ToString();
             string zone = query["zone"] ?? "";
             string body = !list ? "" : "{\"rtCode\":0,\"rtMsg\":\"\",\"data\":{\"zoneid\":\"" + zone + "\",\"close\":false,\"notice\":\"\"," +
-                "\"urls\":{\"config\":{\"file\":\"\",\"md5\":\"\",\"size\":0,\"cfg_code\":\"\"},\"log\":{\"open\":0},\"update\":\"\"}," +
+                "\"urls\":{\"config\":{\"file\":\"http://" + host + ":" + HttpPort + "/config/1.zip\",\"md5\":\"\",\"size\":0,\"cfg_code\":\"1\"},\"log\":{\"open\":0},\"update\":\"\"}," +
                 "\"countPerPage\":\"10\",\"name\":\"" + zone + "\",\"list\":[{\"id\":1,\"name\":\"" + host + ":" + TcpPort + "\",\"load\":\"FREE\"," +
                 "\"state\":\"RECOMMEND\",\"loginIdx\":0,\"services\":{\"order\":\"\",\"shadow\":\"\",\"iapReceiptUrl\":\"\"}," +
                 "\"logins\":[{\"host\":\"" + host + "\",\"port\":" + TcpPort + "}]}]}}";

@@ -92,17 +92,20 @@ namespace UnityEngine.StandIn
 			lock (s_Types)
 			{
 				if (s_Types.TryGetValue(name, out var t)) return t;
-				foreach (var a in AppDomain.CurrentDomain.GetAssemblies()) if ((t = a.GetType(name)) != null) break;
+				foreach (var a in Scripts()) if ((t = a.GetType(name)) != null) break;
 				if (t == null)
 				{
 					var all = new List<Type>();
-					foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+					foreach (var a in Scripts())
 						try { all.AddRange(a.GetTypes()); } catch (ReflectionTypeLoadException e) { all.AddRange(Array.FindAll(e.Types, x => x != null)); }
 					t = all.Find(x => x.Name == name && typeof(Object).IsAssignableFrom(x)) ?? all.Find(x => x.Name == name);
 				}
 				return s_Types[name] = t;
 			}
 		}
+
+		// The assemblies loaded beside the stand-in (a host may load the game into a load context of its own).
+		static IEnumerable<Assembly> Scripts() { return System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Engine).Assembly).Assemblies; }
 
 		// The script method a message calls: searched from the object's class up to MonoBehaviour, with the given number
 		// of parameters (-1: none, else one).
