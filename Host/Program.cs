@@ -17,7 +17,7 @@ using UnityEngine.StandIn;
 
 public static class Program
 {
-	public const string BootScene = "Boot";
+	const string BootScene = "Boot";
 	const string Cdn = "StreamingAssets/CDN";
 
 	static int Main(string[] args)
@@ -52,7 +52,7 @@ public static class Program
 	/// Copies the package's data from source into run/Data, each "name.assetbundle" folder zipped to
 	/// "name=md5.assetbundle" and listed in the MD5 list, and points the player's folders into run.
 	/// </summary>
-	public static void Prepare(string source, string run)
+	static void Prepare(string source, string run)
 	{
 		run = Path.GetFullPath(run);
 		var data = Path.Combine(run, "Data");
@@ -90,7 +90,7 @@ public static class Program
 	}
 
 	/// <summary>Writes the server address where the game reads it (host;zone;channel) and loads the boot scene.</summary>
-	public static void Boot(string hostUrl, string zone, string channel)
+	static void Boot(string hostUrl, string zone, string channel)
 	{
 		var settings = Path.Combine(Application.persistentDataPath, "Settings");
 		Directory.CreateDirectory(settings);
@@ -103,7 +103,7 @@ public static class Program
 	/// The player at the screen: on the login screen, a second after each is shown, presses Enter, then types the
 	/// account and password and logs in.
 	/// </summary>
-	public sealed class User
+	sealed class User
 	{
 		readonly string account, password;
 		int step, shown;
