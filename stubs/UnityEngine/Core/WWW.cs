@@ -20,7 +20,7 @@ namespace UnityEngine.StandIn
 			if (url.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase))
 			{
 				int i = url.IndexOf("!/assets/", StringComparison.Ordinal);
-				return i < 0 ? url.Substring(11) : Application.streamingAssetsPath + "/" + url.Substring(i + 9);
+				return (i < 0 ? url.Substring(11) : Application.streamingAssetsPath + "/" + url.Substring(i + 9)).Split('?')[0];
 			}
 			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 			{
