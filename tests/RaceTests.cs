@@ -1,0 +1,482 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using CarLogic;
+using CarRaceGlobal;
+using CarRaceLogic;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Base of the race tests: what the race scene holds when RaceView starts (the signed-in
+    /// player, the room's racers, a car bundle, a square track of 240 m) and the race server's frames.
+    /// </summary>
+    public abstract class RaceTest : GameTest
+    {
+        protected const int Self = 1001, Bot = 1002, Other = 1003;
+
+        protected RaceTest()
+        {
+            Mode = RoomMode.None;
+            Forget();
+            DownloadAssetUtil.ClearCache();
+            LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\t" + GameSetting.Instance.Lang));
+            LanguageLoader.ClearLangTexts();
+            Table<TechniqueCfgVo>("technique_cfg.bytes", TechniqueHead);
+            new GameObject("GlobalDelegate").AddComponent<AbstractView>();
+            Singleton<Loading>.Instance.ToString();
+            new GameObject("NetManager").AddComponent<NetManager>();
+            AssetPath.VERSION_NAME = "1.0";
+            Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = Self;
+            CarItemConfig.GetInstance().m_Defines = new Dictionary<int, CarItemInfo> { { 1, new CarItemInfo { m_carResourceName = "t" } } };
+            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo>();
+            ItemTemplateConfig.GetInstance().m_DicPicDefines = new Dictionary<string, ItemTemplateInfo>();
+            UIPrefabs(("ResPublicMisc/CarLight", "{}"), ("ResUIPrefabs/RaceScene/TechniqueUI", TechniqueUI));
+            // One socket: the race frames go over the gateway too.
+            GlobalConfig.IsOpenTwoSocket = false;
+            Server = new GameServer();
+            Server.Start();
+            NetManager.GateWay.Url = System.Net.IPAddress.Loopback.ToString();
+            NetManager.GateWay.Port = Server.TcpPort;
+            NetManager.GateWay.Connect();
+            Player.RunUntil(() => NetManager.GateWay.IsConnected(), 100);
+            Wait(() => Server.Clients > 0 ? Server : null);
+        }
+
+        protected readonly GameServer Server;
+
+        // The game's singletons these tests fill start afresh, and are left so for the tests after them.
+        static void Forget()
+        {
+            ResetSingleton<GlobalDelegate>();
+            ResetSingleton<GlobalData>();
+            ResetSingleton<GlobalManager>();
+            ResetSingleton<Loading>();
+            ResetSingleton<TechniqueConfigManager>();
+            ResetSingleton<ModuleReceiveManager>();
+            ResetSingleton<SceneManager>();
+            ResourcesCollect.ReleaseMemory();
+            ResetSingleton<ResourcesManager>();
+            // Loads cut short when the last player was reset are not waited for.
+            foreach (var f in new[] { typeof(UIPrefabAssetBundleLoader).GetField("_loadingBundles", BindingFlags.NonPublic | BindingFlags.Static),
+                typeof(UIPrefabAssetBundleLoader).GetField("_loadingBaseBundles", BindingFlags.NonPublic | BindingFlags.Static),
+                typeof(AssetBundleLoader).GetField("_loadingBundles", BindingFlags.NonPublic | BindingFlags.Static) })
+                ((Dictionary<string, bool>)f.GetValue(null)).Clear();
+        }
+
+        // Waits (without running frames) for what the game wrote to reach the server.
+        static T Wait<T>(Func<T> got) where T : class
+        {
+            for (int i = 0; i < 100 && got() == null; i++)
+                System.Threading.Thread.Sleep(10);
+            return got();
+        }
+
+        /// <summary>The last packet main/sub the game sent over its gateway, or null.</summary>
+        protected NetModule.NetPacket Sent(int main, int sub)
+        {
+            return Wait(() => Server.Last(main, sub));
+        }
+
+        /// <summary>The race frames of a type the game sent.</summary>
+        protected List<byte[]> SentRace(byte type, int count = 1)
+        {
+            return Wait(() => Server.RaceFrames.FindAll(f => f[4] == type) is var l && l.Count >= count ? l : null) ?? new List<byte[]>();
+        }
+
+        /// <summary>A packet of main/sub with name, value pairs.</summary>
+        protected static NetModule.NetPacket Pack(int main, int sub, params object[] fields)
+        {
+            var p = new NetModule.NetPacket();
+            p.protocolMain = main;
+            p.protocolSub = sub;
+            for (int i = 0; i + 1 < fields.Length; i += 2)
+                p.SetField((string)fields[i], fields[i + 1]);
+            return p;
+        }
+
+        /// <summary>Sends a packet to the game as the server would, and lets it handle it.</summary>
+        protected void Push(NetModule.NetPacket pack)
+        {
+            Push(pack.ToByteArr());
+        }
+
+        /// <summary>Sends bytes to the game as the server would, and runs frames until it has read the whole frames among them.</summary>
+        protected void Push(byte[] data, int whole = -1)
+        {
+            long until = NetManager.GateWay.ReceiveBytes + (whole < 0 ? data.Length : whole);
+            Server.Push(data);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            do
+            {
+                System.Threading.Thread.Sleep(1);
+                Player.RunFrame();
+            }
+            while (NetManager.GateWay.ReceiveBytes < until && clock.ElapsedMilliseconds < 1000);
+        }
+
+        public override void Dispose()
+        {
+            NetManager.GateWay.Disconnect();
+            Server.Stop();
+            GlobalConfig.IsOpenTwoSocket = true;
+            typeof(UIPrefabAssetBundleLoader).GetField("UIDependenciesData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            base.Dispose();
+            Forget();
+        }
+
+        protected static RoomMember Member(int id, bool robot = false)
+        {
+            var m = new RoomMember();
+            m.Player.PlayerId = id;
+            m.Player.PlayerName = "P" + id;
+            m.Player.IsRobot = robot;
+            return m;
+        }
+
+        /// <summary>Writes an asset bundle (a zip of stand-in prefabs) where the game looks for it.</summary>
+        protected static void Bundle(string path, string prefab)
+        {
+            var file = AssetUrl.PackageBundleUrl.Replace("file:///", "/") + "/" + path + "=.assetbundle";
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.Delete(file);
+            using (var zip = ZipFile.Open(file, ZipArchiveMode.Create))
+            using (var w = new StreamWriter(zip.CreateEntry(Path.GetFileName(path) + ".prefab").Open()))
+                w.Write(prefab);
+        }
+
+        const string TechniqueUI = "{ \"components\": [ { \"type\": \"TechniqueUI\", \"fields\": { \"_main\": \"Main\", \"_techniqueName\": \"Main\", \"_stars\": [], \"_nameAnimation\": \"Main\" } } ], \"children\": [ { \"name\": \"Main\", \"components\": [ { \"type\": \"UISprite\" }, { \"type\": \"AnimationEx\" } ] } ] }";
+
+        /// <summary>UI prefabs where the UI loader finds them: its dependency table and one bundle each.</summary>
+        protected static void UIPrefabs(params (string path, string prefab)[] prefabs)
+        {
+            var table = new List<string>();
+            foreach (var p in prefabs)
+            {
+                var name = Path.GetFileName(p.path).ToLower();
+                table.Add("\"" + p.path + "\": { \"Name\": \"" + name + "\", \"Atlas\": [], \"TTF\": [], \"image\": [], \"Icon\": [], \"Version\": \"0\", \"CRC\": \"0\" }");
+                Bundle("UIPrefab/Prefab/" + name, p.prefab);
+            }
+            var dir = AssetUrl.PackageBundleUrl.Replace("file:///", "/") + "/UIPrefab/";
+            File.WriteAllText(dir + "UIPrefabDependencesData.txt", "{" + string.Join(",", table) + "}");
+            File.WriteAllText(dir + "BaseAssetsData.txt", "{}");
+            UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx();
+            Player.RunFrames(2);
+        }
+
+        protected static RoomMode Mode;
+
+        protected const string TechniqueHead = "Id\tmain_Id\tsub_Id\ttype\tname\taddPoint\tdifficulty\ttime\tparameters\tenable";
+
+        /// <summary>The room and track of a race, the race scene current; returns the started race view.</summary>
+        protected static RaceView StartRace(RaceMode race, GameMode game, params RoomMember[] members)
+        {
+            var room = Singleton<GlobalData>.Instance.RoomDataTmp = new RoomData();
+            room.roomHallVo.raceMode = race;
+            room.roomHallVo.gameMode = game;
+            room.roomHallVo.mapLap = 1;
+            room.roomHallVo.roomMode = Mode;
+            room.seatDatas.AddRange(members);
+            Singleton<GlobalData>.Instance.RaceScoreData.roomData = room.roomHallVo;
+            Bundle("Race/car/car_t_high", "{ \"name\": \"car_t_high\" }");
+            var path = new GameObject("Path");
+            path.SetActive(false);
+            foreach (var p in new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 60), new Vector3(60, 0, 60), new Vector3(60, 0, 0) })
+            {
+                var n = new GameObject("Node");
+                n.transform.parent = path.transform;
+                n.transform.position = p;
+                n.AddComponent<RacePathNode>();
+            }
+            path.AddComponent<RacePathManager>().MapId = room.roomHallVo.mapId;
+            path.SetActive(true);
+            new GameObject("RaceCamera").AddComponent<UICamera>();
+            GlobalDefines.SceneConfigContent = "<Scenes>" + SceneXml("Main") + SceneXml("CommonRace") + "</Scenes>";
+            ResetSingleton<SceneManager>();
+            // The race scene's assets are not here: it is made current as its load would.
+            InScene(Singleton<SceneManager>.Instance[SceneId.CommonRace.ToString()]);
+            var view = new GameObject("Race").AddComponent<RaceView>();
+            Player.RunUntil(() => view.Manager != null && view.Manager.GameState.Status >= RaceStatus.WAIT_FOR_RACING, 100);
+            return view;
+        }
+
+        /// <summary>A config table as the config loader leaves it: tab-separated text under its file name.</summary>
+        protected static void Table<T>(string file, params string[] rows) where T : DBaseInfo
+        {
+            TableReader.TableTypes[typeof(T)] = file;
+            Singleton<GlobalData>.Instance.XmlDatas[file] = string.Join("\n", rows);
+            TableReader.Release<T>();
+        }
+
+        /// <summary>Makes a scene current, as the scene stack does once it is loaded.</summary>
+        protected static void InScene(SceneGame scene)
+        {
+            typeof(SceneManager).GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Singleton<SceneManager>.Instance, scene);
+        }
+
+        static string SceneXml(string id)
+        {
+            return "<Scene id=\"" + id + "\" GameSceneType=\"Scene\" path=\"\" DestroyWeight=\"0\" Background=\"0\" BackgroundMusic=\"\" TopWidgetGoBack=\"0\" TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/>";
+        }
+
+        /// <summary>A race server frame: "CAR", flag, type, length, op, checksum, then the body.</summary>
+        protected static byte[] Frame(byte type, params byte[] body)
+        {
+            var f = new byte[10 + body.Length];
+            f[0] = (byte)'C'; f[1] = (byte)'A'; f[2] = (byte)'R'; f[4] = type;
+            f[5] = (byte)f.Length; f[6] = (byte)(f.Length >> 8);
+            body.CopyTo(f, 10);
+            int cks = RacePack.CalCKS(f);
+            f[8] = (byte)cks; f[9] = (byte)(cks >> 8);
+            return f;
+        }
+
+        protected static byte[] Bytes(params object[] values)
+        {
+            var ms = new MemoryStream();
+            var w = new BinaryWriter(ms);
+            foreach (dynamic v in values)
+                w.Write(v);
+            return ms.ToArray();
+        }
+
+        /// <summary>The race server's result: per player id, time, then ten awards and the record flag.</summary>
+        protected static byte[] Result(params (int id, uint ms)[] players)
+        {
+            var body = new List<byte>(Bytes(0, (byte)players.Length));
+            foreach (var p in players)
+            {
+                body.AddRange(Bytes((uint)p.id, p.ms, 10u, 1u, 100u, 5u, 0u, 0u, 0u, 0u, 0u, 0u, (byte)0));
+            }
+            return Frame(14, body.ToArray());
+        }
+    }
+
+    public class RaceTests : RaceTest
+    {
+        [Fact]
+        public void PvpSpeedRaceRunsFromStartToResult()
+        {
+            var view = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Bot, true));
+            var race = view.Manager;
+            var self = race.GameData.SelfCar;
+            Assert.IsType<SpeedRaceManager>(race);
+            Assert.Equal(RaceStatus.WAIT_FOR_RACING, race.GameState.Status);
+            Assert.Equal(2, race.GameData.Rank.Count);
+            Assert.Equal(PlayerType.AI, race.GameData.AllPlayers[Bot].view.CarPlayerType);
+
+            Assert.Equal(Self, (int)new RaceCheckConnection(SentRace(3)[0]).PlayerId);
+            Push(Frame(12));
+            Player.RunFrames(2);
+            Assert.Equal(RaceStatus.START_REVERT_COUNT, race.GameState.Status);
+            Vector3 grid = self.transform.position;
+            Player.RunFrames(60);
+            Assert.Equal(grid, self.transform.position);
+            Player.RunFrames(60);
+            Assert.Equal(RaceStatus.RACING, race.GameState.Status);
+            Assert.True(self.SelfControlEnable);
+
+            self.gameObject.AddComponent<RaceCarAutoMove>();
+            Assert.True(Player.RunUntil(() => race.GameState.ReachEnd, 1500));
+            Assert.Equal(1, self.carState.PastLapCount);
+            Assert.True(race.GameData.AllPlayers[Bot].ReachedEnd);
+
+            Assert.Contains(SentRace(7, 2), f => new RaceReachEnd(f).PlayerId == Self);
+            Assert.Contains(SentRace(7, 2), f => new RaceReachEnd(f).PlayerId == Bot);
+            Push(Result((Bot, 15000), (Self, 16000)));
+            Player.RunFrames(2);
+            Assert.True(race.GameState.GameOver && race.GameState.GotGameResult);
+            Assert.Equal("P1001", race.GameData.Results[1].Info<RoomMember>().Player.PlayerName);
+            Assert.False(self.MovementEnabled);
+            Player.RunFrames(9 * 30);
+            Assert.Equal(SceneId.Main, Singleton<SceneManager>.Instance.CurrentScene.Id);
+        }
+    
+        [Fact]
+        public void MapChallengeRecordsTheRunAndEndsItself()
+        {
+            var view = StartRace(RaceMode.MapRank, GameMode.Speed, Member(Self));
+            var race = view.Manager;
+            var self = race.GameData.SelfCar;
+            Assert.IsType<RankChallegeRaceManager>(race);
+            // The player drives (straight on, as nothing steers) while the run is recorded.
+            Assert.True(Player.RunUntil(() => self.transform.position.z > 70, 600));
+            Assert.True(self.transform.position.x < 0);
+            self.gameObject.AddComponent<RaceCarAutoMove>();
+            Assert.True(Player.RunUntil(() => race.GameState.ReachEnd, 1500));
+            Player.RunFrames(60);
+            var record = new CarShadowRecor();
+            record.Load(Singleton<GlobalData>.Instance.MapRankData.MapRankRecordBuffer);
+            var score = Sent(72, 53);
+            Assert.Equal(20, score.GetField<int>("map_id"));
+            Assert.Equal(record.RaceTime, (uint)score.GetField<int>("score"));
+            Assert.Equal(Self, record.PlayerId);
+            Assert.True(record.Points.Count > 100);
+        }
+    
+        [Fact]
+        public void RecordedRunIsWatchedAsAGhostToItsEnd()
+        {
+            // A run round the square track, a point every half second.
+            var corners = new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 60), new Vector3(60, 0, 60), new Vector3(60, 0, 0), new Vector3(0, 0, 0) };
+            var record = new CarShadowRecor();
+            for (int i = 0; i <= 36; i++)
+            {
+                float d = i * 7f;
+                int leg = Mathf.Min((int)(d / 60), 3);
+                record.AddPoint(i * 0.5f, Vector3.Lerp(corners[leg], corners[leg + 1], (d - leg * 60) / 60), Quaternion.identity, 14f);
+            }
+            record.PlayerId = Other;
+            record.MapId = 20;
+            record.CarId = 1;
+            record.RaceTime = 61234;
+            var item = new RecordTableItem(record, record.ToBytes());
+            Assert.Equal("1003-20-1-010123-19700101080000", item.EncodeFile);
+            var ghost = Member(Other, true);
+            ghost.Player.IsRecord = true;
+            ghost.Player.RecordFilebyte = item.RecordFilebyte;
+            var race = StartRace(RaceMode.MapRankRecord, GameMode.Speed, ghost).Manager;
+            var car = race.GameData.SelfCar;
+            Assert.Equal(Other, (int)car.PlayerInfo.PlayerId);
+            Assert.True(Player.RunUntil(() => car.carState.ReachedEnd, 1500));
+            // The ghost keeps to its record: the lap takes the recorded 17 s.
+            Assert.InRange(Time.realtimeSinceStartup - race.GameData.GameStartTime, 16.5f, 17.5f);
+        }
+
+        [Fact]
+        public void FramesSplitOrJoinedOnTheSocketReachTheRace()
+        {
+            var race = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Other)).Manager;
+            // The time check comes back with the client's time: the round trip is measured from it.
+            long sent = new RaceCheckConnection(SentRace(3)[0]).client_time;
+            Push(Frame(3, Bytes((uint)Self, 0u, 0u, sent - 300)));
+            Assert.InRange(race.GameData.NetDelay, 300, 1300);
+            var start = Frame(12);
+            var otherEnd = new RaceReachEnd(Other, 15000).ToArray();
+            var selfEnd = new RaceReachEnd(Self, 15000).ToArray();
+            Push(new ArraySegment<byte>(start, 0, 4).ToArray(), 0);
+            Assert.Equal(RaceStatus.WAIT_FOR_RACING, race.GameState.Status);
+            var rest = new List<byte>(new ArraySegment<byte>(start, 4, start.Length - 4));
+            rest.AddRange(start);
+            rest.AddRange(selfEnd);
+            Push(rest.ToArray());
+            Player.RunFrames(4 * 30);
+            Assert.Equal(RaceStatus.RACING, race.GameState.Status);
+            Assert.Equal(0, race.GameState.ReachEndCount);
+
+            // Someone else finished: the rest race on for ten seconds, then the race is over.
+            Push(otherEnd);
+            Assert.Equal(RaceStatus.END_REVERT_COUNT, race.GameState.Status);
+            Assert.True(race.GameData.AllPlayers[Other].ReachedEnd);
+            Player.RunFrames(9 * 30);
+            Assert.False(race.GameState.GameOver);
+            Player.RunFrames(2 * 30);
+            Assert.True(race.GameState.GameOver);
+            Assert.False(race.GameData.SelfCar.MovementEnabled);
+        }
+
+        [Fact]
+        public void CommonNetManagerJoinsRaceFramesAcrossReads()
+        {
+            var net = new GameObject("Net").AddComponent<CommonNetManager>();
+            var got = new List<byte[]>();
+            net.OnProcess = got.Add;
+            var a = new RaceGainGas(Self, 12.5f, 1).ToArray();
+            var b = new RacePlayerExitRoom(Other).ToArray();
+            var both = new List<byte>(a);
+            both.AddRange(b);
+            net.RaceRead(both.GetRange(0, 5).ToArray());
+            net.RaceRead(both.GetRange(5, both.Count - 5).ToArray());
+            Player.RunFrames(2);
+            Assert.Equal(2, got.Count);
+            Assert.Equal(12.5f, new RaceGainGas(got[0]).Value);
+            Assert.Equal(Other, (int)new RacePlayerExitRoom(got[1]).PlayerId);
+        }
+
+        [Fact]
+        public void RaceMessagesComeBackFromTheirFrames()
+        {
+            var use = new RaceUseItem(Self, 7, new uint[] { Bot, Other }, (byte)RaceItemId.ROCKET, new Vector3(1, 2, 3)).ToArray();
+            Assert.Equal("CAR", System.Text.Encoding.ASCII.GetString(use, 0, 3));
+            Assert.Equal(8, RacePack.GetSubType(use));
+            Assert.Equal(use.Length, BitConverter.ToUInt16(use, 5));
+            Assert.Equal(0, RacePack.CalCKS(use));
+            var back = new RaceUseItem(use);
+            Assert.Equal(((uint)Self, (ushort)7, (byte)RaceItemId.ROCKET, new Vector3(1, 2, 3)), (back.PlayerId, back.InstanceId, back.ItemId, back.Position));
+            Assert.Equal(new uint[] { Bot, Other }, back.TargetIds);
+            // Positions travel in whole hundredths.
+            var pos = new RaceFinalPosition(new RaceFinalPosition(Self, new Vector3(1.239f, -2.5f, 30f), 99.991f).ToArray());
+            Assert.Equal((1.23f, -2.5f, 30f, 99.99f), (pos.x, pos.y, pos.z, pos.distance));
+            var check = new RaceCheckConnection(Self);
+            Assert.Equal(check.client_time, new RaceCheckConnection(check.ToArray()).client_time);
+        }
+    
+        [Fact]
+        public void GasItemTappedOnTheHudBoostsTheCarUntilItEnds()
+        {
+            var race = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Bot, true)).Manager;
+            var self = race.GameData.SelfCar;
+            Push(Frame(12));
+            Player.RunFrames(5 * 30);
+            float top = self.carModel.MaxSpeeds[0];
+            var button = new GameObject("ButtonItem0").AddComponent<UIMessageSender>().gameObject;
+            self.AddItem(new CommonGasItem(1, self.carModel.N2ForceTime));
+            UICamera.Click(button);
+            Assert.Empty(self.carState.Items);
+            Assert.Equal(1, self.carState.N2State.Level);
+            Player.RunFrames(2 * 30);
+            Assert.True(self.carState.LinearVelocity > top + 1);
+            var use = new RaceUseItem(SentRace(8)[0]);
+            Assert.Equal(((uint)Self, (byte)RaceItemId.GAS), (use.PlayerId, use.ItemId));
+            Assert.NotEqual(0, use.InstanceId);
+            Player.RunFrames(2 * 30);
+            Assert.Equal(0, self.carState.N2State.Level);
+            Assert.Empty(self.carState.ApplyItems);
+        }
+    
+        [Fact]
+        public void EveryTechniqueTypeIsBuilt()
+        {
+            var techniques = new TechniqueManager();
+            foreach (TechniqueType type in Enum.GetValues(typeof(TechniqueType)))
+                Assert.Equal(type, type == TechniqueType.None ? TechniqueType.None : techniques.BuildTechnique(type).Type);
+            Assert.Null(techniques.BuildTechnique(TechniqueType.None));
+        }
+
+        [Fact]
+        public void GoodStartCompletesTheStartTechniqueAndBoosts()
+        {
+            Table<TechniqueCfgVo>("technique_cfg.bytes", TechniqueHead, "5\t1\t1\t16\tqte\t10\t3\t0\t\t1", "6\t2\t1\t15\trank\t5\t1\t0\t\t0");
+            Mode = RoomMode.Single;
+            var race = StartRace(RaceMode.Practice, GameMode.Speed, Member(Self), Member(Bot, true)).Manager;
+            var self = race.GameData.SelfCar;
+            var qte = new GameObject("QTETip").AddComponent<UIMessageSender>().gameObject;
+            Push(Frame(12));
+            Player.RunUntil(() => race.UIManager.QTETipPanel.Cursor >= 2.9f, 200);
+            UICamera.Click(qte);
+            Player.RunFrames(10);
+            Assert.Equal(RaceStatus.RACING, race.GameState.Status);
+            Assert.Equal(2, self.carState.N2State.Level);
+            var shown = UnityEngine.Object.FindObjectOfType<TechniqueUI>().transform.Find("Main").gameObject;
+            Assert.True(shown.activeSelf);
+        }
+
+        [Fact]
+        public void DriverSkillFromItsTableRowWorksInItsModes()
+        {
+            var skill = DriverSkillBase.CreateDriverSkill("7", "104", "gas time", "1;3", "2", "", "", "", "icon");
+            Assert.IsType<DriverSkillAddGasTime>(skill);
+            Assert.True(skill.IsInScope(3) && !skill.IsInScope(2));
+            var model = new CarModel();
+            float time = model.N2ForceTime;
+            skill.ApplySkill(model);
+            Assert.Equal(time + 2, model.N2ForceTime);
+            Assert.Null(DriverSkillBase.CreateDriverSkill("8", "99", "", "1", "", "", "", "", ""));
+        }
+    }
+}
