@@ -2,6 +2,7 @@
 // (its logins point at its own TCP port) and, over TCP in the game's "WYD" frames built with the game's
 // own NetPacket, the login exchange answered from the requests' own fields: 10/9 or 10/1 with 10/21
 // and 110/2, 10/22 with 10/23 and the 80/1 time push, 80/4 with 80/4. Anything else is logged and left.
+// The race frames ("CAR") a client sends are kept as they came; raw bytes (race frames) can be pushed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +16,7 @@ public class GameServer
 {
     readonly TcpListener http, tcp;
     readonly List<NetPacket> received = new List<NetPacket>();
+    readonly List<byte[]> frames = new List<byte[]>();
     readonly List<NetworkStream> clients = new List<NetworkStream>();
     readonly Dictionary<int, Func<NetPacket, NetPacket[]>> answers = new Dictionary<int, Func<NetPacket, NetPacket[]>>();
     readonly Dictionary<int, string> names = new Dictionary<int, string>();
@@ -67,6 +69,26 @@ public class GameServer
             foreach (var s in clients.ToArray()) Send(s, pack);
     }
 
+    /// <summary>Sends bytes as they are (race frames, or parts of frames) to every connected client.</summary>
+    public void Push(byte[] data)
+    {
+        lock (clients)
+            foreach (var s in clients.ToArray())
+                lock (s) s.Write(data, 0, data.Length);
+    }
+
+    /// <summary>How many clients are connected.</summary>
+    public int Clients
+    {
+        get { lock (clients) return clients.Count; }
+    }
+
+    /// <summary>The race frames received, whole, in order.</summary>
+    public List<byte[]> RaceFrames
+    {
+        get { lock (frames) return new List<byte[]>(frames); }
+    }
+
     public List<NetPacket> Received
     {
         get { lock (received) return new List<NetPacket>(received); }
@@ -116,7 +138,9 @@ public class GameServer
         lock (names) names.TryGetValue(req.GetField<int>("accountId"), out name);
         return new[]
         {
-            Pack(10, 23, "playerId", id, "name", name, "rCity", "", "rBirth", "", "rSign", "", "fBlacks", new List<int>()),
+            // A player past the first licence test (DLvl 6) with every tutorial done (step 30 of each guide).
+            Pack(10, 23, "playerId", id, "name", name, "rCity", "", "rBirth", "", "rSign", "", "fBlacks", new List<int>(),
+                "DLvl", 6, "WGFs", new List<int> { 30, 30, 30, 30, 30, 30, 30, 30, 30, 30, 30, 0, 30, 0 }),
             Pack(80, 1, "Time", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()),
         };
     }
@@ -156,7 +180,8 @@ public class GameServer
                 if (!Fill(s, frame, 7)) break;
                 if (car)
                 {
-                    Log("<- CAR frame, type " + head[4] + ", " + len + " bytes (left)");
+                    lock (frames) frames.Add(frame);
+                    Log("<- CAR frame, type " + head[4] + ", " + len + " bytes");
                     continue;
                 }
                 var req = new NetPacket();
@@ -214,7 +239,7 @@ public class GameServer
             string host = ((IPEndPoint)c.Client.LocalEndPoint).Address.ToString();
             string zone = query["zone"] ?? "";
             string body = !list ? "" : "{\"rtCode\":0,\"rtMsg\":\"\",\"data\":{\"zoneid\":\"" + zone + "\",\"close\":false,\"notice\":\"\"," +
-                "\"urls\":{\"config\":{\"file\":\"\",\"md5\":\"\",\"size\":0,\"cfg_code\":\"\"},\"log\":{\"open\":0},\"update\":\"\"}," +
+                "\"urls\":{\"config\":{\"file\":\"http://" + host + ":" + HttpPort + "/config/1.zip\",\"md5\":\"\",\"size\":0,\"cfg_code\":\"1\"},\"log\":{\"open\":0},\"update\":\"\"}," +
                 "\"countPerPage\":\"10\",\"name\":\"" + zone + "\",\"list\":[{\"id\":1,\"name\":\"" + host + ":" + TcpPort + "\",\"load\":\"FREE\"," +
                 "\"state\":\"RECOMMEND\",\"loginIdx\":0,\"services\":{\"order\":\"\",\"shadow\":\"\",\"iapReceiptUrl\":\"\"}," +
                 "\"logins\":[{\"host\":\"" + host + "\",\"port\":" + TcpPort + "}]}]}}";
