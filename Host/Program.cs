@@ -1,7 +1,8 @@
 // The host: what the Unity player does with the boot scene. It lays out the data folder of the package
 // (bundle folders zipped, with their MD5 list), keeps the device's saved folder, writes the server
 // address where the game reads it, loads the boot scene (NetManager, SceneInit) and runs the frames;
-// on the login screen it presses and types what a player would.
+// on the login screen it presses and types what a player would; then it takes the player's commands from the
+// console (Commands.cs).
 //   Host [--server http://127.0.0.1:PORT] [--zone Z] [--channel C] [--account A] [--password P] [--frames N] [--run DIR]
 // Without --server it starts the game-server stand-in on loopback.
 using System;
@@ -34,12 +35,14 @@ public static class Program
 		Prepare(Path.Combine(AppContext.BaseDirectory, "Data"), opt.TryGetValue("run", out var run) ? run : Path.Combine(AppContext.BaseDirectory, "run"));
 		Boot(opt["server"], opt["zone"], opt["channel"]);
 		var user = new User(opt["account"], opt["password"]);
+		var commands = new Commands(Console.In, server);
 		int frames = int.Parse(opt["frames"]);
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; Player.Quit(); };
 		var clock = Stopwatch.StartNew();
 		for (int i = 0; (frames <= 0 || i < frames) && !Player.QuitRequested; i++)
 		{
 			user.Frame();
+			commands.Frame();
 			var wait = (i + 1) * Player.FrameTime * 1000 - clock.ElapsedMilliseconds;
 			if (wait > 0) Thread.Sleep((int)wait);
 		}

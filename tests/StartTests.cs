@@ -24,19 +24,28 @@ namespace Tests
 
         Fresh fresh;
 
-        /// <summary>Runs the host for a number of frames and returns what it printed.</summary>
-        string Run(params string[] args)
+        /// <summary>Runs the host for a number of frames, with the player's commands on its console, and returns what it printed.</summary>
+        string Run(string commands, params string[] args)
         {
             fresh = new Fresh();
             var log = new StringWriter();
             var stdout = Console.Out;
+            var stdin = Console.In;
+            var stderr = Console.Error;
             Console.SetOut(TextWriter.Synchronized(log));
+            Console.SetError(Console.Out);
+            Console.SetIn(new StringReader(commands));
             try
             {
                 fresh.LoadFromAssemblyName(new AssemblyName("Host")).GetType("Program")
                     .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
             }
-            finally { Console.SetOut(stdout); }
+            finally
+            {
+                Console.SetOut(stdout);
+                Console.SetError(stderr);
+                Console.SetIn(stdin);
+            }
             return log.ToString();
         }
 
@@ -51,7 +60,7 @@ namespace Tests
         [Fact]
         public void TheStartLogsInAndEntersTheMainHallThenKeepsTheHeartbeat()
         {
-            string log = Run("--frames", "300", "--run", Dir);
+            string log = Run("", "--frames", "300", "--run", Dir);
             int at = 0;
             foreach (var step in new[] { "=========LoadFile=========", "=========LoadAssetBundleMD5File=========", "=========LoadPreConfig=========",
                 "=========LoadUIDependenciesData=========", "=========DoLoadAllShaders=========", "=========InitObjLoading=========",
@@ -67,10 +76,22 @@ namespace Tests
         [Fact]
         public void AnEmptyAccountIsNotSentAndTheLoginScreenStays()
         {
-            string log = Run("--frames", "200", "--run", Dir, "--account", "");
+            string log = Run("", "--frames", "200", "--run", Dir, "--account", "");
             Assert.Contains("场景跳转到登录界面Login", log);
             Assert.DoesNotContain("<- 10/9", log);
             Assert.Equal("Login", CurrentScene());
+        }
+
+        [Fact]
+        public void ThePlayerTapsAndReadsTheMainHallFromTheConsole()
+        {
+            string log = Run("wait 200\nscreen\ntap NoSuchButton\njump\npush 80 4 {}\ntap EnGarage\n", "--frames", "260", "--run", Dir);
+            Assert.Contains("[MainScene(Clone)/EnGarage]", log);
+            Assert.Contains("MainScene(Clone)/LblPlayerName/NameWithPrivileges/LabelPlayerName: player1", log);
+            Assert.Contains("> no active object NoSuchButton", log);
+            Assert.Contains("> unknown command: jump", log);
+            Assert.True(log.IndexOf("-> 80/4", log.IndexOf("> unknown command: jump")) > 0);
+            Assert.Contains("SceneId = Garage", log);
         }
     }
 }

@@ -1,0 +1,175 @@
+// The device and the screen of the player, in their plainest form: commands read from the console, one a line,
+// carried out one a frame.
+//   tap NAME              presses the first active object named NAME or whose path ends with NAME
+//   type NAME TEXT        sets the text of that object's UIInput
+//   wait N                runs N frames before the next command
+//   push MAIN SUB JSON    the game-server stand-in sends the packet MAIN/SUB with the fields of the JSON object
+//   screen                prints the objects on the UI roots that can be pressed, and the labels with their texts
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+using System.Threading;
+using NetModule;
+using UnityEngine;
+
+sealed class Commands
+{
+	readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+	readonly GameServer server;
+	int waiting;
+
+	public Commands(TextReader input, GameServer server)
+	{
+		this.server = server;
+		new Thread(() =>
+		{
+			for (string line; (line = input.ReadLine()) != null;) lines.Enqueue(line);
+		}) { IsBackground = true }.Start();
+	}
+
+	/// <summary>Carries out the next command, unless a wait is running.</summary>
+	public void Frame()
+	{
+		if (waiting > 0) { waiting--; return; }
+		string line;
+		if (!lines.TryDequeue(out line) || line.Trim().Length == 0) return;
+		var words = line.Trim().Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
+		try
+		{
+			switch (words[0])
+			{
+				case "tap": Tap(words); return;
+				case "type": Type(line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)); return;
+				case "wait": waiting = int.Parse(words[1]); return;
+				case "push": Push(words); return;
+				case "screen": Screen(); return;
+			}
+			Console.WriteLine("> unknown command: " + line);
+		}
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is JsonException)
+		{
+			Console.WriteLine("> cannot read: " + line + " (" + e.Message + ")");
+		}
+	}
+
+	void Tap(string[] words)
+	{
+		var go = Find(words[1]);
+		if (go != null) UICamera.Click(go);
+	}
+
+	void Type(string[] words)
+	{
+		var go = Find(words[1]);
+		if (go == null) return;
+		var input = go.GetComponent<UIInput>();
+		if (input == null) Console.WriteLine("> " + words[1] + " has no input field");
+		else input.value = words.Length > 2 ? words[2] : "";
+	}
+
+	void Push(string[] words)
+	{
+		if (server == null) { Console.WriteLine("> push: the game-server stand-in does not run in this host"); return; }
+		var pack = new NetPacket();
+		pack.protocolMain = int.Parse(words[1]);
+		pack.protocolSub = int.Parse(words[2]);
+		using (var doc = JsonDocument.Parse(words.Length > 3 ? words[3] : "{}"))
+			Fields(pack, doc.RootElement);
+		server.Push(pack);
+	}
+
+	static void Fields(NetPacket pack, JsonElement obj)
+	{
+		foreach (var p in obj.EnumerateObject()) pack.SetField(p.Name, Value(p.Value));
+	}
+
+	// A JSON value as the packet carries it: whole numbers as int (long if larger), others as double, objects as packets.
+	static object Value(JsonElement v)
+	{
+		switch (v.ValueKind)
+		{
+			case JsonValueKind.String: return v.GetString();
+			case JsonValueKind.True: return true;
+			case JsonValueKind.False: return false;
+			case JsonValueKind.Number:
+				int i; long l;
+				if (v.TryGetInt32(out i)) return i;
+				if (v.TryGetInt64(out l)) return l;
+				return v.GetDouble();
+			case JsonValueKind.Object:
+				var pack = new NetPacket();
+				Fields(pack, v);
+				return pack;
+			case JsonValueKind.Array:
+				var items = new List<object>();
+				foreach (var e in v.EnumerateArray()) items.Add(Value(e));
+				return List(items);
+		}
+		return null;
+	}
+
+	// A list of the widest type its items need.
+	static object List(List<object> items)
+	{
+		if (items.TrueForAll(o => o is int)) return items.ConvertAll(o => (int)o);
+		if (items.TrueForAll(o => o is int || o is long)) return items.ConvertAll(o => Convert.ToInt64(o));
+		if (items.TrueForAll(o => o is int || o is long || o is double)) return items.ConvertAll(o => Convert.ToDouble(o));
+		if (items.TrueForAll(o => o is string)) return items.ConvertAll(o => (string)o);
+		if (items.TrueForAll(o => o is bool)) return items.ConvertAll(o => (bool)o);
+		return items.ConvertAll(o => o as NetPacket);
+	}
+
+	void Screen()
+	{
+		foreach (var root in Roots(true))
+			Walk(root, root.name, (t, path) =>
+			{
+				if (Pressable(t.gameObject)) Console.WriteLine("[" + path + "]");
+				var label = t.GetComponent<UILabel>();
+				if (label != null && !string.IsNullOrEmpty(label.text)) Console.WriteLine(path + ": " + label.text);
+				return false;
+			});
+	}
+
+	static bool Pressable(GameObject go)
+	{
+		foreach (var c in go.GetComponents<Component>())
+			if (c is Collider || c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)
+				return true;
+		return false;
+	}
+
+	// The active root objects that NGUI draws (a UIRoot or a panel on them), then with all the others.
+	static List<Transform> Roots(bool ui)
+	{
+		var roots = new List<Transform>();
+		foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>())
+			if (t.parent == null && (t.GetComponent<UIRoot>() != null || t.GetComponent<UIPanel>() != null)) roots.Add(t);
+		if (!ui)
+			foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>()) if (t.parent == null && !roots.Contains(t)) roots.Add(t);
+		return roots;
+	}
+
+	// The first active object named name, or whose path ends with "/" + name: on the screen first, then anywhere.
+	static GameObject Find(string name)
+	{
+		GameObject found = null;
+		foreach (var r in Roots(false))
+			if (Walk(r, r.name, (t, path) => (t.name == name || path.EndsWith("/" + name)) && (found = t.gameObject) != null)) break;
+		if (found == null) Console.WriteLine("> no active object " + name);
+		return found;
+	}
+
+	// Visits t and its active children depth first, by path, until visit answers true.
+	static bool Walk(Transform t, string path, Func<Transform, string, bool> visit)
+	{
+		if (!t.gameObject.activeInHierarchy) return false;
+		if (visit(t, path)) return true;
+		foreach (Transform c in t)
+			if (Walk(c, path + "/" + c.name, visit)) return true;
+		return false;
+	}
+}
