@@ -55,7 +55,7 @@ public static class Program
 	/// Copies the package's data from source into run/Data, each "name.assetbundle" folder zipped to
 	/// "name=md5.assetbundle" and listed in the MD5 list, and points the player's folders into run.
 	/// </summary>
-	static void Prepare(string source, string run)
+	internal static void Prepare(string source, string run)
 	{
 		run = Path.GetFullPath(run);
 		var data = Path.Combine(run, "Data");

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -15,6 +16,7 @@ namespace Tests
     public abstract class GameTest : IDisposable
     {
         protected readonly string Dir;
+        readonly RuntimePlatform platform = Player.Platform;
 
         protected GameTest()
         {
@@ -29,6 +31,7 @@ namespace Tests
         public virtual void Dispose()
         {
             Player.Reset();
+            Player.Platform = platform;
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
 
