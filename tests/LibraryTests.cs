@@ -93,6 +93,19 @@ namespace Tests
         }
 
         [Fact]
+        public void IniItemSetIsWrittenAndReadBack()
+        {
+            var path = Path.Combine(Dir, "game.ini");
+            var ini = new IniUtils();
+            ini.SetItem("lang", "zh_CN");
+            ini.SetItem("lang", "en");
+            ini.Write(path);
+            var back = new IniUtils();
+            back.Read(path);
+            Assert.Equal("en", back["lang"]);
+        }
+
+        [Fact]
         public void SdkConfigReadFromJsonText()
         {
             Sdk.SetValue(null, null);

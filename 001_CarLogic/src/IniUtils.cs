@@ -110,6 +110,7 @@ public class IniUtils : System.Collections.IDictionary
 	}
 	public void SetItem(string key, string value)
 	{
+		m_ConfigDicts[key] = value;
 	}
 
 	public void Add(object key, object value)

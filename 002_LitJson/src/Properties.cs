@@ -24,7 +24,10 @@ public class Properties
 
         foreach (string line in File.ReadAllLines(path) )
         {
-
+            // As PropertiesUtil: '#' lines are comments; the key is the text before the first '='.
+            string[] args = line.Split(new char[] { '=' }, 2);
+            if (!line.StartsWith("#") && args.Length == 2)
+                props.Add(args[0], args[1]);
         }
 
 
@@ -35,11 +38,11 @@ public class Properties
 
     public void Add(string key, string value)
     {
-
+        data[key] = value;
     }
 
     public void Remove(string key)
     {
-
+        data.Remove(key);
     }
 }
