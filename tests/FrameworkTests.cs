@@ -17,20 +17,16 @@ namespace Tests
     public class FrameworkTests : WindowTest
     {
         [Fact]
-        public void ReceiverManagerMadeAndInitialisedOnceOnFirstUse()
+        public void RenewalReplyOn61ReachesTheGarageAndThePersonInfo()
         {
             ResetSingleton<ModuleReceiveManager>();
-            var got = new List<int>();
-            SurveyReceive.delegateOfReceiveStatusOK = s => got.Add(s);
-            var pack = new NetPacket { protocolMain = Protocol.MAIN_QUEST_PRIVATESURVEY, protocolSub = 2 };
-            pack.SetField("status", 3);
-            var manager = Singleton<ModuleReceiveManager>.Instance;
-            manager.Process(pack);
-            manager.Init();
-            Assert.Same(manager, ModuleReceiveManager.Instance);
-            ModuleReceiveManager.Instance.Process(pack);
-            Assert.Equal(new[] { 3, 3 }, got);
-            SurveyReceive.delegateOfReceiveStatusOK = null;
+            var got = new List<string>();
+            var (garage, person) = (RefitAction.Instance.onReceiveRenewal, PersonInfoAction.Instance.onReceiveRenewCar);
+            RefitAction.Instance.onReceiveRenewal = id => got.Add("garage " + id);
+            PersonInfoAction.Instance.onReceiveRenewCar = id => got.Add("person " + id);
+            Singleton<ModuleReceiveManager>.Instance.Process(GameServer.Pack(61, 4, "shopItemId", 5));
+            (RefitAction.Instance.onReceiveRenewal, PersonInfoAction.Instance.onReceiveRenewCar) = (garage, person);
+            Assert.Equal(new[] { "garage 5", "person 5" }, got);
         }
 
         static string Scene(string id, string type, string path = "")

@@ -128,10 +128,12 @@ public class ModuleReceiveManager : Singleton<ModuleReceiveManager>, IInit
         RegisterReceiver(88, account);
         GarageReceive garageData = new GarageReceive();
         RegisterReceiver(Protocol.MAIN_PROPERTY, garageData);
-        RegisterReceiver(Protocol.MAIN_SHOPPINGMALL, garageData);
+        RegisterReceiver(Protocol.MAIN_GARAGE, garageData);
         PersonInfoReceiver personInfo = new PersonInfoReceiver();
         RegisterReceiver(Protocol.MAIN_CHARACTER, personInfo);
         RegisterReceiver(Protocol.MAIN_MESSAGE, personInfo);
+        RegisterReceiver(Protocol.MAIN_GARAGE, personInfo);
+        // The renewal reply (61/4) and the shopping mall's replies come on 61, not on the garage's 71.
         RegisterReceiver(Protocol.MAIN_SHOPPINGMALL, personInfo);
         RegisterReceiver(Protocol.MAIN_USERGUIDE, personInfo);
         RegisterReceiver(87, personInfo);
@@ -141,6 +143,7 @@ public class ModuleReceiveManager : Singleton<ModuleReceiveManager>, IInit
         adReceiver ad = new adReceiver();
         RegisterReceiver(Protocol.MAIN_PCACTIVE, ad);
         ShoppingMallReceive shoppingMall = new ShoppingMallReceive();
+        RegisterReceiver(Protocol.MAIN_GARAGE, shoppingMall);
         RegisterReceiver(Protocol.MAIN_SHOPPINGMALL, shoppingMall);
         RegisterReceiver(Protocol.MAIN_SHOP, shoppingMall);
         Announce_Receiver announce_NetReceive = new Announce_Receiver();
