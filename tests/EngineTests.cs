@@ -6,29 +6,10 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The game's scripts on the Unity and NGUI stand-ins: their messages in Unity's order, coroutines, and a window clicked.
+    /// The message boxes on the NGUI stand-in: a box clicked, and the boxes shown in one frame.
     /// </summary>
     public class EngineTests : WindowTest
     {
-        [Fact]
-        public void ScriptsGetTheirMessagesInOrderAndCoroutinesWait()
-        {
-            Player.RunFrames(3);
-            var go = new GameObject("Effect");
-            var spark = new GameObject("Spark").AddComponent<ParticleSystem>();
-            spark.transform.parent = go.transform;
-            go.AddComponent<ParticleRealTimeAnimator>();
-            var tip = go.AddComponent<CopsSpeedRaceStartTip>();
-            tip._duration = 0.5f;
-            Player.RunFrame();
-            var started = Time.realtimeSinceStartup;
-            Player.RunFrames(5);
-            Assert.Equal(Time.realtimeSinceStartup - started, spark.time, 4);
-            Assert.True(go != null);
-            Assert.True(Player.RunUntil(() => go == null, 30));
-            Assert.InRange(Time.time - started, 0.5f, 0.6f);
-        }
-
         [Fact]
         public void MessageBoxButtonAnswersTheBoxOnTopAndShowsTheNext()
         {

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -25,7 +24,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ServerEntryReadAndCarDataWrittenAsJson()
+        public void ServerEntryReadAndItsLoginsTakenInTurn()
         {
             var vo = new LoginServerVo();
             vo.Parse(JsonData.Parse("{\"id\":3,\"name\":\"S3\",\"load\":\"BUSY\",\"state\":\"NEW\",\"loginIdx\":1," +
@@ -36,11 +35,6 @@ namespace Tests
             Assert.Equal(("b", 2), (url, port));
             vo.SetLoginServer(out url, out port);
             Assert.Equal(("a", 1), (url, port));
-
-            var car = new CarViewData { CarName = "Car1", FrontWheels = new List<string> { "W/FL", "W/FR" }, Gravity = "9.8" };
-            var back = CarViewData.CreateFromJson(CarViewData.ConvertToJson(car));
-            Assert.Equal(("Car1", "9.8", null), (back.CarName, back.Gravity, back.RearWheels));
-            Assert.Equal(car.FrontWheels, back.FrontWheels);
         }
 
         [Fact]

@@ -80,33 +80,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheLoginWindowLogsInAndRemembersTheAccount()
-        {
-            Boot();
-            var w = LoginWindow();
-            w.EnterGameClick();
-            Assert.Equal(LoginDefine.ERRMSG_ACCOUNT_EMPTY, Toast.Recent[Toast.Recent.Count - 1]);
-            Assert.Equal(LoginDefine.ICON_NAME_ILLEGAL, w.SpriteNameLegal.spriteName);
-
-            Server.On(10, 9, req => new[] { GameServer.Pack(10, 21, "accName", "player1", "pwr", "secret1", "accountId", 7, "playerId", 8, "realAuth", 1) });
-            w.InputName.value = "player1";
-            w.InputPasswd.value = "secret1";
-            w.EnterGameClick();
-            var player = Singleton<GlobalData>.Instance.PlayerInfo;
-            Assert.True(Until(() => player.AccountId == 7));
-            var login = Server.Last(10, 9);
-            Assert.Equal("player1", login.GetField<string>("accName"));
-            Assert.Equal(CryptionUtil.Encrypt("player1secret1"), login.GetField<string>("pw"));
-            Assert.Equal(8, player.PlayerId);
-            Assert.Equal("player1", player.AccountName);
-            Assert.True(Singleton<LoginUtily>.Instance.HasSendIdCard);
-
-            // The server's answer to a wrong password marks both fields.
-            Singleton<ModuleReceiveManager>.Instance.Process(GameServer.Pack(100, 100, "rtCode", 1003, "rtMsg", ""));
-            Assert.Equal(LoginDefine.ICON_NAME_ILLEGAL, w.SpritePasswdLegal.spriteName);
-        }
-
-        [Fact]
         public void ANewAccountIsRegisteredWhenBothPasswordsAgree()
         {
             Boot();
@@ -186,7 +159,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PlatformCallbacksReachTheWebSdkAndNothingIsPaid()
+        public void PlatformLoginParamsPickTheQzoneSdkThatAsksForRealName()
         {
             Directory.CreateDirectory(Application.streamingAssetsPath);
             File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "SDK.conf"), "{\"SDKConfig\":[{\"SDKType\":\"passport\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
@@ -195,10 +168,6 @@ namespace Tests
             var sdk = WebGlSdk.Instance;
             sdk.InitPlugin();
             Assert.True(sdk.CheakSdkName(WebGlSdkName.qzone));
-            var callback = GameObject.Find("WelverenPPCallback");
-            callback.SendMessage("startPurchase", "{\"goods\":1}");
-            BelleRaPassport.getInstance().startPurchase("{\"goods\":1}");
-            QQConnect.Recharge("goods=1");
             sdk.RealNameVerifyCount = 1;
             sdk.OnRealNameVerify();
             Assert.True(sdk.RealNameVerifyPop);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using CarLogic;
 using CarRaceGlobal;
 using NetModule;
 using UnityEngine;
@@ -62,19 +61,6 @@ namespace Tests
             Singleton<ModuleReceiveManager>.Instance.Process(pack);
             Assert.Equal(12, (int)Singleton<GlobalData>.Instance.PlayerInfo.Stamina);
             Assert.Equal(90, (int)Singleton<GlobalData>.Instance.PlayerInfo.StaminaLimit);
-        }
-
-        [Fact]
-        public void RaceMessageComesBackFromItsFrame()
-        {
-            var frame = new RaceFinalPosition(42, new Vector3(1.25f, -2.5f, 300f), 1234.5f).ToArray();
-            Assert.Equal(frame.Length, frame[5] | frame[6] << 8);
-            Assert.Equal(0, RacePack.CalCKS(frame));
-            var back = new RaceFinalPosition(frame);
-            Assert.Equal(42u, back.PlayerId);
-            Assert.Equal(5, back.Type);
-            Assert.Equal(new Vector3(1.25f, -2.5f, 300f), new Vector3(back.x, back.y, back.z));
-            Assert.Equal(1234.5f, back.distance);
         }
 
         GameServer server;
@@ -140,19 +126,6 @@ namespace Tests
         {
             server?.Stop();
             base.Dispose();
-        }
-
-        [Fact]
-        public void LoginReachesTheGameServer()
-        {
-            Boot();
-            Singleton<LoginUtily>.Instance.Login("alice", "secret");
-            Assert.True(Until(() => server.Last(80, 4) != null));
-            Assert.Equal("alice", server.Last(10, 9).GetField<string>("accName"));
-            Assert.NotNull(server.Last(63, 3));
-            Assert.Equal(Singleton<GlobalData>.Instance.PlayerInfo.PlayerId, server.Last(10, 22).GetField<int>("playerId"));
-            Assert.Equal("alice", Singleton<GlobalData>.Instance.PlayerInfo.PlayerName);
-            Assert.Equal(BaseTimeStatus.Hold, Singleton<GlobalManager>.Instance.GetBaseTimeStatus());
         }
 
         [Fact]

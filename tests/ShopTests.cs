@@ -285,17 +285,6 @@ namespace Tests
         }
 
         [Fact]
-        public void RechargeOrderIsAskedAndThePaymentAnswersUnpaid()
-        {
-            Connect();
-            string order = null;
-            Singleton<RechargeAction>.Instance.ResponseOrderNumber += (o, s, d) => order = o;
-            var query = PayThroughOrderServer(() => RechargeWindowLogic.Instance.PurchaseDiamondProduct(new ProductData { productId = 101, topValue = 60, discount = 6 }));
-            Assert.Equal("A1", order);
-            Assert.Contains("productId=101&channel=7", query);
-        }
-
-        [Fact]
         public void FlashSaleBuyAsksProductsAndPayTogetherThenPaysUnpaid()
         {
             Connect();

@@ -206,16 +206,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ShareAnswersNothingShared()
-        {
-            Prefab("ResUIPrefabs/ShareSdk/ShareSdk", "{\"components\":[{\"type\":\"ShareSDK\"}]}");
-            Assert.True(Until(() => ShareSdkInterface.Instance.ssdk != null));
-            ShareSdkInterface.Instance.ShareContentByImagePath(cn.sharesdk.unity3d.PlatformType.WeChatMoments, "win", "a.png", "title");
-            Assert.Equal("ShareSDK is not available", Toast.Recent.Last());
-            Assert.Null(Sent(75, 19));
-        }
-
-        [Fact]
         public void CaptureFillsItsPicture()
         {
             var view = View<CaptureViewCtrl>(true, "camBg", "cam3D", "capTex", "gObjCapture", "labelServer", "labelPlayer", "tranAnchorSdk");

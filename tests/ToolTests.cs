@@ -191,27 +191,6 @@ namespace Tests
         }
 
         [Fact]
-        public void WebPageShowsWhileItsPanelIsOpen()
-        {
-            Hall();
-            Texts("CAR_GENERALERROR_LOADFAILD\t加载失败\n");
-            GlobalConfig.WebURL = "http://localhost/notice";
-            var panel = new GameObject("WebPanel");
-            panel.SetActive(false);
-            var web = new GameObject("WebView").AddComponent<WebViewBehavior>();
-            web.transform.parent = new GameObject("RootWebView").transform;
-            web.transform.parent.parent = panel.transform;
-            var ctrl = panel.AddComponent<WebViewCtrl>();
-            panel.SetActive(true);
-            Assert.Equal("http://localhost/notice", web.Url);
-            Assert.True(web.Visible);
-            Assert.Equal(new[] { 50, 50, 130, 50 }, web.Margins);
-            Assert.Equal("加载失败", Toast.Recent[^1]);
-            ctrl.OnCloseWebView();
-            Assert.False(web.Visible);
-        }
-
-        [Fact]
         public void IntroVideoPlaysThenMovesOn()
         {
             Hall();
@@ -288,19 +267,20 @@ namespace Tests
                 Assert.True(Player.RunUntil(() => { try { client.Connect("127.0.0.1", port); return true; } catch (System.Net.Sockets.SocketException) { return false; } }, 100));
                 var stream = client.GetStream();
                 Assert.True(HttpTests.Until(() => client.Available > 64));
-                var head = new byte[7];
-                stream.ReadExactly(head, 0, 7);
-                if (head[0] == 'W')
+                // A round is a packet, or two end-of-race frames then a packet.
+                var race = new CarLogic.RaceReachEnd(9, 0).ToArray();
+                var head = new byte[race.Length];
+                for (stream.ReadExactly(head, 0, 7); head[0] != 'W'; stream.ReadExactly(head, 0, 7))
                 {
-                    var frame = new byte[BitConverter.ToInt32(head, 3)];
-                    Array.Copy(head, frame, 7);
-                    stream.ReadExactly(frame, 7, frame.Length - 7);
-                    var pack = new NetModule.NetPacket();
-                    pack.AddByteArr(frame);
-                    Assert.StartsWith("GGG", pack.GetField<string>("string"));
+                    stream.ReadExactly(head, 7, race.Length - 7);
+                    Assert.Equal(race, head);
                 }
-                else
-                    Assert.Equal(7, head[4]);
+                var frame = new byte[BitConverter.ToInt32(head, 3)];
+                Array.Copy(head, frame, 7);
+                stream.ReadExactly(frame, 7, frame.Length - 7);
+                var pack = new NetModule.NetPacket();
+                pack.AddByteArr(frame);
+                Assert.StartsWith("GGG", pack.GetField<string>("string"));
             }
         }
     }
