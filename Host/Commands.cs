@@ -4,6 +4,10 @@
 //   type NAME TEXT        sets the text of that object's UIInput
 //   wait N                runs N frames before the next command
 //   push MAIN SUB JSON    the game-server stand-in sends the packet MAIN/SUB with the fields of the JSON object
+//   race TYPE VALUE...    the game-server stand-in sends a race frame ("CAR") of that type, its body the values in
+//                         order (b byte, i int, u uint, l long, f float: u1001 f2.5; now: the client's clock in ms,
+//                         as a long), the header, length and checksum written by the game's RacePack
+//   key KEY...            holds these keys (Unity key names) and releases the others; key alone releases all
 //   screen                prints the objects on the UI roots that can be pressed, and the labels with their texts
 using System;
 using System.Collections.Concurrent;
@@ -45,11 +49,13 @@ sealed class Commands
 				case "type": Type(line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)); return;
 				case "wait": waiting = int.Parse(words[1]); return;
 				case "push": Push(words); return;
+				case "race": Race(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); return;
+				case "key": Key(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); return;
 				case "screen": Screen(); return;
 			}
 			Console.WriteLine("> unknown command: " + line);
 		}
-		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is JsonException)
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is JsonException || e is ArgumentException)
 		{
 			Console.WriteLine("> cannot read: " + line + " (" + e.Message + ")");
 		}
@@ -79,6 +85,47 @@ sealed class Commands
 		using (var doc = JsonDocument.Parse(words.Length > 3 ? words[3] : "{}"))
 			Fields(pack, doc.RootElement);
 		server.Push(pack);
+	}
+
+	void Race(string[] words)
+	{
+		if (server == null) { Console.WriteLine("> race: the game-server stand-in does not run in this host"); return; }
+		var body = new MemoryStream();
+		var w = new BinaryWriter(body);
+		for (int i = 2; i < words.Length; i++)
+		{
+			string v = words[i].Substring(1);
+			switch (words[i] == "now" ? 'n' : words[i][0])
+			{
+				case 'n': w.Write(DateTime.Now.Ticks / 10000); break;
+				case 'b': w.Write(byte.Parse(v)); break;
+				case 'i': w.Write(int.Parse(v)); break;
+				case 'u': w.Write(uint.Parse(v)); break;
+				case 'l': w.Write(long.Parse(v)); break;
+				case 'f': w.Write(float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)); break;
+				default: throw new FormatException("no type letter: " + words[i]);
+			}
+		}
+		server.Push(new RaceFrame(byte.Parse(words[1]), body.ToArray()).ToArray());
+	}
+
+	// A race frame as the race server sends it: the game's RacePack writes the header, length and checksum.
+	sealed class RaceFrame : CarLogic.RacePack
+	{
+		readonly byte[] body;
+		public RaceFrame(byte type, byte[] body) : base(0, type, 0) { this.body = body; }
+		protected override void readData(BinaryReader reader) { }
+		protected override void writeData(BinaryWriter writer) { writer.Write(body); }
+	}
+
+	static void Key(string[] words)
+	{
+		var keys = new List<KeyCode>();
+		for (int i = 1; i < words.Length; i++) keys.Add((KeyCode)Enum.Parse(typeof(KeyCode), words[i]));
+		foreach (KeyCode k in Enum.GetValues(typeof(KeyCode)))
+			if (Input.GetKey(k) && !keys.Contains(k)) UnityEngine.StandIn.Keys.Release(k);
+		foreach (var k in keys)
+			if (!Input.GetKey(k)) UnityEngine.StandIn.Keys.Press(k);
 	}
 
 	static void Fields(NetPacket pack, JsonElement obj)

@@ -3,8 +3,8 @@
 // address where the game reads it, loads the boot scene (NetManager, SceneInit) and runs the frames;
 // on the login screen it presses and types what a player would; then it takes the player's commands from the
 // console (Commands.cs).
-//   Host [--server http://127.0.0.1:PORT] [--zone Z] [--channel C] [--account A] [--password P] [--frames N] [--run DIR]
-// Without --server it starts the game-server stand-in on loopback.
+//   Host [--server http://127.0.0.1:PORT] [--zone Z] [--channel C] [--account A] [--password P] [--frames N] [--run DIR] [--port P]
+// Without --server it starts the game-server stand-in on loopback (its TCP port P, or a free one).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -28,7 +28,7 @@ public static class Program
 		GameServer server = null;
 		if (!opt.ContainsKey("server"))
 		{
-			server = new GameServer { Log = Console.WriteLine };
+			server = new GameServer(0, opt.TryGetValue("port", out var port) ? int.Parse(port) : 0) { Log = Console.WriteLine };
 			server.Start();
 			opt["server"] = server.HostUrl;
 		}

@@ -80,7 +80,6 @@ namespace Tests
             // As the PVP scene does when it opens (a scene left before unregisters it).
             RoomHallReceive.Unregister();
             RoomHallReceive.Register();
-            Table<BoxConfigInfo>("box_config.bytes", "m_id");
             InScene(new SceneGame { Id = SceneId.Main });
             RoomData seats = null;
             bool started = false;

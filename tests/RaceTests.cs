@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Reflection;
 using CarLogic;
 using CarRaceGlobal;
@@ -13,30 +12,23 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Base of the race tests: what the race scene holds when RaceView starts (the signed-in
-    /// player, the room's racers, a car bundle, a square track of 240 m) and the race server's frames.
+    /// Base of the race tests: the shipped data loaded as the start loads it (the ring track 6000 and the car 1 that
+    /// the race takes for a player with no car), the signed-in player, the room's racers and the race server's frames.
     /// </summary>
     public abstract class RaceTest : GameTest
     {
-        protected const int Self = 1001, Bot = 1002, Other = 1003;
+        protected const int Self = 1001, Bot = 1002, Other = 1003, Map = 6000;
 
         protected RaceTest()
         {
             Mode = RoomMode.None;
             Forget();
             DownloadAssetUtil.ClearCache();
-            LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\t" + GameSetting.Instance.Lang));
-            LanguageLoader.ClearLangTexts();
-            Table<TechniqueCfgVo>("technique_cfg.bytes", TechniqueHead);
             new GameObject("GlobalDelegate").AddComponent<AbstractView>();
             Singleton<Loading>.Instance.ToString();
             new GameObject("NetManager").AddComponent<NetManager>();
-            AssetPath.VERSION_NAME = "1.0";
+            Shipped.Load(Dir, configs: true);
             Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = Self;
-            CarItemConfig.GetInstance().m_Defines = new Dictionary<int, CarItemInfo> { { 1, new CarItemInfo { m_carResourceName = "t" } } };
-            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo>();
-            ItemTemplateConfig.GetInstance().m_DicPicDefines = new Dictionary<string, ItemTemplateInfo>();
-            UIPrefabs(("ResPublicMisc/CarLight", "{}"), ("ResUIPrefabs/RaceScene/TechniqueUI", TechniqueUI));
             // One socket: the race frames go over the gateway too.
             GlobalConfig.IsOpenTwoSocket = false;
             Server = new GameServer();
@@ -139,69 +131,27 @@ namespace Tests
             return m;
         }
 
-        /// <summary>Writes an asset bundle (a zip of stand-in prefabs) where the game looks for it.</summary>
-        protected static void Bundle(string path, string prefab)
-        {
-            var file = AssetUrl.PackageBundleUrl.Replace("file:///", "/") + "/" + path + "=.assetbundle";
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.Delete(file);
-            using (var zip = ZipFile.Open(file, ZipArchiveMode.Create))
-            using (var w = new StreamWriter(zip.CreateEntry(Path.GetFileName(path) + ".prefab").Open()))
-                w.Write(prefab);
-        }
-
-        const string TechniqueUI = "{ \"components\": [ { \"type\": \"TechniqueUI\", \"fields\": { \"_main\": \"Main\", \"_techniqueName\": \"Main\", \"_stars\": [], \"_nameAnimation\": \"Main\" } } ], \"children\": [ { \"name\": \"Main\", \"components\": [ { \"type\": \"UISprite\" }, { \"type\": \"AnimationEx\" } ] } ] }";
-
-        /// <summary>UI prefabs where the UI loader finds them: its dependency table and one bundle each.</summary>
-        protected static void UIPrefabs(params (string path, string prefab)[] prefabs)
-        {
-            var table = new List<string>();
-            foreach (var p in prefabs)
-            {
-                var name = Path.GetFileName(p.path).ToLower();
-                table.Add("\"" + p.path + "\": { \"Name\": \"" + name + "\", \"Atlas\": [], \"TTF\": [], \"image\": [], \"Icon\": [], \"Version\": \"0\", \"CRC\": \"0\" }");
-                Bundle("UIPrefab/Prefab/" + name, p.prefab);
-            }
-            var dir = AssetUrl.PackageBundleUrl.Replace("file:///", "/") + "/UIPrefab/";
-            File.WriteAllText(dir + "UIPrefabDependencesData.txt", "{" + string.Join(",", table) + "}");
-            File.WriteAllText(dir + "BaseAssetsData.txt", "{}");
-            UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx();
-            Player.RunFrames(2);
-        }
-
         protected static RoomMode Mode;
 
-        protected const string TechniqueHead = "Id\tmain_Id\tsub_Id\ttype\tname\taddPoint\tdifficulty\ttime\tparameters\tenable";
-
-        /// <summary>The room and track of a race, the race scene current; returns the started race view.</summary>
+        /// <summary>
+        /// The room of a race on the ring, the race scene current: its track and its race view (GameManagers) come
+        /// from their bundles as the scene loads them, then the race loads its cars and HUD; returns the started view.
+        /// </summary>
         protected static RaceView StartRace(RaceMode race, GameMode game, params RoomMember[] members)
         {
             var room = Singleton<GlobalData>.Instance.RoomDataTmp = new RoomData();
             room.roomHallVo.raceMode = race;
             room.roomHallVo.gameMode = game;
+            room.roomHallVo.mapId = Map;
             room.roomHallVo.mapLap = 1;
             room.roomHallVo.roomMode = Mode;
             room.seatDatas.AddRange(members);
             Singleton<GlobalData>.Instance.RaceScoreData.roomData = room.roomHallVo;
-            Bundle("Race/car/car_t_high", "{ \"name\": \"car_t_high\" }");
-            var path = new GameObject("Path");
-            path.SetActive(false);
-            foreach (var p in new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 60), new Vector3(60, 0, 60), new Vector3(60, 0, 0) })
-            {
-                var n = new GameObject("Node");
-                n.transform.parent = path.transform;
-                n.transform.position = p;
-                n.AddComponent<RacePathNode>();
-            }
-            path.AddComponent<RacePathManager>().MapId = room.roomHallVo.mapId;
-            path.SetActive(true);
-            new GameObject("RaceCamera").AddComponent<UICamera>();
-            GlobalDefines.SceneConfigContent = "<Scenes>" + SceneXml("Main") + SceneXml("CommonRace") + "</Scenes>";
-            ResetSingleton<SceneManager>();
-            // The race scene's assets are not here: it is made current as its load would.
             InScene(Singleton<SceneManager>.Instance[SceneId.CommonRace.ToString()]);
-            var view = new GameObject("Race").AddComponent<RaceView>();
-            Player.RunUntil(() => view.Manager != null && view.Manager.GameState.Status >= RaceStatus.WAIT_FOR_RACING, 100);
+            SpeedRaceLoader.LoadPath(MapConfig.GetMapPathName(Map), null);
+            RaceView view = null;
+            UIPrefabAssetBundleLoader.AsyncLoadUIPrefab("Custom/Race/Prefabs/misc/GameManagers", (o, d) => view = ((GameObject)UnityEngine.Object.Instantiate(o)).GetComponent<RaceView>());
+            Player.RunUntil(() => view != null && view.Manager != null && view.Manager.GameState.Status >= RaceStatus.WAIT_FOR_RACING, 100);
             return view;
         }
 
@@ -217,11 +167,6 @@ namespace Tests
         protected static void InScene(SceneGame scene)
         {
             typeof(SceneManager).GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Singleton<SceneManager>.Instance, scene);
-        }
-
-        static string SceneXml(string id)
-        {
-            return "<Scene id=\"" + id + "\" GameSceneType=\"Scene\" path=\"\" DestroyWeight=\"0\" Background=\"0\" BackgroundMusic=\"\" TopWidgetGoBack=\"0\" TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/>";
         }
 
         /// <summary>A race server frame: "CAR", flag, type, length, op, checksum, then the body.</summary>
@@ -291,8 +236,17 @@ namespace Tests
             Push(Result((Bot, 15000), (Self, 16000)));
             Player.RunFrames(2);
             Assert.True(race.GameState.GameOver && race.GameState.GotGameResult);
-            Assert.Equal("P1001", race.GameData.Results[1].Info<RoomMember>().Player.PlayerName);
             Assert.False(self.MovementEnabled);
+            // The HUD shows the rank and clock, then the server's result on its lines.
+            var hud = race.UIManager.MainHandler;
+            Assert.Equal("2/2", hud.GetScriptByName("RankLabel").GetComponent<UILabel>().text);
+            Assert.StartsWith("00:", hud.GetScriptByName("CurrentTime").GetComponent<UILabel>().text);
+            Player.RunFrames(4 * 30);
+            var lines = new List<string>();
+            foreach (var line in new[] { "AnchorResultLine0", "AnchorResultLine1" })
+                foreach (var label in hud.GetScriptByName(line).GetComponentsInChildren<UILabel>())
+                    lines.Add(label.text);
+            Assert.Equal(new[] { "1", "P1002", "00:15.00", "105", "11", "2", "P1001", "00:16.00", "105", "11" }, lines);
             Player.RunFrames(9 * 30);
             Assert.Equal(SceneId.Main, Singleton<SceneManager>.Instance.CurrentScene.Id);
         }
@@ -304,16 +258,16 @@ namespace Tests
             var race = view.Manager;
             var self = race.GameData.SelfCar;
             Assert.IsType<RankChallegeRaceManager>(race);
-            // The player drives (straight on, as nothing steers) while the run is recorded.
-            Assert.True(Player.RunUntil(() => self.transform.position.z > 70, 600));
-            Assert.True(self.transform.position.x < 0);
+            // The player drives off with the forward key while the run is recorded.
+            Keys.Press(KeyCode.UpArrow);
+            Assert.True(Player.RunUntil(() => self.transform.position.z > 10, 600));
             self.gameObject.AddComponent<RaceCarAutoMove>();
             Assert.True(Player.RunUntil(() => race.GameState.ReachEnd, 1500));
             Player.RunFrames(60);
             var record = new CarShadowRecor();
             record.Load(Singleton<GlobalData>.Instance.MapRankData.MapRankRecordBuffer);
             var score = Sent(72, 53);
-            Assert.Equal(20, score.GetField<int>("map_id"));
+            Assert.Equal(Map, score.GetField<int>("map_id"));
             Assert.Equal(record.RaceTime, (uint)score.GetField<int>("score"));
             Assert.Equal(Self, record.PlayerId);
             Assert.True(record.Points.Count > 100);
@@ -322,21 +276,19 @@ namespace Tests
         [Fact]
         public void RecordedRunIsWatchedAsAGhostToItsEnd()
         {
-            // A run round the square track, a point every half second.
-            var corners = new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 60), new Vector3(60, 0, 60), new Vector3(60, 0, 0), new Vector3(0, 0, 0) };
+            // A run round the ring (15 m round (-15, 0, 0) from the start at the origin) in 18 s, a point every half second.
             var record = new CarShadowRecor();
             for (int i = 0; i <= 36; i++)
             {
-                float d = i * 7f;
-                int leg = Mathf.Min((int)(d / 60), 3);
-                record.AddPoint(i * 0.5f, Vector3.Lerp(corners[leg], corners[leg + 1], (d - leg * 60) / 60), Quaternion.identity, 14f);
+                float a = i * 2 * Mathf.PI / 36;
+                record.AddPoint(i * 0.5f, new Vector3(15 * Mathf.Cos(a) - 15, 0, 15 * Mathf.Sin(a)), Quaternion.identity, 14f);
             }
             record.PlayerId = Other;
-            record.MapId = 20;
+            record.MapId = Map;
             record.CarId = 1;
             record.RaceTime = 61234;
             var item = new RecordTableItem(record, record.ToBytes());
-            Assert.Equal("1003-20-1-010123-19700101080000", item.EncodeFile);
+            Assert.Equal("1003-6000-1-010123-19700101080000", item.EncodeFile);
             var ghost = Member(Other, true);
             ghost.Player.IsRecord = true;
             ghost.Player.RecordFilebyte = item.RecordFilebyte;
@@ -344,7 +296,7 @@ namespace Tests
             var car = race.GameData.SelfCar;
             Assert.Equal(Other, (int)car.PlayerInfo.PlayerId);
             Assert.True(Player.RunUntil(() => car.carState.ReachedEnd, 1500));
-            // The ghost keeps to its record: the lap takes the recorded 17 s.
+            // The ghost keeps to its record: 17 s in, it is back within reach (6 m) of the start.
             Assert.InRange(Time.realtimeSinceStartup - race.GameData.GameStartTime, 16.5f, 17.5f);
         }
 
@@ -378,6 +330,38 @@ namespace Tests
             Player.RunFrames(2 * 30);
             Assert.True(race.GameState.GameOver);
             Assert.False(race.GameData.SelfCar.MovementEnabled);
+        }
+
+        [Fact]
+        public void BoundKeysAndThePadDriveTheCar()
+        {
+            var race = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Bot, true)).Manager;
+            var car = race.GameData.SelfCar;
+            Push(Frame(12));
+            Assert.True(Player.RunUntil(() => race.GameState.Status == RaceStatus.RACING, 200));
+            var grid = car.transform.position;
+            Player.RunFrames(10);
+            Assert.Equal(grid, car.transform.position);
+            // The main keys bound to forward and left, then the side key bound to brake.
+            Keys.Press(KeyCode.UpArrow);
+            Keys.Press(KeyCode.LeftArrow);
+            Player.RunFrames(30);
+            var moved = car.transform.position - grid;
+            Assert.True(moved.z > 3 && moved.x < -3);
+            Assert.InRange(car.transform.eulerAngles.y, 270f, 350f);
+            Keys.Clear();
+            Keys.Press(KeyCode.S);
+            float speed = car.carState.LinearVelocity;
+            Player.RunFrames(6);
+            Assert.True(car.carState.LinearVelocity < speed - 2);
+            // The pad: the stick forward and right, and the drift button.
+            Keys.Clear();
+            Keys.Axes["Vertical_6th"] = -1;
+            Keys.Axes["Horizontal_5th"] = 1;
+            Player.RunFrames(10);
+            Keys.Press(KeyCode.JoystickButton5);
+            Player.RunFrames(2);
+            Assert.True(car.carState.Drifting);
         }
 
         [Fact]
@@ -421,12 +405,12 @@ namespace Tests
         {
             var race = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Bot, true)).Manager;
             var self = race.GameData.SelfCar;
+            Keys.Press(KeyCode.UpArrow);
             Push(Frame(12));
             Player.RunFrames(5 * 30);
             float top = self.carModel.MaxSpeeds[0];
-            var button = new GameObject("ButtonItem0").AddComponent<UIMessageSender>().gameObject;
             self.AddItem(new CommonGasItem(1, self.carModel.N2ForceTime));
-            UICamera.Click(button);
+            UICamera.Click(race.UIManager.GetFirstItemButon());
             Assert.Empty(self.carState.Items);
             Assert.Equal(1, self.carState.N2State.Level);
             Player.RunFrames(2 * 30);
@@ -451,14 +435,12 @@ namespace Tests
         [Fact]
         public void GoodStartCompletesTheStartTechniqueAndBoosts()
         {
-            Table<TechniqueCfgVo>("technique_cfg.bytes", TechniqueHead, "5\t1\t1\t16\tqte\t10\t3\t0\t\t1", "6\t2\t1\t15\trank\t5\t1\t0\t\t0");
             Mode = RoomMode.Single;
             var race = StartRace(RaceMode.Practice, GameMode.Speed, Member(Self), Member(Bot, true)).Manager;
             var self = race.GameData.SelfCar;
-            var qte = new GameObject("QTETip").AddComponent<UIMessageSender>().gameObject;
             Push(Frame(12));
             Player.RunUntil(() => race.UIManager.QTETipPanel.Cursor >= 2.9f, 200);
-            UICamera.Click(qte);
+            UICamera.Click(race.UIManager.QTETipPanel.BaseObject);
             Player.RunFrames(10);
             Assert.Equal(RaceStatus.RACING, race.GameState.Status);
             Assert.Equal(2, self.carState.N2State.Level);

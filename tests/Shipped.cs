@@ -21,6 +21,7 @@ namespace Tests
         public static void Load(string dir, bool configs = false)
         {
             Program.Prepare(Path.Combine(AppContext.BaseDirectory, "Data"), dir);
+            GameSetting.Clean(); // the settings are read again from the shipped Resources/Settings.txt
             AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
             FileTool.initLocalFileMd5List();
             var runner = new GameObject("Shipped").AddComponent<Runner>();

@@ -80,7 +80,7 @@ public class InputGamepad : WelverenGamepad
         {
             ks |= 64;
         }
-        else
+        else if (!Input.GetKeyDown(KeyCode.Joystick1Button0))
         {
             ks = (ushort)(ks & ~64);
         }
@@ -112,7 +112,7 @@ public class InputGamepad : WelverenGamepad
 
         if (Input.GetKey(KeyCode.JoystickButton7))
             ks |= 32;
-        else
+        else if (!Input.GetKey(KeyCode.JoystickButton5))
             ks = (ushort)(ks & ~32);
 
         if (Input.GetKey(KeyCode.JoystickButton11))

@@ -816,7 +816,10 @@ namespace CarRaceLogic
 				if (sender == null || m == null)
 					continue;
 				RaceUIManager.SetResultAnimation(i, sender);
-				rows[i] = sender.Handler;
+				// The row's own labels: every row has its RankNum, NameLabel and TimeLabel.
+				rows[i] = new UIHandler();
+				foreach (var label in sender.GetComponentsInChildren<UIMessageSender>())
+					rows[i].AddScript(label);
 				bool isSelf = r.PlayerId == selfId();
 				uiManager.setRankNum(r.TimeCost == 0 ? -1 : r.Rank, rows[i]);
 				uiManager.setResultTime(r.TimeCost * 1e-3f, rows[i], isSelf, r.TimeCost == 0);

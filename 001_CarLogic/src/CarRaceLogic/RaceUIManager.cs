@@ -85,7 +85,7 @@ namespace CarRaceLogic
 			var cam = GameObject.Find(cameraName);
 			if (cam != null)
 				RaceCamera = cam.GetComponentInChildren<UICamera>();
-			MainHandler = new UIHandler(true);
+			MainHandler = UIHandler.Current;
 			if (RaceCamera != null)
 				UIHandler.AutoAttachSender(RaceCamera.transform);
 			var reset = find("ButtonReset");
@@ -184,10 +184,20 @@ namespace CarRaceLogic
 			Control = type;
 			if (car == null || car.view == null || !enable)
 				return;
+			// The pad's commands, and those of the keys the player bound (main or side key).
+			var ks = (InputCommandType)WelverenGamepad.TheInputGamepad.GetInputCommandType();
+			foreach (var cmd in new[] { InputCommandType.SteerLeft, InputCommandType.SteerRigh, InputCommandType.Throttle, InputCommandType.Brake, InputCommandType.Drift })
+			{
+				if (Input.GetKey(GameSetting.Instance.GetMainKeyFunction(cmd)) || Input.GetKey(GameSetting.Instance.GetSideKeyFunction(cmd)))
+					ks |= cmd;
+			}
+			bool left = (ks & InputCommandType.SteerLeft) != 0, right = (ks & InputCommandType.SteerRigh) != 0;
 			var c = car.view.Controller;
-			c.Steer = Input.GetAxis("Horizontal");
-			c.Brake = Input.GetAxis("Vertical") < 0;
-			c.DriftKey = Input.GetKey(KeyCode.Space);
+			c.Steer = left == right ? 0 : left ? -1 : 1;
+			// Steering left or right drives forward too.
+			c.Throttle = (ks & (InputCommandType.Throttle | InputCommandType.SteerLeft | InputCommandType.SteerRigh)) != 0;
+			c.Brake = (ks & InputCommandType.Brake) != 0;
+			c.DriftKey = (ks & InputCommandType.Drift) != 0;
 		}
 
 		public void SetControl(ControlType type)

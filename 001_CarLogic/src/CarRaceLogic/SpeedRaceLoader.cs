@@ -137,6 +137,8 @@ namespace CarRaceLogic
 		{
 			UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(RaceUIPath, (obj, userData) =>
 			{
+				// The HUD's senders join the handler current when they wake: the race UI's own.
+				new UIHandler(true);
 				UIObject = obj == null ? new GameObject("RaceUI") : UnityEngine.Object.Instantiate(obj) as GameObject;
 				if (manager != null)
 					manager.UILoaded();

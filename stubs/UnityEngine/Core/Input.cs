@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input: no keyboard, mouse, touch or sensor device; the host presses keys and sets axes through
-// StandIn.Keys (a press or release shows in GetKeyDown/GetKeyUp until the end of the next frame).
+// StandIn.Keys (a press or release shows in GetKeyDown/GetKeyUp until the end of the next frame). An axis not set follows
+// the held keys as Unity's default axes do: Horizontal the left/right arrows and A/D, Vertical the up/down arrows and W/S.
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
@@ -30,7 +31,8 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return Keys.s_Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return Keys.Recent(Keys.s_Down, key); }
 		public static bool GetKeyUp(KeyCode key) { return Keys.Recent(Keys.s_Up, key); }
-		public static float GetAxis(string axisName) { return Keys.Axes.TryGetValue(axisName, out var v) ? v : 0f; }
+		public static float GetAxis(string axisName) { return Keys.Axes.TryGetValue(axisName, out var v) ? v : axisName == "Horizontal" ? Held(KeyCode.RightArrow, KeyCode.D) - Held(KeyCode.LeftArrow, KeyCode.A) : axisName == "Vertical" ? Held(KeyCode.UpArrow, KeyCode.W) - Held(KeyCode.DownArrow, KeyCode.S) : 0f; }
+		static float Held(KeyCode a, KeyCode b) { return GetKey(a) || GetKey(b) ? 1f : 0f; }
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
