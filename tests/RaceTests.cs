@@ -271,6 +271,13 @@ namespace Tests
             Assert.Equal(record.RaceTime, (uint)score.GetField<int>("score"));
             Assert.Equal(Self, record.PlayerId);
             Assert.True(record.Points.Count > 100);
+            // The server's ranking brings up the score view with this run's time.
+            Push(Pack(72, 54, "race_mode", (int)RaceMode.MapRank, "old_ranking", 5, "new_ranking", 3, "old_map_id", Map, "new_map_id", Map,
+                "old_score", 999999999, "new_score", (int)record.RaceTime, "best_score", 50000, "my_best_score", (int)record.RaceTime));
+            Player.RunFrames(2);
+            int ms = (int)record.RaceTime;
+            Assert.StartsWith(string.Format("{0:D2}:{1:D2}:", ms / 60000, ms / 1000 % 60),
+                UnityEngine.Object.FindObjectOfType<UIRaceScoreView>().lblThisScore.text);
         }
     
         [Fact]
