@@ -349,13 +349,16 @@ namespace Tests
             var grid = car.transform.position;
             Player.RunFrames(10);
             Assert.Equal(grid, car.transform.position);
-            // The main keys bound to forward and left, then the side key bound to brake.
+            // The main keys bound to forward, left and drift, then the side key bound to brake.
             Keys.Press(KeyCode.UpArrow);
             Keys.Press(KeyCode.LeftArrow);
             Player.RunFrames(30);
             var moved = car.transform.position - grid;
             Assert.True(moved.z > 3 && moved.x < -3);
             Assert.InRange(car.transform.eulerAngles.y, 270f, 350f);
+            Keys.Press(KeyCode.LeftShift);
+            Player.RunFrames(2);
+            Assert.True(car.carState.Drifting);
             Keys.Clear();
             Keys.Press(KeyCode.S);
             float speed = car.carState.LinearVelocity;
