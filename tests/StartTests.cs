@@ -85,13 +85,13 @@ namespace Tests
         [Fact]
         public void ThePlayerTapsAndReadsTheMainHallFromTheConsole()
         {
-            string log = Run("wait 200\nscreen\ntap NoSuchButton\njump\npush 80 4 {}\ntap EnGarage\n", "--frames", "260", "--run", Dir);
+            string log = Run("wait 200\nscreen\ntap NoSuchButton\njump\npush 80 4 {}\ntap EnGarage\nwait 20\nscreen\n", "--frames", "260", "--run", Dir);
             Assert.Contains("[MainScene(Clone)/EnGarage]", log);
             Assert.Contains("MainScene(Clone)/LblPlayerName/NameWithPrivileges/LabelPlayerName: player1", log);
             Assert.Contains("> no active object NoSuchButton", log);
             Assert.Contains("> unknown command: jump", log);
             Assert.True(log.IndexOf("-> 80/4", log.IndexOf("> unknown command: jump")) > 0);
-            Assert.Contains("SceneId = Garage", log);
+            Assert.Contains("[GarageScene(Clone)/tranCenter/ButtonNextCar]", log);
         }
     }
 }
