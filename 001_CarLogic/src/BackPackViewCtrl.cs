@@ -442,16 +442,16 @@ public class BackPackViewCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Dress items come from BackPackModel filtered by the player's sex. None lists all of them,
-    /// and any other sub-type, including All, is filtered through GetDressUpListBySubType. Other
-    /// tabs use the main-type number.
+    /// Dress items come from BackPackModel filtered by the player's sex. None and All list all of
+    /// them, and any other sub-type is filtered through GetDressUpListBySubType. Other tabs use
+    /// the main-type number.
     /// </summary>
     private void UpdateCurrentDataSource()
     {
         List<PersonInfo_BagItemVo> bagList = null;
         if (currentBackPackItemType == ItemMainType.DRESS)
         {
-            if (currentDressUpSubType == DressUpType.None)
+            if (currentDressUpSubType == DressUpType.None || currentDressUpSubType == DressUpType.All)
             {
                 bagList = BackPackModel.Instance.GetDressUpBySex(GlobalData.Instance.PlayerInfo.Sex);
             }
