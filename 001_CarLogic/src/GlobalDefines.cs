@@ -253,14 +253,14 @@ public class GlobalDefines
     /// </summary>
     public static int[] defaultFemale = null;
     /// <summary>
-    /// 头像图片路径
+    /// 头像图片路径; used as the default clothes of each slot, so it holds no paths: head
+    /// portraits here made every character build fail on an unknown body part.
     /// </summary>
-    public static string[] DefaultMalePicPath = new string[] { string.Empty, "HeadPortrait/headportrait28", "HeadPortrait/headportrait29", string.Empty, string.Empty, "HeadPortrait/headportrait4", "HeadPortrait/headportrait5", "HeadPortrait/headportrait6", "HeadPortrait/headportrait7", "HeadPortrait/headportrait8", "HeadPortrait/headportrait9", "HeadPortrait/headportrait10", "HeadPortrait/headportrait11", "HeadPortrait/headportrait12", "HeadPortrait/headportrait13", "HeadPortrait/headportrait14", "HeadPortrait/headportrait15", "HeadPortrait/headportrait16", "HeadPortrait/headportrait17", "HeadPortrait/headportrait18", "HeadPortrait/headportrait19" };
+    public static string[] DefaultMalePicPath = new string[] { string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
     /// <summary>
-    /// Indexed in parallel with DefaultMalePicPath; the empty entries at 0, 3 and 4 mean no picture
-    /// is shown for those indices.
+    /// Indexed in parallel with DefaultMalePicPath.
     /// </summary>
-    public static string[] DefaultFemalePicPath = new string[] { string.Empty, "HeadPortrait/headportrait1", "HeadPortrait/headportrait3", string.Empty, string.Empty,"HeadPortrait/headportrait2","HeadPortrait/headportrait2","HeadPortrait/headportrait1","HeadPortrait/headportrait2","HeadPortrait/headportrait1","HeadPortrait/headportrait2","HeadPortrait/headportrait1","HeadPortrait/headportrait2","HeadPortrait/headportrait1","HeadPortrait/headportrait2","HeadPortrait/headportrait1","HeadPortrait/headportrait2","HeadPortrait/headportrait1","HeadPortrait/headportrait2","HeadPortrait/headportrait1","HeadPortrait/headportrait2" };
+    public static string[] DefaultFemalePicPath = new string[] { string.Empty, string.Empty, string.Empty, string.Empty, string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty };
     #endregion
 
     /// <summary>
