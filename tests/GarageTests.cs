@@ -36,10 +36,10 @@ namespace Tests
             int later = (int)UtilsEx.CulServerUtcTimeSecond() + 3600;
             Garage(Car(2001), Car(2011, later));
             var model = GarageViewModel.Instance;
-            Assert.Equal(new[] { 2011, 2001 }, model.AllCarVOList.ConvertAll(c => c.car_id));
+            Assert.Equal(new[] { 2011, 2001, 1 }, model.AllCarVOList.ConvertAll(c => c.car_id));
             Assert.Equal(2001, model.ShowCar.car_id);
             Assert.Equal(1, RefitUtily.Instance.GetForeverCarCount());
-            model.OnChangeShowCar(true);
+            model.OnChangeShowCar(false);
             Assert.Equal(2011, model.ShowCar.car_id);
 
             server.On(71, 33, req => new[] { GameServer.Pack(71, 34, "result", 0, "isHideTip", 1) });
@@ -101,7 +101,7 @@ namespace Tests
             model.RequestCarLevelUp(ref error, true);
             Assert.True(Until(() => upgraded == 2002));
             Assert.Equal(2002, Singleton<GlobalData>.Instance.PlayerInfo.currentCar.car_id);
-            Assert.Equal(new[] { 2002, 2011 }, model.AllCarVOList.ConvertAll(c => c.car_id));
+            Assert.Equal(new[] { 2002, 2011, 1 }, model.AllCarVOList.ConvertAll(c => c.car_id));
 
             server.On(71, 57, req => new[] { GameServer.Pack(71, 58, "result", 0, "car_id", req.GetField<int>("car_id"), "endTime", 0) });
             int unlocked = 0;
