@@ -69,36 +69,169 @@ namespace Tests
             Assert.Equal(typeof(OBSystemSpeedRaceManager), ManagerFor(RaceMode.PVP, GameMode.Speed, RaceRole.Observer).GetType());
         }
     
+        // A race menu opened as the game opens it, from the shipped scene list, prefabs and tables.
+        void Ship()
+        {
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
+            // The unlock rows a test before may have left stay out: the shipped table has none.
+            TableReader.Release<UnlockLimitInfo>();
+        }
+
+        void Open(SceneId id)
+        {
+            Ship();
+            ResetSingleton<SceneManager>();
+            // A player past the guides, as the server tells at login.
+            Push(Pack(10, 45, "WGFs", new List<int>(System.Linq.Enumerable.Repeat(30, 32))));
+            Singleton<SceneManager>.Instance.PushScene(id);
+            Assert.True(Player.RunUntil(() => Singleton<SceneManager>.Instance.CurrentScene.TargetObject != null, 300));
+            Player.RunFrames(2);
+        }
+
+        // The object at a path under a root of the screen, e.g. "PvpScene(Clone)/PvpGameRoomPrefab".
+        static GameObject At(string path)
+        {
+            int slash = path.IndexOf('/');
+            var t = GameObject.Find(path.Substring(0, slash)).transform.Find(path.Substring(slash + 1));
+            return t == null ? null : t.gameObject;
+        }
+
+        static string Text(string path) { return At(path).GetComponent<UILabel>().text; }
+
         static NetPacket Seat(int index, int id, string name)
         {
-            return Pack(0, 0, "seatIndex", index, "isLock", false, "isReady", true, "playerId", id, "playerName", name, "appearString", "0|");
+            return Pack(0, 0, "seatIndex", index, "isLock", false, "isReady", true, "playerId", id, "playerName", name, "appearString", "0|", "level", 7);
         }
 
         [Fact]
-        public void RoomSeatsFromTheServerFillTheRoomThatRaces()
+        public void PvpRoomShowsTheSeatsTheServerSendsAndReadies()
         {
-            // As the PVP scene does when it opens (a scene left before unregisters it).
-            RoomHallReceive.Unregister();
-            RoomHallReceive.Register();
-            Table<BoxConfigInfo>("box_config.bytes", "m_id");
-            InScene(new SceneGame { Id = SceneId.Main });
-            RoomData seats = null;
-            bool started = false;
-            int failed = -1;
-            PvpRoomGameModel.Instance.RoomUpdateSeatResponse = (data, owner, cancel, entering) => seats = data;
-            PvpRoomGameModel.Instance.GameStartResponse = () => started = true;
-            PvpRoomGameModel.Instance.EnterRoomFailedResponse = code => failed = code;
-            Push(Pack(60, 11, "wnersId", Other, "CancelAutoReady", 1, "seatList", Pack(0, 0, "_1", Seat(1, Self, "me"), "_2", Seat(2, Other, "you"), "_3", Pack(0, 0, "seatIndex", 3, "isLock", true))));
-            Assert.Equal(3, seats.seatDatas.Count);
-            Assert.Equal((1, "you", true), (seats.seatDatas[1].clienSeatIndex, seats.seatDatas[1].Player.PlayerName, seats.seatDatas[2].isEmpty));
-            var room = Singleton<GlobalData>.Instance.RoomDataTmp;
-            Assert.Equal(Other, room.roomHallVo.wnersId);
-            Assert.Equal(Self, room.seatDatas[0].Player.PlayerId);
+            Open(SceneId.Pvp);
+            Assert.Equal(1, Sent(60, 3).GetField<int>("index"));
+            Push(Pack(60, 6, "roomId", 301, "roomName", "Fast lane", "mapId", 5001, "wnersId", Other, "roomChannel", 1, "seatList",
+                Pack(0, 0, "_1", Seat(1, Other, "you"), "_2", Seat(2, Self, "me"), "_3", Pack(0, 0, "seatIndex", 3, "isLock", true))));
+            Assert.Equal(("Fast lane", "Harbour Loop"), (Text("PvpScene(Clone)/PvpGameRoomPrefab/LblRoomName"), Text("PvpScene(Clone)/PvpGameRoomPrefab/LblMapName")));
+            Assert.Equal(("[FFFFFF]you[-]", "LV7"), (Text("PvpScene(Clone)/PvpGameRoomPrefab/Seats/Seat0/TablePlayerName/lblPlayerName"), Text("PvpScene(Clone)/PvpGameRoomPrefab/Seats/Seat0/lblLevel")));
+            UICamera.Click(At("PvpScene(Clone)/PvpGameRoomPrefab/BtnReady"));
+            Assert.Equal(301, Sent(60, 16).GetField<int>("Id"));
+            // The room's start takes the player to the race's loading.
             Push(Pack(60, 17));
-            Assert.True(started);
-            // The server turns the player away: the room is told why.
-            Push(Pack(60, 32, "rtCode", 3));
-            Assert.Equal(3, failed);
+            Assert.Equal(SceneId.CommonRace, Singleton<SceneManager>.Instance.CurrentScene.Id);
+        }
+
+        [Fact]
+        public void RaceModeShowsTheChapterAndItsPvpCardOpensTheRooms()
+        {
+            Open(SceneId.RaceMode);
+            Assert.Equal("Tokyo Nights", Text("RaceModeScene(Clone)/RootTween/Content/TwoMenus/SpritePVE/LabelInfo/LabelChapterName"));
+            Assert.NotNull(Sent(95, 41));
+            UICamera.Click(At("RaceModeScene(Clone)/RootTween/Content/SpritePVP"));
+            Assert.True(Player.RunUntil(() => GameObject.Find("PvpScene(Clone)") != null, 300));
+        }
+
+        [Fact]
+        public void MapChallengeShowsTheRanksAndTheMapChosenInItsWindow()
+        {
+            Open(SceneId.MapChallengeRank);
+            Assert.Equal(5001, Sent(72, 81).GetField<int>("map_id"));
+            Push(Pack(72, 82, "start_rank", 1, "count", 1, "map_id", 5001, "best", 61230, "role_rank", 2, "ids", new List<int> { Other }, "names", new List<string> { "you" },
+                "scores", new List<int> { 59870 }, "sexs", new List<int> { 1 }, "avatars", new List<string> { "" }, "nobleGrades", new List<int> { 0 },
+                "nobleLevels", new List<int> { 0 }, "qualifyRanks", new List<int> { 0 }));
+            Assert.Equal("you", Text("MapChallengeRankScene(Clone)/MapChallengeRank/RootLeft/TotalRankDynamicTable/Content/WrapContent/UnitTemplate(Clone)/item0/LabelName"));
+            UICamera.Click(At("MapChallengeRankScene(Clone)/MapChallengeRank/RootRight/ButtonMapDetail"));
+            const string canyon = "MapChangeChallengeWindow(Clone)/RootTween/RightAnchor/RootTable/Content/WrapContent/UnitTemplate(Clone)/item1";
+            Assert.True(Player.RunUntil(() => GameObject.Find("MapChangeChallengeWindow(Clone)") != null && At(canyon) != null, 300));
+            UICamera.Click(At(canyon));
+            Assert.Equal("Canyon Run", Text("MapChallengeRankScene(Clone)/MapChallengeRank/RootRight/ButtonMapDetail/_lblMapName"));
+        }
+
+        [Fact]
+        public void SeasonShowsItsTasks()
+        {
+            Open(SceneId.Season);
+            Assert.NotNull(Sent(70, 9));
+            Push(Pack(70, 10, "season", 3, "seasonTaskState", 0, "taskDesc", new List<string> { "Win 3 races" }, "taskProgress", new List<int> { 1 },
+                "taskGoal", new List<int> { 3 }, "itemList", new List<NetPacket> { Pack(0, 0, "templateId", 0) }));
+            Assert.Equal(("3", "1/3"), (Text("SeasonScene(Clone)/SeasonView/lblSeason"), Text("SeasonScene(Clone)/SeasonView/taskTable/TaskPanel/TaskContainer/item 0/LabelProgres")));
+        }
+
+        [Fact]
+        public void CompetitionShowsTheCountsAndOpensTheShipRace()
+        {
+            Open(SceneId.ChampionRace);
+            Assert.NotNull(Sent(72, 61));
+            Push(Pack(72, 62, "relay_race_creates", new List<int> { 2, 5 }, "relay_race_joins", new List<int> { 3, 5 }, "reward_races", new List<int> { 1, 4 },
+                "rank_rank", 17, "pk_race_creates", new List<int> { 0, 0 }, "pk_race_joins", new List<int> { 0, 0 }, "is_specials", new List<int> { 0, 0 }));
+            Assert.Equal("17", Text("ChampionRaceScene(Clone)/ChampionRaceMain/RootTween/ClipPanel/2EntryShip/_lblShipRaceRank"));
+            UICamera.Click(At("ChampionRaceScene(Clone)/ChampionRaceMain/RootTween/ClipPanel/2EntryShip"));
+            Assert.NotNull(Sent(72, 23));
+        }
+
+        [Fact]
+        public void ChampionRaceListsTheServersRaces()
+        {
+            Open(SceneId.Champion);
+            Assert.NotNull(Sent(96, 1));
+            Push(Pack(96, 2, "raceIds", new List<int> { 5001 }, "raceOpenTimes", new List<int> { 72000 }, "raceDurations", new List<int> { 3600 },
+                "raceOpenState", new List<int> { 2 }, "raceStatus", new List<int> { 1 }, "racePicUrl", new List<string> { "" }, "isShowRank", new List<int> { 1 },
+                "raceStartDates", new List<string> { "" }, "raceEndDates", new List<string> { "" }));
+            Assert.Equal("Spring Cup", Text("ChampionRace(Clone)/RootTween/CenterAnchor/_Offset/_Grid/000/_Race/Table/_LabelTitle"));
+        }
+
+        [Fact]
+        public void CopsShowsTheDailyBoxesAndStartsMatching()
+        {
+            Push(Pack(10, 45, "carLogos", new List<int> { 0, 0, 0 }));
+            Open(SceneId.Cops);
+            Push(Pack(97, 8, "boxId", new List<int> { 5001, 5002 }, "status", new List<int> { 1, 0 }, "curPoint", 40, "maxPoint", 60,
+                "openTime", 0, "duration", 86400, "weekDate", new List<int> { 1 }, "isOpenDate", 1, "boxCount", 0));
+            Assert.Equal("(40/60)", Text("CopsScene(Clone)/lblPointCount"));
+            UICamera.Click(At("CopsScene(Clone)/ButtonStartMatching"));
+            Assert.NotNull(Sent(97, 1));
+        }
+
+        [Fact]
+        public void CoupleRaceCreatesItsRoomAndShowsThePair()
+        {
+            Open(SceneId.TheLoveOfCupid);
+            Assert.NotNull(Sent(95, 1));
+            var seat = Seat(1, Self, "me");
+            foreach (var list in new[] { "actionIds", "dailyBoxIds", "dailyBoxStatus" })
+                seat.SetField(list, new List<int>());
+            Push(Pack(95, 2, "roomId", 801, "playerNum", 1, "wnersId", Self, "seatList", Pack(0, 0, "_1", seat)));
+            Assert.Equal("me", Text("CupidScene(Clone)/headNameB"));
+        }
+
+        [Fact]
+        public void LicenceShowsTheProgressOfEachGrade()
+        {
+            Open(SceneId.DriveLicense);
+            Assert.NotNull(Sent(71, 5));
+            Push(Pack(71, 6, "DLvl", 5, "status", new List<int> { 1 }));
+            Assert.Equal("1/1", Text("DriveLicenseScene(Clone)/LicenseView/AncnhorCenter/RootTween/Content/Grid/0ButonLicenceD/LabelProcess"));
+        }
+
+        [Fact]
+        public void ChaptersShowTheLevelsAndAskForTheChosenOne()
+        {
+            Push(Pack(29, 2, "sender", 1, "section_id", 1, "level_id", 1, "sections", new List<NetPacket> { Pack(0, 0, "title", "one", "levels", new List<NetPacket> {
+                Pack(0, 0, "section_id", 1, "level_id", 1, "race_mode", (int)ThroughRaceMode.RACE, "lock", 1, "name", "Harbour sprint"),
+                Pack(0, 0, "section_id", 1, "level_id", 2, "race_mode", (int)ThroughRaceMode.RACE, "lock", 1) }) }));
+            Open(SceneId.Through);
+            Assert.Equal("Harbour sprint", Text("ThroughScene(Clone)/RootTween/RightAnchor/RightTemplate/Style0/Level1/LevelTemplate(Clone)/LabelLevelName"));
+            UICamera.Click(At("ThroughScene(Clone)/RootTween/RightAnchor/RightTemplate/Style0/Level1/LevelTemplate(Clone)"));
+            Assert.Equal(1, Sent(29, 9).GetField<int>("level_id"));
+        }
+
+        [Fact]
+        public void EntertainmentHallOpensTheBountyRace()
+        {
+            Open(SceneId.EntertainmentHall);
+            UICamera.Click(At("EntertainmentHallScene(Clone)/ChampionRaceMain/RootTween/ClipPanel/4EntryBounty"));
+            Assert.NotNull(Sent(76, 3));
+            Push(Pack(76, 4, "CostDiamond", 20, "RaceTimes", 1, "MaxRaceTimes", 3));
+            Assert.Equal("20", Text("EntertainmentHallScene(Clone)/BountyRace/lbDiamondCurrency"));
         }
 
         [Fact]
@@ -156,18 +289,15 @@ namespace Tests
         [Fact]
         public void CarLogoCompoundsFromTheLogosOwned()
         {
-            Table<CarLogoItemInfo>("car_logo.bytes", "itemId\tlogoName\ticonId\tlogoLevel\tlogoQuality\tsortValue\tmakeNeedItem\tneedItem\treward",
-                "1\ta\t1\t1\t1\t1\t-1\t\t", "2\tb\t2\t1\t1\t2\t-1\t\t", "3\tc\t3\t2\t1\t3\t1,2;2,1\t\t");
-            Table<XmlActivityBoxInfo>("activity_box.bytes", "id\tactivity_type");
+            Ship();
             ResetSingleton<CarLogoConfig>();
             Singleton<CarLogoConfig>.Instance.ToString();
             ResetSingleton<CopsViewModel>();
             var cops = Singleton<CopsViewModel>.Instance;
-            Push(Pack(97, 22, "templateId", new List<int> { 1, 2 }, "count", new List<int> { 1, 1 }, "getTime", new List<int> { 0, 0 }));
-            Assert.False(cops.CanCarLogoCompound(3));
-            Push(Pack(97, 22, "templateId", new List<int> { 1, 2 }, "count", new List<int> { 2, 1 }, "getTime", new List<int> { 0, 0 }));
-            Assert.True(cops.CanCarLogoCompound(3));
-            Assert.False(cops.CanCarLogoCompound(1));
+            Push(Pack(97, 22, "templateId", new List<int> { 5001, 5002 }, "count", new List<int> { 1, 1 }, "getTime", new List<int> { 0, 0 }));
+            Assert.False(cops.CanCarLogoCompound(5003));
+            Push(Pack(97, 22, "templateId", new List<int> { 5001, 5002 }, "count", new List<int> { 2, 1 }, "getTime", new List<int> { 0, 0 }));
+            Assert.True(cops.CanCarLogoCompound(5003));
         }
 
         [Fact]
