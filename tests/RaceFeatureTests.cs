@@ -298,6 +298,7 @@ namespace Tests
             Assert.False(cops.CanCarLogoCompound(5003));
             Push(Pack(97, 22, "templateId", new List<int> { 5001, 5002 }, "count", new List<int> { 2, 1 }, "getTime", new List<int> { 0, 0 }));
             Assert.True(cops.CanCarLogoCompound(5003));
+            Assert.False(cops.CanCarLogoCompound(5001));
         }
 
         [Fact]
