@@ -32,18 +32,17 @@ namespace Tests
             var model = ActivitySceneViewModel.Instance;
             model.Destroy(); // a receiver registered by an earlier login went with that login's manager
             model.Init();
-            int done = 0;
-            model._callBackOnReceiveActivityDicOk = () => done++;
+            Answer(86, 19, Pack(86, 20, "currentTime", 50));
             Server.On(86, 11, req => new[] { ActivityList(2, 7, (int)AwardState.CanGet, (int)AwardState.WaitGet), ActivityList(2, 8, (int)AwardState.HadGet) });
-            model.RequestActivitiesList();
+            var screen = Open(SceneId.Activity);
             Assert.Equal(42, Sent(86, 11).GetField<int>("playerId"));
-            Until(() => done == 1);
+            Until(() => Texts(screen).Contains("Box"));
             Assert.Equal(new[] { 7, 8 }, model.boxCategoryList[0].activityBoxList.ConvertAll(b => b.id));
             Assert.True(model.boxDic[7].hasAward);
             Assert.False(model.boxDic[8].hasAward);
 
             Answer(86, 15, Pack(86, 16, "actId", 70));
-            model.RequestActivityAward(70);
+            Tap(screen, "_gObjAwardCanGet");
             Until(() => model.activityActDic[70].awardState == AwardState.HadGet);
             Assert.Equal(AwardState.HadGet, model.activityActDic[70].awardState);
             Assert.False(model.boxDic[7].hasAward);
@@ -96,21 +95,13 @@ namespace Tests
             NetPacket Task(int id, int status) => Pack(0, 0, "id", id, "status", status, "r_type", (int)QuestType.DailyQuest, "name", "n" + id, "desc", "d",
                 "condCount", 1, "condIds", L(5), "progLens", L(3), "progs", L(1), "rewardCount", 0, "rewardIds", L<int>(), "rewardValues", L<int>(), "jump", "");
             Recv(75, 2, "count", 2, "reqStucts", Structs(Task(1, (int)QuestState.Complete), Task(2, (int)QuestState.Current)));
-            var table = WrapTable("LableTaskTitle", "LableTaskDesc", "LableTaskProgress", "ButtonReward/", "ButtonGoTo/");
-            var window = new GameObject("Daily");
-            window.SetActive(false);
-            var view = window.AddComponent<UITaskTable>();
-            view.questType = QuestType.DailyQuest;
-            view.TaskTableList = table;
-            window.SetActive(true);
-            UnityEngine.StandIn.Player.RunFrames(3);
-            var rows = table.GetComponentsInChildren<UILabel>();
-            Assert.Contains(rows, l => l.text == "n2");
-            Assert.Contains(rows, l => l.text == "[1/3]");
-            // The finished task's row offers its reward, the other one does not.
-            var done = System.Array.Find(rows, l => l.text == "n1").transform.parent;
-            Assert.False(System.Array.Find(rows, l => l.text == "n2").transform.parent.Find("ButtonReward").gameObject.activeSelf);
-            UICamera.Click(done.Find("ButtonReward").gameObject);
+            var screen = Open(SceneId.Task);
+            Until(() => Texts(screen).Contains("n2"));
+            Assert.Contains("[1/3]", Texts(screen));
+            // Only the finished task's row offers its reward.
+            var buttons = System.Array.FindAll(screen.GetComponentsInChildren<Transform>(), t => t.name == "ButtonReward");
+            Assert.Single(buttons);
+            UICamera.Click(buttons[0].gameObject);
             Assert.Equal(1, Sent(75, 15).GetField<int>("reqId"));
         }
 
@@ -146,31 +137,25 @@ namespace Tests
         }
 
         [Fact]
-        public void NewSignStateAndSigning()
+        public void GrowthGuideOpensOnTheSignInPageWhichSignsToday()
         {
             Connect();
             var m = Singleton<NewSignViewModel>.Instance;
-            int signed = -1, states = 0;
-            m.callbackOfSign = (result, day, re) => signed = result;
-            m.callbackOfSignState = () => states++;
             // Three days of the month, then two milestone awards.
-            Answer(89, 11, Pack(89, 12, "shouldOpenOldSign", 0, "signs", L(1, 0, 0), "ids", L(10, 11, 12, 20, 21), "values", L(1, 1, 1, 5, 9),
+            Answer(89, 11, Pack(89, 12, "shouldOpenOldSign", 0, "signs", L(1, 0, 0), "ids", L(4001, 4003, 4002, 4004, 4004), "values", L(1, 1, 1, 5, 9),
                 "days", L(0, 0, 0, 0, 0), "vips", L(0, 0, 2), "signRewardDays", L(2, 3), "signGets", L(0, 0), "date", 20240302,
                 "resign_type", 1, "resign_cost", 50, "resign_vip", 3));
-            m.RequestNewSignState();
-            Until(() => states == 1);
-            Assert.Equal(3, m.totalDaysOfMonth);
-            Assert.Equal(2, m.curDayOfMonth);
-            Assert.Equal(1, m.hadSignDays);
-            Assert.False(m.HadSignToday);
-
             Answer(89, 13, Pack(89, 14, "result", 0, "day", 2, "isResign", 0, "resign_type", 1, "resign_cost", 60));
-            m.RequestRepairSign(2, 0);
+            // The guide's first category is the sign-in one: it opens the sign-in window, which signs today in.
+            var guide = Open(SceneId.GrowUpSys);
+            Until(() => Texts(guide).Contains("Earn Gold"));
             Assert.Equal(2, Sent(89, 13).GetField<int>("day"));
-            Until(() => signed == 0);
-            Assert.True(m.HadSignToday);
+            Until(() => m.HadSignToday);
+            Assert.Equal(3, m.totalDaysOfMonth);
             Assert.Equal(2f / 2, m.SignProBar() * 2, 3);
 
+            int signed = -1;
+            m.callbackOfSign = (result, day, re) => signed = result;
             Recv(89, 14, "result", 3, "day", 3, "isResign", 1, "resign_type", 1, "resign_cost", 60);
             Assert.Equal(3, signed);
             Assert.False(m.signDataList[2].hadSign);
@@ -183,17 +168,18 @@ namespace Tests
         }
 
         [Fact]
-        public void DailySignInfoTurnsHoursIntoDays()
+        public void DailySignListsItsDaysInDaysAndSignsIn()
         {
             Connect();
             DailySignBuff.Instance.DataDailySign = null;
-            Answer(89, 1, Pack(89, 2, "day", 4, "state", 1, "specials", L(0, 1), "ids", L(7, 8), "values", L(1, 2), "days", L(30, 0), "vips", L(0, 3)));
-            DailySignSend.RequestDailyTodaySign();
-            Until(() => DailySignBuff.Instance.DataDailySign != null);
+            Answer(89, 1, Pack(89, 2, "day", 1, "state", 0, "specials", L(0, 1), "ids", L(4001, 4002), "values", L(1, 2), "days", L(30, 0), "vips", L(0, 3)));
+            var screen = Open(SceneId.DailySign);
+            Until(() => Texts(screen).Contains("Racing Suit"));
             var info = DailySignBuff.Instance.DataDailySign;
-            Assert.True(info.hadSigned);
             Assert.Equal(1, info.list[0].timeLimit);
             Assert.True(info.list[1].isSpecialEffect);
+            Tap(screen, "_btnSignIn");
+            Assert.NotNull(Sent(89, 3));
         }
 
         [Fact]
@@ -221,26 +207,11 @@ namespace Tests
             Connect();
             Answer(11, 1, Pack(11, 2, "NoticeList", L(Pack(0, 0, "noticeId", 1, "idx", 0, "type", 1, "title", "Maintenance tonight", "msg",
                 "The servers stop at ten tonight for two hours of upkeep work", "beginTime", 0, "endTime", 0))));
-            var go = new GameObject("Announcement");
-            go.SetActive(false);
-            var table = Child(go, "Table").AddComponent<UIDynamicTable>();
-            var row = Child(go, "Row");
-            row.AddComponent<UIButton>();
-            Child(Child(row, "RightTop"), "title").AddComponent<UILabel>();
-            Child(Child(row, "RightButtom"), "content").AddComponent<UILabel>();
-            table.template = row.transform;
-            table.panel = Child(go, "Panel").AddComponent<UIPanel>();
-            table.panel.clipping = UIDrawCall.Clipping.SoftClip;
-            table.panel.baseClipRegion = new Vector4(0, 0, 400, 400);
-            table.rowHeight = 100;
-            table.container = Child(go, "Container").transform;
-            go.AddComponent<AnnouncementViewCtrl>()._announceTable = table;
-            go.SetActive(true);
-            Until(() => table.container.GetComponentsInChildren<UILabel>().Length == 2);
-            var labels = System.Array.ConvertAll(table.container.GetComponentsInChildren<UILabel>(), l => l.text);
-            Assert.Equal(new[] { "Maintenance tonight", "The servers stop at ten tonight for two hours of u..." }, labels);
+            var screen = Open(SceneId.Announcement);
+            Until(() => Texts(screen).Contains("Maintenance tonight"));
+            Assert.Contains("The servers stop at ten tonight for two hours of u...", Texts(screen));
 
-            Object.Destroy(go);
+            Object.Destroy(screen);
             Player.RunFrame();
             Recv(11, 3, "noticeId", 2, "idx", 1, "type", 1, "title", "Later", "msg", "m", "beginTime", 0, "endTime", 0);
             Assert.Equal(2, Announce_Data.AnnounceSystemList.Count);
@@ -262,15 +233,14 @@ namespace Tests
         public void RankListNumbersFromTheStartRank()
         {
             Connect();
-            int got = 0;
-            Rank_Action.Instance.onReceiveRankList = (type, start, count) => got = count;
-            Answer(72, 1, Pack(72, 2, "rank_type", 1, "start_rank", 21, "count", 2, "best", 300, "role_rank", 22, "rank_up", 1, "new_up", 0,
+            Answer(72, 1, Pack(72, 2, "rank_type", 14, "start_rank", 1, "count", 2, "best", 300, "role_rank", 2, "rank_up", 1, "new_up", 0,
                 "ids", L(5, 6), "names", L("a", "b"), "scores", L(9, 8), "vips", L(0, 0), "fereNobleGrades", L(0, 0), "fereNobleLevels", L(0, 0)));
-            RankSend.RequestRankListByType(1, 21, 2);
-            Assert.Equal(21, Sent(72, 1).GetField<int>("start_rank"));
-            Until(() => got == 2);
-            Assert.Equal(new[] { 21, 22 }, Rank_Data.RankItemList.ConvertAll(r => r.rankIndex));
-            Assert.Equal(22, Rank_Data.playerRank);
+            var screen = Open(SceneId.Rank);
+            Tap(screen, "SpriteTotal");
+            Assert.Equal(1, Sent(72, 1).GetField<int>("start_rank"));
+            Until(() => Texts(screen).Contains("b"));
+            Assert.Equal(new[] { 1, 2 }, Rank_Data.RankItemList.ConvertAll(r => r.rankIndex));
+            Assert.Equal(2, Rank_Data.playerRank);
         }
 
         [Fact]

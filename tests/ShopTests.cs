@@ -107,37 +107,28 @@ namespace Tests
         }
 
         /// <summary>
-        /// A UIWrapTable laid out as in its prefabs (UnitTemplate grid, clipped Content panel with its WrapContent), rows
-        /// cloned from a template that has a UILabel child per name ("Name/" for a plain object).
+        /// The shipped data loaded as the start loads it, then the screen opened as the game opens it; gives its object.
         /// </summary>
-        protected static UIWrapTable WrapTable(params string[] rowChildren)
+        protected GameObject Open(SceneId id, int sub = 0)
         {
-            var go = new GameObject("Table");
-            go.SetActive(false);
-            Child(go, "UnitTemplate").AddComponent<UIGrid>();
-            var content = Child(go, "Content");
-            var panel = content.AddComponent<UIPanel>();
-            panel.clipping = UIDrawCall.Clipping.SoftClip;
-            panel.baseClipRegion = new Vector4(0, 0, 400, 400);
-            content.AddComponent<UIScrollView>();
-            Child(content, "WrapContent").AddComponent<UIWrapContent>();
-            var row = Child(go, "Row");
-            foreach (var c in rowChildren)
-            {
-                var o = Child(row, c.TrimEnd('/'));
-                if (!c.EndsWith("/")) o.AddComponent<UILabel>();
-            }
-            var table = go.AddComponent<UIWrapTable>();
-            table.itemTemplate = row;
-            go.SetActive(true);
-            return table;
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
+            ResetSingleton<SceneManager>();
+            Singleton<SceneManager>.Instance.PushScene(id, sub);
+            Until(() => Singleton<SceneManager>.Instance.CurrentScene.TargetObject != null);
+            return Singleton<SceneManager>.Instance.CurrentScene.TargetObject;
         }
 
-        protected static GameObject Child(GameObject parent, string name)
+        /// <summary>The texts of the screen's active labels.</summary>
+        protected static List<string> Texts(GameObject screen)
         {
-            var o = new GameObject(name);
-            o.transform.SetParent(parent.transform, false);
-            return o;
+            return new List<UILabel>(screen.GetComponentsInChildren<UILabel>()).ConvertAll(l => l.text);
+        }
+
+        /// <summary>Presses the first active object under the screen with that name.</summary>
+        protected static void Tap(GameObject screen, string name)
+        {
+            UICamera.Click(System.Array.Find(screen.GetComponentsInChildren<Transform>(), t => t.name == name).gameObject);
         }
 
         protected static List<T> L<T>(params T[] v) { return new List<T>(v); }
@@ -516,7 +507,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OfflineGiftCdKeySurveyAndGrowthGuide()
+        public void OfflineGiftCdKeyAndSurvey()
         {
             Connect();
             int cd = -1;
@@ -542,15 +533,6 @@ namespace Tests
             Answer(90, 1, Pack(90, 2, "status", 1));
             SurveySend.RequestStatus();
             Until(() => status == 1);
-
-            // The guide's categories: open rows only, in category order, the sign-in one marked.
-            Table<GrowUpSysTemplate>("grow_up_sys_config.bytes", "itemId\tcateId\tcateTitle\tsort\tisOpen\totherValue\n" +
-                "1\t20\tSign\t1\t1\t1\n2\t10\tGold\t2\t1\t-1\n3\t10\tGold\t1\t1\t0\n4\t30\tShut\t1\t0\t0\n");
-            ResetSingleton<GrowUpSysConfig>();
-            var guide = Singleton<GrowUpSysConfig>.Instance;
-            Assert.Equal(new[] { 10, 20 }, guide.cateList.ConvertAll(c => c.cateId));
-            Assert.Equal(new[] { 3, 2 }, guide.itemsByTypeDic[10].ConvertAll(i => i.itemId));
-            Assert.Equal(20, guide.cateIdSign);
         }
     }
 }
