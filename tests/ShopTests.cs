@@ -306,12 +306,11 @@ namespace Tests
         public void RechargeProductListAndMonthCard()
         {
             Connect();
-            List<ProductData> list = null;
-            Singleton<RechargeAction>.Instance.requestDiamondList = l => list = l;
             Answer(13, 1, Pack(13, 2, "count", 2, "product_type", L(1, 2), "product_id", L(101, 102), "appstore_pid", L("a", "b"), "diamond_num", L(60, 300),
                 "real_price", L(6.0, 30.0), "discount", L(6, 0), "charge_count", L(1, 0), "currency", L("CNY", "CNY")));
-            RechargeSend.RequestDiamondProductList();
-            Until(() => list != null);
+            var screen = Open(SceneId.Recharge, (int)RechargeType.Recharge);
+            Until(() => Texts(screen).Contains("60"));
+            var list = Singleton<GlobalData>.Instance.PlayerInfo.productList;
             Assert.Equal(new[] { 101, 102 }, list.ConvertAll(p => p.productId));
             Assert.Equal(6.0, list[0].buttonValue);
 
@@ -326,8 +325,9 @@ namespace Tests
         {
             Connect();
             RechargeData data = null;
-            Answer(88, 13, Pack(88, 14, "state", 1, "types", L(1), "moneys", L(6), "ids", L(900), "counts", L(1), "times", L(0), "productIds", L(101)));
-            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo> { { 900, new ItemTemplateInfo { m_templateId = 900 } } };
+            Answer(88, 13, Pack(88, 14, "state", 1, "types", L(1), "moneys", L(6), "ids", L(4001), "counts", L(1), "times", L(0), "productIds", L(101)));
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
             FRechargeSend.RequestRewardInfo(d => data = d);
             Until(() => data != null);
             Assert.Equal(1, data.State);
@@ -349,19 +349,16 @@ namespace Tests
         }
 
         [Fact]
-        public void VipPrivilegesAreFetchedOnceAndNobilityAndMembershipReplies()
+        public void VipPageShowsTheLevelsPrivilegesAndNobilityAndMembershipReplies()
         {
             Connect();
-            Answer(16, 1, Pack(16, 2, "vipLevel", 3, "vipMoney", 1, "giftItem", 0, "giftDress", "", "carId", 0, "maxFriend", 80, "vipLabel", "", "loginNotice", "",
+            Answer(16, 1, Pack(16, 2, "vipLevel", 1, "vipMoney", 1, "giftItem", 0, "giftDress", "", "carId", 0, "maxFriend", 80, "vipLabel", "", "loginNotice", "",
                 "canGift", 1, "buyGiftItem", 0, "giftPrice", 0, "promotionPrice", 0, "headFrame", "", "ornaments", 0, "wchatColor", "", "roleAction", 0,
-                "rchatColor", "", "rchatBubble", 0, "coupleAction", 0, "roomAction", "", "roomTips", ""));
-            int friends = 0;
-            Singleton<VipSuperPowerConfig>.Instance.GetValue<int>(3, SuperPowerTypes.Vip_MaxFriend, v => friends = v);
-            Assert.Equal(3, Sent(16, 1).GetField<int>("vipLevel"));
-            Until(() => friends == 80);
-            friends = 0;
-            Singleton<VipSuperPowerConfig>.Instance.GetValue<int>(3, SuperPowerTypes.Vip_MaxFriend, v => friends = v);
-            Assert.Equal(80, friends);
+                "rchatColor", "", "rchatBubble", 0, "coupleAction", 0, "roomAction", "", "roomTips", "", "maxVipLevel", 3));
+            Singleton<GlobalData>.Instance.PlayerInfo.VipLevel = 0; // the page opens on the next level
+            var screen = Open(SceneId.Recharge, (int)RechargeType.VIP);
+            Assert.Equal(1, Sent(16, 1).GetField<int>("vipLevel"));
+            Until(() => Texts(screen).Contains("VIP 1"));
 
             var info = Singleton<GlobalData>.Instance.PlayerInfo;
             Recv(98, 2, "grade", 2, "level", 5, "exp", 10, "bTime", 0, "toNext", 3);
@@ -369,7 +366,6 @@ namespace Tests
             Assert.Equal(5, info.Sviplevel);
 
             ServerTime(1000);
-            Table<XmlVIPGuestInfo>("vip_guest.bytes", "vip_type\n");
             Recv(94, 2, "seniorTime", 500, "normalTime", 1000 + 86400 + 1, "trialFlag", 0);
             Assert.Equal(1, info.MembershipLevel);
             Assert.Equal(2, MembershipCardData.Instance.GetNormalTime());
@@ -408,9 +404,10 @@ namespace Tests
         {
             Connect();
             var sale = Singleton<FlashSaleViewModel>.Instance;
-            Answer(102, 1, Pack(102, 2, "state", (int)PackageState.New, "boxId", 50, "title", "T", "originPrice", 60, "price", 30, "discount", 5, "leftTime", 0, "showTime", 9));
-            FlashSaleSender.RequestFlashSaleState();
-            Until(() => sale.curPackage.boxId == 50);
+            Answer(102, 1, Pack(102, 2, "state", (int)PackageState.New, "boxId", 4004, "title", "T", "originPrice", 60, "price", 30, "discount", 5, "leftTime", 0, "showTime", 9));
+            var screen = Open(SceneId.FlashSale);
+            Until(() => Texts(screen).Contains("T"));
+            Assert.Contains("¥ 30", Texts(screen));
             Assert.True(sale.canShowButton && sale.newPackageToPop && sale.canAskAgain);
             Recv(102, 2, "state", 0);
             Assert.False(sale.canShowButton);
@@ -437,12 +434,13 @@ namespace Tests
             Connect();
             var r = Singleton<RouletteViewModel>.Instance;
             r.Clear();
-            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo> { { 5, new ItemTemplateInfo { m_templateId = 5, m_pic = "" } }, { 6, new ItemTemplateInfo { m_templateId = 6, m_pic = "" } } };
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
             var discounts = new List<int>(); for (int i = 0; i < 16; i++) discounts.Add(100 - i);
             Answer(87, 51, Pack(87, 52, "versionId", 3, "time", 0));
             Answer(87, 57, Pack(87, 58, "rouletteIds", L(4), "modes", L(2), "price1s", L(10, 20), "currency1s", L((int)MoneyType.DIAMOND), "price2s", L(1, 2),
                 "discounts", discounts, "refreshTimes", L(0)));
-            Answer(87, 53, Pack(87, 54, "rouletteIds", L(4), "names", L("W"), "icons", L(""), "bgs", L(""), "modes", L(2), "ids", L(5, 6), "values", L(1, 1),
+            Answer(87, 53, Pack(87, 54, "rouletteIds", L(4), "names", L("W"), "icons", L(""), "bgs", L(""), "modes", L(2), "ids", L(4001, 4003), "values", L(1, 1),
                 "valueAdds", L(0, 0), "days", L(0, 0), "dayAdds", L(0, 0), "indexs", L(1, 2), "isLocks", L(0, 1), "valueOrDays", L(0, 0), "specialBgs", L(0, 0)));
             int items = 0;
             r._delegateOfOnReceiveRouletteAllItems = () => items++;
