@@ -165,6 +165,7 @@ namespace Tests
             Recv(89, 16, "result", 0, "day", 303);
             Assert.Equal(1, index);
             Assert.True(m.totalSignAwardList[1].HadGet);
+            GarageViewModel.Instance.IsReceiveNewCarEvent = false; // the sign-in window holds new-car notices while it is open
         }
 
         [Fact]

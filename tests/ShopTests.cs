@@ -136,24 +136,17 @@ namespace Tests
 
     public class ShopTests : ReceiveTest
     {
-        /// <summary>One shop item (id 3) of one catalogue entry, whose template is a hat (900).</summary>
-        static void ShopTables()
-        {
-            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo> { { 900, new ItemTemplateInfo { m_templateId = 900, m_itemName = "Hat" } } };
-            ShopItemConfig.GetInstance().m_Defines = new Dictionary<int, ShopItemInfo> { { 3, new ShopItemInfo { m_shopItemId = 3, m_templateId = 900, m_shopCatalogId = 900, m_currencyType = 2, m_currencyNeeded = 50 } } };
-            ShopCatalogConfig.GetInstance().m_Defines = new Dictionary<int, ShopCatalogInfo> { { 900, new ShopCatalogInfo { m_shopCatalogId = 900, m_templateId = 900 } } };
-        }
-
         [Fact]
         public void BuyingAnItemGoesToTheServerAndItsReplyToTheMall()
         {
             Connect();
-            ShopTables();
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
             List<ItemBuyResult> bought = null;
             ShoppingMallAction.Instance.onReceiveBuyItemListDone = l => bought = l;
-            Answer(61, 9, Pack(61, 10, "shopItemList", L(Pack(0, 0, "shopItemId", 3, "templateId", 900, "count", 2, "validDate", 7, "free", 0))));
-            ShoppingMallSend.OnBuyItem(3, 900, 2, 0);
-            Assert.Equal(L(3), Sent(61, 9).GetField<List<int>>("shopItemIds"));
+            Answer(61, 9, Pack(61, 10, "shopItemList", L(Pack(0, 0, "shopItemId", 4001, "templateId", 4001, "count", 2, "validDate", 7, "free", 0))));
+            ShoppingMallSend.OnBuyItem(4001, 4001, 2, 0);
+            Assert.Equal(L(4001), Sent(61, 9).GetField<List<int>>("shopItemIds"));
             Until(() => bought != null);
             Assert.Equal(7, bought[0].nValidTime);
 
@@ -397,6 +390,13 @@ namespace Tests
             List<int> levels = null;
             QQPrivilegesNet.GetGifeInfo((newbie, l) => levels = l);
             Assert.Equal(new[] { 0, 0, 0, 0, 0 }, levels);
+
+            // The privilege window lists the privileges.
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
+            UIAliWindow.Create();
+            Until(() => UnityEngine.Object.FindObjectOfType<UIAliWindow>() != null);
+            Until(() => Texts(UnityEngine.Object.FindObjectOfType<UIAliWindow>().gameObject).Contains("b"));
         }
 
         [Fact]
