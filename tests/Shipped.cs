@@ -28,7 +28,11 @@ namespace Tests
             var boot = new GameObject("Boot");
             boot.SetActive(false);
             var preConfig = (IEnumerator)typeof(SceneInit).GetMethod("LoadPreConfig", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(boot.AddComponent<SceneInit>(), new object[] { (Action)(() => UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx(Root)) });
+                .Invoke(boot.AddComponent<SceneInit>(), new object[] { (Action)(() =>
+                {
+                    LanguageLoader.ClearLangTexts(); // the texts an earlier test read, kept as a new process would not
+                    UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx(Root);
+                }) });
             bool done = false;
             runner.StartCoroutine(FileConfig.LoadFile(() => runner.StartCoroutine(FileConfig.LoadAssetBundleMD5File(() => runner.StartCoroutine(preConfig)))));
             void Root()

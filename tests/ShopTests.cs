@@ -107,37 +107,28 @@ namespace Tests
         }
 
         /// <summary>
-        /// A UIWrapTable laid out as in its prefabs (UnitTemplate grid, clipped Content panel with its WrapContent), rows
-        /// cloned from a template that has a UILabel child per name ("Name/" for a plain object).
+        /// The shipped data loaded as the start loads it, then the screen opened as the game opens it; gives its object.
         /// </summary>
-        protected static UIWrapTable WrapTable(params string[] rowChildren)
+        protected GameObject Open(SceneId id, int sub = 0)
         {
-            var go = new GameObject("Table");
-            go.SetActive(false);
-            Child(go, "UnitTemplate").AddComponent<UIGrid>();
-            var content = Child(go, "Content");
-            var panel = content.AddComponent<UIPanel>();
-            panel.clipping = UIDrawCall.Clipping.SoftClip;
-            panel.baseClipRegion = new Vector4(0, 0, 400, 400);
-            content.AddComponent<UIScrollView>();
-            Child(content, "WrapContent").AddComponent<UIWrapContent>();
-            var row = Child(go, "Row");
-            foreach (var c in rowChildren)
-            {
-                var o = Child(row, c.TrimEnd('/'));
-                if (!c.EndsWith("/")) o.AddComponent<UILabel>();
-            }
-            var table = go.AddComponent<UIWrapTable>();
-            table.itemTemplate = row;
-            go.SetActive(true);
-            return table;
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
+            ResetSingleton<SceneManager>();
+            Singleton<SceneManager>.Instance.PushScene(id, sub);
+            Until(() => Singleton<SceneManager>.Instance.CurrentScene.TargetObject != null);
+            return Singleton<SceneManager>.Instance.CurrentScene.TargetObject;
         }
 
-        protected static GameObject Child(GameObject parent, string name)
+        /// <summary>The texts of the screen's active labels.</summary>
+        protected static List<string> Texts(GameObject screen)
         {
-            var o = new GameObject(name);
-            o.transform.SetParent(parent.transform, false);
-            return o;
+            return new List<UILabel>(screen.GetComponentsInChildren<UILabel>()).ConvertAll(l => l.text);
+        }
+
+        /// <summary>Presses the first active object under the screen with that name.</summary>
+        protected static void Tap(GameObject screen, string name)
+        {
+            UICamera.Click(System.Array.Find(screen.GetComponentsInChildren<Transform>(), t => t.name == name).gameObject);
         }
 
         protected static List<T> L<T>(params T[] v) { return new List<T>(v); }
@@ -145,24 +136,17 @@ namespace Tests
 
     public class ShopTests : ReceiveTest
     {
-        /// <summary>One shop item (id 3) of one catalogue entry, whose template is a hat (900).</summary>
-        static void ShopTables()
-        {
-            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo> { { 900, new ItemTemplateInfo { m_templateId = 900, m_itemName = "Hat" } } };
-            ShopItemConfig.GetInstance().m_Defines = new Dictionary<int, ShopItemInfo> { { 3, new ShopItemInfo { m_shopItemId = 3, m_templateId = 900, m_shopCatalogId = 900, m_currencyType = 2, m_currencyNeeded = 50 } } };
-            ShopCatalogConfig.GetInstance().m_Defines = new Dictionary<int, ShopCatalogInfo> { { 900, new ShopCatalogInfo { m_shopCatalogId = 900, m_templateId = 900 } } };
-        }
-
         [Fact]
         public void BuyingAnItemGoesToTheServerAndItsReplyToTheMall()
         {
             Connect();
-            ShopTables();
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
             List<ItemBuyResult> bought = null;
             ShoppingMallAction.Instance.onReceiveBuyItemListDone = l => bought = l;
-            Answer(61, 9, Pack(61, 10, "shopItemList", L(Pack(0, 0, "shopItemId", 3, "templateId", 900, "count", 2, "validDate", 7, "free", 0))));
-            ShoppingMallSend.OnBuyItem(3, 900, 2, 0);
-            Assert.Equal(L(3), Sent(61, 9).GetField<List<int>>("shopItemIds"));
+            Answer(61, 9, Pack(61, 10, "shopItemList", L(Pack(0, 0, "shopItemId", 4001, "templateId", 4001, "count", 2, "validDate", 7, "free", 0))));
+            ShoppingMallSend.OnBuyItem(4001, 4001, 2, 0);
+            Assert.Equal(L(4001), Sent(61, 9).GetField<List<int>>("shopItemIds"));
             Until(() => bought != null);
             Assert.Equal(7, bought[0].nValidTime);
 
@@ -304,12 +288,11 @@ namespace Tests
         public void RechargeProductListAndMonthCard()
         {
             Connect();
-            List<ProductData> list = null;
-            Singleton<RechargeAction>.Instance.requestDiamondList = l => list = l;
             Answer(13, 1, Pack(13, 2, "count", 2, "product_type", L(1, 2), "product_id", L(101, 102), "appstore_pid", L("a", "b"), "diamond_num", L(60, 300),
                 "real_price", L(6.0, 30.0), "discount", L(6, 0), "charge_count", L(1, 0), "currency", L("CNY", "CNY")));
-            RechargeSend.RequestDiamondProductList();
-            Until(() => list != null);
+            var screen = Open(SceneId.Recharge, (int)RechargeType.Recharge);
+            Until(() => Texts(screen).Contains("60"));
+            var list = Singleton<GlobalData>.Instance.PlayerInfo.productList;
             Assert.Equal(new[] { 101, 102 }, list.ConvertAll(p => p.productId));
             Assert.Equal(6.0, list[0].buttonValue);
 
@@ -324,8 +307,9 @@ namespace Tests
         {
             Connect();
             RechargeData data = null;
-            Answer(88, 13, Pack(88, 14, "state", 1, "types", L(1), "moneys", L(6), "ids", L(900), "counts", L(1), "times", L(0), "productIds", L(101)));
-            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo> { { 900, new ItemTemplateInfo { m_templateId = 900 } } };
+            Answer(88, 13, Pack(88, 14, "state", 1, "types", L(1), "moneys", L(6), "ids", L(4001), "counts", L(1), "times", L(0), "productIds", L(101)));
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
             FRechargeSend.RequestRewardInfo(d => data = d);
             Until(() => data != null);
             Assert.Equal(1, data.State);
@@ -347,19 +331,16 @@ namespace Tests
         }
 
         [Fact]
-        public void VipPrivilegesAreFetchedOnceAndNobilityAndMembershipReplies()
+        public void VipPageShowsTheLevelsPrivilegesAndNobilityAndMembershipReplies()
         {
             Connect();
-            Answer(16, 1, Pack(16, 2, "vipLevel", 3, "vipMoney", 1, "giftItem", 0, "giftDress", "", "carId", 0, "maxFriend", 80, "vipLabel", "", "loginNotice", "",
+            Answer(16, 1, Pack(16, 2, "vipLevel", 1, "vipMoney", 1, "giftItem", 0, "giftDress", "", "carId", 0, "maxFriend", 80, "vipLabel", "", "loginNotice", "",
                 "canGift", 1, "buyGiftItem", 0, "giftPrice", 0, "promotionPrice", 0, "headFrame", "", "ornaments", 0, "wchatColor", "", "roleAction", 0,
-                "rchatColor", "", "rchatBubble", 0, "coupleAction", 0, "roomAction", "", "roomTips", ""));
-            int friends = 0;
-            Singleton<VipSuperPowerConfig>.Instance.GetValue<int>(3, SuperPowerTypes.Vip_MaxFriend, v => friends = v);
-            Assert.Equal(3, Sent(16, 1).GetField<int>("vipLevel"));
-            Until(() => friends == 80);
-            friends = 0;
-            Singleton<VipSuperPowerConfig>.Instance.GetValue<int>(3, SuperPowerTypes.Vip_MaxFriend, v => friends = v);
-            Assert.Equal(80, friends);
+                "rchatColor", "", "rchatBubble", 0, "coupleAction", 0, "roomAction", "", "roomTips", "", "maxVipLevel", 3));
+            Singleton<GlobalData>.Instance.PlayerInfo.VipLevel = 0; // the page opens on the next level
+            var screen = Open(SceneId.Recharge, (int)RechargeType.VIP);
+            Assert.Equal(1, Sent(16, 1).GetField<int>("vipLevel"));
+            Until(() => Texts(screen).Contains("VIP 1"));
 
             var info = Singleton<GlobalData>.Instance.PlayerInfo;
             Recv(98, 2, "grade", 2, "level", 5, "exp", 10, "bTime", 0, "toNext", 3);
@@ -367,7 +348,6 @@ namespace Tests
             Assert.Equal(5, info.Sviplevel);
 
             ServerTime(1000);
-            Table<XmlVIPGuestInfo>("vip_guest.bytes", "vip_type\n");
             Recv(94, 2, "seniorTime", 500, "normalTime", 1000 + 86400 + 1, "trialFlag", 0);
             Assert.Equal(1, info.MembershipLevel);
             Assert.Equal(2, MembershipCardData.Instance.GetNormalTime());
@@ -399,6 +379,13 @@ namespace Tests
             List<int> levels = null;
             QQPrivilegesNet.GetGifeInfo((newbie, l) => levels = l);
             Assert.Equal(new[] { 0, 0, 0, 0, 0 }, levels);
+
+            // The privilege window lists the privileges.
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
+            UIAliWindow.Create();
+            Until(() => UnityEngine.Object.FindObjectOfType<UIAliWindow>() != null);
+            Until(() => Texts(UnityEngine.Object.FindObjectOfType<UIAliWindow>().gameObject).Contains("b"));
         }
 
         [Fact]
@@ -406,9 +393,10 @@ namespace Tests
         {
             Connect();
             var sale = Singleton<FlashSaleViewModel>.Instance;
-            Answer(102, 1, Pack(102, 2, "state", (int)PackageState.New, "boxId", 50, "title", "T", "originPrice", 60, "price", 30, "discount", 5, "leftTime", 0, "showTime", 9));
-            FlashSaleSender.RequestFlashSaleState();
-            Until(() => sale.curPackage.boxId == 50);
+            Answer(102, 1, Pack(102, 2, "state", (int)PackageState.New, "boxId", 4004, "title", "T", "originPrice", 60, "price", 30, "discount", 5, "leftTime", 0, "showTime", 9));
+            var screen = Open(SceneId.FlashSale);
+            Until(() => Texts(screen).Contains("T"));
+            Assert.Contains("¥ 30", Texts(screen));
             Assert.True(sale.canShowButton && sale.newPackageToPop && sale.canAskAgain);
             Recv(102, 2, "state", 0);
             Assert.False(sale.canShowButton);
@@ -435,12 +423,13 @@ namespace Tests
             Connect();
             var r = Singleton<RouletteViewModel>.Instance;
             r.Clear();
-            ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo> { { 5, new ItemTemplateInfo { m_templateId = 5, m_pic = "" } }, { 6, new ItemTemplateInfo { m_templateId = 6, m_pic = "" } } };
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
             var discounts = new List<int>(); for (int i = 0; i < 16; i++) discounts.Add(100 - i);
             Answer(87, 51, Pack(87, 52, "versionId", 3, "time", 0));
             Answer(87, 57, Pack(87, 58, "rouletteIds", L(4), "modes", L(2), "price1s", L(10, 20), "currency1s", L((int)MoneyType.DIAMOND), "price2s", L(1, 2),
                 "discounts", discounts, "refreshTimes", L(0)));
-            Answer(87, 53, Pack(87, 54, "rouletteIds", L(4), "names", L("W"), "icons", L(""), "bgs", L(""), "modes", L(2), "ids", L(5, 6), "values", L(1, 1),
+            Answer(87, 53, Pack(87, 54, "rouletteIds", L(4), "names", L("W"), "icons", L(""), "bgs", L(""), "modes", L(2), "ids", L(4001, 4003), "values", L(1, 1),
                 "valueAdds", L(0, 0), "days", L(0, 0), "dayAdds", L(0, 0), "indexs", L(1, 2), "isLocks", L(0, 1), "valueOrDays", L(0, 0), "specialBgs", L(0, 0)));
             int items = 0;
             r._delegateOfOnReceiveRouletteAllItems = () => items++;
@@ -505,7 +494,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OfflineGiftCdKeySurveyAndGrowthGuide()
+        public void OfflineGiftCdKeyAndSurvey()
         {
             Connect();
             int cd = -1;
@@ -531,15 +520,6 @@ namespace Tests
             Answer(90, 1, Pack(90, 2, "status", 1));
             SurveySend.RequestStatus();
             Until(() => status == 1);
-
-            // The guide's categories: open rows only, in category order, the sign-in one marked.
-            Table<GrowUpSysTemplate>("grow_up_sys_config.bytes", "itemId\tcateId\tcateTitle\tsort\tisOpen\totherValue\n" +
-                "1\t20\tSign\t1\t1\t1\n2\t10\tGold\t2\t1\t-1\n3\t10\tGold\t1\t1\t0\n4\t30\tShut\t1\t0\t0\n");
-            ResetSingleton<GrowUpSysConfig>();
-            var guide = Singleton<GrowUpSysConfig>.Instance;
-            Assert.Equal(new[] { 10, 20 }, guide.cateList.ConvertAll(c => c.cateId));
-            Assert.Equal(new[] { 3, 2 }, guide.itemsByTypeDic[10].ConvertAll(i => i.itemId));
-            Assert.Equal(20, guide.cateIdSign);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
-		static LogCallback s_LogCallback;
+		internal static LogCallback s_LogCallback;
 
 		public static RuntimePlatform platform { get { return Player.Platform; } }
 		public static bool isPlaying { get { return true; } }

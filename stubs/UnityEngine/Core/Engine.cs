@@ -42,11 +42,12 @@ namespace UnityEngine.StandIn
 			QuitRequested = true;
 			if (!Engine.s_InFrame) Engine.DoQuit();
 		}
-		// Destroys every object and clears the clock, coroutines, caches and the quit flag.
+		// Destroys every object and clears the clock, coroutines, caches, the log callback and the quit flag.
 		public static void Reset()
 		{
 			Engine.Reset();
 			Keys.Clear();
+			Application.s_LogCallback = null;
 			QuitRequested = false;
 		}
 		internal static void RaiseSceneLoaded(string name) { SceneLoaded?.Invoke(name); }
