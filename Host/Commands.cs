@@ -2,6 +2,7 @@
 // carried out one a frame.
 //   tap NAME              presses the first active object named NAME or whose path ends with NAME
 //   type NAME TEXT        sets the text of that object's UIInput
+//   key CODE              presses the key (a KeyCode name) for a frame
 //   wait N                runs N frames before the next command
 //   push MAIN SUB JSON    the game-server stand-in sends the packet MAIN/SUB with the fields of the JSON object
 //   screen                prints the objects on the UI roots that can be pressed, and the labels with their texts
@@ -20,6 +21,7 @@ sealed class Commands
 	readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
 	readonly GameServer server;
 	int waiting;
+	KeyCode held;
 
 	public Commands(TextReader input, GameServer server)
 	{
@@ -33,6 +35,7 @@ sealed class Commands
 	/// <summary>Carries out the next command, unless a wait is running.</summary>
 	public void Frame()
 	{
+		if (held != KeyCode.None) { UnityEngine.StandIn.Keys.Release(held); held = KeyCode.None; }
 		if (waiting > 0) { waiting--; return; }
 		string line;
 		if (!lines.TryDequeue(out line) || line.Trim().Length == 0) return;
@@ -44,12 +47,13 @@ sealed class Commands
 				case "tap": Tap(words); return;
 				case "type": Type(line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)); return;
 				case "wait": waiting = int.Parse(words[1]); return;
+				case "key": UnityEngine.StandIn.Keys.Press(held = Enum.Parse<KeyCode>(words[1], true)); return;
 				case "push": Push(words); return;
 				case "screen": Screen(); return;
 			}
 			Console.WriteLine("> unknown command: " + line);
 		}
-		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is JsonException)
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is JsonException || e is ArgumentException)
 		{
 			Console.WriteLine("> cannot read: " + line + " (" + e.Message + ")");
 		}

@@ -92,12 +92,12 @@ public static class Program
 		foreach (var d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
 	}
 
-	/// <summary>Writes the server address where the game reads it (host;zone;channel) and loads the boot scene.</summary>
+	/// <summary>Writes the server address where the game reads it (host;zone;channel;ambush, the analytics address left empty: none is posted) and loads the boot scene.</summary>
 	static void Boot(string hostUrl, string zone, string channel)
 	{
 		var settings = Path.Combine(Application.persistentDataPath, "Settings");
 		Directory.CreateDirectory(settings);
-		File.WriteAllText(Path.Combine(settings, "extrazonelist.welveren"), hostUrl + ";" + zone + ";" + channel);
+		File.WriteAllText(Path.Combine(settings, "extrazonelist.welveren"), hostUrl + ";" + zone + ";" + channel + ";");
 		GC.KeepAlive(typeof(SceneInit)); // loads the game's scripts, where the scene's types are looked up
 		Player.LoadScene(BootScene);
 	}

@@ -60,6 +60,7 @@ namespace Tests
         internal static void FreshPaths(string cdn = "")
         {
             Write(Path.Combine(Application.dataPath, "Resources", "Settings.txt"), "version=1.0.0\nres_version=1\nCdnUrl=" + cdn);
+            Write(ZoneConfig.ExtraZoneListFilePath, ";1;0;"); // no analytics address, as the host writes it
             foreach (var f in new[] { "pDataPath", "cachePath" }) typeof(AssetPath).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             GameSetting.Clean();
             AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();

@@ -12,12 +12,7 @@ namespace Tests
         static readonly (string, string)[] Screens =
         {
             ("ResUIPrefabs/ScenePrefabs/UIScenePrefab", "{}"), ("UI/Setting", "{}"), ("UI/Rank", "{}"), ("UI/Task", "{}"), ("UI/PersonInfo", "{}"),
-            ("ResUIPrefabs/ChatWindow/ReportWindow", "{ \"components\": [ { \"type\": \"ReportViewCtrl\", \"fields\": { \"toggles\": [ \"A\", \"B\" ], \"labelPlayerName\": \"Name\", \"gObjMask\": \"Mask\" } } ], " +
-                "\"children\": [ { \"name\": \"A\", \"components\": [ { \"type\": \"UIToggle\" } ] }, { \"name\": \"B\", \"components\": [ { \"type\": \"UIToggle\" } ] }, " +
-                "{ \"name\": \"Name\", \"components\": [ { \"type\": \"UILabel\" } ] }, { \"name\": \"Mask\" } ] }"),
         };
-
-        SceneManager Scenes { get { return Singleton<SceneManager>.Instance; } }
 
         /// <summary>Logged in as player 5, on the settings screen (the hall's own screen needs the hall's widgets).</summary>
         void EnterHall()
@@ -76,73 +71,95 @@ namespace Tests
         }
 
         [Fact]
-        public void AnotherPlayersProfileIsFetchedAndHeCanBeReported()
+        public void TheHallsMusicAndAdButtonsDoWhatTheirHandlersDo()
         {
-            EnterHall();
-            Server.On(10, 82, req => new[] { GameServer.Pack(10, 83, "playerName", "Rival", "role_id", req.GetField<int>("otherPlayerId"), "level", 12, "title", "",
-                "driverLevel", 3, "vipLevel", 2, "glamour", 40, "guildName", "", "guildOfficeLevel", 0, "guildLogo", 0, "currCarId", 1, "driverUpTime", 0,
-                "honor", 0, "memLevel", 0, "integral", 0, "achievement", 0, "reach", 0, "sex", 1, "avatar", "", "appear", "", "isRobot", 0) });
-            Server.On(10, 86, req => new[] { GameServer.Pack(10, 87, "sex", 1, "age", 20, "city", "Riyadh", "birthday", "", "signature", "hello") });
-            bool shown = false;
-            PersonInfo_Util.RequestPersonInfo(77, () => shown = true);
-            Assert.True(Until(() => shown));
-            Assert.Equal("Rival", PersonInfoData.m_otherName);
-            Assert.Equal(77, PersonInfoData.m_otherId);
-            Assert.Equal("hello", PersonInfoData.m_otherSignature);
-            ScenePersonInfo.CheckAndOpenOtherRoleInfo(77);
-            Assert.True(Until(() => Scenes.CurrentScene.Id == SceneId.PersonInfo));
+            Hall();
+            Tap("EnChangeBGM");
+            Assert.True(Until(() => System.Array.Exists(Object.FindObjectsOfType<AudioSource>(), a => a.clip != null && a.clip.name.StartsWith("scene_bgm"))));
+            Assert.NotNull(Find("EnChangeBGM/dianji0008_fankui(Clone)"));
+            // No more rewarded videos today: the ad button says so once the count has come.
+            Server.Push(GameServer.Pack(44, 4, "leftCount", 0));
+            Assert.True(Until(() => { Tap("EnAdmobAd"); return Toast.Recent.Contains("ADMOB_LIMIT_MSG"); }));
+        }
 
+        [Fact]
+        public void ALevelUpShowsItsWindowThenWhatItUnlocks()
+        {
+            Hall();
+            Singleton<WindowPriorityMessageQueue>.Instance.Clear(); // a window an earlier test left open
+            Server.Push(GameServer.Pack(10, 45, "level", 4));
+            Server.Push(GameServer.Pack(10, 45, "level", 5));
+            Assert.True(Until(() => Text("PlayerLevelUpWindow(Clone)/_lblNewLevel") == "5"));
+            Assert.Equal("5", Text("MainScene(Clone)/LblPlayerLevel"));
+            Assert.True(Until(() => (Text("[UnlockTips]/Container/Content/Title") ?? "").Contains("赠送")));
+            Assert.Equal("交友广场", Text("[UnlockTips]/Container/NextTips/Tips/Title"));
+        }
+
+        /// <summary>The stand-in answers the profile requests: player1's own, anyone else is Rival.</summary>
+        int AnswerProfiles()
+        {
+            int me = Singleton<GlobalData>.Instance.PlayerInfo.PlayerId;
+            Server.On(10, 82, req => new[] { GameServer.Pack(10, 83, "playerName", req.GetField<int>("otherPlayerId") == me ? "player1" : "Rival",
+                "role_id", req.GetField<int>("otherPlayerId"), "level", 12, "title", "", "driverLevel", 3, "vipLevel", 2, "glamour", 40, "guildName", "",
+                "guildOfficeLevel", 0, "guildLogo", 0, "currCarId", 0, "driverUpTime", 0, "honor", 5, "memLevel", 0, "integral", 0, "achievement", 3,
+                "reach", 10, "sex", 1, "avatar", "", "appear", "", "isRobot", 0, "popularity", 7, "qualifyRank", 1000) });
+            Server.On(10, 86, req => new[] { GameServer.Pack(10, 87, "sex", 1, "age", 20, "city", "Riyadh", "birthday", "", "signature", "hello") });
+            return me;
+        }
+
+        [Fact]
+        public void TheProfileShowsWhatTheServerSendsAndAnotherPlayerCanBeReported()
+        {
+            Hall();
+            int me = AnswerProfiles();
+            Tap("PlayerHead");
+            Assert.True(Until(() => Text("PersonInfoWindow(Clone)/inputSignature/Label") == "hello"));
+            Assert.Equal(me.ToString(), Text("PersonInfoWindow(Clone)/lblPlayerID"));
+            Assert.Equal("7(新人)", Text("PersonInfoWindow(Clone)/LabelPopularity"));
+
+            Scenes.PopScene();
+            ScenePersonInfo.CheckAndOpenOtherRoleInfo(77);
+            // Another player's 3D model does not load here (his default clothes name no body part), so his labels stay unset.
+            Assert.True(Until(() => PersonInfoData.m_otherName == "Rival" && Server.Last(10, 86).GetField<int>("otherPlayerId") == 77));
+            Player.RunFrames(10);
+            Tap("GoBtnOpenAvatar");
+            Assert.Equal("举报", Text("LblBtnAvatarChange"));
             Server.On(27, 37, req => new[] { GameServer.Pack(27, 38, "result", 0, "toPlayerId", req.GetField<int>("toPlayerId")) });
-            ReportWindow.ReportHead("Rival", 77, 1);
-            Assert.True(Until(() => ReportWindow.gObjReportView != null));
-            var report = ReportWindow.gObjReportView;
-            Assert.Equal("Rival", report.transform.Find("Name").GetComponent<UILabel>().text);
-            Assert.True(report.transform.Find("B").GetComponent<UIToggle>().value);
-            report.GetComponent<ReportViewCtrl>().OnReport();
-            Assert.True(Until(() => !report.activeSelf));
-            Assert.Equal("1|", Server.Last(27, 37).GetField<string>("reason"));
-            Assert.Contains("Report_information_has_been_uploaded", Toast.Recent);
+            Tap("GoBtnUpload");
+            Assert.True(Until(() => Text("ReportWindow(Clone)/labelPlayerName") == "Rival"));
+            Tap("BtnReport");
+            Assert.True(Until(() => Toast.Recent.Contains("Report_information_has_been_uploaded")));
+            Assert.Equal("2|", Server.Last(27, 37).GetField<string>("reason"));
         }
 
         [Fact]
         public void AnUploadedAvatarGoesToStorageAndIsShown()
         {
-            EnterHall();
-            GlobalConfig.IsOpenUploadAvatar = true;
+            Hall();
+            Storage = new StorageServer();
+            GameSetting.Instance.AliyunEndPoint = Storage.EndPoint;
+            GameSetting.Instance.AliyunBucket = "avatars";
+            int me = AnswerProfiles();
             Server.On(10, 141, req => new[] { GameServer.Pack(10, 142, "rtCode", 0, "avatar", "a1") });
             Server.On(10, 143, req => new[] { GameServer.Pack(10, 144, "rtCode", 0, "avatar", req.GetField<string>("avatar")) });
             Server.On(10, 165, req => new[] { GameServer.Pack(10, 166, "names", new List<string> { "a1" }) });
-            var go = new GameObject("UIAvatarSetting");
-            go.SetActive(false);
-            var panel = go.AddComponent<UIAvatarSetting>();
-            panel.RootButtons = Node(go, "Buttons");
-            panel.RootBigPicture = Node(go, "Big");
-            panel.TextureAvatar = Add<UITexture>(go, "Avatar");
-            panel.TextureBigPicture = Add<UITexture>(go, "BigPicture");
-            panel.LblBtnAvatarChange = Add<UILabel>(go, "Change");
-            panel.GoBtnUpload = Node(go, "Upload");
-            try
-            {
-                panel.Show(Singleton<GlobalData>.Instance.PlayerInfo);
-                Assert.Equal("上传头像", panel.LblBtnAvatarChange.text);
-                panel.OnChangeClick();
-                Assert.True(Until(() => panel.RootButtons.activeSelf));
+            Tap("PlayerHead");
+            Assert.True(Until(() => Text("lblPlayerID") == me.ToString()));
+            Tap("GoBtnOpenAvatar");
+            Assert.Equal("上传头像", Text("LblBtnAvatarChange"));
+            Tap("GoBtnUpload");
+            Assert.True(Until(() => Find("AvatarSetting/RootButtons") != null));
 
-                // The phone's crop hands back the picture and its small copy.
-                var photo = Path.Combine(Dir, "crop.jpg");
-                File.WriteAllBytes(photo, new byte[] { 1, 2, 3 });
-                File.WriteAllBytes(Path.Combine(Dir, "crop_mini.jpg"), new byte[] { 4 });
-                GameObject.Find("UnityPlayerMessgeReceiver").SendMessage("TakePhotoFinish", "file://" + photo);
-                Assert.True(Until(() => !go.activeSelf));
-                Assert.Equal(new byte[] { 1, 2, 3 }, Storage.Objects["avatars/Avatars/5/a1.jpg"]);
-                Assert.Equal(new byte[] { 4 }, Storage.Objects["avatars/Avatars/5/a1_mini.jpg"]);
-                Assert.Equal("a1", Singleton<GlobalData>.Instance.PlayerInfo.Avatar);
-                Assert.NotNull(panel.TextureAvatar.mainTexture);
-            }
-            finally
-            {
-                GlobalConfig.IsOpenUploadAvatar = false;
-            }
+            // The phone's crop hands back the picture and its small copy.
+            var photo = Path.Combine(Dir, "crop.jpg");
+            File.WriteAllBytes(photo, new byte[] { 1, 2, 3 });
+            File.WriteAllBytes(Path.Combine(Dir, "crop_mini.jpg"), new byte[] { 4 });
+            GameObject.Find("UnityPlayerMessgeReceiver").SendMessage("TakePhotoFinish", "file://" + photo);
+            Assert.True(Until(() => Find("AvatarSetting") == null));
+            Assert.Equal(new byte[] { 1, 2, 3 }, Storage.Objects["avatars/Avatars/" + me + "/a1.jpg"]);
+            Assert.Equal(new byte[] { 4 }, Storage.Objects["avatars/Avatars/" + me + "/a1_mini.jpg"]);
+            Assert.Equal("a1", Singleton<GlobalData>.Instance.PlayerInfo.Avatar);
+            Assert.NotNull(Object.FindObjectOfType<UIPersonInfoWindow>().PlayerHead.mainTexture);
         }
 
         [Fact]

@@ -133,7 +133,7 @@ namespace Tests
                 server.On(63, 3, req => new[] { GameServer.Pack(63, 4, "ids", new List<int> { (int)raceModelBGType._BGPvp }, "subIds", new List<int> { 0 },
                     "priorities", new List<int> { 1 }, "urls", new List<string> { web.Url + "/bg/pvp.png" }, "titles", new List<string> { "pvp" }) });
                 // What the boot scene has ready before the login, then the login screen's server choice.
-                AssetTests.Write(ZoneConfig.ExtraZoneListFilePath, server.HostUrl + ";1;0");
+                AssetTests.Write(ZoneConfig.ExtraZoneListFilePath, server.HostUrl + ";1;0;");
                 SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKType\":\"basic\",\"SDKchannelId\":\"0\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
                 GlobalDefines.SceneConfigContent = "<Scenes><Scene id=\"Main\" GameSceneType=\"Scene\" path=\"Main\" DestroyWeight=\"0\" Background=\"f\"" +
                     " BackgroundMusic=\"\" TopWidgetGoBack=\"f\" TopWidgetMenu=\"f\" BottomWidgetChat=\"f\" BottomWidgetQChat=\"f\"" +

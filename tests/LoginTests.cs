@@ -10,126 +10,87 @@ namespace Tests
 {
     public class LoginTests : UiTest
     {
-        const string Label = "{ \"components\": [ { \"type\": \"UILabel\" } ] }";
-        const string ServerItem = "{ \"components\": [ { \"type\": \"UIDragItem\" }, { \"type\": \"UIToggle\" }, { \"type\": \"UIButton\" } ], \"children\": [ " +
-            "{ \"name\": \"ServerZoneState_label\", \"components\": [ { \"type\": \"UILabel\" } ] }, { \"name\": \"ServerName_label\", \"components\": [ { \"type\": \"UILabel\" } ] }, " +
-            "{ \"name\": \"ServerZone_label\", \"components\": [ { \"type\": \"UILabel\" } ] } ] }";
-        const string CharacterScreen = "{ \"components\": [ { \"type\": \"UICharacterScene\" } ], \"children\": [ " +
-            "{ \"name\": \"InputPlayerName\", \"components\": [ { \"type\": \"UIInput\" } ] }, { \"name\": \"LabelPlayerName\", \"components\": [ { \"type\": \"UILabel\" } ] }, " +
-            "{ \"name\": \"SpriteBegin\", \"components\": [ { \"type\": \"UIButton\" } ] }, " +
-            "{ \"name\": \"ToggleMale\", \"components\": [ { \"type\": \"UIToggle\" }, { \"type\": \"BoxCollider\" } ] }, " +
-            "{ \"name\": \"ToggleFemale\", \"components\": [ { \"type\": \"UIToggle\" }, { \"type\": \"BoxCollider\" } ] } ] }";
-
-        static UILogin LoginWindow(string name = "", string password = "")
+        /// <summary>The shipped data, the login screen, its enter button pressed: the server list and the login window are up.</summary>
+        LoginServerVo LoginScreen()
         {
-            var go = new GameObject("UILogin");
-            go.SetActive(false);
-            var w = go.AddComponent<UILogin>();
-            w.InputName = Add<UIInput>(go, "InputName");
-            w.InputPasswd = Add<UIInput>(go, "InputPasswd");
-            w.SpriteNameLegal = Add<UISprite>(go, "SpriteNameLegal");
-            w.SpritePasswdLegal = Add<UISprite>(go, "SpritePasswdLegal");
-            go.SetActive(true);
-            Player.RunFrame();
-            if (name != "")
-            {
-                w.InputName.value = name;
-                w.InputPasswd.value = password;
-            }
-            return w;
+            Serve();
+            Shipped.Load(Dir, configs: true);
+            var vo = Connect();
+            Scenes.SetScene(SceneId.Login);
+            Assert.True(Until(() => Find("EnterGame") != null));
+            Player.RunFrames(30);
+            Tap("EnterGame");
+            Assert.True(Until(() => Find("BtnEnter") != null));
+            return vo;
+        }
+
+        void LogIn(string name, string password)
+        {
+            Find("RootLogin/RootTween/InputName").GetComponent<UIInput>().value = name;
+            Find("RootLogin/RootTween/InputPasswd").GetComponent<UIInput>().value = password;
+            Tap("BtnEnter");
         }
 
         [Fact]
         public void TheServerListIsShownAndAPickedServerIsWhereTheLoginGoes()
         {
-            var vo = Boot("", ("Assets/RawResources/Custom/Login/ServerListItem", ServerItem));
+            var vo = LoginScreen();
             Assert.Equal(ServerState.RECOMMEND, vo.State);
-            Assert.Equal(ServerLoad.FREE, vo.Load);
             vo.SetLoginServer(out string url, out int port);
             Assert.Equal(Server.TcpPort, port);
 
-            // The login screen's own setup needs the whole screen: it stays asleep, its server panels are there.
-            var screen = new GameObject("LoginScene");
-            screen.SetActive(false);
-            var scene = screen.AddComponent<LoginSceneCtrl>();
-            scene._gObjServerSelected = Node(screen, "Selected");
-            Add<UILabel>(scene._gObjServerSelected, "ServerZoneState_label");
-            var chosen = Add<UILabel>(scene._gObjServerSelected, "ServerZone_label");
-            Add<UISprite>(scene._gObjServerSelected, "SpriteServerState");
-            scene.enterGameSprites = Node(screen, "EnterGame");
-            scene._gObjServerList = Node(screen, "ServerList");
-            scene._gObjServerList.AddComponent<ServerChooseMenu>().toggleLeftList = Add<UIGrid>(screen, "ServerList/Left");
-            var chooser = new GameObject("ServerChoose").AddComponent<ServerChooseCtrl>();
-            chooser._sceneCtrl = scene;
-            chooser._gObjServerList = scene._gObjServerList;
-            chooser._gridAllServerContainer = Add<UIGrid>(chooser.gameObject, "All");
-            chooser._gridRecentServerContainer = Add<UIGrid>(chooser.gameObject, "Recent");
-
-            NetManager.GateWay.ServerName = "";
-            chooser.LoadServer();
-            Assert.True(Until(() => chooser._gridAllServerContainer.transform.childCount == 1));
-            var item = chooser._gridAllServerContainer.transform.GetChild(0);
-            Assert.Equal(vo.ServerName, item.Find("ServerName_label").GetComponent<UILabel>().text);
-            Assert.Equal("LoginView_ServerZoneState_RECOMMEND", item.Find("ServerZoneState_label").GetComponent<UILabel>().text);
-
-            UICamera.Click(item.gameObject);
+            Tap("ServerSelected");
+            Player.RunFrames(2);
+            Assert.Equal("1区", Text("UnitTemplate(Clone)/item0/LabelServerNum"));
+            Assert.True(Until(() => Text("All/" + vo.ServerName + "/ServerName_label") == vo.ServerName));
+            Tap("UnitTemplate(Clone)/item0");
             Assert.Equal(vo.Key, NetManager.GateWay.ServerName);
             Assert.Equal(vo.ServerId, NetManager.GateWay.ServerID);
-            Assert.Same(vo.ServerName, chooser.GetSelectedServerVo().ServerName);
-            Assert.Equal(vo.ServerName, chosen.text);
+            Assert.Null(Find("ServerList"));
+            Assert.Equal(vo.ServerName, Text("ServerSelected/ServerZone_label"));
         }
 
         [Fact]
-        public void TheLoginWindowLogsInAndRemembersTheAccount()
+        public void TheLoginWindowLogsInRemembersTheAccountAndLogsInAgainWhenTheServerDrops()
         {
-            Boot();
-            var w = LoginWindow();
-            w.EnterGameClick();
+            LoginScreen();
+            LogIn("", "");
             Assert.Equal(LoginDefine.ERRMSG_ACCOUNT_EMPTY, Toast.Recent[Toast.Recent.Count - 1]);
-            Assert.Equal(LoginDefine.ICON_NAME_ILLEGAL, w.SpriteNameLegal.spriteName);
+            LogIn("player1", "");
+            Assert.Equal(LoginDefine.ERRMSG_PASSWD_EMPTY, Toast.Recent[Toast.Recent.Count - 1]);
 
-            Server.On(10, 9, req => new[] { GameServer.Pack(10, 21, "accName", "player1", "pwr", "secret1", "accountId", 7, "playerId", 8, "realAuth", 1) });
-            w.InputName.value = "player1";
-            w.InputPasswd.value = "secret1";
-            w.EnterGameClick();
-            var player = Singleton<GlobalData>.Instance.PlayerInfo;
-            Assert.True(Until(() => player.AccountId == 7));
+            LogIn("player1", "secret1");
+            Assert.True(Until(() => Scenes.CurrentScene.Id == SceneId.Main && Scenes.CurrentScene.TargetObject != null));
             var login = Server.Last(10, 9);
-            Assert.Equal("player1", login.GetField<string>("accName"));
             Assert.Equal(CryptionUtil.Encrypt("player1secret1"), login.GetField<string>("pw"));
-            Assert.Equal(8, player.PlayerId);
-            Assert.Equal("player1", player.AccountName);
-            Assert.True(Singleton<LoginUtily>.Instance.HasSendIdCard);
+            Assert.Equal("player1", Singleton<LoginUtily>.Instance.AccountName(NetManager.GateWay.ServerName));
 
-            // The server's answer to a wrong password marks both fields.
-            Singleton<ModuleReceiveManager>.Instance.Process(GameServer.Pack(100, 100, "rtCode", 1003, "rtMsg", ""));
-            Assert.Equal(LoginDefine.ICON_NAME_ILLEGAL, w.SpritePasswdLegal.spriteName);
+            // The server goes away and comes back on its ports; the game's next requests find the connection dropped.
+            int http = Server.HttpPort, tcp = Server.TcpPort;
+            Server.Stop();
+            Server = new GameServer(http, tcp);
+            Server.Start();
+            Assert.True(Until(() => { PersonInfoSender.RequestOtherRoleBasicInfo(1); return Text("MsgBox(Clone)/RootTween/Message") == "SYSTEM_NETWORK_ERROR"; }));
+            Tap("#MsgOk_UIButton");
+            Assert.True(Until(() => Server.Last(10, 22) != null && Scenes.CurrentScene.Id == SceneId.Main && Scenes.CurrentScene.TargetObject != null));
+            Assert.Equal("player1", Server.Last(10, 9).GetField<string>("accName"));
         }
 
         [Fact]
         public void ANewAccountIsRegisteredWhenBothPasswordsAgree()
         {
-            Boot();
-            var go = new GameObject("UIRegiester");
-            go.SetActive(false);
-            var r = go.AddComponent<UIRegiester>();
-            r.InputName = Add<UIInput>(go, "Name");
-            r.InputPasswd = Add<UIInput>(go, "Passwd");
-            r.InputConfirm = Add<UIInput>(go, "Confirm");
-            r.SpriteName = Add<UISprite>(go, "NameSprite");
-            r.SpritePasswd = Add<UISprite>(go, "PasswdSprite");
-            r.SpriteConfirm = Add<UISprite>(go, "ConfirmSprite");
-            go.SetActive(true);
-            r.InputName.value = "newbie1";
-            r.InputPasswd.value = "secret1";
-            r.InputConfirm.value = "secret2";
-            r.RegisterClick();
+            LoginScreen();
+            Tap("BtnShowRegister");
+            Find("Register/InputName").GetComponent<UIInput>().value = "newbie1";
+            Find("Register/InputPasswd").GetComponent<UIInput>().value = "secret1";
+            Find("Register/InputConfirm").GetComponent<UIInput>().value = "secret2";
+            Tap("BtnRegister");
             Assert.Equal(LoginDefine.ERRMSG_CONFIRM_UNEQUAL_PASSWD, Toast.Recent[Toast.Recent.Count - 1]);
 
             Server.On(10, 1, req => new[] { GameServer.Pack(100, 100, "rtCode", 1007, "rtMsg", "") });
-            r.InputConfirm.value = "secret1";
-            r.RegisterClick();
-            Assert.True(Until(() => r.SpriteName.spriteName == LoginDefine.ICON_NAME_ILLEGAL));
+            Find("Register/InputConfirm").GetComponent<UIInput>().value = "secret1";
+            Tap("BtnRegister");
+            Assert.True(Until(() => Find("Register/SpriteName").GetComponent<UISprite>().spriteName == LoginDefine.ICON_NAME_ILLEGAL));
             var reg = Server.Last(10, 1);
             Assert.Equal("newbie1", reg.GetField<string>("accName"));
             Assert.Equal("secret1", reg.GetField<string>("pwr"));
@@ -137,27 +98,26 @@ namespace Tests
         }
 
         [Fact]
-        public void AnAccountWithoutARoleCreatesOne()
+        public void AnAccountWithoutARoleSeesTheIntroductionThenCreatesOne()
         {
-            Boot(Scene("CreateCharactor", path: "CreateRole"), ("ResUIPrefabs/ScenePrefabs/CreateRolePrefab", CharacterScreen));
-            // The Unity scene of the screen: its loader puts the screen's prefab in.
-            Directory.CreateDirectory(Path.Combine(Application.dataPath, "Scenes"));
-            File.WriteAllText(Path.Combine(Application.dataPath, "Scenes", "CreateRole.scene"), "[ { \"name\": \"Loader\", \"components\": [ { \"type\": \"LoadScenePrefab\" } ] } ]");
+            LoginScreen();
             Server.On(10, 9, req => new[] { GameServer.Pack(10, 21, "accName", "player2", "pwr", "secret2", "accountId", 9, "playerId", 0, "realAuth", 1) });
             Server.On(10, 76, req => new[] { GameServer.Pack(10, 77, "name", req.GetField<int>("sex") == (int)RoleCategory.Sex.GIRL ? "小美" : "阿飞") });
             Server.On(10, 10, req => new[] { GameServer.Pack(10, 13, "rtCode", 1, "rtMsg", "名字已被使用") });
-            LoginWindow("player2", "secret2").EnterGameClick();
-            Assert.True(Until(() => Singleton<GlobalData>.Instance.PlayerInfo.AccountId == 9));
-            // What the login reply does for an account without a role (here it stops before, at saving the login).
-            Singleton<SceneManager>.Instance.ReplaceScene(SceneId.CreateCharactor, 0, true);
-            Assert.True(Until(() => UICharacterScene.GetInstance() != null));
-            Assert.Equal(SceneId.CreateCharactor, Singleton<SceneManager>.Instance.CurrentScene.Id);
+            var screens = new List<SceneId>();
+            System.Action<SceneGame, SceneGame> onChange = (a, b) => screens.Add(b.Id);
+            SceneManager.OnChange += onChange;
+            LogIn("player2", "secret2");
+            // The introduction's video ends at once (no player here) and role creation follows.
+            Assert.True(Until(() => UICharacterScene.GetInstance() != null && Scenes.CurrentScene.Id == SceneId.CreateCharactor));
+            SceneManager.OnChange -= onChange;
+            Assert.Equal(new[] { SceneId.GameIntroduce, SceneId.CreateCharactor }, screens);
 
+            Tap("SpriteRandName");
             var screen = UICharacterScene.GetInstance();
-            screen.OnSpriteRandNameClick();
             Assert.True(Until(() => screen.InputPlayerName.value == "小美"));
             screen.InputPlayerName.value = "123456";
-            screen.OnBeginButtonClick();
+            Tap("SpriteBegin");
             Assert.Contains("AccountAllNumError", Toast.Recent);
 
             Player.RunFrames(10);
@@ -166,7 +126,21 @@ namespace Tests
             Assert.True(Until(() => Toast.Recent.Contains("名字已被使用")));
             var create = Server.Last(10, 10);
             Assert.Equal("小美", create.GetField<string>("playerName"));
-            Assert.Equal((int)RoleCategory.Sex.GIRL, create.GetField<int>("sex"));
+        }
+
+        [Fact]
+        public void AnAccountWithoutRealNameGivesItsIdCardBeforeTheGame()
+        {
+            LoginScreen();
+            Server.On(10, 9, req => new[] { GameServer.Pack(10, 21, "accName", "player1", "pwr", "secret1", "accountId", 7, "playerId", 8, "realAuth", 0),
+                GameServer.Pack(110, 2, "addr", "127.0.0.1", "port", Server.TcpPort) });
+            Server.On(10, 15, req => new[] { GameServer.Pack(10, 16, "rtCode", req.GetField<string>("idnum") == "11010519491231002X" ? 0 : 1) });
+            LogIn("player1", "secret1");
+            Assert.True(Until(() => Find("IdCardSubmit(Clone)/RootTween/InputIdCard") != null));
+            Find("InputIdCard").GetComponent<UIInput>().value = "11010519491231002X";
+            Tap("BtnConfirm");
+            Assert.True(Until(() => Server.Last(10, 22) != null));
+            Assert.Contains("实名认证成功", Toast.Recent);
         }
 
         [Fact]

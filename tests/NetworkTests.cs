@@ -123,7 +123,7 @@ namespace Tests
             bool ready = false;
             UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx(() => ready = true);
             Assert.True(Player.RunUntil(() => ready, 30));
-            Write(ZoneConfig.ExtraZoneListFilePath, server.HostUrl + ";1;0");
+            Write(ZoneConfig.ExtraZoneListFilePath, server.HostUrl + ";1;0;");
             var go = new GameObject("NetManager");
             go.SetActive(false);
             go.AddComponent<NetManager>().HeartInterval = 5;

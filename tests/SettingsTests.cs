@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
 using ArabicSupport;
 using CarLogic;
 using CarRaceGlobal;
@@ -12,7 +13,7 @@ namespace Tests
 {
     /// <summary>
     /// Base of the settings, login and hall tests: the language table that SceneInit hands to
-    /// LanguageLoader, fresh settings, and windows built from plain objects.
+    /// LanguageLoader, fresh settings, and the shipped screens or windows built from plain objects.
     /// </summary>
     public abstract class UiTest : GameTest
     {
@@ -37,6 +38,8 @@ namespace Tests
             ResetSingleton<LoginUtily>();
             ResetSingleton<SceneManager>();
             ResetSingleton<Loading>();
+            ResetSingleton<MsgBox>();
+            WindowTest.ForgetBundles();
         }
 
         protected GameServer Server;
@@ -48,19 +51,15 @@ namespace Tests
             Storage?.Dispose();
             base.Dispose();
             Fresh();
+            // The main hall makes the garage's model with its own guide state: later tests get a new one.
+            typeof(GarageViewModel).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(RefitAction).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        /// <summary>
-        /// As the boot scene and the login screen leave the game: settings, the screens of scenes_config,
-        /// a NetManager, the server list from the entry server that the extrazonelist setting names, its
-        /// server chosen. The screens' prefabs are served as the UI loader finds them.
-        /// </summary>
+        /// <summary>Settings and the screens of scenes_config, their prefabs where the UI loader finds them; then Connect.</summary>
         protected LoginServerVo Boot(string scenes = "", params (string path, string prefab)[] prefabs)
         {
-            Server = new GameServer();
-            Server.Start();
-            Storage = new StorageServer();
-            Resource("Settings.txt", "version=1.0.0\nres_version=1\nAliyunBucket=avatars\nAliyunEndPoint=" + Storage.EndPoint + "\n");
+            Resource("Settings.txt", "version=1.0.0\nres_version=1\n");
             AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
             // The config table that the start reads when a level loads, as the config loader leaves it.
             TableReader.TableTypes[typeof(PerformanceLevelConfig)] = "performance_level_config.bytes";
@@ -70,9 +69,13 @@ namespace Tests
             GlobalDefines.SceneConfigContent = "<Scenes>" + scenes + "</Scenes>";
             var all = new List<(string, string)>(prefabs) { ("ResPublicMisc/CarLight", "{}") };
             UIPrefabs(all.ToArray());
-            var settings = Path.Combine(Application.persistentDataPath, "Settings");
-            Directory.CreateDirectory(settings);
-            File.WriteAllText(Path.Combine(settings, "extrazonelist.welveren"), Server.HostUrl + ";1;0");
+            return Connect();
+        }
+
+        /// <summary>The game-server stand-in, a NetManager, the server list that the extrazonelist setting names, its server chosen.</summary>
+        protected LoginServerVo Connect()
+        {
+            Serve();
             var go = new GameObject("NetManager");
             go.SetActive(false);
             go.AddComponent<NetManager>().HeartInterval = 5;
@@ -84,6 +87,56 @@ namespace Tests
             NetManager.GateWay.ServerName = vo.Key;
             NetManager.GateWay.ServerID = vo.ServerId;
             return vo;
+        }
+
+        protected void Serve()
+        {
+            if (Server != null) return;
+            Server = new GameServer();
+            Server.Start();
+            var settings = Path.Combine(Application.persistentDataPath, "Settings");
+            Directory.CreateDirectory(settings);
+            File.WriteAllText(Path.Combine(settings, "extrazonelist.welveren"), Server.HostUrl + ";1;0;");
+        }
+
+        protected SceneManager Scenes { get { return Singleton<SceneManager>.Instance; } }
+
+        /// <summary>The shipped data loaded as the start loads it, the login screen, then player1 logged in through the stand-in, in the main hall.</summary>
+        protected void Hall()
+        {
+            Serve();
+            Shipped.Load(Dir, configs: true);
+            Connect();
+            Scenes.SetScene(SceneId.Login);
+            Assert.True(Until(() => Scenes.CurrentScene.TargetObject != null));
+            Player.RunFrames(30); // a second at the login screen, as a player takes to type
+            Singleton<LoginUtily>.Instance.Login("player1", "secret1");
+            Assert.True(Until(() => Scenes.CurrentScene != null && Scenes.CurrentScene.Id == SceneId.Main && Scenes.CurrentScene.TargetObject != null));
+        }
+
+        /// <summary>The first active object named name or whose path ends with "/" + name.</summary>
+        protected static GameObject Find(string name)
+        {
+            foreach (var t in Object.FindObjectsOfType<Transform>())
+            {
+                var path = t.name;
+                for (var p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+                if (t.gameObject.activeInHierarchy && (path == name || path.EndsWith("/" + name))) return t.gameObject;
+            }
+            return null;
+        }
+
+        protected static void Tap(string name)
+        {
+            var go = Find(name);
+            Assert.True(go != null, "no active object " + name);
+            UICamera.Click(go);
+        }
+
+        protected static string Text(string name)
+        {
+            var go = Find(name);
+            return go == null ? null : go.GetComponent<UILabel>().text;
         }
 
         /// <summary>A scenes_config entry: a screen of a type, its prefab at path.</summary>
@@ -121,11 +174,6 @@ namespace Tests
                 t = c;
             }
             return t.gameObject;
-        }
-
-        protected static T Add<T>(GameObject root, string path) where T : Component
-        {
-            return Node(root, path).AddComponent<T>();
         }
 
         /// <summary>UI prefabs where the UI loader finds them: its dependency table and a bundle (a zip) each.</summary>
@@ -218,40 +266,27 @@ namespace Tests
         }
 
         [Fact]
-        public void AKeyIsRemappedInTheWindowAndKeptForTheNextStart()
+        public void AKeyIsRemappedInTheSettingsAndKeptForTheNextStart()
         {
-            var table = new GameObject("Table");
-            table.SetActive(false);
-            var window = new GameObject("Window");
-            window.SetActive(false);
-            var buttons = window.AddComponent<GameButtonSetting>();
-            buttons.KeyWrapTable = table.AddComponent<UIWrapTable>();
-            window.SetActive(true);
-            Player.RunFrame();
-
-            var row = new GameObject("Row");
-            foreach (var p in new[] { "Function", "MainKey", "SideKey" })
-                Add<UILabel>(row, p);
-            Node(row, "MainKey/back");
-            Node(row, "SideKey/back");
-            buttons.KeyWrapTable.OnItemChange((int)KeyFunction.TurnLeft, row.transform);
-            var mainKey = row.transform.Find("MainKey").GetComponent<UILabel>();
-            Assert.Equal("向左转", row.transform.Find("Function").GetComponent<UILabel>().text);
-            Assert.Equal("←", mainKey.text);
-
-            UICamera.Click(Node(row, "MainKey/back"));
-            Assert.Equal("请按下要使用的按键", mainKey.text);
+            Hall();
+            Tap("EnSettings");
+            // The rows in KeyFunction order: the first is Forward.
+            Assert.True(Until(() => Text("item0/MainKey") == "↑"));
+            Tap("item0/MainKey/back");
+            Assert.Equal("请按下要使用的按键", Text("item0/MainKey"));
             Keys.Press(KeyCode.R);
             Player.RunFrame();
             // R was the reset key: the window asks before it takes it away.
-            Assert.Equal(KeyCode.LeftArrow, GameSetting.Instance.GetMainKeys()[(int)KeyFunction.TurnLeft]);
+            Assert.Equal(KeyCode.UpArrow, GameSetting.Instance.GetMainKeys()[(int)KeyFunction.Forward]);
 
-            UICamera.Click(Node(row, "MainKey/back"));
+            Keys.Release(KeyCode.R);
+            Tap("item0/MainKey/back");
             Keys.Press(KeyCode.Menu);
             Player.RunFrame();
+            Assert.Equal("Menu", Text("item0/MainKey"));
             GameSetting.Clean();
-            Assert.Equal(KeyCode.Menu, GameSetting.Instance.GetMainKeys()[(int)KeyFunction.TurnLeft]);
-            Assert.Equal(KeyCode.Menu, GameSetting.Instance.GetMainKeyFunction(InputCommandType.SteerLeft));
+            Assert.Equal(KeyCode.Menu, GameSetting.Instance.GetMainKeys()[(int)KeyFunction.Forward]);
+            Assert.Equal(KeyCode.Menu, GameSetting.Instance.GetMainKeyFunction(InputCommandType.Throttle));
         }
 
         [Fact]

@@ -243,7 +243,7 @@ namespace Tests
             // The server list as the login screen fetches it (the extrazonelist setting names the server's host).
             Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Settings"));
             Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources"));
-            File.WriteAllText(Path.Combine(Application.persistentDataPath, "Settings", "extrazonelist.welveren"), Server.HostUrl + ";1;0");
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "Settings", "extrazonelist.welveren"), Server.HostUrl + ";1;0;");
             File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "Settings.txt"), "version=1.0.0\nres_version=1");
             GameSetting.Clean();
             AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();

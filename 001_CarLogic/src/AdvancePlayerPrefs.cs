@@ -6,8 +6,9 @@ using System.IO;
  
 public static class AdvancePlayerPrefs 
 {
-		static string customKey = "BASE64_24_BYTE_KEY_PLACEHOLDER";
-		static string customIV = "BASE64_8_BYTE_IV_PLACEHOLDER"; //base64 8 bytes
+		// This project's own key and IV, not the shipped game's.
+		static string customKey = "3S2t06e1mLjXDbyeWt4xEaXG5527f1Xh";
+		static string customIV = "i+mgEzRSVss="; //base64 8 bytes
  
 		public static string KeyPrefix{ get; set;}
  

@@ -146,6 +146,7 @@ public class UILogin : MonoBehaviour
 		{
 			isLogin = true;
 			Loading.ShowSimple(-1, true);
+			Singleton<LoginUtily>.Instance.OnGetGameServerInfoOK = OnGetGameServerInfoOK;
 			Singleton<LoginUtily>.Instance.Login(InputName.value, InputPasswd.value);
 		}
     }

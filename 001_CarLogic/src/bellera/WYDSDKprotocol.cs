@@ -1,5 +1,5 @@
 // Stand-in base for the platform SDK bridges: the native SDK is not rebuilt. Calls reach the
-// Java plug-in only on Android; elsewhere there is no native interface and they do nothing.
+// Java plug-in only on Android and once initPlugin named it; otherwise, as an SDK not started, they do nothing.
 using UnityEngine;
 
 namespace bellera
@@ -14,7 +14,7 @@ namespace bellera
 
 		public bool isExistInterface()
 		{
-			return Application.platform == RuntimePlatform.Android;
+			return Application.platform == RuntimePlatform.Android && m_sdkName != null;
 		}
 
 		protected void checkAndCreateAndroidClass()

@@ -8,7 +8,7 @@ namespace UnityEngine
 	public static class Debug
 	{
 		[ThreadStatic] static bool s_InCallback;
-		public static bool isDebugBuild { get { return true; } }
+		public static bool isDebugBuild { get { return false; } }
 
 		public static void Log(object message) { Write(LogType.Log, message, ""); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message, ""); }
