@@ -77,7 +77,7 @@ namespace Tests
             Tap("EnChangeBGM");
             Assert.True(Until(() => System.Array.Exists(Object.FindObjectsOfType<AudioSource>(), a => a.clip != null && a.clip.name.StartsWith("scene_bgm"))));
             Assert.NotNull(Find("EnChangeBGM/dianji0008_fankui(Clone)"));
-            // No more rewarded videos today: the ad button says so once the count has come.
+            // The day's rewarded videos are used up.
             Server.Push(GameServer.Pack(44, 4, "leftCount", 0));
             Assert.True(Until(() => { Tap("EnAdmobAd"); return Toast.Recent.Contains("ADMOB_LIMIT_MSG"); }));
         }
@@ -86,7 +86,7 @@ namespace Tests
         public void ALevelUpShowsItsWindowThenWhatItUnlocks()
         {
             Hall();
-            Singleton<WindowPriorityMessageQueue>.Instance.Clear(); // a window an earlier test left open
+            Singleton<WindowPriorityMessageQueue>.Instance.Clear(); // left locked by an earlier test
             Server.Push(GameServer.Pack(10, 45, "level", 4));
             Server.Push(GameServer.Pack(10, 45, "level", 5));
             Assert.True(Until(() => Text("PlayerLevelUpWindow(Clone)/_lblNewLevel") == "5"));
@@ -119,7 +119,7 @@ namespace Tests
 
             Scenes.PopScene();
             ScenePersonInfo.CheckAndOpenOtherRoleInfo(77);
-            // Another player's 3D model does not load here (his default clothes name no body part), so his labels stay unset.
+            // His model does not load (his default clothes name no body part): his labels stay unset.
             Assert.True(Until(() => PersonInfoData.m_otherName == "Rival" && Server.Last(10, 86).GetField<int>("otherPlayerId") == 77));
             Player.RunFrames(10);
             Tap("GoBtnOpenAvatar");

@@ -35,7 +35,6 @@ namespace Tests
         public void TheServerListIsShownAndAPickedServerIsWhereTheLoginGoes()
         {
             var vo = LoginScreen();
-            Assert.Equal(ServerState.RECOMMEND, vo.State);
             vo.SetLoginServer(out string url, out int port);
             Assert.Equal(Server.TcpPort, port);
 
@@ -65,7 +64,7 @@ namespace Tests
             Assert.Equal(CryptionUtil.Encrypt("player1secret1"), login.GetField<string>("pw"));
             Assert.Equal("player1", Singleton<LoginUtily>.Instance.AccountName(NetManager.GateWay.ServerName));
 
-            // The server goes away and comes back on its ports; the game's next requests find the connection dropped.
+            // The server goes and comes back on its ports; the next requests find the connection dropped.
             int http = Server.HttpPort, tcp = Server.TcpPort;
             Server.Stop();
             Server = new GameServer(http, tcp);

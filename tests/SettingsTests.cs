@@ -56,7 +56,7 @@ namespace Tests
             typeof(RefitAction).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        /// <summary>Settings and the screens of scenes_config, their prefabs where the UI loader finds them; then Connect.</summary>
+        /// <summary>Settings, the screens of scenes_config and their prefabs; then Connect.</summary>
         protected LoginServerVo Boot(string scenes = "", params (string path, string prefab)[] prefabs)
         {
             Resource("Settings.txt", "version=1.0.0\nres_version=1\n");
@@ -72,7 +72,7 @@ namespace Tests
             return Connect();
         }
 
-        /// <summary>The game-server stand-in, a NetManager, the server list that the extrazonelist setting names, its server chosen.</summary>
+        /// <summary>The game-server stand-in, a NetManager, the server list the extrazonelist names, its server chosen.</summary>
         protected LoginServerVo Connect()
         {
             Serve();
@@ -101,7 +101,7 @@ namespace Tests
 
         protected SceneManager Scenes { get { return Singleton<SceneManager>.Instance; } }
 
-        /// <summary>The shipped data loaded as the start loads it, the login screen, then player1 logged in through the stand-in, in the main hall.</summary>
+        /// <summary>The shipped data as the start loads it, the login screen, then player1 logged in, in the main hall.</summary>
         protected void Hall()
         {
             Serve();

@@ -21,12 +21,8 @@ namespace Tests
         public static void Load(string dir, bool configs = false)
         {
             Program.Prepare(Path.Combine(AppContext.BaseDirectory, "Data"), dir);
-            // The zone setting that the host writes before the start, unless the test wrote its own (no analytics address).
-            if (!File.Exists(ZoneConfig.ExtraZoneListFilePath))
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(ZoneConfig.ExtraZoneListFilePath));
-                File.WriteAllText(ZoneConfig.ExtraZoneListFilePath, ";1;0;");
-            }
+            if (!File.Exists(ZoneConfig.ExtraZoneListFilePath)) // the zone setting the host writes, no analytics address
+                AssetTests.Write(ZoneConfig.ExtraZoneListFilePath, ";1;0;");
             AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
             FileTool.initLocalFileMd5List();
             var runner = new GameObject("Shipped").AddComponent<Runner>();
