@@ -22,6 +22,8 @@ namespace Tests
         {
             Program.Prepare(Path.Combine(AppContext.BaseDirectory, "Data"), dir);
             GameSetting.Clean(); // the settings are read again from the shipped Resources/Settings.txt
+            if (!File.Exists(ZoneConfig.ExtraZoneListFilePath)) // the zone setting the host writes, no analytics address
+                AssetTests.Write(ZoneConfig.ExtraZoneListFilePath, ";1;0;");
             AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
             FileTool.initLocalFileMd5List();
             var runner = new GameObject("Shipped").AddComponent<Runner>();
