@@ -190,9 +190,10 @@ namespace Tests
         public void ServerNoticeRollsIntoChat()
         {
             Prefab(UIChatSystemMsg.PrefabLocation, "{\"components\":[{\"type\":\"UIChatSystemMsg\"}]}");
-            Server.On(11, (int)CSNoticeSubId.ReadyRecvFlag, req => new[] { GameServer.Pack(11, (int)CSNoticeSubId.GetGameNoticeList_R, "NoticeList", new List<NetPacket> {
-                GameServer.Pack(0, 0, "msg", "restart at 5", "noticeId", 4, "rate", 10, "startCount", 0, "endCount", 600, "index", 1, "priority", 0, "extraChannelIds", new List<int> { 1 }) }) });
-            MaintenanceAnnounce.Instance.SendThisModuleReady();
+            // The chat reported itself ready as it started (ChatSystem's init); the server answers that flag once with its notices.
+            Assert.NotNull(Sent(11, (int)CSNoticeSubId.ReadyRecvFlag));
+            Server.Push(GameServer.Pack(11, (int)CSNoticeSubId.GetGameNoticeList_R, "NoticeList", new List<NetPacket> {
+                GameServer.Pack(0, 0, "msg", "restart at 5", "noticeId", 4, "rate", 10, "startCount", 0, "endCount", 600, "index", 1, "priority", 0, "extraChannelIds", new List<int> { 1 }) }));
             Assert.True(Until(() => ChatSpeakerPool.Instance.systemMsgDatas.Count == 1));
             Assert.Equal("restart at 5", Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.System).Single().m_Msg);
             Assert.Equal("restart at 5", Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.World).Single().m_Msg);
