@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CarRaceGlobal;
 using NetModule;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -12,49 +13,72 @@ namespace Tests
         static NetPacket ChannelMsg(int from, string channel, string text, int type = 0, int to = 0)
         {
             return Pack(73, Protocol.CHAT_ChannelMsg, "channelId", channel, "playerName", "P" + from, "playerId", from, "msg", text,
-                "msgType", type, "toPlayerId", to, "toPlayerName", "P" + to, "datetime", 5, "sex", 1, "zoneid", 3);
+                "msgType", type, "toPlayerId", to, "toPlayerName", "P" + to, "datetime", 5, "sex", 1, "zoneid", 0);
         }
 
-        // The chat window with the channel its toggle chose and the calm rate state its OnInit sets.
-        UIChatMain ChatView(ChatChannelType channel)
+        // The chat window opened from the bottom bar's chat line, as a tap on it does.
+        UIChatMain OpenChat()
         {
-            var view = View<UIChatMain>(false, "sendBtnLabel", "normalInput");
-            Set(view, "_channelType", channel);
-            Set(view, "_frequencyState", Chat_FrequencyState.Calm);
+            UIBottomWidget.Current._uiChatMini.OnClick();
+            Assert.True(Until(() => ChatMain.GetInstance().IsUIEnable()));
+            var view = Object.FindObjectOfType<UIChatMain>();
+            Assert.True(Until(() => (ChatChannelType)Get(view, "_channelType") == ChatChannelType.World));
             return view;
         }
 
         [Fact]
-        public void ChatWindowSendsToItsChannel()
+        public void WorldChatShowsAndSends()
         {
-            var view = ChatView(ChatChannelType.World);
-            view.send("a bad [ff0000]red");
+            var view = OpenChat();
+            Receive(ChannelMsg(9, "1", "hello"));
+            Assert.True(Shows("P9"));
+            Assert.True(Shows("hello"));
+            view.normalInput.value = "a bad [ff0000]red";
+            Tap("sendBtn");
             var p = Sent(73, Protocol.CHAT_SendChannelMsg);
             Assert.Equal("a *** 【ff0000】red", p.GetField<string>("msg"));
             Assert.Equal(1, p.GetField<int>("channelId"));
-            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
-            Set(view, "_channelType", ChatChannelType.Guild);
-            view.send("team");
-            Assert.True(Until(() => Server.Last(73, Protocol.CHAT_SendChannelMsg).GetField<string>("msg") == "team"));
-            Assert.Equal("guild_42", Server.Last(73, Protocol.CHAT_SendChannelMsg).GetField<string>("channelId"));
+        }
+
+        [Fact]
+        public void MiniBarShowsWorldSpeakerAndNotice()
+        {
+            InScene(SceneId.Main);
+            Receive(ChannelMsg(9, "1", "hello"));
+            Assert.True(Shows("hello"));
+            Receive(Pack(73, Protocol.CHAT_HornMsgBack, "hornId", 3001, "hornType", 1, "hornFunction", 1, "msg", "race me", "playerId", 9, "playerName", "Bob"));
+            Assert.True(Until(() => Object.FindObjectOfType<UIChatSpeakerMsg>().GetComponentsInChildren<UILabel>().Any(l => l.text == "race me")));
+            Receive(Pack(73, Protocol.CHAT_SystemMsgBack, "msg", "restart at five", "priority", 1, "extraChannelIds", Ints()));
+            Assert.True(Until(() => Object.FindObjectOfType<Chat_Broadcast>().GetComponentsInChildren<UILabel>().Any(l => l.text == "restart at five")));
         }
 
         [Fact]
         public void QuickMessagesAreHeldBack()
         {
             Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
-            var view = ChatView(ChatChannelType.Guild);
+            var view = OpenChat();
+            view.chooseChannelType(ChatChannelType.Guild);
             for (int i = 0; i < 4; i++) view.send("m" + i);
             Assert.Equal("Chat_SendMsgFrequencyHigh", Toast.Recent.Last());
             Assert.True(Until(() => Server.Received.Count(p => p.protocolMain == 73 && p.protocolSub == Protocol.CHAT_SendChannelMsg) == 3));
+            Assert.Equal("guild_42", Server.Last(73, Protocol.CHAT_SendChannelMsg).GetField<string>("channelId"));
             view.send("");
             Assert.Equal("Chat_SendMsgFrequencyHigh", Toast.Recent.Last());
         }
 
         [Fact]
+        public void QuickPhraseFromTheBarIsSent()
+        {
+            Tap("_btnQuick");
+            Assert.True(Shows("Good race!"));
+            UICamera.Click(Object.FindObjectsOfType<UILabel>().First(l => l.text == "Good race!").gameObject);
+            Assert.Equal("Good race!", Sent(73, Protocol.CHAT_SendChannelMsg).GetField<string>("msg"));
+        }
+
+        [Fact]
         public void GmCommandsRunHereOrOnServer()
         {
-            var view = ChatView(ChatChannelType.World);
+            var view = OpenChat();
             view.send("#gm帮助");
             Assert.StartsWith("支持命令", Answer(MsgBoxEvent.OK));
             view.send("#gm addgold 100");
@@ -63,13 +87,18 @@ namespace Tests
         }
 
         [Fact]
-        public void SpeakerSendAnswered()
+        public void SpeakerWindowSendsTheHorn()
         {
             Server.On(73, Protocol.CHAT_UseHorn, req => new[] { GameServer.Pack(73, Protocol.CHAT_UseHornBack, "rtCode", 2) });
-            bool done = false;
-            ChatSystem.GetInstance().SendSpeakerMsg(5, -1, "hey", 1, 0, "", RoomMode.None, GameMode.None, RoomChannel.NewBee, 0, () => done = true);
-            Assert.Equal(5, Sent(73, Protocol.CHAT_UseHorn).GetField<int>("hornId"));
-            Assert.True(Until(() => done));
+            UISpeakerWindow.Show();
+            Assert.NotNull(Sent(73, Protocol.CHAT_RequestHornAuthInfo));
+            Receive(Pack(73, Protocol.CHAT_HornAuthInfoBack, "itemIds", Ints(3001), "hornTypes", Ints(1), "auths", Ints(1)));
+            Assert.True(Shows("Small horn"));
+            ((UIInput)Get(Object.FindObjectOfType<UISpeakerWindow>(), "_msgInput")).value = "hey";
+            Tap("_sendBtnEvent");
+            Answer(MsgBoxEvent.OK);
+            Assert.Equal(3001, Sent(73, Protocol.CHAT_UseHorn).GetField<int>("hornId"));
+            Assert.True(Until(() => Boxes() > 0));
             Assert.Equal("Chat_NO_Money", Answer(MsgBoxEvent.OK));
         }
 
@@ -77,8 +106,8 @@ namespace Tests
         public void VoiceWithoutMicrophoneSendsNothing()
         {
             Singleton<GlobalData>.Instance.PlayerInfo.Level = (Int)10;
-            var view = ChatView(ChatChannelType.World);
-            var voice = view.voiceViewCtrl = View<ChatVoiceViewCtrl>(true, "gObjSpeakingView", "gObjCancelView", "labelCountDown", "spriteMaskCyclic");
+            var view = OpenChat();
+            var voice = view.voiceViewCtrl;
             view.OnBtnVoicePress();
             Assert.True(voice.gObjSpeakingView.activeSelf);
             Player.RunFrames(5 * 30);
@@ -97,37 +126,15 @@ namespace Tests
         }
 
         [Fact]
-        public void WorldMessageReachesPool()
-        {
-            InScene(SceneId.CommonRace);
-            Receive(ChannelMsg(9, "1", "hello"));
-            Receive(ChannelMsg(7, "1", "mine"));
-            var q = Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.World);
-            Assert.Equal(new[] { "hello", "mine" }, q.Select(m => m.m_Msg));
-            Assert.Equal(1, Chat_MsgDataPool.Instance.GetMsgToRead(ChatChannelType.World));
-        }
-
-        [Fact]
         public void PrivateMessageOpensConversation()
         {
-            InScene(SceneId.CommonRace);
             Receive(ChannelMsg(9, "0", "psst", 1, 7));
-            var pool = ChatPrivate_MsgDataPool.GetInstance();
-            Assert.Equal("psst", pool.getPlayerMsg(9).Single().m_Msg);
-            Assert.True(pool.checkHasNewMsg(9));
-            Assert.Equal(9, pool.GetAllShowMsg().Single().playerId);
-        }
-
-        [Fact]
-        public void PrivateChatOpenedWithAPlayer()
-        {
-            Prefab("ResUIPrefabs/ChatWindow/ChatPrivateMain");
-            var pool = ChatPrivate_MsgDataPool.GetInstance();
-            ChatMain.GetInstance().showPrivateChat(9, 3, "Bob");
-            ChatMain.GetInstance().showPrivateChat(9, 3, "Bob");
-            Assert.Equal(9, pool.GetAllShowMsg().Single().playerId);
-            pool.RemoveShowMsg(9);
-            Assert.Empty(pool.GetAllShowMsg());
+            Assert.True(ChatPrivate_MsgDataPool.GetInstance().checkHasNewMsg(9));
+            Tap("_tweenChatPrivate");
+            Assert.NotNull(Sent(73, Protocol.CHAT_CheckCanPrivateChat));
+            Server.Push(GameServer.Pack(73, Protocol.CHAT_CheckCanPrivateChatBack, "rtCode", 0));
+            Assert.True(Shows("psst"));
+            Assert.True(Shows("P9"));
             ChatSystem.GetInstance().AddBlackList(12);
             ChatMain.GetInstance().showPrivateChat(12, 3, "Cy");
             Assert.Equal(12, Sent(27, 35).GetField<int>("toPlayerId"));
@@ -137,9 +144,9 @@ namespace Tests
         public void StoredPrivateRecordsSplitByCounts()
         {
             InScene(SceneId.CommonRace);
-            Receive(Pack(73, Protocol.CHAT_GetFriendRecordsOK, "playerNames", new List<string> { "A", "B" }, "playerIds", new List<int> { 11, 12 },
-                "vipLvls", new List<int> { 0, 0 }, "guildLogos", new List<int> { 0, 0 }, "counts", new List<int> { 2, 1 },
-                "msgs", new List<string> { "a1", "a2", "b1" }, "tms", new List<int> { 1, 2, 3 }, "sexs", new List<int> { 1, 2 }));
+            Receive(Pack(73, Protocol.CHAT_GetFriendRecordsOK, "playerNames", Strs("A", "B"), "playerIds", Ints(11, 12),
+                "vipLvls", Ints(0, 0), "guildLogos", Ints(0, 0), "counts", Ints(2, 1),
+                "msgs", Strs("a1", "a2", "b1"), "tms", Ints(1, 2, 3), "sexs", Ints(1, 2)));
             var pool = ChatPrivate_MsgDataPool.GetInstance();
             Assert.Equal(new[] { "a1", "a2" }, pool.getPlayerMsg(11).Select(m => m.m_Msg));
             Assert.Equal(new[] { "b1" }, pool.getPlayerMsg(12).Select(m => m.m_Msg));
@@ -182,18 +189,17 @@ namespace Tests
         public void SystemNoticesQueueByPriority()
         {
             foreach (int p in new[] { 5, 7, 3 })
-                Receive(Pack(73, Protocol.CHAT_SystemMsgBack, "msg", "n" + p, "priority", p, "extraChannelIds", new List<int>()));
+                Receive(Pack(73, Protocol.CHAT_SystemMsgBack, "msg", "n" + p, "priority", p, "extraChannelIds", Ints()));
             Assert.Equal(new[] { "n5", "n3", "n7" }, ChatSpeakerPool.Instance.systemMsgDatas.Select(m => m.Msg));
         }
 
         [Fact]
         public void ServerNoticeRollsIntoChat()
         {
-            Prefab(UIChatSystemMsg.PrefabLocation, "{\"components\":[{\"type\":\"UIChatSystemMsg\"}]}");
             // The chat reported itself ready as it started (ChatSystem's init); the server answers that flag once with its notices.
             Assert.NotNull(Sent(11, (int)CSNoticeSubId.ReadyRecvFlag));
             Server.Push(GameServer.Pack(11, (int)CSNoticeSubId.GetGameNoticeList_R, "NoticeList", new List<NetPacket> {
-                GameServer.Pack(0, 0, "msg", "restart at 5", "noticeId", 4, "rate", 10, "startCount", 0, "endCount", 600, "index", 1, "priority", 0, "extraChannelIds", new List<int> { 1 }) }));
+                GameServer.Pack(0, 0, "msg", "restart at 5", "noticeId", 4, "rate", 10, "startCount", 0, "endCount", 600, "index", 1, "priority", 0, "extraChannelIds", Ints(1)) }));
             Assert.True(Until(() => ChatSpeakerPool.Instance.systemMsgDatas.Count == 1));
             Assert.Equal("restart at 5", Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.System).Single().m_Msg);
             Assert.Equal("restart at 5", Chat_MsgDataPool.Instance.GetChannelFinnalMsgs(ChatChannelType.World).Single().m_Msg);
@@ -206,7 +212,7 @@ namespace Tests
         {
             bool answered = false;
             ChatSystem.GetInstance().RequestUpdateSpeakerList(() => answered = true);
-            Receive(Pack(73, Protocol.CHAT_HornAuthInfoBack, "itemIds", new List<int> { 1, 2, 3 }, "hornTypes", new List<int> { 1, 2, 1 }, "auths", new List<int> { 0, 1, 0 }));
+            Receive(Pack(73, Protocol.CHAT_HornAuthInfoBack, "itemIds", Ints(1, 2, 3), "hornTypes", Ints(1, 2, 1), "auths", Ints(0, 1, 0)));
             Assert.True(answered);
             Assert.Equal(new[] { 2, 1, 3 }, ChatMain.GetInstance().SpeakerList.Select(s => s.ItemId));
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading;
@@ -13,8 +12,9 @@ using UnityEngine.StandIn;
 namespace Tests
 {
     /// <summary>
-    /// Base of the chat and social tests: the game's singletons made afresh, the receivers registered as
-    /// after login, the player signed in as id 7 and standing in the given scene.
+    /// Base of the chat and social tests: the shipped data loaded as the start loads it, the game's singletons made
+    /// afresh, the receivers registered as after login, the player signed in as id 7 in the main hall with its
+    /// shipped bottom bar.
     /// </summary>
     public abstract class SocialTest : GameTest
     {
@@ -23,27 +23,14 @@ namespace Tests
         protected SocialTest()
         {
             Player.LoadScene(SceneGame.UI_SCENE);
-            GlobalDefines.SceneConfigContent = "<Scenes>";
-            foreach (var id in new[] { "Guild", "House", "Lovers" })
-                GlobalDefines.SceneConfigContent += "<Scene id=\"" + id + "\" GameSceneType=\"Scene\" path=\"Scenes/" + id + "\" DestroyWeight=\"0\" Background=\"0\""
-                    + " BackgroundMusic=\"\" TopWidgetGoBack=\"0\" TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/>";
-            GlobalDefines.SceneConfigContent += "</Scenes>";
             Forget();
             Toast.Recent.Clear();
             var loading = Singleton<Loading>.Instance;
-            AssetPath.VERSION_NAME = "1.0.0";
-            SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
-            TableReader.ReleaseAll();
-            LanguageLoader.ClearLangTexts();
-            LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key"));
-            Table<ChatQuickMsgCfg>("chat_quick_data.bytes", "Id\tnormal\tcouple");
-            Table<UnlockLimitInfo>("unlock_limit.bytes", "Id\tPlayerLevel");
-            Table<IllegalInfo>("illegal.bytes", "word\nbad");
+            GameSetting.Clean(); // the settings of an earlier test's data
+            Shipped.Load(Dir, configs: true);
             ((List<string>)typeof(GlobalManager).GetField("illegals", Any).GetValue(null)).Clear();
             try { Singleton<GlobalManager>.Instance.LoadIllegalList(); }
             catch (ArgumentException) { Singleton<GlobalManager>.Instance.LoadIllegalList(); } // its first Init finds no lights prefab (art)
-            DownloadAssetUtil.ClearCache();
-            foreach (var id in new[] { "Guild", "House", "Lovers" }) Prefab("Scenes/" + id);
             Singleton<GlobalDelegate>.Instance.View.name = "GlobalDelegate";
             new GameObject("Net").AddComponent<NetManager>();
             Server = new GameServer();
@@ -56,9 +43,18 @@ namespace Tests
             Until(() => connected);
             Singleton<GlobalData>.Instance.PlayerInfo.PlayerId = 7;
             Singleton<GlobalData>.Instance.PlayerInfo.PlayerName = "Me";
+            Singleton<TipFlags>.Instance.Update(new List<int>(new int[32])); // the guide flags the login's 10/23 carries
             Singleton<ModuleReceiveManager>.Instance.Init();
             ChatSystem.GetInstance().ResetReceiver();
             InScene(SceneId.Main);
+            Utils.GetCamera();
+            ChatSpeakerPool.Instance.ClearAllMsgs(); // as the login does: the notice panel loads, and with it the chat's message parts
+            Until(() => ChatNoticeInstance.Instance.NoticeView != null);
+            int bars = 0;
+            UIBottomWidget.InitCurrent(() => bars++);
+            UITopWidget.InitCurrent(() => bars++);
+            Until(() => bars == 2);
+            Singleton<SceneManager>.Instance.CurrentScene.UpdateConfig();
         }
 
         protected readonly GameServer Server;
@@ -69,10 +65,14 @@ namespace Tests
             foreach (var t in new[] { typeof(ChatSystem), typeof(ChatMain), typeof(ChatPrivateMain), typeof(Chat_MsgDataPool), typeof(ChatPrivate_MsgDataPool),
                 typeof(MaintenanceAnnounce), typeof(ChatQuickManager), typeof(FriendManager), typeof(Chat_ChannelLogic), typeof(GuildModel), typeof(HouseViewModel), typeof(HouseReceive),
                 typeof(GrabParkingDataManager), typeof(ChatSpeakerPool), typeof(FriendAction), typeof(GrabParkingAction), typeof(SocialityData),
-                typeof(ShareSdkInterface), typeof(FacebookInstance), typeof(ChatNoticeInstance) })
+                typeof(ShareSdkInterface), typeof(FacebookInstance), typeof(ChatNoticeInstance), typeof(UIGuildMileageDate) })
                 foreach (var f in t.GetFields(Any)) if (f.IsStatic && f.FieldType == t) f.SetValue(null, null);
             ResetSingleton<GlobalDelegate>(); ResetSingleton<ModuleReceiveManager>(); ResetSingleton<SceneManager>(); ResetSingleton<GlobalData>(); ResetSingleton<Loading>(); ResetSingleton<MailViewModel>(); ResetSingleton<LoversViewModel>(); ResetSingleton<MsgBox>();
+            ResetSingleton<ChatMsgGameObjectPool>();
             typeof(UIBottomWidget).GetField("_Current", Any).SetValue(null, null);
+            typeof(UITopWidget).GetField("_Current", Any).SetValue(null, null);
+            Chat_MsgItemGenerator.cleanList();
+            WindowTest.ForgetBundles();
         }
 
         public override void Dispose()
@@ -82,7 +82,6 @@ namespace Tests
             base.Dispose();
             Forget();
             GlobalDefines.SceneConfigContent = string.Empty;
-            typeof(UIPrefabAssetBundleLoader).GetField("UIDependenciesData", Any).SetValue(null, null);
             TableReader.ReleaseAll();
         }
 
@@ -116,64 +115,50 @@ namespace Tests
             return box.Message;
         }
 
-        /// <summary>Gives the config table of T the rows of a tab-separated text (first line: the columns).</summary>
-        protected static void Table<T>(string file, string tsv) where T : DBaseInfo
-        {
-            TableReader.TableTypes[typeof(T)] = file;
-            Singleton<GlobalData>.Instance.XmlDatas[file] = tsv;
-            TableReader.Release<T>();
-        }
-
-        /// <summary>Puts the player in a scene of that id, as the scene stack would, with the bottom bar there from Main on.</summary>
+        /// <summary>Puts the player in a scene of that id (as configured, if it is), as the scene stack would.</summary>
         protected static void InScene(SceneId id)
         {
             var sm = Singleton<SceneManager>.Instance;
-            var g = new SceneGame { Id = id, GId = id.ToString(), SceneType = SceneGame.GameSceneType.Scene };
+            var g = sm[id.ToString()] ?? new SceneGame { Id = id, GId = id.ToString(), SceneType = SceneGame.GameSceneType.Scene };
             ((LinkedList<SceneGame>)Get(sm, "scenes")).AddLast(g);
             Set(sm, "current", g);
-            typeof(UIBottomWidget).GetField("_Current", Any).SetValue(null, View<UIBottomWidget>(false, "_tweenChatPrivate", "rootChatMini",
-                "GobjRedPointSociality", "GobjRedPointGuild", "GobjRedPointMission"));
         }
 
-        /// <summary>
-        /// A view as its prefab would hold it: the component on an object, each named field given a child of
-        /// that name (with the field's component). The object wakes when active is true.
-        /// </summary>
-        protected static T View<T>(bool active, params string[] fields) where T : Component
+        /// <summary>An instance of the shipped UI prefab at that path, loaded as the game loads it.</summary>
+        protected static GameObject Instance(string path)
         {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            var view = go.AddComponent<T>();
-            foreach (var name in fields)
-            {
-                var f = typeof(T).GetField(name, Any);
-                var child = new GameObject(name);
-                child.transform.parent = go.transform;
-                f.SetValue(view, f.FieldType == typeof(GameObject) ? (object)child : f.FieldType == typeof(Transform) ? child.transform : child.AddComponent(f.FieldType));
-            }
-            go.SetActive(active);
-            return view;
+            GameObject go = null;
+            UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(path, (o, d) => go = UnityEngine.Object.Instantiate(o));
+            Until(() => go != null);
+            return go;
         }
 
-        /// <summary>
-        /// Puts a UI prefab where the game's UI loader finds it: its entry in the dependency table and its
-        /// bundle (a zip holding the prefab file, see the stand-in's prefab format) among the packed assets.
-        /// </summary>
-        protected static void Prefab(string path, string json = "{}")
+        /// <summary>Presses the first active object of that name (or whose path ends with it), as a tap would.</summary>
+        protected static void Tap(string name)
+        {
+            Func<Transform, string> path = null;
+            path = t => t.parent == null ? t.name : path(t.parent) + "/" + t.name;
+            var go = UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.gameObject.activeInHierarchy && (t.name == name || path(t).EndsWith("/" + name)));
+            UICamera.Click(go.gameObject);
+            Player.RunFrames(3);
+        }
+
+        /// <summary>Whether an active label shows that text (until it does, for two seconds).</summary>
+        protected static bool Shows(string text)
+        {
+            return Until(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.gameObject.activeInHierarchy && l.text.Contains(text)));
+        }
+
+        /// <summary>Fails unless the UI prefab at that path ships, listed where the game's UI loader finds it (json: the copy the test once built).</summary>
+        protected static void Prefab(string path, string json = "")
         {
             var loader = typeof(UIPrefabAssetBundleLoader);
             var name = (string)loader.GetMethod("GetFilePathNameForPath", Any).Invoke(null, new object[] { path });
-            var bundle = name.Replace('/', '_');
-            var deps = (quicksdk.SimpleJSON.JSONClass)loader.GetField("UIDependenciesData", Any).GetValue(null) ?? new quicksdk.SimpleJSON.JSONClass();
-            deps[name] = quicksdk.SimpleJSON.JSONNode.Parse("{\"Name\":\"" + bundle + "\",\"Version\":\"1\",\"CRC\":\"0\",\"Atlas\":[],\"TTF\":[],\"image\":[],\"Icon\":[]}");
-            loader.GetField("UIDependenciesData", Any).SetValue(null, deps);
-            loader.GetField("BaseAssetsData", Any).SetValue(null, new quicksdk.SimpleJSON.JSONClass());
-            var file = FileTool.GetReadAssetUrl(AssetBundleLoader.GetBundleUrl("UIPrefab/Prefab/" + bundle + ".assetbundle"));
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            using (var zip = new ZipArchive(File.Create(file), ZipArchiveMode.Create))
-            using (var w = new StreamWriter(zip.CreateEntry(Path.GetFileName(name) + ".prefab").Open()))
-                w.Write(json);
+            Xunit.Assert.NotEqual("", ((quicksdk.SimpleJSON.JSONClass)loader.GetField("UIDependenciesData", Any).GetValue(null))[name]["Name"].Value);
         }
+
+        protected static List<int> Ints(params int[] v) { return v.ToList(); }
+        protected static List<string> Strs(params string[] v) { return v.ToList(); }
 
         protected static object Get(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
         protected static void Set(object o, string name, object v) { o.GetType().GetField(name, Any).SetValue(o, v); }

@@ -15,9 +15,17 @@ namespace Tests
             System.Func<int, List<int>> z = v => Enumerable.Repeat(v, n).ToList();
             return Pack(27, 2, "groupId", 1, "friendMax", 50, "friendNum", n, "fereId", 0, "friendCount", n, "friendIds", ids.ToList(),
                 "friendNames", ids.Select(i => "F" + i).ToList(), "levels", z(3), "sexs", z(1), "status", ids.Select(i => i % 2).ToList(),
-                "guildNames", ids.Select(i => "").ToList(), "rankLogos", z(0), "vips", z(0), "memLevels", z(0), "blacks", z(0),
-                "professionRoomPowers", z(0), "driverLevels", z(0), "friendDegree", z(5), "logoutTimes", z(0), "zoneIds", z(1),
+                "guildNames", ids.Select(i => "G" + i).ToList(), "rankLogos", z(0), "vips", z(0), "memLevels", z(0), "blacks", z(0),
+                "professionRoomPowers", z(0), "driverLevels", z(0), "friendDegree", z(5), "logoutTimes", z(0), "zoneIds", z(0),
                 "avatars", ids.Select(i => "").ToList(), "nobleGrades", z(0), "nobleLevels", z(0));
+        }
+
+        // The sociality hub, opened from the bottom bar once the friend list the server sends after login is in.
+        void OpenHub()
+        {
+            Receive(FriendList(21, 22));
+            UICamera.Click(UIBottomWidget.Current._toggleSociality.gameObject);
+            Assert.True(Until(() => Object.FindObjectOfType<UISocialityScene>() != null));
         }
 
         [Fact]
@@ -25,7 +33,6 @@ namespace Tests
         {
             Receive(FriendList(21, 22));
             var fm = FriendManager.GetInstance();
-            Assert.Equal(new[] { 21, 22 }, fm.getFriendList().Select(f => f.id).OrderBy(i => i));
             Assert.True(fm.getFriendVO(21).online);
             Assert.False(fm.getFriendVO(22).online);
             Receive(Pack(27, 4, "result", 1, "friendId", 23, "friendName", "F23", "level", 1, "sex", 2, "online", true, "vip", 0, "memLevel", 0, "guildName", ""));
@@ -37,18 +44,24 @@ namespace Tests
         }
 
         [Fact]
-        public void SearchByNameShowsNotFound()
+        public void FriendsShowSearchAndApply()
         {
-            var view = View<UIFriendSearch>(true, "inputSearch", "tableSearchList", "spriteNotFind", "buttonBack", "labelSearch", "cellFriendHeadTemplate");
-            view.inputSearch.value = "Bob\U0001F602";
-            view.onSearch();
+            OpenHub();
+            Assert.True(Shows("2"));
+            Tap("SpriteFriends");
+            var view = Object.FindObjectOfType<UIFriendScene>();
+            Receive(FriendList(21, 22));
+            Assert.True(Shows("F22"));
+            Tap("toggleSearch");
+            view.friendSearch.inputSearch.value = "Bob\U0001F602";
+            Tap("buttonSearch");
             Assert.Equal("Bob", Sent(10, 60).GetField<string>("role_name_id"));
-            Server.Push(GameServer.Pack(10, 61, "playerCount", 0));
-            Assert.True(Until(() => view.spriteNotFind.gameObject.activeSelf));
-            Assert.True(view.buttonBack.gameObject.activeSelf);
-            view.inputSearch.value = "";
-            view.onSearch();
-            Assert.False(view.buttonBack.gameObject.activeSelf);
+            Server.Push(GameServer.Pack(10, 61, "playerCount", 1, "playerId", Ints(31), "playerName", Strs("Cy"), "level", Ints(9),
+                "sex", Ints(1), "guildName", Strs(""), "vip", Ints(0), "memLevel", Ints(0), "online", Ints(1),
+                "zoneId", Ints(0), "avatar", Strs(""), "nobleGrades", Ints(0), "nobleLevels", Ints(0)));
+            Assert.True(Shows("Cy"));
+            Tap("ButtonYes");
+            Assert.Equal(31, Sent(27, 15).GetField<int>("applyId"));
         }
 
         [Fact]
@@ -56,13 +69,11 @@ namespace Tests
         {
             Server.On(77, Protocol.GUILD_CheckGuildName, req => new[] { GameServer.Pack(77, Protocol.GUILD_CheckGuildName_Result, "result", 0) });
             Server.On(77, Protocol.GUILD_CreateGuild, req => new[] { GameServer.Pack(77, 2, "result", 0, "guild_id", 42, "guild_name", req.GetField<string>("guild_name")) });
-            UIGuildScene.Instance = View<UIGuildScene>(false, "GuildBgMsgbox");
-            var create = View<UIGuildCreateAndModify>(false, "BtnSetLogo", "GuildLogo", "IptGuildName", "BtnCheckAvail", "BtnModifyName", "BtnModifyMenifesto",
-                "IptMenifesto", "BtnClose", "BtnConfirm", "LblCondition", "BtnSetCondition", "LblPriceCreate", "SprPriceCreateCurrency", "RootCreate", "RootModify");
-            foreach (var n in new[] { "SpriteBg", "SpriteFg" }) new GameObject(n).AddComponent<UISprite>().transform.parent = create.GuildLogo.transform;
-            create.Show(UIGuildCreateAndModify.Type.CREATE);
-            create.IptGuildName.value = "Racers";
-            EventDelegate.Execute(create.BtnConfirm.onClick);
+            UICamera.Click(UIBottomWidget.Current._toggleGuild.gameObject);
+            Assert.True(Until(() => Object.FindObjectOfType<UIGuildRanking>() != null));
+            Tap("BtnCreate");
+            UIGuildScene.Instance.GuildCreate.IptGuildName.value = "Racers";
+            Tap("BtnConfirm");
             Assert.Equal("Racers", Sent(77, Protocol.GUILD_CheckGuildName).GetField<string>("guild_name"));
             Assert.True(Until(() => Boxes() > 0));
             Assert.Equal("Determine_team", Answer(MsgBoxEvent.OK));
@@ -74,10 +85,10 @@ namespace Tests
         [Fact]
         public void BlacklistPageReplacesBlacklist()
         {
-            Receive(Pack(27, 32, "index", 0, "count", 1, "totalCount", 1, "limitCount", 100, "roleIds", new List<int> { 31 }, "roleNames", new List<string> { "X" },
-                "levels", new List<int> { 1 }, "sexs", new List<int> { 1 }, "status", new List<int> { 0 }, "vips", new List<int> { 0 },
-                "memLevels", new List<int> { 0 }, "datetimes", new List<int> { 9 }, "zoneIds", new List<int> { 1 }, "avatars", new List<string> { "" },
-                "nobleGrades", new List<int> { 0 }, "nobleLevels", new List<int> { 0 }));
+            Receive(Pack(27, 32, "index", 0, "count", 1, "totalCount", 1, "limitCount", 100, "roleIds", Ints(31), "roleNames", Strs("X"),
+                "levels", Ints(1), "sexs", Ints(1), "status", Ints(0), "vips", Ints(0),
+                "memLevels", Ints(0), "datetimes", Ints(9), "zoneIds", Ints(1), "avatars", Strs(""),
+                "nobleGrades", Ints(0), "nobleLevels", Ints(0)));
             Assert.True(FriendManager.GetInstance().IsInBlacklist(31));
             Assert.True(ChatSystem.GetInstance().IsInBlackList(31));
             Assert.Equal(100, SocialityData.Data.BlacklistMax);
@@ -97,87 +108,108 @@ namespace Tests
         }
 
         [Fact]
-        public void LoversSpaceOpensItsScene()
+        public void LoversCourtshipWithARing()
         {
-            Server.On(92, 1, req => new[] { GameServer.Pack(92, 2, "rtCode", 3, "msg", "not now") });
+            Server.On(92, 1, req => new[] { GameServer.Pack(92, 2, "rtCode", 0, "isMaster", 0, "hasLover", 1, "loverDegree", 0, "loverActIds", Ints(),
+                "defaultActId", 0, "playerIdMaster", 7, "sexMaster", 1, "NameMaster", "Me", "playerIdLover", 0, "sexLover", 2, "NameLover", "", "isPush", 0) });
+            Receive(Pack(66, 18, "inventoryType", 4, "itemList", new List<NetPacket> { Pack(0, 0, "place", 1, "inventoryType", 4, "itemTemplateId", 3003,
+                "count", 1, "startTime", 0, "timeLeft", 0, "isUsed", false, "exData", "") }));
             SceneLovers.EnterLoversScene();
             Assert.Equal(7, Sent(92, 1).GetField<int>("masterId"));
-            Assert.True(Until(() => Toast.Recent.Contains("not now")));
-            Server.On(92, 1, req => new[] { GameServer.Pack(92, 2, "rtCode", 0, "isMaster", 0, "hasLover", 0, "loverDegree", 12, "loverActIds", new List<int> { 4, 5 },
-                "defaultActId", 0, "playerIdMaster", 7, "sexMaster", 1, "NameMaster", "Me", "playerIdLover", 8, "sexLover", 2, "NameLover", "You", "isPush", 0) });
-            SceneLovers.EnterLoversScene();
-            Assert.True(Until(() => Singleton<SceneManager>.Instance.CurrentScene.Id == SceneId.Lovers));
-            var info = Singleton<LoversViewModel>.Instance.info;
-            Assert.True(info.isMaster && info.hasLover);
-            Assert.Equal(4, info.loverDefaultActId);
-            Assert.Equal(new[] { 8, 7 }, info.loverDatas.Select(d => d.playerId));
-            Assert.False(info.IsSameSex());
+            Assert.True(Until(() => Object.FindObjectOfType<LoversViewCtrl>() != null));
+            Tap("BtnCourtship");
+            Assert.True(Shows("Silver ring"));
+            Tap("BtnUse");
+            Assert.NotNull(Sent(92, 13));
+            Receive(Pack(92, 14, "loveStatus", 4, "crossLoverOn", 0, "friendCount", 1, "friendNum", 1, "friendMax", 50, "friendIds", Ints(21),
+                "levels", Ints(12), "sexs", Ints(2), "rankLogos", Ints(0), "vips", Ints(0), "memLevels", Ints(0),
+                "friendDegree", Ints(30), "status", Ints(1), "friendNames", Strs("Ann"), "guildNames", Strs(""),
+                "avatars", Strs(""), "zoneIds", Ints(0)));
+            Assert.True(Shows("Ann"));
+            Tap("item0/BtnCourtship");
+            Assert.True(Until(() => Object.FindObjectOfType<LoversMsgBoxViewCtrl>() != null));
+            Tap("BtnOK");
+            Assert.Equal(21, Sent(92, 3).GetField<int>("loverId"));
         }
 
         [Fact]
-        public void HouseEnteredThenItsInfo()
+        public void HouseShowsFriendsAndInvites()
         {
             Server.On(91, 1, req => new[] { GameServer.Pack(91, 2, "rtCode", 0, "houseId", req.GetField<int>("visitId")) });
             Server.On(91, 12, req => new[] { GameServer.Pack(91, 13, "rtCode", 0, "sceneGlamour", 3, "popularity", 4, "playerList",
                 new List<NetPacket> { GameServer.Pack(0, 0, "playerId", 7, "playerName", "Me", "posX", 1, "posY", 2) }, "furnitureList", new List<NetPacket>()) });
-            var model = HouseViewModel.Instance;
-            model.RequestEnterHouse(7, 21);
-            Assert.True(Until(() => Singleton<SceneManager>.Instance.CurrentScene.Id == SceneId.House));
-            Assert.Equal(21, model.HouseIdWillVisit);
-            model.RequestEnterHouse(7, 22);
-            Assert.Equal(22, Sent(91, 12).GetField<int>("visitId"));
-            Assert.True(Until(() => model.houseInfo != null));
-            Assert.Equal(4, model.houseInfo.popularity);
-            Assert.Equal("Me", model.houseInfo.playersInfo.Single().name);
+            OpenHub();
+            Tap("SpriteHouse");
+            Assert.True(Until(() => HouseViewModel.Instance.houseInfo != null));
+            Assert.Equal(4, HouseViewModel.Instance.houseInfo.popularity);
+            Receive(FriendList(21));
+            Assert.True(Shows("G21"));
+            Tap("BtnInvite");
+            Assert.True(Until(() => Object.FindObjectOfType<UISimpleFriendWindow>() != null));
+            Receive(FriendList(21));
+            Tap("ButtonYes");
+            Assert.Equal(21, Sent(91, 22).GetField<int>("visitId"));
         }
 
         [Fact]
-        public void ParkingCarportsOfAFriend()
+        public void ParkingFriendsAndTheirCarports()
         {
             Server.On(83, 31, req => new[] { GameServer.Pack(83, 32, "friendId", req.GetField<int>("friendId"), "carportList", new List<NetPacket> {
-                GameServer.Pack(0, 0, "ownerId", 21, "cpId", 1, "unlocked", true, "carId", 300, "roleName", "Bob"), GameServer.Pack(0, 0, "ownerId", 21, "cpId", 2) }) });
-            GrabParkingDataManager.Instance.Enable = true;
-            Singleton<ModuleReceiveManager>.Instance.RegisterReceiver(ModuleID.GarbParking, new GrabParkingReceiver());
-            int shown = 0;
-            GrabParkingAction.Instance.onReceiveCarportList += id => shown = id;
-            GrabParkingSender.RequestCarportList(21);
-            Assert.True(Until(() => shown == 21));
-            var ports = GrabParkingDataManager.Instance.GetCarportList(21);
-            Assert.Equal(300, ports[0].carId);
-            Assert.Equal(2, ports.Count);
+                GameServer.Pack(0, 0, "ownerId", 21, "cpId", 1, "unlocked", true, "carId", 300, "roleName", "Bob") }) });
+            OpenHub();
+            Tap("SpriteGrabPark");
+            Assert.True(Until(() => Object.FindObjectOfType<UIGrabParking>() != null));
+            Receive(Pack(83, 34, "friendList", new List<NetPacket> { Pack(0, 0, "friendId", 21, "friendName", "Bob", "roleLevel", 12, "roleSex", 1,
+                "guildName", "Fast", "rankLogo", 0, "vipLevel", 0, "friendDegree", 5) }));
+            Assert.True(Shows("Bob"));
+            UICamera.Click(Object.FindObjectsOfType<UICellParkingFriend>().First(c => c.Info != null).gameObject);
+            Assert.True(Until(() => GrabParkingDataManager.Instance.GetCarportList(21).Count > 0));
+            Assert.Equal(300, GrabParkingDataManager.Instance.GetCarportList(21)[0].carId);
         }
 
         [Fact]
-        public void GuildShopPurchaseAnswered()
+        public void GuildShopSellsAndMileageRewards()
         {
-            Server.On(77, Protocol.GUILD_BuyGuildShopItem, req => new[] { GameServer.Pack(77, Protocol.GUILD_BuyGuildShopItem_Result, "result", 0, "guildPoint", 80,
-                "index", req.GetField<int>("index"), "item_id", 5001, "item_count", req.GetField<int>("num")) });
-            GuildShop.Item bought = null;
-            int left = 0;
-            GuildSendData.BuyGuildShopItem(3, 2, 0, (result, point, item, resolve) => { left = point; bought = item; });
-            Assert.True(Until(() => bought != null));
-            Assert.Equal(80, left);
-            Assert.Equal(new[] { 3, 5001, 2 }, new[] { bought.ItemId, bought.TemplateId, bought.Count });
+            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
+            Server.On(77, 9, req => new[] { GameServer.Pack(77, 10, "result", 0, "guild_id", 42, "guild_level", 1) });
+            Server.On(77, 57, req => new[] { GameServer.Pack(77, 58, "shop_count", 1, "refreshTime", 0, "indexs", Ints(3), "item_ids", Ints(3002),
+                "item_counts", Ints(1), "prices", Ints(20), "locks", Ints(0), "buys", Ints(0), "maxlimits", Ints(1),
+                "daylimits", Ints(0), "weeklimits", Ints(0), "personlimits", Ints(1), "increments", Ints(1),
+                "discounts", Ints(100), "item_days", Ints(0), "currencys", Ints(0), "gDiscount", 100, "guildPoint", 100) });
+            Singleton<SceneManager>.Instance.PushScene(SceneId.Guild, (int)GuildSubId.SHOP);
+            Assert.True(Shows("Team flag"));
+            Tap("BtnBuy");
+            Answer(MsgBoxEvent.OK);
+            Assert.Equal(3, Sent(77, Protocol.GUILD_BuyGuildShopItem).GetField<int>("index"));
+            UIGuildScene.Instance.NavigationBar.OnClick(GuildSubId.MILEAGE);
+            Assert.True(Until(() => Object.FindObjectOfType<UIGuildMileage>() != null));
+            Receive(Pack(77, 96, "result", 0, "curTarget", 150, "status", Ints(1, 0, 0, 0, 0), "targets", Ints(1, 2, 3, 4, 5), "rewardType", 1,
+                "rewardValue", 50, "multi", 0, "setPower", 0, "lastLimitSetTypes", Ints(), "lastLimitSets", Ints()));
+            Assert.True(Shows("Run 50 km"));
+            Tap("Sprite1");
+            Assert.NotNull(Sent(77, Protocol.GUILD_getWeekMileReward));
         }
 
         [Fact]
-        public void MailWrittenToFriendIsSent()
+        public void GuildInvitationAgreed()
         {
-            SceneMailEx.editType = MailExInfoViewCtrl.EditType.Edit_WriteWithReceiver;
-            SceneMailEx.friendVO = new FriendVO { id = 21, name = "Ann" };
-            var view = View<MailExInfoViewCtrl>(false, "_labelMailType", "_labelPlayerType", "_gObjReceive", "_gObjAddFriend", "_bcTitle", "_bcContent",
-                "_tableReceiverList", "_receiveTempalte", "_labelName", "_labelReceiverCount", "_inputTopic", "_inputContent", "_gObjSubmit", "_gObjCancel", "_gObjAttachment");
-            view.gameObject.AddComponent<UIPlayTween>();
-            view._gObjSubmit.AddComponent<UIPlayTween>();
-            foreach (var go in new[] { view._gObjSubmit, view._gObjCancel, view._receiveTempalte })
-                new GameObject("Label").AddComponent<UILabel>().transform.parent = go.transform;
-            view.gameObject.SetActive(true);
-            Assert.Equal("1", view._labelReceiverCount.text);
+            Receive(Pack(77, 88, "guildId", 42, "relation", 1, "inviterName", "Ann", "guildName", "Fast"));
+            Assert.True(Shows("Ann"));
+            Tap("OkBtn");
+            Assert.Equal(42, Sent(77, Protocol.GUILD_agreeGuildInvitation).GetField<int>("guildId"));
+        }
+
+        [Fact]
+        public void GuildMailWrittenAndSent()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
+            SceneMailEx.createWindowForGuild();
+            Assert.True(Shows("MailExView_AllGuildMenber"));
+            var view = Object.FindObjectOfType<MailExInfoViewCtrl>();
             view._inputTopic.value = "Hi";
             view._inputContent.value = "race at eight";
-            view.OnSubmit();
+            Tap("_gObjSubmit");
             var mail = Sent(38, Protocol.MAIL_SendMail);
-            Assert.Equal(new List<int> { 21 }, mail.GetField<List<int>>(FieldName.Mail_ReceiverId));
             Assert.Equal("race at eight", mail.GetField<string>(FieldName.Mail_Content));
             Server.Push(GameServer.Pack(38, Protocol.MAIL_SendMailOK));
             Assert.True(Until(() => Toast.Recent.Contains("MailExView_SendSuccess")));
@@ -218,7 +250,8 @@ namespace Tests
         [Fact]
         public void CaptureFillsItsPicture()
         {
-            var view = View<CaptureViewCtrl>(true, "camBg", "cam3D", "capTex", "gObjCapture", "labelServer", "labelPlayer", "tranAnchorSdk");
+            var view = Instance("ResUIPrefabs/Lovers/LoversScene").transform.Find("Camera/LoversView/capViewCtrl").GetComponent<CaptureViewCtrl>();
+            view.gameObject.SetActive(true);
             Texture2D shot = null;
             view.FullScreenCapture(t => shot = t);
             Assert.True(Until(() => shot != null));

@@ -31,7 +31,7 @@ namespace Tests
         }
 
         // The loaders keep their tables and in-flight marks in statics; a test's player reset stops their coroutines midway.
-        static void ForgetBundles()
+        internal static void ForgetBundles()
         {
             foreach (var t in new[] { typeof(UIPrefabAssetBundleLoader), typeof(AssetBundleLoader) })
                 foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
