@@ -46,6 +46,8 @@ public class MallTableControl : MonoBehaviour
         ItemInfo info = tran.GetComponent<ItemInfo>();
         info.ID = index;
         info.itemVo = _items[index];
+        info.labelItemName.text = info.itemVo.Template_itemName;
+        info.labelPrice.text = ShoppingMall_Utils.curPrice(info.itemVo).ToString();
         info.curBg.SetActive(index == NCurSelectIndex);
         UIEventListener.Get(tran.gameObject).onClick = go => OnItemClick(index);
     }
