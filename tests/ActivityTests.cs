@@ -44,6 +44,7 @@ namespace Tests
             Answer(86, 15, Pack(86, 16, "actId", 70));
             Tap(screen, "_gObjAwardCanGet");
             Until(() => model.activityActDic[70].awardState == AwardState.HadGet);
+            Until(() => UnityEngine.Object.FindObjectOfType<MsgBoxObtainCommon>() != null); // the award's items are shown
             Assert.Equal(AwardState.HadGet, model.activityActDic[70].awardState);
             Assert.False(model.boxDic[7].hasAward);
 
@@ -118,19 +119,24 @@ namespace Tests
         }
 
         [Fact]
-        public void AchievementListMayComeInPieces()
+        public void AchievementTabListsTheAchievementsThatMayComeInPieces()
         {
-            NetPacket Item(int id, int status) => Pack(0, 0, "id", id, "status", status, "name", "a", "desc", "", "achiType", id % 2, "star", 1,
+            NetPacket Item(int id, int status) => Pack(0, 0, "id", id, "status", status, "name", "n" + id, "desc", "", "achiType", id % 2, "star", 1,
                 "progLen", 5, "prog", 1, "title", "");
             Connect();
             int lists = 0;
             Achive_Action.Instance.onReceiveAchiveList = () => lists++;
+            Achive_Data.CleanData();
             Server.On(75, 41, req => new[] { Pack(75, 42, "count", 1, "reqStucts", Pack(0, 0, "_0", Item(1, 4)), "titleId", 3, "receivePkgCount", 2),
-                Pack(75, 42, "count", 2, "reqStucts", Pack(0, 0, "_0", Item(2, 4), "_1", Item(3, 1)), "titleId", 3, "receivePkgCount", 2) });
-            Achive_Sender.RequestAchivementList(42);
+                Pack(75, 42, "count", 2, "reqStucts", Pack(0, 0, "_0", Item(2, 4), "_1", Item(3, (int)AChieveItemStatus.ACTIVE)), "titleId", 3, "receivePkgCount", 2) });
+            // The task window's achievement tab (the bottom widget's achievement button) asks for the list.
+            var screen = Open(SceneId.Task);
+            Player.RunFrame();
+            Tap(screen, "TabAchievement");
             Until(() => lists == 1);
             Assert.Equal(3, Achive_Data.TotalAchiveNumber);
             Assert.Equal(2, Achive_Data.StarNumber);
+            Until(() => Texts(screen).Contains("n3"));
 
             Recv(75, 44, "count", 1, "reqStatusStucts", Pack(0, 0, "_0", Pack(0, 0, "id", 3, "status", 4, "prog", 5)));
             Assert.Equal(5, Achive_Data.AchiveItemList.Find(a => a.achiveItem_Id == 3).achiveItem_Prog);
@@ -219,15 +225,20 @@ namespace Tests
         }
 
         [Fact]
-        public void ExpireListIsSortedByStateThenType()
+        public void ExpireListIsSortedByStateThenTypeAndShownInItsWindow()
         {
-            var items = ItemTemplateConfig.GetInstance().m_Defines = new Dictionary<int, ItemTemplateInfo>();
-            for (int id = 1; id <= 3; id++) items[id] = new ItemTemplateInfo { m_templateId = id, m_mainItemType = 5 - id };
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
             int called = 0;
             ExpireViewData.Instance.RequestCallBack = b => called++;
-            Recv(93, 2, "itemIds", L(1, 2, 3), "states", L(1, 0, 0), "leftTimes", L(5, 9, 4), "sendTime", 10);
+            // The shipped Nitro Pack (type 4) has run out; the Rook (type 1) and the Racing Suit (type 2) are running out.
+            Recv(93, 2, "itemIds", L(4001, 4002, 2001), "states", L(1, 0, 0), "leftTimes", L(5, 9, 4), "sendTime", 10);
             Assert.Equal(1, called);
-            Assert.Equal(new[] { 3, 2, 1 }, ExpireViewData.Instance.ids);
+            Assert.Equal(new[] { 2001, 4002, 4001 }, ExpireViewData.Instance.ids);
+            // The hall opens the window once its start is done (ShowExpireView).
+            ExpireViewData.Instance.SetExpireViewPlaneScripts();
+            Until(() => ExpireView.Instance != null && Texts(ExpireView.Instance.gameObject).Contains("Rook"));
+            ExpireView.Instance.OnCloseButton();
         }
 
         [Fact]
@@ -250,10 +261,14 @@ namespace Tests
             var m = Singleton<GlobalServerViewModel>.Instance;
             bool? voted = null;
             m.callBackVoteSuccess = ok => voted = ok;
+            Connect();
+            // The vote screen (the competition screen's entry) asks for the ranking and lists the regions.
+            var screen = Open(SceneId.GlobalServer);
+            Assert.NotNull(Sent(72, 85));
             Recv(72, 86, "regions", L(1, 2), "icons", L("", ""), "names", L("A", "B"), "votes", L(10, 3), "rankChanges", L(0, 1), "voteRegion", 2, "voteNum", 1);
             Assert.True(m.isVote);
             Assert.Equal(2, m.voteRegion);
-            Connect();
+            Until(() => Texts(screen).Exists(t => t.Contains("B")));
             Answer(72, 87, Pack(72, 88, "rtCode", 5));
             GlobalServerSender.RequestGlobalRankVote(1);
             Assert.Equal(1, Sent(72, 87).GetField<int>("region"));

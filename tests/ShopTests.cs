@@ -145,7 +145,14 @@ namespace Tests
             List<ItemBuyResult> bought = null;
             ShoppingMallAction.Instance.onReceiveBuyItemListDone = l => bought = l;
             Answer(61, 9, Pack(61, 10, "shopItemList", L(Pack(0, 0, "shopItemId", 4001, "templateId", 4001, "count", 2, "validDate", 7, "free", 0))));
-            ShoppingMallSend.OnBuyItem(4001, 4001, 2, 0);
+            // The single-item dialog, as a jump of type 3 (a banner, a growth guide row) opens it, bought with diamonds.
+            Singleton<GlobalData>.Instance.PlayerInfo.Diamond = (Int)500;
+            MsgBoxPurchase.CreateGlobalPurchasePropWindow(4001);
+            Until(() => UnityEngine.Object.FindObjectOfType<MsgBoxPurchase>() != null);
+            var box = UnityEngine.Object.FindObjectOfType<MsgBoxPurchase>().gameObject;
+            Assert.Contains("Nitro Pack", Texts(box));
+            Player.RunFrame(); // its first duration option starts selected, which binds the buy button
+            Tap(box, "ButtonSubmit1");
             Assert.Equal(L(4001), Sent(61, 9).GetField<List<int>>("shopItemIds"));
             Until(() => bought != null);
             Assert.Equal(7, bought[0].nValidTime);
@@ -187,18 +194,16 @@ namespace Tests
         }
 
         [Fact]
-        public void ChampionShopListAndPrice()
+        public void ChampionShopListsItsRowsAtTheirDiscountedPrice()
         {
             Connect();
-            Dictionary<int, List<ChampionShop.ChampionShopItem>> shops = null;
-            ChampionShopNet.Instance.ShopListResult = s => shops = s;
-            Answer(61, 13, Pack(61, 14, "items", L(Pack(0, 0, "shopType", 2, "itemId", 8, "price", 33, "discount", 7, "leftCount", 1))));
-            ChampionShopNet.Instance.RequestShopList(2);
-            Assert.Equal(2, Sent(61, 13).GetField<int>("shopType"));
-            Until(() => shops != null);
-            var item = shops[2][0];
+            Answer(61, 13, Pack(61, 14, "items", L(Pack(0, 0, "shopType", 2, "itemId", 8, "templateId", 4001, "price", 33, "discount", 7, "leftCount", 1, "resetTime", 60))));
+            SceneChampionShop.shopType = SceneChampionShopType.ChampionShop;
+            var screen = Open(SceneId.ChampionShop);
+            Assert.Equal(1, Sent(61, 13).GetField<int>("shopType"));
+            Until(() => Texts(screen).Contains("Nitro Pack"));
             // Discount in tenths, rounded up: 33 at 7 is 23.1, so 24.
-            Assert.Equal(24, UIChampionShop.GetShopRealPrice(item.price, item.discount));
+            Assert.Contains("24", Texts(screen));
             Assert.Equal(60, UIChampionShop.GetShopRealPrice(75, 8));
         }
 
@@ -306,13 +311,14 @@ namespace Tests
         public void FirstRechargeRewardsStateAndMissingFields()
         {
             Connect();
-            RechargeData data = null;
-            Answer(88, 13, Pack(88, 14, "state", 1, "types", L(1), "moneys", L(6), "ids", L(4001), "counts", L(1), "times", L(0), "productIds", L(101)));
-            GameSetting.Clean();
-            Shipped.Load(Dir, configs: true);
-            FRechargeSend.RequestRewardInfo(d => data = d);
-            Until(() => data != null);
-            Assert.Equal(1, data.State);
+            Answer(13, 1, Pack(13, 2, "count", 1, "product_type", L(1), "product_id", L(101), "appstore_pid", L("a"), "diamond_num", L(60),
+                "real_price", L(6.0), "discount", L(0), "charge_count", L(0), "currency", L("CNY")));
+            // A car in each tier (the shipped cars 2001 and 2011), paid in hundredths.
+            Answer(88, 13, Pack(88, 14, "state", 1, "types", L(1, 2), "moneys", L(600, 3000), "ids", L(2001, 2011), "counts", L(1, 1), "times", L(0, 72), "productIds", L(101, 101)));
+            Singleton<GlobalData>.Instance.RechargeData.Clear();
+            var screen = Open(SceneId.Recharge, (int)RechargeType.FirstRecharge);
+            Until(() => Texts(screen).Contains("$30"));
+            Assert.Equal(1, Singleton<GlobalData>.Instance.RechargeData.State);
 
             int changed = 0;
             Action onChange = () => changed++;
@@ -342,11 +348,17 @@ namespace Tests
             Assert.Equal(1, Sent(16, 1).GetField<int>("vipLevel"));
             Until(() => Texts(screen).Contains("VIP 1"));
 
+            // The nobility tab asks for its base info and shows the level's growth (the shipped level 1 needs 100).
             var info = Singleton<GlobalData>.Instance.PlayerInfo;
-            Recv(98, 2, "grade", 2, "level", 5, "exp", 10, "bTime", 0, "toNext", 3);
+            Tap(screen, "toggleSvip");
+            Assert.NotNull(Sent(98, 1));
+            Recv(98, 2, "grade", 2, "level", 1, "exp", 10, "bTime", 0, "toNext", 3);
+            Assert.Contains("10/100", Texts(screen));
             Assert.Equal(2, info.SvipGrade);
-            Assert.Equal(5, info.Sviplevel);
+            Assert.Equal(1, info.Sviplevel);
 
+            Tap(screen, "toggleMembershipCard");
+            Assert.NotNull(Sent(94, 1));
             ServerTime(1000);
             Recv(94, 2, "seniorTime", 500, "normalTime", 1000 + 86400 + 1, "trialFlag", 0);
             Assert.Equal(1, info.MembershipLevel);
@@ -462,10 +474,11 @@ namespace Tests
             Until(() => states == 1);
             Assert.Equal(180, Singleton<GambleViewModel>.Instance.diamondStatus.CostTenDiamond);
 
-            // The lucky cat's receiver is registered by its window, as UILuckyCat does.
-            Singleton<ModuleReceiveManager>.Instance.RegisterReceiver(81, new LuckyCatReceiver());
+            // The lucky cat's page (the top widget's gold button) registers its receiver and asks its state.
+            var cat = Open(SceneId.Recharge, (int)RechargeType.LuckyCat);
+            Assert.NotNull(Sent(81, 1));
             List<LuckyCatData> draws = null;
-            Singleton<LuckyCatAction>.Instance.luckyCatUse = (res, left, l) => draws = l;
+            Singleton<LuckyCatAction>.Instance.luckyCatUse += (res, left, l) => draws = l;
             Recv(81, 4, "result", -1, "countLeft", 2);
             Assert.Null(draws);
             Answer(81, 3, Pack(81, 4, "result", 0, "countLeft", 2, "resultList", L(Pack(0, 0, "needDiamond", 10, "gainGold", 300, "multiply", 3))));
@@ -473,6 +486,7 @@ namespace Tests
             Assert.True(Sent(81, 3).GetField<bool>("isMutiUse"));
             Until(() => draws != null);
             Assert.Equal(3, draws[0].multiply);
+            Until(() => Texts(cat).Contains("300"));
         }
 
         [Fact]
@@ -503,16 +517,13 @@ namespace Tests
             AccountSend.SendCDkey("ABC");
             Assert.Equal("ABC", Sent(78, 11).GetField<string>("cdkey"));
             Until(() => cd == 3);
-            // A window open (a plain pop-up of the scene table), as there always is after login; it keeps the gift window waiting.
-            GlobalDefines.SceneConfigContent = "<Scenes><Scene id=\"Gift\" GameSceneType=\"SubPop\" path=\"\" DestroyWeight=\"0\" Background=\"0\" BackgroundMusic=\"\" " +
-                "TopWidgetGoBack=\"0\" TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/></Scenes>";
-            ResetSingleton<SceneManager>();
-            Singleton<SceneManager>.Instance.PushScene<SceneGame>("Gift");
-            Singleton<WindowPriorityMessageQueue>.Instance.Locked = true;
-            Server.Push(Pack(103, 10, "itemId", L(5, 6), "value", L(1, 2), "day", L(0, 7), "desc", "sorry"));
-            var gift = Singleton<SpecialGiftViewModel>.Instance;
-            Until(() => gift.strDesc == "sorry");
-            Assert.Equal(7, gift.giftItemList[1].nDays);
+            // A compensation gift, over whatever screen is open, is shown in the obtained-items window with its text.
+            Open(SceneId.Task);
+            Server.Push(Pack(103, 10, "itemId", L(4001, 4003), "value", L(1, 2), "day", L(0, 7), "desc", "sorry"));
+            Until(() => UnityEngine.Object.FindObjectOfType<MsgBoxObtainCommon>() != null);
+            Until(() => Texts(UnityEngine.Object.FindObjectOfType<MsgBoxObtainCommon>().gameObject).Contains("Gold Bag"));
+            Assert.Contains("sorry", Texts(UnityEngine.Object.FindObjectOfType<MsgBoxObtainCommon>().gameObject));
+            Assert.Equal(7, Singleton<SpecialGiftViewModel>.Instance.giftItemList[1].nDays);
 
 
             int status = -1;
