@@ -155,23 +155,17 @@ namespace Tests
             Assert.True(Until(() => award != null));
             Assert.Equal(2701, award[0].id);
             Assert.Equal(3, award[0].count);
-        }
 
-        [Fact]
-        public void ClothesArePutOnAndTakenOffFromTheBag()
-        {
-            Connect();
-            var cap = Item(1, 2, 2041, 1);
-            cap.SetField("exData", "0||");
-            Bag(cap);
-            server.On(66, 8, req => new[] { GameServer.Pack(66, 12, "result", 0) });
-            int equip = -1;
-            BackPackModel.Instance.onResponseEquip = r => equip = r;
-            BackPackModel.Instance.RequestPutOnClothes(BackPackModel.Instance.BagDressList[0]);
-            Assert.Equal(1, Sent(66, 8).GetField<int>("place"));
-            Assert.True(Until(() => equip == 0));
-            BackPackModel.Instance.RequestGetOffClothes(BackPackModel.Instance.BagDressList[0]);
-            Assert.Equal(5, Sent(66, 9).GetField<int>("subItemType"));
+            // With keys for both boxes, more than batchOpenNumber open: the batch opener asks how many.
+            server.Push(GameServer.Pack(66, 4, "inventoryType", 4, "place", 5, "item", Item(5, 4, 2033, 2)));
+            Assert.True(Until(() => BackPackModel.Instance.GetItemCountById(2033) == 2));
+            detail.OnUseCommonItem();
+            Assert.True(Until(() => detail.tranMultiOpner.Find("MultiObtainBoxOpener(Clone)") != null));
+            var opener = detail.tranMultiOpner.Find("MultiObtainBoxOpener(Clone)");
+            Assert.Equal("2", opener.Find("lblAvalibleCount").GetComponent<UILabel>().text);
+            UICamera.Click(opener.Find("AddButton").gameObject);
+            UICamera.Click(opener.Find("ButtonOpen").gameObject);
+            Assert.True(Until(() => server.Last(66, 3).GetField<int>("count") == 2));
         }
 
         [Fact]
@@ -197,6 +191,57 @@ namespace Tests
             Assert.Equal("male_4_lbody", res[(int)ClothesIdentifier.LBody]);
             Assert.Equal(GlobalDefines.DefaultMalePicPath[(int)ClothesIdentifier.UBody], res[(int)ClothesIdentifier.UBody]);
             Assert.Null(ChangeClothesLogic.GetRaceClothes(new[] { "male_9_tail", "male_1_hair" })[0]);
+        }
+    }
+
+    /// <summary>The main hall given the data replies it waits for (UIMainScene's start), then its backpack.</summary>
+    public class BackPackEntryTests : UiTest
+    {
+        static NetPacket Cap(bool worn)
+        {
+            return GameServer.Pack(0, 0, "place", 1, "inventoryType", 2, "itemTemplateId", 2041, "count", 1, "startTime", 0, "timeLeft", 0, "isUsed", worn, "exData", worn ? "1||" : "0||");
+        }
+
+        static string Hair()
+        {
+            var actor = UnityEngine.Object.FindObjectOfType<ActorView>();
+            return actor == null ? null : actor.GetCurrentClothes()[(int)ClothesIdentifier.Hair];
+        }
+
+        [Fact]
+        public void TheHallLoadsItsDriverThenTheBackpackPutsTheCapOnAndTakesItOff()
+        {
+            Serve();
+            var none = new List<int>();
+            Server.On(84, 1, r => new[] { GameServer.Pack(84, 2, "petList", new List<NetPacket>()) });
+            Server.On(66, 1, r => Array.ConvertAll(new[] { 2, 3, 4, 6, 9 }, t => GameServer.Pack(66, 2, "inventoryType", t, "itemList", new List<NetPacket>(t == 2 ? new[] { Cap(false) } : new NetPacket[0]))));
+            Server.On(12, 1, r => new[] { GameServer.Pack(12, 2) });
+            Server.On(102, 1, r => new[] { GameServer.Pack(102, 2, "state", 0) });
+            Server.On(97, 7, r => new[] { GameServer.Pack(97, 8, "boxId", none, "status", none, "curPoint", 0, "maxPoint", 0, "openTime", 0, "duration", 0, "weekDate", none, "isOpenDate", 0, "boxCount", 0) });
+            Server.On(71, 1, r => new[] { GameServer.Pack(10, 45, "carId", 2001), GameServer.Pack(71, 2, "carList", new List<NetPacket> { GameServer.Pack(0, 0, "car_id", 2001, "hyun", new List<int> { 0, 0, 0, 0, 0 }, "chips", new List<NetPacket>()) }) });
+            Server.On(89, 11, r => new[] { GameServer.Pack(89, 12, "shouldOpenOldSign", 0, "signs", new List<int> { 1 }, "ids", new List<int> { 4001 }, "values", new List<int> { 1 }, "days", new List<int> { 0 },
+                "vips", new List<int> { 0 }, "signRewardDays", none, "signGets", none, "date", 20240301, "resign_type", 1, "resign_cost", 50, "resign_vip", 0) });
+            Server.On(93, 1, r => new[] { GameServer.Pack(93, 2, "itemIds", none, "states", none, "leftTimes", none, "sendTime", 0) });
+            Server.On(98, 3, r => new[] { GameServer.Pack(98, 4, "isUp", 0) });
+            SceneMain.MainSceneShowed = false;
+            Hall();
+            Assert.True(Until(() => SceneMain.MainSceneShowed));
+            Assert.Equal("male_pkhair1_hair_01", Hair());
+
+            Tap("EnBackPack");
+            Assert.True(Until(() => Find("RootRight/GameObject/ScrollView/Grid/ItemDressUp") != null));
+            Tap("ItemDressUp");
+            Assert.True(Until(() => Find("UnitTemplate(Clone)/item0") != null));
+            Tap("item0");
+            Assert.True(Until(() => Server.Last(66, 8) != null));
+            Server.Push(GameServer.Pack(66, 4, "inventoryType", 2, "place", 1, "item", Cap(true)));
+            Server.Push(GameServer.Pack(10, 45, "appear", "0|2041"));
+            Assert.True(Until(() => Hair() == "male_2041_hair"));
+            Player.RunFrames(30); // the cap's bundle loads and the driver is rebuilt
+            Tap("item0");
+            Assert.True(Until(() => Server.Last(66, 9) != null));
+            Server.Push(GameServer.Pack(10, 45, "appear", "0|"));
+            Assert.True(Until(() => string.IsNullOrEmpty(Hair())));
         }
     }
 }

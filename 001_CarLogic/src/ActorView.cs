@@ -75,6 +75,9 @@ public class ActorView : AbstractView
     protected IEnumerator WaitForBuildMesh()
     {
         // Waits until the generator has loaded; _rebuildMesh turning false ends the wait early.
+        // The first frame is always waited, so the routine never ends inside StartCoroutine and
+        // the handle stored after it is cleared below.
+        yield return null;
         while (_rebuildMesh && _generate != null && !_generate.IsDone())
         {
             yield return null;

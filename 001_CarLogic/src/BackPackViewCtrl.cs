@@ -1102,7 +1102,8 @@ public class BackPackViewCtrl : MonoBehaviour
             {
                 isDelayUpdate = true;
             }
-            else if (itemMainType == 2 && currentDressUpSubType != DressUpType.None)
+            // All lists every dress item, as None does, so its updates apply at once.
+            else if (itemMainType == 2 && currentDressUpSubType != DressUpType.None && currentDressUpSubType != DressUpType.All)
             {
                 if (currentDressUpSubType != (DressUpType)bagItemVo.BagItem_subItemType)
                 {
