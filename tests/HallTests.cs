@@ -95,18 +95,6 @@ namespace Tests
             Assert.Equal("交友广场", Text("[UnlockTips]/Container/NextTips/Tips/Title"));
         }
 
-        /// <summary>The stand-in answers the profile requests: player1's own, anyone else is Rival.</summary>
-        int AnswerProfiles()
-        {
-            int me = Singleton<GlobalData>.Instance.PlayerInfo.PlayerId;
-            Server.On(10, 82, req => new[] { GameServer.Pack(10, 83, "playerName", req.GetField<int>("otherPlayerId") == me ? "player1" : "Rival",
-                "role_id", req.GetField<int>("otherPlayerId"), "level", 12, "title", "", "driverLevel", 3, "vipLevel", 2, "glamour", 40, "guildName", "",
-                "guildOfficeLevel", 0, "guildLogo", 0, "currCarId", 0, "driverUpTime", 0, "honor", 5, "memLevel", 0, "integral", 0, "achievement", 3,
-                "reach", 10, "sex", 1, "avatar", "", "appear", "", "isRobot", 0, "popularity", 7, "qualifyRank", 1000) });
-            Server.On(10, 86, req => new[] { GameServer.Pack(10, 87, "sex", 1, "age", 20, "city", "Riyadh", "birthday", "", "signature", "hello") });
-            return me;
-        }
-
         [Fact]
         public void TheProfileShowsWhatTheServerSendsAndAnotherPlayerCanBeReported()
         {
@@ -119,7 +107,7 @@ namespace Tests
 
             Scenes.PopScene();
             ScenePersonInfo.CheckAndOpenOtherRoleInfo(77);
-            // His model does not load (his default clothes name no body part): his labels stay unset.
+            // His model does not load (an empty appearance leaves every clothes slot empty, which CharacterGenerate.IsDoneEx never finishes): his labels stay unset.
             Assert.True(Until(() => PersonInfoData.m_otherName == "Rival" && Server.Last(10, 86).GetField<int>("otherPlayerId") == 77));
             Player.RunFrames(10);
             Tap("GoBtnOpenAvatar");

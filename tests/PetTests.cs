@@ -10,7 +10,7 @@ namespace Tests
         // The shipped pets: 2601 grows into 2602 from level 20; 2701 is their food.
         static PetData pets { get { return Singleton<GlobalData>.Instance.ThePetData; } }
 
-        static NetPacket Pet(int id, int level, int upgradeExp = 0, int place = -1)
+        internal static NetPacket Pet(int id, int level, int upgradeExp = 0, int place = -1)
         {
             return GameServer.Pack(0, 0, "petId", id, "petLevel", level, "upgradeExp", upgradeExp, "showPlace", place, "petSkills",
                 new List<NetPacket> { GameServer.Pack(0, 0, "skillId", 2611, "level", 1) });
@@ -77,6 +77,25 @@ namespace Tests
             Assert.True(Until(() => got == 2601));
             Assert.True(pets.HasPet(2601));
             Assert.True(PetData.IOwnedPet(2601));
+        }
+    }
+
+    public class OtherPetTests : UiTest
+    {
+        [Fact]
+        public void AnotherPlayersPetRoomOpensFromHisProfile()
+        {
+            Hall();
+            AnswerProfiles();
+            Server.On(84, 13, req => new[] { GameServer.Pack(84, 14, "petList", new List<NetPacket> { PetTests.Pet(2601, 5) }) });
+            ScenePersonInfo.CheckAndOpenOtherRoleInfo(77);
+            Assert.True(Until(() => Text("PersonInfoWindow(Clone)/lblPlayerID") == "77"));
+            Tap("buttonPetRoom");
+            var room = Scenes.GetScene<SceneOtherPet>(SceneId.OtherPet);
+            Assert.True(Until(() => room.thePetData != null && room.thePetData.OwnedPetList.Count == 1));
+            Assert.Equal(77, Server.Last(84, 13).GetField<int>("otherId"));
+            Tap("_ButtonMyBack");
+            Assert.True(Until(() => Text("UnitTemplate(Clone)/item0/_LabelName") == "Cub"));
         }
     }
 }
