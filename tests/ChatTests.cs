@@ -103,7 +103,7 @@ namespace Tests
         }
 
         [Fact]
-        public void VoiceWithoutMicrophoneSendsNothing()
+        public void VoiceWithoutMicrophoneIsNeitherSentNorPlayed()
         {
             Singleton<GlobalData>.Instance.PlayerInfo.Level = (Int)10;
             var view = OpenChat();
@@ -123,6 +123,12 @@ namespace Tests
             view.OnBtnVoiceRelease();
             Assert.False(voice.gObjCancelView.activeSelf);
             Assert.Null(Sent(73, Protocol.CHAT_SendChannelMsg));
+
+            // A voice message heard is fetched from the voice service, which has none.
+            Receive(ChannelMsg(9, "1", "<*Speech*:length:3,key:f1*Speech*/>"));
+            Assert.True(Shows("3\""));
+            Tap("Chat_msgItem_Part_Voice_other(Clone)/click");
+            Assert.Equal("网络不稳定，下载语音消息超时", Toast.Recent.Last());
         }
 
         [Fact]

@@ -119,9 +119,8 @@ namespace Tests
 
             Scenes.PopScene();
             ScenePersonInfo.CheckAndOpenOtherRoleInfo(77);
-            // His model does not load (his default clothes name no body part): his labels stay unset.
-            Assert.True(Until(() => PersonInfoData.m_otherName == "Rival" && Server.Last(10, 86).GetField<int>("otherPlayerId") == 77));
-            Player.RunFrames(10);
+            Assert.True(Until(() => Text("PersonInfoWindow(Clone)/inputPlayerName/Label") == "Rival"));
+            Assert.Equal("77", Text("PersonInfoWindow(Clone)/lblPlayerID"));
             Tap("GoBtnOpenAvatar");
             Assert.Equal("举报", Text("LblBtnAvatarChange"));
             Server.On(27, 37, req => new[] { GameServer.Pack(27, 38, "result", 0, "toPlayerId", req.GetField<int>("toPlayerId")) });

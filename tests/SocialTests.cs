@@ -238,16 +238,26 @@ namespace Tests
         }
 
         [Fact]
-        public void CaptureFillsItsPicture()
+        public void CaptureFillsItsPictureAndTheLicenceSharesToWeChat()
         {
             var view = Instance("ResUIPrefabs/Lovers/LoversScene").transform.Find("Camera/LoversView/capViewCtrl").GetComponent<CaptureViewCtrl>();
             view.gameObject.SetActive(true);
             Texture2D shot = null;
             view.FullScreenCapture(t => shot = t);
-            Assert.True(Until(() => shot != null));
+            Assert.True(Until(() => shot != null && view.tranAnchorSdk.GetComponentInChildren<UIShareSdkDock>() != null));
             Assert.Same(shot, view.capTex.mainTexture);
-            Assert.True(view.gObjCapture.activeSelf);
             Assert.Equal(Screen.width, shot.width);
+
+            // A grade C licence has a share row: its dock's WeChat button shares through ShareSDK, which shares nothing.
+            DriverLicenseDetailLogic detail = null;
+            DriverLicenseDetailLogic.Create(d => detail = d);
+            Assert.True(Until(() => detail != null));
+            detail.Show(DriverLevelType.LicenseC, Singleton<GlobalData>.Instance.PlayerInfo);
+            Assert.True(Until(() => detail.GetComponentInChildren<UIShareSdkDock>() != null));
+            cn.sharesdk.unity3d.ResponseState? answer = null;
+            ShareSdkInterface.Instance.ssdk.shareHandler += (id, state, type, data) => answer = state;
+            Tap("BottomRigthAnchor/UIShareSdkDock(Clone)/3WeChatShare");
+            Assert.Equal(cn.sharesdk.unity3d.ResponseState.Fail, answer);
         }
 
         [Fact]

@@ -61,19 +61,19 @@ public class Chat_MsgItem_Voice : Chat_BaseMsgItem
 		view.OnStart += OnStart;
 		view.OnRelease += OnDestroy;
 
-		tmp_prefab.transform.SetParent(parent, false);
-		Transform bgTransfrom = tmp_prefab.transform.FindChild("bg");
+		m_go.transform.SetParent(parent, false);
+		Transform bgTransfrom = m_go.transform.FindChild("bg");
 		_bg = bgTransfrom.GetComponent<UISprite>();
 
-		Transform clickTransform = tmp_prefab.transform.FindChild("click");
+		Transform clickTransform = m_go.transform.FindChild("click");
 		UIEventListener UIListener = clickTransform.GetComponent<UIEventListener>();
 		UIListener.onClick = OnClick;
 
-		Transform speakTransform = tmp_prefab.transform.FindChild("speak");
+		Transform speakTransform = m_go.transform.FindChild("speak");
 		_vocieIcon = speakTransform.GetComponent<UISprite>();
 		_animation = speakTransform.GetComponent<UISpriteAnimation>();
 
-		Transform newTransform = tmp_prefab.transform.FindChild("new");
+		Transform newTransform = m_go.transform.FindChild("new");
 		_newIcon = newTransform.GetComponent<UISprite>();
 
 		string fileId = Regex.Match(m_Text, @"key:(.+)\*Speech\*/>").Groups[1].Value;
@@ -89,7 +89,7 @@ public class Chat_MsgItem_Voice : Chat_BaseMsgItem
 		string length = Regex.Match(m_Text, @"length:(\d+),").Groups[1].Value;
 		// float.Parse throws when the text has no "length:<digits>," part.
 		_voiceLength = float.Parse(length);
-		Transform timeTransform = tmp_prefab.transform.FindChild("time");
+		Transform timeTransform = m_go.transform.FindChild("time");
 		UILabel label = timeTransform.GetComponent<UILabel>();
 		label.text = length + "\"";
 

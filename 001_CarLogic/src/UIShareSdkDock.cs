@@ -19,10 +19,22 @@ public class UIShareSdkDock : MonoBehaviour
     private ShareSDK.EventHandler onShareResultHandle;
 
     /// <summary>
-    /// Has no body, so it neither creates a dock nor invokes callBack.
+    /// Loads the dock's prefab under parent, gives it item and hands it to callBack.
     /// </summary>
     public static void Create(ShareSdkConfigItem item, Transform parent, Action<UIShareSdkDock> callBack = null)
     {
+        // The share object loads on first use; asked for first, it is there when the dock and its
+        // callers use ShareSdkInterface.Instance.ssdk.
+        ShareSdkInterface share = ShareSdkInterface.Instance;
+        UIPrefabAssetBundleLoader.AsyncLoadUIPrefab("ResUIPrefabs/ShareSdk/UIShareSdkDock", (obj, data) =>
+        {
+            UIShareSdkDock dock = NGUITools.AddChild(parent.gameObject, obj).GetComponent<UIShareSdkDock>();
+            dock.item = item;
+            if (callBack != null)
+            {
+                callBack(dock);
+            }
+        });
     }
 
     void Awake()
