@@ -899,7 +899,9 @@ public class ChampionRaceReceive : IModuleReceive
                     ChampionRaceAction.Instance.OnResponseBountyRaceAllReady(true);
                 }
             }
-            else  if (subProtoType == (int)NetConstDefine.ViewRaceC2WSub.getRoomInfo)
+            // 60/25 is also the room hall's answer to a room search, which has no seats: only a
+            // room with seats is a bounty room, so the search answer reaches the PVP hall.
+            else  if (subProtoType == (int)NetConstDefine.ViewRaceC2WSub.getRoomInfo && pack.HasField("seatList"))
             {
                 RoomData _outData;
                 RoomHallVo _outMyData;
