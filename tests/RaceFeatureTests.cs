@@ -77,14 +77,15 @@ namespace Tests
             Shipped.Load(Dir, configs: true);
             // The unlock rows a test before may have left stay out: the shipped table has none.
             TableReader.Release<UnlockLimitInfo>();
+            typeof(MembershipCardData).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
         void Open(SceneId id)
         {
             Ship();
             ResetSingleton<SceneManager>();
-            // A player past the guides, as the server tells at login.
-            Push(Pack(10, 45, "WGFs", new List<int>(System.Linq.Enumerable.Repeat(30, 32))));
+            // A player past the guides and the first licence test, driving car 2001, as the server tells at login.
+            Push(Pack(10, 45, "WGFs", new List<int>(System.Linq.Enumerable.Repeat(30, 32)), "DLvl", 6, "carId", 2001));
             Singleton<SceneManager>.Instance.PushScene(id);
             Assert.True(Player.RunUntil(() => Singleton<SceneManager>.Instance.CurrentScene.TargetObject != null, 300));
             Player.RunFrames(2);
@@ -122,6 +123,19 @@ namespace Tests
         }
 
         [Fact]
+        public void PvpHallFindsTheRoomSearchedFor()
+        {
+            Open(SceneId.Pvp);
+            UICamera.Click(At("PvpScene(Clone)/PvpGameHallPrefab/GoRootBottomRight/BtnSearchRoom"));
+            At("PvpScene(Clone)/PvpSearchWindow/InputRoomId").GetComponent<UIInput>().value = "301";
+            UICamera.Click(At("PvpScene(Clone)/PvpSearchWindow/BtnOk"));
+            Assert.Equal(301, Sent(60, 24).GetField<int>("roomId"));
+            // The answer has the room's fields and no seats (it is no bounty room): the hall enters the room.
+            Push(Pack(60, 25, "roomId", 301, "roomName", "Fast lane", "playerNumMax", 6, "playerNum", 1, "roomChannel", 1, "mapId", 5001));
+            Assert.Equal(301, Sent(60, 5).GetField<int>("roomId"));
+        }
+
+        [Fact]
         public void RaceModeShowsTheChapterAndItsPvpCardOpensTheRooms()
         {
             Open(SceneId.RaceMode);
@@ -145,6 +159,12 @@ namespace Tests
             Assert.True(Player.RunUntil(() => GameObject.Find("MapChangeChallengeWindow(Clone)") != null && At(rows) != null, 300));
             UICamera.Click(At(rows).GetComponentsInChildren<UIMap>().First(m => m.MapId == 6000).gameObject);
             Assert.Equal("Ring", Text("MapChallengeRankScene(Clone)/MapChallengeRank/RootRight/ButtonMapDetail/_lblMapName"));
+            // The challenge starts the ring's race.
+            Push(Pack(72, 60, "left_count", 3, "total_count", 5));
+            UICamera.Click(At("MapChallengeRankScene(Clone)/MapChallengeRank/RootRight/ButtonChallenge"));
+            Assert.Equal(6000, Sent(72, 51).GetField<int>("map_id"));
+            Push(Pack(72, 52, "race_mode", 6, "map_id", 6000, "map_lap", 1, "result", 0));
+            Assert.Equal(SceneId.CommonRace, Singleton<SceneManager>.Instance.CurrentScene.Id);
         }
 
         [Fact]
@@ -155,6 +175,33 @@ namespace Tests
             Push(Pack(70, 10, "season", 3, "seasonTaskState", 0, "taskDesc", new List<string> { "Win 3 races" }, "taskProgress", new List<int> { 1 },
                 "taskGoal", new List<int> { 3 }, "itemList", new List<NetPacket> { Pack(0, 0, "templateId", 0) }));
             Assert.Equal(("3", "1/3"), (Text("SeasonScene(Clone)/SeasonView/lblSeason"), Text("SeasonScene(Clone)/SeasonView/taskTable/TaskPanel/TaskContainer/item 0/LabelProgres")));
+            // The match, its room and the room's start, which takes the player to the race.
+            UICamera.Click(At("SeasonScene(Clone)/SeasonView/RootTween/AnchorRight/SpriteBackground/ButtonStart"));
+            Assert.NotNull(Sent(70, 1));
+            Push(Pack(70, 2, "result", 0));
+            var one = new Func<int, List<int>>(v => new List<int> { v });
+            Push(Pack(70, 12, "roomId", 9, "mapId", Map, "playerNum", 1, "playerIds", one(Self), "playerNames", new List<string> { "me" }, "isLocks", one(1), "carIds", one(1),
+                "hyuns", new List<string> { "" }, "carEndTimes", one(0), "sexs", one(1), "integrals", one(10), "vipLevels", one(0), "appears", new List<string> { "0|" },
+                "isRobots", one(0), "levels", one(7), "behaviorIds", one(0), "guildLogos", one(0), "rankLogos", one(0), "glamours", one(0), "driverLevels", one(1),
+                "zoneids", one(1), "memShips", one(0), "petIds", one(0), "nobleGrades", one(0), "nobleLevels", one(0), "qualifyRanks", one(1)));
+            Assert.True(Player.RunUntil(() => Singleton<SceneManager>.Instance.CurrentScene.Id == SceneId.SeasonRoom, 300));
+            Push(Pack(70, 14));
+            Assert.Equal(SceneId.CommonRace, Singleton<SceneManager>.Instance.CurrentScene.Id);
+        }
+
+        [Fact]
+        public void SeasonRaceEndsOnItsResultAndUpgradeWindows()
+        {
+            Ship();
+            Assert.IsType<SeasonRaceManager>(StartRace(RaceMode.QualifyingRace, GameMode.Speed, Member(Self)).Manager);
+            Push(Pack(70, 18, "beforeScore", 10, "beforeRank", 0, "score", 130, "rank", 1));
+            Push(Frame(12));
+            // Per player: id, time, points, streak, gold, exp and pet (base, added), record, score and rank before and after.
+            Push(Frame(20, Bytes((byte)1, (uint)Self, 61230u, 120, (byte)1, 100u, 10u, 50u, 5u, 0u, 0u, (byte)0, 10u, 130u, 0u, 1u)));
+            const string line = "UIRoot(Clone)/Camera/SingleSeasonResultUI(Clone)/AnchorResultLine0/ResultSeasonLineSingle(Clone)/";
+            Assert.True(Player.RunUntil(() => GameObject.Find("UIRoot(Clone)") != null && At(line + "TimeLabel") != null, 600));
+            Assert.Equal(("01:01.23", "121"), (Text(line + "TimeLabel"), Text(line + "ScoreBaseLabel")));
+            Assert.Equal("130", Text("ChampionQualifyingUpgrade(Clone)/RootTween/progressBar/lblBarCurrentQualfying"));
         }
 
         [Fact]
@@ -178,6 +225,16 @@ namespace Tests
                 "raceOpenState", new List<int> { 2 }, "raceStatus", new List<int> { 1 }, "racePicUrl", new List<string> { "" }, "isShowRank", new List<int> { 1 },
                 "raceStartDates", new List<string> { "" }, "raceEndDates", new List<string> { "" }));
             Assert.Equal("Spring Cup", Text("ChampionRace(Clone)/RootTween/CenterAnchor/_Offset/_Grid/000/_Race/Table/_LabelTitle"));
+            // The race's history: the career window lists the records the server sends.
+            UICamera.Click(At("ChampionRace(Clone)/RootTween/CenterAnchor/_Offset/_Grid/000/_Race"));
+            Assert.True(Player.RunUntil(() => GameObject.Find("ChampionRaceInfo(Clone)") != null, 300));
+            UICamera.Click(GameObject.Find("ChampionRaceInfo(Clone)").transform.Find("RootTween/LeftTopAnchor/_LabelChampionHistroy").gameObject);
+            Assert.True(Player.RunUntil(() => GameObject.Find("ChampionCareerWindow(Clone)") != null, 300));
+            Assert.Equal(5001, Sent(96, 21).GetField<int>("raceId"));
+            Push(Pack(96, 22, "timestamp", new List<int> { 1700000000 }, "type", new List<int> { 1 }, "param", new List<int> { 3 }));
+            const string record = "ChampionCareerWindow(Clone)/RootTween/CenterDockAnchor/RootTable/_Table/Content/WrapContent/UnitTemplate(Clone)/item0/_LableDesc";
+            Assert.True(Player.RunUntil(() => At(record) != null, 100));
+            Assert.Contains("Spring Cup", Text(record));
         }
 
         [Fact]
@@ -190,6 +247,15 @@ namespace Tests
             Assert.Equal("(40/60)", Text("CopsScene(Clone)/lblPointCount"));
             UICamera.Click(At("CopsScene(Clone)/ButtonStartMatching"));
             Assert.NotNull(Sent(97, 1));
+            // A logo slot opens the select view of the logos owned; choosing one equips it in that slot.
+            Push(Pack(97, 22, "templateId", new List<int> { 5001, 5500 }, "count", new List<int> { 1, 2 }, "getTime", new List<int> { 0, 0 }));
+            UICamera.Click(At("CopsScene(Clone)/carLogoViewCtrl/1"));
+            Assert.True(Player.RunUntil(() => GameObject.Find("CarLogoSelectView(Clone)") != null, 300));
+            const string row = "CarLogoSelectView(Clone)/wrapTable/Content/WrapContent/UnitTemplate(Clone)/5500";
+            Assert.True(Player.RunUntil(() => At(row) != null, 100));
+            UICamera.Click(At(row));
+            var equip = Sent(97, 25);
+            Assert.Equal((5500, 1), (equip.GetField<int>("templateId"), equip.GetField<int>("index")));
         }
 
         [Fact]
