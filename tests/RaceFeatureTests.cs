@@ -27,6 +27,19 @@ namespace Tests
         }
     
         [Fact]
+        public void FirstLicenceLessonOpensOnItsTeachView()
+        {
+            Ship();
+            Singleton<GlobalData>.Instance.CurrentDriverLicense = new DriverLicenseVo { driverLevel = DriverLevelType.LicenseD, tutorialId = 1, raceTime = 90, raceCondition = "1:1" };
+            Assert.IsType<DriverLicenseNewbie>(StartRace(RaceMode.DriveLisence, GameMode.Speed, Member(Self)).Manager);
+            Assert.True(Player.RunUntil(() => GameObject.Find("DriveLisenceTeachView(Clone)") != null, 300));
+            // The first step pauses the race until it is pressed.
+            Assert.True(GameObject.Find("DriveLisenceTeachView(Clone)").transform.Find("Step1").gameObject.activeSelf);
+            UICamera.Click(GameObject.Find("DriveLisenceTeachView(Clone)").transform.Find("Step1").gameObject);
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
         public void LicenceLessonFailsWhenItsConditionsAreNotMet()
         {
             Singleton<GlobalData>.Instance.CurrentDriverLicense = new DriverLicenseVo { driverLevel = DriverLevelType.LicenseB, tutorialId = 6, raceCondition = "1:1" };
