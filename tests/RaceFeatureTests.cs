@@ -272,6 +272,18 @@ namespace Tests
         }
 
         [Fact]
+        public void CopsSettlementLetsTheWinnerPickALogo()
+        {
+            Ship();
+            // As the cops race's end shows it: one logo to pick of the two the loser owns.
+            CopsSettlementViewCtrl.ShowView(1, 5001, new List<int> { 5001, 5500 }, new List<string> { "you", "you" }, 0);
+            Assert.True(Player.RunUntil(() => GameObject.Find("CopsSettlementView(Clone)") != null, 300));
+            Assert.True(Player.RunUntil(() => GameObject.Find("CopsSettlementView(Clone)").GetComponentsInChildren<UILabel>().Any(l => l.text == "Comet"), 100));
+            UICamera.Click(At("CopsSettlementView(Clone)/BtnOK"));
+            Assert.NotNull(Sent(97, 5));
+        }
+
+        [Fact]
         public void CoupleRaceCreatesItsRoomAndShowsThePair()
         {
             Open(SceneId.TheLoveOfCupid);
