@@ -33,6 +33,10 @@ namespace Tests
             Player.Reset();
             Player.Platform = platform;
             try { Directory.Delete(Dir, true); } catch (IOException) { }
+            // The garage's model keeps its guide state and the show cache its driver and car, with a load that a test may leave running: later tests get new ones.
+            typeof(GarageViewModel).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(RefitAction).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(PersonalShowCache).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         /// <summary>Drops Singleton&lt;T&gt;'s instance, so the next Instance makes and initialises a new one.</summary>

@@ -248,7 +248,7 @@ namespace Tests
                 GameServer.Pack(0, 0, "car_id", 2001, "hyun", new List<int> { 2311, 0, 0, 0, 0 }, "chips", new List<NetPacket>()) }) });
             Tap("PlayerHead");
             Assert.True(Until(() => Text("PersonInfoWindow(Clone)/inputSignature/Label") == "hello"));
-            Player.RunFrames(30); // the tabs wait for the profile's driver and car models
+            Assert.True(Until(() => Object.FindObjectOfType<UIPersonInfoWindow>().CloseColliders[0].enabled)); // the tabs wait for the profile's driver and car models
             Tap("ToggleCarInfo");
             Assert.True(Until(() => Text("Carinfo/LabelCarName") == "Rook"));
             Tap("SpriteCoolLook");

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Reflection;
 using ArabicSupport;
 using CarLogic;
 using CarRaceGlobal;
@@ -52,10 +51,6 @@ namespace Tests
             Storage?.Dispose();
             base.Dispose();
             Fresh();
-            // The main hall makes the garage's model with its own guide state, and caches its driver and car: later tests get new ones.
-            typeof(GarageViewModel).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            typeof(RefitAction).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            typeof(PersonalShowCache).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         /// <summary>Settings, the screens of scenes_config and their prefabs; then Connect.</summary>
