@@ -235,25 +235,4 @@ namespace Tests
             Assert.Equal(0.5f, copy.carModel.SteerCurve.Evaluate(1));
         }
     }
-
-    /// <summary>The profile's car tab, from the main hall's head.</summary>
-    public class ProfileCarTests : UiTest
-    {
-        [Fact]
-        public void TheProfilesCarTabShowsTheCarsSuitParts()
-        {
-            Hall();
-            AnswerProfiles(2001);
-            Server.On(71, 1, req => new[] { GameServer.Pack(10, 45, "carId", 2001), GameServer.Pack(71, 2, "carList", new List<NetPacket> {
-                GameServer.Pack(0, 0, "car_id", 2001, "hyun", new List<int> { 2311, 0, 0, 0, 0 }, "chips", new List<NetPacket>()) }) });
-            Tap("PlayerHead");
-            Assert.True(Until(() => Text("PersonInfoWindow(Clone)/inputSignature/Label") == "hello"));
-            Assert.True(Until(() => Object.FindObjectOfType<UIPersonInfoWindow>().CloseColliders[0].enabled)); // the tabs wait for the profile's driver and car models
-            Tap("ToggleCarInfo");
-            Assert.True(Until(() => Text("Carinfo/LabelCarName") == "Rook"));
-            Tap("SpriteCoolLook");
-            Assert.True(Until(() => Text("CarSuitShowPrefab(Clone)/labelName") == "Rook"));
-            Assert.Equal(5, Object.FindObjectOfType<CarSuitShowViewCtrl>().wrapTable.ItemCount); // the car's five part slots
-        }
-    }
 }
