@@ -143,8 +143,8 @@ namespace Tests
             At("PvpScene(Clone)/PvpSearchWindow/InputRoomId").GetComponent<UIInput>().value = "301";
             UICamera.Click(At("PvpScene(Clone)/PvpSearchWindow/BtnOk"));
             Assert.Equal(301, Sent(60, 24).GetField<int>("roomId"));
-            // The answer has the room's fields and no seats (it is no bounty room): the hall enters the room.
-            Push(Pack(60, 25, "roomId", 301, "roomName", "Fast lane", "playerNumMax", 6, "playerNum", 1, "roomChannel", 1, "mapId", 5001));
+            // The answer has the room's fields and seats: the hall enters the room.
+            Push(Pack(60, 25, "roomId", 301, "roomName", "Fast lane", "playerNumMax", 6, "playerNum", 1, "roomChannel", 1, "mapId", 5001, "seatList", Pack(0, 0)));
             Assert.Equal(301, Sent(60, 5).GetField<int>("roomId"));
         }
 

@@ -899,9 +899,7 @@ public class ChampionRaceReceive : IModuleReceive
                     ChampionRaceAction.Instance.OnResponseBountyRaceAllReady(true);
                 }
             }
-            // 60/25 is also the room hall's answer to a room search, which has no seats: only a
-            // room with seats is a bounty room, so the search answer reaches the PVP hall.
-            else  if (subProtoType == (int)NetConstDefine.ViewRaceC2WSub.getRoomInfo && pack.HasField("seatList"))
+            else  if (subProtoType == (int)NetConstDefine.ViewRaceC2WSub.getRoomInfo)
             {
                 RoomData _outData;
                 RoomHallVo _outMyData;

@@ -1559,7 +1559,7 @@ public class Protocol
     public const int MAIN_CHARACTER = MAIN_ACCOUNT;
     public const int MAIN_SERVAD = MAIN_NewMsg;
     public const int MAIN_SURVEY = MAIN_CDKEY;
-    public const int MAIN_PROPERTY = 61; // GarageReceive's renewal reply (61/4); its other main is MAIN_GARAGE (71)
+    public const int MAIN_PROPERTY = MAIN_SHOPPINGMALL; // GarageReceive's renewal reply (61/4); its other main is MAIN_GARAGE (71)
     public const int MAIN_MESSAGE = MAIN_INVENTROY;
     public const int MAIN_USERGUIDE = MAIN_BUFF;
     public const int MAIN_SHOP = MAIN_DEBRISSHOP;

@@ -191,9 +191,15 @@ namespace CarRaceLogic
 				if (Input.GetKey(GameSetting.Instance.GetMainKeyFunction(cmd)) || Input.GetKey(GameSetting.Instance.GetSideKeyFunction(cmd)))
 					ks |= cmd;
 			}
-			bool left = (ks & InputCommandType.SteerLeft) != 0, right = (ks & InputCommandType.SteerRigh) != 0;
+			bool left = (ks & InputCommandType.SteerLeft) != 0;
+			bool right = (ks & InputCommandType.SteerRigh) != 0;
 			var c = car.view.Controller;
-			c.Steer = left == right ? 0 : left ? -1 : 1;
+			if (left == right)
+				c.Steer = 0;
+			else if (left)
+				c.Steer = -1;
+			else
+				c.Steer = 1;
 			// Steering left or right drives forward too.
 			c.Throttle = (ks & (InputCommandType.Throttle | InputCommandType.SteerLeft | InputCommandType.SteerRigh)) != 0;
 			c.Brake = (ks & InputCommandType.Brake) != 0;

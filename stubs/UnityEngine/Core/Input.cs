@@ -31,7 +31,16 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return Keys.s_Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return Keys.Recent(Keys.s_Down, key); }
 		public static bool GetKeyUp(KeyCode key) { return Keys.Recent(Keys.s_Up, key); }
-		public static float GetAxis(string axisName) { return Keys.Axes.TryGetValue(axisName, out var v) ? v : axisName == "Horizontal" ? Held(KeyCode.RightArrow, KeyCode.D) - Held(KeyCode.LeftArrow, KeyCode.A) : axisName == "Vertical" ? Held(KeyCode.UpArrow, KeyCode.W) - Held(KeyCode.DownArrow, KeyCode.S) : 0f; }
+		public static float GetAxis(string axisName)
+		{
+			if (Keys.Axes.TryGetValue(axisName, out var v))
+				return v;
+			if (axisName == "Horizontal")
+				return Held(KeyCode.RightArrow, KeyCode.D) - Held(KeyCode.LeftArrow, KeyCode.A);
+			if (axisName == "Vertical")
+				return Held(KeyCode.UpArrow, KeyCode.W) - Held(KeyCode.DownArrow, KeyCode.S);
+			return 0f;
+		}
 		static float Held(KeyCode a, KeyCode b) { return GetKey(a) || GetKey(b) ? 1f : 0f; }
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static bool GetMouseButton(int button) { return false; }
