@@ -13,7 +13,8 @@ namespace Tests
         [Fact]
         public void MessageBoxButtonAnswersTheBoxOnTopAndShowsTheNext()
         {
-            MsgBoxPrefab();
+            ResetSingleton<MsgBox>();
+            Shipped.Load(Dir);
             var answers = new List<string>();
             MsgBox.Show("Mail", "Delete 3 mails?", new[] { "Yes", "No" }, e => answers.Add("delete " + e));
             Player.RunFrames(5);
@@ -35,7 +36,8 @@ namespace Tests
         [Fact]
         public void MessagesShownInOneFrameShareOneBoxAndRepeatsMerge()
         {
-            MsgBoxPrefab();
+            ResetSingleton<MsgBox>();
+            Shipped.Load(Dir);
             var answers = new List<string>();
             MsgBox.Show("Net", "Lost", new[] { "OK" }, e => answers.Add("a"));
             MsgBox.Show("Net", "Lost", new[] { "OK" }, e => answers.Add("b"));

@@ -64,7 +64,8 @@ namespace Tests
         [Fact]
         public void CachedMessagesShownOneAfterAnotherUntilCancelled()
         {
-            MsgBoxPrefab();
+            ResetSingleton<MsgBox>();
+            Shipped.Load(Dir);
             foreach (var m in new[] { "one", "two", "three", "four" })
                 MsgBox.CacheMsg("T", m, false, false);
             int shown = 0;

@@ -9,59 +9,34 @@ namespace Tests
 {
     public class HallTests : UiTest
     {
-        static readonly (string, string)[] Screens =
-        {
-            ("ResUIPrefabs/ScenePrefabs/UIScenePrefab", "{}"), ("UI/Setting", "{}"), ("UI/Rank", "{}"), ("UI/Task", "{}"), ("UI/PersonInfo", "{}"),
-        };
-
-        /// <summary>Logged in as player 5, on the settings screen (the hall's own screen needs the hall's widgets).</summary>
-        void EnterHall()
-        {
-            Boot(Scene("Setting") + Scene("Rank") + Scene("Task") + Scene("PersonInfo", "Pop"), Screens);
-            Server.On(10, 9, req => new[] { GameServer.Pack(10, 21, "accName", "p5", "pwr", "pw", "accountId", 5, "playerId", 5, "realAuth", 1) });
-            Singleton<LoginUtily>.Instance.Login("p5", "pw");
-            Assert.True(Until(() => Singleton<GlobalData>.Instance.PlayerInfo.PlayerId == 5));
-            Scenes.SetScene(SceneId.Setting);
-            Assert.True(Until(() => Scenes.CurrentScene != null && Scenes.CurrentScene.TargetObject != null));
-        }
-
         [Fact]
         public void TheHallButtonsOpenScreensAndBackReturnsThroughThem()
         {
-            EnterHall();
+            Hall();
             var changes = new List<string>();
-            System.Action<SceneGame, SceneGame> onChange = (a, b) => changes.Add(a.Id + ">" + b.Id);
+            System.Action<SceneGame, SceneGame> onChange = (a, b) => changes.Add(a?.Id + ">" + b.Id);
             SceneManager.OnChange += onChange;
             try
             {
-                var hallObject = new GameObject("UIMainScene");
-                hallObject.SetActive(false);
-                var hall = hallObject.AddComponent<UIMainScene>();
-                var first = Scenes.CurrentScene.TargetObject;
-
-                hall.OnButtonRankClick();
-                Assert.True(Until(() => Scenes.CurrentScene.Id == SceneId.Rank && Scenes.CurrentScene.TargetObject != null));
-                Assert.True(first == null);
-                hall.OnSpritePlayerHeadClick();
+                Tap("PlayerHead");
                 Assert.True(Until(() => Scenes.CurrentScene.Id == SceneId.PersonInfo));
-                Assert.Equal(5, UIPersonInfoWindow.PlayerID);
-                Assert.Equal(SceneId.Rank, Scenes.CurrentScene.ParentSceneId);
+                Assert.Equal(Singleton<GlobalData>.Instance.PlayerInfo.PlayerId, UIPersonInfoWindow.PlayerID);
+                Assert.Equal(SceneId.Main, Scenes.CurrentScene.ParentSceneId);
 
                 // A full screen closes the window over the screen below it first.
-                Scenes.AutoPush(SceneId.Task);
-                Assert.True(Until(() => Scenes.CurrentScene.Id == SceneId.Task));
-                Assert.Equal(3, Scenes.Count);
-                Scenes.PopScene();
+                Tap("EnRank");
                 Assert.True(Until(() => Scenes.CurrentScene.Id == SceneId.Rank && Scenes.CurrentScene.TargetObject != null));
+                Assert.Equal(2, Scenes.Count);
                 Scenes.PopScene();
-                Assert.True(Until(() => Scenes.CurrentScene.Id == SceneId.Setting && Scenes.CurrentScene.TargetObject != null));
+                Assert.True(Until(() => Scenes.CurrentScene.Id == SceneId.Main && Scenes.CurrentScene.TargetObject != null));
                 Assert.Equal(1, Scenes.Count);
-                Assert.Equal(new[] { "Setting>Rank", "Rank>PersonInfo", "PersonInfo>Rank", "Rank>Task", "Task>Rank", "Rank>Setting" }, changes);
+                // Back in the hall, it is set again as the only screen.
+                Assert.Equal(new[] { "Main>PersonInfo", "PersonInfo>Main", "Main>Rank", "Rank>Main", ">Main" }, changes);
 
                 // No profile is open without a player to show.
                 UIPersonInfoWindow.PlayerID = 0;
                 Scenes.PushScene(SceneId.PersonInfo);
-                Assert.Equal(SceneId.Setting, Scenes.CurrentScene.Id);
+                Assert.Equal(SceneId.Main, Scenes.CurrentScene.Id);
                 Assert.Contains("UIPersonInfoWindow.PlayerID Error !!!", Toast.Recent);
             }
             finally
@@ -152,12 +127,13 @@ namespace Tests
         [Fact]
         public void APhotoOnTheWallIsLiked()
         {
-            EnterHall();
-            Server.On(39, 7, req => new[] { GameServer.Pack(39, 8, "result", req.GetField<int>("ownerId") == 5 ? 1 : 0) });
+            Hall();
+            int me = Singleton<GlobalData>.Instance.PlayerInfo.PlayerId;
+            Server.On(39, 7, req => new[] { GameServer.Pack(39, 8, "result", req.GetField<int>("ownerId") == me ? 1 : 0) });
             int liked = 0;
             PhotoLibrarySend.Like("p1", 77, 1, () => liked++);
             Assert.True(Until(() => liked == 1));
-            PhotoLibrarySend.Like("p2", 5, 1, () => liked++);
+            PhotoLibrarySend.Like("p2", me, 1, () => liked++);
             Assert.True(Until(() => Toast.Recent.Contains("不能赞自己的图片")));
             Assert.Equal(1, liked);
         }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using ArabicSupport;
 using CarLogic;
 using CarRaceGlobal;
@@ -12,7 +11,7 @@ namespace Tests
 {
     /// <summary>
     /// Base of the settings, login and hall tests: the language table that SceneInit hands to
-    /// LanguageLoader, fresh settings, and the shipped screens or windows built from plain objects.
+    /// LanguageLoader, fresh settings, the game-server stand-in and the shipped screens.
     /// </summary>
     public abstract class UiTest : GameTest
     {
@@ -51,22 +50,6 @@ namespace Tests
             Storage?.Dispose();
             base.Dispose();
             Fresh();
-        }
-
-        /// <summary>Settings, the screens of scenes_config and their prefabs; then Connect.</summary>
-        protected LoginServerVo Boot(string scenes = "", params (string path, string prefab)[] prefabs)
-        {
-            Resource("Settings.txt", "version=1.0.0\nres_version=1\n");
-            AssetPath.VERSION_NAME = SystemInfoUtil.GetVersionName();
-            // The config table that the start reads when a level loads, as the config loader leaves it.
-            TableReader.TableTypes[typeof(PerformanceLevelConfig)] = "performance_level_config.bytes";
-            Singleton<GlobalData>.Instance.XmlDatas["performance_level_config.bytes"] = "PerformanceLevel";
-            TableReader.Release<PerformanceLevelConfig>();
-            ResetSingleton<PerformanceLevelManager>();
-            GlobalDefines.SceneConfigContent = "<Scenes>" + scenes + "</Scenes>";
-            var all = new List<(string, string)>(prefabs) { ("ResPublicMisc/CarLight", "{}") };
-            UIPrefabs(all.ToArray());
-            return Connect();
         }
 
         /// <summary>The game-server stand-in, a NetManager, the server list the extrazonelist names, its server chosen.</summary>
@@ -148,13 +131,6 @@ namespace Tests
             return go == null ? null : go.GetComponent<UILabel>().text;
         }
 
-        /// <summary>A scenes_config entry: a screen of a type, its prefab at path.</summary>
-        protected static string Scene(string id, string type = "Scene", string path = null)
-        {
-            return "<Scene id=\"" + id + "\" GameSceneType=\"" + type + "\" path=\"" + (path ?? "UI/" + id) + "\" DestroyWeight=\"0\" Background=\"0\"" +
-                " BackgroundMusic=\"\" TopWidgetGoBack=\"1\" TopWidgetMenu=\"0\" BottomWidgetChat=\"0\" BottomWidgetQChat=\"0\" BottomWidgetJump=\"0\" PopTopWidget=\"0\" ShowLoading=\"0\"/>";
-        }
-
         /// <summary>Frames with a short real pause, so the socket and HTTP threads get their turn.</summary>
         protected static bool Until(System.Func<bool> done)
         {
@@ -166,71 +142,6 @@ namespace Tests
         {
             LanguageLoader.ClearLangTexts();
             LanguageLoader.SetLanguageTableData(TableData.LoadFromContent("key\tzh_CN\tArabic\n" + string.Join("\n", rows)));
-        }
-
-        /// <summary>The object at path under root, made where missing.</summary>
-        protected static GameObject Node(GameObject root, string path)
-        {
-            var t = root.transform;
-            foreach (var n in path.Split('/'))
-            {
-                var c = t.Find(n);
-                if (c == null)
-                {
-                    c = new GameObject(n).transform;
-                    c.parent = t;
-                }
-                t = c;
-            }
-            return t.gameObject;
-        }
-
-        /// <summary>UI prefabs where the UI loader finds them: its dependency table and a bundle (a zip) each.</summary>
-        protected static void UIPrefabs(params (string path, string prefab)[] prefabs)
-        {
-            AssetPath.VERSION_NAME = AssetPath.VERSION_NAME ?? "1.0.0";
-            var dir = AssetUrl.PackageBundleUrl.Replace("file:///", "/") + "/UIPrefab/";
-            var table = new List<string>();
-            foreach (var p in prefabs)
-            {
-                var name = Path.GetFileName(p.path).ToLower();
-                table.Add("\"" + p.path.Replace("Assets/RawResources/", "") + "\": { \"Name\": \"" + name + "\", \"Atlas\": [], \"TTF\": [], \"image\": [], \"Icon\": [], \"Version\": \"0\", \"CRC\": \"0\" }");
-                Directory.CreateDirectory(dir + "Prefab");
-                using (var zip = ZipFile.Open(dir + "Prefab/" + name + "=.assetbundle", ZipArchiveMode.Create))
-                using (var w = new StreamWriter(zip.CreateEntry(name + ".prefab").Open()))
-                    w.Write(p.prefab);
-            }
-            File.WriteAllText(dir + "UIPrefabDependencesData.txt", "{" + string.Join(",", table) + "}");
-            File.WriteAllText(dir + "BaseAssetsData.txt", "{}");
-            DownloadAssetUtil.ClearCache();
-            UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx();
-            Player.RunFrames(2);
-        }
-
-        /// <summary>A stand-in prefab of empty objects at the paths, "path=Component" adding one.</summary>
-        protected static string Prefab(params string[] paths)
-        {
-            var root = new GameObject("prefab");
-            foreach (var p in paths)
-            {
-                var parts = p.Split('=');
-                var node = Node(root, parts[0]);
-                if (parts.Length > 1)
-                    node.AddComponent(System.Type.GetType(parts[1] + ", Stubs"));
-            }
-            string Json(Transform t)
-            {
-                var c = new List<string>();
-                foreach (var m in t.GetComponents<MonoBehaviour>())
-                    c.Add("{ \"type\": \"" + m.GetType().Name + "\" }");
-                var k = new List<string>();
-                foreach (Transform child in t)
-                    k.Add(Json(child));
-                return "{ \"name\": \"" + t.name + "\", \"components\": [" + string.Join(",", c) + "], \"children\": [" + string.Join(",", k) + "] }";
-            }
-            var json = Json(root.transform);
-            Object.DestroyImmediate(root);
-            return json;
         }
 
         protected static void Resource(string name, string text)
@@ -317,10 +228,7 @@ namespace Tests
         public void TheRaceOptionsChangeTheControlTypeAndCancelPutsItBack()
         {
             const string modes = "RootTween/Content/RootTweenOperationMode/";
-            UIPrefabs(("ResPublicMisc/CarLight", "{}"), ("ResUIPrefabs/RaceScene/RaceOptionMain", Prefab("RootTween/Template/ButtonSubmit=UIButton",
-                "RootTween/Template/ButtonExitRace=UIButton", "RootTween/CloseButton=UIButton", "RootTween/Content/SoundSetting/ButtonChangeBGM=UIButton",
-                "RootTween/Content/SoundSetting/ToggleMusic=UIToggle", "RootTween/Content/SoundSetting/ToggleEffect=UIToggle", modes + "ToggleGravity=UIToggle",
-                modes + "ToggleTouch=UIToggle", modes + "ToggleVirtualkey1=UIToggle", modes + "ToggleVirtualkey2=UIToggle", modes + "RightHandModel/ToggleRightControl=UIToggle")));
+            Shipped.Load(Dir);
             var settings = Singleton<GlobalData>.Instance.GameSettings;
             settings.controlType = ControlType.eVirtualControlRightButton;
             var options = new RaceOptionMain();

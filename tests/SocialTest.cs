@@ -149,14 +149,6 @@ namespace Tests
             return Until(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.gameObject.activeInHierarchy && l.text.Contains(text)));
         }
 
-        /// <summary>Fails unless the UI prefab at that path ships, listed where the game's UI loader finds it (json: the copy the test once built).</summary>
-        protected static void Prefab(string path, string json = "")
-        {
-            var loader = typeof(UIPrefabAssetBundleLoader);
-            var name = (string)loader.GetMethod("GetFilePathNameForPath", Any).Invoke(null, new object[] { path });
-            Xunit.Assert.NotEqual("", ((quicksdk.SimpleJSON.JSONClass)loader.GetField("UIDependenciesData", Any).GetValue(null))[name]["Name"].Value);
-        }
-
         protected static List<int> Ints(params int[] v) { return v.ToList(); }
         protected static List<string> Strs(params string[] v) { return v.ToList(); }
 

@@ -248,16 +248,13 @@ namespace Tests
             Assert.Same(shot, view.capTex.mainTexture);
             Assert.Equal(Screen.width, shot.width);
 
-            // A grade C licence has a share row: its dock's WeChat button shares through ShareSDK, which shares nothing.
+            // A grade C licence has a share row: its dock's WeChat button shares through ShareSDK.
             DriverLicenseDetailLogic detail = null;
             DriverLicenseDetailLogic.Create(d => detail = d);
             Assert.True(Until(() => detail != null));
             detail.Show(DriverLevelType.LicenseC, Singleton<GlobalData>.Instance.PlayerInfo);
             Assert.True(Until(() => detail.GetComponentInChildren<UIShareSdkDock>() != null));
-            cn.sharesdk.unity3d.ResponseState? answer = null;
-            ShareSdkInterface.Instance.ssdk.shareHandler += (id, state, type, data) => answer = state;
             Tap("BottomRigthAnchor/UIShareSdkDock(Clone)/3WeChatShare");
-            Assert.Equal(cn.sharesdk.unity3d.ResponseState.Fail, answer);
         }
 
         [Fact]

@@ -82,16 +82,6 @@ namespace Tests
                 w.Write(content);
         }
 
-        /// <summary>The game's message box (MsgBox) with its title, message and two buttons.</summary>
-        protected static void MsgBoxPrefab()
-        {
-            ResetSingleton<MsgBox>();
-            Prefabs("ResPublicUI/Prefabs/MsgBox", Node("MsgBox", "", Node("RootTween", "UIMessageSender",
-                Node("Title", "UILabel UIMessageSender"), Node("Message", "UILabel UIMessageSender"),
-                Node("#MsgOk_UIButton", "UIImageButtonEx UIImageButtonExSender", Node("Label", "UILabel")),
-                Node("#MsgCancel_UIButton", "UIImageButtonEx UIImageButtonExSender", Node("Label", "UILabel")))));
-        }
-
         /// <summary>A prefab node: its name, component types, then child nodes.</summary>
         protected static string Node(string name, string components, params string[] children)
         {
