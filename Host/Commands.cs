@@ -1,7 +1,9 @@
 // The device and the screen of the player, in their plainest form: commands read from the console, one a line,
 // carried out one a frame.
-//   tap NAME              presses the first active object named NAME or whose path ends with NAME
-//   type NAME TEXT        sets the text of that object's UIInput
+//   tap NAME [N]          presses the first (or Nth) active object named NAME or whose path is or ends with NAME
+//   type NAME [N] TEXT    sets the text of that object's UIInput and leaves the field (N: a number, when text follows)
+//   press NAME [N]        holds a finger down on that object; release lifts it
+//   axis NAME [VALUE]     sets the input axis NAME to VALUE, as a stick held over; axis NAME alone lets it go
 //   wait N                runs N frames before the next command
 //   push MAIN SUB JSON    the game-server stand-in sends the packet MAIN/SUB with the fields of the JSON object
 //   race TYPE VALUE...    the game-server stand-in sends a race frame ("CAR") of that type, its body the values in
@@ -9,6 +11,7 @@
 //                         as a long), the header, length and checksum written by the game's RacePack
 //   key KEY...            holds these keys (Unity key names) and releases the others; key alone releases all
 //   screen                prints the objects on the UI roots that can be pressed, and the labels with their texts
+//                         (a path that repeats, with its count: tap PATH N)
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -24,6 +27,7 @@ sealed class Commands
 	readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
 	readonly GameServer server;
 	int waiting;
+	GameObject pressed;
 
 	public Commands(TextReader input, GameServer server)
 	{
@@ -51,6 +55,9 @@ sealed class Commands
 				case "push": Push(words); return;
 				case "race": Race(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); return;
 				case "key": Key(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); return;
+				case "axis": Axis(words); return;
+				case "press": Press(words); return;
+				case "release": Release(); return;
 				case "screen": Screen(); return;
 			}
 			Console.WriteLine("> unknown command: " + line);
@@ -63,17 +70,38 @@ sealed class Commands
 
 	void Tap(string[] words)
 	{
-		var go = Find(words[1]);
+		var go = Find(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
 		if (go != null) UICamera.Click(go);
+	}
+
+	void Press(string[] words)
+	{
+		if (pressed != null) Release();
+		pressed = Find(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
+		if (pressed != null) UICamera.Press(pressed, true);
+	}
+
+	void Release()
+	{
+		if (pressed == null) { Console.WriteLine("> release: nothing is pressed"); return; }
+		UICamera.Press(pressed, false);
+		pressed = null;
 	}
 
 	void Type(string[] words)
 	{
-		var go = Find(words[1]);
+		string text = words.Length > 2 ? words[2] : "";
+		var rest = text.Split(new[] { ' ' }, 2);
+		int n;
+		if (rest.Length < 2 || !int.TryParse(rest[0], out n)) n = 1;
+		else text = rest[1];
+		var go = Find(words[1], n);
 		if (go == null) return;
 		var input = go.GetComponent<UIInput>();
-		if (input == null) Console.WriteLine("> " + words[1] + " has no input field");
-		else input.value = words.Length > 2 ? words[2] : "";
+		if (input == null) { Console.WriteLine("> " + words[1] + " has no input field"); return; }
+		input.value = text;
+		// The typing ends: the field is deselected, as NGUI tells it when the selection moves on.
+		UICamera.Notify(go, "OnSelect", false);
 	}
 
 	void Push(string[] words)
@@ -128,6 +156,12 @@ sealed class Commands
 			if (!Input.GetKey(k)) UnityEngine.StandIn.Keys.Press(k);
 	}
 
+	static void Axis(string[] words)
+	{
+		if (words.Length > 2) UnityEngine.StandIn.Keys.Axes[words[1]] = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture);
+		else UnityEngine.StandIn.Keys.Axes.Remove(words[1]);
+	}
+
 	static void Fields(NetPacket pack, JsonElement obj)
 	{
 		foreach (var p in obj.EnumerateObject()) pack.SetField(p.Name, Value(p.Value));
@@ -171,9 +205,13 @@ sealed class Commands
 
 	void Screen()
 	{
+		var counts = new Dictionary<string, int>();
 		foreach (var root in Roots(true))
 			Walk(root, root.name, (t, path) =>
 			{
+				int n;
+				counts[path] = n = counts.TryGetValue(path, out n) ? n + 1 : 1;
+				if (n > 1) path += " " + n;
 				if (Pressable(t.gameObject)) Console.WriteLine("[" + path + "]");
 				var label = t.GetComponent<UILabel>();
 				if (label != null && !string.IsNullOrEmpty(label.text)) Console.WriteLine(path + ": " + label.text);
@@ -200,13 +238,14 @@ sealed class Commands
 		return roots;
 	}
 
-	// The first active object named name, or whose path ends with "/" + name: on the screen first, then anywhere.
-	static GameObject Find(string name)
+	// The nth active object named name, or whose path is name or ends with "/" + name: on the screen first, then anywhere.
+	static GameObject Find(string name, int n)
 	{
 		GameObject found = null;
+		int seen = 0;
 		foreach (var r in Roots(false))
-			if (Walk(r, r.name, (t, path) => (t.name == name || path.EndsWith("/" + name)) && (found = t.gameObject) != null)) break;
-		if (found == null) Console.WriteLine("> no active object " + name);
+			if (Walk(r, r.name, (t, path) => (t.name == name || path == name || path.EndsWith("/" + name)) && ++seen == n && (found = t.gameObject) != null)) break;
+		if (found == null) Console.WriteLine("> no active object " + name + (n > 1 ? " " + n : ""));
 		return found;
 	}
 
