@@ -208,27 +208,13 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs buy in an SDK build (as the editor marks one, with its passport config) whose current game server has its
-        /// order server on this machine; gives the order query once the SDK stand-in answered the payment, unpaid.
+        /// Runs buy in an SDK build (as the editor marks one, with its passport config) whose current game server, the stand-in,
+        /// serves its orders; gives the order request once the SDK stand-in answered the payment, unpaid.
         /// </summary>
         string PayThroughOrderServer(Action buy)
         {
-            var http = new HttpListener();
-            var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            http.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            http.Start();
             string query = null;
-            http.BeginGetContext(ar =>
-            {
-                var c = http.EndGetContext(ar);
-                query = c.Request.Url.Query;
-                var b = Encoding.UTF8.GetBytes("{\"rtcode\":0,\"orderNum\":\"A1\",\"serialNum\":\"S1\"}");
-                c.Response.OutputStream.Write(b, 0, b.Length);
-                c.Response.Close();
-            }, null);
+            Server.Log = line => { if (line.StartsWith("<- GET /order?")) query = line; };
             // The server list as the login screen fetches it (the extrazonelist setting names the server's host).
             Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Settings"));
             Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources"));
@@ -242,7 +228,6 @@ namespace Tests
             ResetSingleton<ServerListConfig>();
             var vo = Singleton<ServerListConfig>.Instance.GetRecommendServerVos()[0];
             NetManager.GateWay.ServerName = vo.Key;
-            vo.OrderUrl = "http://127.0.0.1:" + port + "/order";
 
             Player.Platform = RuntimePlatform.LinuxEditor;
             EnvUtil.setSdkType(true);
@@ -266,7 +251,6 @@ namespace Tests
             }
             finally
             {
-                http.Stop();
                 Player.Platform = RuntimePlatform.LinuxPlayer;
                 EnvUtil.setSdkType(false);
                 forget();

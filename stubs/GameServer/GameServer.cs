@@ -1,5 +1,6 @@
 // Stand-in for the game's entry, login and game servers, on this machine: GET /serverlist/ over HTTP
-// (its logins point at its own TCP port) and, over TCP in the game's "WYD" frames built with the game's
+// (its logins point at its own TCP port, its order service at its own GET /order, which numbers an order
+// from the request's player and product ids) and, over TCP in the game's "WYD" frames built with the game's
 // own NetPacket, the login exchange answered from the requests' own fields: 10/9 or 10/1 with 10/21
 // and 110/2, 10/22 with 10/23 and the 80/1 time push, 80/4 with 80/4. Anything else is logged and left.
 // The race frames ("CAR") a client sends are kept as they came; raw bytes (race frames) can be pushed.
@@ -20,6 +21,7 @@ public class GameServer
     readonly List<NetworkStream> clients = new List<NetworkStream>();
     readonly Dictionary<int, Func<NetPacket, NetPacket[]>> answers = new Dictionary<int, Func<NetPacket, NetPacket[]>>();
     readonly Dictionary<int, string> names = new Dictionary<int, string>();
+    int orders;
     public Action<string> Log = delegate { };
 
     public GameServer(int httpPort = 0, int tcpPort = 0)
@@ -234,21 +236,31 @@ public class GameServer
             string[] line = req.ToString().Split(' ');
             string path = line.Length > 1 ? line[1] : "/";
             var query = System.Web.HttpUtility.ParseQueryString(new Uri("http://h" + path).Query);
-            bool list = path.StartsWith("/serverlist/");
-            Log("<- GET " + path + (list ? "" : " (left)"));
+            bool list = path.StartsWith("/serverlist/"), order = path.StartsWith("/order?");
+            Log("<- GET " + path + (list || order ? "" : " (left)"));
             string host = ((IPEndPoint)c.Client.LocalEndPoint).Address.ToString();
             string zone = query["zone"] ?? "";
             string body = !list ? "" : "{\"rtCode\":0,\"rtMsg\":\"\",\"data\":{\"zoneid\":\"" + zone + "\",\"close\":false,\"notice\":\"\"," +
                 "\"urls\":{\"config\":{\"file\":\"http://" + host + ":" + HttpPort + "/config/1.zip\",\"md5\":\"\",\"size\":0,\"cfg_code\":\"1\"},\"log\":{\"open\":0},\"update\":\"\"}," +
                 "\"countPerPage\":\"10\",\"name\":\"" + zone + "\",\"list\":[{\"id\":1,\"name\":\"" + host + ":" + TcpPort + "\",\"load\":\"FREE\"," +
-                "\"state\":\"RECOMMEND\",\"loginIdx\":0,\"services\":{\"order\":\"\",\"shadow\":\"\",\"iapReceiptUrl\":\"\"}," +
+                "\"state\":\"RECOMMEND\",\"loginIdx\":0,\"services\":{\"order\":\"http://" + host + ":" + HttpPort + "/order\",\"shadow\":\"\",\"iapReceiptUrl\":\"\"}," +
                 "\"logins\":[{\"host\":\"" + host + "\",\"port\":" + TcpPort + "}]}]}}";
+            if (order) body = Order(query["playerId"], query["productId"]);
             var bytes = Encoding.UTF8.GetBytes(body);
-            var head = Encoding.ASCII.GetBytes((list ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") +
+            var head = Encoding.ASCII.GetBytes((list || order ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") +
                 "\r\nContent-Type: application/json\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n");
             s.Write(head, 0, head.Length);
             s.Write(bytes, 0, bytes.Length);
         }
+    }
+
+    // An order: rtcode 0 with its order and serial numbers for a player's product, 1 without both ids.
+    string Order(string playerId, string productId)
+    {
+        int player, product;
+        if (!int.TryParse(playerId, out player) || !int.TryParse(productId, out product)) return "{\"rtcode\":1}";
+        int n = Interlocked.Increment(ref orders);
+        return "{\"rtcode\":0,\"orderNum\":\"" + player + "-" + product + "-" + n + "\",\"serialNum\":\"" + n + "\"}";
     }
 
     // GameServer [httpPort] [tcpPort]: serves until stopped and prints every request.
