@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Reflection;
-using System.Text;
 using CarRaceGlobal;
 using NetModule;
 using UnityEngine;
