@@ -434,6 +434,24 @@ namespace Tests
         }
     
         [Fact]
+        public void ItemRaceCarTakesAnItemFromABoxOnTheRingAndUsesIt()
+        {
+            var race = StartRace(RaceMode.FriendRace, GameMode.Item, Member(Self), Member(Bot, true)).Manager;
+            var self = race.GameData.SelfCar;
+            Assert.IsType<ItemRaceManager>(race);
+            Push(Frame(12));
+            Assert.True(Player.RunUntil(() => race.GameState.Status == RaceStatus.RACING, 200));
+            Assert.Empty(self.carState.Items);
+            // The ring's first row of item boxes lies across the track a few metres past the start.
+            self.gameObject.AddComponent<RaceCarAutoMove>();
+            Assert.True(Player.RunUntil(() => self.carState.Items.Count > 0, 100));
+            var id = self.carState.Items[0].ItemId;
+            UICamera.Click(race.UIManager.GetFirstItemButon());
+            var use = new RaceUseItem(SentRace(8)[0]);
+            Assert.Equal(((uint)Self, (byte)id), (use.PlayerId, use.ItemId));
+        }
+
+        [Fact]
         public void EveryTechniqueTypeIsBuilt()
         {
             var techniques = new TechniqueManager();

@@ -454,6 +454,7 @@ namespace UnityEngine.StandIn
 					s_FixedTime += Time.fixedDeltaTime;
 					Time.deltaTime = Time.fixedDeltaTime;
 					Run("FixedUpdate");
+					Physics.Step();
 					s_FixedSteps++;
 					ResumeCoroutines(Coroutine.Wait.Fixed);
 				}

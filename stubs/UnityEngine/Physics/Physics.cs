@@ -1,4 +1,7 @@
-// Stand-in for UnityEngine.Physics: no physics scene exists, so casts hit nothing.
+// Stand-in for UnityEngine.Physics: no physics scene exists, so casts hit nothing; each fixed step tells a trigger and the
+// collider it overlaps (by their world boxes), one of them on a rigidbody, when one enters or leaves the other.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public static class Physics
@@ -8,5 +11,53 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = new RaycastHit(); return false; }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = new RaycastHit(); return false; }
+
+		// The pairs that overlapped at the last step.
+		static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+		// After FixedUpdate: the enabled colliders of the active objects, two by two, a trigger among them and not on the same
+		// rigidbody (nor both on none); a pair that starts to overlap gets OnTriggerEnter, one that stops OnTriggerExit
+		// (not when a collider is gone or off), on the scripts of each collider's object and of its rigidbody's.
+		internal static void Step()
+		{
+			var colliders = new List<Collider>();
+			foreach (var go in StandIn.Engine.GameObjects())
+				if (go.activeInHierarchy)
+					foreach (var c in go.m_Components)
+						if (c is Collider col && col.enabled) colliders.Add(col);
+			var bodies = colliders.ConvertAll(c => c.GetComponentInParent<Rigidbody>());
+			var boxes = colliders.ConvertAll(c => c.WorldBounds());
+			var touching = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < colliders.Count; i++)
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					if (!colliders[i].isTrigger && !colliders[j].isTrigger || bodies[i] == bodies[j])
+						continue;
+					Vector3 amin = boxes[i].min, amax = boxes[i].max, bmin = boxes[j].min, bmax = boxes[j].max;
+					if (amin.x > bmax.x || bmin.x > amax.x || amin.y > bmax.y || bmin.y > amax.y || amin.z > bmax.z || bmin.z > amax.z)
+						continue;
+					touching.Add((colliders[i], colliders[j]));
+					if (!s_Touching.Contains((colliders[i], colliders[j])))
+					{
+						Send(colliders[i], bodies[i], "OnTriggerEnter", colliders[j]);
+						Send(colliders[j], bodies[j], "OnTriggerEnter", colliders[i]);
+					}
+				}
+			var live = new HashSet<Collider>(colliders);
+			foreach (var p in s_Touching)
+			{
+				if (touching.Contains(p) || !live.Contains(p.Item1) || !live.Contains(p.Item2))
+					continue;
+				Send(p.Item1, p.Item1.GetComponentInParent<Rigidbody>(), "OnTriggerExit", p.Item2);
+				Send(p.Item2, p.Item2.GetComponentInParent<Rigidbody>(), "OnTriggerExit", p.Item1);
+			}
+			s_Touching = touching;
+		}
+
+		static void Send(Collider c, Rigidbody body, string message, Collider other)
+		{
+			var gos = body == null || body.gameObject == c.gameObject ? new[] { c.gameObject } : new[] { c.gameObject, body.gameObject };
+			StandIn.Engine.SendMessage(gos, message, other, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }
