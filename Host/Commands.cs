@@ -45,7 +45,7 @@ sealed class Commands
 		{
 			switch (words[0])
 			{
-				case "tap": Tap(words); return;
+				case "tap": Tap(line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries)); return;
 				case "type": Type(line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)); return;
 				case "wait": waiting = int.Parse(words[1]); return;
 				case "push": Push(words); return;

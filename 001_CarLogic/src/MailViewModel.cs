@@ -45,6 +45,11 @@ public class MailViewModel : Singleton<MailViewModel>, IInit
         NetManager.Instance.GSend(pack, Protocol.MAIN_MAIL, Protocol.MAIL_SendMail);
     }
 
+    public void getInboxMail()
+    {
+        NetManager.Instance.GSend(new NetPacket(), Protocol.MAIN_MAIL, Protocol.MAIL_GetInboxMail);
+    }
+
     public void getAttachmentByID(int mailId)
     {
         NetPacket pack = new NetPacket();
