@@ -273,5 +273,21 @@ namespace Tests
             Assert.Equal(1001, got.Single().nTemplateId);
             Assert.Equal(2, got.Single().nCount);
         }
+
+        [Fact]
+        public void MailSceneListsTheInboxAndReadsAMail()
+        {
+            Singleton<SceneManager>.Instance.AutoPush(SceneId.Mail);
+            Assert.NotNull(Sent(38, Protocol.MAIL_GetInboxMail));
+            Server.Push(GameServer.Pack(38, Protocol.MAIL_GetInboxMailOk, FieldName.Mail_MailList, new List<NetPacket> {
+                GameServer.Pack(0, 0, FieldName.Mail_MailId, 3, FieldName.Mail_SenderName, "SYSTEM", FieldName.Mail_Theme, "Gift", FieldName.Mail_Annex, "2101*2*0"),
+                GameServer.Pack(0, 0, FieldName.Mail_MailId, 4, FieldName.Mail_SenderId, 21, FieldName.Mail_SenderName, "Bob", FieldName.Mail_Theme, "Race tonight") }));
+            Assert.True(Shows("Race tonight"));
+            Tap("item 0");
+            Assert.True(Until(() => Object.FindObjectOfType<MailExInfoViewCtrl>() != null));
+            Assert.Equal("Gift", Object.FindObjectOfType<MailExInfoViewCtrl>()._inputTopic.defaultText);
+            Tap("_gObjAttachment");
+            Assert.Equal(3, Sent(38, Protocol.MAIL_GetMailAttachment).GetField<int>(FieldName.Mail_MailId));
+        }
     }
 }
