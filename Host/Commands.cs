@@ -1,6 +1,6 @@
 // The device and the screen of the player, in their plainest form: commands read from the console, one a line,
 // carried out one a frame.
-//   tap NAME [N]          presses the first (or Nth) active object named NAME or whose path is or ends with NAME
+//   tap NAME [N]          presses the first (or Nth) active object named NAME (spaces and all) or whose path is or ends with NAME
 //   type NAME [N] TEXT    sets the text of that object's UIInput and leaves the field (N: a number, when text follows)
 //   press NAME [N]        holds a finger down on that object; release lifts it
 //   axis NAME [VALUE]     sets the input axis NAME to VALUE, as a stick held over; axis NAME alone lets it go
@@ -68,9 +68,12 @@ sealed class Commands
 		}
 	}
 
+	// The name may hold spaces (a table's row "item 0"); a number after a name that matches nothing whole picks its Nth match.
 	void Tap(string[] words)
 	{
-		var go = Find(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
+		int n, space = words[1].LastIndexOf(' ');
+		var go = space > 0 && int.TryParse(words[1].Substring(space + 1), out n) && Find(words[1], 1, true) == null
+			? Find(words[1].Substring(0, space), n) : Find(words[1], 1);
 		if (go != null) UICamera.Click(go);
 	}
 
@@ -239,13 +242,13 @@ sealed class Commands
 	}
 
 	// The nth active object named name, or whose path is name or ends with "/" + name: on the screen first, then anywhere.
-	static GameObject Find(string name, int n)
+	static GameObject Find(string name, int n, bool quiet = false)
 	{
 		GameObject found = null;
 		int seen = 0;
 		foreach (var r in Roots(false))
 			if (Walk(r, r.name, (t, path) => (t.name == name || path == name || path.EndsWith("/" + name)) && ++seen == n && (found = t.gameObject) != null)) break;
-		if (found == null) Console.WriteLine("> no active object " + name + (n > 1 ? " " + n : ""));
+		if (found == null && !quiet) Console.WriteLine("> no active object " + name + (n > 1 ? " " + n : ""));
 		return found;
 	}
 
