@@ -126,6 +126,26 @@ namespace Tests
         }
 
         [Fact]
+        public void ANewlyRegisteredAccountCreatesItsRoleAndEntersTheHall()
+        {
+            LoginScreen();
+            Tap("BtnShowRegister");
+            Find("Register/InputName").GetComponent<UIInput>().value = "newbie3";
+            Find("Register/InputPasswd").GetComponent<UIInput>().value = "secret3";
+            Find("Register/InputConfirm").GetComponent<UIInput>().value = "secret3";
+            Tap("BtnRegister");
+            Assert.True(Until(() => Scenes.CurrentScene.Id == SceneId.CreateCharactor && Find("ToggleMale") != null));
+            Tap("ToggleMale");
+            Assert.True(Until(() => Find("Stage/anchorModel").transform.childCount > 0));
+            UICharacterScene.GetInstance().InputPlayerName.value = "Racer3";
+            Player.RunFrames(10); // the screen takes a create request 0.2 s after it opens
+            Tap("SpriteBegin");
+            Assert.True(Until(() => Scenes.CurrentScene.Id == SceneId.Main && Scenes.CurrentScene.TargetObject != null));
+            Assert.Equal("Racer3", Text("MainScene(Clone)/LblPlayerName/NameWithPrivileges/LabelPlayerName"));
+            Assert.Equal((int)RoleCategory.Sex.BOY, Server.Last(10, 10).GetField<int>("sex"));
+        }
+
+        [Fact]
         public void AnAccountWithoutRealNameGivesItsIdCardBeforeTheGame()
         {
             LoginScreen();

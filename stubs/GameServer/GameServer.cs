@@ -1,7 +1,8 @@
 // Stand-in for the game's entry, login and game servers, on this machine: GET /serverlist/ over HTTP
 // (its logins point at its own TCP port) and, over TCP in the game's "WYD" frames built with the game's
 // own NetPacket, the login exchange answered from the requests' own fields: 10/9 or 10/1 with 10/21
-// and 110/2, 10/22 with 10/23 and the 80/1 time push, 80/4 with 80/4. Anything else is logged and left.
+// and 110/2 (an account first registered here has no role: 10/21 alone, until 10/10 creates it: 10/13
+// and 110/2), 10/22 with 10/23 and the 80/1 time push, 80/4 with 80/4. Anything else is logged and left.
 // The race frames ("CAR") a client sends are kept as they came; raw bytes (race frames) can be pushed.
 using System;
 using System.Collections.Generic;
@@ -20,6 +21,7 @@ public class GameServer
     readonly List<NetworkStream> clients = new List<NetworkStream>();
     readonly Dictionary<int, Func<NetPacket, NetPacket[]>> answers = new Dictionary<int, Func<NetPacket, NetPacket[]>>();
     readonly Dictionary<int, string> names = new Dictionary<int, string>();
+    readonly Dictionary<int, int> sexes = new Dictionary<int, int>();
     public Action<string> Log = delegate { };
 
     public GameServer(int httpPort = 0, int tcpPort = 0)
@@ -28,6 +30,7 @@ public class GameServer
         tcp = new TcpListener(IPAddress.Loopback, tcpPort);
         On(10, 9, Login);
         On(10, 1, Login);
+        On(10, 10, CreateRole);
         On(10, 22, RoleLogin);
         On(80, 4, req => new[] { Pack(80, 4) });
     }
@@ -123,23 +126,43 @@ public class GameServer
     {
         string acc = req.GetField<string>("accName");
         int id = IdOf(acc);
-        lock (names) names[id] = acc;
-        return new[]
+        string name;
+        // The role's name: a known account keeps its own, one first registered here (10/1) has none.
+        lock (names)
         {
-            Pack(10, 21, "accName", acc, "pwr", req.GetField<string>("pwr"), "accountId", id, "playerId", id, "realAuth", 1),
-            Pack(110, 2, FieldName.SI_ADDR, null, FieldName.SI_PORT, TcpPort),
-        };
+            if (!names.ContainsKey(id)) names[id] = req.protocolSub == 1 ? null : acc;
+            name = names[id];
+        }
+        var login = Pack(10, 21, "accName", acc, "pwr", req.GetField<string>("pwr"), "accountId", id, "playerId", name == null ? 0 : id, "realAuth", 1);
+        return name == null ? new[] { login } : new[] { login, Pack(110, 2, FieldName.SI_ADDR, null, FieldName.SI_PORT, TcpPort) };
+    }
+
+    // The role made from the create request's own name and sex.
+    NetPacket[] CreateRole(NetPacket req)
+    {
+        int id = IdOf(req.GetField<string>("accName"));
+        lock (names)
+        {
+            names[id] = req.GetField<string>("playerName");
+            sexes[id] = req.GetField<int>("sex");
+        }
+        return new[] { Pack(10, 13, "playerId", id, "rtCode", 0), Pack(110, 2, FieldName.SI_ADDR, null, FieldName.SI_PORT, TcpPort) };
     }
 
     NetPacket[] RoleLogin(NetPacket req)
     {
         int id = req.GetField<int>("playerId");
         string name;
-        lock (names) names.TryGetValue(req.GetField<int>("accountId"), out name);
+        int sex;
+        lock (names)
+        {
+            names.TryGetValue(req.GetField<int>("accountId"), out name);
+            sexes.TryGetValue(req.GetField<int>("accountId"), out sex);
+        }
         return new[]
         {
             // A player past the first licence test (DLvl 6) with every tutorial done (step 30 of each guide).
-            Pack(10, 23, "playerId", id, "name", name, "rCity", "", "rBirth", "", "rSign", "", "fBlacks", new List<int>(),
+            Pack(10, 23, "playerId", id, "name", name, "sex", sex, "rCity", "", "rBirth", "", "rSign", "", "fBlacks", new List<int>(),
                 "DLvl", 6, "WGFs", new List<int> { 30, 30, 30, 30, 30, 30, 30, 30, 30, 30, 30, 0, 30, 0 }),
             Pack(80, 1, "Time", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()),
         };

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioSource, AudioClip and AudioListener: play state kept on the unscaled clock; a clip
-// plays for its length (looping clips until stopped); nothing sounds.
+// plays for its length (looping clips until stopped), which a WAV file's rate and sample count give; nothing sounds.
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
@@ -35,6 +35,25 @@ namespace UnityEngine
 	{
 		internal int m_Samples, m_Frequency;
 		public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
+
+		// A WAV file's chunks (each padded to an even size): "fmt " gives the channels, rate and bits a sample,
+		// "data" the size of the samples.
+		internal void ReadWav(byte[] b)
+		{
+			int channels = 1, bits = 8;
+			for (int i = 12, size = 0; i + 8 <= b.Length; i += 8 + size + (size & 1))
+			{
+				string id = System.Text.Encoding.ASCII.GetString(b, i, 4);
+				size = System.BitConverter.ToInt32(b, i + 4);
+				if (id == "fmt ")
+				{
+					channels = System.BitConverter.ToInt16(b, i + 10);
+					m_Frequency = System.BitConverter.ToInt32(b, i + 12);
+					bits = System.BitConverter.ToInt16(b, i + 22);
+				}
+				else if (id == "data") m_Samples = size / (channels * bits / 8);
+			}
+		}
 	}
 
 	public class AudioListener : Behaviour

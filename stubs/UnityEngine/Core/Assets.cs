@@ -172,7 +172,9 @@ namespace UnityEngine.StandIn
 			if (ext == ".asset") return PrefabFile.ReadAsset(new TextAsset(bytes, name).text, type == typeof(Object) ? typeof(ScriptableObject) : type, name);
 			var art = ArtType(file);
 			if (art == null) return type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(bytes, name) : null;
-			return type.IsAssignableFrom(art) ? Blank(art, name) : Blank(type, name);
+			var o = type.IsAssignableFrom(art) ? Blank(art, name) : Blank(type, name);
+			if (o is AudioClip clip) clip.ReadWav(bytes);
+			return o;
 		}
 
 		static Type ArtType(string file)
