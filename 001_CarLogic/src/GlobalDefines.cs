@@ -254,13 +254,13 @@ public class GlobalDefines
     public static int[] defaultFemale = null;
     /// <summary>
     /// 头像图片路径
-    /// Used as the default clothes of each slot (body, hair, face), so each path names its part.
+    /// Used as the default clothes of each slot (upper and lower), so each path names its part.
     /// </summary>
-    public static string[] DefaultMalePicPath = new string[] { "male_scs_body", string.Empty, string.Empty, "male_pkhair1_hair_01", string.Empty, "male_pkface1_face_01", string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
+    public static string[] DefaultMalePicPath = new string[] { string.Empty, "male_scs_ubody", "male_scs_lbody", string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
     /// <summary>
     /// Indexed in parallel with DefaultMalePicPath.
     /// </summary>
-    public static string[] DefaultFemalePicPath = new string[] { "female_scs_body", string.Empty, string.Empty, "female_pkhair1_hair_01", string.Empty,"female_pkface1_face_01",string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty };
+    public static string[] DefaultFemalePicPath = new string[] { string.Empty, "female_scs_ubody", "female_scs_lbody", string.Empty, string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty };
     #endregion
 
     /// <summary>
