@@ -253,14 +253,14 @@ public class GlobalDefines
     /// </summary>
     public static int[] defaultFemale = null;
     /// <summary>
-    /// 头像图片路径; used as the default clothes of each slot, so it holds no paths: head
-    /// portraits here made every character build fail on an unknown body part.
+    /// 头像图片路径
+    /// Used as the default clothes of each slot (upper and lower), so each path names its part.
     /// </summary>
-    public static string[] DefaultMalePicPath = new string[] { string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
+    public static string[] DefaultMalePicPath = new string[] { string.Empty, "male_scs_ubody", "male_scs_lbody", string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
     /// <summary>
     /// Indexed in parallel with DefaultMalePicPath.
     /// </summary>
-    public static string[] DefaultFemalePicPath = new string[] { string.Empty, string.Empty, string.Empty, string.Empty, string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty };
+    public static string[] DefaultFemalePicPath = new string[] { string.Empty, "female_scs_ubody", "female_scs_lbody", string.Empty, string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty,string.Empty };
     #endregion
 
     /// <summary>
