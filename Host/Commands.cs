@@ -3,6 +3,8 @@
 //   tap NAME [N]          presses the first (or Nth) active object named NAME (spaces and all) or whose path is or ends with NAME
 //   type NAME [N] TEXT    sets the text of that object's UIInput and leaves the field (N: a number, when text follows)
 //   press NAME [N]        holds a finger down on that object; release lifts it
+//   touch NAME X Y        a finger at the screen point X,Y (pixels from the bottom left) while NAME gets the click, so that a
+//                         3D view behind that object reads where it fell
 //   axis NAME [VALUE]     sets the input axis NAME to VALUE, as a stick held over; axis NAME alone lets it go
 //   wait N                runs N frames before the next command
 //   push MAIN SUB JSON    the game-server stand-in sends the packet MAIN/SUB with the fields of the JSON object
@@ -58,6 +60,7 @@ sealed class Commands
 				case "axis": Axis(words); return;
 				case "press": Press(words); return;
 				case "release": Release(); return;
+				case "touch": TouchAt(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); return;
 				case "screen": Screen(); return;
 			}
 			Console.WriteLine("> unknown command: " + line);
@@ -89,6 +92,18 @@ sealed class Commands
 		if (pressed == null) { Console.WriteLine("> release: nothing is pressed"); return; }
 		UICamera.Press(pressed, false);
 		pressed = null;
+	}
+
+	// The name may hold spaces; the last two words are the point.
+	static void TouchAt(string[] words)
+	{
+		var finger = new Touch { position = new Vector2(float.Parse(words[words.Length - 2], System.Globalization.CultureInfo.InvariantCulture),
+			float.Parse(words[words.Length - 1], System.Globalization.CultureInfo.InvariantCulture)), phase = TouchPhase.Ended, tapCount = 1 };
+		var go = Find(string.Join(" ", words, 1, words.Length - 3), 1);
+		if (go == null) return;
+		UnityEngine.StandIn.Keys.Touches.Add(finger);
+		UICamera.Click(go);
+		UnityEngine.StandIn.Keys.Touches.Remove(finger);
 	}
 
 	void Type(string[] words)

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input: no keyboard, mouse, touch or sensor device; the host presses keys and sets axes through
-// StandIn.Keys (a press or release shows in GetKeyDown/GetKeyUp until the end of the next frame). An axis not set follows
+// Stand-in for UnityEngine.Input: no keyboard, mouse, touch or sensor device; the host presses keys, sets axes and puts
+// fingers on the screen through StandIn.Keys (a press or release shows in GetKeyDown/GetKeyUp until the end of the next frame). An axis not set follows
 // the held keys as Unity's default axes do: Horizontal the left/right arrows and A/D, Vertical the up/down arrows and W/S.
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -47,9 +47,13 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool anyKeyDown { get { foreach (var k in Keys.s_Down.Keys) if (GetKeyDown(k)) return true; return false; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
+		public static int touchCount { get { return Keys.Touches.Count; } }
+		public static Touch[] touches { get { return Keys.Touches.ToArray(); } }
+		public static Touch GetTouch(int index)
+		{
+			if (index < 0 || index >= Keys.Touches.Count) throw new System.ArgumentException("Index out of bounds.");
+			return Keys.Touches[index];
+		}
 	}
 }
 
@@ -60,10 +64,12 @@ namespace UnityEngine.StandIn
 		internal static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 		internal static readonly Dictionary<KeyCode, int> s_Down = new Dictionary<KeyCode, int>(), s_Up = new Dictionary<KeyCode, int>();
 		public static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
+		// The fingers on the screen, the first one first.
+		public static readonly List<Touch> Touches = new List<Touch>();
 
 		public static void Press(KeyCode key) { s_Held.Add(key); s_Down[key] = Time.frameCount; }
 		public static void Release(KeyCode key) { s_Held.Remove(key); s_Up[key] = Time.frameCount; }
-		public static void Clear() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); Axes.Clear(); }
+		public static void Clear() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); Axes.Clear(); Touches.Clear(); }
 		internal static bool Recent(Dictionary<KeyCode, int> d, KeyCode key) { return d.TryGetValue(key, out var f) && f <= Time.frameCount && Time.frameCount <= f + 1; }
 	}
 }

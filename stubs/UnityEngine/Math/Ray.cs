@@ -32,5 +32,6 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; set; }
 		public Collider collider { get; set; }
+		public float distance { get; set; }
 	}
 }

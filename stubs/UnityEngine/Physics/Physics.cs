@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Physics: no physics scene exists, so casts hit nothing; each fixed step tells a trigger and the
-// collider it overlaps (by their world boxes), one of them on a rigidbody, when one enters or leaves the other.
+// Stand-in for UnityEngine.Physics: no physics scene exists; a ray hits the nearest world box of the enabled colliders of the
+// active objects on its layers, and each fixed step tells a trigger and the collider it overlaps (by their world boxes), one
+// of them on a rigidbody, when one enters or leaves the other.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,9 +9,39 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = -5;
 		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = new RaycastHit(); return false; }
+		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { RaycastHit hit; return Raycast(ray, out hit, maxDistance, layerMask); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			hitInfo = new RaycastHit();
+			foreach (var go in StandIn.Engine.GameObjects())
+				if (go.activeInHierarchy && (layerMask & 1 << go.layer) != 0)
+					foreach (var c in go.m_Components)
+						if (c is Collider col && col.enabled && Enter(ray, col.WorldBounds(), out float d) && d <= maxDistance && (hitInfo.collider == null || d < hitInfo.distance))
+							hitInfo = new RaycastHit { collider = col, point = ray.GetPoint(d), distance = d };
+			return hitInfo.collider != null;
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
+
+		// How far along the ray it enters the box (axis by axis, the slabs); a ray that starts inside does not hit it, as in Unity.
+		static bool Enter(Ray ray, Bounds box, out float distance)
+		{
+			float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, dir = { ray.direction.x, ray.direction.y, ray.direction.z };
+			float[] min = { box.min.x, box.min.y, box.min.z }, max = { box.max.x, box.max.y, box.max.z };
+			float near = float.NegativeInfinity, far = Mathf.Infinity;
+			for (int i = 0; i < 3; i++)
+			{
+				if (dir[i] == 0f)
+				{
+					if (o[i] < min[i] || o[i] > max[i]) far = float.NegativeInfinity;
+					continue;
+				}
+				float t1 = (min[i] - o[i]) / dir[i], t2 = (max[i] - o[i]) / dir[i];
+				near = Mathf.Max(near, Mathf.Min(t1, t2));
+				far = Mathf.Min(far, Mathf.Max(t1, t2));
+			}
+			distance = near;
+			return near <= far && near >= 0f;
+		}
 
 		// The pairs that overlapped at the last step.
 		static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
