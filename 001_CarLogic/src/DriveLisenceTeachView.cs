@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Step panels ("Step1".."Step13") of the first driving lesson. Steps 6, 8, 10 and 12 wait for the
+/// Step panels ("Step1".."Step15") of the first driving lesson. Steps 6, 8, 10 and 12 wait for the
 /// race to call their FinishStep; the others pause the race and finish on a click, which then
 /// runs the step's callback. Step 1 shows when the view is made.
 /// </summary>
