@@ -275,9 +275,14 @@ namespace Tests
         public void CopsSettlementLetsTheWinnerPickALogo()
         {
             Ship();
-            // As the cops race's end shows it: one logo to pick of the two the loser owns.
-            CopsSettlementViewCtrl.ShowView(1, 5001, new List<int> { 5001, 5500 }, new List<string> { "you", "you" }, 0);
-            Assert.True(Player.RunUntil(() => GameObject.Find("CopsSettlementView(Clone)") != null, 300));
+            Assert.IsType<CopsSpeedRaceManager>(StartRace(RaceMode.CopsRace, GameMode.Speed, Member(Self), Member(Other)).Manager);
+            Push(Frame(12));
+            // The race's end: one logo to pick of the two the loser owns, then the server's result (win team, then per player
+            // id, time, ten awards, record flag and wanted level).
+            Push(Pack(97, 4, "selectCount", 1, "playerCarLogo", 5001, "carLogos", new List<int> { 5001, 5500 }, "playerNames", new List<string> { "you", "you" }));
+            Push(Frame(33, Bytes(0, (byte)2, (uint)Self, 60000u, 10u, 1u, 100u, 5u, 0u, 0u, 0u, 0u, 0u, 0u, (byte)0, (byte)1,
+                (uint)Other, 65000u, 10u, 1u, 100u, 5u, 0u, 0u, 0u, 0u, 0u, 0u, (byte)0, (byte)0)));
+            Assert.True(Player.RunUntil(() => GameObject.Find("CopsSettlementView(Clone)") != null, 600));
             Assert.True(Player.RunUntil(() => GameObject.Find("CopsSettlementView(Clone)").GetComponentsInChildren<UILabel>().Any(l => l.text == "Comet"), 100));
             UICamera.Click(At("CopsSettlementView(Clone)/BtnOK"));
             Assert.NotNull(Sent(97, 5));

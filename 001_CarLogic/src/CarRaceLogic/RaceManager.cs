@@ -252,7 +252,6 @@ namespace CarRaceLogic
 					techniqueManager.InitUI(uiManager.RaceCamera.transform);
 				techniqueManager.ListenSelfCar(self);
 			}
-			UpdateRank();
 			allLoaded = true;
 			if (!_skipCarCheck && GameData.Rank.Count < MinPlayerCount)
 			{
