@@ -276,6 +276,8 @@ namespace Tests
         {
             Ship();
             Assert.IsType<CopsSpeedRaceManager>(StartRace(RaceMode.CopsRace, GameMode.Speed, Member(Self), Member(Other)).Manager);
+            // The start frame comes once the race's cops tips have loaded.
+            Assert.True(Player.RunUntil(() => GameObject.Find("CopsSpeedRaceCommonTip(Clone)") != null, 300));
             Push(Frame(12));
             // The race's end: one logo to pick of the two the loser owns, then the server's result (win team, then per player
             // id, time, ten awards, record flag and wanted level).
