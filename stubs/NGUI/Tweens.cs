@@ -44,7 +44,9 @@ public abstract class UITweener : MonoBehaviour
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
-			enabled = false;
+			// Stays on when the sample's own handlers began it again, as NGUI does.
+			if (duration == 0f || (mFactor == 1f && mAmountPerDelta > 0f || mFactor == 0f && mAmountPerDelta < 0f))
+				enabled = false;
 			UITweener before = current;
 			current = this;
 			EventDelegate.Execute(onFinished);
