@@ -303,6 +303,20 @@ namespace Tests
         }
 
         [Fact]
+        public void CoupleRaceInvitationShowsItsBarAndAcceptJoinsTheRoom()
+        {
+            Open(SceneId.TheLoveOfCupid);
+            Push(Pack(27, 56, "player_id", Other, "player_name", "Ann", "room_id", 901, "password", "", "room_mode", (int)RoomMode.Cupid, "roomChannel", 1,
+                "game_mode", 1, "room_level", 0, "source", (int)FriendListType.CupidNewInvite, "nobleLevel", 0, "nobleGrade", 0,
+                "vipLevel", 3, "avatar", "", "vipRank", 0, "glamourRank", 0, "playerSex", 1));
+            const string bar = "CupidScene(Clone)/inviteCtrl/wrapTable/Content/WrapContent/UnitTemplate(Clone)/item0";
+            Assert.True(Player.RunUntil(() => At(bar) != null, 100));
+            Assert.Equal("Ann", Text(bar + "/lblPlayerName"));
+            UICamera.Click(At(bar + "/BtnOK"));
+            Assert.Equal(901, Sent(95, 3).GetField<int>("roomId"));
+        }
+
+        [Fact]
         public void LicenceShowsTheProgressOfEachGrade()
         {
             Open(SceneId.DriveLicense);
