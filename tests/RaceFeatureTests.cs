@@ -256,7 +256,7 @@ namespace Tests
             Push(Pack(10, 45, "carLogos", new List<int> { 0, 0, 0 }));
             Open(SceneId.Cops);
             Push(Pack(97, 8, "boxId", new List<int> { 5001, 5002 }, "status", new List<int> { 1, 0 }, "curPoint", 40, "maxPoint", 60,
-                "openTime", 0, "duration", 86400, "weekDate", new List<int> { 1 }, "isOpenDate", 1, "boxCount", 0));
+                "openTime", 0, "duration", 86399, "weekDate", new List<int> { 1 }, "isOpenDate", 1, "boxCount", 0));
             Assert.Equal("(40/60)", Text("CopsScene(Clone)/lblPointCount"));
             UICamera.Click(At("CopsScene(Clone)/ButtonStartMatching"));
             Assert.NotNull(Sent(97, 1));

@@ -74,7 +74,7 @@ public class SceneCops : SceneGame
         DateTime now = FLUtils.ConvertIntDateTime(UtilsEx.CulServerUtcTimeSecond());
 
         // 是否跨某天
-        if (TimeSpan.Compare(Starttime.TimeOfDay, Endtime.TimeOfDay) < 0)
+        if (TimeSpan.Compare(Starttime.TimeOfDay, Endtime.TimeOfDay) <= 0)
         {
             if (TimeSpan.Compare(Starttime.TimeOfDay, now.TimeOfDay) <= 0 &&
             TimeSpan.Compare(Endtime.TimeOfDay, now.TimeOfDay) >= 0)
