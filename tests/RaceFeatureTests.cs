@@ -256,7 +256,7 @@ namespace Tests
             Push(Pack(10, 45, "carLogos", new List<int> { 0, 0, 0 }));
             Open(SceneId.Cops);
             Push(Pack(97, 8, "boxId", new List<int> { 5001, 5002 }, "status", new List<int> { 1, 0 }, "curPoint", 40, "maxPoint", 60,
-                "openTime", 0, "duration", 86400, "weekDate", new List<int> { 1 }, "isOpenDate", 1, "boxCount", 0));
+                "openTime", 0, "duration", 86399, "weekDate", new List<int> { 1 }, "isOpenDate", 1, "boxCount", 0));
             Assert.Equal("(40/60)", Text("CopsScene(Clone)/lblPointCount"));
             UICamera.Click(At("CopsScene(Clone)/ButtonStartMatching"));
             Assert.NotNull(Sent(97, 1));
@@ -300,6 +300,20 @@ namespace Tests
                 seat.SetField(list, new List<int>());
             Push(Pack(95, 2, "roomId", 801, "playerNum", 1, "wnersId", Self, "seatList", Pack(0, 0, "_1", seat)));
             Assert.Equal("me", Text("CupidScene(Clone)/headNameB"));
+        }
+
+        [Fact]
+        public void CoupleRaceInvitationShowsItsBarAndAcceptJoinsTheRoom()
+        {
+            Open(SceneId.TheLoveOfCupid);
+            Push(Pack(27, 56, "player_id", Other, "player_name", "Ann", "room_id", 901, "password", "", "room_mode", (int)RoomMode.Cupid, "roomChannel", 1,
+                "game_mode", 1, "room_level", 0, "source", (int)FriendListType.CupidNewInvite, "nobleLevel", 0, "nobleGrade", 0,
+                "vipLevel", 3, "avatar", "", "vipRank", 0, "glamourRank", 0, "playerSex", 1));
+            const string bar = "CupidScene(Clone)/inviteCtrl/wrapTable/Content/WrapContent/UnitTemplate(Clone)/item0";
+            Assert.True(Player.RunUntil(() => At(bar) != null, 100));
+            Assert.Equal("Ann", Text(bar + "/lblPlayerName"));
+            UICamera.Click(At(bar + "/BtnOK"));
+            Assert.Equal(901, Sent(95, 3).GetField<int>("roomId"));
         }
 
         [Fact]
