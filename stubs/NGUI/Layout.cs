@@ -1,114 +1,100 @@
 // Stand-in for NGUI's layout and scrolling (UIGrid, UITable, UIScrollView, UIWrapContent, UICenterOnChild, springs, drag helpers): orders and places children, moves panels.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
+// The children a grid or table lays out, in hierarchy order: all of them, or the active ones only.
+static class LayoutCells
+{
+	public static List<Transform> Of(Transform parent, bool activeOnly)
+	{
+		List<Transform> cells = new List<Transform>();
+		foreach (Transform child in parent)
+			if (!activeOnly || child.gameObject.activeSelf) cells.Add(child);
+		return cells;
+	}
+}
+
+// One row (Horizontal) or one column (Vertical) of cells, a cell width or height apart, the first on the grid's origin and the others right of it or below it.
 public class UIGrid : UIWidgetContainer
 {
-	public enum Arrangement { Horizontal, Vertical, CellSnap }
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+	public enum Arrangement { Horizontal, Vertical }
+	// Custom, as None, keeps the hierarchy order: the game makes its cells in the order it wants them.
+	public enum Sorting { None, Alphabetic, Custom }
 	public delegate void OnReposition();
 	public Arrangement arrangement;
 	public Sorting sorting;
-	public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
 	public float cellWidth = 200f, cellHeight = 200f;
 	public bool hideInactive;
 	public OnReposition onReposition;
-	public Comparison<Transform> onCustomSort;
-	bool mReposition;
-	public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
+	bool dirty;
+	public bool repositionNow { set { if (value) { dirty = true; enabled = true; } } }
 
 	public List<Transform> GetChildList()
 	{
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < transform.childCount; ++i)
-		{
-			Transform t = transform.GetChild(i);
-			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		}
-		if (arrangement != Arrangement.CellSnap)
-		{
-			if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-			else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-			else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
-			else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
-		}
-		return list;
+		List<Transform> cells = LayoutCells.Of(transform, hideInactive);
+		return sorting == Sorting.Alphabetic ? cells.OrderBy(c => c.name, StringComparer.Ordinal).ToList() : cells;
 	}
-	public Transform GetChild(int index) { List<Transform> list = GetChildList(); return index < list.Count ? list[index] : null; }
-	public int GetIndex(Transform trans) { return GetChildList().IndexOf(trans); }
-	public void AddChild(Transform trans) { if (trans != null) { trans.parent = transform; ResetPosition(GetChildList()); } }
-	public bool RemoveChild(Transform t)
+	public Transform GetChild(int index)
 	{
-		List<Transform> list = GetChildList();
-		if (!list.Remove(t)) return false;
-		ResetPosition(list);
-		return true;
+		List<Transform> cells = GetChildList();
+		return index < cells.Count ? cells[index] : null;
 	}
-	public void Start() { Reposition(); }
-	public void Update() { if (mReposition) Reposition(); }
-	public virtual void Reposition()
+	public int GetIndex(Transform cell) { return GetChildList().IndexOf(cell); }
+	public void AddChild(Transform cell)
 	{
-		mReposition = false;
-		ResetPosition(GetChildList());
+		if (cell == null) return;
+		cell.parent = transform;
+		Place(GetChildList());
+	}
+	// The others close up; the cell itself stays where and whose it is.
+	public void RemoveChild(Transform cell)
+	{
+		List<Transform> cells = GetChildList();
+		if (cells.Remove(cell)) Place(cells);
+	}
+	void Start() { Reposition(); }
+	void Update() { if (dirty) Reposition(); }
+	public void Reposition()
+	{
+		dirty = false;
+		Place(GetChildList());
 		if (onReposition != null) onReposition();
 	}
-	void ResetPosition(List<Transform> list)
+	void Place(List<Transform> cells)
 	{
-		int x = 0, maxX = 0;
-		foreach (Transform t in list)
-		{
-			Vector3 pos = t.localPosition;
-			if (arrangement == Arrangement.CellSnap)
-			{
-				if (cellWidth > 0) pos.x = Mathf.Round(pos.x / cellWidth) * cellWidth;
-				if (cellHeight > 0) pos.y = Mathf.Round(pos.y / cellHeight) * cellHeight;
-			}
-			else pos = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, 0f, pos.z) : new Vector3(0f, -cellHeight * x, pos.z);
-			t.localPosition = pos;
-			maxX = x++;
-		}
-		if (pivot == UIWidget.Pivot.TopLeft || arrangement == Arrangement.CellSnap) return;
-		Vector2 po = NGUIMath.GetPivotOffset(pivot);
-		float fx, fy;
-		if (arrangement == Arrangement.Horizontal) { fx = Mathf.Lerp(0f, maxX * cellWidth, po.x); fy = 0f; }
-		else { fx = 0f; fy = Mathf.Lerp(-maxX * cellHeight, 0f, po.y); }
-		foreach (Transform t in list) t.localPosition -= new Vector3(fx, fy, 0f);
+		Vector2 step = arrangement == Arrangement.Horizontal ? new Vector2(cellWidth, 0f) : new Vector2(0f, -cellHeight);
+		for (int i = 0; i < cells.Count; ++i)
+			cells[i].localPosition = new Vector3(step.x * i, step.y * i, cells[i].localPosition.z);
 	}
 }
 
 public class UITable : UIWidgetContainer
 {
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+	// Custom orders the rows by onCustomSort when the game hands one in.
+	public enum Sorting { None, Custom }
 	public int columns;
 	public Sorting sorting;
 	public bool hideInactive = true;
 	public Vector2 padding;
 	public UIGrid.OnReposition onReposition;
 	public Comparison<Transform> onCustomSort;
-	bool mReposition;
-	public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
+	bool dirty;
+	public bool repositionNow { set { if (value) { dirty = true; enabled = true; } } }
 
 	public List<Transform> GetChildList()
 	{
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < transform.childCount; ++i)
-		{
-			Transform t = transform.GetChild(i);
-			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		}
-		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-		else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
-		else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
-		return list;
+		List<Transform> rows = LayoutCells.Of(transform, hideInactive);
+		if (sorting == Sorting.Custom && onCustomSort != null) rows.Sort(onCustomSort);
+		return rows;
 	}
-	public void Start() { Reposition(); }
-	public void Update() { if (mReposition) Reposition(); }
+	void Start() { Reposition(); }
+	void Update() { if (dirty) Reposition(); }
 	// Rows go down, columns left to right, each cell as big as the widest and tallest widget bounds of its column and row.
 	public void Reposition()
 	{
-		mReposition = false;
+		dirty = false;
 		List<Transform> list = GetChildList();
 		int cols = columns > 0 ? columns : list.Count, rows = cols > 0 ? (list.Count + cols - 1) / cols : 0;
 		Vector3[] mn = new Vector3[list.Count], mx = new Vector3[list.Count];
@@ -150,8 +136,8 @@ public class UIScrollView : MonoBehaviour
 	public float scrollWheelFactor = 0.25f;
 	public Vector3 currentMomentum = Vector3.zero;
 	public OnDragNotification onDragStarted, onDragFinished, onStoppedMoving;
-	bool mDragging;
-	public bool isDragging { get { return mDragging; } }
+	bool dragging;
+	public bool isDragging { get { return dragging; } }
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
 
 	Vector3 Axis(Vector3 v)
@@ -182,12 +168,12 @@ public class UIScrollView : MonoBehaviour
 	public void Press(bool pressed)
 	{
 		if (pressed) { currentMomentum = Vector3.zero; DisableSpring(); }
-		else if (mDragging) { mDragging = false; if (onDragFinished != null) onDragFinished(); if (onStoppedMoving != null) onStoppedMoving(); }
+		else if (dragging) { dragging = false; if (onDragFinished != null) onDragFinished(); if (onStoppedMoving != null) onStoppedMoving(); }
 	}
 	public void Drag()
 	{
 		if (UICamera.currentTouch == null) return;
-		if (!mDragging) { mDragging = true; if (onDragStarted != null) onDragStarted(); }
+		if (!dragging) { dragging = true; if (onDragStarted != null) onDragStarted(); }
 		Vector2 d = UICamera.currentTouch.delta;
 		MoveRelative(Axis(new Vector3(d.x, d.y)));
 	}
@@ -206,62 +192,75 @@ public class UIWrapContent : MonoBehaviour
 	public delegate void OnWrapEdge(WrapEdge edge);
 	public int itemSize = 100;
 	public int minIndex, maxIndex;
+	// Set, with minIndex equal to maxIndex, the rows wrap without bound.
 	public bool isNoLimit = true;
 	public OnInitializeItem onInitializeItem;
 	public OnWrapEdge onWrapEdge;
-	List<Transform> mChildren = new List<Transform>();
-	UIPanel mPanel;
 
-	bool Horizontal { get { UIScrollView sv = mPanel != null ? mPanel.GetComponent<UIScrollView>() : null; return sv != null && sv.movement == UIScrollView.Movement.Horizontal; } }
-	public void Start()
+	// The rows, first to last along the scroll, and the slot each stands on: slot n is n item sizes
+	// from this object's origin, rightward when the list scrolls sideways, else upward (so rows going
+	// down have 0, -1, -2...). The slot is the realIndex the game is told.
+	readonly List<Transform> rows = new List<Transform>();
+	readonly List<int> slots = new List<int>();
+	UIPanel view;
+	bool sideways;
+
+	void Start()
 	{
 		SortBasedOnScrollMovement();
-		WrapContent();
-		if (mPanel != null) mPanel.onClipMove += OnMove;
+		Recycle();
+		if (view != null) view.onClipMove += moved => { if (enabled) Recycle(); };
 	}
-	void OnMove(UIPanel panel) { if (enabled) WrapContent(); }
+	// Takes the rows anew, in their order along the scroll, and stands them on slots 0, 1, 2... (or 0, -1, -2... going down).
 	public void SortBasedOnScrollMovement()
 	{
-		mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
-		mChildren.Clear();
-		for (int i = 0; i < transform.childCount; ++i) mChildren.Add(transform.GetChild(i));
-		bool h = Horizontal;
-		mChildren.Sort((a, b) => h ? a.localPosition.x.CompareTo(b.localPosition.x) : b.localPosition.y.CompareTo(a.localPosition.y));
-		for (int i = 0; i < mChildren.Count; ++i)
+		view = NGUITools.FindInParents<UIPanel>(gameObject);
+		UIScrollView scroll = view != null ? view.GetComponent<UIScrollView>() : null;
+		sideways = scroll != null && scroll.movement == UIScrollView.Movement.Horizontal;
+		List<Transform> found = LayoutCells.Of(transform, false);
+		rows.Clear();
+		rows.AddRange(found.OrderBy(r => sideways ? r.localPosition.x : -r.localPosition.y));
+		slots.Clear();
+		for (int i = 0; i < rows.Count; ++i)
 		{
-			mChildren[i].localPosition = h ? new Vector3(i * itemSize, 0f, 0f) : new Vector3(0f, -i * itemSize, 0f);
-			UpdateItem(mChildren[i], i);
+			slots.Add(sideways ? i : -i);
+			Stand(i);
+			Fill(i);
 		}
 	}
-	public void WrapValue() { for (int i = 0; i < mChildren.Count; ++i) UpdateItem(mChildren[i], i); }
-	public void WrapContent()
+	public void WrapValue() { for (int i = 0; i < rows.Count; ++i) Fill(i); }
+	void Stand(int i)
 	{
-		if (mPanel == null || mChildren.Count == 0 || itemSize <= 0) return;
-		bool h = Horizontal;
-		float extents = itemSize * mChildren.Count * 0.5f;
-		Vector4 clip = mPanel.finalClipRegion;
-		Vector3 center = transform.InverseTransformPoint(mPanel.transform.TransformPoint(new Vector3(clip.x, clip.y)));
+		float along = slots[i] * itemSize;
+		rows[i].localPosition = sideways ? new Vector3(along, 0f, 0f) : new Vector3(0f, along, 0f);
+	}
+	void Fill(int i) { if (onInitializeItem != null) onInitializeItem(rows[i].gameObject, i, slots[i]); }
+	// A row that the view has left by more than half the rows' span moves that whole span over to its
+	// other side, when the slot it lands on is in range; else the game hears which end it reached.
+	void Recycle()
+	{
+		if (view == null || rows.Count == 0 || itemSize <= 0) return;
+		Vector4 clip = view.finalClipRegion;
+		Vector3 middle = transform.InverseTransformPoint(view.transform.TransformPoint(new Vector3(clip.x, clip.y)));
+		float centre = sideways ? middle.x : middle.y, reach = itemSize * rows.Count * 0.5f;
 		bool atStart = false, atEnd = false;
-		for (int i = 0; i < mChildren.Count; ++i)
+		for (int i = 0; i < rows.Count; ++i)
 		{
-			Transform t = mChildren[i];
-			Vector3 pos = t.localPosition;
-			float distance = h ? pos.x - center.x : pos.y - center.y;
-			if (distance >= -extents && distance <= extents) continue;
-			float step = distance < 0 ? extents * 2f : -extents * 2f;
-			if (h) pos.x += step; else pos.y += step;
-			int realIndex = Mathf.RoundToInt((h ? pos.x : pos.y) / itemSize);
-			if ((isNoLimit && minIndex == maxIndex) || (minIndex <= realIndex && realIndex <= maxIndex)) { t.localPosition = pos; UpdateItem(t, i); }
-			else if ((realIndex < minIndex) == h) atStart = true;
-			else atEnd = true;
+			float off = slots[i] * itemSize - centre;
+			if (Mathf.Abs(off) <= reach) continue;
+			int slot = off > 0f ? slots[i] - rows.Count : slots[i] + rows.Count;
+			if ((isNoLimit && minIndex == maxIndex) || (slot >= minIndex && slot <= maxIndex))
+			{
+				slots[i] = slot;
+				Stand(i);
+				Fill(i);
+			}
+			else if (sideways ? slot > maxIndex : slot < minIndex) atEnd = true;
+			else atStart = true;
 		}
-		if (onWrapEdge != null) { if (atStart) onWrapEdge(WrapEdge.Top); if (atEnd) onWrapEdge(WrapEdge.Bottom); }
-	}
-	void UpdateItem(Transform item, int index)
-	{
-		if (onInitializeItem == null) return;
-		int realIndex = Mathf.RoundToInt((Horizontal ? item.localPosition.x : item.localPosition.y) / itemSize);
-		onInitializeItem(item.gameObject, index, realIndex);
+		if (onWrapEdge == null) return;
+		if (atStart) onWrapEdge(WrapEdge.Top);
+		if (atEnd) onWrapEdge(WrapEdge.Bottom);
 	}
 }
 
@@ -270,36 +269,36 @@ public class UICenterOnChild : MonoBehaviour
 	public delegate void OnCenterCallback(GameObject centeredObject);
 	public OnCenterCallback onCenter;
 	public GameObject centeredObject;
+	// Springs the panel until target is in the middle of its view, along the scroll view's axis.
 	public void CenterOn(Transform target)
 	{
-		UIPanel p = NGUITools.FindInParents<UIPanel>(gameObject);
-		if (p == null || target == null) return;
-		Vector4 clip = p.finalClipRegion;
-		Vector3 offset = p.transform.InverseTransformPoint(target.position) - new Vector3(clip.x, clip.y);
-		UIScrollView sv = p.GetComponent<UIScrollView>();
-		if (sv != null && sv.movement == UIScrollView.Movement.Horizontal) offset.y = 0f;
-		if (sv != null && sv.movement == UIScrollView.Movement.Vertical) offset.x = 0f;
-		offset.z = 0f;
-		SpringPanel.Begin(p.gameObject, p.transform.localPosition - offset, 8f);
+		UIPanel view = NGUITools.FindInParents<UIPanel>(gameObject);
+		if (view == null || target == null) return;
+		Vector3 shift = -FromMiddle(view, target);
+		UIScrollView scroll = view.GetComponent<UIScrollView>();
+		if (scroll != null && scroll.movement == UIScrollView.Movement.Horizontal) shift.y = 0f;
+		else if (scroll != null && scroll.movement == UIScrollView.Movement.Vertical) shift.x = 0f;
+		SpringPanel.Begin(view.gameObject, view.transform.localPosition + shift, 10f);
 		centeredObject = target.gameObject;
 		if (onCenter != null) onCenter(centeredObject);
 	}
-	// Centers on the child nearest to the middle of the panel.
+	// Centers on the active child nearest to the middle of the view.
 	public void Recenter()
 	{
-		UIPanel p = NGUITools.FindInParents<UIPanel>(gameObject);
-		if (p == null) return;
-		Vector4 clip = p.finalClipRegion;
-		Transform best = null;
-		float min = float.MaxValue;
-		for (int i = 0; i < transform.childCount; ++i)
-		{
-			Transform t = transform.GetChild(i);
-			if (!t.gameObject.activeInHierarchy) continue;
-			float d = (p.transform.InverseTransformPoint(t.position) - new Vector3(clip.x, clip.y)).sqrMagnitude;
-			if (d < min) { min = d; best = t; }
-		}
-		CenterOn(best);
+		UIPanel view = NGUITools.FindInParents<UIPanel>(gameObject);
+		if (view == null) return;
+		Transform nearest = null;
+		foreach (Transform child in transform)
+			if (child.gameObject.activeInHierarchy && (nearest == null || FromMiddle(view, child).sqrMagnitude < FromMiddle(view, nearest).sqrMagnitude))
+				nearest = child;
+		CenterOn(nearest);
+	}
+	// Where t is from the middle of the panel's view, in the panel's space, on the screen's plane.
+	static Vector3 FromMiddle(UIPanel view, Transform t)
+	{
+		Vector4 clip = view.finalClipRegion;
+		Vector3 at = view.transform.InverseTransformPoint(t.position);
+		return new Vector3(at.x - clip.x, at.y - clip.y, 0f);
 	}
 }
 
@@ -350,56 +349,61 @@ public class UIStretch : MonoBehaviour
 	public Camera uiCamera;
 }
 
-// Moves a panel (and its clipping, through its scroll view) toward target on the frame clock.
-public class SpringPanel : MonoBehaviour
+// A goal and the pull toward it on the frame clock: each frame closes strength × deltaTime of the gap (all of it from 1 up), and lands on the goal once less than half a unit is left.
+class SpringStep
 {
-	public delegate void OnFinished();
-	public Vector3 target;
-	public float strength = 10f;
-	public OnFinished onFinished;
-	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
+	readonly Vector3 goal;
+	readonly float strength;
+	public SpringStep(Vector3 goal, float strength) { this.goal = goal; this.strength = strength; }
+	public Vector3 From(Vector3 at, out bool landed)
 	{
-		SpringPanel sp = go.GetComponent<SpringPanel>();
-		if (sp == null) sp = go.AddComponent<SpringPanel>();
-		sp.target = pos;
-		sp.strength = strength;
-		sp.onFinished = null;
-		sp.enabled = true;
-		return sp;
-	}
-	public void Update()
-	{
-		Vector3 before = transform.localPosition;
-		Vector3 after = Vector3.Lerp(before, target, Mathf.Clamp01(strength * Time.deltaTime));
-		if ((after - target).sqrMagnitude < 0.01f) { after = target; enabled = false; }
-		UIScrollView sv = GetComponent<UIScrollView>();
-		if (sv != null) sv.MoveRelative(after - before);
-		else transform.localPosition = after;
-		if (!enabled && onFinished != null) onFinished();
+		Vector3 next = at + (goal - at) * Mathf.Clamp01(strength * Time.deltaTime);
+		landed = (goal - next).magnitude < 0.5f;
+		return landed ? goal : next;
 	}
 }
 
+// Moves a panel (and its clipping, through its scroll view) to a goal, then turns itself off and runs onFinished.
+public class SpringPanel : MonoBehaviour
+{
+	public Action onFinished;
+	SpringStep step;
+	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
+	{
+		SpringPanel spring = NGUITools.AddMissingComponent<SpringPanel>(go);
+		spring.step = new SpringStep(pos, strength);
+		spring.onFinished = null;
+		spring.enabled = true;
+		return spring;
+	}
+	void Update()
+	{
+		Vector3 at = transform.localPosition;
+		bool landed;
+		Vector3 next = step.From(at, out landed);
+		UIScrollView scroll = GetComponent<UIScrollView>();
+		if (scroll != null) scroll.MoveRelative(next - at);
+		if (scroll == null || landed) transform.localPosition = next;
+		if (!landed) return;
+		enabled = false;
+		if (onFinished != null) onFinished();
+	}
+}
+
+// Moves an object to a goal, then turns itself off.
 public class SpringPosition : MonoBehaviour
 {
-	public delegate void OnFinished();
-	public Vector3 target;
-	public float strength = 10f;
-	public OnFinished onFinished;
-	public static SpringPosition Begin(GameObject go, Vector3 pos, float strength)
+	SpringStep step;
+	public static void Begin(GameObject go, Vector3 pos, float strength)
 	{
-		SpringPosition sp = go.GetComponent<SpringPosition>();
-		if (sp == null) sp = go.AddComponent<SpringPosition>();
-		sp.target = pos;
-		sp.strength = strength;
-		sp.onFinished = null;
-		sp.enabled = true;
-		return sp;
+		SpringPosition spring = NGUITools.AddMissingComponent<SpringPosition>(go);
+		spring.step = new SpringStep(pos, strength);
+		spring.enabled = true;
 	}
-	public void Update()
+	void Update()
 	{
-		Vector3 after = Vector3.Lerp(transform.localPosition, target, Mathf.Clamp01(strength * Time.deltaTime));
-		if ((after - target).sqrMagnitude < 0.01f) { after = target; enabled = false; }
-		transform.localPosition = after;
-		if (!enabled && onFinished != null) onFinished();
+		bool landed;
+		transform.localPosition = step.From(transform.localPosition, out landed);
+		if (landed) enabled = false;
 	}
 }
