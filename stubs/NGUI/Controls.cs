@@ -39,35 +39,54 @@ public class UIPlaySound : MonoBehaviour
 	public void Play() { }
 }
 
+// A check box; of the toggles that share a group (other than 0), turning one on turns the others off.
 public class UIToggle : UIWidgetContainer
 {
+	// Answers whether the toggle may take the state asked.
 	public delegate bool Validate(bool choice);
-	public static List<UIToggle> list = new List<UIToggle>();
 	public static UIToggle current;
 	public int group;
 	public bool startsActive;
 	public Validate validator;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	bool mValue, mStarted;
-	public bool value { get { return mStarted ? mValue : startsActive; } set { if (!mStarted || group == 0 || value) Set(value); } }
-	// As in NGUI, a toggle that has not started yet only keeps the state; its Start reports it to onChange.
-	public void Start() { if (!mStarted) { mStarted = true; mValue = !startsActive; OnEnable(); Set(startsActive); } }
-	public void OnEnable() { if (!list.Contains(this)) list.Add(this); }
-	public void OnDisable() { list.Remove(this); }
-	public void OnClick() { if (enabled) value = !value; }
+	// The enabled toggles, among which a group finds its own.
+	static readonly List<UIToggle> live = new List<UIToggle>();
+	bool isOn, started;
+
+	// Until its Start a toggle's value is startsActive. In a group one goes off only as another comes on.
+	public bool value
+	{
+		get { return started ? isOn : startsActive; }
+		set { if (!started || value || group == 0) Set(value); }
+	}
 	public void Set(bool state)
 	{
 		if (validator != null && !validator(state)) return;
-		if (!mStarted) { startsActive = state; return; }
-		if (mValue == state) return;
+		if (!started) startsActive = state;
+		else if (state != isOn) Turn(state);
+	}
+	// Its start is a change to startsActive from the other state, so onChange hears it whether it starts on or off.
+	public void Start()
+	{
+		started = true;
+		isOn = !startsActive;
+		Set(startsActive);
+	}
+	// The rest of the group goes off first, each telling its own onChange, then this one tells its.
+	void Turn(bool state)
+	{
 		if (state && group != 0)
-			foreach (UIToggle t in list.ToArray()) if (t != null && t != this && t.group == group) t.Set(false);
-		mValue = state;
-		UIToggle prev = current;
+			foreach (UIToggle other in live.ToArray())
+				if (other != this && other.group == group) other.Set(false);
+		isOn = state;
+		UIToggle outer = current;
 		current = this;
 		EventDelegate.Execute(onChange);
-		current = prev;
+		current = outer;
 	}
+	public void OnEnable() { if (!live.Contains(this)) live.Add(this); }
+	public void OnDisable() { live.Remove(this); }
+	public void OnClick() { if (enabled) value = !value; }
 }
 
 public class UIToggledObjects : MonoBehaviour

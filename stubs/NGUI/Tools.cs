@@ -1,4 +1,5 @@
 // Stand-in for NGUI's helpers (NGUITools, NGUIMath, NGUIText, RealTime): work on the Unity stand-in's objects; text is measured with a plain per-character width.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class NGUITools
@@ -72,20 +73,16 @@ public static class NGUITools
 	{
 		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>()) w.ParentHasChanged();
 	}
-	// As NGUI: activating an object whose children are all inactive activates them too.
-	public static void SetActive(GameObject go, bool state) { SetActive(go, state, true); }
-	public static void SetActive(GameObject go, bool state, bool compatibilityMode)
+	// Switching an object on switches on its children too when none of them is on, and theirs in turn.
+	public static void SetActive(GameObject go, bool state)
 	{
 		if (go == null) return;
-		if (state) Activate(go.transform, compatibilityMode);
-		else go.SetActive(false);
-	}
-	static void Activate(Transform t, bool compatibilityMode)
-	{
-		t.gameObject.SetActive(true);
-		if (!compatibilityMode) return;
-		for (int i = 0; i < t.childCount; ++i) if (t.GetChild(i).gameObject.activeSelf) return;
-		for (int i = 0; i < t.childCount; ++i) Activate(t.GetChild(i), true);
+		go.SetActive(state);
+		if (!state) return;
+		List<GameObject> kids = new List<GameObject>();
+		foreach (Transform child in go.transform) kids.Add(child.gameObject);
+		if (kids.Exists(k => k.activeSelf)) return;
+		foreach (GameObject k in kids) SetActive(k, true);
 	}
 	public static void SetActiveChildren(GameObject go, bool state)
 	{
@@ -145,14 +142,15 @@ public static class NGUIMath
 		if (width == 0 || height == 0) return rect;
 		return new Rect(rect.x / width, 1f - (rect.y + rect.height) / height, rect.width / width, rect.height / height);
 	}
+	// A fling's velocity (units per 1/60 s) fades at the rate strength per second over deltaTime (at most a second):
+	// returns the way covered meanwhile and leaves the faded velocity.
 	public static Vector3 SpringDampen(ref Vector3 velocity, float strength, float deltaTime)
 	{
-		if (deltaTime > 1f) deltaTime = 1f;
-		float dampening = 1f - strength * 0.001f;
-		float total = Mathf.Pow(dampening, Mathf.RoundToInt(deltaTime * 1000f));
-		Vector3 moved = velocity * ((total - 1f) / Mathf.Log(dampening));
-		velocity = velocity * total;
-		return moved * 0.06f;
+		float t = Mathf.Min(deltaTime, 1f);
+		float kept = (float)System.Math.Exp(-strength * t);
+		Vector3 covered = velocity * (60f * (1f - kept) / strength);
+		velocity *= kept;
+		return covered;
 	}
 	public static float WrapAngle(float angle)
 	{

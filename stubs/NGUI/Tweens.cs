@@ -1,227 +1,236 @@
-// Stand-in for NGUI's tweens (UITweener, TweenScale/Position/Alpha/Width/Rotation, UIPlayTween, UISpriteAnimation): values move to their ends on the frame clock and onFinished runs.
+// Stand-in for NGUI's tweens (UITweener and its Scale, Position, Alpha, Width and Rotation tweens, UIPlayTween, UISpriteAnimation): a tween walks its value between its two ends on the frame clock and then runs onFinished.
 using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
+	public enum Method { Linear, EaseIn, EaseInOut }
 	public enum Style { Once, Loop, PingPong }
+	// The tween whose onFinished runs now.
 	public static UITweener current;
 	public Method method;
 	public Style style;
-	public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
+	public AnimationCurve animationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 	public bool ignoreTimeScale = true;
 	public float delay, duration = 1f;
 	public int tweenGroup;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
-	bool mStarted;
-	float mDelayLeft, mAmountPerDelta = 1000f, mFactor;
 
-	public float amountPerDelta
+	// progress: 0 at the start value, 1 at the end one; waitLeft: the delay still to wait, below 0 until the run
+	// takes it; runs: bumped at every start, so a finish can tell whether its own handlers started the tween again.
+	float progress, waitLeft = -1f;
+	bool reverse;
+	int runs;
+
+	public float tweenFactor { get { return progress; } set { progress = Mathf.Clamp01(value); } }
+
+	void Update() { Advance(Time.deltaTime); }
+
+	void Advance(float dt)
 	{
-		get
+		if (waitLeft < 0f) waitLeft = Mathf.Max(delay, 0f);
+		if (waitLeft > 0f)
 		{
-			if (duration > 0f && Mathf.Abs(mAmountPerDelta) != 1f / duration) mAmountPerDelta = Mathf.Abs(1f / duration) * Mathf.Sign(mAmountPerDelta);
-			if (duration <= 0f) mAmountPerDelta = 1000f * Mathf.Sign(mAmountPerDelta);
-			return mAmountPerDelta;
+			if (dt < waitLeft) { waitLeft -= dt; return; }
+			dt -= waitLeft;
+			waitLeft = 0f;
 		}
-	}
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
-	public void Update()
-	{
-		float delta = Time.deltaTime;
-		if (!mStarted) { mStarted = true; mDelayLeft = delay; }
-		if (mDelayLeft > 0f) { mDelayLeft -= delta; if (mDelayLeft > 0f) return; delta = -mDelayLeft; mDelayLeft = 0f; }
-		mFactor += amountPerDelta * delta;
-		if (style == Style.Loop) { if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor); }
+		float step = duration > 0f ? dt / duration : 1f;
+		progress += reverse ? -step : step;
+		if (style == Style.Loop) progress = Mathf.Repeat(progress, 1f);
 		else if (style == Style.PingPong)
 		{
-			if (mFactor > 1f) { mFactor = 1f - (mFactor - Mathf.Floor(mFactor)); mAmountPerDelta = -mAmountPerDelta; }
-			else if (mFactor < 0f) { mFactor = -mFactor; mFactor -= Mathf.Floor(mFactor); mAmountPerDelta = -mAmountPerDelta; }
+			if (progress > 1f) { progress = 2f - progress; reverse = true; }
+			else if (progress < 0f) { progress = -progress; reverse = false; }
 		}
-		if (style == Style.Once && (duration == 0f || mFactor > 1f || mFactor < 0f))
-		{
-			mFactor = Mathf.Clamp01(mFactor);
-			Sample(mFactor, true);
-			// Stays on when the sample's own handlers began it again, as NGUI does.
-			if (duration == 0f || (mFactor == 1f && mAmountPerDelta > 0f || mFactor == 0f && mAmountPerDelta < 0f))
-				enabled = false;
-			UITweener before = current;
-			current = this;
-			EventDelegate.Execute(onFinished);
-			current = before;
-		}
-		else Sample(mFactor, false);
+		else if (reverse ? progress <= 0f : progress >= 1f) { Finish(); return; }
+		Sample(progress, false);
+	}
+
+	void Finish()
+	{
+		progress = reverse ? 0f : 1f;
+		int run = runs;
+		Sample(progress, true);
+		if (run == runs) enabled = false;
+		UITweener outer = current;
+		current = this;
+		EventDelegate.Execute(onFinished);
+		current = outer;
 	}
 
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
 	public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
-	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 
+	// Puts the value where the tween is at factor (0 to 1), eased by method and then shaped by animationCurve.
 	public void Sample(float factor, bool isFinished)
 	{
-		float val = Mathf.Clamp01(factor);
-		if (method == Method.EaseIn) val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val));
-		else if (method == Method.EaseOut) val = Mathf.Sin(0.5f * Mathf.PI * val);
-		else if (method == Method.EaseInOut) val = val - Mathf.Sin(val * Mathf.PI * 2f) / (Mathf.PI * 2f);
-		OnUpdate(animationCurve != null ? animationCurve.Evaluate(val) : val, isFinished);
+		float t = Mathf.Clamp01(factor);
+		if (method == Method.EaseIn) t = 1f - Mathf.Cos(t * Mathf.PI * 0.5f);
+		else if (method == Method.EaseInOut) t = (1f - Mathf.Cos(t * Mathf.PI)) * 0.5f;
+		if (animationCurve != null) t = animationCurve.Evaluate(t);
+		OnUpdate(t, isFinished);
 	}
 
 	public void PlayForward() { Play(true); }
 	public void PlayReverse() { Play(false); }
 	public void Play(bool forward = true)
 	{
-		mAmountPerDelta = Mathf.Abs(amountPerDelta);
-		if (!forward) mAmountPerDelta = -mAmountPerDelta;
-		if (!enabled) { enabled = true; mStarted = false; }
-		Update();
+		reverse = !forward;
+		runs++;
+		if (!enabled) { waitLeft = -1f; enabled = true; }
+		Advance(Time.deltaTime);
 	}
+
 	public void ResetToBeginning()
 	{
-		mStarted = false;
-		mFactor = amountPerDelta < 0f ? 1f : 0f;
-		Sample(mFactor, false);
+		runs++;
+		waitLeft = -1f;
+		progress = reverse ? 1f : 0f;
+		Sample(progress, false);
 	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
+	// The tween of type T on go (added if it has none), set to run once forward from its start over duration.
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
-		T comp = go.GetComponent<T>();
-		if (comp == null) comp = go.AddComponent<T>();
-		comp.mStarted = false;
-		comp.duration = duration;
-		comp.mFactor = 0f;
-		comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
-		comp.style = Style.Once;
-		comp.animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
-		comp.enabled = true;
-		return comp;
+		T tw = go.GetComponent<T>();
+		if (tw == null) tw = go.AddComponent<T>();
+		tw.duration = duration;
+		tw.style = Style.Once;
+		tw.animationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+		tw.reverse = false;
+		tw.progress = 0f;
+		tw.waitLeft = -1f;
+		tw.runs++;
+		tw.enabled = true;
+		return tw;
+	}
+
+	// For the Begin of a tween with its end value: with no time to run, it lands on that value now.
+	protected void EndIfInstant()
+	{
+		if (duration > 0f) return;
+		Sample(1f, true);
+		enabled = false;
 	}
 }
 
 public class TweenScale : UITweener
 {
 	public Vector3 from = Vector3.one, to = Vector3.one;
+	// Set when the scaled object sits in a UITable, which lays its rows out again as it grows.
 	public bool updateTable;
-	UITable mTable;
-	public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = from * (1f - factor) + to * factor;
-		if (!updateTable) return;
-		if (mTable == null) mTable = NGUITools.FindInParents<UITable>(gameObject);
-		if (mTable != null) mTable.repositionNow = true;
+		transform.localScale = Vector3.LerpUnclamped(from, to, factor);
+		UITable table = updateTable ? NGUITools.FindInParents<UITable>(gameObject) : null;
+		if (table != null) table.repositionNow = true;
 	}
 	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
 	{
-		TweenScale comp = Begin<TweenScale>(go, duration);
-		comp.from = comp.value;
-		comp.to = scale;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
+		TweenScale tw = Begin<TweenScale>(go, duration);
+		tw.from = go.transform.localScale;
+		tw.to = scale;
+		tw.EndIfInstant();
+		return tw;
 	}
 }
 
 public class TweenPosition : UITweener
 {
 	public Vector3 from, to;
-	protected override void OnUpdate(float factor, bool isFinished) { transform.localPosition = from * (1f - factor) + to * factor; }
+	protected override void OnUpdate(float factor, bool isFinished) { transform.localPosition = Vector3.LerpUnclamped(from, to, factor); }
 }
 
+// Fades the first UIRect found on the object or under it.
 public class TweenAlpha : UITweener
 {
 	public float from = 1f, to = 1f;
-	UIRect mRect;
-	public float value
+	UIRect Faded()
 	{
-		get { Cache(); return mRect != null ? mRect.alpha : 1f; }
-		set { Cache(); if (mRect != null) mRect.alpha = value; }
+		UIRect rect = GetComponent<UIRect>();
+		return rect != null ? rect : GetComponentInChildren<UIRect>();
 	}
-	void Cache()
+	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		if (mRect == null) mRect = GetComponent<UIRect>();
-		if (mRect == null) mRect = GetComponentInChildren<UIRect>();
+		UIRect rect = Faded();
+		if (rect != null) rect.alpha = Mathf.Lerp(from, to, factor);
 	}
-	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.Lerp(from, to, factor); }
 	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
 	{
-		TweenAlpha comp = Begin<TweenAlpha>(go, duration);
-		comp.from = comp.value;
-		comp.to = alpha;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
+		TweenAlpha tw = Begin<TweenAlpha>(go, duration);
+		UIRect rect = tw.Faded();
+		tw.from = rect != null ? rect.alpha : 1f;
+		tw.to = alpha;
+		tw.EndIfInstant();
+		return tw;
 	}
 }
 
 public class TweenWidth : UITweener
 {
 	public int from = 100, to = 100;
-	UIWidget mWidget;
-	public int value
+	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		get { if (mWidget == null) mWidget = GetComponent<UIWidget>(); return mWidget != null ? mWidget.width : 0; }
-		set { if (mWidget == null) mWidget = GetComponent<UIWidget>(); if (mWidget != null) mWidget.width = value; }
+		UIWidget w = GetComponent<UIWidget>();
+		if (w != null) w.width = Mathf.RoundToInt(from + (to - from) * factor);
 	}
-	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.RoundToInt(from * (1f - factor) + to * factor); }
 }
 
+// Turns the object between two sets of Euler angles, each angle on its own.
 public class TweenRotation : UITweener
 {
 	public Vector3 from, to;
-	protected override void OnUpdate(float factor, bool isFinished)
-	{
-		transform.localRotation = Quaternion.Euler(new Vector3(
-			Mathf.Lerp(from.x, to.x, factor), Mathf.Lerp(from.y, to.y, factor), Mathf.Lerp(from.z, to.z, factor)));
-	}
+	protected override void OnUpdate(float factor, bool isFinished) { transform.localRotation = Quaternion.Euler(Vector3.Lerp(from, to, factor)); }
 	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
 	{
-		TweenRotation comp = Begin<TweenRotation>(go, duration);
-		comp.from = comp.transform.localRotation.eulerAngles;
-		comp.to = rot.eulerAngles;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
+		TweenRotation tw = Begin<TweenRotation>(go, duration);
+		tw.from = go.transform.localRotation.eulerAngles;
+		tw.to = rot.eulerAngles;
+		tw.EndIfInstant();
+		return tw;
 	}
 }
 
+// Plays the tweens of one group on a target (or on itself), and reports when the last of them has finished.
 public class UIPlayTween : MonoBehaviour
 {
 	public GameObject tweenTarget;
 	public int tweenGroup;
 	public bool resetOnPlay, includeChildren;
-	// Holds an AnimationOrTween.EnableCondition, NGUI's enum that the game's files carry (1 is EnableThenPlay).
+	// Holds an AnimationOrTween.EnableCondition, an enum of the game's files; its EnableThenPlay (1) lets an inactive target be switched on and played.
 	public System.Enum ifDisabledOnPlay;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	public EventDelegate.Callback onAllFinished;
-	int mActive;
+	int running;
 
 	public void OnClick() { if (enabled) Play(true); }
 	public void Play(bool forward)
 	{
-		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-		if (!go.activeInHierarchy)
+		GameObject target = tweenTarget != null ? tweenTarget : gameObject;
+		if (!target.activeInHierarchy)
 		{
-			if (ifDisabledOnPlay == null || System.Convert.ToInt32(ifDisabledOnPlay) != 1) return;
-			NGUITools.SetActive(go, true);
+			bool enableThenPlay = ifDisabledOnPlay != null && System.Convert.ToInt32(ifDisabledOnPlay) == 1;
+			if (!enableThenPlay) return;
+			NGUITools.SetActive(target, true);
 		}
-		UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
-		mActive = 0;
-		List<UITweener> played = new List<UITweener>();
-		foreach (UITweener tw in tweens)
+		List<UITweener> group = new List<UITweener>(includeChildren ? target.GetComponentsInChildren<UITweener>() : target.GetComponents<UITweener>());
+		group.RemoveAll(tw => tw.tweenGroup != tweenGroup);
+		running = group.Count;
+		if (running == 0) { AllDone(); return; }
+		// Every tween is hooked before any plays, so one that ends at once does not finish the group early.
+		foreach (UITweener tw in group)
 		{
-			if (tw.tweenGroup != tweenGroup) continue;
-			++mActive;
 			if (resetOnPlay) tw.ResetToBeginning();
-			EventDelegate.Add(tw.onFinished, OnTweenFinished, true);
-			played.Add(tw);
+			EventDelegate.Add(tw.onFinished, OneDone, true);
 		}
-		if (mActive == 0) { Finish(); return; }
-		foreach (UITweener tw in played) tw.Play(forward);
+		foreach (UITweener tw in group) tw.Play(forward);
 	}
-	void OnTweenFinished() { if (--mActive == 0) Finish(); }
-	void Finish()
+	void OneDone() { if (--running == 0) AllDone(); }
+	void AllDone()
 	{
 		EventDelegate.Execute(onFinished);
 		if (onAllFinished != null) onAllFinished();
