@@ -23,11 +23,9 @@ public class PersonInfoSender
 		NetModule.NetPacket pkg = new NetModule.NetPacket();
 		pkg.SetField("otherZoneId", otherZoneId);
         
-		// The reply protocol (S2C) is passed before the request protocol (C2S); swapping them
-		// would pair the handler with the wrong message.
 		NetManager.GateWay.Request(pkg, (int)ModuleId.PERSON_INFO,
-		(int)PersonInfo_Protocal.PERSONINFO_COMMON_GM_AUTH_CHECK_CROSS_OTHER_ZONE_S2C,
 		(int)PersonInfo_Protocal.PERSONINFO_COMMON_GM_AUTH_CHECK_CROSS_OTHER_ZONE_C2S,
+		(int)PersonInfo_Protocal.PERSONINFO_COMMON_GM_AUTH_CHECK_CROSS_OTHER_ZONE_S2C,
         	(_pack) => {
         		// The reply must carry "result" and "msg"; the callback is invoked
         		// unconditionally, so a null callback throws here.
