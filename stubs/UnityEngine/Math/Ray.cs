@@ -1,25 +1,25 @@
 // Stand-in for UnityEngine.Ray, Plane, RaycastHit and RaycastHit2D: rays, plane intersection and hit records.
+using System;
+
 namespace UnityEngine
 {
 	public struct Ray
 	{
-		Vector3 m_Origin, m_Direction;
-		public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
-		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
-		public override string ToString() { return "Origin: " + m_Origin + ", Dir: " + m_Direction; }
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+		public Vector3 origin { get; }
+		public Vector3 direction { get; }
+		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	public struct Plane
 	{
-		Vector3 m_Normal; float m_Distance;
-		public Plane(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
+		readonly Vector3 normal, anyPoint;
+		public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; anyPoint = inPoint; }
+		// How far along the ray it meets the plane; a ray along the plane, or one that points away, does not.
 		public bool Raycast(Ray ray, out float enter)
 		{
-			float vdot = Vector3.Dot(ray.direction, m_Normal), ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
-			if (Mathf.Approximately(vdot, 0f)) { enter = 0f; return false; }
-			enter = ndot / vdot;
+			float towards = Vector3.Dot(ray.direction, normal);
+			enter = Math.Abs(towards) < 1e-6f ? 0f : Vector3.Dot(anyPoint - ray.origin, normal) / towards;
 			return enter > 0f;
 		}
 	}
@@ -32,6 +32,5 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; set; }
 		public Collider collider { get; set; }
-		public float distance { get; set; }
 	}
 }

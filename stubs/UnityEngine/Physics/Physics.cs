@@ -13,11 +13,15 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			hitInfo = new RaycastHit();
+			float nearest = 0f;
 			foreach (var go in StandIn.Engine.GameObjects())
 				if (go.activeInHierarchy && (layerMask & 1 << go.layer) != 0)
 					foreach (var c in go.m_Components)
-						if (c is Collider col && col.enabled && Enter(ray, col.WorldBounds(), out float d) && d <= maxDistance && (hitInfo.collider == null || d < hitInfo.distance))
-							hitInfo = new RaycastHit { collider = col, point = ray.GetPoint(d), distance = d };
+						if (c is Collider col && col.enabled && Enter(ray, col.WorldBounds(), out float d) && d <= maxDistance && (hitInfo.collider == null || d < nearest))
+						{
+							nearest = d;
+							hitInfo = new RaycastHit { collider = col, point = ray.GetPoint(d) };
+						}
 			return hitInfo.collider != null;
 		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
