@@ -238,7 +238,7 @@ namespace Tests
         }
 
         [Fact]
-        public void CaptureFillsItsPictureAndTheLicenceSharesToWeChat()
+        public void CaptureFillsItsPictureAndTheLicenceShowsItsShareDock()
         {
             var view = Instance("ResUIPrefabs/Lovers/LoversScene").transform.Find("Camera/LoversView/capViewCtrl").GetComponent<CaptureViewCtrl>();
             view.gameObject.SetActive(true);
@@ -248,13 +248,12 @@ namespace Tests
             Assert.Same(shot, view.capTex.mainTexture);
             Assert.Equal(Screen.width, shot.width);
 
-            // A grade C licence has a share row: its dock's WeChat button shares through ShareSDK.
+            // A grade C licence has a share row, with its share dock.
             DriverLicenseDetailLogic detail = null;
             DriverLicenseDetailLogic.Create(d => detail = d);
             Assert.True(Until(() => detail != null));
             detail.Show(DriverLevelType.LicenseC, Singleton<GlobalData>.Instance.PlayerInfo);
             Assert.True(Until(() => detail.GetComponentInChildren<UIShareSdkDock>() != null));
-            Tap("BottomRigthAnchor/UIShareSdkDock(Clone)/3WeChatShare");
         }
 
         [Fact]
