@@ -1,18 +1,17 @@
-// Stand-in for UnityEngine.Bounds: an axis-aligned box kept as centre and extents.
+// Stand-in for UnityEngine.Bounds: an axis-aligned box kept as its lowest and highest corners.
 namespace UnityEngine
 {
 	public struct Bounds
 	{
-		Vector3 m_Center, m_Extents;
-		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
-		public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
-		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
-		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
+		Vector3 low, high;
+		public Bounds(Vector3 center, Vector3 size) { low = center - size / 2f; high = center + size / 2f; }
+		public Vector3 center { get { return (low + high) / 2f; } }
+		public Vector3 size { get { return high - low; } }
+		public Vector3 extents { get { return (high - low) / 2f; } }
+		public Vector3 min { get { return low; } }
+		public Vector3 max { get { return high; } }
+		// Grows the box until it holds the point.
+		public void Encapsulate(Vector3 point) { low = Vector3.Min(low, point); high = Vector3.Max(high, point); }
+		public void Encapsulate(Bounds other) { Encapsulate(other.low); Encapsulate(other.high); }
 	}
 }

@@ -41,26 +41,19 @@ namespace UnityEngine
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
 		public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360f); return d > 180f ? d - 360f : d; }
 		public static float MoveTowards(float cur, float target, float maxDelta) { return Abs(target - cur) <= maxDelta ? target : cur + Sign(target - cur) * maxDelta; }
-		public static bool Approximately(float a, float b) { return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f); }
+		public static bool Approximately(float a, float b) { return Abs(a - b) < 1e-5f; }
 		public static int NextPowerOfTwo(int v) { int p = 1; while (p < v) p <<= 1; return p; }
 		public static int ClosestPowerOfTwo(int v) { if (v <= 1) return 1; int n = NextPowerOfTwo(v), p = n >> 1; return n - v <= v - p ? n : p; }
+		// A critically damped spring (its rate 2 / smoothTime), solved exactly over the frame; it comes to rest at the target
+		// rather than passing it.
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-		}
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			smoothTime = Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime, x = omega * deltaTime;
-			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-			float change = current - target, origTo = target, maxChange = maxSpeed * smoothTime;
-			change = Clamp(change, -maxChange, maxChange);
-			target = current - change;
-			float temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			float output = target + (change + temp) * exp;
-			if (origTo - current > 0f == output > origTo) { output = origTo; currentVelocity = (output - origTo) / deltaTime; }
-			return output;
+			double rate = 2.0 / smoothTime, dt = Time.deltaTime, fade = Math.Exp(-rate * dt);
+			double offset = current - target, drift = currentVelocity + rate * offset;
+			double next = target + (offset + drift * dt) * fade;
+			currentVelocity = (float)((currentVelocity - rate * drift * dt) * fade);
+			if ((next - target) * offset < 0.0) { next = target; currentVelocity = 0f; }
+			return (float)next;
 		}
 	}
 }

@@ -70,11 +70,6 @@ namespace UnityEngine
 		}
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 		public static Quaternion Inverse(Quaternion q) { float n = Dot(q, q); return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
 		{
@@ -91,10 +86,12 @@ namespace UnityEngine
 			float wa = (float)Math.Sin((1f - t) * th) / s, wb = (float)Math.Sin(t * th) / s;
 			return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
+		// Turns by at most maxDegreesDelta along the shorter arc; a rotation is twice the angle between the unit quaternions.
 		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
 		{
-			float angle = Angle(from, to);
-			return angle == 0f ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
+			float cos = Math.Min(1f, Math.Abs(Dot(from, to)));
+			float degrees = 2f * (float)Math.Acos(cos) * Mathf.Rad2Deg;
+			return degrees <= maxDegreesDelta ? to : SlerpUnclamped(from, to, maxDegreesDelta / degrees);
 		}
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
