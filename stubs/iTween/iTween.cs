@@ -82,47 +82,44 @@ public class iTween : MonoBehaviour
         if (p >= 1) Destroy(this);
     }
 
-    // Catmull-Rom point at percent along the path, with one control point added past each end.
+    // The point at percent (0 to 1) along a Catmull-Rom curve through the nodes, each span between two nodes an equal share.
+    // An end span leans on its end node's neighbour mirrored through the end node, so a path of two nodes is a straight line.
     public static Vector3 PointOnPath(Vector3[] path, float percent)
     {
-        var v = new Vector3[path.Length + 2];
-        Array.Copy(path, 0, v, 1, path.Length);
-        int last = v.Length - 1;
-        v[0] = v[1] + (v[1] - v[2]);
-        v[last] = v[last - 1] + (v[last - 1] - v[last - 2]);
-        if (v[1] == v[last - 1])
-        {
-            v[0] = v[last - 2];
-            v[last] = v[2];
-        }
-        int sections = v.Length - 3;
-        int i = (int)Math.Min(Math.Floor(percent * sections), sections - 1);
-        float u = percent * sections - i;
-        Vector3 a = v[i], b = v[i + 1], c = v[i + 2], d = v[i + 3];
-        return 0.5f * ((-a + 3f * b - 3f * c + d) * (u * u * u) + (2f * a - 5f * b + 4f * c - d) * (u * u) + (-a + c) * u + 2f * b);
+        int spans = path.Length - 1;
+        float along = percent * spans;
+        int k = Math.Min((int)along, spans - 1);
+        float t = along - k;
+        Vector3 from = path[k], to = path[k + 1];
+        Vector3 before = k > 0 ? path[k - 1] : 2f * from - to;
+        Vector3 after = k + 2 < path.Length ? path[k + 2] : 2f * to - from;
+        // Each node's tangent is half the chord between its neighbours; the span is their cubic Hermite blend.
+        Vector3 leave = (to - before) * 0.5f, arrive = (after - from) * 0.5f;
+        float t2 = t * t, t3 = t2 * t;
+        return (2f * t3 - 3f * t2 + 1f) * from + (t3 - 2f * t2 + t) * leave + (3f * t2 - 2f * t3) * to + (t3 - t2) * arrive;
     }
 }
 
-// Stand-in for iTween's path component: registers its named node list when enabled.
+// Stand-in for iTween's path component: its node list, found by its name (in any case) once it has been enabled.
 public class iTweenPath : MonoBehaviour
 {
-    public static Dictionary<string, iTweenPath> paths = new Dictionary<string, iTweenPath>();
+    static readonly Dictionary<string, iTweenPath> byName = new Dictionary<string, iTweenPath>(StringComparer.OrdinalIgnoreCase);
     public string pathName = "";
     public List<Vector3> nodes = new List<Vector3>();
 
     void OnEnable()
     {
-        paths[pathName.ToLower()] = this;
+        byName[pathName] = this;
     }
 
     public static Vector3[] GetPath(string requestedName)
     {
         iTweenPath path;
-        if (paths.TryGetValue(requestedName.ToLower(), out path))
+        if (byName.TryGetValue(requestedName, out path))
         {
             return path.nodes.ToArray();
         }
-        Debug.Log("No path with that name exists! Are you sure you wrote it correctly?");
+        Debug.Log("iTweenPath: nothing is registered as " + requestedName);
         return null;
     }
 }
