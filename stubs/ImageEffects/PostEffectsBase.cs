@@ -26,34 +26,33 @@ public class PostEffectsBase : MonoBehaviour
         return true;
     }
 
-    protected Material CheckShaderAndCreateMaterial(Shader s, Material m2Create)
-    {
-        if (s == null || !s.isSupported)
-        {
-            enabled = false;
-            return null;
-        }
-        return CreateMaterial(s, m2Create);
-    }
-
+    // The effect's material: the one it has while that still uses the shader, else a new one.
     protected Material CreateMaterial(Shader s, Material m2Create)
     {
         if (s == null)
             return null;
-        if (m2Create != null && m2Create.shader == s)
-            return m2Create;
-        return new Material(s);
+        if (m2Create == null || m2Create.shader != s)
+            m2Create = new Material(s);
+        return m2Create;
+    }
+
+    // As CreateMaterial, but an effect whose shader is missing or cannot run here switches itself off and gets none.
+    protected Material CheckShaderAndCreateMaterial(Shader s, Material m2Create)
+    {
+        if (s != null && s.isSupported)
+            return CreateMaterial(s, m2Create);
+        enabled = false;
+        return null;
     }
 
     protected void NotSupported()
     {
-        enabled = false;
-        isSupported = false;
+        isSupported = enabled = false;
     }
 
     protected void ReportAutoDisable()
     {
-        Debug.LogWarning("The image effect " + ToString() + " has been disabled as it's not supported on the current platform.");
+        Debug.LogWarning(GetType().Name + " on " + name + " is off: its shader cannot run here.");
     }
 }
 
@@ -67,12 +66,10 @@ public class BloomOptimized : PostEffectsBase
     public enum BlurType
     {
         Standard,
-        Sgx,
     }
 
-    public float threshold = 0.25f;
-    public float intensity = 0.75f;
-    public float blurSize = 1.0f;
-    public int blurIterations = 1;
-    public BlurType blurType = BlurType.Standard;
+    // Set by the scene that adds the effect.
+    public float threshold, intensity, blurSize;
+    public int blurIterations;
+    public BlurType blurType;
 }
