@@ -166,18 +166,44 @@ namespace Tests
             Push(Pack(72, 82, "start_rank", 1, "count", 1, "map_id", 5001, "best", 61230, "role_rank", 2, "ids", new List<int> { Other }, "names", new List<string> { "you" },
                 "scores", new List<int> { 59870 }, "sexs", new List<int> { 1 }, "avatars", new List<string> { "" }, "nobleGrades", new List<int> { 0 },
                 "nobleLevels", new List<int> { 0 }, "qualifyRanks", new List<int> { 0 }));
-            Assert.Equal("you", Text("MapChallengeRankScene(Clone)/MapChallengeRank/RootLeft/TotalRankDynamicTable/Content/WrapContent/UnitTemplate(Clone)/item0/LabelName"));
-            UICamera.Click(At("MapChallengeRankScene(Clone)/MapChallengeRank/RootRight/ButtonMapDetail"));
+            Assert.Equal("you", Text("MapChallengeRankScene(Clone)/MapChallengeRankListPrefab/RootLeft/TotalRankDynamicTable/Content/WrapContent/UnitTemplate(Clone)/item0/LabelName"));
+            UICamera.Click(At("MapChallengeRankScene(Clone)/MapChallengeRankListPrefab/RootRight/ButtonMapDetail"));
             const string rows = "MapChangeChallengeWindow(Clone)/RootTween/RightAnchor/RootTable/Content/WrapContent/UnitTemplate(Clone)";
             Assert.True(Player.RunUntil(() => GameObject.Find("MapChangeChallengeWindow(Clone)") != null && At(rows) != null, 300));
             UICamera.Click(At(rows).GetComponentsInChildren<UIMap>().First(m => m.MapId == 6000).gameObject);
-            Assert.Equal("Ring", Text("MapChallengeRankScene(Clone)/MapChallengeRank/RootRight/ButtonMapDetail/_lblMapName"));
+            Assert.Equal("Ring", Text("MapChallengeRankScene(Clone)/MapChallengeRankListPrefab/RootRight/ButtonMapDetail/_lblMapName"));
             // The challenge starts the ring's race.
             Push(Pack(72, 60, "left_count", 3, "total_count", 5));
-            UICamera.Click(At("MapChallengeRankScene(Clone)/MapChallengeRank/RootRight/ButtonChallenge"));
+            UICamera.Click(At("MapChallengeRankScene(Clone)/MapChallengeRankListPrefab/RootRight/ButtonChallenge"));
             Assert.Equal(6000, Sent(72, 51).GetField<int>("map_id"));
             Push(Pack(72, 52, "race_mode", 6, "map_id", 6000, "map_lap", 1, "result", 0));
             Assert.Equal(SceneId.CommonRace, Singleton<SceneManager>.Instance.CurrentScene.Id);
+        }
+
+        [Fact]
+        public void MapChallengeListsTheGhostItsResultUploaded()
+        {
+            // What a finished challenge leaves: its time, its recorded run and the server's ranking of it (72/54).
+            Singleton<GlobalData>.Instance.RaceScoreData.this_round_score = 30000;
+            Singleton<GlobalData>.Instance.MapRankData.MapRankRecordBuffer = new CarShadowRecor { PlayerId = Self, RaceTime = 30000 }.ToBytes();
+            Push(Pack(72, 54, "race_mode", 6, "old_ranking", 5, "new_ranking", 1, "old_score", 999999999, "new_score", 30000, "is_end", 1));
+            Open(SceneId.MapChallengeRank);
+            // The server list of the stand-in names its ghost service.
+            AssetTests.Write(ZoneConfig.ExtraZoneListFilePath, Server.HostUrl + ";1;0;");
+            bool listed = false;
+            Singleton<GlobalData>.Instance.ZoneConfig.RequestServerList(() => listed = true);
+            Assert.True(Player.RunUntil(() => listed, 300));
+            ResetSingleton<ServerListConfig>();
+            NetManager.GateWay.ServerName = Singleton<ServerListConfig>.Instance.GetRecommendServerVos()[0].Key;
+            // The result's rank view, then the upload popup: the run is uploaded and its button makes it the player's ghost.
+            Assert.True(Player.RunUntil(() => GameObject.Find("RaceScoreRankView(Clone)") != null, 300));
+            UICamera.Click(At("RaceScoreRankView(Clone)/RootTween/SpriteGoBlack"));
+            Assert.NotNull(Sent(30, 1));
+            UICamera.Click(At("MapChallengeRankScene(Clone)/RecordShadowView/UploadView/ButtonUploadShadow"));
+            Push(Pack(72, 82, "start_rank", 1, "count", 1, "map_id", Sent(72, 81).GetField<int>("map_id"), "ids", new List<int> { Self }, "names", new List<string> { "me" },
+                "scores", new List<int> { 30000 }, "sexs", new List<int> { 1 }, "avatars", new List<string> { "" }));
+            const string row = "MapChallengeRankScene(Clone)/MapChallengeRankListPrefab/RootLeft/TotalRankDynamicTable/Content/WrapContent/UnitTemplate(Clone)/item0/";
+            Assert.True(Player.RunUntil(() => At(row + "SpriteShadowSame").activeSelf, 100));
         }
 
         [Fact]

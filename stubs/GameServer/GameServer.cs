@@ -4,9 +4,13 @@
 // own NetPacket, the login exchange answered from the requests' own fields: 10/9 or 10/1 with 10/21
 // and 110/2 (an account first registered here has no role: 10/21 alone, until 10/10 creates it: 10/13
 // and 110/2), 10/22 with 10/23 and the 80/1 time push, 80/4 with 80/4. Anything else is logged and left.
+// Its ghost service keeps the map challenge's recorded runs: 30/1 gives an upload id, POST /shadow/upload keeps
+// the run under it, 30/15 marks it active or not, GET /shadow/list lists a map's runs, 30/3 and GET
+// /shadow/download give one back.
 // The race frames ("CAR") a client sends are kept as they came; raw bytes (race frames) can be pushed.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -23,6 +27,7 @@ public class GameServer
     readonly Dictionary<int, Func<NetPacket, NetPacket[]>> answers = new Dictionary<int, Func<NetPacket, NetPacket[]>>();
     readonly Dictionary<int, string> names = new Dictionary<int, string>();
     readonly Dictionary<int, int> sexes = new Dictionary<int, int>();
+    readonly List<Shadow> shadows = new List<Shadow>();
     int orders;
     public Action<string> Log = delegate { };
 
@@ -35,6 +40,19 @@ public class GameServer
         On(10, 10, CreateRole);
         On(10, 22, RoleLogin);
         On(80, 4, req => new[] { Pack(80, 4) });
+        On(30, 1, UploadId);
+        On(30, 3, ShadowDownload);
+        On(30, 15, ShadowActive);
+    }
+
+    // A recorded run of the map challenge: its upload id, map and ranking type, and once posted its bytes, with the
+    // player and time read from them.
+    class Shadow
+    {
+        public string Id;
+        public int Map, Type, Role, Score;
+        public bool Active;
+        public byte[] File;
     }
 
     public int HttpPort { get { return ((IPEndPoint)http.LocalEndpoint).Port; } }
@@ -259,21 +277,27 @@ public class GameServer
             string[] line = req.ToString().Split(' ');
             string path = line.Length > 1 ? line[1] : "/";
             var query = System.Web.HttpUtility.ParseQueryString(new Uri("http://h" + path).Query);
-            bool list = path.StartsWith("/serverlist/"), order = path.StartsWith("/order?");
-            Log("<- GET " + path + (list || order ? "" : " (left)"));
+            int length = 0;
+            foreach (string h in req.ToString().Split("\r\n"))
+                if (h.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) int.TryParse(h.Substring(15).Trim(), out length);
+            var posted = new byte[length];
+            Fill(s, posted, 0);
             string host = ((IPEndPoint)c.Client.LocalEndPoint).Address.ToString();
             string zone = query["zone"] ?? "";
-            string body = !list ? "" : "{\"rtCode\":0,\"rtMsg\":\"\",\"data\":{\"zoneid\":\"" + zone + "\",\"close\":false,\"notice\":\"\"," +
+            byte[] bytes = null;
+            if (path.StartsWith("/serverlist/")) bytes = Encoding.UTF8.GetBytes("{\"rtCode\":0,\"rtMsg\":\"\",\"data\":{\"zoneid\":\"" + zone + "\",\"close\":false,\"notice\":\"\"," +
                 "\"urls\":{\"config\":{\"file\":\"http://" + host + ":" + HttpPort + "/config/1.zip\",\"md5\":\"\",\"size\":0,\"cfg_code\":\"1\"},\"log\":{\"open\":0},\"update\":\"\"}," +
                 "\"countPerPage\":\"10\",\"name\":\"" + zone + "\",\"list\":[{\"id\":1,\"name\":\"" + host + ":" + TcpPort + "\",\"load\":\"FREE\"," +
-                "\"state\":\"RECOMMEND\",\"loginIdx\":0,\"services\":{\"order\":\"http://" + host + ":" + HttpPort + "/order\",\"shadow\":\"\",\"iapReceiptUrl\":\"\"}," +
-                "\"logins\":[{\"host\":\"" + host + "\",\"port\":" + TcpPort + "}]}]}}";
-            if (order) body = Order(query["playerId"], query["productId"]);
-            var bytes = Encoding.UTF8.GetBytes(body);
-            var head = Encoding.ASCII.GetBytes((list || order ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") +
-                "\r\nContent-Type: application/json\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n");
+                "\"state\":\"RECOMMEND\",\"loginIdx\":0,\"services\":{\"order\":\"http://" + host + ":" + HttpPort + "/order\",\"shadow\":\"http://" + host + ":" + HttpPort + "/shadow\",\"iapReceiptUrl\":\"\"}," +
+                "\"logins\":[{\"host\":\"" + host + "\",\"port\":" + TcpPort + "}]}]}}");
+            else if (path.StartsWith("/order?")) bytes = Encoding.UTF8.GetBytes(Order(query["playerId"], query["productId"]));
+            else if (path.StartsWith("/shadow/")) bytes = ShadowFile(path.Substring(8), query, posted);
+            Log("<- " + line[0] + " " + path + (bytes == null ? " (left)" : ""));
+            string type = path.StartsWith("/shadow/download?") ? "application/octet-stream" : "application/json";
+            var head = Encoding.ASCII.GetBytes((bytes != null ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") +
+                "\r\nContent-Type: " + type + "\r\nContent-Length: " + (bytes == null ? 0 : bytes.Length) + "\r\nConnection: close\r\n\r\n");
             s.Write(head, 0, head.Length);
-            s.Write(bytes, 0, bytes.Length);
+            if (bytes != null) s.Write(bytes, 0, bytes.Length);
         }
     }
 
@@ -284,6 +308,80 @@ public class GameServer
         if (!int.TryParse(playerId, out player) || !int.TryParse(productId, out product)) return "{\"rtcode\":1}";
         int n = Interlocked.Increment(ref orders);
         return "{\"rtcode\":0,\"orderNum\":\"" + player + "-" + product + "-" + n + "\",\"serialNum\":\"" + n + "\"}";
+    }
+
+    // The ghost service over HTTP: list?mapId=&type= (a map's posted runs of that ranking type), download?playerId=
+    // &mapId=&type= (that player's active run) and upload?upid=&type= (the posted run, kept under its upload id).
+    byte[] ShadowFile(string path, NameValueCollection query, byte[] posted)
+    {
+        int map, type, player;
+        int.TryParse(query["mapId"], out map);
+        int.TryParse(query["type"], out type);
+        int.TryParse(query["playerId"], out player);
+        lock (shadows)
+        {
+            if (path.StartsWith("list?"))
+            {
+                var rows = new List<string>();
+                foreach (var r in shadows)
+                    if (r.File != null && r.Map == map && r.Type == type)
+                        rows.Add("{\"role_id\":" + r.Role + ",\"file\":\"" + r.Id + "\",\"score\":" + r.Score + ",\"size\":" + r.File.Length +
+                            ",\"cost\":0,\"reward\":0,\"active\":" + (r.Active ? 1 : 0) + "}");
+                return Encoding.UTF8.GetBytes("{\"rtCode\":0,\"data\":[" + string.Join(",", rows) + "]}");
+            }
+            if (path.StartsWith("download?"))
+            {
+                var r = ActiveShadow(player, map, type);
+                return r == null ? null : r.File;
+            }
+            var up = path.StartsWith("upload?") ? shadows.Find(r => r.Id == query["upid"]) : null;
+            if (up == null) return null;
+            var run = new CarShadowRecor();
+            try { run.Load(posted); }
+            catch (EndOfStreamException) { return null; }
+            up.File = posted;
+            up.Role = run.PlayerId;
+            up.Score = (int)run.RaceTime;
+            return Encoding.UTF8.GetBytes("{\"rtCode\":0}");
+        }
+    }
+
+    // The last posted and active run of a player on a map, or null.
+    Shadow ActiveShadow(int player, int map, int type)
+    {
+        return shadows.FindLast(r => r.File != null && r.Active && r.Role == player && r.Map == map && r.Type == type);
+    }
+
+    // 30/1 → 30/2: the upload id under which the run of the request's map and type is posted.
+    NetPacket[] UploadId(NetPacket req)
+    {
+        var up = new Shadow { Map = req.GetField<int>("mapid"), Type = req.GetField<int>("type") };
+        lock (shadows)
+        {
+            up.Id = "up" + (shadows.Count + 1);
+            shadows.Add(up);
+        }
+        return new[] { Pack(30, 2, "rtCode", 0, "upid", up.Id) };
+    }
+
+    // 30/3 → 30/4: rtCode 0 when that player has an active run on the map (it costs nothing here), 2 when not.
+    NetPacket[] ShadowDownload(NetPacket req)
+    {
+        lock (shadows)
+            return new[] { Pack(30, 4, "rtCode", ActiveShadow(req.GetField<int>("roleid"), req.GetField<int>("mapid"), req.GetField<int>("type")) == null ? 2 : 0) };
+    }
+
+    // 30/15 → 30/16: marks the last run given an upload id on the map active or not (the request names no player);
+    // rtCode 2 when there is none.
+    NetPacket[] ShadowActive(NetPacket req)
+    {
+        int map = req.GetField<int>("mapId");
+        lock (shadows)
+        {
+            var up = shadows.FindLast(r => r.Map == map);
+            if (up != null) up.Active = req.GetField<int>("active") == 1;
+            return new[] { Pack(30, 16, "rtCode", up == null ? 2 : 0) };
+        }
     }
 
     // GameServer [httpPort] [tcpPort]: serves until stopped and prints every request.
