@@ -282,7 +282,7 @@ namespace Tests
             Assert.True(Shows("Race tonight"));
             Tap("item 0");
             Assert.True(Until(() => Object.FindObjectOfType<MailExInfoViewCtrl>() != null));
-            Assert.Equal("Gift", Object.FindObjectOfType<MailExInfoViewCtrl>()._inputTopic.defaultText);
+            Assert.Equal("Gift", Object.FindObjectOfType<MailExInfoViewCtrl>()._inputTopic.label.text);
             Tap("_gObjAttachment");
             Assert.Equal(3, Sent(38, Protocol.MAIL_GetMailAttachment).GetField<int>(FieldName.Mail_MailId));
         }

@@ -116,13 +116,22 @@ public class UIInput : MonoBehaviour
 {
 	public static UIInput current;
 	public UILabel label;
-	public string defaultText = "";
 	public int characterLimit;
 	public bool isSelected;
 	public enum KeyboardType { Default }
 	public KeyboardType keyboardType = KeyboardType.Default;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>(), onChange = new List<EventDelegate>();
-	string mValue = "";
+	string mValue = "", mDefault = "";
+	// Shown in the label while the value is empty.
+	public string defaultText
+	{
+		get { return mDefault; }
+		set
+		{
+			mDefault = value;
+			if (label != null && mValue.Length == 0) label.text = value;
+		}
+	}
 	public string text { get { return value; } set { this.value = value; } }
 	public string value
 	{
