@@ -9,8 +9,8 @@ public class UIButtonColor : UIWidgetContainer
 	public enum State { Normal, Hover, Pressed, Disabled }
 	public Color defaultColor = Color.white, hover = Color.white, pressed = Color.white;
 	public State state;
-	bool mIsEnabled = true;
-	public virtual bool isEnabled { get { return enabled && mIsEnabled; } set { mIsEnabled = value; SetState(value ? State.Normal : State.Disabled, false); } }
+	bool enabledByGame = true;
+	public virtual bool isEnabled { get { return enabled && enabledByGame; } set { enabledByGame = value; SetState(value ? State.Normal : State.Disabled, false); } }
 	public virtual void SetState(State state, bool instant) { this.state = state; }
 }
 
@@ -107,15 +107,15 @@ public class UIProgressBar : UIWidgetContainer
 	public static UIProgressBar current;
 	public FillDirection fillDirection;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	float mValue = 1f;
+	float amount = 1f;
 	public float value
 	{
-		get { return mValue; }
+		get { return amount; }
 		set
 		{
 			float v = Mathf.Clamp01(value);
-			if (mValue == v) return;
-			mValue = v;
+			if (amount == v) return;
+			amount = v;
 			UIProgressBar prev = current;
 			current = this;
 			EventDelegate.Execute(onChange);
@@ -140,27 +140,27 @@ public class UIInput : MonoBehaviour
 	public enum KeyboardType { Default }
 	public KeyboardType keyboardType = KeyboardType.Default;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>(), onChange = new List<EventDelegate>();
-	string mValue = "", mDefault = "";
+	string typed = "", hint = "";
 	// Shown in the label while the value is empty.
 	public string defaultText
 	{
-		get { return mDefault; }
+		get { return hint; }
 		set
 		{
-			mDefault = value;
-			if (label != null && mValue.Length == 0) label.text = value;
+			hint = value;
+			if (label != null && typed.Length == 0) label.text = value;
 		}
 	}
 	public string text { get { return value; } set { this.value = value; } }
 	public string value
 	{
-		get { return mValue; }
+		get { return typed; }
 		set
 		{
 			if (value == null) value = "";
 			if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
-			if (mValue == value) return;
-			mValue = value;
+			if (typed == value) return;
+			typed = value;
 			if (label != null) label.text = value.Length > 0 ? value : defaultText;
 			UIInput prev = current;
 			current = this;

@@ -243,8 +243,8 @@ public class UISpriteAnimation : MonoBehaviour
 	public int framesPerSecond = 30;
 	public string namePrefix = "";
 	public bool loop = true;
-	float mDelta;
-	int mIndex;
+	float elapsed;
+	int frame;
 	public void Update()
 	{
 		UISprite s = GetComponent<UISprite>();
@@ -253,8 +253,8 @@ public class UISpriteAnimation : MonoBehaviour
 		foreach (UISpriteData d in s.atlas.spriteList) if (d.name != null && d.name.StartsWith(namePrefix)) names.Add(d.name);
 		if (names.Count == 0) return;
 		names.Sort();
-		for (mDelta += Time.deltaTime; mDelta >= 1f / framesPerSecond; mDelta -= 1f / framesPerSecond)
-			if (++mIndex >= names.Count) { mIndex = loop ? 0 : names.Count - 1; if (!loop) enabled = false; }
-		s.spriteName = names[Mathf.Min(mIndex, names.Count - 1)];
+		for (elapsed += Time.deltaTime; elapsed >= 1f / framesPerSecond; elapsed -= 1f / framesPerSecond)
+			if (++frame >= names.Count) { frame = loop ? 0 : names.Count - 1; if (!loop) enabled = false; }
+		s.spriteName = names[Mathf.Min(frame, names.Count - 1)];
 	}
 }

@@ -21,8 +21,8 @@ public class UIRect : MonoBehaviour
 	public AnchorPoint leftAnchor = new AnchorPoint(), rightAnchor = new AnchorPoint(1f), bottomAnchor = new AnchorPoint(), topAnchor = new AnchorPoint(1f);
 	public AnchorUpdate updateAnchors = AnchorUpdate.OnUpdate;
 	public Camera anchorCamera;
-	protected float mAlpha = 1f;
-	public virtual float alpha { get { return mAlpha; } set { mAlpha = value; } }
+	protected float alphaValue = 1f;
+	public virtual float alpha { get { return alphaValue; } set { alphaValue = value; } }
 	public GameObject cachedGameObject { get { return gameObject; } }
 	public Transform cachedTransform { get { return transform; } }
 	public UIRect parent { get { return transform.parent != null ? NGUITools.FindInParents<UIRect>(transform.parent) : null; } }
@@ -38,20 +38,20 @@ public class UIWidget : UIRect
 	public delegate void OnDimensionsChanged();
 	public OnDimensionsChanged onChange;
 	public UIDrawCall.OnRenderCallback onRender;
-	protected Color mColor = Color.white;
-	protected int mWidth = 100, mHeight = 100;
+	protected Color tint = Color.white;
+	protected int widthValue = 100, heightValue = 100;
 	public Pivot pivot = Pivot.Center;
 	public int depth;
 	public UIDrawCall drawCall;
 	public virtual Material material { get; set; }
 	public virtual Texture mainTexture { get; set; }
 	public virtual Shader shader { get; set; }
-	public Color color { get { return mColor; } set { mColor = value; } }
-	public override float alpha { get { return mColor.a; } set { mColor.a = value; } }
+	public Color color { get { return tint; } set { tint = value; } }
+	public override float alpha { get { return tint.a; } set { tint.a = value; } }
 	public UIPanel panel { get { return NGUITools.FindInParents<UIPanel>(gameObject); } }
-	public int width { get { return mWidth; } set { if (mWidth != value) { mWidth = value; if (onChange != null) onChange(); } } }
-	public int height { get { return mHeight; } set { if (mHeight != value) { mHeight = value; if (onChange != null) onChange(); } } }
-	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
+	public int width { get { return widthValue; } set { if (widthValue != value) { widthValue = value; if (onChange != null) onChange(); } } }
+	public int height { get { return heightValue; } set { if (heightValue != value) { heightValue = value; if (onChange != null) onChange(); } } }
+	public Vector2 localSize { get { return new Vector2(widthValue, heightValue); } }
 	public void SetDimensions(int w, int h) { width = w; height = h; }
 	public virtual void MakePixelPerfect() { }
 	public void ParentHasChanged() { }
@@ -66,8 +66,8 @@ public class UIBasicSprite : UIWidget
 	public Type type;
 	public FillDirection fillDirection = FillDirection.Radial360;
 	public Flip flip;
-	float mFill = 1f;
-	public float fillAmount { get { return mFill; } set { mFill = Mathf.Clamp01(value); } }
+	float fill = 1f;
+	public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 	public virtual Vector4 border { get { return Vector4.zero; } }
 }
 
@@ -92,8 +92,8 @@ public class UITexture : UIBasicSprite
 public class UILabel : UIWidget
 {
 	public enum Effect { None, Shadow, Outline, Outline8 }
-	string mText = "";
-	public string text { get { return mText; } set { if (value == null) value = ""; if (mText != value) { mText = value; if (onChange != null) onChange(); } } }
+	string content = "";
+	public string text { get { return content; } set { if (value == null) value = ""; if (content != value) { content = value; if (onChange != null) onChange(); } } }
 	public UIFont bitmapFont;
 	public UIFont font { get { return bitmapFont; } set { bitmapFont = value; } }
 	public int fontSize = 16;
@@ -102,11 +102,11 @@ public class UILabel : UIWidget
 	public Color effectColor = Color.black;
 	public Vector2 effectDistance = Vector2.one;
 	public int spacingX;
-	public Vector2 relativeSize { get { return mWidth > 0 && mHeight > 0 ? new Vector2(1f, 1f) : Vector2.zero; } }
+	public Vector2 relativeSize { get { return widthValue > 0 && heightValue > 0 ? new Vector2(1f, 1f) : Vector2.zero; } }
 	public bool Wrap(string text, out string final)
 	{
 		NGUIText.fontSize = fontSize; NGUIText.spacingX = spacingX;
-		return NGUIText.WrapText(text, mWidth, mHeight, out final);
+		return NGUIText.WrapText(text, widthValue, heightValue, out final);
 	}
 }
 
@@ -152,12 +152,12 @@ public class UIPanel : UIRect
 	public UIDrawCall.Clipping clipping;
 	public Vector4 baseClipRegion;
 	public Vector2 clipSoftness = new Vector2(4f, 4f);
-	Vector2 mClipOffset;
-	public Vector2 clipOffset { get { return mClipOffset; } set { if (mClipOffset != value) { mClipOffset = value; if (onClipMove != null) onClipMove(this); } } }
+	Vector2 clipShift;
+	public Vector2 clipOffset { get { return clipShift; } set { if (clipShift != value) { clipShift = value; if (onClipMove != null) onClipMove(this); } } }
 	public bool hasClipping { get { return clipping == UIDrawCall.Clipping.SoftClip || clipping == UIDrawCall.Clipping.TextureMask; } }
 	public UIPanel parentPanel { get { return transform.parent != null ? NGUITools.FindInParents<UIPanel>(transform.parent) : null; } }
 	public int clipCount { get { int n = 0; for (UIPanel p = this; p != null; p = p.parentPanel) if (p.hasClipping) ++n; return n; } }
-	public Vector4 finalClipRegion { get { Vector2 s = GetViewSize(); return new Vector4(baseClipRegion.x + mClipOffset.x, baseClipRegion.y + mClipOffset.y, s.x, s.y); } }
+	public Vector4 finalClipRegion { get { Vector2 s = GetViewSize(); return new Vector4(baseClipRegion.x + clipShift.x, baseClipRegion.y + clipShift.y, s.x, s.y); } }
 	public Vector4 clipRange { get { return finalClipRegion; } set { baseClipRegion = value; } }
 	public Vector4 drawCallClipRange { get { return finalClipRegion; } }
 	public Vector3[] localCorners
