@@ -133,7 +133,7 @@ namespace Tests
             Garage(Car(2001));
             CarVO got = null;
             GarageViewModel.Instance._delegateOnReceiveNewCar = car => got = car;
-            server.Push(GameServer.Pack(71, 10, "result", 0, "car_id", 2011, "end_time", 0, "car_power", 1));
+            server.Push(GameServer.Pack(71, 10, "result", 0, "car_id", 2011, "end_time", 0, "car_power", 1, "hyun", new List<int>()));
             Assert.True(Until(() => got != null));
             Assert.True(GarageViewModel.Instance.allCarVODicById[2011].IsHave);
             Assert.Equal(2001, GarageViewModel.Instance.ShowCar.car_id);
