@@ -58,6 +58,16 @@ namespace Tests
         }
 
         [Fact]
+        public void TheFlashSaleEntryShowsAndHidesWithTheServersFlag()
+        {
+            Hall();
+            Server.Push(GameServer.Pack(102, 2, "state", 2, "leftTime", 3600));
+            Assert.True(Until(() => Find("FlashSaleButton/EnFlashSale") != null));
+            Server.Push(GameServer.Pack(102, 2, "state", 0));
+            Assert.True(Until(() => Find("FlashSaleButton/EnFlashSale") == null));
+        }
+
+        [Fact]
         public void ALevelUpShowsItsWindowThenWhatItUnlocks()
         {
             Hall();

@@ -162,6 +162,8 @@ public class UIMainScene : MonoBehaviour
 		FRechargeReceiver.StateChangeEvent += this.OnRechargeStateChangeEvent;
 		Singleton<FlashSaleViewModel>.Instance.CountTimeListener -= ShowCountTime;
 		Singleton<FlashSaleViewModel>.Instance.CountTimeListener += ShowCountTime;
+		Singleton<FlashSaleViewModel>.Instance.callbackResponseStateOK -= OnReceiveFlashSaleState;
+		Singleton<FlashSaleViewModel>.Instance.callbackResponseStateOK += OnReceiveFlashSaleState;
 		
 		Singleton<SevenDayActivitiesViewModel>.Instance.BannerInfo -= InitSevenDayActivitiesBtn;
 		Singleton<SevenDayActivitiesViewModel>.Instance.BannerInfo += InitSevenDayActivitiesBtn;
