@@ -105,6 +105,26 @@ namespace Tests
         }
 
         [Fact]
+        public void ARankRowShowsItsPlayerWhoseProfileOpensFromThere()
+        {
+            Hall();
+            AnswerProfiles();
+            Server.On(72, 1, req => new[] { GameServer.Pack(72, 2, "rank_type", 14, "start_rank", 1, "count", 2, "best", 300, "role_rank", 2,
+                "rank_up", 1, "new_up", 0, "ids", new List<int> { 5, 6 }, "names", new List<string> { "a", "b" }, "scores", new List<int> { 9, 8 },
+                "vips", new List<int> { 0, 0 }, "fereNobleGrades", new List<int> { 0, 0 }, "fereNobleLevels", new List<int> { 0, 0 }) });
+            Tap("EnRank");
+            Assert.True(Until(() => Find("SpriteTotal") != null));
+            Tap("SpriteTotal");
+            // The list shows its first row's player at once; a tap on the second shows his.
+            Assert.True(Until(() => Server.Last(10, 82) != null));
+            UICamera.Click(System.Array.FindAll(Object.FindObjectsOfType<UILabel>(), l => l.name == "LabelScore" && l.text == "8")[0].transform.parent.gameObject);
+            Assert.True(Until(() => Server.Last(10, 82).GetField<int>("otherPlayerId") == 6 && Text("rankExViewCtrl/RootLeft/labelGlamour") == "40"));
+            Tap("rankExViewCtrl/RootLeft/SpriteCheck");
+            Assert.True(Until(() => Text("PersonInfoWindow(Clone)/inputPlayerName/Label") == "Rival"));
+            Assert.Equal("6", Text("PersonInfoWindow(Clone)/lblPlayerID"));
+        }
+
+        [Fact]
         public void AnUploadedAvatarGoesToStorageAndIsShown()
         {
             Hall();

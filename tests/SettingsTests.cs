@@ -100,8 +100,8 @@ namespace Tests
             int me = Singleton<GlobalData>.Instance.PlayerInfo.PlayerId;
             Server.On(10, 82, req => new[] { GameServer.Pack(10, 83, "playerName", req.GetField<int>("otherPlayerId") == me ? "player1" : "Rival",
                 "role_id", req.GetField<int>("otherPlayerId"), "level", 12, "title", "", "driverLevel", 3, "vipLevel", 2, "glamour", 40, "guildName", "",
-                "guildOfficeLevel", 0, "guildLogo", 0, "currCarId", 0, "driverUpTime", 0, "honor", 5, "memLevel", 0, "integral", 0, "achievement", 3,
-                "reach", 10, "sex", 1, "avatar", "", "appear", "", "isRobot", 0, "popularity", 7, "qualifyRank", 1000) });
+                "guildOfficeLevel", 0, "guildLogo", 0, "currCarId", 2001, "driverUpTime", 0, "honor", 5, "memLevel", 0, "integral", 0, "achievement", 3,
+                "reach", 10, "sex", 1, "avatar", "", "appear", "", "isRobot", 0, "popularity", 7, "qualifyRank", 1000, "fereId", 0) });
             Server.On(10, 86, req => new[] { GameServer.Pack(10, 87, "sex", 1, "age", 20, "city", "Riyadh", "birthday", "", "signature", "hello") });
             return me;
         }
