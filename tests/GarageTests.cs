@@ -128,6 +128,16 @@ namespace Tests
         }
 
         [Fact]
+        public void TheStarterComesInTheCarListAndIsShown()
+        {
+            Garage(Car(2001), Car(1));
+            var model = GarageViewModel.Instance;
+            Assert.True(model.allCarVODicById[1].IsHave);
+            model.OnChangeShowCar(true);
+            Assert.Equal(1, model.ShowCar.car_id);
+        }
+
+        [Fact]
         public void ANewCarNoticeAddsTheCar()
         {
             Garage(Car(2001));
