@@ -12,25 +12,25 @@ namespace com.welveren.aliyun
 {
 	public static class AliyunOssSupport
 	{
-		static readonly HttpClient s_Http = new HttpClient();
-		static string s_EndPoint, s_Bucket;
+		static readonly HttpClient http = new HttpClient();
+		static string endPoint, bucketName;
 
-		public static void initSDK(string json) { s_EndPoint = Field(json, "SDKOtherConfig", "endPoint"); }
-		public static void createBucket(string bucket) { s_Bucket = bucket; }
+		public static void initSDK(string json) { endPoint = Field(json, "SDKOtherConfig", "endPoint"); }
+		public static void createBucket(string bucket) { bucketName = bucket; }
 
 		public static void putFile(string json)
 		{
 			string obj = Field(json, "objName");
-			Report("putFile" + obj, () => s_Http.PutAsync(Url(obj), new ByteArrayContent(File.ReadAllBytes(Field(json, "filePath")))).Result.EnsureSuccessStatusCode());
+			Report("putFile" + obj, () => http.PutAsync(Url(obj), new ByteArrayContent(File.ReadAllBytes(Field(json, "filePath")))).Result.EnsureSuccessStatusCode());
 		}
 
 		public static void downFile(string json)
 		{
 			string obj = Field(json, "objName");
-			Report("downFile" + obj, () => File.WriteAllBytes(Field(json, "filePath"), s_Http.GetByteArrayAsync(Url(obj)).Result));
+			Report("downFile" + obj, () => File.WriteAllBytes(Field(json, "filePath"), http.GetByteArrayAsync(Url(obj)).Result));
 		}
 
-		static string Url(string obj) { return s_EndPoint + "/" + s_Bucket + "/" + obj; }
+		static string Url(string obj) { return endPoint + "/" + bucketName + "/" + obj; }
 
 		static void Report(string @event, Action work)
 		{

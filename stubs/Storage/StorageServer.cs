@@ -9,7 +9,7 @@ using System.Threading;
 
 public class StorageServer : IDisposable
 {
-	readonly HttpListener m_Listener = new HttpListener();
+	readonly HttpListener listener = new HttpListener();
 	public readonly ConcurrentDictionary<string, byte[]> Objects = new ConcurrentDictionary<string, byte[]>();
 	public int Port { get; private set; }
 	/// <summary>The endpoint for the game's AliyunEndPoint setting.</summary>
@@ -21,8 +21,8 @@ public class StorageServer : IDisposable
 		probe.Start();
 		Port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		m_Listener.Prefixes.Add("http://*:" + Port + "/");
-		m_Listener.Start();
+		listener.Prefixes.Add("http://*:" + Port + "/");
+		listener.Start();
 		new Thread(Serve) { IsBackground = true }.Start();
 	}
 
@@ -32,7 +32,7 @@ public class StorageServer : IDisposable
 		{
 			while (true)
 			{
-				var c = m_Listener.GetContext();
+				var c = listener.GetContext();
 				string key = c.Request.Url.AbsolutePath.Substring(1);
 				byte[] body;
 				if (c.Request.HttpMethod == "PUT")
@@ -51,5 +51,5 @@ public class StorageServer : IDisposable
 		catch (ObjectDisposedException) { }
 	}
 
-	public void Dispose() { m_Listener.Close(); }
+	public void Dispose() { listener.Close(); }
 }

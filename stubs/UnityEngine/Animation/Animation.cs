@@ -14,29 +14,29 @@ namespace UnityEngine
 
 	public class Animation : Behaviour, IEnumerable
 	{
-		readonly List<AnimationState> m_States = new List<AnimationState>();
-		AnimationClip m_Clip;
-		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
+		readonly List<AnimationState> states = new List<AnimationState>();
+		AnimationClip mainClip;
+		public AnimationClip clip { get { return mainClip; } set { mainClip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public AnimationCullingType cullingType { get; set; }
-		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
-		public bool isPlaying { get { return m_States.Exists(s => s.playing); } }
+		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
+		public bool isPlaying { get { return states.Exists(s => s.playing); } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.playing; }
 		public void AddClip(AnimationClip clip, string newName)
 		{
-			m_States.RemoveAll(s => s.name == newName);
-			m_States.Add(new AnimationState(this, clip, newName));
+			states.RemoveAll(s => s.name == newName);
+			states.Add(new AnimationState(this, clip, newName));
 		}
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
-		public bool Play() { return m_Clip != null && Play(m_Clip.name); }
+		public bool Play() { return mainClip != null && Play(mainClip.name); }
 		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string animation, PlayMode mode) { return Play(animation); }
 		public bool Play(string animation)
 		{
 			AnimationState s = this[animation];
 			if (s == null) return false;
-			foreach (AnimationState o in m_States) if (o != s) o.enabled = false;
+			foreach (AnimationState o in states) if (o != s) o.enabled = false;
 			if (!s.playing) s.Begin(Time.time);
 			return true;
 		}
@@ -45,25 +45,25 @@ namespace UnityEngine
 		{
 			AnimationState s = this[animation];
 			if (s == null) return null;
-			m_States.RemoveAll(o => o.m_Clone && !o.playing);
+			states.RemoveAll(o => o.queued && !o.playing);
 			float at = Time.time;
-			foreach (AnimationState o in m_States) if (o.playing) at = Math.Max(at, o.endTime);
-			var q = new AnimationState(this, s.clip, s.name + " - Queued Clone") { m_Clone = true, speed = s.speed, wrapMode = s.wrapMode };
-			m_States.Add(q);
+			foreach (AnimationState o in states) if (o.playing) at = Math.Max(at, o.endTime);
+			var q = new AnimationState(this, s.clip, s.name + " - Queued Clone") { queued = true, speed = s.speed, wrapMode = s.wrapMode };
+			states.Add(q);
 			q.Begin(at);
 			return q;
 		}
-		public void Stop() { foreach (AnimationState s in m_States) s.enabled = false; }
-		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+		public void Stop() { foreach (AnimationState s in states) s.enabled = false; }
+		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
 		internal void SendEvents()
 		{
-			foreach (AnimationState s in m_States.ToArray())
+			foreach (AnimationState s in states.ToArray())
 			{
-				if (!s.enabled || s.clip == null || s.clip.m_Events.Count == 0) continue;
-				float now = s.rawTime, last = s.m_EventTime, len = s.length;
-				s.m_EventTime = now;
+				if (!s.enabled || s.clip == null || s.clip.events.Count == 0) continue;
+				float now = s.rawTime, last = s.eventsSentTo, len = s.length;
+				s.eventsSentTo = now;
 				bool loops = s.loops && len > 0f;
-				foreach (AnimationEvent e in s.clip.m_Events.ToArray())
+				foreach (AnimationEvent e in s.clip.events.ToArray())
 					for (float t = e.time; t <= now; t += len) { if (t > last) Send(e); if (!loops) break; }
 			}
 		}
@@ -95,45 +95,45 @@ namespace UnityEngine
 	[Serializable]
 	public class AnimationState
 	{
-		readonly Animation m_Owner;
-		bool m_Enabled;
-		float m_Start, m_Time;
-		internal bool m_Clone;
-		internal float m_EventTime;
-		internal AnimationState(Animation owner, AnimationClip clip, string name) { m_Owner = owner; this.clip = clip; this.name = name; }
+		readonly Animation animation;
+		bool active;
+		float startedAt, heldTime;
+		internal bool queued;
+		internal float eventsSentTo;
+		internal AnimationState(Animation owner, AnimationClip clip, string name) { animation = owner; this.clip = clip; this.name = name; }
 		public string name { get; set; }
 		public AnimationClip clip { get; private set; }
 		public float speed { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		internal float rawTime { get { return m_Enabled ? (Time.time - m_Start) * speed : m_Time; } }
+		internal float rawTime { get { return active ? (Time.time - startedAt) * speed : heldTime; } }
 		public float time
 		{
 			get { float t = Math.Max(0f, rawTime); return loops && length > 0f ? t % length : t; }
-			set { m_Time = value; m_Start = Time.time - (speed != 0f ? value / speed : 0f); m_EventTime = value; }
+			set { heldTime = value; startedAt = Time.time - (speed != 0f ? value / speed : 0f); eventsSentTo = value; }
 		}
 		public bool enabled
 		{
-			get { return m_Enabled; }
-			set { if (value == m_Enabled) return; if (value) time = m_Time; else m_Time = time; m_Enabled = value; }
+			get { return active; }
+			set { if (value == active) return; if (value) time = heldTime; else heldTime = time; active = value; }
 		}
-		WrapMode mode { get { return wrapMode != WrapMode.Default ? wrapMode : clip != null && clip.wrapMode != WrapMode.Default ? clip.wrapMode : m_Owner.wrapMode; } }
+		WrapMode mode { get { return wrapMode != WrapMode.Default ? wrapMode : clip != null && clip.wrapMode != WrapMode.Default ? clip.wrapMode : animation.wrapMode; } }
 		internal bool loops { get { WrapMode m = mode; return m == WrapMode.Loop || m == WrapMode.PingPong || m == WrapMode.ClampForever; } }
-		internal bool playing { get { return m_Enabled && (loops || rawTime < length); } }
-		internal float endTime { get { return loops ? float.PositiveInfinity : m_Start + (speed != 0f ? length / speed : 0f); } }
+		internal bool playing { get { return active && (loops || rawTime < length); } }
+		internal float endTime { get { return loops ? float.PositiveInfinity : startedAt + (speed != 0f ? length / speed : 0f); } }
 		internal void Begin(float at)
 		{
-			m_Enabled = true; m_Start = at; m_Time = 0f; m_EventTime = -1e-6f;
-			if (clip != null && clip.m_Events.Count > 0 && m_Owner.GetComponent<AnimationEventSender>() == null) m_Owner.gameObject.AddComponent<AnimationEventSender>();
+			active = true; startedAt = at; heldTime = 0f; eventsSentTo = -1e-6f;
+			if (clip != null && clip.events.Count > 0 && animation.GetComponent<AnimationEventSender>() == null) animation.gameObject.AddComponent<AnimationEventSender>();
 		}
 	}
 
 	public class AnimationClip : Object
 	{
-		internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
 		public float length { get; internal set; }
 		public WrapMode wrapMode { get; set; }
-		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
+		public void AddEvent(AnimationEvent evt) { events.Add(evt); events.Sort((a, b) => a.time.CompareTo(b.time)); }
 	}
 
 	public class AnimationEvent

@@ -6,21 +6,21 @@ namespace UnityEngine
 {
 	public struct AnimatorStateInfo
 	{
-		internal int m_Hash;
-		public int nameHash { get { return m_Hash; } }
+		internal int hash;
+		public int nameHash { get { return hash; } }
 	}
 
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
-		readonly Dictionary<int, AnimatorStateInfo> m_States = new Dictionary<int, AnimatorStateInfo>();
+		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+		readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
 		// No controller graph is loaded, so there are no layers.
 		public int layerCount { get { return 0; } }
-		public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { AnimatorStateInfo s; m_States.TryGetValue(layerIndex, out s); return s; }
+		public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { AnimatorStateInfo s; states.TryGetValue(layerIndex, out s); return s; }
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
-			m_States[layer < 0 ? 0 : layer] = new AnimatorStateInfo { m_Hash = stateNameHash };
+			states[layer < 0 ? 0 : layer] = new AnimatorStateInfo { hash = stateNameHash };
 		}
 		// Unity hashes names with CRC-32.
 		public static int StringToHash(string name)

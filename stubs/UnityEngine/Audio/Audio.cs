@@ -4,8 +4,8 @@ namespace UnityEngine
 {
 	public class AudioSource : Behaviour
 	{
-		bool m_Playing, m_Paused;
-		float m_Start, m_Time;
+		bool playing, paused;
+		float startedAt, heldTime;
 		static float Now { get { return Time.realtimeSinceStartup; } }
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
@@ -13,28 +13,28 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public bool ignoreListenerVolume { get; set; }
 		float length { get { return clip != null ? clip.length : 0f; } }
-		float elapsed { get { return m_Playing ? (m_Paused ? m_Time : (Now - m_Start) * pitch) : 0f; } }
-		public bool isPlaying { get { return m_Playing && !m_Paused && clip != null && (loop || elapsed < length); } }
+		float elapsed { get { return playing ? (paused ? heldTime : (Now - startedAt) * pitch) : 0f; } }
+		public bool isPlaying { get { return playing && !paused && clip != null && (loop || elapsed < length); } }
 		public float time
 		{
 			get { float t = System.Math.Max(0f, elapsed); return loop && length > 0f ? t % length : System.Math.Min(t, length); }
-			set { m_Time = value; if (m_Playing && !m_Paused) m_Start = Now - value / pitch; }
+			set { heldTime = value; if (playing && !paused) startedAt = Now - value / pitch; }
 		}
 		public void Play() { PlayDelayed(0f); }
 		public void PlayDelayed(float delay)
 		{
-			float from = m_Playing ? 0f : m_Time;
-			m_Playing = true; m_Paused = false; m_Start = Now + delay - from / pitch; m_Time = 0f;
+			float from = playing ? 0f : heldTime;
+			playing = true; paused = false; startedAt = Now + delay - from / pitch; heldTime = 0f;
 		}
 		public void PlayOneShot(AudioClip clip) { }
-		public void Pause() { if (m_Playing && !m_Paused) { m_Time = elapsed; m_Paused = true; } }
-		public void Stop() { m_Playing = m_Paused = false; m_Time = 0f; }
+		public void Pause() { if (playing && !paused) { heldTime = elapsed; paused = true; } }
+		public void Stop() { playing = paused = false; heldTime = 0f; }
 	}
 
 	public class AudioClip : Object
 	{
-		internal int m_Samples, m_Frequency;
-		public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
+		internal int samples, rate;
+		public float length { get { return rate > 0 ? (float)samples / rate : 0f; } }
 
 		// A WAV file's chunks (each padded to an even size): "fmt " gives the channels, rate and bits a sample,
 		// "data" the size of the samples.
@@ -48,10 +48,10 @@ namespace UnityEngine
 				if (id == "fmt ")
 				{
 					channels = System.BitConverter.ToInt16(b, i + 10);
-					m_Frequency = System.BitConverter.ToInt32(b, i + 12);
+					rate = System.BitConverter.ToInt32(b, i + 12);
 					bits = System.BitConverter.ToInt16(b, i + 22);
 				}
-				else if (id == "data") m_Samples = size / (channels * bits / 8);
+				else if (id == "data") samples = size / (channels * bits / 8);
 			}
 		}
 	}

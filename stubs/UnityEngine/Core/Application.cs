@@ -12,7 +12,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
-		internal static LogCallback s_LogCallback;
+		internal static LogCallback logCallback;
 
 		public static RuntimePlatform platform { get { return Player.Platform; } }
 		public static bool isPlaying { get { return true; } }
@@ -34,15 +34,15 @@ namespace UnityEngine
 		}
 		static string Norm(string p) { return Path.GetFullPath(p).Replace('\\', '/').TrimEnd('/'); }
 
-		public static void RegisterLogCallback(LogCallback handler) { s_LogCallback = handler; }
-		internal static void Raise(string condition, string stackTrace, LogType type) { s_LogCallback?.Invoke(condition, stackTrace, type); }
+		public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
+		internal static void Raise(string condition, string stackTrace, LogType type) { logCallback?.Invoke(condition, stackTrace, type); }
 
 		public static void Quit() { Player.Quit(); }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
-		public static string loadedLevelName { get { return Engine.s_SceneName; } }
-		public static int loadedLevel { get { return Player.Scenes.IndexOf(Engine.s_SceneName); } }
-		public static bool isLoadingLevel { get { return Engine.s_PendingScene != null; } }
+		public static string loadedLevelName { get { return Engine.sceneName; } }
+		public static int loadedLevel { get { return Player.Scenes.IndexOf(Engine.sceneName); } }
+		public static bool isLoadingLevel { get { return Engine.pendingScene != null; } }
 		public static void LoadLevel(string name) { Engine.QueueScene(name); }
 		public static void LoadLevel(int index) { LoadLevel(Engine.SceneName(index)); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.QueueScene(name); }

@@ -15,16 +15,16 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		readonly byte[] m_Bytes;
-		internal TextAsset(byte[] bytes, string name) { m_Bytes = bytes; this.name = name; }
-		public string text { get { using (var r = new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true)) return r.ReadToEnd(); } }
-		public byte[] bytes { get { return m_Bytes; } }
+		readonly byte[] content;
+		internal TextAsset(byte[] bytes, string name) { content = bytes; this.name = name; }
+		public string text { get { using (var r = new StreamReader(new MemoryStream(content), Encoding.UTF8, true)) return r.ReadToEnd(); } }
+		public byte[] bytes { get { return content; } }
 		public override string ToString() { return text; }
 	}
 
 	public static class Resources
 	{
-		internal static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		static string Root
 		{
 			get { var s = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH"); return string.IsNullOrEmpty(s) ? Path.Combine(Application.dataPath, "Resources") : s; }
@@ -34,30 +34,30 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			if (s_Cache.TryGetValue(path, out var o) && o != null)
+			if (cache.TryGetValue(path, out var o) && o != null)
 			{
 				if (systemTypeInstance.IsInstanceOfType(o)) return o;
 				if (o is GameObject go && typeof(Component).IsAssignableFrom(systemTypeInstance)) return go.GetComponent(systemTypeInstance);
 			}
 			o = AssetFile.Load(Path.Combine(Root, path), systemTypeInstance);
-			if (o != null && !(o is Component) && (!s_Cache.TryGetValue(path, out var old) || old == null)) s_Cache[path] = o;
+			if (o != null && !(o is Component) && (!cache.TryGetValue(path, out var old) || old == null)) cache[path] = o;
 			return o;
 		}
 		public static ResourceRequest LoadAsync(string path) { var r = new ResourceRequest { asset = Load(path) }; r.Complete(); return r; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation().Complete(); }
 		public static void UnloadAsset(Object assetToUnload)
 		{
-			foreach (var kv in new List<KeyValuePair<string, Object>>(s_Cache)) if (kv.Value == assetToUnload) s_Cache.Remove(kv.Key);
+			foreach (var kv in new List<KeyValuePair<string, Object>>(cache)) if (kv.Value == assetToUnload) cache.Remove(kv.Key);
 		}
 		// Every object of the type, inactive ones and loaded assets included.
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
 			var l = new List<Object>();
-			foreach (var a in s_Cache.Values) if (a != null && type.IsInstanceOfType(a)) l.Add(a);
+			foreach (var a in cache.Values) if (a != null && type.IsInstanceOfType(a)) l.Add(a);
 			foreach (var go in Engine.GameObjects())
 			{
 				if (type.IsInstanceOfType(go)) l.Add(go);
-				foreach (var c in go.m_Components) if (type.IsInstanceOfType(c)) l.Add(c);
+				foreach (var c in go.componentList) if (type.IsInstanceOfType(c)) l.Add(c);
 			}
 			return l.ToArray();
 		}
@@ -65,9 +65,9 @@ namespace UnityEngine
 
 	public class AssetBundle : Object
 	{
-		readonly Dictionary<string, Func<byte[]>> m_Entries = new Dictionary<string, Func<byte[]>>();
-		readonly List<string> m_Names = new List<string>();
-		readonly Dictionary<string, Object> m_Loaded = new Dictionary<string, Object>();
+		readonly Dictionary<string, Func<byte[]>> entries = new Dictionary<string, Func<byte[]>>();
+		readonly List<string> entryNames = new List<string>();
+		readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
 		internal AssetBundle(string name) { this.name = name; }
 		internal static AssetBundle FromZip(byte[] data, string name)
@@ -87,13 +87,13 @@ namespace UnityEngine
 		void Add(string entry, Func<byte[]> read)
 		{
 			var n = entry.Replace('\\', '/').ToLowerInvariant();
-			m_Entries[n] = read;
-			m_Names.Add(n);
+			entries[n] = read;
+			entryNames.Add(n);
 		}
 		string Match(string name)
 		{
 			var n = name.Replace('\\', '/').ToLowerInvariant();
-			foreach (var e in m_Names)
+			foreach (var e in entryNames)
 				if (e == n || Path.ChangeExtension(e, null) == n || Path.GetFileName(e) == n || Path.GetFileNameWithoutExtension(e) == n) return e;
 			return null;
 		}
@@ -101,11 +101,11 @@ namespace UnityEngine
 		{
 			if (entry == null) return null;
 			var key = entry + "|" + type.FullName;
-			if (!m_Loaded.TryGetValue(key, out var o) || o == null) m_Loaded[key] = o = AssetFile.FromBytes(entry, m_Entries[entry](), type);
+			if (!loaded.TryGetValue(key, out var o) || o == null) loaded[key] = o = AssetFile.FromBytes(entry, entries[entry](), type);
 			return o;
 		}
 
-		public Object mainAsset { get { return m_Names.Count > 0 ? Get(m_Names[0], typeof(Object)) : null; } }
+		public Object mainAsset { get { return entryNames.Count > 0 ? Get(entryNames[0], typeof(Object)) : null; } }
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public Object LoadAsset(string name, Type type) { return Get(Match(name), type); }
 		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
@@ -120,15 +120,15 @@ namespace UnityEngine
 		public Object[] LoadAllAssets(Type type)
 		{
 			var l = new List<Object>();
-			foreach (var e in m_Names) { var o = Get(e, type); if (o != null && type.IsInstanceOfType(o)) l.Add(o); }
+			foreach (var e in entryNames) { var o = Get(e, type); if (o != null && type.IsInstanceOfType(o)) l.Add(o); }
 			return l.ToArray();
 		}
 		public void Unload(bool unloadAllLoadedObjects)
 		{
-			if (unloadAllLoadedObjects) foreach (var o in m_Loaded.Values) if (o != null) Engine.DestroyNow(o);
-			m_Loaded.Clear();
-			m_Entries.Clear();
-			m_Names.Clear();
+			if (unloadAllLoadedObjects) foreach (var o in loaded.Values) if (o != null) Engine.DestroyNow(o);
+			loaded.Clear();
+			entries.Clear();
+			entryNames.Clear();
 		}
 		public void Unload() { Unload(false); }
 
@@ -140,7 +140,7 @@ namespace UnityEngine.StandIn
 {
 	internal static class AssetFile
 	{
-		static readonly string[] s_TextExtensions = { ".txt", ".bytes", ".xml", ".json", ".csv", ".html", ".htm", ".yaml", ".fnt", "" };
+		static readonly string[] textExtensions = { ".txt", ".bytes", ".xml", ".json", ".csv", ".html", ".htm", ".yaml", ".fnt", "" };
 
 		// Loads "<basePath>.<ext>" as the asked type.
 		internal static Object Load(string basePath, Type type)
@@ -151,7 +151,7 @@ namespace UnityEngine.StandIn
 			if ((any || typeof(ScriptableObject).IsAssignableFrom(type)) && File.Exists(basePath + ".asset"))
 				return FromBytes(basePath + ".asset", File.ReadAllBytes(basePath + ".asset"), type);
 			if (any || type == typeof(TextAsset))
-				foreach (var ext in s_TextExtensions) if (File.Exists(basePath + ext)) return FromBytes(basePath + ext, File.ReadAllBytes(basePath + ext), typeof(TextAsset));
+				foreach (var ext in textExtensions) if (File.Exists(basePath + ext)) return FromBytes(basePath + ext, File.ReadAllBytes(basePath + ext), typeof(TextAsset));
 			if (!any) return Blank(type, Path.GetFileName(basePath));
 			var dir = Path.GetDirectoryName(basePath);
 			if (Directory.Exists(dir))

@@ -15,7 +15,7 @@ namespace UnityEngine.StandIn
 		internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-			var src = original as GameObject ?? (original as Component)?.m_GameObject;
+			var src = original as GameObject ?? (original as Component)?.owner;
 			if (src == null)
 			{
 				var copy = original.ShallowCopy();
@@ -28,33 +28,33 @@ namespace UnityEngine.StandIn
 			foreach (var kv in new List<KeyValuePair<object, object>>(map))
 				if (kv.Key is Component c && !(c is Transform)) CopyFields(c, (Object)kv.Value, map);
 			root.name = src.name + "(Clone)";
-			var t = root.m_Transform;
-			if (parent != null) { t.m_Parent = parent; parent.m_Children.Add(t); }
+			var t = root.xform;
+			if (parent != null) { t.parentLink = parent; parent.childList.Add(t); }
 			if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
-			else if (worldStays || parent == null) { t.position = src.m_Transform.position; t.rotation = src.m_Transform.rotation; }
-			if (parent == null || parent.m_GameObject.m_Live) Engine.MakeLive(root);
+			else if (worldStays || parent == null) { t.position = src.xform.position; t.rotation = src.xform.rotation; }
+			if (parent == null || parent.owner.inScene) Engine.MakeLive(root);
 			return (Object)map[original];
 		}
 
 		static GameObject Build(GameObject src, Dictionary<object, object> map)
 		{
-			var go = new GameObject(src.name, false) { m_ActiveSelf = src.m_ActiveSelf, tag = src.tag, layer = src.layer, hideFlags = src.hideFlags };
+			var go = new GameObject(src.name, false) { selfActive = src.selfActive, tag = src.tag, layer = src.layer, hideFlags = src.hideFlags };
 			map[src] = go;
-			map[src.m_Transform] = go.m_Transform;
-			go.m_Transform.CopyLocal(src.m_Transform);
-			foreach (var c in src.m_Components)
+			map[src.xform] = go.xform;
+			go.xform.CopyLocal(src.xform);
+			foreach (var c in src.componentList)
 			{
 				if (c is Transform) continue;
 				var d = Engine.NewComponent(go, c.GetType());
 				if (d == null) continue;
 				map[c] = d;
-				if (c is Behaviour b) ((Behaviour)d).m_Enabled = b.m_Enabled;
+				if (c is Behaviour b) ((Behaviour)d).selfEnabled = b.selfEnabled;
 			}
-			foreach (var ct in src.m_Transform.m_Children)
+			foreach (var ct in src.xform.childList)
 			{
-				var child = Build(ct.m_GameObject, map);
-				child.m_Transform.m_Parent = go.m_Transform;
-				go.m_Transform.m_Children.Add(child.m_Transform);
+				var child = Build(ct.owner, map);
+				child.xform.parentLink = go.xform;
+				go.xform.childList.Add(child.xform);
 			}
 			return go;
 		}

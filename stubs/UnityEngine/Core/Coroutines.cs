@@ -8,20 +8,20 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal enum Wait { Frame, Seconds, Fixed, EndOfFrame, Routine, Operation }
-		internal MonoBehaviour m_Owner;
-		internal IEnumerator m_Routine;
-		internal string m_MethodName;
-		internal Wait m_Wait;
-		internal object m_WaitOn;
-		internal float m_Until;
-		internal int m_Frame;
-		internal bool m_Done;
+		internal MonoBehaviour owner;
+		internal IEnumerator routine;
+		internal string methodName;
+		internal Wait wait;
+		internal object waitOn;
+		internal float until;
+		internal int frame;
+		internal bool done;
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction
 	{
-		internal float m_Seconds;
-		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+		internal float delay;
+		public WaitForSeconds(float seconds) { delay = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
@@ -36,10 +36,10 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		bool m_Done;
-		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0.9f; } }
-		internal AsyncOperation Complete() { m_Done = true; return this; }
+		bool done;
+		public bool isDone { get { return done; } }
+		public float progress { get { return done ? 1f : 0.9f; } }
+		internal AsyncOperation Complete() { done = true; return this; }
 	}
 	public class ResourceRequest : AsyncOperation
 	{

@@ -7,7 +7,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		[ThreadStatic] static bool s_InCallback;
+		[ThreadStatic] static bool inCallback;
 		public static bool isDebugBuild { get { return false; } }
 
 		public static void Log(object message) { Write(LogType.Log, message, ""); }
@@ -23,9 +23,9 @@ namespace UnityEngine
 			var text = message == null ? "Null" : message.ToString();
 			if (type == LogType.Log) Console.WriteLine(text);
 			else Console.Error.WriteLine(type + ": " + text + (type == LogType.Exception ? Environment.NewLine + stackTrace : ""));
-			if (s_InCallback) return;
-			s_InCallback = true;
-			try { Application.Raise(text, stackTrace, type); } finally { s_InCallback = false; }
+			if (inCallback) return;
+			inCallback = true;
+			try { Application.Raise(text, stackTrace, type); } finally { inCallback = false; }
 		}
 	}
 }

@@ -40,14 +40,14 @@ namespace UnityEngine.StandIn
 		{
 			if (QuitRequested) return;
 			QuitRequested = true;
-			if (!Engine.s_InFrame) Engine.DoQuit();
+			if (!Engine.inFrame) Engine.DoQuit();
 		}
 		// Destroys every object and clears the clock, coroutines, caches, the log callback and the quit flag.
 		public static void Reset()
 		{
 			Engine.Reset();
 			Keys.Clear();
-			Application.s_LogCallback = null;
+			Application.logCallback = null;
 			QuitRequested = false;
 		}
 		internal static void RaiseSceneLoaded(string name) { SceneLoaded?.Invoke(name); }
@@ -57,32 +57,32 @@ namespace UnityEngine.StandIn
 
 	internal static class Engine
 	{
-		internal static GameObject s_Owner;
-		internal static bool s_InFrame;
-		static readonly List<GameObject> s_Objects = new List<GameObject>();
-		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
-		static readonly List<MonoBehaviour> s_PendingStart = new List<MonoBehaviour>();
-		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		internal static readonly List<Invocation> s_Invokes = new List<Invocation>();
-		static readonly List<KeyValuePair<Object, float>> s_DestroyLater = new List<KeyValuePair<Object, float>>();
-		static readonly List<Object> s_DestroyQueue = new List<Object>();
-		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
-		static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
-		static double s_FixedTime;
-		static int s_FixedSteps;
-		internal static string s_SceneName = "";
-		internal static AsyncOperation s_PendingScene;
-		static string s_PendingSceneName;
+		internal static GameObject nextOwner;
+		internal static bool inFrame;
+		static readonly List<GameObject> objects = new List<GameObject>();
+		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		static readonly List<MonoBehaviour> toStart = new List<MonoBehaviour>();
+		static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<Invocation> invokes = new List<Invocation>();
+		static readonly List<KeyValuePair<Object, float>> destroyLater = new List<KeyValuePair<Object, float>>();
+		static readonly List<Object> destroyQueue = new List<Object>();
+		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+		static double fixedTime;
+		static int fixedSteps;
+		internal static string sceneName = "";
+		internal static AsyncOperation pendingScene;
+		static string pendingSceneName;
 
 		internal static void Reset()
 		{
-			foreach (var go in s_Objects.ToArray()) if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
-			s_Objects.Clear(); s_Behaviours.Clear(); s_PendingStart.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
-			s_DestroyLater.Clear(); s_DestroyQueue.Clear();
-			s_FixedTime = 0; s_FixedSteps = 0; s_SceneName = ""; s_PendingScene = null; s_InFrame = false;
+			foreach (var go in objects.ToArray()) if (!go.destroyed && go.xform.parentLink == null) DestroyNow(go);
+			objects.Clear(); behaviours.Clear(); toStart.Clear(); coroutines.Clear(); invokes.Clear();
+			destroyLater.Clear(); destroyQueue.Clear();
+			fixedTime = 0; fixedSteps = 0; sceneName = ""; pendingScene = null; inFrame = false;
 			Time.Reset();
-			Resources.s_Cache.Clear();
-			PlayerPrefs.s_Prefs = null;
+			Resources.cache.Clear();
+			PlayerPrefs.values = null;
 		}
 
 		// Types and methods by name
@@ -90,9 +90,9 @@ namespace UnityEngine.StandIn
 		internal static Type FindType(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return null;
-			lock (s_Types)
+			lock (types)
 			{
-				if (s_Types.TryGetValue(name, out var t)) return t;
+				if (types.TryGetValue(name, out var t)) return t;
 				foreach (var a in Scripts()) if ((t = a.GetType(name)) != null) break;
 				if (t == null)
 				{
@@ -101,7 +101,7 @@ namespace UnityEngine.StandIn
 						try { all.AddRange(a.GetTypes()); } catch (ReflectionTypeLoadException e) { all.AddRange(Array.FindAll(e.Types, x => x != null)); }
 					t = all.Find(x => x.Name == name && typeof(Object).IsAssignableFrom(x)) ?? all.Find(x => x.Name == name);
 				}
-				return s_Types[name] = t;
+				return types[name] = t;
 			}
 		}
 
@@ -113,13 +113,13 @@ namespace UnityEngine.StandIn
 		internal static MethodInfo FindMethod(Type type, string name, int parameters = -1)
 		{
 			if (parameters < 0) return FindMethod(type, name, 0) ?? FindMethod(type, name, 1);
-			lock (s_Methods)
+			lock (methods)
 			{
-				if (s_Methods.TryGetValue((type, name, parameters), out var m)) return m;
+				if (methods.TryGetValue((type, name, parameters), out var m)) return m;
 				for (var t = type; m == null && t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 					foreach (var x in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 						if (x.Name == name && x.GetParameters().Length == parameters && !x.ContainsGenericParameters) { m = x; break; }
-				return s_Methods[(type, name, parameters)] = m;
+				return methods[(type, name, parameters)] = m;
 			}
 		}
 
@@ -145,7 +145,7 @@ namespace UnityEngine.StandIn
 
 		internal static void Broadcast(string message, object arg, int parameters)
 		{
-			foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Call(mb, message, arg, parameters);
+			foreach (var mb in behaviours.ToArray()) if (!mb.destroyed && mb.owner.activeInHierarchy) Call(mb, message, arg, parameters);
 		}
 
 		internal static void SendMessage(IEnumerable<GameObject> gos, string name, object value, SendMessageOptions options)
@@ -153,23 +153,23 @@ namespace UnityEngine.StandIn
 			bool found = false;
 			foreach (var go in gos)
 				if (go.activeInHierarchy)
-					foreach (var c in go.m_Components.ToArray()) if (c is MonoBehaviour && !c.m_Destroyed) found |= Call(c, name, value, -1);
+					foreach (var c in go.componentList.ToArray()) if (c is MonoBehaviour && !c.destroyed) found |= Call(c, name, value, -1);
 			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 
 		// Objects and components
 
-		internal static IEnumerable<GameObject> GameObjects() { foreach (var go in s_Objects.ToArray()) if (!go.m_Destroyed) yield return go; }
-		internal static IEnumerable<GameObject> Roots() { foreach (var go in GameObjects()) if (go.m_Transform.m_Parent == null) yield return go; }
+		internal static IEnumerable<GameObject> GameObjects() { foreach (var go in objects.ToArray()) if (!go.destroyed) yield return go; }
+		internal static IEnumerable<GameObject> Roots() { foreach (var go in GameObjects()) if (go.xform.parentLink == null) yield return go; }
 
 		internal static List<Object> FindObjects(Type type, bool first)
 		{
 			var l = new List<Object>();
-			foreach (var go in s_Objects)
+			foreach (var go in objects)
 			{
-				if (go.m_Destroyed || !go.activeInHierarchy) continue;
+				if (go.destroyed || !go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) l.Add(go);
-				foreach (var c in go.m_Components) if (type.IsInstanceOfType(c)) l.Add(c);
+				foreach (var c in go.componentList) if (type.IsInstanceOfType(c)) l.Add(c);
 				if (first && l.Count > 0) break;
 			}
 			return l;
@@ -177,16 +177,16 @@ namespace UnityEngine.StandIn
 
 		internal static Component NewComponent(GameObject go, Type type)
 		{
-			var prev = s_Owner;
-			s_Owner = go;
+			var prev = nextOwner;
+			nextOwner = go;
 			Component c;
 			try { c = (Component)Activator.CreateInstance(type, true); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
-			finally { s_Owner = prev; }
-			c.m_GameObject = go;
-			if (c is Transform t && go.m_Transform == null) go.m_Transform = t;
-			go.m_Components.Add(c);
-			if (go.m_Live && c is MonoBehaviour mb) s_Behaviours.Add(mb);
+			finally { nextOwner = prev; }
+			c.owner = go;
+			if (c is Transform t && go.xform == null) go.xform = t;
+			go.componentList.Add(c);
+			if (go.inScene && c is MonoBehaviour mb) behaviours.Add(mb);
 			return c;
 		}
 
@@ -197,7 +197,7 @@ namespace UnityEngine.StandIn
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var t in new[] { r.m_Type0, r.m_Type1 }) if (t != null && go.GetComponent(t) == null) AddComponent(go, t);
 			var c = NewComponent(go, type);
-			if (c is MonoBehaviour mb && go.m_Live && go.activeInHierarchy) Activate(mb);
+			if (c is MonoBehaviour mb && go.inScene && go.activeInHierarchy) Activate(mb);
 			return c;
 		}
 
@@ -209,107 +209,107 @@ namespace UnityEngine.StandIn
 		}
 		static void MarkLive(GameObject go)
 		{
-			go.m_Live = true;
-			s_Objects.Add(go);
-			foreach (var c in go.m_Components) if (c is MonoBehaviour mb) s_Behaviours.Add(mb);
-			foreach (var t in go.m_Transform.m_Children) MarkLive(t.m_GameObject);
+			go.inScene = true;
+			objects.Add(go);
+			foreach (var c in go.componentList) if (c is MonoBehaviour mb) behaviours.Add(mb);
+			foreach (var t in go.xform.childList) MarkLive(t.owner);
 		}
 
 		static void Activate(MonoBehaviour mb)
 		{
-			if (!mb.m_Awoken) { mb.m_Awoken = true; Call(mb, "Awake"); }
-			if (mb.m_Enabled && !mb.m_Running && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)
+			if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
+			if (mb.selfEnabled && !mb.isRunning && !mb.destroyed && mb.owner.activeInHierarchy)
 			{
-				mb.m_Running = true;
+				mb.isRunning = true;
 				Call(mb, "OnEnable");
-				if (!mb.m_Started) s_PendingStart.Add(mb);
+				if (!mb.hasStarted) toStart.Add(mb);
 			}
 		}
 		static void Deactivate(MonoBehaviour mb)
 		{
-			if (!mb.m_Running) return;
-			mb.m_Running = false;
+			if (!mb.isRunning) return;
+			mb.isRunning = false;
 			Call(mb, "OnDisable");
 		}
 
 		static void ActivateTree(GameObject go)
 		{
-			foreach (var c in go.m_Components.ToArray())
-				if (c is MonoBehaviour mb && !mb.m_Destroyed && go.activeInHierarchy) Activate(mb);
-			foreach (var t in go.m_Transform.m_Children.ToArray())
-				if (t.m_GameObject.m_ActiveSelf && go.activeInHierarchy) ActivateTree(t.m_GameObject);
+			foreach (var c in go.componentList.ToArray())
+				if (c is MonoBehaviour mb && !mb.destroyed && go.activeInHierarchy) Activate(mb);
+			foreach (var t in go.xform.childList.ToArray())
+				if (t.owner.selfActive && go.activeInHierarchy) ActivateTree(t.owner);
 		}
 		static void DeactivateTree(GameObject go)
 		{
-			foreach (var c in go.m_Components.ToArray())
+			foreach (var c in go.componentList.ToArray())
 				if (c is MonoBehaviour mb) { Deactivate(mb); StopCoroutines(mb, x => true); }
-			foreach (var t in go.m_Transform.m_Children.ToArray())
-				if (t.m_GameObject.m_ActiveSelf) DeactivateTree(t.m_GameObject);
+			foreach (var t in go.xform.childList.ToArray())
+				if (t.owner.selfActive) DeactivateTree(t.owner);
 		}
 
 		internal static void HierarchyChanged(GameObject go, bool nowActive)
 		{
-			if (!go.m_Live || go.m_Destroyed) return;
+			if (!go.inScene || go.destroyed) return;
 			if (nowActive) ActivateTree(go); else DeactivateTree(go);
 		}
 		internal static void ParentChanged(Transform t, bool wasActive)
 		{
-			var go = t.m_GameObject;
+			var go = t.owner;
 			if (go.activeInHierarchy != wasActive) HierarchyChanged(go, !wasActive);
 		}
 		internal static void EnabledChanged(MonoBehaviour mb)
 		{
-			var go = mb.m_GameObject;
-			if (go == null || !go.m_Live || mb.m_Destroyed || !go.activeInHierarchy) return;
-			if (mb.m_Enabled) Activate(mb); else Deactivate(mb);
+			var go = mb.owner;
+			if (go == null || !go.inScene || mb.destroyed || !go.activeInHierarchy) return;
+			if (mb.selfEnabled) Activate(mb); else Deactivate(mb);
 		}
 
 		internal static void Destroy(Object obj, float t)
 		{
-			if (t > 0f) s_DestroyLater.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
-			else if (!s_DestroyQueue.Contains(obj)) s_DestroyQueue.Add(obj);
+			if (t > 0f) destroyLater.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+			else if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj);
 		}
 
 		internal static void DestroyNow(Object obj)
 		{
-			if (obj.m_Destroyed) return;
+			if (obj.destroyed) return;
 			if (obj is GameObject go)
 			{
-				if (go.m_Live && go.activeInHierarchy) DeactivateTree(go);
-				go.m_Transform.m_Parent?.m_Children.Remove(go.m_Transform);
+				if (go.inScene && go.activeInHierarchy) DeactivateTree(go);
+				go.xform.parentLink?.childList.Remove(go.xform);
 				DestroyTree(go);
 			}
 			else if (obj is Transform) Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
 			else if (obj is Component c)
 			{
-				if (c is MonoBehaviour mb) { Deactivate(mb); StopCoroutines(mb, x => true); s_Invokes.RemoveAll(i => i.owner == (object)mb); if (mb.m_Awoken) Call(mb, "OnDestroy"); }
-				c.m_Destroyed = true;
-				c.m_GameObject?.m_Components.Remove(c);
+				if (c is MonoBehaviour mb) { Deactivate(mb); StopCoroutines(mb, x => true); invokes.RemoveAll(i => i.owner == (object)mb); if (mb.awoken) Call(mb, "OnDestroy"); }
+				c.destroyed = true;
+				c.owner?.componentList.Remove(c);
 			}
-			else obj.m_Destroyed = true;
+			else obj.destroyed = true;
 		}
 		static void DestroyTree(GameObject go)
 		{
-			foreach (var c in go.m_Components.ToArray())
+			foreach (var c in go.componentList.ToArray())
 				if (c is MonoBehaviour mb)
 				{
 					StopCoroutines(mb, x => true);
-					s_Invokes.RemoveAll(i => i.owner == (object)mb);
-					if (mb.m_Awoken) Call(mb, "OnDestroy");
+					invokes.RemoveAll(i => i.owner == (object)mb);
+					if (mb.awoken) Call(mb, "OnDestroy");
 				}
-			foreach (var c in go.m_Components) c.m_Destroyed = true;
-			go.m_Destroyed = true;
-			foreach (var t in go.m_Transform.m_Children.ToArray()) DestroyTree(t.m_GameObject);
+			foreach (var c in go.componentList) c.destroyed = true;
+			go.destroyed = true;
+			foreach (var t in go.xform.childList.ToArray()) DestroyTree(t.owner);
 		}
 
 		static void RunDestroys()
 		{
-			for (int i = 0; i < s_DestroyLater.Count; i++)
-				if (s_DestroyLater[i].Value <= Time.time) { Destroy(s_DestroyLater[i].Key, 0f); s_DestroyLater.RemoveAt(i--); }
-			while (s_DestroyQueue.Count > 0)
+			for (int i = 0; i < destroyLater.Count; i++)
+				if (destroyLater[i].Value <= Time.time) { Destroy(destroyLater[i].Key, 0f); destroyLater.RemoveAt(i--); }
+			while (destroyQueue.Count > 0)
 			{
-				var o = s_DestroyQueue[0];
-				s_DestroyQueue.RemoveAt(0);
+				var o = destroyQueue[0];
+				destroyQueue.RemoveAt(0);
 				if (o != null) DestroyNow(o);
 			}
 		}
@@ -319,20 +319,20 @@ namespace UnityEngine.StandIn
 		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
 		{
 			if (routine == null) throw new NullReferenceException("routine is null");
-			if (!mb.m_GameObject.m_Live || !mb.m_GameObject.activeInHierarchy)
+			if (!mb.owner.inScene || !mb.owner.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { m_Owner = mb, m_Routine = routine, m_MethodName = methodName };
-			s_Coroutines.Add(c);
+			var c = new Coroutine { owner = mb, routine = routine, methodName = methodName };
+			coroutines.Add(c);
 			Step(c);
 			return c;
 		}
 
 		internal static void StopCoroutines(MonoBehaviour mb, Predicate<Coroutine> match)
 		{
-			foreach (var c in s_Coroutines) if (c.m_Owner == (object)mb && !c.m_Done && match(c)) c.m_Done = true;
+			foreach (var c in coroutines) if (c.owner == (object)mb && !c.done && match(c)) c.done = true;
 		}
 
 		static void Step(Coroutine c)
@@ -340,50 +340,50 @@ namespace UnityEngine.StandIn
 			object y;
 			try
 			{
-				if (!c.m_Routine.MoveNext()) { Finish(c); return; }
-				y = c.m_Routine.Current;
+				if (!c.routine.MoveNext()) { Finish(c); return; }
+				y = c.routine.Current;
 			}
 			catch (Exception e) { Debug.LogException(e); Finish(c); return; }
-			if (c.m_Done) return;
-			c.m_Frame = Time.frameCount;
-			c.m_WaitOn = null;
-			c.m_Wait = Coroutine.Wait.Frame;
+			if (c.done) return;
+			c.frame = Time.frameCount;
+			c.waitOn = null;
+			c.wait = Coroutine.Wait.Frame;
 			switch (y)
 			{
-				case WaitForSeconds w: c.m_Wait = Coroutine.Wait.Seconds; c.m_Until = Time.time + w.m_Seconds; break;
-				case WaitForFixedUpdate _: c.m_Wait = Coroutine.Wait.Fixed; c.m_Frame = s_FixedSteps; break;
-				case WaitForEndOfFrame _: c.m_Wait = Coroutine.Wait.EndOfFrame; break;
-				case Coroutine sub: if (!sub.m_Done) { c.m_Wait = Coroutine.Wait.Routine; c.m_WaitOn = sub; } break;
+				case WaitForSeconds w: c.wait = Coroutine.Wait.Seconds; c.until = Time.time + w.delay; break;
+				case WaitForFixedUpdate _: c.wait = Coroutine.Wait.Fixed; c.frame = fixedSteps; break;
+				case WaitForEndOfFrame _: c.wait = Coroutine.Wait.EndOfFrame; break;
+				case Coroutine sub: if (!sub.done) { c.wait = Coroutine.Wait.Routine; c.waitOn = sub; } break;
 				case IEnumerator e:
-					var child = new Coroutine { m_Owner = c.m_Owner, m_Routine = e };
-					s_Coroutines.Add(child);
+					var child = new Coroutine { owner = c.owner, routine = e };
+					coroutines.Add(child);
 					Step(child);
-					if (!child.m_Done) { c.m_Wait = Coroutine.Wait.Routine; c.m_WaitOn = child; }
+					if (!child.done) { c.wait = Coroutine.Wait.Routine; c.waitOn = child; }
 					break;
-				case AsyncOperation op: c.m_Wait = Coroutine.Wait.Operation; c.m_WaitOn = op; break;
+				case AsyncOperation op: c.wait = Coroutine.Wait.Operation; c.waitOn = op; break;
 			}
 		}
 
 		static void Finish(Coroutine c)
 		{
-			c.m_Done = true;
-			foreach (var w in s_Coroutines.ToArray())
-				if (!w.m_Done && w.m_Wait == Coroutine.Wait.Routine && w.m_WaitOn == c) Step(w);
+			c.done = true;
+			foreach (var w in coroutines.ToArray())
+				if (!w.done && w.wait == Coroutine.Wait.Routine && w.waitOn == c) Step(w);
 		}
 
 		static void ResumeCoroutines(Coroutine.Wait phase)
 		{
-			foreach (var c in s_Coroutines.ToArray())
+			foreach (var c in coroutines.ToArray())
 			{
-				if (c.m_Done) continue;
-				if (c.m_Owner.m_Destroyed) { c.m_Done = true; continue; }
+				if (c.done) continue;
+				if (c.owner.destroyed) { c.done = true; continue; }
 				bool go;
-				switch (c.m_Wait)
+				switch (c.wait)
 				{
-					case Coroutine.Wait.Frame: go = phase == Coroutine.Wait.Frame && c.m_Frame < Time.frameCount; break;
-					case Coroutine.Wait.Seconds: go = phase == Coroutine.Wait.Frame && c.m_Frame < Time.frameCount && Time.time >= c.m_Until; break;
-					case Coroutine.Wait.Operation: go = phase == Coroutine.Wait.Frame && c.m_Frame < Time.frameCount && ((AsyncOperation)c.m_WaitOn).isDone; break;
-					case Coroutine.Wait.Fixed: go = phase == Coroutine.Wait.Fixed && c.m_Frame < s_FixedSteps; break;
+					case Coroutine.Wait.Frame: go = phase == Coroutine.Wait.Frame && c.frame < Time.frameCount; break;
+					case Coroutine.Wait.Seconds: go = phase == Coroutine.Wait.Frame && c.frame < Time.frameCount && Time.time >= c.until; break;
+					case Coroutine.Wait.Operation: go = phase == Coroutine.Wait.Frame && c.frame < Time.frameCount && ((AsyncOperation)c.waitOn).isDone; break;
+					case Coroutine.Wait.Fixed: go = phase == Coroutine.Wait.Fixed && c.frame < fixedSteps; break;
 					case Coroutine.Wait.EndOfFrame: go = phase == Coroutine.Wait.EndOfFrame; break;
 					default: go = false; break;
 				}
@@ -393,15 +393,15 @@ namespace UnityEngine.StandIn
 
 		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
 		{
-			s_Invokes.Add(new Invocation { owner = mb, method = method, time = Time.time + time, repeat = repeat });
+			invokes.Add(new Invocation { owner = mb, method = method, time = Time.time + time, repeat = repeat });
 		}
 		static void RunInvokes()
 		{
-			foreach (var inv in s_Invokes.ToArray())
+			foreach (var inv in invokes.ToArray())
 			{
-				if (!s_Invokes.Contains(inv) || inv.time > Time.time) continue;
-				if (inv.repeat < 0f) s_Invokes.Remove(inv); else inv.time += Math.Max(inv.repeat, 0f);
-				if (!inv.owner.m_Destroyed && !Call(inv.owner, inv.method))
+				if (!invokes.Contains(inv) || inv.time > Time.time) continue;
+				if (inv.repeat < 0f) invokes.Remove(inv); else inv.time += Math.Max(inv.repeat, 0f);
+				if (!inv.owner.destroyed && !Call(inv.owner, inv.method))
 					Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
 			}
 		}
@@ -411,15 +411,15 @@ namespace UnityEngine.StandIn
 		internal static AsyncOperation QueueScene(string name)
 		{
 			if (name == null) { Debug.LogError("Scene couldn't be loaded because it has not been added to Player.Scenes"); return new AsyncOperation().Complete(); }
-			s_PendingSceneName = name;
-			return s_PendingScene = new AsyncOperation();
+			pendingSceneName = name;
+			return pendingScene = new AsyncOperation();
 		}
 		internal static string SceneName(int index) { return index >= 0 && index < Player.Scenes.Count ? Player.Scenes[index] : null; }
 
 		internal static void LoadSceneNow(string name)
 		{
-			foreach (var go in Roots()) if (!go.m_DontDestroyOnLoad) DestroyNow(go);
-			s_SceneName = name;
+			foreach (var go in Roots()) if (!go.keepOnLoad) DestroyNow(go);
+			sceneName = name;
 			var file = System.IO.Path.Combine(Application.dataPath, "Scenes", name + ".scene");
 			if (System.IO.File.Exists(file)) PrefabFile.Read(System.IO.File.ReadAllText(file), true);
 			Player.RaiseSceneLoaded(name);
@@ -430,32 +430,32 @@ namespace UnityEngine.StandIn
 
 		internal static void Frame()
 		{
-			s_InFrame = true;
+			inFrame = true;
 			try
 			{
 				Time.BeginFrame(Player.FrameTime);
-				if (s_PendingScene != null)
+				if (pendingScene != null)
 				{
-					var op = s_PendingScene;
-					s_PendingScene = null;
-					LoadSceneNow(s_PendingSceneName);
+					var op = pendingScene;
+					pendingScene = null;
+					LoadSceneNow(pendingSceneName);
 					op.Complete();
 				}
-				while (s_PendingStart.Count > 0)
+				while (toStart.Count > 0)
 				{
-					var l = s_PendingStart.ToArray();
-					s_PendingStart.Clear();
+					var l = toStart.ToArray();
+					toStart.Clear();
 					foreach (var mb in l)
-						if (!mb.m_Started && mb.m_Running && !mb.m_Destroyed) { mb.m_Started = true; Call(mb, "Start"); }
+						if (!mb.hasStarted && mb.isRunning && !mb.destroyed) { mb.hasStarted = true; Call(mb, "Start"); }
 				}
 				float dt = Time.deltaTime;
-				while (Time.fixedDeltaTime > 0f && s_FixedTime + Time.fixedDeltaTime <= Time.time)
+				while (Time.fixedDeltaTime > 0f && fixedTime + Time.fixedDeltaTime <= Time.time)
 				{
-					s_FixedTime += Time.fixedDeltaTime;
+					fixedTime += Time.fixedDeltaTime;
 					Time.deltaTime = Time.fixedDeltaTime;
 					Run("FixedUpdate");
 					Physics.Step();
-					s_FixedSteps++;
+					fixedSteps++;
 					ResumeCoroutines(Coroutine.Wait.Fixed);
 				}
 				Time.deltaTime = dt;
@@ -469,18 +469,18 @@ namespace UnityEngine.StandIn
 				RunDestroys();
 				ResumeCoroutines(Coroutine.Wait.EndOfFrame);
 				RunDestroys();
-				s_Objects.RemoveAll(x => x.m_Destroyed);
-				s_Behaviours.RemoveAll(x => x.m_Destroyed);
-				s_Coroutines.RemoveAll(x => x.m_Done);
+				objects.RemoveAll(x => x.destroyed);
+				behaviours.RemoveAll(x => x.destroyed);
+				coroutines.RemoveAll(x => x.done);
 			}
-			finally { s_InFrame = false; }
+			finally { inFrame = false; }
 			if (Player.QuitRequested) DoQuit();
 		}
 
 		static void Run(string message)
 		{
-			foreach (var mb in s_Behaviours.ToArray())
-				if (mb.m_Running && mb.m_Started && !mb.m_Destroyed) Call(mb, message);
+			foreach (var mb in behaviours.ToArray())
+				if (mb.isRunning && mb.hasStarted && !mb.destroyed) Call(mb, message);
 		}
 
 		internal static void DoQuit()

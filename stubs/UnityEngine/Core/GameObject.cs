@@ -9,10 +9,10 @@ namespace UnityEngine
 
 	public sealed class GameObject : Object
 	{
-		internal readonly List<Component> m_Components = new List<Component>();
-		internal Transform m_Transform;
-		internal bool m_ActiveSelf = true, m_Live, m_DontDestroyOnLoad;
-		string m_Tag = "Untagged";
+		internal readonly List<Component> componentList = new List<Component>();
+		internal Transform xform;
+		internal bool selfActive = true, inScene, keepOnLoad;
+		string tagName = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
@@ -28,18 +28,18 @@ namespace UnityEngine
 		}
 
 		public GameObject gameObject { get { return this; } }
-		public Transform transform { get { return m_Transform; } }
+		public Transform transform { get { return xform; } }
 		public int layer { get; set; }
-		public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
-		public bool activeSelf { get { return m_ActiveSelf; } }
-		public bool activeInHierarchy { get { return m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); } }
-		public bool CompareTag(string tag) { return m_Tag == tag; }
+		public string tag { get { return tagName; } set { tagName = value ?? "Untagged"; } }
+		public bool activeSelf { get { return selfActive; } }
+		public bool activeInHierarchy { get { return selfActive && (xform.parentLink == null || xform.parentLink.owner.activeInHierarchy); } }
+		public bool CompareTag(string tag) { return tagName == tag; }
 
 		public void SetActive(bool value)
 		{
-			if (m_ActiveSelf == value) return;
+			if (selfActive == value) return;
 			bool was = activeInHierarchy;
-			m_ActiveSelf = value;
+			selfActive = value;
 			if (was != activeInHierarchy) Engine.HierarchyChanged(this, !was);
 		}
 
@@ -47,14 +47,14 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
 		public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
 
-		public T GetComponent<T>() { foreach (var c in m_Components) if (c is T t) return t; return default(T); }
-		public Component GetComponent(Type type) { foreach (var c in m_Components) if (type.IsInstanceOfType(c)) return c; return null; }
-		public Component GetComponent(string type) { foreach (var c in m_Components) if (c.GetType().Name == type || c.GetType().FullName == type) return c; return null; }
-		public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in m_Components) if (c is T t) l.Add(t); return l.ToArray(); }
+		public T GetComponent<T>() { foreach (var c in componentList) if (c is T t) return t; return default(T); }
+		public Component GetComponent(Type type) { foreach (var c in componentList) if (type.IsInstanceOfType(c)) return c; return null; }
+		public Component GetComponent(string type) { foreach (var c in componentList) if (c.GetType().Name == type || c.GetType().FullName == type) return c; return null; }
+		public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in componentList) if (c is T t) l.Add(t); return l.ToArray(); }
 		public T GetComponentInChildren<T>() { var l = Collect(typeof(T), true, false, true); return l.Count > 0 ? (T)l[0] : default(T); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect(typeof(T), true, includeInactive, false).ConvertAll(o => (T)o).ToArray(); }
-		public T GetComponentInParent<T>() { for (var t = m_Transform; t != null; t = t.m_Parent) if (t.m_GameObject.activeInHierarchy) { var c = t.m_GameObject.GetComponent<T>(); if (c != null) return c; } return default(T); }
+		public T GetComponentInParent<T>() { for (var t = xform; t != null; t = t.parentLink) if (t.owner.activeInHierarchy) { var c = t.owner.GetComponent<T>(); if (c != null) return c; } return default(T); }
 
 		List<object> Collect(Type type, bool children, bool includeInactive, bool first)
 		{
@@ -65,8 +65,8 @@ namespace UnityEngine
 		void CollectInto(List<object> l, Type type, bool children, bool includeInactive, bool first)
 		{
 			if (children && !includeInactive && !activeInHierarchy) return;
-			foreach (var c in m_Components) if (type.IsInstanceOfType(c)) { l.Add(c); if (first) return; }
-			if (children) foreach (var t in m_Transform.m_Children) { t.m_GameObject.CollectInto(l, type, true, includeInactive, first); if (first && l.Count > 0) return; }
+			foreach (var c in componentList) if (type.IsInstanceOfType(c)) { l.Add(c); if (first) return; }
+			if (children) foreach (var t in xform.childList) { t.owner.CollectInto(l, type, true, includeInactive, first); if (first && l.Count > 0) return; }
 		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -76,7 +76,7 @@ namespace UnityEngine
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			var l = new List<GameObject>();
-			for (var t = m_Transform; t != null; t = t.m_Parent) l.Add(t.m_GameObject);
+			for (var t = xform; t != null; t = t.parentLink) l.Add(t.owner);
 			Engine.SendMessage(l, methodName, value, options);
 		}
 
@@ -88,8 +88,8 @@ namespace UnityEngine
 				int i = path.IndexOf('/');
 				foreach (var r in Engine.Roots()) if (i < 0 ? r.name == path : r.name == path.Substring(0, i))
 				{
-					var t = i < 0 ? r.m_Transform : r.m_Transform.Find(path.Substring(i + 1));
-					if (t != null && t.m_GameObject.activeInHierarchy) return t.m_GameObject;
+					var t = i < 0 ? r.xform : r.xform.Find(path.Substring(i + 1));
+					if (t != null && t.owner.activeInHierarchy) return t.owner;
 				}
 				return null;
 			}
@@ -99,7 +99,7 @@ namespace UnityEngine
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			var l = new List<GameObject>();
-			foreach (var go in Engine.GameObjects()) if (go.m_Tag == tag && go.activeInHierarchy) l.Add(go);
+			foreach (var go in Engine.GameObjects()) if (go.tagName == tag && go.activeInHierarchy) l.Add(go);
 			return l.ToArray();
 		}
 	}

@@ -28,9 +28,9 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static bool GetKey(KeyCode key) { return Keys.s_Held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return Keys.Recent(Keys.s_Down, key); }
-		public static bool GetKeyUp(KeyCode key) { return Keys.Recent(Keys.s_Up, key); }
+		public static bool GetKey(KeyCode key) { return Keys.held.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return Keys.Recent(Keys.pressedAt, key); }
+		public static bool GetKeyUp(KeyCode key) { return Keys.Recent(Keys.releasedAt, key); }
 		public static float GetAxis(string axisName)
 		{
 			if (Keys.Axes.TryGetValue(axisName, out var v))
@@ -45,7 +45,7 @@ namespace UnityEngine
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool anyKeyDown { get { foreach (var k in Keys.s_Down.Keys) if (GetKeyDown(k)) return true; return false; } }
+		public static bool anyKeyDown { get { foreach (var k in Keys.pressedAt.Keys) if (GetKeyDown(k)) return true; return false; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static int touchCount { get { return Keys.Touches.Count; } }
 		public static Touch[] touches { get { return Keys.Touches.ToArray(); } }
@@ -61,15 +61,15 @@ namespace UnityEngine.StandIn
 {
 	public static class Keys
 	{
-		internal static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
-		internal static readonly Dictionary<KeyCode, int> s_Down = new Dictionary<KeyCode, int>(), s_Up = new Dictionary<KeyCode, int>();
+		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+		internal static readonly Dictionary<KeyCode, int> pressedAt = new Dictionary<KeyCode, int>(), releasedAt = new Dictionary<KeyCode, int>();
 		public static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
 		// The fingers on the screen, the first one first.
 		public static readonly List<Touch> Touches = new List<Touch>();
 
-		public static void Press(KeyCode key) { s_Held.Add(key); s_Down[key] = Time.frameCount; }
-		public static void Release(KeyCode key) { s_Held.Remove(key); s_Up[key] = Time.frameCount; }
-		public static void Clear() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); Axes.Clear(); Touches.Clear(); }
+		public static void Press(KeyCode key) { held.Add(key); pressedAt[key] = Time.frameCount; }
+		public static void Release(KeyCode key) { held.Remove(key); releasedAt[key] = Time.frameCount; }
+		public static void Clear() { held.Clear(); pressedAt.Clear(); releasedAt.Clear(); Axes.Clear(); Touches.Clear(); }
 		internal static bool Recent(Dictionary<KeyCode, int> d, KeyCode key) { return d.TryGetValue(key, out var f) && f <= Time.frameCount && Time.frameCount <= f + 1; }
 	}
 }

@@ -10,27 +10,27 @@ namespace UnityEngine
 
 	public class Object
 	{
-		static int s_NextId;
-		string m_Name;
-		internal int m_InstanceID = ++s_NextId;
-		internal bool m_Destroyed;
+		static int nextId;
+		string objectName;
+		internal int instanceId = ++nextId;
+		internal bool destroyed;
 
-		public virtual string name { get { return m_Name; } set { m_Name = value; } }
+		public virtual string name { get { return objectName; } set { objectName = value; } }
 		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return m_InstanceID; }
-		public override int GetHashCode() { return m_InstanceID; }
-		public override bool Equals(object other) { return other is Object o ? this == o : other == null && m_Destroyed; }
-		public override string ToString() { return m_Destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
+		public int GetInstanceID() { return instanceId; }
+		public override int GetHashCode() { return instanceId; }
+		public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
+		public override string ToString() { return destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
 
 		public static bool operator ==(Object a, Object b)
 		{
-			bool an = (object)a == null || a.m_Destroyed, bn = (object)b == null || b.m_Destroyed;
+			bool an = (object)a == null || a.destroyed, bn = (object)b == null || b.destroyed;
 			return an || bn ? an && bn : ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return o != null; }
 
-		internal Object ShallowCopy() { var o = (Object)MemberwiseClone(); o.m_InstanceID = ++s_NextId; return o; }
+		internal Object ShallowCopy() { var o = (Object)MemberwiseClone(); o.instanceId = ++nextId; return o; }
 
 		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, true, position, rotation); }
@@ -45,7 +45,7 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.m_DontDestroyOnLoad = true;
+			if (go != null) go.keepOnLoad = true;
 		}
 
 		public static Object FindObjectOfType(Type type) { var a = Engine.FindObjects(type, true); return a.Count > 0 ? a[0] : null; }

@@ -8,15 +8,15 @@ namespace UnityEngine
 {
 	public static class PlayerPrefs
 	{
-		internal static Dictionary<string, JsonElement> s_Prefs;
+		internal static Dictionary<string, JsonElement> values;
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 		static Dictionary<string, JsonElement> Prefs
 		{
 			get
 			{
-				if (s_Prefs == null)
-					s_Prefs = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)) : new Dictionary<string, JsonElement>();
-				return s_Prefs;
+				if (values == null)
+					values = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)) : new Dictionary<string, JsonElement>();
+				return values;
 			}
 		}
 		static void Set(string key, object value) { Prefs[key] = JsonSerializer.SerializeToElement(value); }
@@ -30,6 +30,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { Prefs.Remove(key); }
 		public static void DeleteAll() { Prefs.Clear(); }
-		public static void Save() { if (s_Prefs != null) File.WriteAllText(FilePath, JsonSerializer.Serialize(s_Prefs)); }
+		public static void Save() { if (values != null) File.WriteAllText(FilePath, JsonSerializer.Serialize(values)); }
 	}
 }

@@ -19,7 +19,7 @@ namespace UnityEngine.StandIn
 {
 	internal static class PrefabFile
 	{
-		static readonly JsonDocumentOptions s_Options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
+		static readonly JsonDocumentOptions readOptions = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
 		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 		sealed class Context
@@ -29,9 +29,9 @@ namespace UnityEngine.StandIn
 			public readonly List<KeyValuePair<object, JsonElement>> fields = new List<KeyValuePair<object, JsonElement>>();
 			public Transform Find(string path)
 			{
-				if (!scene) return path.Length == 0 || path == "." ? roots[0].m_Transform : roots[0].m_Transform.Find(path);
+				if (!scene) return path.Length == 0 || path == "." ? roots[0].xform : roots[0].xform.Find(path);
 				int i = path.IndexOf('/');
-				foreach (var r in roots) if (r.name == (i < 0 ? path : path.Substring(0, i))) return i < 0 ? r.m_Transform : r.m_Transform.Find(path.Substring(i + 1));
+				foreach (var r in roots) if (r.name == (i < 0 ? path : path.Substring(0, i))) return i < 0 ? r.xform : r.xform.Find(path.Substring(i + 1));
 				return null;
 			}
 		}
@@ -39,7 +39,7 @@ namespace UnityEngine.StandIn
 		// Builds the objects of a prefab or scene file; live ones join the scene and wake up, others stay assets.
 		internal static List<GameObject> Read(string json, bool live, string defaultName = "GameObject")
 		{
-			using (var doc = JsonDocument.Parse(json, s_Options))
+			using (var doc = JsonDocument.Parse(json, readOptions))
 			{
 				var ctx = new Context { scene = doc.RootElement.ValueKind == JsonValueKind.Array };
 				if (ctx.scene) foreach (var n in doc.RootElement.EnumerateArray()) ctx.roots.Add(Node(n, ctx, defaultName));
@@ -52,7 +52,7 @@ namespace UnityEngine.StandIn
 
 		internal static ScriptableObject ReadAsset(string json, Type type, string name)
 		{
-			using (var doc = JsonDocument.Parse(json, s_Options))
+			using (var doc = JsonDocument.Parse(json, readOptions))
 			{
 				var e = doc.RootElement;
 				var t = e.TryGetProperty("type", out var tn) ? Engine.FindType(tn.GetString()) : type;
@@ -67,8 +67,8 @@ namespace UnityEngine.StandIn
 		static GameObject Node(JsonElement n, Context ctx, string defaultName)
 		{
 			var go = new GameObject(n.TryGetProperty("name", out var v) ? v.GetString() : defaultName, false);
-			var t = go.m_Transform;
-			if (n.TryGetProperty("active", out v)) go.m_ActiveSelf = v.GetBoolean();
+			var t = go.xform;
+			if (n.TryGetProperty("active", out v)) go.selfActive = v.GetBoolean();
 			if (n.TryGetProperty("tag", out v)) go.tag = v.GetString();
 			if (n.TryGetProperty("layer", out v)) go.layer = v.GetInt32();
 			if (n.TryGetProperty("position", out v)) t.localPosition = (Vector3)Value(v, typeof(Vector3), ctx);
@@ -82,7 +82,7 @@ namespace UnityEngine.StandIn
 					if (type == null || !typeof(Component).IsAssignableFrom(type)) { Debug.LogError("Prefab '" + go.name + "': unknown component type " + name); continue; }
 					var comp = type == typeof(Transform) ? t : Engine.NewComponent(go, type);
 					if (comp == null) continue;
-					if (comp is Behaviour b && c.TryGetProperty("enabled", out var en)) b.m_Enabled = en.GetBoolean();
+					if (comp is Behaviour b && c.TryGetProperty("enabled", out var en)) b.selfEnabled = en.GetBoolean();
 					Cloner.FillNulls(comp);
 					if (c.TryGetProperty("fields", out var f)) ctx.fields.Add(new KeyValuePair<object, JsonElement>(comp, f));
 				}
@@ -90,8 +90,8 @@ namespace UnityEngine.StandIn
 				foreach (var c in v.EnumerateArray())
 				{
 					var child = Node(c, ctx, "GameObject");
-					child.m_Transform.m_Parent = t;
-					t.m_Children.Add(child.m_Transform);
+					child.xform.parentLink = t;
+					t.childList.Add(child.xform);
 				}
 			return go;
 		}
@@ -118,7 +118,7 @@ namespace UnityEngine.StandIn
 				if (s.StartsWith("res:")) return Resources.Load(s.Substring(4), type);
 				var t = ctx?.Find(s);
 				if (t == null) { Debug.LogWarning("Prefab: no object at path '" + s + "'"); return null; }
-				return type.IsAssignableFrom(typeof(GameObject)) ? t.m_GameObject : t.m_GameObject.GetComponent(type);
+				return type.IsAssignableFrom(typeof(GameObject)) ? t.owner : t.owner.GetComponent(type);
 			}
 			if (type == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
 			if (type.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(type, v.GetString(), true) : Enum.ToObject(type, v.GetInt64());

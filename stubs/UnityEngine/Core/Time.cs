@@ -3,13 +3,13 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static double s_Time, s_Unscaled;
+		static double clock, unscaledClock;
 
-		public static float time { get { return (float)s_Time; } }
+		public static float time { get { return (float)clock; } }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledTime { get { return (float)s_Unscaled; } }
+		public static float unscaledTime { get { return (float)unscaledClock; } }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
+		public static float realtimeSinceStartup { get { return (float)unscaledClock; } }
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; private set; }
@@ -18,13 +18,13 @@ namespace UnityEngine
 		{
 			frameCount++;
 			unscaledDeltaTime = step;
-			s_Unscaled += step;
+			unscaledClock += step;
 			deltaTime = step * timeScale;
-			s_Time += deltaTime;
+			clock += deltaTime;
 		}
 		internal static void Reset()
 		{
-			s_Time = s_Unscaled = 0;
+			clock = unscaledClock = 0;
 			deltaTime = unscaledDeltaTime = 0f; frameCount = 0;
 			timeScale = 1f; fixedDeltaTime = 0.02f;
 		}

@@ -13,7 +13,7 @@ namespace UnityEngine.StandIn
 {
 	internal static class Fetch
 	{
-		static readonly HttpClient s_Http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
 		internal static string LocalPath(string url)
 		{
@@ -49,7 +49,7 @@ namespace UnityEngine.StandIn
 									req.Content.Headers.Remove(h.Key);
 									req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 								}
-						using (var resp = s_Http.Send(req))
+						using (var resp = http.Send(req))
 						{
 							code = (int)resp.StatusCode;
 							foreach (var h in resp.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
@@ -78,34 +78,34 @@ namespace UnityEngine
 {
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		readonly string m_Url;
-		readonly byte[] m_Bytes;
-		readonly string m_Error;
-		AssetBundle m_Bundle;
+		readonly string address;
+		readonly byte[] content;
+		readonly string failure;
+		AssetBundle bundle;
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			m_Url = url;
-			m_Bytes = Fetch.Run(url, postData == null ? "GET" : "POST", postData, headers, out m_Error, out long code, new Dictionary<string, string>());
+			address = url;
+			content = Fetch.Run(url, postData == null ? "GET" : "POST", postData, headers, out failure, out long code, new Dictionary<string, string>());
 		}
 
 		public override bool keepWaiting { get { return false; } }
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
-		public int size { get { return m_Bytes.Length; } }
-		public string error { get { return m_Error; } }
-		public byte[] bytes { get { return m_Bytes; } }
-		public string text { get { using (var r = new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true)) return r.ReadToEnd(); } }
-		public Texture2D texture { get { return (Texture2D)AssetFile.Blank(typeof(Texture2D), Path.GetFileNameWithoutExtension(m_Url)); } }
+		public int size { get { return content.Length; } }
+		public string error { get { return failure; } }
+		public byte[] bytes { get { return content; } }
+		public string text { get { using (var r = new StreamReader(new MemoryStream(content), Encoding.UTF8, true)) return r.ReadToEnd(); } }
+		public Texture2D texture { get { return (Texture2D)AssetFile.Blank(typeof(Texture2D), Path.GetFileNameWithoutExtension(address)); } }
 		public AssetBundle assetBundle
 		{
 			get
 			{
-				if (m_Bundle != null) return m_Bundle;
-				try { m_Bundle = AssetBundle.FromZip(m_Bytes, Path.GetFileName(m_Url)); }
-				catch (InvalidDataException) { Debug.LogError("The AssetBundle '" + m_Url + "' can't be loaded because it is not a valid AssetBundle."); }
-				return m_Bundle;
+				if (bundle != null) return bundle;
+				try { bundle = AssetBundle.FromZip(content, Path.GetFileName(address)); }
+				catch (InvalidDataException) { Debug.LogError("The AssetBundle '" + address + "' can't be loaded because it is not a valid AssetBundle."); }
+				return bundle;
 			}
 		}
 		public void Dispose() { }
@@ -119,17 +119,17 @@ namespace UnityEngine.Networking
 {
 	public class UploadHandler
 	{
-		internal byte[] m_Data;
+		internal byte[] payload;
 		public string contentType { get; set; }
 	}
 	public sealed class UploadHandlerRaw : UploadHandler
 	{
-		public UploadHandlerRaw(byte[] data) { m_Data = data; }
+		public UploadHandlerRaw(byte[] data) { payload = data; }
 	}
 
 	public class UnityWebRequest : IDisposable
 	{
-		readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
+		readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>();
 		public string url { get; set; }
 		public string method { get; set; }
 		public UploadHandler uploadHandler { get; set; }
@@ -139,12 +139,12 @@ namespace UnityEngine.Networking
 
 		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 		public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, "PUT") { uploadHandler = new UploadHandlerRaw(bodyData) }; }
-		public void SetRequestHeader(string name, string value) { m_Headers[name] = value; }
+		public void SetRequestHeader(string name, string value) { requestHeaders[name] = value; }
 		public AsyncOperation Send()
 		{
-			var headers = new Dictionary<string, string>(m_Headers);
+			var headers = new Dictionary<string, string>(requestHeaders);
 			if (uploadHandler?.contentType != null && !headers.ContainsKey("Content-Type")) headers["Content-Type"] = uploadHandler.contentType;
-			Fetch.Run(url, method, uploadHandler?.m_Data, headers, out var err, out var code, new Dictionary<string, string>());
+			Fetch.Run(url, method, uploadHandler?.payload, headers, out var err, out var code, new Dictionary<string, string>());
 			error = err;
 			isError = err != null && code == 0;
 			isDone = true;

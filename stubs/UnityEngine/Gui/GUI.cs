@@ -25,9 +25,9 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		static GUISkin s_Skin;
+		static GUISkin currentSkin;
 		public delegate void WindowFunction(int id);
-		public static GUISkin skin { get { return s_Skin ?? (s_Skin = new GUISkin()); } set { s_Skin = value; } }
+		public static GUISkin skin { get { return currentSkin ?? (currentSkin = new GUISkin()); } set { currentSkin = value; } }
 		public static int depth { get; set; }
 		public static Color color { get; set; } = Color.white;
 		public static bool Button(Rect position, string text) { return Gui.Hit(text); }

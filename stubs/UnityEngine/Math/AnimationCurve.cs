@@ -18,28 +18,28 @@ namespace UnityEngine
 
 	public class AnimationCurve
 	{
-		readonly List<Keyframe> m_Keys = new List<Keyframe>();
+		readonly List<Keyframe> keyList = new List<Keyframe>();
 		public AnimationCurve(params Keyframe[] keys) { if (keys != null) foreach (Keyframe k in keys) AddKey(k); }
-		public Keyframe[] keys { get { return m_Keys.ToArray(); } set { m_Keys.Clear(); if (value != null) foreach (Keyframe k in value) AddKey(k); } }
+		public Keyframe[] keys { get { return keyList.ToArray(); } set { keyList.Clear(); if (value != null) foreach (Keyframe k in value) AddKey(k); } }
 		public int AddKey(Keyframe key)
 		{
 			int i = 0;
-			while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-			if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
-			m_Keys.Insert(i, key);
+			while (i < keyList.Count && keyList[i].time < key.time) i++;
+			if (i < keyList.Count && keyList[i].time == key.time) return -1;
+			keyList.Insert(i, key);
 			return i;
 		}
 		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-		public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
+		public void RemoveKey(int index) { keyList.RemoveAt(index); }
 		public float Evaluate(float time)
 		{
-			int n = m_Keys.Count;
+			int n = keyList.Count;
 			if (n == 0) return 0f;
-			if (time <= m_Keys[0].time) return m_Keys[0].value;
-			if (time >= m_Keys[n - 1].time) return m_Keys[n - 1].value;
+			if (time <= keyList[0].time) return keyList[0].value;
+			if (time >= keyList[n - 1].time) return keyList[n - 1].value;
 			int i = 1;
-			while (m_Keys[i].time < time) i++;
-			Keyframe a = m_Keys[i - 1], b = m_Keys[i];
+			while (keyList[i].time < time) i++;
+			Keyframe a = keyList[i - 1], b = keyList[i];
 			if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
 			float dt = b.time - a.time, t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
 			return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * a.outTangent * dt + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * b.inTangent * dt;

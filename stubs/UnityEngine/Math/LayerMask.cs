@@ -6,23 +6,23 @@ namespace UnityEngine
 {
 	public struct LayerMask
 	{
-		static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
+		static readonly string[] layerNames = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
 			null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null };
-		int m_Mask;
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-		public static implicit operator int(LayerMask m) { return m.m_Mask; }
-		public static implicit operator LayerMask(int i) { LayerMask m; m.m_Mask = i; return m; }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : ""; }
+		int mask;
+		public int value { get { return mask; } set { mask = value; } }
+		public static implicit operator int(LayerMask m) { return m.mask; }
+		public static implicit operator LayerMask(int i) { LayerMask m; m.mask = i; return m; }
+		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? layerNames[layer] ?? "" : ""; }
 		public static int NameToLayer(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return -1;
 			int free = -1;
 			for (int i = 0; i < 32; i++)
 			{
-				if (s_Names[i] == name) return i;
-				if (free < 0 && i >= 8 && s_Names[i] == null) free = i;
+				if (layerNames[i] == name) return i;
+				if (free < 0 && i >= 8 && layerNames[i] == null) free = i;
 			}
-			if (free >= 0) s_Names[free] = name;
+			if (free >= 0) layerNames[free] = name;
 			return free;
 		}
 		public static int GetMask(params string[] names)

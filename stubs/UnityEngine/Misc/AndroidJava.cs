@@ -10,11 +10,11 @@ namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
-		readonly Type m_StandIn;
+		readonly Type standIn;
 		public AndroidJavaObject(string className, params object[] args)
 		{
-			m_StandIn = typeof(AndroidJavaObject).Assembly.GetType(className);
-			if (m_StandIn == null && !className.StartsWith("android.") && !className.StartsWith("com.unity3d.") && !className.StartsWith("com.welveren."))
+			standIn = typeof(AndroidJavaObject).Assembly.GetType(className);
+			if (standIn == null && !className.StartsWith("android.") && !className.StartsWith("com.unity3d.") && !className.StartsWith("com.welveren."))
 				throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
 		}
 		public void Call(string methodName, params object[] args) { }
@@ -22,7 +22,7 @@ namespace UnityEngine
 		public void CallStatic(string methodName, params object[] args) { CallStatic<object>(methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args)
 		{
-			var m = m_StandIn == null ? null : m_StandIn.GetMethod(methodName, BindingFlags.Public | BindingFlags.Static);
+			var m = standIn == null ? null : standIn.GetMethod(methodName, BindingFlags.Public | BindingFlags.Static);
 			return m == null ? default(T) : (T)m.Invoke(null, args);
 		}
 		public T Get<T>(string fieldName) { return default(T); }

@@ -16,7 +16,7 @@ namespace UnityEngine
 			float nearest = 0f;
 			foreach (var go in StandIn.Engine.GameObjects())
 				if (go.activeInHierarchy && (layerMask & 1 << go.layer) != 0)
-					foreach (var c in go.m_Components)
+					foreach (var c in go.componentList)
 						if (c is Collider col && col.enabled && Enter(ray, col.WorldBounds(), out float d) && d <= maxDistance && (hitInfo.collider == null || d < nearest))
 						{
 							nearest = d;
@@ -48,7 +48,7 @@ namespace UnityEngine
 		}
 
 		// The pairs that overlapped at the last step.
-		static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+		static HashSet<(Collider, Collider)> lastOverlaps = new HashSet<(Collider, Collider)>();
 
 		// After FixedUpdate: the enabled colliders of the active objects, two by two, a trigger among them and not on the same
 		// rigidbody (nor both on none); a pair that starts to overlap gets OnTriggerEnter, one that stops OnTriggerExit
@@ -58,7 +58,7 @@ namespace UnityEngine
 			var colliders = new List<Collider>();
 			foreach (var go in StandIn.Engine.GameObjects())
 				if (go.activeInHierarchy)
-					foreach (var c in go.m_Components)
+					foreach (var c in go.componentList)
 						if (c is Collider col && col.enabled) colliders.Add(col);
 			var bodies = colliders.ConvertAll(c => c.GetComponentInParent<Rigidbody>());
 			var boxes = colliders.ConvertAll(c => c.WorldBounds());
@@ -72,21 +72,21 @@ namespace UnityEngine
 					if (amin.x > bmax.x || bmin.x > amax.x || amin.y > bmax.y || bmin.y > amax.y || amin.z > bmax.z || bmin.z > amax.z)
 						continue;
 					touching.Add((colliders[i], colliders[j]));
-					if (!s_Touching.Contains((colliders[i], colliders[j])))
+					if (!lastOverlaps.Contains((colliders[i], colliders[j])))
 					{
 						Send(colliders[i], bodies[i], "OnTriggerEnter", colliders[j]);
 						Send(colliders[j], bodies[j], "OnTriggerEnter", colliders[i]);
 					}
 				}
 			var live = new HashSet<Collider>(colliders);
-			foreach (var p in s_Touching)
+			foreach (var p in lastOverlaps)
 			{
 				if (touching.Contains(p) || !live.Contains(p.Item1) || !live.Contains(p.Item2))
 					continue;
 				Send(p.Item1, p.Item1.GetComponentInParent<Rigidbody>(), "OnTriggerExit", p.Item2);
 				Send(p.Item2, p.Item2.GetComponentInParent<Rigidbody>(), "OnTriggerExit", p.Item1);
 			}
-			s_Touching = touching;
+			lastOverlaps = touching;
 		}
 
 		static void Send(Collider c, Rigidbody body, string message, Collider other)

@@ -6,7 +6,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		float m_Aspect = -1f;
+		float fixedAspect = -1f;
 		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
@@ -17,15 +17,15 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public DepthTextureMode depthTextureMode { get; set; }
-		float[] m_CullDistances = new float[32];
-		public float[] layerCullDistances { get { return (float[])m_CullDistances.Clone(); } set { m_CullDistances = (float[])value.Clone(); } }
+		float[] cullDistances = new float[32];
+		public float[] layerCullDistances { get { return (float[])cullDistances.Clone(); } set { cullDistances = (float[])value.Clone(); } }
 		public RenderTexture targetTexture { get; set; }
 		float pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		float pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 		public float aspect
 		{
-			get { return m_Aspect > 0f ? m_Aspect : pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; }
-			set { m_Aspect = value; }
+			get { return fixedAspect > 0f ? fixedAspect : pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; }
+			set { fixedAspect = value; }
 		}
 
 		public static Camera current { get { return null; } }

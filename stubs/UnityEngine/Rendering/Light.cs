@@ -19,8 +19,8 @@ namespace UnityEngine
 	}
 	public static class QualitySettings
 	{
-		static int s_Level;
-		public static void SetQualityLevel(int index) { s_Level = index; }
+		static int level;
+		public static void SetQualityLevel(int index) { level = index; }
 	}
 	public static class RenderSettings
 	{

@@ -6,27 +6,27 @@ namespace UnityEngine
 {
 	public class Material : Object
 	{
-		Dictionary<int, object> m_Props = new Dictionary<int, object>();
-		int m_RenderQueue = -1;
+		Dictionary<int, object> props = new Dictionary<int, object>();
+		int queue = -1;
 		internal Material() { name = ""; }
 		public Material(Shader shader) { this.shader = shader; name = ""; }
 		public Material(Material source)
 		{
-			shader = source.shader; name = source.name; m_RenderQueue = source.m_RenderQueue;
-			m_Props = source.m_Props;
+			shader = source.shader; name = source.name; queue = source.queue;
+			props = source.props;
 		}
 		public Shader shader { get; set; }
-		public int renderQueue { get { return m_RenderQueue >= 0 ? m_RenderQueue : shader != null ? shader.renderQueue : 2000; } set { m_RenderQueue = value; } }
+		public int renderQueue { get { return queue >= 0 ? queue : shader != null ? shader.renderQueue : 2000; } set { queue = value; } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureScale
 		{
-			get { object v; return m_Props.TryGetValue(Shader.PropertyToID("_MainTex_ST"), out v) ? (Vector2)(Vector4)v : Vector2.one; }
+			get { object v; return props.TryGetValue(Shader.PropertyToID("_MainTex_ST"), out v) ? (Vector2)(Vector4)v : Vector2.one; }
 			set { Vector4 st = GetVector("_MainTex_ST"); st.x = value.x; st.y = value.y; SetVector("_MainTex_ST", st); }
 		}
 		// Written as a new dictionary, so a shallow copy (Instantiate) never shares later changes.
-		void Put(int id, object v) { var d = new Dictionary<int, object>(m_Props); d[id] = v; m_Props = d; }
-		T Get<T>(int id) { object v; return m_Props.TryGetValue(id, out v) && v is T t ? t : default(T); }
+		void Put(int id, object v) { var d = new Dictionary<int, object>(props); d[id] = v; props = d; }
+		T Get<T>(int id) { object v; return props.TryGetValue(id, out v) && v is T t ? t : default(T); }
 		public void SetFloat(string name, float value) { Put(Shader.PropertyToID(name), value); }
 		public void SetFloat(int id, float value) { Put(id, value); }
 		public void SetColor(string name, Color value) { Put(Shader.PropertyToID(name), value); }
@@ -40,13 +40,13 @@ namespace UnityEngine
 		public Texture GetTexture(string name) { return Get<Texture>(Shader.PropertyToID(name)); }
 		public void SetMatrix(int id, Matrix4x4 value) { Put(id, value); }
 		public bool SetPass(int pass) { return true; }
-		public void CopyPropertiesFromMaterial(Material mat) { m_Props = mat.m_Props; }
+		public void CopyPropertiesFromMaterial(Material mat) { props = mat.props; }
 	}
 
 	public class Shader : Object
 	{
-		static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
-		static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
+		static readonly Dictionary<string, int> propertyIds = new Dictionary<string, int>();
+		static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
 		public static int globalMaximumLOD { get; set; } = int.MaxValue;
 		public int renderQueue { get { return 2000; } }
 		public bool isSupported { get { return true; } }
@@ -54,13 +54,13 @@ namespace UnityEngine
 		{
 			Shader s;
 			if (name == null) return null;
-			if (!s_Shaders.TryGetValue(name, out s) || s == null) s_Shaders[name] = s = new Shader { name = name };
+			if (!shaders.TryGetValue(name, out s) || s == null) shaders[name] = s = new Shader { name = name };
 			return s;
 		}
 		public static int PropertyToID(string name)
 		{
 			int id;
-			lock (s_Ids) if (!s_Ids.TryGetValue(name, out id)) s_Ids[name] = id = s_Ids.Count + 1;
+			lock (propertyIds) if (!propertyIds.TryGetValue(name, out id)) propertyIds[name] = id = propertyIds.Count + 1;
 			return id;
 		}
 		public static void WarmupAllShaders() { }

@@ -6,23 +6,23 @@ namespace UnityEngine
 {
 	public class Mesh : Object
 	{
-		List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
-		Vector3[] m_Vertices = new Vector3[0], m_Normals = new Vector3[0];
-		Vector2[] m_Uv = new Vector2[0];
-		public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])value.Clone(); } }
-		public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])value.Clone(); } }
-		public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = (Vector2[])value.Clone(); } }
-		public int subMeshCount { get { return m_SubMeshes.Count; } }
+		List<int[]> subMeshes = new List<int[]> { new int[0] };
+		Vector3[] verts = new Vector3[0], norms = new Vector3[0];
+		Vector2[] texCoords = new Vector2[0];
+		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
+		public Vector3[] normals { get { return (Vector3[])norms.Clone(); } set { norms = (Vector3[])value.Clone(); } }
+		public Vector2[] uv { get { return (Vector2[])texCoords.Clone(); } set { texCoords = (Vector2[])value.Clone(); } }
+		public int subMeshCount { get { return subMeshes.Count; } }
 		public int[] triangles
 		{
-			get { var all = new List<int>(); foreach (int[] s in m_SubMeshes) all.AddRange(s); return all.ToArray(); }
-			set { m_SubMeshes = new List<int[]> { (int[])value.Clone() }; }
+			get { var all = new List<int>(); foreach (int[] s in subMeshes) all.AddRange(s); return all.ToArray(); }
+			set { subMeshes = new List<int[]> { (int[])value.Clone() }; }
 		}
-		public int[] GetTriangles(int submesh) { return (int[])m_SubMeshes[submesh].Clone(); }
-		public void Clear() { m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Uv = new Vector2[0]; m_SubMeshes = new List<int[]> { new int[0] }; }
+		public int[] GetTriangles(int submesh) { return (int[])subMeshes[submesh].Clone(); }
+		public void Clear() { verts = new Vector3[0]; norms = new Vector3[0]; texCoords = new Vector2[0]; subMeshes = new List<int[]> { new int[0] }; }
 		public void RecalculateNormals()
 		{
-			Vector3[] v = m_Vertices, n = new Vector3[v.Length];
+			Vector3[] v = verts, n = new Vector3[v.Length];
 			int[] t = triangles;
 			for (int i = 0; i + 2 < t.Length; i += 3)
 			{
@@ -30,7 +30,7 @@ namespace UnityEngine
 				n[t[i]] += f; n[t[i + 1]] += f; n[t[i + 2]] += f;
 			}
 			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			m_Normals = n;
+			norms = n;
 		}
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
 		{
@@ -52,24 +52,24 @@ namespace UnityEngine
 				for (int i = 0; i < tri.Length; i++) tri[i] += baseIndex;
 				if (mergeSubMeshes) merged.AddRange(tri); else subs.Add(tri);
 			}
-			m_Vertices = vs.ToArray(); m_Normals = ns.ToArray(); m_Uv = uvs.ToArray();
-			m_SubMeshes = mergeSubMeshes ? new List<int[]> { merged.ToArray() } : subs;
+			verts = vs.ToArray(); norms = ns.ToArray(); texCoords = uvs.ToArray();
+			subMeshes = mergeSubMeshes ? new List<int[]> { merged.ToArray() } : subs;
 		}
 	}
 	public class MeshFilter : Component
 	{
-		Mesh m_Mesh;
-		bool m_Instanced;
-		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; m_Instanced = false; } }
+		Mesh assigned;
+		bool ownCopy;
+		public Mesh sharedMesh { get { return assigned; } set { assigned = value; ownCopy = false; } }
 		public Mesh mesh
 		{
 			get
 			{
-				if (!m_Instanced && m_Mesh != null) { m_Mesh = (Mesh)Instantiate(m_Mesh); m_Mesh.name += " Instance"; }
-				m_Instanced = true;
-				return m_Mesh;
+				if (!ownCopy && assigned != null) { assigned = (Mesh)Instantiate(assigned); assigned.name += " Instance"; }
+				ownCopy = true;
+				return assigned;
 			}
-			set { m_Mesh = value; m_Instanced = true; }
+			set { assigned = value; ownCopy = true; }
 		}
 	}
 	public struct CombineInstance

@@ -7,30 +7,30 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		Material[] m_Materials = new Material[0];
-		bool m_Instanced;
+		Material[] mats = new Material[0];
+		bool ownCopies;
 		public bool enabled { get; set; } = true;
 		public Bounds bounds { get; set; }
 		public Material sharedMaterial
 		{
-			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; m_Instanced = false; }
+			get { return mats.Length > 0 ? mats[0] : null; }
+			set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; ownCopies = false; }
 		}
-		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); m_Instanced = false; } }
-		public Material material { get { return materials.Length > 0 ? m_Materials[0] : null; } set { sharedMaterial = value; m_Instanced = true; } }
+		public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); ownCopies = false; } }
+		public Material material { get { return materials.Length > 0 ? mats[0] : null; } set { sharedMaterial = value; ownCopies = true; } }
 		public Material[] materials
 		{
 			get
 			{
-				if (!m_Instanced)
+				if (!ownCopies)
 				{
-					for (int i = 0; i < m_Materials.Length; i++)
-						if (m_Materials[i] != null) { m_Materials[i] = new Material(m_Materials[i]); m_Materials[i].name += " (Instance)"; }
-					m_Instanced = true;
+					for (int i = 0; i < mats.Length; i++)
+						if (mats[i] != null) { mats[i] = new Material(mats[i]); mats[i].name += " (Instance)"; }
+					ownCopies = true;
 				}
-				return (Material[])m_Materials.Clone();
+				return (Material[])mats.Clone();
 			}
-			set { m_Materials = (Material[])value.Clone(); m_Instanced = true; }
+			set { mats = (Material[])value.Clone(); ownCopies = true; }
 		}
 	}
 	public class MeshRenderer : Renderer { }

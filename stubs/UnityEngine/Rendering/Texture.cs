@@ -15,9 +15,9 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		internal int m_Width, m_Height;
-		public int width { get { return m_Width; } }
-		public int height { get { return m_Height; } }
+		internal int sizeX, sizeY;
+		public int width { get { return sizeX; } }
+		public int height { get { return sizeY; } }
 		public TextureWrapMode wrapMode { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public float mipMapBias { get; set; }
@@ -25,40 +25,40 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		Color32[] m_Pixels;
-		byte[] m_Png;
+		Color32[] colors;
+		byte[] pngBytes;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { m_Width = width; m_Height = height; this.format = format; name = ""; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { sizeX = width; sizeY = height; this.format = format; name = ""; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
 		public TextureFormat format { get; private set; }
-		static Texture2D s_White;
+		static Texture2D white;
 		public static Texture2D whiteTexture
 		{
 			get
 			{
-				if (s_White == null) { s_White = new Texture2D(4, 4) { name = "UnityWhite" }; for (int i = 0; i < 16; i++) s_White.SetPixel(i % 4, i / 4, Color.white); }
-				return s_White;
+				if (white == null) { white = new Texture2D(4, 4) { name = "UnityWhite" }; for (int i = 0; i < 16; i++) white.SetPixel(i % 4, i / 4, Color.white); }
+				return white;
 			}
 		}
-		Color32[] Pixels { get { return m_Pixels ?? (m_Pixels = new Color32[m_Width * m_Height]); } }
+		Color32[] Pixels { get { return colors ?? (colors = new Color32[sizeX * sizeY]); } }
 		int Index(int x, int y)
 		{
-			if (wrapMode == TextureWrapMode.Clamp) { x = Mathf.Clamp(x, 0, m_Width - 1); y = Mathf.Clamp(y, 0, m_Height - 1); }
-			else { x = ((x % m_Width) + m_Width) % m_Width; y = ((y % m_Height) + m_Height) % m_Height; }
-			return y * m_Width + x;
+			if (wrapMode == TextureWrapMode.Clamp) { x = Mathf.Clamp(x, 0, sizeX - 1); y = Mathf.Clamp(y, 0, sizeY - 1); }
+			else { x = ((x % sizeX) + sizeX) % sizeX; y = ((y % sizeY) + sizeY) % sizeY; }
+			return y * sizeX + x;
 		}
-		public Color GetPixel(int x, int y) { return m_Width * m_Height == 0 ? new Color() : (Color)Pixels[Index(x, y)]; }
-		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) { Pixels[y * m_Width + x] = color; m_Png = null; } }
+		public Color GetPixel(int x, int y) { return sizeX * sizeY == 0 ? new Color() : (Color)Pixels[Index(x, y)]; }
+		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < sizeX && y < sizeY) { Pixels[y * sizeX + x] = color; pngBytes = null; } }
 		public Color GetPixelBilinear(float u, float v)
 		{
-			float fx = u * m_Width - 0.5f, fy = v * m_Height - 0.5f;
+			float fx = u * sizeX - 0.5f, fy = v * sizeY - 0.5f;
 			int x = Mathf.FloorToInt(fx), y = Mathf.FloorToInt(fy);
 			float tx = fx - x, ty = fy - y;
 			return Color.Lerp(Color.Lerp(GetPixel(x, y), GetPixel(x + 1, y), tx), Color.Lerp(GetPixel(x, y + 1), GetPixel(x + 1, y + 1), tx), ty);
 		}
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 		public void Compress(bool highQuality) { }
-		public bool Resize(int width, int height) { m_Width = width; m_Height = height; m_Pixels = null; m_Png = null; return true; }
+		public bool Resize(int width, int height) { sizeX = width; sizeY = height; colors = null; pngBytes = null; return true; }
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
 			for (int y = 0; y < (int)source.height; y++)
@@ -84,24 +84,24 @@ namespace UnityEngine
 				}
 			}
 			if (w <= 0 || h <= 0) return false;
-			m_Width = w; m_Height = h; m_Pixels = null;
-			m_Png = data[0] == 0x89 ? data : null;
+			sizeX = w; sizeY = h; colors = null;
+			pngBytes = data[0] == 0x89 ? data : null;
 			return true;
 		}
 		public byte[] EncodeToPNG()
 		{
-			if (m_Png != null) return (byte[])m_Png.Clone();
+			if (pngBytes != null) return (byte[])pngBytes.Clone();
 			var raw = new MemoryStream();
 			using (var z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-				for (int y = m_Height - 1; y >= 0; y--)
+				for (int y = sizeY - 1; y >= 0; y--)
 				{
 					z.WriteByte(0);
-					for (int x = 0; x < m_Width; x++) { Color32 c = Pixels[y * m_Width + x]; z.Write(new[] { c.r, c.g, c.b, c.a }, 0, 4); }
+					for (int x = 0; x < sizeX; x++) { Color32 c = Pixels[y * sizeX + x]; z.Write(new[] { c.r, c.g, c.b, c.a }, 0, 4); }
 				}
 			var png = new MemoryStream();
 			png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
 			byte[] ihdr = new byte[13];
-			Be(ihdr, 0, (uint)m_Width); Be(ihdr, 4, (uint)m_Height); ihdr[8] = 8; ihdr[9] = 6;
+			Be(ihdr, 0, (uint)sizeX); Be(ihdr, 4, (uint)sizeY); ihdr[8] = 8; ihdr[9] = 6;
 			Chunk(png, "IHDR", ihdr); Chunk(png, "IDAT", raw.ToArray()); Chunk(png, "IEND", new byte[0]);
 			return png.ToArray();
 		}
@@ -125,8 +125,8 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		static readonly List<RenderTexture> s_Free = new List<RenderTexture>();
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { m_Width = width; m_Height = height; this.depth = depth; this.format = format; name = ""; }
+		static readonly List<RenderTexture> spare = new List<RenderTexture>();
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { sizeX = width; sizeY = height; this.depth = depth; this.format = format; name = ""; }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }
 		public static RenderTexture active { get; set; }
 		public int depth { get; set; }
@@ -136,13 +136,13 @@ namespace UnityEngine
 		public void Release() { }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
 		{
-			RenderTexture rt = s_Free.Find(t => t != null && t.width == width && t.height == height && t.depth == depthBuffer && t.format == format);
+			RenderTexture rt = spare.Find(t => t != null && t.width == width && t.height == height && t.depth == depthBuffer && t.format == format);
 			if (rt == null) return new RenderTexture(width, height, depthBuffer, format);
-			s_Free.Remove(rt);
+			spare.Remove(rt);
 			return rt;
 		}
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite) { return GetTemporary(width, height, depthBuffer, format); }
-		public static void ReleaseTemporary(RenderTexture temp) { if (temp != null && !s_Free.Contains(temp)) s_Free.Add(temp); }
+		public static void ReleaseTemporary(RenderTexture temp) { if (temp != null && !spare.Contains(temp)) spare.Add(temp); }
 	}
 
 	public class Cubemap : Texture
