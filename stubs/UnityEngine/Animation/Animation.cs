@@ -48,7 +48,7 @@ namespace UnityEngine
 			states.RemoveAll(o => o.queued && !o.playing);
 			float at = Time.time;
 			foreach (AnimationState o in states) if (o.playing) at = Math.Max(at, o.endTime);
-			var q = new AnimationState(this, s.clip, s.name + " - Queued Clone") { queued = true, speed = s.speed, wrapMode = s.wrapMode };
+			var q = new AnimationState(this, s.clip, s.name + " (queued)") { queued = true, speed = s.speed, wrapMode = s.wrapMode };
 			states.Add(q);
 			q.Begin(at);
 			return q;
@@ -82,7 +82,7 @@ namespace UnityEngine
 					found = true;
 					break;
 				}
-			if (!found && e.messageOptions == SendMessageOptions.RequireReceiver) Debug.LogError("AnimationEvent '" + e.functionName + "' has no receiver!");
+			if (!found && e.messageOptions == SendMessageOptions.RequireReceiver) Debug.LogError("No script here has " + e.functionName + " for the animation event");
 		}
 	}
 

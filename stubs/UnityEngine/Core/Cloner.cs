@@ -14,7 +14,7 @@ namespace UnityEngine.StandIn
 
 		internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
 		{
-			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			if (original == null) throw new ArgumentException("Instantiate needs an object to copy");
 			var src = original as GameObject ?? (original as Component)?.owner;
 			if (src == null)
 			{

@@ -154,7 +154,7 @@ namespace UnityEngine.StandIn
 			foreach (var go in gos)
 				if (go.activeInHierarchy)
 					foreach (var c in go.componentList.ToArray()) if (c is MonoBehaviour && !c.destroyed) found |= Call(c, name, value, -1);
-			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
+			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("No script took the message " + name);
 		}
 
 		// Objects and components
@@ -192,7 +192,7 @@ namespace UnityEngine.StandIn
 
 		internal static Component AddComponent(GameObject go, Type type)
 		{
-			if (type == null || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) { Debug.LogError("AddComponent asking for invalid type " + type); return null; }
+			if (type == null || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) { Debug.LogError("AddComponent: " + (type == null ? "no type" : type.Name + " is no component that can be added")); return null; }
 			if (typeof(Transform).IsAssignableFrom(type)) return go.GetComponent(type);
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var t in new[] { r.m_Type0, r.m_Type1 }) if (t != null && go.GetComponent(t) == null) AddComponent(go, t);
@@ -279,7 +279,7 @@ namespace UnityEngine.StandIn
 				go.xform.parentLink?.childList.Remove(go.xform);
 				DestroyTree(go);
 			}
-			else if (obj is Transform) Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+			else if (obj is Transform) Debug.LogError("A Transform goes only with its object: destroy " + obj.name + " itself");
 			else if (obj is Component c)
 			{
 				if (c is MonoBehaviour mb) { Deactivate(mb); StopCoroutines(mb, x => true); invokes.RemoveAll(i => i.owner == (object)mb); if (mb.awoken) Call(mb, "OnDestroy"); }
@@ -318,10 +318,10 @@ namespace UnityEngine.StandIn
 
 		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
 		{
-			if (routine == null) throw new NullReferenceException("routine is null");
+			if (routine == null) throw new NullReferenceException("StartCoroutine was given no routine");
 			if (!mb.owner.inScene || !mb.owner.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
+				Debug.LogError("No coroutine starts on " + mb.name + " while it is not active");
 				return null;
 			}
 			var c = new Coroutine { owner = mb, routine = routine, methodName = methodName };
@@ -402,7 +402,7 @@ namespace UnityEngine.StandIn
 				if (!invokes.Contains(inv) || inv.time > Time.time) continue;
 				if (inv.repeat < 0f) invokes.Remove(inv); else inv.time += Math.Max(inv.repeat, 0f);
 				if (!inv.owner.destroyed && !Call(inv.owner, inv.method))
-					Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
+					Debug.LogError("Invoke: " + inv.owner.GetType().Name + " has no method " + inv.method);
 			}
 		}
 
@@ -410,7 +410,7 @@ namespace UnityEngine.StandIn
 
 		internal static AsyncOperation QueueScene(string name)
 		{
-			if (name == null) { Debug.LogError("Scene couldn't be loaded because it has not been added to Player.Scenes"); return new AsyncOperation().Complete(); }
+			if (name == null) { Debug.LogError("LoadLevel: that scene is not in Player.Scenes"); return new AsyncOperation().Complete(); }
 			pendingSceneName = name;
 			return pendingScene = new AsyncOperation();
 		}

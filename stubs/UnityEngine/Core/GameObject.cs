@@ -14,7 +14,7 @@ namespace UnityEngine
 		internal bool selfActive = true, inScene, keepOnLoad;
 		string tagName = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
+		public GameObject() : this("GameObject") { }
 		public GameObject(string name) : this(name, true) { }
 		public GameObject(string name, params Type[] components) : this(name, true)
 		{

@@ -51,7 +51,7 @@ namespace UnityEngine
 		public static Touch[] touches { get { return Keys.Touches.ToArray(); } }
 		public static Touch GetTouch(int index)
 		{
-			if (index < 0 || index >= Keys.Touches.Count) throw new System.ArgumentException("Index out of bounds.");
+			if (index < 0 || index >= Keys.Touches.Count) throw new System.ArgumentException("No finger " + index + " is on the screen");
 			return Keys.Touches[index];
 		}
 	}

@@ -80,7 +80,7 @@ namespace UnityEngine
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == parentLink) return;
-			if (p != null && IsAncestor(p)) { Debug.LogError("Cannot parent a transform to its own child"); return; }
+			if (p != null && IsAncestor(p)) { Debug.LogError("SetParent: " + p.name + " lies under " + name + ", so it cannot be its parent"); return; }
 			Vector3 worldPos = position, worldScale = lossyScale; Quaternion worldRot = rotation;
 			bool was = owner.activeInHierarchy;
 			parentLink?.childList.Remove(this);

@@ -104,7 +104,7 @@ namespace UnityEngine
 			{
 				if (bundle != null) return bundle;
 				try { bundle = AssetBundle.FromZip(content, Path.GetFileName(address)); }
-				catch (InvalidDataException) { Debug.LogError("The AssetBundle '" + address + "' can't be loaded because it is not a valid AssetBundle."); }
+				catch (InvalidDataException) { Debug.LogError(address + " holds no bundle (not a zip archive)"); }
 				return bundle;
 			}
 		}

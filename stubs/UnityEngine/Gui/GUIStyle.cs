@@ -42,7 +42,7 @@ namespace UnityEngine
 				case "box": return box; case "button": return button; case "label": return label;
 				case "textfield": return textField; case "toggle": return toggle; case "scrollview": return scrollView;
 			}
-			Debug.LogWarning("Unable to find style '" + styleName + "' in skin '" + name + "'");
+			Debug.LogWarning("Skin " + name + " has no style " + styleName);
 			return null;
 		}
 	}

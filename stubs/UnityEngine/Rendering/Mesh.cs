@@ -65,7 +65,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!ownCopy && assigned != null) { assigned = (Mesh)Instantiate(assigned); assigned.name += " Instance"; }
+				if (!ownCopy && assigned != null) { assigned = (Mesh)Instantiate(assigned); assigned.name += " (own copy)"; }
 				ownCopy = true;
 				return assigned;
 			}

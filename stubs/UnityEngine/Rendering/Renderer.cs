@@ -25,7 +25,7 @@ namespace UnityEngine
 				if (!ownCopies)
 				{
 					for (int i = 0; i < mats.Length; i++)
-						if (mats[i] != null) { mats[i] = new Material(mats[i]); mats[i].name += " (Instance)"; }
+						if (mats[i] != null) { mats[i] = new Material(mats[i]); mats[i].name += " (own copy)"; }
 					ownCopies = true;
 				}
 				return (Material[])mats.Clone();

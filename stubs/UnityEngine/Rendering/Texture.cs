@@ -36,7 +36,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (white == null) { white = new Texture2D(4, 4) { name = "UnityWhite" }; for (int i = 0; i < 16; i++) white.SetPixel(i % 4, i / 4, Color.white); }
+				if (white == null) { white = new Texture2D(4, 4) { name = "white" }; for (int i = 0; i < 16; i++) white.SetPixel(i % 4, i / 4, Color.white); }
 				return white;
 			}
 		}
