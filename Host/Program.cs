@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -68,7 +69,7 @@ public static class Program
 			{
 				var ms = new MemoryStream();
 				using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-					foreach (var f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+					foreach (var f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
 						using (var e = zip.CreateEntry(Path.GetRelativePath(dir, f).Replace('\\', '/')).Open())
 						using (var s = File.OpenRead(f)) s.CopyTo(e);
 				var bytes = ms.ToArray();

@@ -317,6 +317,28 @@ namespace Tests
         }
 
         [Fact]
+        public void CopsRaceSendsItsCopCarsAfterTheDriverOnTheirRecordedRun()
+        {
+            Ship();
+            // The race camera, which the race scene loads before the race: the blood bars face it.
+            UIPrefabAssetBundleLoader.AsyncLoadUIPrefab("Custom/Race/Prefabs/RaceMainCamera", (o, d) => UnityEngine.Object.Instantiate(o));
+            var race = (CopsSpeedRaceManager)StartRace(RaceMode.CopsRace, GameMode.Speed, Member(Self), Member(Other)).Manager;
+            Assert.True(Player.RunUntil(() => GameObject.Find("CopsSpeedRaceCommonTip(Clone)") != null, 300));
+            Push(Frame(12));
+            race.GameData.SelfCar.gameObject.AddComponent<RaceCarAutoMove>();
+            // Past the alarm and the cops line the first cop car runs; the wanted level's rise sends the second after the driver.
+            CopsCarAIController backup = null;
+            Assert.True(Player.RunUntil(() => (backup = UnityEngine.Object.FindObjectsOfType<CopsCarAIController>()
+                .FirstOrDefault(c => c.name == "CopCar_2_1" && c.CarStatus == CopCarStatus.Running)) != null, 600));
+            Assert.Equal(2, race.WantedLevel.Level);
+            Assert.True(backup.SelfView.Ai.Recorder.Points.Count > 100);
+            var start = backup.transform.position;
+            Player.RunFrames(10);
+            Assert.NotEqual(start, backup.transform.position);
+            Assert.True(backup.CarBlood.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void CoupleRaceCreatesItsRoomAndShowsThePair()
         {
             Open(SceneId.TheLoveOfCupid);

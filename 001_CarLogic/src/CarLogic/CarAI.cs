@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 namespace CarLogic
@@ -39,20 +40,25 @@ namespace CarLogic
 		}
 
 		/// <summary>
-		/// Loads a recorded run from the asset path, then calls back.
+		/// Loads a recorded run from its file's URL on RecorderLoaderMono, then calls back.
 		/// </summary>
 		public void LoadRecord(string path, float speedScale, Action callback)
 		{
 			SpeedTimeScale = speedScale;
-			AssetBundleLoader.AsyncLoadMainAsset<TextAsset>(path, (asset, data) =>
-			{
-				var recor = new CarShadowRecor();
-				if (asset != null)
-					recor.Load(asset.bytes);
-				SetCarCecor(recor);
-				if (callback != null)
-					callback();
-			}, null);
+			if (RecorderLoaderMono != null)
+				RecorderLoaderMono.StartCoroutine(loadRecord(path, callback));
+		}
+
+		IEnumerator loadRecord(string url, Action callback)
+		{
+			var www = new WWW(url);
+			yield return www;
+			var recor = new CarShadowRecor();
+			if (string.IsNullOrEmpty(www.error))
+				recor.Load(www.bytes);
+			SetCarCecor(recor);
+			if (callback != null)
+				callback();
 		}
 
 		/// <summary>

@@ -17,6 +17,8 @@ namespace CarRaceLogic
 		public const string WinnerFlamePath = "RaceEffects/Scene/WinnerFlame";
 		const float GridSide = 2.5f;
 		const float GridBack = 6f;
+		static readonly string[] copsSounds = { CopsCarAIController.CarAudioName, CopsSpeedRaceManager.WantedLevelUpTipAudioName,
+			CopsSpeedRaceManager.FirstHurtTipAudioName, CopsSpeedRaceManager.CopterTipAudioName };
 
 		public GameObject UIObject;
 		public Action<GameObject> LoadPathFinish;
@@ -98,6 +100,13 @@ namespace CarRaceLogic
 					LoadCarFinish(car);
 				if (manager != null && car != null)
 					manager.OnCarLoadFinish(car);
+				// The cops race makes its cop cars from the self car's loaded holder, and loads their sounds.
+				if (manager is CopsSpeedRaceManager && car != null && car == data.SelfCar)
+				{
+					foreach (var sound in copsSounds)
+						RaceManager.AsyncLoadRaceSound(sound, (clip, name) => { });
+					((CopsSpeedRaceManager)manager).InstantiateCopCars(bg.BaseLoadObject);
+				}
 				if (--carsLoading == 0 && manager != null)
 					LoadUI(generated);
 			}, true);

@@ -17,6 +17,8 @@ namespace UnityEngine
 		readonly List<AnimationState> states = new List<AnimationState>();
 		AnimationClip mainClip;
 		public AnimationClip clip { get { return mainClip; } set { mainClip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
+		// The clips a prefab lists on the component, each under its own name.
+		public AnimationClip[] clips { set { foreach (var c in value) if (c != null) AddClip(c, c.name); } }
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public AnimationCullingType cullingType { get; set; }

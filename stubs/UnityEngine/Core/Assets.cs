@@ -2,7 +2,8 @@
 // (or UNITY_RESOURCES_PATH): "<path>.prefab" a prefab (see PrefabFile), "<path>.asset" a ScriptableObject,
 // "<path>.txt/.bytes/.xml/.json/.csv" or "<path>" a TextAsset. Art (textures, sprites, audio, materials...) is not
 // here: asking for such a type gives a blank object of that type. An asset bundle is a zip archive of such files;
-// its asset names are the entry paths, lower-cased; its main asset is the first entry.
+// its assets are found by entry path in any case and keep their file names; its main asset is the first entry; an
+// asset's object field may name another of its entries.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -67,6 +68,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, Func<byte[]>> entries = new Dictionary<string, Func<byte[]>>();
 		readonly List<string> entryNames = new List<string>();
+		readonly Dictionary<string, string> entryFiles = new Dictionary<string, string>();
 		readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
 		internal AssetBundle(string name) { this.name = name; }
@@ -88,6 +90,7 @@ namespace UnityEngine
 		{
 			var n = entry.Replace('\\', '/').ToLowerInvariant();
 			entries[n] = read;
+			entryFiles[n] = entry;
 			entryNames.Add(n);
 		}
 		string Match(string name)
@@ -101,7 +104,7 @@ namespace UnityEngine
 		{
 			if (entry == null) return null;
 			var key = entry + "|" + type.FullName;
-			if (!loaded.TryGetValue(key, out var o) || o == null) loaded[key] = o = AssetFile.FromBytes(entry, entries[entry](), type);
+			if (!loaded.TryGetValue(key, out var o) || o == null) loaded[key] = o = AssetFile.FromBytes(entryFiles[entry], entries[entry](), type, this);
 			return o;
 		}
 
@@ -159,7 +162,7 @@ namespace UnityEngine.StandIn
 			return null;
 		}
 
-		internal static Object FromBytes(string file, byte[] bytes, Type type)
+		internal static Object FromBytes(string file, byte[] bytes, Type type, AssetBundle bundle = null)
 		{
 			var ext = Path.GetExtension(file).ToLowerInvariant();
 			var name = Path.GetFileNameWithoutExtension(file);
@@ -169,7 +172,7 @@ namespace UnityEngine.StandIn
 				var go = PrefabFile.Read(new TextAsset(bytes, name).text, false, name)[0];
 				return type == typeof(Object) || type == typeof(GameObject) ? go : go.GetComponent(type);
 			}
-			if (ext == ".asset") return PrefabFile.ReadAsset(new TextAsset(bytes, name).text, type == typeof(Object) ? typeof(ScriptableObject) : type, name);
+			if (ext == ".asset") return PrefabFile.ReadAsset(new TextAsset(bytes, name).text, type == typeof(Object) ? typeof(ScriptableObject) : type, name, bundle);
 			var art = ArtType(file);
 			if (art == null) return type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(bytes, name) : null;
 			var o = type.IsAssignableFrom(art) ? Blank(art, name) : Blank(type, name);

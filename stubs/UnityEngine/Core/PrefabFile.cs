@@ -26,6 +26,7 @@ namespace UnityEngine.StandIn
 		{
 			public readonly List<GameObject> roots = new List<GameObject>();
 			public bool scene;
+			public AssetBundle bundle;
 			public readonly List<KeyValuePair<object, JsonElement>> fields = new List<KeyValuePair<object, JsonElement>>();
 			public Transform Find(string path)
 			{
@@ -50,7 +51,8 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		internal static ScriptableObject ReadAsset(string json, Type type, string name)
+		// A ScriptableObject from an asset file; in a bundle, an object field may name another entry of it.
+		internal static ScriptableObject ReadAsset(string json, Type type, string name, AssetBundle bundle = null)
 		{
 			using (var doc = JsonDocument.Parse(json, readOptions))
 			{
@@ -59,7 +61,7 @@ namespace UnityEngine.StandIn
 				if (t == null || !type.IsAssignableFrom(t) || !typeof(ScriptableObject).IsAssignableFrom(t)) return null;
 				var so = ScriptableObject.CreateInstance(t);
 				so.name = name;
-				if (e.TryGetProperty("fields", out var f)) SetFields(so, f, null);
+				if (e.TryGetProperty("fields", out var f)) SetFields(so, f, bundle == null ? null : new Context { bundle = bundle });
 				return so;
 			}
 		}
@@ -116,6 +118,7 @@ namespace UnityEngine.StandIn
 			{
 				var s = v.GetString();
 				if (s.StartsWith("res:")) return Resources.Load(s.Substring(4), type);
+				if (ctx?.bundle != null) return ctx.bundle.LoadAsset(s, type);
 				var t = ctx?.Find(s);
 				if (t == null) { Debug.LogWarning("Prefab: no object at path '" + s + "'"); return null; }
 				return type.IsAssignableFrom(typeof(GameObject)) ? t.owner : t.owner.GetComponent(type);
