@@ -125,6 +125,34 @@ namespace Tests
         }
 
         [Fact]
+        public void TheCouplesRankShowsItsCoupleActingTogether()
+        {
+            Hall();
+            Server.On(72, 9, req => new[] { GameServer.Pack(72, 10, "week", 0, "total", 0, "loverWeek", 0, "loverTotal", 0) });
+            // Only the couples list (19) is answered, so no other list's reply comes after it.
+            Server.On(72, 1, req => req.GetField<int>("rank_type") != 19 ? new NetModule.NetPacket[0] : new[] { GameServer.Pack(72, 2, "rank_type", 19, "start_rank", 1, "count", 1, "best", 0,
+                "role_rank", 0, "rank_up", 0, "new_up", 0, "ids", new List<int> { 5 }, "names", new List<string> { "Ann" }, "scores", new List<int> { 99 },
+                "vips", new List<int> { 0 }, "fereNobleGrades", new List<int> { 0 }, "fereNobleLevels", new List<int> { 0 }, "sexs", new List<int> { 2 },
+                "fereNames", new List<string> { "Bob" }, "fereSexs", new List<int> { 1 }, "fereIds", new List<int> { 6 }) });
+            Server.On(10, 82, req => new[] { GameServer.Pack(10, 83, "playerName", "Ann", "role_id", 5, "level", 12, "title", "", "driverLevel", 3,
+                "vipLevel", 2, "glamour", 40, "guildName", "", "guildOfficeLevel", 0, "guildLogo", 0, "currCarId", 2001, "driverUpTime", 0, "honor", 5,
+                "memLevel", 0, "integral", 0, "achievement", 3, "reach", 10, "sex", 2, "avatar", "", "appear", "", "isRobot", 0, "qualifyRank", 1000,
+                "fereId", 6, "loverSex", 1, "loverClothes", "", "fereCarId", 2001) });
+            // The couples list is offered once the check (72/9) is answered.
+            bool checkedRanks = false;
+            Rank_Action.Instance.onReceiveCheckGuildRank += (a, b, c, d) => checkedRanks = true;
+            Tap("EnRank");
+            Assert.True(Until(() => Find("SpriteTotal") != null && checkedRanks));
+            Tap("SpriteTotal");
+            string lovers = Singleton<UIText>.Instance.GetTextValue("Rank_LoversRank");
+            Assert.True(Until(() => System.Array.Exists(Object.FindObjectsOfType<UILabel>(), l => l.text == lovers)));
+            UICamera.Click(System.Array.Find(Object.FindObjectsOfType<UILabel>(), l => l.text == lovers).transform.parent.gameObject);
+            // Both drivers play the couple's act, which the act table names for each of them.
+            Assert.True(Until(() => Text("item0/LabelName2/LabelPlayerName") == "Bob" && System.Array.FindAll(
+                Find("tranRotate/anchorPlayerCenter").GetComponentsInChildren<Animation>(), a => a["stand"].enabled).Length == 2));
+        }
+
+        [Fact]
         public void AnUploadedAvatarGoesToStorageAndIsShown()
         {
             Hall();
