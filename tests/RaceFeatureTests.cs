@@ -214,6 +214,8 @@ namespace Tests
             Push(Pack(70, 10, "season", 3, "seasonTaskState", 0, "taskDesc", new List<string> { "Win 3 races" }, "taskProgress", new List<int> { 1 },
                 "taskGoal", new List<int> { 3 }, "itemList", new List<NetPacket> { Pack(0, 0, "templateId", 0) }));
             Assert.Equal(("3", "1/3"), (Text("SeasonScene(Clone)/SeasonView/lblSeason"), Text("SeasonScene(Clone)/SeasonView/taskTable/TaskPanel/TaskContainer/item 0/LabelProgres")));
+            // The player's car stands on the shot place's car anchor, which poses it.
+            Assert.True(Player.RunUntil(() => At("SeasonScene(Clone)/SeasonView/ShotPaiWei/CarAnchor").GetComponentInChildren<CarView>() != null, 300));
             // The match, its room and the room's start, which takes the player to the race.
             UICamera.Click(At("SeasonScene(Clone)/SeasonView/RootTween/AnchorRight/SpriteBackground/ButtonStart"));
             Assert.NotNull(Sent(70, 1));
