@@ -124,10 +124,18 @@ namespace Tests
         {
             Open(SceneId.Pvp);
             Assert.Equal(1, Sent(60, 3).GetField<int>("index"));
+            NetPacket you = Seat(1, Other, "you"), me = Seat(2, Self, "me");
+            foreach (var seat in new[] { you, me })
+            {
+                seat.SetField("carId", 2001);
+                seat.SetField("hyun", new List<int> { 0, 0, 0, 0, 0 });
+            }
             Push(Pack(60, 6, "roomId", 301, "roomName", "Fast lane", "mapId", 5001, "wnersId", Other, "roomChannel", 1, "seatList",
-                Pack(0, 0, "_1", Seat(1, Other, "you"), "_2", Seat(2, Self, "me"), "_3", Pack(0, 0, "seatIndex", 3, "isLock", true))));
+                Pack(0, 0, "_1", you, "_2", me, "_3", Pack(0, 0, "seatIndex", 3, "isLock", true))));
             Assert.Equal(("Fast lane", "Harbour Loop"), (Text("PvpScene(Clone)/PvpGameRoomPrefab/LblRoomName"), Text("PvpScene(Clone)/PvpGameRoomPrefab/LblMapName")));
             Assert.Equal(("[FFFFFF]you[-]", "LV7"), (Text("PvpScene(Clone)/PvpGameRoomPrefab/Seats/Seat0/TablePlayerName/lblPlayerName"), Text("PvpScene(Clone)/PvpGameRoomPrefab/Seats/Seat0/lblLevel")));
+            // The seat's car stands on its pose anchor.
+            Assert.True(Player.RunUntil(() => At("PvpScene(Clone)/PvpGameRoomPrefab/Seats/Seat0/shotPlace/RootCar").GetComponentInChildren<CarView>() != null, 300));
             UICamera.Click(At("PvpScene(Clone)/PvpGameRoomPrefab/BtnReady"));
             Assert.Equal(301, Sent(60, 16).GetField<int>("Id"));
             // The room's start takes the player to the race's loading.

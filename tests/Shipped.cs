@@ -44,6 +44,7 @@ namespace Tests
                 {
                     if (!configs) { done = true; return; }
                     ConfigLoader.ConfigState = DataState.NONE;
+                    TableReader.ReleaseAll(); // the tables an earlier test read, read again as a new process would
                     ConfigLoader.Load("", size => done = true);
                 });
             }

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// PVP room: shows the room and the seats it is given; readies, changes the map (owner) and
-/// leaves. IsEneterCommonRace tells the scene the race took over the room.
+/// PVP room: shows the room and the seats it is given, each with its player's models; readies,
+/// changes the map (owner) and leaves. IsEneterCommonRace tells the scene the race took over the
+/// room.
 /// </summary>
 public class UiPvpRoomGame : MonoBehaviour
 {
@@ -47,6 +48,7 @@ public class UiPvpRoomGame : MonoBehaviour
             if (member == null || member.isEmpty)
             {
                 seat.SetSeatLockVisable(member != null && member.isLock);
+                seat.ReleaseModels();
                 continue;
             }
             seat.RoomMem = member;
@@ -56,6 +58,7 @@ public class UiPvpRoomGame : MonoBehaviour
             seat.SetOwnerSignVisable(playerId == ownerId);
             seat.SetPlayerSelfVisable(playerId == selfId);
             seat.SetSignReadyVisable(member.isReady);
+            seat.LoadModels(member.Player);
             if (playerId == selfId)
             {
                 _isReady = member.isReady;
