@@ -49,6 +49,8 @@ namespace Tests
                 });
             }
             Assert.True(Player.RunUntil(() => done, 300), "the shipped data did not load");
+            // The record folder a test on another platform fixed first, taken again as a new process on the phone would.
+            GlobalDefines.c_PvpRecordPath = PathExtensions.Combine(AssetUrl.PackageBundleUrl, "AI");
             UnityEngine.Object.Destroy(runner.gameObject);
             UnityEngine.Object.Destroy(boot);
         }
