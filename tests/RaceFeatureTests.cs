@@ -241,7 +241,8 @@ namespace Tests
         [Fact]
         public void SeasonRaceEndsOnItsResultAndUpgradeWindows()
         {
-            Ship();
+            // The race starts from the season screen, in the UI level.
+            Open(SceneId.Season);
             Assert.IsType<SeasonRaceManager>(StartRace(RaceMode.QualifyingRace, GameMode.Speed, Member(Self)).Manager);
             Push(Pack(70, 18, "beforeScore", 10, "beforeRank", 0, "score", 130, "rank", 1));
             Push(Frame(12));
@@ -251,6 +252,12 @@ namespace Tests
             Assert.True(Player.RunUntil(() => GameObject.Find("UIRoot(Clone)") != null && At(line + "TimeLabel") != null, 600));
             Assert.Equal(("01:01.23", "121"), (Text(line + "TimeLabel"), Text(line + "ScoreBaseLabel")));
             Assert.Equal("130", Text("ChampionQualifyingUpgrade(Clone)/RootTween/progressBar/lblBarCurrentQualfying"));
+            // A tap on the rank window goes back to the season screen, and the race's windows go with the race.
+            UICamera.Click(At("ChampionQualifyingUpgrade(Clone)/BlackScreen"));
+            Player.RunFrame();
+            Assert.True(Player.RunUntil(() => GameObject.Find("SeasonScene(Clone)") != null, 600));
+            Assert.Null(GameObject.Find("SingleSeasonResultUI(Clone)"));
+            Assert.Null(GameObject.Find("ChampionQualifyingUpgrade(Clone)"));
         }
 
         [Fact]
@@ -353,11 +360,24 @@ namespace Tests
         {
             Open(SceneId.TheLoveOfCupid);
             Assert.NotNull(Sent(95, 1));
-            var seat = Seat(1, Self, "me");
-            foreach (var list in new[] { "actionIds", "dailyBoxIds", "dailyBoxStatus" })
-                seat.SetField(list, new List<int>());
-            Push(Pack(95, 2, "roomId", 801, "playerNum", 1, "wnersId", Self, "seatList", Pack(0, 0, "_1", seat)));
+            NetPacket me = Seat(1, Self, "me"), you = Seat(2, Other, "you");
+            foreach (var seat in new[] { me, you })
+            {
+                foreach (var list in new[] { "actionIds", "dailyBoxIds", "dailyBoxStatus" })
+                    seat.SetField(list, new List<int>());
+                seat.SetField("carId", 2001);
+                seat.SetField("hyun", new List<int> { 0, 0, 0, 0, 0 });
+            }
+            me.SetField("playerSex", 1);
+            you.SetField("playerSex", 0);
+            Push(Pack(95, 2, "roomId", 801, "playerNum", 1, "wnersId", Self, "seatList", Pack(0, 0, "_1", me)));
             Assert.Equal("me", Text("CupidScene(Clone)/headNameB"));
+            // A man and a woman: both stand on the centre anchor, their standby plays on both, and the loading goes.
+            Loading.Instance.InitOBjLoading(null);
+            Assert.True(Player.RunUntil(() => Loading.Instance.OBjLoading != null, 100));
+            Push(Pack(95, 2, "roomId", 801, "playerNum", 2, "wnersId", Self, "seatList", Pack(0, 0, "_1", me, "_2", you)));
+            Assert.True(Loading.Instance.IsShowing);
+            Assert.True(Player.RunUntil(() => !Loading.Instance.IsShowing, 600));
         }
 
         [Fact]

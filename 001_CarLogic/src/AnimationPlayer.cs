@@ -714,10 +714,9 @@ public class AnimationPlayer : MonoBehaviour
                                 var clip = _lovers[i].GetComponent<Animation>().GetClip(animName);
                                 if (null != clip)
                                 {
-                                    // The clip is looked up by the first name but each lover plays
-                                    // its own entry, so animNameList must have an entry for every
-                                    // lover.
-                                    _lovers[i].GetComponent<Animation>().Play(animNameList[i]);
+                                    // Each lover plays its own entry; a row of one name plays on
+                                    // every lover.
+                                    _lovers[i].GetComponent<Animation>().Play(animNameList[i < animNameList.Length ? i : 0]);
                                     _animationsLength = clip.length;
                                     animationLength = clip.length;
                                 }

@@ -147,6 +147,9 @@ public class SceneGame
 
     public virtual void OnExit()
     {
+        // The race runs inside the UI level: what it leaves there goes with the level's next load.
+        if (Id == SceneId.CommonRace)
+            Singleton<SceneManager>.Instance.IsReloadUIScene = true;
         if (OnExitEvent != null)
             OnExitEvent();
         if (OnCloseEvent != null)
