@@ -207,7 +207,9 @@ namespace Tests
         [Fact]
         public void PvpSpeedRaceRunsFromStartToResult()
         {
-            var view = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Bot, true));
+            // The room's third seat is locked, as GetSeatesData keeps one: empty, no racer.
+            var locked = new RoomMember { serverSeatIndex = 3, clienSeatIndex = 2, isLock = true, isEmpty = true };
+            var view = StartRace(RaceMode.FriendRace, GameMode.Speed, Member(Self), Member(Bot, true), locked);
             var race = view.Manager;
             var self = race.GameData.SelfCar;
             Assert.IsType<SpeedRaceManager>(race);

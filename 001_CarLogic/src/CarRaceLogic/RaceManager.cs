@@ -181,7 +181,7 @@ namespace CarRaceLogic
 			GameData.RoomId = (uint)Mathf.Max(hall.roomId, 0);
 			GameData.Map = TableReader.GetInfo<MapInfo>(hall.mapId) ?? new MapInfo { mapId = hall.mapId, mapLap = hall.mapLap };
 			GameData.TotalLap = Mathf.Max(hall.mapLap, 1);
-			GameData.PlayerInfos = new List<RoomMember>(room.seatDatas);
+			GameData.PlayerInfos = room.seatDatas.FindAll(m => !m.isEmpty);
 			GameData.PlayerCount = GameData.PlayerInfos.Count;
 			GameData.TeamRace = hall.roomMode == RoomMode.TeamFreendom;
 			GameData.CoupleRace = hall.raceMode == RaceMode.CoupleRace;
