@@ -87,10 +87,12 @@ public class ActivitiesLogic : Singleton<ActivitiesLogic>, IInit
 			if (!questList.ContainsKey(Key))
 			{
 				if (obj != null)
+				{
 					obj.ActivityContent();
-				// For an unseen id, the entry is stored under that key. Fields are only copied
-				// onto existing entries; progs is not copied here and keeps its old value.
-				questList.Add(Key, obj);
+					// For an unseen id, the entry is stored under that key when a quest exists. Fields are only copied
+					// onto existing entries; progs is not copied here and keeps its old value.
+					questList.Add(Key, obj);
+				}
 			}
 			else
 			{
