@@ -667,8 +667,8 @@ public class ActivitiesReceive : IModuleReceive {
             int timeStamp = (int)((System.DateTime.UtcNow.Ticks - TimeStamp.Ticks) / 10000000);
             // The offset between server and device clocks is added to every time. Server times are
             // thus shifted onto the device clock. For example, server 1000 with device 990 gives
-            // +10 to begin, end and reward-end times.
-            int difference = data.serverTime - timeStamp;
+            // -10 to begin, end and reward-end times.
+            int difference = timeStamp - data.serverTime;
             data.beginTime = beginTimesArr_ServerData[i] + difference;
             data.endTime = endTimesArr_ServerData[i] + difference;
             data.rwdEndTimes = rwdEndTimesArr_ServerData[i] + difference;
