@@ -107,7 +107,7 @@ public class ActivityActViewCtrl : MonoBehaviour {
 
         // For Recharge the last award goes into the separate AwardItem slot, and the background
         // grows to 246 when there are more than 4 awards, otherwise 146.
-        if (act.actType == (int)TypeOfActAward.Recharge)
+        if (act.actType == (int)TypeOfActAward.Recharge && activityAct.awardList.Count > 0)
         {
             ActivityAward award = activityAct.awardList[activityAct.awardList.Count-1];
             ItemViewCtrl ctrl = transform.Find("AwardItem").GetComponent<ItemViewCtrl>();
