@@ -241,6 +241,7 @@ public class ActivitySceneViewCtrl : MonoBehaviour
         {
             DestroyImmediate(child.gameObject);
         }
+        actViewCtrlList.Clear();
         _gObjJumpTemplate.SetActive(false);
         _gObjBottom.SetActive(false);
         _gObjBottomJumpTemplate.SetActive(false);
@@ -487,13 +488,12 @@ public class ActivitySceneViewCtrl : MonoBehaviour
                     int.TryParse(subTextArray[5], out nBeginTime);
                     int.TryParse(subTextArray[6], out nEndtTime);
                     // A failed parse leaves 0, so a bad end time puts every time after it, which
-                    // is any current time, out of the window. "break" then stops the whole
-                    // description loop, not just this entry, so later pictures and text are not
-                    // shown either.
+                    // is any current time, out of the window. "continue" then skips only this
+                    // entry, so later pictures and text are still shown.
                     if (nNowTimeSec < nBeginTime || nNowTimeSec > nEndtTime)
                     {
                         D.Log("================ 不在开放时间段内");
-                        break;
+                        continue;
                     }
 
                     GameObject texAndLabel = AddChildToTable(_gObjTexAndLabelTemplate);
