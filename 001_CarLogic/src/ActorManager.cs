@@ -36,11 +36,16 @@ public class ActorManager : Singleton<ActorManager>, IInit
         Array.Copy(dresses, newDresses, dresses.Length);
         CreateActor(sex, newDresses, isRacing, (actor) =>
         {
+            if (playerID > 0 && _dicIDActors.ContainsKey(playerID))
+            {
+                UnityEngine.Object.Destroy(actor.gameObject);
+                finishCallback(_dicIDActors[playerID], obj);
+                return;
+            }
             _dicAllActors.Add(actor.UniqueID, actor);
             if (playerID > 0)
             {
-                // Add throws if the same player id was spawned twice before either finished
-                // loading.
+                // The same player id spawned twice before loading finished is resolved above.
                 _dicIDActors.Add(playerID, actor);
             }
             if (finishCallback != null)
