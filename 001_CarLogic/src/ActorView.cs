@@ -82,11 +82,11 @@ public class ActorView : AbstractView
         {
             yield return null;
         }
+        _waitBuildMeshCoroutine = null;
         if (_generate != null)
         {
             BuildMesh();
         }
-        _waitBuildMeshCoroutine = null;
     }
 
     protected void BuildMesh()
@@ -100,14 +100,15 @@ public class ActorView : AbstractView
         if (_buildMeshFinish != null)
         {
             // Callbacks queued by every change since the last build all fire after this one build.
-            for (int i = 0; i < _buildMeshFinish.Count; i++)
+            Action[] callbacks = _buildMeshFinish.ToArray();
+            _buildMeshFinish.Clear();
+            for (int i = 0; i < callbacks.Length; i++)
             {
-                if (_buildMeshFinish[i] != null)
+                if (callbacks[i] != null)
                 {
-                    _buildMeshFinish[i]();
+                    callbacks[i]();
                 }
             }
-            _buildMeshFinish.Clear();
         }
         for (int i = 0; i < _generate.ClothesPath.Length; i++)
         {
