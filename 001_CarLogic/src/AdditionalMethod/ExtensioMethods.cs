@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace AdditionalMethod
@@ -9,7 +10,7 @@ namespace AdditionalMethod
         #region AnimationCurve
 
         /// <summary>
-        /// Writes "(t,v)" pairs back to back with no ';' between them, using the current culture's
+        /// Writes "(t,v)" pairs back to back with no ';' between them, using the invariant culture's
         /// number format.
         /// </summary>
         public static string ToStringCurve(this AnimationCurve curve)
@@ -21,7 +22,7 @@ namespace AdditionalMethod
             for (int i = 0, imax = keys.Length; i < imax; ++i)
             {
                 Keyframe kFrame = keys[i];
-                str += string.Format("({0},{1})", kFrame.time, kFrame.value);
+                str += string.Format(CultureInfo.InvariantCulture, "({0},{1})", kFrame.time, kFrame.value);
             }
             return str;
         }
@@ -46,8 +47,8 @@ namespace AdditionalMethod
                         .Split(new char[] { ',', '，' });
                     Keyframe kFrame = new Keyframe()
                     {
-                        time = float.Parse(kv[0]),
-                        value = float.Parse(kv[1]),
+                        time = float.Parse(kv[0], CultureInfo.InvariantCulture),
+                        value = float.Parse(kv[1], CultureInfo.InvariantCulture),
                         tangentMode = (int)TangentMode.Linear,
                     };
                     // AddKey does not add a key whose time already exists on the curve, so
@@ -78,8 +79,8 @@ namespace AdditionalMethod
                         .Split(new char[] { ',', '，' });
                     Keyframe kFrame = new Keyframe()
                     {
-                        time = float.Parse(kv[0]),
-                        value = float.Parse(kv[1]),
+                        time = float.Parse(kv[0], CultureInfo.InvariantCulture),
+                        value = float.Parse(kv[1], CultureInfo.InvariantCulture),
                         tangentMode = (int)TangentMode.Linear,
                     };
                     listKeys.Add(kFrame);
