@@ -101,7 +101,7 @@ public static class AdvancePlayerPrefs
 		public static string GetString (string key, string defaultValue)
 		{
 				string data = PlayerPrefs.GetString(key, defaultValue);
-				string result = string.Empty;
+				string result = defaultValue;
 				if(!data.Equals(defaultValue))
 				{  
 						result = Decrypt(data);
