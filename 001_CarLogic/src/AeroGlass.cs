@@ -49,7 +49,11 @@ public class AeroGlass : PostEffectsBase
 
 	       Graphics.Blit(source, tmpTarget);  
 	       for (int i = 0; i < BlurPower; i++) {  
-	           Graphics.Blit(tmpTarget, tmpTarget, this._AGMaterial);  
+	           RenderTexture tmpBuffer = RenderTexture.GetTemporary(_RTWidth, _RTHeight, 0, source.format);
+	           tmpBuffer.wrapMode = TextureWrapMode.Clamp;
+	           Graphics.Blit(tmpTarget, tmpBuffer, this._AGMaterial);
+	           RenderTexture.ReleaseTemporary(tmpTarget);
+	           tmpTarget = tmpBuffer;
 	       }    
 		
 		// The final copy also uses the material, so there are BlurPower + 1 blur passes.
