@@ -849,7 +849,10 @@ public class AnimationPlayer : MonoBehaviour
             var index1 = UnityEngine.Random.Range(0, _loversZoneRelax.Count);
             for (int i = 0; i < _lovers.Count; i++)
             {
-                _lovers[i].GetComponent<Animation>().PlayQueued(_loversZoneRelax[index1]);
+                if (null != _lovers[i])
+                {
+                    _lovers[i].GetComponent<Animation>().PlayQueued(_loversZoneRelax[index1]);
+                }
             }
             _animationsLength += _lovers[0].GetComponent<Animation>().GetClip(_loversZoneRelax[index1]).length;
 
@@ -876,7 +879,10 @@ public class AnimationPlayer : MonoBehaviour
 			{
                 for (int j = 0; j < _lovers.Count; j++)
                 {
-                    _lovers[j].GetComponent<Animation>().PlayQueued(_loversRoomStandby[standbyRandom]);
+                    if (null != _lovers[j])
+                    {
+                        _lovers[j].GetComponent<Animation>().PlayQueued(_loversRoomStandby[standbyRandom]);
+                    }
                 }
                 _animationsLength += _lovers[0].GetComponent<Animation>().GetClip(_loversRoomStandby[standbyRandom]).length;
 			}
