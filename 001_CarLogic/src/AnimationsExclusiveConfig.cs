@@ -75,9 +75,8 @@ public static class AnimationsExclusiveConfig
                     ei.RelaxAnims.AddRange(actions.Split(','));
                 } else {
                     DebugHelper.Assert(false, "专属动作配置表 stationAction.bytes 有误: Actions=" + infos[ii].Actions);
-                    // A malformed action entry stops Init entirely, so this row and every row
-                    // after it are never added.
-                    return;
+                    // A malformed action entry is skipped; the rest of the row is still read.
+                    continue;
                 }
             }
 
