@@ -130,8 +130,9 @@ public class AnnouncementViewCtrl : MonoBehaviour
 
    
         UIButton btn = target.GetComponent<UIButton>();
-        // A new delegate is added every time a row is recycled, so a reused row builds up several
-        // click handlers.
+        // The delegate added for an earlier fill of this row is removed first, so a reused row
+        // keeps a single click handler.
+        btn.onClick.RemoveAll(d => d.target == this && d.methodName == "AnnounceItemClick");
         EventDelegate t = new EventDelegate(this, "AnnounceItemClick");
         t.parameters[0] = new EventDelegate.Parameter(announData);
 
