@@ -80,7 +80,13 @@ public static class AssetBundleLoader
             Action<AssetBundle, object> callback = (bundle, obj) =>
             {
                 if (finishedCallback != null)
-                    finishedCallback(GetMainAsset(bundle) as T, userData);
+                {
+                    var bundlePath = path.EndsWith(".assetbundle") ? path : path + ".assetbundle";
+                    if (null != bundle && UIPrefabAssetBundleLoader.DependenceBundleContainsBundle(GetBundleUrl(bundlePath)) == bundle)
+                        finishedCallback(bundle.mainAsset as T, userData);
+                    else
+                        finishedCallback(GetMainAsset(bundle) as T, userData);
+                }
             };
             AsyncLoadAssetBundle(path, callback, userData, cache : false);
         }
@@ -186,11 +192,23 @@ public static class AssetBundleLoader
                             FileInfo fileInfo = new FileInfo(filePath);
                             if (!fileInfo.Exists)
                             {
-                                sw = fileInfo.Create();
-                                sw.Write(bytes, 0, byteLength);
-                                sw.Close();
-                                sw.Dispose();
                                 sw = null;
+                                try
+                                {
+                                    sw = fileInfo.Create();
+                                    sw.Write(bytes, 0, byteLength);
+                                    sw.Close();
+                                }
+                                catch (Exception e)
+                                {
+                                    D.LogError(e.ToString());
+                                }
+                                finally
+                                {
+                                    if (sw != null)
+                                        sw.Dispose();
+                                    sw = null;
+                                }
                             }
 
                             fileInfo = null;
