@@ -228,6 +228,11 @@ public class AssetBundleManager
             }
 
             AssetBundle bundle = www.assetBundle;
+            if (bundle == null)
+            {
+                D.LogError(string.Format("BundleManager: load bundle {0} error null bundle", bundleData.bundleData.bundlePath));
+                yield break;
+            }
             bundleData.assetBundle = bundle;
             bundleData.lastUseTime = Time.time;
             // The size comes from the downloaded byte count and is what the budget is measured
