@@ -48,12 +48,10 @@ namespace Assets.Scripts.Custom.Utils
         void OnInit()
         {
             if (mInit) return;
-            // The guard keeps the sign flip below from repeating when the component is disabled
+            // The guard keeps the initialisation below from repeating when the component is disabled
             // and enabled again.
             mInit = true;
             hadDone = false;
-            // For example, an offset of 1 becomes -1 unless renderType is positive.
-            this.offsetQueue = this.renderType == RenderType.positive ? this.offsetQueue : -this.offsetQueue;
             // -1 forces the first Update to apply a queue, whatever value was serialized.
             this.lastQueue = -1;
             if (IncludeChildren)
@@ -76,7 +74,7 @@ namespace Assets.Scripts.Custom.Utils
 
         void Update()
         {
-            // With runOnce in play mode, only the first Update applies a queue.
+            // With runOnce in play mode, no Update runs once the queue has been resolved.
             if (hadDone && runOnce && Application.isPlaying) return;
 
             // This local hides the field. Without a widget draw call, basicQueue is used as an
@@ -89,7 +87,8 @@ namespace Assets.Scripts.Custom.Utils
                 this.basicQueue = this.basicWidget.drawCall.finalRenderQueue;
 
                 // A widget draw call at 3005 with an offset of 1 gives 3006.
-                offsetQueue = basicQueue + this.offsetQueue;
+                // An offset of 1 counts as -1 unless renderType is positive.
+                offsetQueue = basicQueue + (this.renderType == RenderType.positive ? this.offsetQueue : -this.offsetQueue);
             }
 
             // Materials are only rewritten when the target queue changes.
@@ -100,7 +99,7 @@ namespace Assets.Scripts.Custom.Utils
                 SetParticleSystemRenderQueue(this.lastQueue);
             }
 
-            hadDone = true;
+            hadDone = isUseAbsoluteQueue || this.basicWidget == null || this.basicWidget.drawCall != null;
         }
 
         private void SetMeshRenderQueue(int queue)
@@ -131,7 +130,8 @@ namespace Assets.Scripts.Custom.Utils
                     {
                         Material[] ms = render.materials;
                         for (int i = 0, k = ms.Length; i < k; i++)
-                            ms[i].renderQueue = queue;
+                            if (ms[i] != null)
+                                ms[i].renderQueue = queue;
                     }
                 }
                 else
@@ -140,7 +140,8 @@ namespace Assets.Scripts.Custom.Utils
                     {
                         Material[] ms = render.sharedMaterials;
                         for (int i = 0, k = ms.Length; i < k; i++)
-                            ms[i].renderQueue = queue;
+                            if (ms[i] != null)
+                                ms[i].renderQueue = queue;
                     }
                 }
             }
@@ -150,7 +151,8 @@ namespace Assets.Scripts.Custom.Utils
                 {
                     Material[] ms = render.sharedMaterials;
                     for (int i = 0, k = ms.Length; i < k; i++)
-                        ms[i].renderQueue = queue;
+                        if (ms[i] != null)
+                            ms[i].renderQueue = queue;
                 }
             }
         }
