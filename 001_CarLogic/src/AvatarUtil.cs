@@ -389,7 +389,7 @@ public class AvatarUtil
                 var miniPath = string.Format(_miniPhotoPathTpl, playerId, avatar);
                 var photoPath1 = string.Format(_photoPathTpl, playerId, avatar);
 
-                if (file != photoPath1 && file != miniPath)
+                if (Path.GetFileName(file) != Path.GetFileName(photoPath1) && Path.GetFileName(file) != Path.GetFileName(miniPath))
                 {
                     D.Log("删除旧照片：" + file);
                     File.Delete(file);
