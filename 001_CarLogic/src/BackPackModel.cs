@@ -94,7 +94,7 @@ public class BackPackModel
     /// </summary>
     public static int SortCompareForDressUp(PersonInfo_BagItemVo item1, PersonInfo_BagItemVo item2)
     {
-        int result = 0;
+        int result = 1;
         ItemTemplateInfo template1 =
             ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(item1.BagItem_itemTemplateId);
         ItemTemplateInfo template2 =
@@ -163,7 +163,7 @@ public class BackPackModel
     /// </summary>
     public static int SortCompareBySubTypeAndCount(PersonInfo_BagItemVo item1, PersonInfo_BagItemVo item2)
     {
-        int result = 0;
+        int result = 1;
         if (item1.BagItem_subItemType > item2.BagItem_subItemType)
         {
             result = -1;
@@ -204,10 +204,14 @@ public class BackPackModel
             {
                 result = -1;
             }
-            else
+            else if (item1.BagItem_itemTemplateId > item2.BagItem_itemTemplateId)
             {
                 result = 1;
             }
+        }
+        else
+        {
+            result = 1;
         }
         return result;
     }
@@ -568,6 +572,7 @@ public class BackPackModel
             newBagItem.BagItem_startTime = (int)itemPack.GetField("startTime");
             newBagItem.BagItem_timeLeft = (int)itemPack.GetField("timeLeft");
             newBagItem.BagItem_exData = (string)itemPack.GetField("exData");
+            newBagItem.BagItem_isUsed = (bool)itemPack.GetField("isUsed");
             ItemTemplateInfo itemTemplateInfo =
                 ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(newBagItem.BagItem_itemTemplateId);
             if (itemTemplateInfo != null)
@@ -576,6 +581,7 @@ public class BackPackModel
                 newBagItem.m_correlationItem = itemTemplateInfo.m_correlationItem;
                 newBagItem.BagItem_mainItemType = itemTemplateInfo.m_mainItemType;
                 newBagItem.BagItem_subItemType = itemTemplateInfo.m_subItemType;
+                newBagItem.BagItem_DebrisShop = itemTemplateInfo.m_DebrisShop;
             }
             else
             {
@@ -651,9 +657,9 @@ public class BackPackModel
         else if (updateType == UpdateItemType.Add)//如果没找到的话，肯定添加
         {
             bagList.Add(newItem);
-            // Reset mode is used here, so an added stack overwrites the template's total with this
-            // stack's count, even when other stacks of the same template exist.
-            UpdateBagItemNumDic(newItem.BagItem_itemTemplateId, newItem.BagItem_count, true);
+            // Incremental mode is used here, so an added stack adds its count to the template's
+            // total, including when other stacks of the same template exist.
+            UpdateBagItemNumDic(newItem.BagItem_itemTemplateId, newItem.BagItem_count, false);
         }
         else
         {
@@ -661,7 +667,8 @@ public class BackPackModel
             // valid here.
             int index = bagList.IndexOf(oldItem);
             bagList[index] = newItem;
-            UpdateBagItemNumDic(newItem.BagItem_itemTemplateId, newItem.BagItem_count, true);
+            UpdateBagItemNumDic(oldItem.BagItem_itemTemplateId, GetItemCountById(oldItem.BagItem_itemTemplateId) - oldItem.BagItem_count, true);
+            UpdateBagItemNumDic(newItem.BagItem_itemTemplateId, newItem.BagItem_count, false);
         }
         // The list is re-sorted after every single change, and the field for this type is
         // reassigned to the same list.
@@ -847,6 +854,7 @@ public class BackPackModel
         pack.SetField("playerId", Singleton<GlobalData>.Instance.PlayerInfo.PlayerId);
         // Sends with message codes 66 and 1. The replies arrive in ResponsePersonBagLists, which
         // expects five of them per request.
+        m_recevieCount = 0;
         NetManager.Instance.GSend(pack, 66, 1);
     }
 
