@@ -113,11 +113,11 @@ public class CacheObject
                  // at the origin.
                  UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(path, delegate (GameObject prefab, object userData)
                  {
-                     objTemp = GameObject.Instantiate(prefab) as GameObject;
-                     objTemp.transform.position = Vector3.zero;
-                     objTemp.SetActive(false);
+                     objTemp = null != prefab ? GameObject.Instantiate(prefab) as GameObject : null;
                      if (null != objTemp)
                      {
+                         objTemp.transform.position = Vector3.zero;
+                         objTemp.SetActive(false);
                          if (dicTypeGameObject.ContainsKey(cacheType))
                          {
                              dicTypeGameObject[cacheType] = objTemp;
