@@ -12,14 +12,24 @@ public class CameraStartAnimationDemo : AbstractView {
 	private bool cameraBlur;
 	private float cameraFieldPara = 63;
 	private float cameraFarClipPlane = 300;
+	private Action introUpdate;
+	private Action introFixedUpdate;
+	private float introPosDamping;
 	
 	public override void Start()
 	{
+		if (introUpdate != null) { OnUpdate -= introUpdate; introUpdate = null; }
+		if (introFixedUpdate != null)
+		{
+			OnFixedupdate -= introFixedUpdate;
+			introFixedUpdate = null;
+			CameraController.Current.PosDamping = introPosDamping;
+		}
 		// Saves the current field of view and far clip before widening them for the intro.
 		setShowCameraPara();
 		CameraController.Current.enabled = false;
         D.LogError("RacePathManager.ActiveInstance == null" + (RacePathManager.ActiveInstance == null));
-        AnimationClip[] clips = RacePathManager.ActiveInstance.StartAnim;
+        AnimationClip[] clips = RacePathManager.ActiveInstance != null ? RacePathManager.ActiveInstance.StartAnim : null;
 		if(clips != null && clips.Length > 0)
 		{
 			Animation animtion = CameraController.Current.GetComponent<Animation>();
@@ -79,6 +89,7 @@ public class CameraStartAnimationDemo : AbstractView {
                 }
             };
             OnUpdate += acCamera;
+            introUpdate = acCamera;
 		}
 		else
 		{
@@ -132,6 +143,7 @@ public class CameraStartAnimationDemo : AbstractView {
 			(carView.transform.position + 30 * Vector3.up - carView.transform.forward * 50);
 		obj.transform.LookAt(RacePathManager.ActiveInstance.StartNode.transform);
 		float cachePosDamping = CameraController.Current.PosDamping;
+		introPosDamping = cachePosDamping;
 		float dfactor = 0.98f;
 		int total = (int)(3f / Time.fixedDeltaTime);
 		int count = total;
@@ -154,11 +166,13 @@ public class CameraStartAnimationDemo : AbstractView {
 			count--;
 			if(count<=0){
 				OnFixedupdate -= fixAc;
+				introFixedUpdate = null;
 				// Restarts the intro, so the whole sequence loops.
 				Start();
 			}
 		};
 		OnFixedupdate += fixAc;
+		introFixedUpdate = fixAc;
 	}
 	
 	public void OnGUI()
