@@ -161,7 +161,7 @@ public class CarAnimationCfgVo : DUniqueInfo
     /// </summary>
     public int MiniRandomIdle()
     {
-        if (this.parameters != null && this.parameters.Length > 0)
+        if (this.parameters != null && this.parameters.Length > 0 && !string.IsNullOrEmpty(this.parameters[0]))
         {
             return int.Parse(this.parameters[0]);
         }
