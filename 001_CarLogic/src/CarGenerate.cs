@@ -917,8 +917,8 @@ public class CarGenerate
 		string[] tempArry = new string[]{ "MB","CC", "IB", "IF", "ILR", "SS", "TT" };
 		int loadLength = tempArry.Length;
 
-		// At most seven entries are collected. Any more matches would overflow the array, and
-		// unused entries remain null.
+		// At most seven entries are collected. Any more matches are ignored, and unused entries
+		// remain null.
 		Transform[] temp = new Transform[ loadLength ];
 		int index = 0;
 
@@ -927,7 +927,7 @@ public class CarGenerate
 			Transform trans = allTrans[ i ];
 			for (int j = 0; j < tempArry.Length; j++) 
 			{
-				if( trans.name.Contains( tempArry[ j ] ) )
+				if( trans.name.Contains( tempArry[ j ] ) && index < loadLength )
 				{
 					temp[ index ] = trans;
 					index++;
