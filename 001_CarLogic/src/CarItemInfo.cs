@@ -255,9 +255,9 @@ public class CarItemInfo : DUniqueInfo
     [TableCovert(Type = typeof(Float))]
     private static Float ToFloat(string value)
     {
-        // float.Parse uses the current culture and throws on an empty or non-numeric cell, so a
+        // float.Parse uses the invariant culture and throws on an empty or non-numeric cell, so a
         // blank physics column fails the load instead of giving zero.
-        return (Float)float.Parse(value);
+        return (Float)float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
     }
     //克隆车辆配置信息
     public CarItemInfo Clone()
