@@ -70,7 +70,7 @@ public class CarLogoSelectViewCtrl : UIBase
         UISprite sprite = tran.Find("Sprite").GetComponent<UISprite>();
         sprite.spriteName = Singleton<CopsViewModel>.Instance.GetSpriteNameOfCarLogoInfo(itemInfo);
         UILabel countLabel = tran.Find("LabelCount").GetComponent<UILabel>();
-        countLabel.text += curInfo.count;
+        countLabel.text = curInfo.count.ToString();
         UILabel nameLabel = tran.Find("LabelName").GetComponent<UILabel>();
         nameLabel.text = itemInfo != null ? itemInfo.logoName : string.Empty;
         TextureTemplateViewCtrl texture = tran.Find("TextureTemplate").GetComponent<TextureTemplateViewCtrl>();
