@@ -321,10 +321,7 @@ public class CarLogoShowViewCtrl : MonoBehaviour
         }
         lblDetail.text = templateInfo.m_description.Replace("\\n", "\n");
         lblCharming.text = templateInfo.m_baseGlamour.ToString();
-        if (templateInfo.m_baseGlamour == 0)
-        {
-            lblCharming.gameObject.SetActive(false);
-        }
+        lblCharming.gameObject.SetActive(templateInfo.m_baseGlamour != 0);
         //获取时间
         DateTime dateServ = LGUtils.ConvertIntToDateTime(item.time);
        
@@ -346,6 +343,7 @@ public class CarLogoShowViewCtrl : MonoBehaviour
             // in the unlit view so the claim button can show.
             if (item.hasOwn && !Singleton<CopsViewModel>.Instance.CanRewardCarLogoList.Contains(item.id))
             {
+                lblGetTime.gameObject.SetActive(true);
                 UnLighted.SetActive(false);
                 Lighted.SetActive(true);
 
