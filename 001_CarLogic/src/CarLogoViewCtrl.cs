@@ -20,6 +20,7 @@ public class CarLogoViewCtrl : MonoBehaviour
     private bool isSelf = true;
     private List<int> carLogoList = new List<int>();
     private CarLogoSelectViewCtrl carLogoSelectViewCtrl;
+    private bool isLoadingSelectView = false;
 
     #region 界面显示
 
@@ -151,10 +152,16 @@ public class CarLogoViewCtrl : MonoBehaviour
         
         if (gObjCarLogoSelectView == null)
         {
+            if (isLoadingSelectView)
+            {
+                return;
+            }
+            isLoadingSelectView = true;
             // The picker prefab loads once, on first click; later clicks only show it again. The
             // open callback runs after the load finishes.
             UtilsEx.LoadPrefabAsyn(PrefabPath, null, transform =>
             {
+                isLoadingSelectView = false;
                 transform.GetComponent<CarLogoSelectViewCtrl>().OnInit(this.gameObject.GetComponent<CarLogoViewCtrl>());
                 carLogoSelectViewCtrl = transform.GetComponent<CarLogoSelectViewCtrl>();
                 gObjCarLogoSelectView = transform.gameObject;
