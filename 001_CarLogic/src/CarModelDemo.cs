@@ -128,14 +128,15 @@ public class CarModelDemo : AIDemo
                             // the effect hidden until boost turns it on.
                             effectToggle.Active = false;
                         }
+                        ReplaceN2GasAirflow(car, airflowName);
                     }
                 }
             },null);
     }
 
     /// <summary>
-    /// Adds the airflow prefab under whatever car.ExGas is when this callback runs. The gas
-    /// replacement loads separately, so its own callback may run before or after this one.
+    /// Adds the airflow prefab under car.ExGas. The gas replacement starts it once the new gas
+    /// group is set up.
     /// </summary>
     void ReplaceN2GasAirflow(CarView car, string effectName)
     {
@@ -196,6 +197,7 @@ public class CarModelDemo : AIDemo
                     car.SimpleN2Effect = simpleI.gameObject.AddComponent<EffectToggleBase>();
                     car.SimpleN2Effect.Init();
                     car.SimpleN2Effect.Active = false;
+                    ReplaceSimpleN2Airfow(car, airflowName);
                 }
             }
         }, null);
@@ -227,8 +229,8 @@ public class CarModelDemo : AIDemo
     }
 
     /// <summary>
-    /// Starts four independent asynchronous loads. The gas and airflow names are reused for both
-    /// the big and the small effect.
+    /// Starts two asynchronous gas loads, each of which loads its airflow once the new gas group
+    /// exists. The gas and airflow names are reused for both the big and the small effect.
     /// </summary>
     void drawReplaceEffect()
     {
@@ -237,9 +239,7 @@ public class CarModelDemo : AIDemo
         if (GUILayout.Button("Replace Gas Effect"))
         {
             ReplaceN2GasEffect(selfCar, gasEffectName);
-            ReplaceN2GasAirflow(selfCar, airflowName);
             ReplaceSimpleN2Gas(selfCar, gasEffectName);
-            ReplaceSimpleN2Airfow(selfCar, airflowName);
         }
     }
 
