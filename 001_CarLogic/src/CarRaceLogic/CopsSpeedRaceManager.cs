@@ -694,7 +694,7 @@ namespace CarRaceLogic
         {
             if (null != car &&
                 PlayerType.SELF_CAR != car.CarPlayerType &&
-                PlayerType.AI_CAR == car.CarPlayerType &&
+                PlayerType.OTHER_CAR == car.CarPlayerType &&
                 car.carState.ReachedEnd &&
                 car.gameObject.activeSelf)
             {               
