@@ -93,7 +93,7 @@ namespace CarRaceLogic
     	{
     	    // The START_AFFECT callback of the missile is held back from the base handler. Every
     	    // other missile callback, and every other item, is passed on.
-    	    if (id == RaceItemId.AUTO_TRACKING_MISSILE && type != ItemCallbackType.START_AFFECT)
+    	    if (id != RaceItemId.AUTO_TRACKING_MISSILE || type != ItemCallbackType.START_AFFECT)
     	    {
     	        base.onAffectByItem(id, car, type, o);
     	    }
