@@ -330,8 +330,11 @@ namespace CarRaceLogic
             GameData.SelfCar = carView;
             
             GameData.SelfCar.HightSpeedToggle = _hightSpeedToggle;
-            GameData.SelfCar.HightSpeedToggle.Reinit();
-            GameData.SelfCar.HightSpeedToggle.Active = false;
+            if (null != _hightSpeedToggle)
+            {
+                GameData.SelfCar.HightSpeedToggle.Reinit();
+                GameData.SelfCar.HightSpeedToggle.Active = false;
+            }
 
             // Radial blur is on only when the new car's boost level is exactly 1.
             uiManager.SetRadialBlurEnabled(GameData.SelfCar.carState.N2State.Level == 1);
