@@ -146,9 +146,10 @@ namespace CarRaceLogic
                                 D.LogError("解析不到条件ID");
                                 break;
                         }
-                        // An unknown id still adds null to the list, and SetupConditions will then
-                        // fail when it sets SelfCar on that entry.
-                        list.Add(res);
+                        // An unknown id is logged and skipped, so no null entry reaches
+                        // SetupConditions.
+                        if (res != null)
+                            list.Add(res);
                     }
                 }
             }
