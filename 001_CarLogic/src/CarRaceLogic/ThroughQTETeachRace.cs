@@ -164,6 +164,10 @@ namespace CarRaceLogic
                 ActionStep.Add(HandleTranslate);
                 ActionStep.Add(base.update);
             }
+            else
+            {
+                base.OnSelfTriggerSpecial(car, sp, type);
+            }
         }
 
         protected override void dropDownGasChecker(RaceItemId id, ref bool gasFlag)
