@@ -9,6 +9,7 @@ public class CarShowerDemo : DemoBase
     }
     private CarView carView = null;
     private Color c;
+    private System.Collections.Generic.Dictionary<Renderer, Material> sharedMats = new System.Collections.Generic.Dictionary<Renderer, Material>();
     
     protected override void drawMenu()
     {
@@ -113,7 +114,20 @@ public class CarShowerDemo : DemoBase
         Renderer rn = cView.CarRenders[0];
         // Copies the per-instance material's current values into the shared material, so edits
         // made on one renderer reach every user of that shared material.
-        rn.sharedMaterial.CopyPropertiesFromMaterial(rn.material);
+        Material dst;
+        if (!sharedMats.TryGetValue(rn, out dst))
+        {
+            dst = rn.sharedMaterial;
+        }
+        dst.CopyPropertiesFromMaterial(rn.material);
+    }
+    private Material instanceMaterial(Renderer r)
+    {
+        if (!sharedMats.ContainsKey(r))
+        {
+            sharedMats[r] = r.sharedMaterial;
+        }
+        return r.material;
     }
     private void setLightShader(CarView v)
     {
@@ -126,7 +140,7 @@ public class CarShowerDemo : DemoBase
         {
             // Reading Renderer.material creates a per-renderer material instance, so the shader
             // swap does not touch the shared material.
-            r.material.shader = sd;
+            instanceMaterial(r).shader = sd;
         }
     }
     private void setUnlitShader(CarView v)
@@ -138,7 +152,7 @@ public class CarShowerDemo : DemoBase
         Shader sd = Shader.Find("CarRace/CarPaintSimple");
         foreach (Renderer r in v.CarRenders)
         {
-            r.material.shader = sd;
+            instanceMaterial(r).shader = sd;
         }
     }
     protected override void loadCar()
