@@ -100,11 +100,15 @@ public class CarSuitConfig : Singleton<CarSuitConfig>, IInit
     {
         bool ret = false;
         CarSuitTemplate cst = GetItemByPartId(partId);
+        if (cst == null)
+        {
+            return ret;
+        }
         List<CarVO> carVOList = GarageViewModel.Instance.OwnCarList;
         for (int i = 0; i < carVOList.Count; i++)
         {
             CarVO car = carVOList[i];
-            // cst is null when the part belongs to no suit, and this line then throws.
+            // A part that belongs to no suit has already returned false above.
             if (car.AllSuitIds.Contains(cst.suitId) && !UtilsEx.IsTimeOut(car.end_time))
             {
                 ret = true;
