@@ -342,6 +342,9 @@ public class CarVO : System.ICloneable
             // The id is stored before it is checked, so a non-positive id is still kept. In that
             // case class, type and chips are left as they were.
             id = value;
+            _isOpenCoolLook = null;
+            allSuitIds = null;
+            suitPartOpen = null;
             if (id <= 0)
             {
                 D.LogError("不存在赛车Id = " + id);
