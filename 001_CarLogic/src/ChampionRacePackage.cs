@@ -392,6 +392,8 @@ public static class ChampionRaceSend
     public static void RequestSeasonRecord(int begin, int count)
     {
         NetPacket info = new NetPacket();
+        info.SetField("index", begin);
+        info.SetField("count", count);
         NetManager.Instance.GSend(info, 0x46, 0x7);
     }
     /// <summary>
