@@ -57,6 +57,7 @@ public class ChampionRelayRank : DynamicAdapter
     private UISprite title;
     private UIButton btnToday;
     private List<BaseGenerate> effectList;
+    private Dictionary<Transform, BaseGenerate> rowEffects;
 
     private BaseGenerate itemBg;
     private BaseGenerate paneBg;
@@ -87,6 +88,7 @@ public class ChampionRelayRank : DynamicAdapter
         itemBg = ResourcesManager.Instance.CreateBaseSyn("Custom/RankRace/Prefabs/RankRaceItemPrefab", true, true, false);
         mapBuffer = buffer;
         effectList = new List<BaseGenerate>();
+        rowEffects = new Dictionary<Transform, BaseGenerate>();
 
         this.mapId = mapId;
         handler = new UIHandler();
@@ -287,11 +289,15 @@ public class ChampionRelayRank : DynamicAdapter
             rankList.Add(vo);
         }
 
-        // The table is only built once; later responses refill rankList but nothing here tells the
-        // existing table to redraw.
+        // The table is only built once; later responses refill rankList and redraw the existing
+        // table.
         if (listBg == null || table == null)
         {
             InitTable();
+        }
+        else
+        {
+            table.UpdateValues();
         }
     }
 
@@ -472,14 +478,37 @@ public class ChampionRelayRank : DynamicAdapter
         spMedol.gameObject.SetActive(isTop);
         spRank.MakePixelPerfect();
         lbRank.gameObject.SetActive(!isTop);
+        Transform effParent = spRank.transform.parent;
+        BaseGenerate oldEff;
+        if (rowEffects.TryGetValue(effParent, out oldEff))
+        {
+            if (oldEff != null)
+            {
+                effectList.Remove(oldEff);
+                oldEff.OnDestory();
+            }
+            rowEffects.Remove(effParent);
+        }
         if (isTop)
         {
             spRank.spriteName = ranks[vo.Data.rank - 1];
             spMedol.spriteName = bgs[vo.Data.rank - 1];
-            // A new effect is loaded each time a top row is redrawn, and each one is kept in
-            // effectList until OnDestory.
+            // Each row keeps at most one effect; the previous one on the row is destroyed when the
+            // row is redrawn.
             ResourcesManager.Instance.CreatBase(effs[vo.Data.rank - 1], (bg, exta) =>
             {
+                if (h.UserData != vo)
+                {
+                    bg.OnDestory();
+                    return;
+                }
+                BaseGenerate prevEff;
+                if (rowEffects.TryGetValue(effParent, out prevEff) && prevEff != null)
+                {
+                    effectList.Remove(prevEff);
+                    prevEff.OnDestory();
+                }
+                rowEffects[effParent] = bg;
                 bg.BaseObjectInstance.transform.parent = spRank.transform.parent;
                 bg.BaseObjectInstance.transform.localPosition = new Vector3(-165f, -2f, 0f);
                 bg.BaseObjectInstance.transform.localScale = Vector3.one;
