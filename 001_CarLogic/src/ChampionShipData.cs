@@ -919,10 +919,10 @@ public class ChampionShipData : IData
             string str = GetResultTitle(ps[i]);
             if (string.IsNullOrEmpty(str)) continue;
             // Each title that has text is queued 0.5 s after the previous one, and titles with no
-            // config are skipped without adding any delay. The toast itself shows an empty string.
+            // config are skipped without adding any delay. The toast itself shows the title text.
             Singleton<GlobalDelegate>.Instance.View.CallDelay(delegate ()
             {
-                Toast.MakeText(string.Empty, 2);
+                Toast.MakeText(str, 2);
             }, delay);
             delay += 0.5f;
         }
