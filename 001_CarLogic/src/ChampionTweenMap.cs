@@ -46,8 +46,7 @@ public class ChampionTweenMap : MonoBehaviour
     }
 
     /// <summary>
-    /// mapIds is set only by the instance that builds the buffer; a later instance keeps it null
-    /// and Update would fail on mapIds.Length.
+    /// mapIds is set only by the instance that builds the buffer; a later instance keeps it null.
     /// </summary>
     private void CreateBuffer()
     {
@@ -133,11 +132,10 @@ public class ChampionTweenMap : MonoBehaviour
         }
 
         ammountDelta += Time.deltaTime;
-        // The while loop catches up on long frames; step % mapIds.Length assumes every picture has
-        // loaded.
-        while (ammountDelta >= interval && mapIds.Length > 0)
+        // The while loop catches up on long frames; it cycles through the pictures loaded so far.
+        while (ammountDelta >= interval && textureBgBuffer.Count > 0)
         {
-            TargetTexture.mainTexture = textureBgBuffer[step % mapIds.Length].BaseLoadObject as Texture;
+            TargetTexture.mainTexture = textureBgBuffer[step % textureBgBuffer.Count].BaseLoadObject as Texture;
             ammountDelta -= interval;
             ++step;
         }
