@@ -165,15 +165,13 @@ public class ChampionshipCaptureView : MonoBehaviour
         if (EnvUtil.IsSdk()&&GlobalConfig.IsShareOpen)
         {
             tranAnchorSdk.gameObject.SetActive(false);
-            Invoke("PartScreenCapture", 0.1f);
         }
         else
         {
             tranAnchorSdk.gameObject.SetActive(true);
         }
 
-        // PartScreenCapture is scheduled here on every path, so in the SDK branch it is invoked
-        // twice.
+        // PartScreenCapture is scheduled here once on every path.
         Invoke("PartScreenCapture", 0.1f);
     }
 
@@ -214,9 +212,12 @@ public class ChampionshipCaptureView : MonoBehaviour
         // The share item points at the part capture file, since PartScreenCapture overwrote
         // picAllPath.
         cfg.picPath = picAllPath;
-        // shareSDK is null if sharing is off or the dock was not yet created, and this line then
-        // throws.
-        shareSDK.item = cfg;
+        // shareSDK is null if sharing is off or the dock was not yet created, and the item is then
+        // not set.
+        if (shareSDK != null)
+        {
+            shareSDK.item = cfg;
+        }
 
         if (EnvUtil.IsSdk())
         {
