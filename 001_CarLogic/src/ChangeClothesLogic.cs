@@ -7,7 +7,7 @@ public static class ChangeClothesLogic
 	#region Identity, Dress Up, Take Off
 	/// <summary>
 	/// Re-slots each path by the body part named in its file name, so the array ends up indexed by
-	/// ClothesIdentifier. A path whose part is None would index -1, and two paths for one part
+	/// ClothesIdentifier. A path whose part is None is skipped, and two paths for one part
 	/// leave only the later one.
 	/// </summary>
 	public static void IdentityClothes(ref string[] serverClothes)
@@ -17,6 +17,7 @@ public static class ChangeClothesLogic
 		{
 			if (string.IsNullOrEmpty(serverClothes[i])) continue;
 			ClothesIdentifier identifier = SuitConfig.PicPathToIdentifier(serverClothes[i]);
+			if (identifier == ClothesIdentifier.None) continue;
 			tmp[(int)identifier] = serverClothes[i];
 		}
 		// Copies back into the caller's array rather than replacing it, so callers holding the
@@ -40,6 +41,7 @@ public static class ChangeClothesLogic
 		{
 			if (string.IsNullOrEmpty(serverClothes[i])) continue;
 			ClothesIdentifier identifier = SuitConfig.PicPathToIdentifier(serverClothes[i]);
+			if (identifier == ClothesIdentifier.None) continue;
 			localClothes[(int)identifier] = serverClothes[i];
 		}
 	}
@@ -146,7 +148,7 @@ public static class ChangeClothesLogic
 			if (string.IsNullOrEmpty(suitStr[i])) continue;
 			// Unlike TakeOffSuit there is no empty check on clothes[i], and the fallback is always
 			// the sex default, never the player's outfit.
-			if (clothes[i].Equals(suitStr[i]) == false) continue;
+			if (suitStr[i].Equals(clothes[i]) == false) continue;
 
 			clothes[i] = defPpic[i];
 		}
@@ -387,6 +389,8 @@ public static class ChangeClothesLogic
 			if (string.IsNullOrEmpty(clothesPath_new[i]))
 				continue;
 			ClothesIdentifier identifier = SuitConfig.PicPathToIdentifier(clothesPath_new[i]);
+			if (identifier == ClothesIdentifier.None)
+				continue;
 			resClothesPath[(int)identifier] = clothesPath_new[i];
 			if (identifier == ClothesIdentifier.Body)
 			{
