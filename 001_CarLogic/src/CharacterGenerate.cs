@@ -92,7 +92,7 @@ public class CharacterGenerate : BaseGenerate
     /// <summary>
     /// Calls callBack once the bone and every non-null cloth loader report done. The cloth branch
     /// calls next only when the completed count reaches the non-null count. If every slot is null,
-    /// that branch never calls next.
+    /// that branch calls next at once.
     /// </summary>
     public void IsDoneEx(System.Action callBack)
     {
@@ -108,6 +108,11 @@ public class CharacterGenerate : BaseGenerate
             // This is the non-null count, not the list length. Comparing against Count would never
             // be reached when any slot is empty.
             int _ClothesLoaderLenght = GetclothesLoaderLenght(_clothesLoader);
+            if (_ClothesLoaderLenght == 0)
+            {
+                next();
+                return;
+            }
             int loadIndex = 0;
             for (int i = 0; i < _ClothesLoaderLength; ++i)
             {
@@ -493,6 +498,7 @@ public class CharacterGenerate : BaseGenerate
 
             if (origin.m_Exclusions != null)
             {
+                target.m_Exclusions = new List<Transform>();
                 for (int j = 0, jmax = origin.m_Exclusions.Count; j < jmax; ++j)
                 {
                     Transform boneTransform = GetBoneTransform(origin.m_Exclusions[j].name);
