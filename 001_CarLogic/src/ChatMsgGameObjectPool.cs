@@ -81,6 +81,7 @@ public class ChatMsgGameObjectPool : Singleton<ChatMsgGameObjectPool>,IInit
 						{
 							_dicMsgInstanceAction[define.m_UniqueId][i](msg);
 						}
+						_dicMsgInstanceAction.Remove(define.m_UniqueId);
 						
 						
 					});
