@@ -65,7 +65,7 @@ public class ChatNoticeView : MonoBehaviour
 
         // Replacement is checked first so an own-ring message can take over once the current one
         // has run its minimum time, without waiting for its maximum.
-        if (ChatSpeakerPool.Instance.SuperSpeakerMsgs.Count > 1 && CanSuperRingReplace() && _isShowingSpeaker && ChatSpeakerPool.Instance.UISuperSpeakerMsg.CanReplace) 
+        if (ChatSpeakerPool.Instance.SuperSpeakerMsgs.Count > 1 && CanSuperRingReplace() && _isShowingSpeaker && ChatSpeakerPool.Instance.UISuperSpeakerMsg != null && ChatSpeakerPool.Instance.UISuperSpeakerMsg.CanReplace) 
         {
             nextSuperSpeaker();
         }else if (!_isShowingSpeaker)
