@@ -67,6 +67,11 @@ public class ChatPrivateMain
             // so calls in between see the UI as disabled.
             UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(GetPath(),
             (GameObject obj, System.Object data) => {
+                if (m_Bg != null)
+                {
+                    loadMainChat(m_Bg, data);
+                    return;
+                }
                 GameObject obj1 = GameObject.Instantiate(obj) as GameObject;
                 loadMainChat(obj1, data);
             }, null, false, false);
