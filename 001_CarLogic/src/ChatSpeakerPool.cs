@@ -223,7 +223,7 @@ public class ChatSpeakerPool
             // An own super ring goes right after the one on screen, ahead of other players'
             // messages. FindIndex looks for the first entry not involving the local player: 0
             // means the head is someone else's, -1 means all are own so it is appended; anything
-            // above 0 is only logged and the message is not queued.
+            // above 0 inserts it before that first entry.
             if (speakerMsg.isOwnSuperRing && speakerMsg.isSuperRing && ChatSpeakerPool.Instance.SuperSpeakerMsgs.Count > 1)
             {
                 int index = SuperSpeakerMsgs.FindIndex((ChatSpeakerMsgDefine tempMsg) => { return !(tempMsg.PlayerId == selfId || tempMsg.toPlayerId == selfId); });
@@ -234,7 +234,7 @@ public class ChatSpeakerPool
                 }
                 else if (index>0)
                 {
-                    D.LogError("======= inset ring index = " + index);
+                    SuperSpeakerMsgs.Insert(index, speakerMsg);
                 }
                 else
                 {
