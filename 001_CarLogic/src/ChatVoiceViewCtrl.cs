@@ -110,6 +110,11 @@ public class ChatVoiceViewCtrl : MonoBehaviour
 
 			isStartVoice = false;
 			isCancelVoice = false;  // 如果处于取消状态 准备开始录音，就取消取消状态
+
+			if (IsInvoking("SpeakingCountDown"))
+			{
+				CancelInvoke("SpeakingCountDown");
+			}
 			
 			gObjSpeakingView.SetActive(false);
 			gObjCancelView.SetActive(false);
