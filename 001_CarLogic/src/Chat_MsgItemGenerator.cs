@@ -84,6 +84,11 @@ public class Chat_MsgItem_Info : MonoBehaviour
                     if (newLineItem != null)
                     {
                         // After an explicit line break, rows are indented by 10 units.
+                        if (row >= m_MaxRow - 1 && i < m_List.Count - 1)
+                        {
+                            needRemove = true;
+                            xRemoveIndex = currWidth;
+                        }
                         xIndex = 10f;
                         currWidth = xIndex;
                         currHeight -= rowSize.y;
@@ -194,8 +199,9 @@ public class Chat_MsgItem_Info : MonoBehaviour
             ctn.m_go.GetComponent<UILabel>().color = m_LastColor;
             ctn.m_go.transform.localPosition = new Vector3(xRemoveIndex, currHeight + ctn.m_DeltaHeight + rowSize.y, -1);
         }
-        // The row index starts at 0, so the line count is row + 1.
-        m_LineCount = row + 1;
+        // The row index starts at 0, so the line count is row + 1, or row when the last row
+        // advance went past the limit.
+        m_LineCount = needRemove ? row : row + 1;
     }
 
     public void CalculatePoses(Vector2 rowSize)
@@ -762,7 +768,7 @@ public class Chat_MsgItemCurrent_Info
                     }
                 }
 
-                if (mim is Chat_MsgItem_Voice)
+                if (mim is Chat_MsgItem_Voice && currWidth > xIndex)
                 {
                     currWidth = xIndex;
                     if (i < m_List.Count - 1)
