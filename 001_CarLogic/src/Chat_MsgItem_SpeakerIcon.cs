@@ -18,7 +18,7 @@ public class Chat_MsgItem_SpeakerIcon : Chat_BaseMsgItem
 		// Throws for values outside the int range or a lone "-", which the pattern allows.
 		int typeId = int.Parse(type);
 		HornInfo hornInfo = HornInfo.GetById(typeId);
-		Transform iconTransform = tmp_prefab.transform.FindChild("Icon");
+		Transform iconTransform = m_go.transform.FindChild("Icon");
 		UISprite sprite = iconTransform.GetComponent<UISprite>();
 		string spriteName = string.Empty;
 		// Horn types other than Word and Spread get an empty sprite name.
