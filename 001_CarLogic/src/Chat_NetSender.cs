@@ -45,13 +45,16 @@ public class Chat_NetSender
         // 过滤非法字符
         if (!IsChatVoiceMsg(info.m_Msg))
         {
-            // Voice messages skip the first filter pass; the second DeleteIllegal below still
-            // applies to every message, voice included.
+            // Voice messages skip the first filter pass; the second DeleteIllegal below also
+            // skips voice messages.
             info.m_Msg = Singleton<GlobalManager>.Instance.DeleteIllegal(info.m_Msg);
         }
 
         NetModule.NetPacket packet = new NetModule.NetPacket();
-        info.m_Msg = Singleton<GlobalManager>.Instance.DeleteIllegal(info.m_Msg);
+        if (!IsChatVoiceMsg(info.m_Msg))
+        {
+            info.m_Msg = Singleton<GlobalManager>.Instance.DeleteIllegal(info.m_Msg);
+        }
         packet.SetField("msg", info.m_Msg);
 
         if (NetManager.Instance != null)
@@ -110,7 +113,10 @@ public class Chat_NetSender
         packet.SetField("playerName", info.m_PlayerName);
         packet.SetField("channelId", info.m_ChannelStr);
 
-        info.m_Msg = Singleton<GlobalManager>.Instance.DeleteIllegal(info.m_Msg);
+        if (!IsChatVoiceMsg(info.m_Msg))
+        {
+            info.m_Msg = Singleton<GlobalManager>.Instance.DeleteIllegal(info.m_Msg);
+        }
 
         packet.SetField("msg", info.m_Msg);
         packet.SetField("msgType", info.m_MsgType);
