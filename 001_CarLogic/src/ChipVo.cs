@@ -104,11 +104,11 @@ public class ChipVo
             ChipId = chipPkg.GetField<int>("chipId"),
             Level = chipPkg.GetField<int>("chipLevel"),
             Exp = chipPkg.GetField<int>("chipExp"),
-            Slot = chipPkg.GetField<int>("chipSlot")
+            slot = chipPkg.GetField<int>("chipSlot")
         };
 
-        // A zero chipSlot throws in the Slot setter during the initializer above, so this check is
-        // reached only when the slot is nonzero.
+        // The initializer above writes the backing field, so a zero chipSlot reaches this check
+        // instead of throwing in the Slot setter.
         if (chip.Slot == 0)
         {
             Toast.Debug("服务器返回插槽Slot为0, 数据有误!");
