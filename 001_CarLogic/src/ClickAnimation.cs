@@ -43,6 +43,7 @@ public class ClickAnimation : MonoBehaviour {
 		scaleHandTweenSmall.from = m_handFromScale;
 		scaleHandTweenSmall.to = m_handToScale;
 		scaleHandTweenSmall.style = UITweener.Style.Once;
+		EventDelegate.Set(scaleHandTweenSmall.onFinished, () => rippleFromSmallToBig(scaleHandTweenSmall));
 		scaleHandTweenSmall.Play (true);
 	}
 
