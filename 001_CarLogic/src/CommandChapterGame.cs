@@ -86,8 +86,8 @@ public class CommandChapterGame : CommandBase
             return;
         }
         bool bFlag = false;
-        // Walks every card in list order; once the current card is found, every later card gets
-        // lock state 1.
+        // Walks every card in list order; once the current card is found, every later card up to
+        // and including the requested card gets lock state 1.
         for (int i = 0; i < lstStyle.Count; i++)
         {
             List<ThroughCardInfo> lstCardInfo = lstStyle[i].CardInfo;
@@ -102,6 +102,10 @@ public class CommandChapterGame : CommandBase
                 else if (bFlag)
                 {
                     card.cardLockState = 1;
+                    if (card.cardStyleID == ncha && card.cardID == nsec)
+                    {
+                        bFlag = false;
+                    }
                 }
             }
         }
