@@ -64,14 +64,13 @@ using UnityEngine;
             tempGmVal = GUILayout.TextField(tempGmVal);
             if(GUILayout.Button("保存"))
             {     
-                // Trim throws when the value field was never edited, since the field starts as
-                // null.
-                var tempVal = tempGmVal.Trim();
+                // The value field starts as null, so an unedited field is treated as empty.
+                var tempVal = (tempGmVal ?? string.Empty).Trim();
                 // 存储时替换为英文逗号方便拆分
                 tempVal = tempVal.Replace("，", ",");
                 // A JSON object holding name, and the command list with full-width commas turned
                 // into ASCII commas, e.g. a，b becomes a,b.
-                var node = new JSONNode();
+                var node = new JSONClass();
                 node.Add("name",new JSONData(tempGmName));
                 node.Add("val",new JSONData(tempVal));
                 node.SaveToFile(path);
