@@ -55,11 +55,11 @@ public class CommandRaceMis : CommandBase
         if (GUILayout.Button("转到"))
         {
             int nindex = 0;
-            // The label offers nodes 0 to n-1 but the input is used minus one, so 0 fails and n
-            // picks the last node.
-            if (int.TryParse(strNodeIndex, out nindex))
+            // The label offers nodes 0 to n-1 and the input is used as given; values outside
+            // that range are ignored.
+            if (int.TryParse(strNodeIndex, out nindex) && nindex >= 0 && nindex < nodeList.Count)
             {
-                RacePathNode node = nodeList[nindex - 1];
+                RacePathNode node = nodeList[nindex];
                 var selfCar = CarRaceLogic.RaceManager.CurRaceMgr.GameData.SelfCar;
                 selfCar.transform.position = node.transform.position;
                 selfCar.transform.rotation = node.transform.rotation;
