@@ -278,9 +278,14 @@ public class CommonDialog
         {
             string path = PathExtensions.Combine("ResLoadingBG", AvatarPath);
             AssetBundleLoader.AsyncLoadMainAsset<Texture2D>(path, delegate (Texture2D texture, object userData) {
+                // If the same path is requested twice before the first load finishes, the later
+                // callback counts one more use on the entry the earlier one added.
+                if (AvatardataDic.ContainsKey(AvatarPath))
+                {
+                    AvatardataDic[AvatarPath].UseNumber++;
+                    return;
+                }
                 AcatarData data = new AcatarData(texture);
-                // If the same path is requested twice before the first load finishes, both
-                // callbacks add the same key and Add throws.
                 AvatardataDic.Add(AvatarPath, data);
             });
         }
