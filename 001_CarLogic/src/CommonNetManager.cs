@@ -817,7 +817,7 @@ public class CommonNetManager : AbstractView {
         }
         else if(LType == LINK_TYPE.P2P && playerId > -1)
         {
-            _socket = m_dicSocket[playerId.ToString()];
+            _socket = getP2PSocket(playerId.ToString());
         }
         
         if (_socket == null) {
