@@ -65,6 +65,7 @@ public class CompletePopComponent : MonoBehaviour {
 		m_tweenScaleXY = UITweener.Begin<TweenScale> (m_target, 0.3f);
 		m_tweenScaleXY.from = m_vScaleFrom;
 		m_tweenScaleXY.to = m_vScaleTo;
+		EventDelegate.Set(m_tweenScaleXY.onFinished, () => completeDriveLisence(m_tweenScaleXY));
 		m_tweenScaleXY.Play (true);
 	}
 
