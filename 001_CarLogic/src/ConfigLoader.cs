@@ -83,11 +83,17 @@ public class ConfigLoader : MonoBehaviour
     private void StartLoad(string configUrl, Action<int> callback, ProgressAction progressAction, Action<float> unzipProgressAction = null)
     {
         // Once loading is DONE, the callback runs at once with the last downSize. While LOADING,
-        // neither branch matches, so that call's callbacks are dropped and never run.
+        // that call's callbacks join the listeners of the load already in progress.
         if (ConfigState == CarRaceGlobal.DataState.DONE)
         {
             if (null != callback)
                 callback(downSize);
+        }
+        else if (ConfigState == CarRaceGlobal.DataState.LOADING)
+        {
+            OnLoadFinish += callback;
+            OnProgressUpdate += progressAction;
+            OnUnzipProgressUpdate += unzipProgressAction;
         }
         else if (ConfigState == CarRaceGlobal.DataState.NONE)
         {
@@ -107,7 +113,7 @@ public class ConfigLoader : MonoBehaviour
             }
 
             // This state is set before the async chain starts, so any repeat Load call during
-            // loading falls into neither branch.
+            // loading only adds its listeners.
             ConfigState = CarRaceGlobal.DataState.LOADING;
             enabled = true;
             DataAmbush.OnEvent(AmbushEvent.ClientDownForm);
@@ -225,7 +231,7 @@ public class ConfigLoader : MonoBehaviour
 
         // On failure nothing is parsed. The flow still falls through to the success event and
         // onFinish, so loading finishes with the tables left empty.
-        if (null == www || null == www.bytes)
+        if (null == www || null == www.bytes || null == www.assetBundle)
         {
             DataAmbush.OnEvent(AmbushEvent.FormLoadFailed, "reason", string.Empty);
         }
@@ -242,7 +248,8 @@ public class ConfigLoader : MonoBehaviour
                 if (requset != null)
                 {
                     var text_asset = requset.asset as TextAsset;
-                    if (string.IsNullOrEmpty(text_asset.text))
+                    var text = text_asset != null ? text_asset.text : string.Empty;
+                    if (string.IsNullOrEmpty(text))
                     {
                         var reason = string.Format("配置表内容为空:{0}", file.FileName);
                         DataAmbush.OnEvent(AmbushEvent.FormLoadFailed, "reason", reason);
@@ -253,7 +260,7 @@ public class ConfigLoader : MonoBehaviour
                     // XmlDatasIsLocal, so text from this path is always recorded as not local.
                     var content = new List<string>
                     {
-                        text_asset.text,
+                        text,
                         "downloadFile"
                     };
                     file.TextCallBack(content);
@@ -620,6 +627,7 @@ public class ConfigLoader : MonoBehaviour
         catch (Exception e)
         {
             D.LogError(e);
+            StartCoroutine(CoBuildConfig(onFinish));
         }
     }
 
