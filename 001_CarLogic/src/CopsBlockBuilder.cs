@@ -247,9 +247,8 @@ public class CopsBlockBuilder : Singleton<CopsBlockBuilder>, IInit
                 continue;
             }
 
-            // Configures the loaded template itself rather than a copy, so each mission entry
-            // repositions the same object and the last one wins.
-            GameObject instance = go; 
+            // Configures a fresh copy of the loaded template for each mission entry.
+            GameObject instance = GameObject.Instantiate(go) as GameObject;
             instance.name = "CopsMissionStart";
             instance.transform.position = data.Position;
             instance.transform.rotation = Quaternion.Euler(data.Rotation);
