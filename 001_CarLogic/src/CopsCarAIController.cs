@@ -271,13 +271,14 @@ public class CopsCarAIController : MonoBehaviour
                             _selfView.AiPaused = true;
                             D.LogWarning (string.Format("警车速度太快了 Velocity={0}, Ai.SpeedTimeScale={1}, Target's Linear Velocity={2}", _selfView.carState.LinearVelocity, _selfView.Ai.SpeedTimeScale, _target.carState.LinearVelocity));
                             ReAutoRun();
+                            _tooFastTime = 0;
                         }
                         else
                         {
                             _selfView.Ai.Recorder.ForceSetSpeed(_target.carState.LinearVelocity);
                         }
-                        // The counter only resets when the target falls below 60 or the car
-                        // freezes, so it counts consecutive over-speed frames.
+                        // The counter resets when the target falls below 60, the car freezes or
+                        // the route restarts, so it counts consecutive over-speed frames.
                         _tooFastTime++;
                     }
                     else
