@@ -133,7 +133,7 @@ public class CopsCarAIControllerManager
 	{
         for (int i = 0; i < _copCarsSortByLevel.Count; ++i)
         {
-            if (_copCarsSortByLevel[i].Config.level <= wantedLevel && _copCarsSortByLevel[i].CarStatus != CopCarStatus.Running)
+            if (_copCarsSortByLevel[i].Config.level <= wantedLevel && _copCarsSortByLevel[i].CarStatus != CopCarStatus.Running && _copCarsSortByLevel[i].CarStatus != CopCarStatus.Destroy)
             {
                 _copCarsSortByLevel[i].Running();
                 AddDistanceCarList(_copCarsSortByLevel[i]);
