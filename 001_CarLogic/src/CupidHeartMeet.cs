@@ -116,7 +116,7 @@ public class CupidHeartMeet : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fills one card slot. With two players the content shifts to -220 and index maps straight
+	/// Fills one card slot. With one or two players the content shifts to -220 and index maps straight
 	/// through; otherwise it shifts to -460 and the first two entries swap, so playerList[0], the
 	/// hot card, sits in the middle slot.
 	/// </summary>
@@ -128,7 +128,7 @@ public class CupidHeartMeet : MonoBehaviour
 		}
 
 		bool isHot = false;
-		if (playerList.Count == 2) {
+		if (playerList.Count <= 2) {
 			isHot = index == 0;
 			wrapTable.transform.Find ("Content").Find ("WrapContent").transform.localPosition = new Vector3 (-220, 0, 0);
 			tran.GetComponent<CupidPlayerCard> ().Init (playerList [index], isHot);
