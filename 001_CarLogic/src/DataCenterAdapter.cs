@@ -42,8 +42,9 @@ public class DataCenterAdapter : IDataAnalysis
     static readonly Dictionary<AmbushEvent, List<AmbushEvent>> groupEvents;
     /// <summary>
     /// Returns the shared id of the group containing id, or -1 if it is in no group. A new id is
-    /// taken from Utils.GetCurrentData() when the group has none yet or its stored id is zero or
-    /// below. Later members reuse it, so one popup-share-close sequence carries the same "key".
+    /// taken from Utils.GetCurrentData() when the first member of the group arrives, when the group
+    /// has none yet, or when its stored id is zero or below. Later members reuse it, so one
+    /// popup-share-close sequence carries the same "key".
     /// </summary>
     int GetGroupId(AmbushEvent id)
     {
@@ -56,7 +57,7 @@ public class DataCenterAdapter : IDataAnalysis
             var group = groupEvents[key];
             if (group.Contains(id))
             {
-                if (key == id || !grounpIds.ContainsKey(key) || grounpIds[key] <= 0)
+                if (key == id || group[0] == id || !grounpIds.ContainsKey(key) || grounpIds[key] <= 0)
                 {
                     // The cast to int truncates whatever Utils.GetCurrentData() returns; if that
                     // value is zero or below, the id is not positive and OnEvent attaches no
