@@ -386,6 +386,7 @@ public class DebrisShop : UIBehaviour
 		if (info == null)
 		{
 			D.LogError(("======== ItemTemplateInfo is null, id = " + item.templateId));
+			Loading.DismissSimple();
 		}
 		else
 		{
@@ -417,7 +418,7 @@ public class DebrisShop : UIBehaviour
 								List<int> itemIds = new List<int>();
 								itemIds.Add(item.ItemId);
 								List<int> itemCount = new List<int>();
-								itemCount.Add(item.count);
+								itemCount.Add(count);
 								// The reply handler is installed before the request is sent so the
 								// response refreshes fragments and the list. The loading overlay
 								// it shows is dismissed by UpDateList.
