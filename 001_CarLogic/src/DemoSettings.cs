@@ -33,6 +33,9 @@ public class DemoSettings : MonoBehaviour
     public Vector3[] StartPoint;
     //DebugLinkList
     LinkedList<string> debugList = new LinkedList<string>();
+    // Text typed into each float field, by draw order, so partly typed numbers stay visible.
+    private Dictionary<int, string> floatTexts = new Dictionary<int, string>();
+    private int floatFieldIndex;
     public string teststring = string.Empty;
     /// <summary>
     /// 车位置信息
@@ -79,6 +82,7 @@ public class DemoSettings : MonoBehaviour
     /// </summary>
     void OnGUI()
     {
+        floatFieldIndex = 0;
         GUI.skin = skin;
 
         GUI.Box(new Rect(0, 0, 700, 36), string.Empty);
@@ -355,9 +359,17 @@ public class DemoSettings : MonoBehaviour
         GUILayout.Label(name);
         GUILayout.BeginHorizontal();
         GUILayout.Space(60f);
-        string value = GUILayout.TextField(v.ToString());
-        if (!value.Equals(v.ToString()))
+        int key = floatFieldIndex++;
+        string shown;
+        float kept;
+        if (!floatTexts.TryGetValue(key, out shown) || !float.TryParse(shown, out kept) || !Mathf.Approximately(kept, v))
         {
+            shown = v.ToString();
+        }
+        string value = GUILayout.TextField(shown);
+        if (!value.Equals(shown))
+        {
+            floatTexts[key] = value;
             float df = 0f;
             if (float.TryParse(value, out df))
             {
