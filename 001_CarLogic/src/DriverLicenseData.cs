@@ -160,7 +160,7 @@ public class DriverLicenseData
                 robotMember.Player.SetPlayerClothes(playerData.PlayerClothes);
                 // Dresses are applied only when the array has at least 21 entries; otherwise the
                 // robot wears the player's clothes.
-                if (i < vo.robotDresses.Length && vo.robotDresses.Length >= 21)
+                if (vo.robotDresses != null && i < vo.robotDresses.Length && vo.robotDresses.Length >= 21)
                 {
                     robotMember.Player.SetPlayerClothes(vo.robotDresses);
                 }
