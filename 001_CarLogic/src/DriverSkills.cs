@@ -157,6 +157,10 @@ public abstract class DriverSkillBase
 
     public static void DestroyAllSkillIcon()
     {
+        if (_skillIconBuffer == null)
+        {
+            return;
+        }
         foreach (var buffer in _skillIconBuffer)
         {
             buffer.Value.OnDestory(0f);
