@@ -468,7 +468,7 @@ public class DynamicGallery {
         {
             // Drag resistance grows near the ends: the step shrinks to zero as the root passes the
             // edge.
-            return Mathf.Lerp(0, xOffset, Mathf.Clamp01(-vt1.x / range.z/2));
+            return Mathf.Lerp(0, xOffset, Mathf.Clamp01(-vt1.x / (range.z*0.5f)));
         }
         else if (xOffset < 0)
         {
