@@ -312,8 +312,10 @@ public class DynamicTable
             setLeanPosition( ref vt3, 0f );
             for( int i = 0; i < hs.Length; i++ ){
                 dps.adapter.ShowItem( row*dps.ColCount + i, ref hs[i] );
-                vt1.Set( vt3.x, vt3.y, hs[i].transform.localPosition.z );
-                hs[i].transform.localPosition = vt1;
+                if( hs[i] != null && hs[i].transform != null ) {
+                    vt1.Set( vt3.x, vt3.y, hs[i].transform.localPosition.z );
+                    hs[i].transform.localPosition = vt1;
+                }
 
                 vt3.x+= dps.itemWidth;
             }
@@ -557,13 +559,16 @@ public class DynamicTable
                 vt3 = hd.transform.localPosition;
                 wasActive = true;
             }
-            // When a holder had no transform, vt3 keeps its last value for x and z; that position
-            // is then never applied, because of the wasActive check.
+            // When a holder had no transform, vt3 keeps its last value for z until the new
+            // transform's own z is taken after ShowItem.
             vt3.y = calculateTopY( c.index );
             setLeanPosition( ref vt3, i * dps.itemWidth );
             int index = c.index*dps.ColCount+i;
             dps.adapter.ShowItem( index, ref hd );
-            if( hd != null && hd.transform != null && wasActive )  hd.transform.localPosition = vt3;
+            if( hd != null && hd.transform != null ) {
+                if( !wasActive ) vt3.z = hd.transform.localPosition.z;
+                hd.transform.localPosition = vt3;
+            }
         }
         return c;
     }
