@@ -49,8 +49,11 @@ public class ExpireViewData
                return tempDictionary[Ida].leftTimes < tempDictionary[Idb].leftTimes ? -1 : 1;
            }
 
-           // Ids are unique dictionary keys, so this only sees distinct ids and never needs to
-           // return 0.
+           // Ids are unique dictionary keys, so only an id compared with itself reaches 0 here.
+           if (tempDictionary[Ida].itemIds == tempDictionary[Idb].itemIds)
+           {
+               return 0;
+           }
            return tempDictionary[Ida].itemIds < tempDictionary[Idb].itemIds ? -1 : 1;
        });
    }
