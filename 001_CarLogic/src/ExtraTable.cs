@@ -207,8 +207,10 @@ public class ExtraTable : DynamicTable
         }
         dps.view.OnUpdate += onCollapse;
         eTime = 0;
+        if( state != TableState.EXPENDING ) {
+            exStartScrollable = Scrollable;
+        }
         state = TableState.COLLAPSING;
-        exStartScrollable = Scrollable;
         Scrollable = false;
     }
 
