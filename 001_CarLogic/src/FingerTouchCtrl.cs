@@ -203,6 +203,7 @@ public class FingerTouchCtrl : MonoBehaviour {
 				if(HouseSysManager.Instance.ScreenPosToWorldPos(fingerPos, out vecPos, layerMask))
 				{
 					ResetDecorationEditState();
+					isPickOldDec = false;
 					delegateOfIsShowStorage(false);
 					delegateOfShowEditBar(false, fingerPos);
 					AddNewDecoration(fingerPos, vecPos);
