@@ -55,9 +55,9 @@ public class FlashSaleViewModel : Singleton<FlashSaleViewModel>, IInit
     /// </summary>
     public List<ShopGiftItem> getGiftItemList(MallItemVo itemVo)
     {
-        // bigAwardItem is not reset here, so a pack without a type 2 item keeps the grand prize of
-        // the previous pack.
+        // bigAwardItem is reset here, so a pack without a type 2 item has no grand prize.
         giftItemList.Clear();
+        bigAwardItem = null;
         ShopGiftItemInfo item = Singleton<ShopGiftConfig>.Instance.GetItemById(itemVo.templateId);
         List<ShopGiftItem> list = new List<ShopGiftItem>();
         if (item != null)
@@ -90,8 +90,8 @@ public class FlashSaleViewModel : Singleton<FlashSaleViewModel>, IInit
         {
             timer.Stop();
         }
-        // The callback passes days, but OnCounting never uses them, so a time of 1 day 2 hours
-        // shows as 02:00:00 if hours are below a day.
+        // The callback passes days, which OnCounting adds to the hours, so a time of 1 day 2 hours
+        // shows as 26:00:00.
         timer = new CountDownSTimer(nLeft, null, new CountDownSTimer.CountDownListener(OnCounting));
         countTime = new CountTime();
     }
@@ -103,6 +103,7 @@ public class FlashSaleViewModel : Singleton<FlashSaleViewModel>, IInit
         if (hour < 0) hour = 0;
         if (min < 0) min = 0;
         if (sec < 0) sec = 0;
+        hour += day * 24;
         if(timer!=null)
         {
             if (hour<=0&&min<=0&&sec<=0)
