@@ -54,6 +54,8 @@ public class FriendApplyTipWindow : MonoBehaviour
     public float allTime = 10f;
     public float countTime = 0f;
 
+    private float deadline = 0f;
+
     public System.Action CallBack = null;
 
     public void UpdateFriend()
@@ -71,14 +73,14 @@ public class FriendApplyTipWindow : MonoBehaviour
         {
             nameLabel.text = ColorPresets.FormatColorKey("玩家 [#10]{0}[-]", friendInfo.name);
         }
-        // Adds to the existing value, so refreshing the open window pushes the deadline further
-        // off instead of resetting it to 10 seconds.
-        allTime += Time.time;
+        // Sets an absolute deadline, so refreshing the open window resets it to allTime seconds
+        // from now.
+        deadline = allTime + Time.time;
     }
 
     public void Update()
     {
-        this.countTime = allTime - Time.time;
+        this.countTime = deadline - Time.time;
 
         // The label shows the remaining time rounded up, e.g. 3.2 seconds shows as 4.
         if (countTime <= 0)
