@@ -156,11 +156,11 @@ public class FriendReceiveData : IModuleReceive
                                 vo.rankLogo = rankLogos[i];
                                 vo.friendShip = friendDegree[i];
                                 vo.status = status[i];
-                                vo.logoutTimes = logoutTimes[i];
-                                vo.serverid = zoneIds[i];
-                                vo.avatar = avatars[i];
-                                vo.nobleGrade = nobleGrades[i];
-                                vo.noblelevel = nobleLevels[i];
+                                vo.logoutTimes = logoutTimes.Count > i ? logoutTimes[i] : vo.logoutTimes;
+                                vo.serverid = zoneIds.Count > i ? zoneIds[i] : vo.serverid;
+                                vo.avatar = avatars.Count > i ? avatars[i] : vo.avatar;
+                                vo.nobleGrade = nobleGrades.Count > i ? nobleGrades[i] : vo.nobleGrade;
+                                vo.noblelevel = nobleLevels.Count > i ? nobleLevels[i] : vo.noblelevel;
                                 // Per-entry VIP info is optional. Entries beyond the list's length
                                 // keep no qqPrivilegesPlayerInfo.
                                 if (qqVipInfos != null && i < qqVipInfos.Count)
@@ -288,10 +288,10 @@ public class FriendReceiveData : IModuleReceive
                             // raw value is kept in vo.status.
                             vo.online = true;
                             vo.status = statuss[i];
-                            vo.avatar = avatars[i];
-                            vo.serverid = zoneIds[i];
-                            vo.nobleGrade = nobleGrades[i];
-                            vo.noblelevel = nobleLevels[i];
+                            vo.avatar = avatars.Count > i ? avatars[i] : vo.avatar;
+                            vo.serverid = zoneIds.Count > i ? zoneIds[i] : vo.serverid;
+                            vo.nobleGrade = nobleGrades.Count > i ? nobleGrades[i] : vo.nobleGrade;
+                            vo.noblelevel = nobleLevels.Count > i ? nobleLevels[i] : vo.noblelevel;
                             if (qqVipInfos != null && i < qqVipInfos.Count)
                             {
                                 vo.qqPrivilegesPlayerInfo = QQPrivilegesTools.GetVipInfo(qqVipInfos[i]);
@@ -364,10 +364,10 @@ public class FriendReceiveData : IModuleReceive
                         vo.driversLicence = (DriverLevelType)driverLevels[i];
                         vo.online = status[i] == InviteDefine.STATUS_OFF_LINE ? false : true;
                         vo.status = status[i];
-                        vo.serverid = zoneIds[i];
-                        vo.avatar = avatars[i];
-                        vo.nobleGrade = nobleGrades[i];
-                        vo.noblelevel = nobleLevels[i];
+                        vo.serverid = zoneIds.Count > i ? zoneIds[i] : vo.serverid;
+                        vo.avatar = avatars.Count > i ? avatars[i] : vo.avatar;
+                        vo.nobleGrade = nobleGrades.Count > i ? nobleGrades[i] : vo.nobleGrade;
+                        vo.noblelevel = nobleLevels.Count > i ? nobleLevels[i] : vo.noblelevel;
                         if (qqVipInfos != null && i < qqVipInfos.Count)
                         {
                             vo.qqPrivilegesPlayerInfo = QQPrivilegesTools.GetVipInfo(qqVipInfos[i]);
@@ -430,10 +430,10 @@ public class FriendReceiveData : IModuleReceive
                                     FriendVO friend = recently_list[j];
                                     friend.online = status[i] == InviteDefine.STATUS_OFF_LINE ? false : true;
                                     friend.status = status[i];
-                                    friend.avatar = avatars[i];
+                                    friend.avatar = avatars.Count > i ? avatars[i] : friend.avatar;
                                     friend.serverid = zoneIds[i];
-                                    friend.noblelevel = nobleLevels[i];
-                                    friend.nobleGrade = nobleGrades[i];
+                                    friend.noblelevel = nobleLevels.Count > i ? nobleLevels[i] : friend.noblelevel;
+                                    friend.nobleGrade = nobleGrades.Count > i ? nobleGrades[i] : friend.nobleGrade;
                                     if (qqVipInfos != null && i < qqVipInfos.Count)
                                     {
                                         friend.qqPrivilegesPlayerInfo = QQPrivilegesTools.GetVipInfo(qqVipInfos[i]);
@@ -774,10 +774,10 @@ public class FriendReceiveData : IModuleReceive
                             // server sent for it.
                             vo.black = 1;
                             vo.blackdate = datetimes[i];
-							vo.serverid = zoneIds[i];
-                            vo.avatar = avatars[i];
-                            vo.nobleGrade = nobleGrades[i];
-                            vo.noblelevel = nobleLevels[i];
+							vo.serverid = zoneIds.Count > i ? zoneIds[i] : vo.serverid;
+                            vo.avatar = avatars.Count > i ? avatars[i] : vo.avatar;
+                            vo.nobleGrade = nobleGrades.Count > i ? nobleGrades[i] : vo.nobleGrade;
+                            vo.noblelevel = nobleLevels.Count > i ? nobleLevels[i] : vo.noblelevel;
                             if (qqVipInfos != null && i < qqVipInfos.Count)
                             {
                                 vo.qqPrivilegesPlayerInfo = QQPrivilegesTools.GetVipInfo(qqVipInfos[i]);
@@ -1027,10 +1027,10 @@ public class FriendReceiveData : IModuleReceive
                             // status except STATUS_OFF_LINE as online, so a third status value is
                             // shown differently in the nearby list.
                             vo.online = (status[i] == InviteDefine.STATUS_ON_LINE);
-                            vo.serverid = zoneIds[i];
-                            vo.avatar = avatars[i];
-                            vo.noblelevel =nobleLevels[i];
-                            vo.nobleGrade = nobleGrades[i];
+                            vo.serverid = zoneIds.Count > i ? zoneIds[i] : vo.serverid;
+                            vo.avatar = avatars.Count > i ? avatars[i] : vo.avatar;
+                            vo.noblelevel = nobleLevels.Count > i ? nobleLevels[i] : vo.noblelevel;
+                            vo.nobleGrade = nobleGrades.Count > i ? nobleGrades[i] : vo.nobleGrade;
                             if (qqVipInfos != null && i < qqVipInfos.Count)
                             {
                                 vo.qqPrivilegesPlayerInfo = QQPrivilegesTools.GetVipInfo(qqVipInfos[i]);
