@@ -232,7 +232,7 @@ public class GambleViewCtrl : MonoBehaviour
     void InitFocus()
     {
         GameObject gObjOncePressed = NGUIExtension.Find<GameObject>(this, "RootTween/RootBottom/BottomTween/GambleDiamond/BtnOnce");
-        GameObject gObjCouponTen = NGUIExtension.Find<GameObject>(this, "RootTween/RootBottom/BottomTween/GambleDiamond");
+        GameObject gObjCouponTen = tranGambleCoupon.gameObject;
         GameObject gObjGoBackMain = gObjGoBackOutside;
         GameObject gObjTwinklePanel = NGUIExtension.Find<GameObject>(this, "GambleEffects");
         GameObject gObjCloseAward = NGUIExtension.Find<GameObject>(this, "GamblePrizes/RootTween/SprBgBtns/ButtonConfirm");
