@@ -155,13 +155,12 @@ public class CarDeviceInfoVo : DBaseInfo
         return re;
     }
     /// <summary>
-    /// Each element is converted with ToInt32, so fractional rates like "0.5" do not survive as
-    /// fractions here.
+    /// Each element is converted with ToFloat, so fractional rates like "0.5" keep their fraction.
     /// </summary>
     public float[] ArrayStringToArrayfloat(string[] str)
     {
         float[] re = new float[str.Length];
-        for (int i = 0; i < str.Length; i++) { re[i] = str[i].ToInt32(); }
+        for (int i = 0; i < str.Length; i++) { re[i] = str[i].ToFloat(); }
         return re;
     }
 }
