@@ -190,21 +190,21 @@ public class GetPathViewCtrl : MonoBehaviour
                 LabelPathNameText = Singleton<UIText>.Instance.GetTextValue("Luckycat_Recharge");
                 break;
             case SceneId.ChampionRace:
-                // Only the subId 5 test decides the final text: its else branch replaces whatever
-                // subIds 1 to 3 assigned with the raw ids.
+                // SubIds 1, 2, 3 and 5 each have their own text; any other subId shows the raw
+                // ids.
                 if (itemPathVo.subId == 1)
                 {
                     LabelPathNameText = Singleton<UIText>.Instance.GetTextValue("ItemGetPathTips_ChampionShip");
                 }
-                if (itemPathVo.subId == 2)
+                else if (itemPathVo.subId == 2)
                 {
                     LabelPathNameText = Singleton<UIText>.Instance.GetTextValue("ChampionRace_RelayText");
                 }
-                if (itemPathVo.subId == 3)
+                else if (itemPathVo.subId == 3)
                 {
                     LabelPathNameText = Singleton<UIText>.Instance.GetTextValue("ChampionRace_RaceText");
                 }
-                if (itemPathVo.subId == 5)
+                else if (itemPathVo.subId == 5)
                     LabelPathNameText = Singleton<UIText>.Instance.GetTextValue("UIRoot_Camera_ChampionQualifyingRoom_RootTween_AnchorTop_SpriteTitle_Label");
                 else
                     LabelPathNameText = itemPathVo.mainId + "  " + itemPathVo.subId.ToString();
