@@ -1217,10 +1217,10 @@ public class GlobalManager : Singleton<GlobalManager>, IInit, IModuleReceive
         if (_currentCarAttrPack != null) {
             //为了适配iOS包mono的未知Error，Double现在转型为Double处理
             double acco = 0.000001;
-            // The small epsilon is subtracted before the (int) cast. Example: a carId arriving as
-            // 7.0 becomes 6.999999, which truncates to 6, not 7.
-            if (car.CarId != (int)(_currentCarAttrPack.GetField<double>("carId") - acco)) {
-                D.LogError(String.Format("local carId={0}, pack carId={1}", car.CarId, (int)(_currentCarAttrPack.GetField<double>("carId") - acco)));
+            // The carId is rounded to the nearest integer before it is compared. Example: a carId
+            // arriving as 7.0 gives 7.
+            if (car.CarId != (int)Math.Round(_currentCarAttrPack.GetField<double>("carId"))) {
+                D.LogError(String.Format("local carId={0}, pack carId={1}", car.CarId, (int)Math.Round(_currentCarAttrPack.GetField<double>("carId"))));
                 return;
             }
             CarLogic.CarModel carM = car.carModel;
