@@ -86,7 +86,7 @@ public class GuildMileageConditionsString : MonoBehaviour
                 // Several rank entries can share one grade; the lowest score among them is the one
                 // reported.
                 List<SeasonRankInfo> listInfo = MatchConfig.Instance.rankInfoList.FindAll(lhs => _curItem +1 == lhs.grade);
-                if (listInfo != null)
+                if (listInfo != null && listInfo.Count > 0)
                 {
                     int Score = listInfo[0].score;
                     for (int i = 0; i < listInfo.Count; i++)
