@@ -181,6 +181,12 @@ public class HomeDecorationViewCtrl : MonoBehaviour {
 
         // 换回原角度
         Vector3 angle = transform.eulerAngles;
+        int quarterTurns = Mathf.RoundToInt((angle.y - angleY) / 90f);
+        if (quarterTurns % 2 != 0) {
+            int tmpWidth = gridCountWidth;
+            gridCountWidth = gridCountHeight;
+            gridCountHeight = tmpWidth;
+        }
         angle.y = angleY;
         transform.eulerAngles = angle;
     }
@@ -251,7 +257,7 @@ public class HomeDecorationViewCtrl : MonoBehaviour {
             Vector3 v = transform.eulerAngles;
             // Angles of 90 and 270 give +0.5 and angles of 0 and 180 give -0.5, so two turns
             // cancel out.
-            float factor = ((int)v.y + 270) % 180 == 0 ? 0.5f : -0.5f;
+            float factor = (Mathf.RoundToInt(v.y) + 270) % 180 == 0 ? 0.5f : -0.5f;
             float offset = factor * HouseSysManager.gridLengthSize;
             Vector3 pos = transform.position;
             pos.x += offset;
