@@ -24,7 +24,9 @@ public class HourGlass : MonoBehaviour {
     public static void Start(string name, int timeCount, HourGlassInterval onEverySeconds, System.Action onDownCountEnd = null, bool reverse = false, int interval = 1, bool realTime = true)
     {
         GameObject go = new GameObject(name);
-        HourGlass hourGlass = go.GetComponent<HourGlass>() ?? go.AddComponent<HourGlass>();
+        HourGlass hourGlass = go.GetComponent<HourGlass>();
+        if (hourGlass == null)
+            hourGlass = go.AddComponent<HourGlass>();
 
         hourGlass._timeCount = timeCount;
         hourGlass._timeLeft = timeCount;
