@@ -225,7 +225,7 @@ public sealed class Http : IDisposable
         httpSocket = HttpSocket.Create(new Uri(url));
         // 断点续传起点
         long position = 0;
-        if (File.Exists(savePath))
+        if (appendFile && File.Exists(savePath))
         {
             // Resume starts one buffer (8192 bytes) before the end of the existing file, so the
             // possibly half-written last block is fetched again. For example, a 20000-byte file
@@ -305,7 +305,7 @@ public sealed class Http : IDisposable
                         }
 
                         MemoryStream chunkedStream = null;
-                        if (isChunked)
+                        if (isChunked || isMemoryMode)
                         {
                             // 若是请求未知长度内容，则采用内存流的方式写入Http数据，然后最后统一写入
                             chunkedStream = new MemoryStream();
@@ -348,6 +348,10 @@ public sealed class Http : IDisposable
                                 else
                                 {
                                     TryWriteToFile(fileOutput, cache, 0, bytesRead);
+                                    if (chunkedStream != null)
+                                    {
+                                        chunkedStream.Write(cache, 0, bytesRead);
+                                    }
                                     bytesDownloaded += bytesRead;
                                     // Progress counts the resumed offset, so a resumed download
                                     // starts at position / size rather than at 0.
@@ -400,11 +404,12 @@ public sealed class Http : IDisposable
                                 // memory mode
                                 cache = null;
                                 TryWriteToFile(fileOutput, this.bytes, 0, this.bytes.Length);
+                                this.size = bytesDownloaded;
                             }
                             else
                             {
                                 // memory mode
-                                this.bytes = cache;
+                                this.bytes = isMemoryMode ? chunkedStream.ToArray() : cache;
                                 cache = null;
                             }
 
@@ -590,11 +595,13 @@ public sealed class Http : IDisposable
         Singleton<GlobalDelegate>.Instance.Init();
 
         httpSocket = HttpSocket.Create(new Uri(url));
-        // requestHeaders must be non-null here. The foreach throws on null, and the constructors
-        // that take no headers leave it null.
-        foreach (KeyValuePair<string, string> header in requestHeaders)
+        // requestHeaders may be null, since the constructors that take no headers leave it null.
+        if (requestHeaders != null)
         {
-            httpSocket.Headers[header.Key] = header.Value;
+            foreach (KeyValuePair<string, string> header in requestHeaders)
+            {
+                httpSocket.Headers[header.Key] = header.Value;
+            }
         }
         httpSocket.GetResponseAsync((response) =>
         {
@@ -617,10 +624,12 @@ public sealed class Http : IDisposable
                         else
                         {
                             D.LogError("网络流不可写");
-                            // Failures are recorded only on the response object. onFinish receives
-                            // this.status, which was captured before this change.
+                            // Failures are recorded on the response object and on this.status,
+                            // which onFinish receives.
                             response.StatusCode = HttpStatusCode.ExpectationFailed;
                             response.StatusDescription = "网络流不可写";
+                            this.status = HttpStatusCode.ExpectationFailed;
+                            this.error = "网络流不可写";
                         }
                     }
 
@@ -638,6 +647,8 @@ public sealed class Http : IDisposable
                 D.LogError(ex);
                 response.StatusCode = HttpStatusCode.ExpectationFailed;
                 response.StatusDescription = "数据传输异常";
+                this.status = HttpStatusCode.ExpectationFailed;
+                this.error = ex.Message;
             }
             finally
             {
