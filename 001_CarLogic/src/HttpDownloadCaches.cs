@@ -205,6 +205,15 @@ public class HttpDownloadCaches : IData
             return;
         }
 
+        // A download already running for this URL gets the callback queued instead of a second one.
+        List<Action<object>> waiting;
+        if (loadingCbs.TryGetValue(path, out waiting))
+        {
+            waiting.Add(delegate (object o) { if (cb != null) cb((T)o); });
+            return;
+        }
+        loadingCbs[path] = new List<Action<object>>();
+
         // The loaded object replaces any earlier resource, which is destroyed first. The cast to T
         // throws InvalidCastException if the loader returns a different type.
         loader.Load(info, delegate (object obj)
@@ -215,9 +224,17 @@ public class HttpDownloadCaches : IData
                 info.DestoryRes();
             }
             info.res = obj;
+            List<Action<object>> queued;
+            if (loadingCbs.TryGetValue(path, out queued))
+                loadingCbs.Remove(path);
             T tempInfo = (T)info.res;
             if (cb != null)
                 cb(tempInfo);
+            if (queued != null)
+            {
+                for (int j = 0; j < queued.Count; j++)
+                    queued[j](obj);
+            }
         });
     }
 
@@ -329,6 +346,11 @@ public class HttpDownloadCaches : IData
     private LinkedList<IHttpLoader> loaders = new LinkedList<IHttpLoader>();
 
     /// <summary>
+    /// Callbacks waiting on a download in progress, keyed by full URL.
+    /// </summary>
+    private Dictionary<string, List<Action<object>>> loadingCbs = new Dictionary<string, List<Action<object>>>();
+
+    /// <summary>
     ///     方便查找
     ///     <p></p>
     ///     key：完整路径
@@ -390,12 +412,11 @@ public class HttpDownloadCaches : IData
                 List<string> titless = recPkg.GetField<List<string>>("titles");
 
                 // The five lists are read by the same index, so ids must not be longer than any of
-                // the others. Dictionary.Add throws on a duplicate id/subId pair or a duplicate
-                // URL, and it also throws on a URL that earlier Load or PreLoad calls already
-                // cached.
+                // the others. Dictionary.Add throws on a duplicate id/subId pair, and a URL already
+                // cached reuses its existing entry.
                 for (int i = 0; i < ids.Count; i ++)
                 {
-                    CachesCfgVo info = new CachesCfgVo();
+                    CachesCfgVo info = this.Get(urls[i], true);
                     info.id = ids[i];
                     info.subid = subIds[i];
                     info.priority = prioritys[i];
@@ -406,7 +427,7 @@ public class HttpDownloadCaches : IData
 
                     // 缓存
                     configCaches.Add(key, urls[i]);
-                    resCaches.Add(urls[i], info);
+                    resCaches[urls[i]] = info;
 
 
                     // 优先级
