@@ -99,7 +99,15 @@ public static class HttpUtil
 
             // parser json
             var content = Encoding.UTF8.GetStringWithoutBom(bytes);
-            var json = JsonMapper.ToObject(content);
+            JsonData json;
+            try
+            {
+                json = JsonMapper.ToObject(content);
+            }
+            catch (Exception)
+            {
+                json = null;
+            }
             if (json == null)
             {
                 callback(HttpStatus.NotJson, new JsonData());
