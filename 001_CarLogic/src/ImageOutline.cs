@@ -103,6 +103,7 @@ public class ImageOutline : MonoBehaviour
         // Meshes go back to their recorded layers so disabling leaves no model stuck on the
         // outline layer.
         RestoreLayer();
+        _targetMeshes = null;
 
         CarLight.intensity = _carLightIntensity;
     }
