@@ -43,10 +43,10 @@ public static class ImageTool
         else if (extenion == ImageExt.Gif)
         {
             byte[] b = new byte[4];
-            System.Buffer.BlockCopy(bytes, 45, b, 0, 2);
+            System.Buffer.BlockCopy(bytes, 6, b, 0, 2);
             // These fields are read as little-endian 16-bit values, so no Revert is used.
             rect.width = (float)System.BitConverter.ToUInt32(b, 0);
-            System.Buffer.BlockCopy(bytes, 47, b, 0, 2);
+            System.Buffer.BlockCopy(bytes, 8, b, 0, 2);
             rect.height = (float)System.BitConverter.ToUInt32(b, 0);
         }
         else
@@ -186,7 +186,7 @@ public static class ImageTool
 
             // Reading stops at end of data or at marker 218, after which the compressed data
             // begins.
-            if (position + 1 >= fs.Length)
+            if (position + 1 >= fs.Length || fs.Position >= fs.Length)
             {
                 fs.Close();
                 return dpi;
