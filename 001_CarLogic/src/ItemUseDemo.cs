@@ -158,6 +158,7 @@ public class ItemUseDemo : DemoBase
     {
         // Resets the first 19 ids to zero; ids drawn later that fall outside this range are added
         // as new keys when first hit.
+        rates.Clear();
         for(int i = 0 ; i < 19; i++)
             rates[(RaceItemId)i] = 0;
     }
@@ -186,7 +187,10 @@ public class ItemUseDemo : DemoBase
         for (int i = 0; i < count; i++)
         {
             // Draws with 6 racers at the entered rank; the three flags are always false here.
-            rates[RaceItemConfig.GetIdByRank(6, rank, false, false, false)] += dt;
+            RaceItemId drawnId = RaceItemConfig.GetIdByRank(6, rank, false, false, false);
+            float current;
+            rates.TryGetValue(drawnId, out current);
+            rates[drawnId] = current + dt;
         }
         fillString();
     }
