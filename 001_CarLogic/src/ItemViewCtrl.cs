@@ -32,6 +32,11 @@ public class ItemViewCtrl : MonoBehaviour
         listener.onClick += OnItemClick;
     }
 
+    void OnDestroy()
+    {
+        BackPackModel.Instance.onReceivePersonBagUpdateForGlobal -= OnPersonBagUpdate;
+    }
+
     /// <summary>
     /// 根据冒号分隔的字符串，来更新显示。-1则不显示
     /// </summary>
