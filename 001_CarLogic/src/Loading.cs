@@ -100,11 +100,18 @@ public class Loading : GlobalUI<Loading>, IInit
 
         // ShowSimple adds a simple count, and AddTransCount adds a second one for the same area,
         // so one transparent show raises showFlag by 2.
-        ShowSimple(15, false, () =>
-        {
-            Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD"), 2f, ToastMark.correct);
-        });
+        ShowSimple();
         counter.AddTransCount(nSpace);
+        int curFlag = counter.showFlag;
+        if (Instance.view != null)
+            Instance.view.CallDelay(() =>
+            {
+                if (counter.showFlag <= curFlag)
+                {
+                    DismissTransparent(nSpace);
+                    Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD"), 2f, ToastMark.correct);
+                }
+            }, 15);
         // Hides the spinner only when transparent counts make up the whole total; a later
         // ShowSimple turns it back on.
         if (counter.IsOnlyTrans)
@@ -126,13 +133,20 @@ public class Loading : GlobalUI<Loading>, IInit
         if (Instance.OBjLoading == null)
             return;
 
-        ShowSimple(15, false, () =>
-        {
-            Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD"), 2f, ToastMark.correct);
-        });
+        ShowSimple();
         // Same double count as the transparent path: one from ShowSimple and one from
         // AddDownLoadCount.
         counter.AddDownLoadCount(nSpace);
+        int curFlag = counter.showFlag;
+        if (Instance.view != null)
+            Instance.view.CallDelay(() =>
+            {
+                if (counter.showFlag <= curFlag)
+                {
+                    DismissDownLoadparent(nSpace);
+                    Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD"), 2f, ToastMark.correct);
+                }
+            }, 15);
         if (Instance.downLoad)
         {
             // Depends on buildObject having run, which sets mFakeDownLoad together with downLoad.
