@@ -523,6 +523,8 @@ public class LoginUtily : Singleton<LoginUtily>, IInit
                 else
                 {
                     Toast.MakeText("rtCode=" + rtCode + ",rtMsg=" + rtMsg);
+                    if (onFinish != null)
+                        onFinish(false);
                 }
             }
             else
