@@ -277,7 +277,7 @@ public class LoginSceneUpdate : MonoBehaviour
 
 	public void UpdateLableText(string text)
 	{
-		updateLabel.gameObject.SetActive(false);
+		updateLabel.gameObject.SetActive(true);
 		updateLabel.text = text;
 	}
 
@@ -288,7 +288,7 @@ public class LoginSceneUpdate : MonoBehaviour
 	public void UpdatePercentLabel(float index, int totalCount)
 	{
 		percentLabel.text = "正在进入游戏 " + (int)(index / totalCount * 100) + "%";
-		progressBar.gameObject.SetActive(false);
+		progressBar.gameObject.SetActive(true);
 		progress = index / totalCount;
 	}
 
@@ -302,7 +302,7 @@ public class LoginSceneUpdate : MonoBehaviour
 		float fTotalSize = totalSize / 1024 / 1024;
 		fileSizeLabel.text = ColorPresets.FormatColor("[#13]{0}M[-] [#8]/ {1}M[-]", fDownSize.ToString("F2"), fTotalSize.ToString("F2"));
 		percentLabel.text = "正在进入游戏 " + (fDownSize / fTotalSize * 100).ToString("F0") + "%";
-		progressBar.gameObject.SetActive(false);
+		progressBar.gameObject.SetActive(true);
 		progress = fDownSize / fTotalSize; 
 	}
 
@@ -401,7 +401,7 @@ public class LoginSceneUpdate : MonoBehaviour
 	public void ShowProgressBar()
 	{
 		if (!progressBar.gameObject.activeSelf)
-			progressBar.gameObject.SetActive(false);
+			progressBar.gameObject.SetActive(true);
 	}
 
 	public void HideFileSizeLabel()
@@ -420,7 +420,7 @@ public class LoginSceneUpdate : MonoBehaviour
 	/// </summary>
 	public void UpdateTips()
 	{
-		tipsLabel.gameObject.SetActive(false);
+		tipsLabel.gameObject.SetActive(true);
 		List<string> allTips = ResLoading.GetResLoadingTips();
 		if (allTips.Count > 0)
 		{
