@@ -12,6 +12,7 @@ public class LoveShowTrigger:MonoBehaviour
     private bool _isClicked;
     private Action<bool> _finishedCallback;
     private float _timeout = 2.0f;
+    private int _showId;
 
     void Start()
     {
@@ -38,6 +39,7 @@ public class LoveShowTrigger:MonoBehaviour
         // Reset before the timer starts, so a click from an earlier Show cannot suppress this
         // timeout.
         _isClicked = false;
+        _showId++;
         Singleton<GlobalDelegate>.Instance.View.StartCoroutine(TriggerTimeout());
     }
 
@@ -59,9 +61,10 @@ public class LoveShowTrigger:MonoBehaviour
     /// </summary>
     public IEnumerator TriggerTimeout()
     {
+        int showId = _showId;
         yield return new WaitForSeconds(_timeout);
 
-        if(!_isClicked)
+        if(!_isClicked && showId == _showId)
         {
             Hide();
             Callback();
