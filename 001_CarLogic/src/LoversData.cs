@@ -88,7 +88,8 @@ public class LoversData
 
     public string GetDefaultActName()
     {
-        return LoversActConfig.Instance.GetItemById(loverDefaultAct).resource;
+        LoversActInfo active = LoversActConfig.Instance.GetItemById(loverDefaultAct);
+        return active == null ? string.Empty : active.resource;
     }
 
     private void SetLoverClothes(string appearStr)
