@@ -1542,6 +1542,11 @@ public class LoversViewCtrl : MonoBehaviour
     {
         Loading.DismissSimple();
         gObjRingRootView.SetActive(true);
+        if (rtCode != 0)
+        {
+            Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("LoversScenes_TitleFail"));
+            return;
+        }
         string textContent = Singleton<UIText>.Instance.GetTextValue("LoversScenes_SendRingSuccess");
         textContent = string.Format(textContent, loverName, ringName);
         
