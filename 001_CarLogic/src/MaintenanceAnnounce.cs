@@ -143,7 +143,7 @@ public class MaintenanceAnnounce
     public static DateTime ConvertIntDateTime(int UnixTime)
     {
         DateTime time = DateTime.MinValue;
-        time = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddMilliseconds((double)UnixTime);
+        time = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds((double)UnixTime);
         return time;
     }
 
