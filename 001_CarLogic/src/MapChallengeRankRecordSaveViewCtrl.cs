@@ -51,9 +51,9 @@ public class MapChallengeRankRecordSaveViewCtrl : UIBehaviour
         }
         set
         {
-            // The base always gets true, so setting false never hides this view; the value only
-            // decides whether the UI refreshes.
-            base.Visable = true;
+            // The base gets the value, so setting false hides this view; only true
+            // refreshes the UI.
+            base.Visable = value;
             if (value)
             {
                 UpdateUI(false);
