@@ -632,11 +632,14 @@ public class MapChallengeRankViewCtrl : UIBehaviour
         bLockRequest = true;
         RankSend.RequestMapRankList(mapId, begin, RequestMapCount, (map_Id, startRank, listCount) =>
         {
-            // A reply for a map that is no longer selected is discarded, which only releases the
-            // lock.
+            // A reply for a map that is no longer selected is discarded with its rows. The lock is
+            // released and the page is requested again for the current selection once this
+            // reply's handlers have run.
             if (map_Id != selectedMapId)
             {
                 bLockRequest = false;
+                rankData.mapRankList.Clear();
+                Singleton<GlobalDelegate>.Instance.View.CallDelay(() => UpdateTable(selectedMapId), 0f, gameObject);
                 return;
             }
 
