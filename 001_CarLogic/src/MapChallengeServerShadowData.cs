@@ -10,7 +10,7 @@ public class MapChallengeServerShadowData {
     public const string c_ShadowUploadKey = "ShadowUpload";
 
     /// <summary>
-    /// Keys are the player id followed by the map id as text, e.g. player 12 on map 3 gives "123".
+    /// Keys are the player id and the map id as text joined by '_', e.g. player 12 on map 3 gives "12_3".
     /// </summary>
     Dictionary<string, ShadowFileInfo> totalShadow = new Dictionary<string, ShadowFileInfo>();
     Dictionary<string, ShadowFileInfo> weekShadow = new Dictionary<string, ShadowFileInfo>();
@@ -57,9 +57,9 @@ public class MapChallengeServerShadowData {
         var keys = new List<int>(dict.Keys);
         for (int i = 0, c = keys.Count; i < c; ++i) {
             int key = keys[i];
-            // Plain concatenation can collide: player 1 on map 23 and player 12 on map 3 both give
-            // "123".
-            string retKey = key.ToString() + mapId;
+            // The separator keeps player 1 on map 23 ("1_23") and player 12 on map 3 ("12_3")
+            // apart.
+            string retKey = key.ToString() + "_" + mapId;
             if (!ret.ContainsKey(retKey)) {
                 ret.Add(retKey, dict[key]);
             }
@@ -90,7 +90,7 @@ public class MapChallengeServerShadowData {
             return null;
         }
 
-        string key = playerId.ToString() + mapId;
+        string key = playerId.ToString() + "_" + mapId;
         if (!shadowList.ContainsKey(key)) {
             return null;
         }
