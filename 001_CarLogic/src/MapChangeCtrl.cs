@@ -44,7 +44,7 @@ public class MapChangeCtrl : ViewController
 	{
 		get
 		{
-			return View.GetVisable();
+			return View != null && View.GetVisable();
 		}
 
 		set
