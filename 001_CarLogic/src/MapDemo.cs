@@ -89,7 +89,10 @@ public class MapDemo : DemoBase {
             {
                 MapInfo mapInfo = Singleton<MapConfig>.Instance.GetMap(tmp);
                 // A valid number whose map is not in the config leaves mapInfo null here.
-                loadMap(mapInfo.pathName);
+                if (mapInfo != null)
+                {
+                    loadMap(mapInfo.pathName);
+                }
             }
         }
     }
@@ -172,13 +175,15 @@ public class MapDemo : DemoBase {
             return;
 
         _mapName = name; //更新地图的名字
-        // Stays set until the path callback fires with a map object; a null map leaves it set.
+        // Stays set until the path callback fires.
         block = true;
         speedRaceLoader.LoadPathFinish = (go) =>
         {
             if (go == null)
             {
                 D.LogWarning("Null Path GameObject.RacePathManager.ActiveInstance=" + RacePathManager.ActiveInstance);
+                block = false;
+                Loading.DismissSimple();
                 return;
             }
 
