@@ -254,7 +254,7 @@ public class MembershipCardGife : MonoBehaviour {
 	{
 		// Looks up the purchase box by its instantiated name under transParent. transParent is set
 		// only when createGiveGiftWindow gets a non-null parent.
-		string friendName = "MsgBoxPuchaseCarAndDressUp(clone)";
+		string friendName = "MsgBoxPuchaseCarAndDressUp(Clone)";
 
 		MsgBoxPuchaseCarAndDressUp buyItemBoxCtrl = transParent.Find(friendName).GetComponent<MsgBoxPuchaseCarAndDressUp>();
 
@@ -568,6 +568,10 @@ public class MembershipCardReceiver : IModuleReceive
 				List<int> EvenHasBuy = pack.GetField<List<int>>("evenHasBuy");
 				// Any nonzero hasDiscount value switches every row to discounted prices.
 				bool hasdis = pack.GetField<int>("hasDiscount") == 0 ? false : true;
+				if(MembershipCardShop.Instance == null)
+				{
+					return true;
+				}
 				MembershipCardShop.Instance.hasDiscount = hasdis;
 				
 				if(MembershipCardShop.Instance!=null)
@@ -627,6 +631,10 @@ public class MembershipCardReceiver : IModuleReceive
 					List<int> OddHasBuy = pack.GetField<List<int>>("oddHasBuy");
 					List<int> EvenHasBuy = pack.GetField<List<int>>("evenHasBuy");
 				bool hasdis = pack.GetField<int>("hasDiscount") == 0 ? false : true;
+				if(MembershipCardShop.Instance == null)
+				{
+					break;
+				}
 				MembershipCardShop.Instance.hasDiscount = hasdis;
 					
 					if(MembershipCardShop.Instance!=null)
