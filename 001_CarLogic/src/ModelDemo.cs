@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using CarLogic;
 using CarRaceGlobal;
 using CarRaceLogic;
@@ -409,12 +410,12 @@ internal class CarModelInfo
 
 	public string ConvertToString()
 	{
-		// Numbers are formatted with the current culture. In a culture that writes decimal commas,
-		// the ',' field separator would clash with the values.
-		string str = string.Format("{0};{1};{2};", CarWeight, Gravity, ConvertVector3ToString(DragMultiplier));
+		// Numbers are formatted with the invariant culture, so the ',' field separator never
+		// clashes with the values.
+		string str = string.Format(CultureInfo.InvariantCulture, "{0};{1};{2};", CarWeight, Gravity, ConvertVector3ToString(DragMultiplier));
 		for (int i = 0; i < EngineInfos.Length; i++)
 		{
-			str += EngineInfos[i].EngineForce;
+			str += EngineInfos[i].EngineForce.ToString(CultureInfo.InvariantCulture);
 			for (int j = 0; j < EngineInfos[i].EngineCurveKeyframe.Length; j++)
 			{
 				str += "," + ConvertKeyframeToString(EngineInfos[i].EngineCurveKeyframe[j]);
@@ -423,11 +424,14 @@ internal class CarModelInfo
 			str += ";";
 		}
 
-		str += string.Format("{0};{1};{2};{3};{4};{5};", GroundFrictionFactor, AirFrictionFactor, 
+		str += string.Format(CultureInfo.InvariantCulture, "{0};{1};{2};{3};{4};{5};", GroundFrictionFactor, AirFrictionFactor, 
 			N2DownFactor, AngularDrag, MaximumTurn, MinimumTurn);
 
-		// An empty curve writes nothing, not even its ';'. Every field after it then shifts one
-		// slot on load.
+		// An empty curve writes only its ';', so every field after it keeps its slot on load.
+		if (SteerCurveKeyframe.Length == 0)
+		{
+			str += ";";
+		}
 		for (int i = 0; i < SteerCurveKeyframe.Length; i++)
 		{
 			str += ConvertKeyframeToString(SteerCurveKeyframe[i]);
@@ -441,9 +445,13 @@ internal class CarModelInfo
 			}
 		}
 
-		str += string.Format("{0};{1};{2};{3};{4};{5};{6};{7};", FullRotateTime, MinRoateRotio, MinAngularSpeed,
+		str += string.Format(CultureInfo.InvariantCulture, "{0};{1};{2};{3};{4};{5};{6};{7};", FullRotateTime, MinRoateRotio, MinAngularSpeed,
 			MinDriftableSpeedRatio, MinDriftRadius, PerfectDriftTime, DriftRemainStopSpeed, DriftGasSpeed);
 
+		if (DriftSlidingGfFactorCurveKeyframe.Length == 0)
+		{
+			str += ";";
+		}
 		for (int i = 0; i < DriftSlidingGfFactorCurveKeyframe.Length; i++)
 		{
 			str += ConvertKeyframeToString(DriftSlidingGfFactorCurveKeyframe[i]);
@@ -457,8 +465,12 @@ internal class CarModelInfo
 			}
 		}
 
-		str += string.Format("{0};{1};{2};", SmallN2ForceTime, N2ForceTime, GasFactor);
+		str += string.Format(CultureInfo.InvariantCulture, "{0};{1};{2};", SmallN2ForceTime, N2ForceTime, GasFactor);
 
+		if (GasDfsCurveKeyframe.Length == 0)
+		{
+			str += ";";
+		}
 		for (int i = 0; i < GasDfsCurveKeyframe.Length; i++)
 		{
 			str += ConvertKeyframeToString(GasDfsCurveKeyframe[i]);
@@ -472,6 +484,10 @@ internal class CarModelInfo
 			}
 		}
 
+		if (GasDmvCurveKeyframe.Length == 0)
+		{
+			str += ";";
+		}
 		for (int i = 0; i < GasDmvCurveKeyframe.Length; i++)
 		{
 			str += ConvertKeyframeToString(GasDmvCurveKeyframe[i]);
@@ -486,21 +502,21 @@ internal class CarModelInfo
 		}
 
 		// The trailing scalars have no final ';', so the last field is array[42].
-		str += SpeedUpDownTime;
-		str += ";" + SpeedUpTime;
-		str += ";" + SmallN2ForceTime2;
-		str += ";" + SecondSmallGasWaitTime;
-		str += ";" + AirGasExtracGravity;
-		str += ";" + AirHoldTime;
-		str += ";" + GroundHoldTime;
-		str += ";" + DropDownHeight;
-		str += ";" + SmallN2DownFactor;
-		str += ";" + SpeedUpInterval;
-		str += ";" + RemainFixTime;
-		str += ";" + RotateToCircleSpeed;
-		str += ";" + CircleFixTime;
-		str += ";" + CircleToRotateSpeed;
-		str += ";" + SecondSmallGasAngle;
+		str += SpeedUpDownTime.ToString(CultureInfo.InvariantCulture);
+		str += ";" + SpeedUpTime.ToString(CultureInfo.InvariantCulture);
+		str += ";" + SmallN2ForceTime2.ToString(CultureInfo.InvariantCulture);
+		str += ";" + SecondSmallGasWaitTime.ToString(CultureInfo.InvariantCulture);
+		str += ";" + AirGasExtracGravity.ToString(CultureInfo.InvariantCulture);
+		str += ";" + AirHoldTime.ToString(CultureInfo.InvariantCulture);
+		str += ";" + GroundHoldTime.ToString(CultureInfo.InvariantCulture);
+		str += ";" + DropDownHeight.ToString(CultureInfo.InvariantCulture);
+		str += ";" + SmallN2DownFactor.ToString(CultureInfo.InvariantCulture);
+		str += ";" + SpeedUpInterval.ToString(CultureInfo.InvariantCulture);
+		str += ";" + RemainFixTime.ToString(CultureInfo.InvariantCulture);
+		str += ";" + RotateToCircleSpeed.ToString(CultureInfo.InvariantCulture);
+		str += ";" + CircleFixTime.ToString(CultureInfo.InvariantCulture);
+		str += ";" + CircleToRotateSpeed.ToString(CultureInfo.InvariantCulture);
+		str += ";" + SecondSmallGasAngle.ToString(CultureInfo.InvariantCulture);
 
 		return str;
 	}
@@ -511,11 +527,11 @@ internal class CarModelInfo
 	/// </summary>
 	private string ConvertKeyframeToString(Keyframe frame)
 	{
-		return string.Format("{0},{1},{2},{3},{4}", frame.time, frame.value, frame.inTangent, frame.outTangent, frame.tangentMode);
+		return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4}", frame.time, frame.value, frame.inTangent, frame.outTangent, frame.tangentMode);
 	}
 
 	private string ConvertVector3ToString(Vector3 vec)
 	{
-		return string.Format("{0},{1},{2}",vec.x, vec.y, vec.z);
+		return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}",vec.x, vec.y, vec.z);
 	}
 }
