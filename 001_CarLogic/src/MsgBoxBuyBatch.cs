@@ -45,9 +45,9 @@ public class MsgBoxBuyBatch : MonoBehaviour
 
         var balance = FLUtils.GetItemCount(shopItem.currencyType);
         // Discount is a percentage rounded up: currency 15 at discount 80 gives 12. A result of 0
-        // makes the division below throw.
+        // leaves the count capped only by max.
         _price = Mathf.CeilToInt(shopItem.currency * shopItem.discount / 100.0f);
-        var countCanMax = balance / _price;
+        var countCanMax = _price > 0 ? balance / _price : int.MaxValue;
 
         max = max <= 0 ? 1 : max;
         // Both caps are floored at 1, so the count can reach 1 even when the balance cannot pay
@@ -63,7 +63,7 @@ public class MsgBoxBuyBatch : MonoBehaviour
         _numChange = numChange;
         ttvc.SetTextureById(shopItem.currencyType, true);
         LabelAmount.text = Amount.ToString();
-        _onClickConfirm = OnClickConfirm;
+        _onClickConfirm = OnClickConfirm ?? _onClickConfirm;
         _shopItem = shopItem;
     }
 
