@@ -166,7 +166,8 @@ public class MsgBoxGiveGift : MonoBehaviour
             for (int i = 0; i < input.Length; i++)
             {
                 //获取utf32值。
-                bVal = char.ConvertToUtf32(input, i);
+                bVal = char.IsSurrogatePair(input, i) ? char.ConvertToUtf32(input, i) : input[i];
+                if (char.IsSurrogatePair(input, i)) i++;
                 //判断是否是汉字。
                 if (bVal >= num19968 && bVal <= num40869)
                 {
@@ -246,7 +247,7 @@ public class MsgBoxGiveGift : MonoBehaviour
     /// <param name="bVisible"></param>
     public void SetBuyBoxVisible(bool bVisible)
     {
-        string strName = "MsgBoxPuchaseCarAndDressUp(clone)";
+        string strName = "MsgBoxPuchaseCarAndDressUp(Clone)";
         // Expects createGiveGiftWindow to have set transParent and a purchase box clone to exist
         // under it.
         MsgBoxPuchaseCarAndDressUp puchaseBox = transParent.Find(strName).GetComponent<MsgBoxPuchaseCarAndDressUp>();
@@ -281,6 +282,7 @@ public class MsgBoxGiveGift : MonoBehaviour
         {
             string text = Singleton<UIText>.Instance.GetTextValue("MsgBoxGiveGift_onGiveGiftSure_selectFriend");
             Toast.MakeText(text,2f,ToastMark.correct);
+            if (showTween) showTween.Play(true);
             return;
         }
 
@@ -293,12 +295,14 @@ public class MsgBoxGiveGift : MonoBehaviour
         {
             string text = Singleton<UIText>.Instance.GetTextValue("MsgBoxGiveGift_onGiveGiftSure_selectFriend");
             Toast.MakeText(text, 2f, ToastMark.correct);
+            if (showTween) showTween.Play(true);
             return;
         }//检查是否选取好友
 
         if (!checkMsgLength(strWords))
         {
             Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("GiftInputTooLong"), 2f, ToastMark.correct);
+            if (showTween) showTween.Play(true);
             return;
 
         }//检查字符串长度
@@ -354,6 +358,7 @@ public class MsgBoxGiveGift : MonoBehaviour
         {
             labelGiveWords.text = cont;
             Toast.MakeKeyText(Singleton<UIText>.Instance.GetTextValue("你输入的赠言含有非法字符,请重新输入!"));
+            if (showTween) showTween.Play(true);
             return;
         }
         // A normal shop gift goes through the shop's buy flow with IsGiveGift set. A debris shop
