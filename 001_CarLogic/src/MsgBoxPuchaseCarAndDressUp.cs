@@ -335,6 +335,10 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
 				// The first button goes back to the x position recorded in Awake, because the
 				// single-currency paths move it to 0.
 				itemObj.transform.localPosition = new Vector3(bottonX, itemObj.transform.localPosition.y);
+				if (_listitemVoToBuy != null && _listitemVoToBuy.Count == 1)
+				{
+					itemObj2.SetActive(true);
+				}
 				itemObj2.transform.Find("Label").GetComponent<UILabel>().text = setButtonName((int)x.m_currencyType2);
 
 				EventDelegate eventDelegate = new EventDelegate(this, "onBuyItem");
