@@ -13,6 +13,7 @@ public class MsgBoxViewCtrl : MonoBehaviour {
 
     System.Action<GameObject> _delegateOnSubmit;
     System.Action<GameObject> _delegateOnCancel;
+    Transform uiCameraParent;
 
 	void Awake () 
     {
@@ -45,9 +46,14 @@ public class MsgBoxViewCtrl : MonoBehaviour {
     public void Show()
     {
         gameObject.SetActive(true);
-        // The box must already sit under a UICamera when shown, otherwise GetComponentInParent
-        // returns null and this throws.
-        transform.parent = transform.GetComponentInParent<UICamera>().transform;
+        // The box must sit under a UICamera the first time it is shown; later calls reuse that
+        // camera after Dismiss has unparented the box.
+        UICamera uiCamera = transform.GetComponentInParent<UICamera>();
+        if (uiCamera != null)
+        {
+            uiCameraParent = uiCamera.transform;
+        }
+        transform.parent = uiCameraParent;
     }
 
     void SetMsgBoxStyle(bool isShowSubmitOnly)
