@@ -170,7 +170,7 @@ public class MultiFileStream : Stream, IDisposable
                 if (!fs.CanSeek)
                     return false;
             }
-            return true;
+            return false;
         }
     }
 
