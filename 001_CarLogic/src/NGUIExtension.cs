@@ -188,7 +188,8 @@ public static class NGUIExtension {
     /// </summary>
     public static float GetTweenMaxTime(this UIPlayTween target)
     {
-        UITweener[] tws = target.includeChildren ? target.GetComponentsInChildren<UITweener>() : target.GetComponents<UITweener>();
+        GameObject go = (target.tweenTarget != null) ? target.tweenTarget : target.gameObject;
+        UITweener[] tws = target.includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
 
         float durmax = 0;
 
