@@ -211,7 +211,7 @@ public class NetManager : AbstractView
     /// </summary>
     public void IniGateWay()
     {
-        if (GateWay == null)
+        if (_GateWay == null)
         {
             GameObject oSocket = new GameObject(typeof(SocketCtrl).Name);
             _GateWay = oSocket.AddComponent<SocketCtrl>();
