@@ -18,16 +18,22 @@ public class NetworkWatcher : MonoBehaviour
 
     private readonly Queue<Action<NetworkType>> onceListeners = new Queue<Action<NetworkType>>();
 
+    private static NetworkWatcher instance;
+
     /// <summary>
-    /// Looks the watcher up by object name on every access and creates the object or component if
+    /// Looks the watcher up by object name when none is held yet and creates the object or component if
     /// absent, so all static calls share the one object named "NetworkWatcher".
     /// </summary>
     private static NetworkWatcher Instance
     {
         get
         {
-            var self = GameObject.Find("NetworkWatcher") ?? new GameObject("NetworkWatcher");
-            return self.GetComponent<NetworkWatcher>() ?? self.AddComponent<NetworkWatcher>();
+            if (instance == null)
+            {
+                var self = GameObject.Find("NetworkWatcher") ?? new GameObject("NetworkWatcher");
+                instance = self.GetComponent<NetworkWatcher>() ?? self.AddComponent<NetworkWatcher>();
+            }
+            return instance;
         }
     }
 
