@@ -48,6 +48,7 @@ public class NewSignViewCtrl : MonoBehaviour
 
     void OnEnable()
     {
+        InitDelegate();
         PvpInvitationAlert.Pause(SceneId.NewSign.ToString());
         UIInvitationAlert.Pause(SceneId.NewSign.ToString());
         SceneLovers.Pause(SceneId.NewSign.ToString());
