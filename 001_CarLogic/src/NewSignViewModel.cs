@@ -264,7 +264,8 @@ public class NewSignViewModel : Singleton<NewSignViewModel>, IInit
             signDataList[day - 1].hadSign = true;
             hadSignDays++;
         }
-        callbackOfSign(result, day, isRepairSign);
+        if (callbackOfSign != null)
+            callbackOfSign(result, day, isRepairSign);
     }
 
     public void OnResponseTotalSign(NetPacket pack)
@@ -286,7 +287,8 @@ public class NewSignViewModel : Singleton<NewSignViewModel>, IInit
                 break;
             }
         }
-        callbackOfTotalSignAward(result, realDay, index);
+        if (callbackOfTotalSignAward != null)
+            callbackOfTotalSignAward(result, realDay, index);
     }
     #endregion
 }
