@@ -60,13 +60,6 @@ class PVPGamble
     void Create(System.Action callback)
     {
         OnFinish = callback;
-        // With a non-null callback, Create invokes it right away and returns, so the card screen
-        // is only built when the callback is null.
-        if (OnFinish != null)
-        {
-            OnFinish();
-            return;
-        }
 
         TimeFormat = Singleton<UIText>.Instance.GetTextValue("PVPGamble_Time");
 
