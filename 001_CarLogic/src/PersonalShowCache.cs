@@ -262,8 +262,9 @@ public class PersonalShowCache
                     curCarId = (int)obj;
                     cacheModelCar = bg;
 
-                    // Copies five parts. A list with fewer than five entries would throw here.
-                    Array.Copy(curCarVO.equipSuitPartIds.ToArray(), cacheCarPart, cacheCarPart.Length);
+                    // Copies up to five parts. Slots a shorter list does not reach are 0, no part.
+                    Array.Clear(cacheCarPart, 0, cacheCarPart.Length);
+                    Array.Copy(curCarVO.equipSuitPartIds.ToArray(), cacheCarPart, Math.Min(curCarVO.equipSuitPartIds.Count, cacheCarPart.Length));
 
                     GameObject.DontDestroyOnLoad(bg.BaseObjectInstance);
                     CarView carView = bg.BaseObjectInstance.transform.GetComponent<CarView>();
