@@ -367,6 +367,7 @@ public class PetData : IData
     public void RemovePet(int petId)
     {
         PetNetVo vo = OwnedPetList.Find(lhs=> lhs.petId == petId);
+        if (vo == null) { return; }
         this.RemovePet(vo);
     }
     /// <summary>
@@ -548,6 +549,12 @@ public class PetData : IData
 
     public void ReqUnChoicPet(PetNetVo oldPet, Action cb = null)
     {
+        if (oldPet == null)
+        {
+            if (cb != null) { cb(); }
+            return;
+        }
+
         NetPacket pkgSend = new NetPacket();
         pkgSend.SetField("petId", oldPet.petId);
 
@@ -638,8 +645,9 @@ public class PetData : IData
         pkgSend.SetField("place", placeId);
 
         // The packet already holds the requested placeId. Only the local showPlace is set to -1
-        // when a seat from 1 upward holds a pet with that place. Seat 0 is never treated as used.
-        if (HadUsedPlace(placeId))
+        // when vo does not already have that place and a seat from 1 upward holds a pet with that
+        // place. Seat 0 is never treated as used.
+        if (HadUsedPlace(placeId) && vo.showPlace != placeId)
         {
             placeId = -1;
         }
@@ -1346,7 +1354,7 @@ public class PetData : IData
     {
         List<PetCfgVo.PetSkillCfgInner> skills = vo.CfgVo.innerSkills;
         PetCfgVo.PetSkillCfgInner inner = skills.Find(lhs => lhs.skillid == skill.skillId);
-        if (inner == null) { MsgBox.ShowDebug("找不到PetId = " + vo.petId + "\tSkillId = " + skill.skillId); }
+        if (inner == null) { MsgBox.ShowDebug("找不到PetId = " + vo.petId + "\tSkillId = " + skill.skillId); return 1; }
 
         return inner.level;
     }
@@ -1557,8 +1565,10 @@ public class PetData : IData
         {
             Action<UnityEngine.GameObject, object> action = delegate(GameObject objInt, object data)
             {
-                GameObject go = GameObject.Instantiate(objInt) as GameObject;
-                TipObjects[index] = go;
+                if (TipObjects[index] == null)
+                {
+                    TipObjects[index] = GameObject.Instantiate(objInt) as GameObject;
+                }
 
                 // A pending hide is cancelled so it does not hide the tip being updated.
                 // ShowMainSceneTip rearms it afterwards.
