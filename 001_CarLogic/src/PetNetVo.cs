@@ -48,7 +48,7 @@ public class PetNetVo
     {
         get
         {
-            if (string.IsNullOrEmpty(_petName))
+            if (string.IsNullOrEmpty(_petName) && TempleteCfg != null)
             {
                 _petName = TempleteCfg.m_itemName;
             }
