@@ -24,8 +24,9 @@ public class PetSkillNetVo
         }
         set
         {
-            // Changing the id leaves the cached config in place.
+            // Changing the id drops the cached config so it is read again.
             _skillId = value;
+            _CfgVo = null;
         }
     }
     public int skillLevel
@@ -37,6 +38,7 @@ public class PetSkillNetVo
         set
         {
             _skillLevel = value;
+            _CfgVo = null;
             int maxLevel = skillMaxLevel;
             if (_skillLevel > maxLevel)
             {
@@ -139,8 +141,8 @@ public class PetSkillNetVo
     {
         get
         {
-            // The cache is filled once and never cleared, so later changes to level or id do not
-            // pick up a new config row.
+            // The cache is filled on first use and cleared when level or id changes, so the
+            // matching config row is read again.
             if (_CfgVo != null)
                 return _CfgVo;
             int id = skillId;
