@@ -68,7 +68,7 @@ public class PlayerHeadMaker
 
 		// If the target label went away before loading finished, the loaded object is released
 		// instead of assigned.
-		if(this == null || texHead == null || texHead is UITexture && (texHead as UITexture).gameObject == null)
+		if(this == null || texHead == null || texHead is UITexture && (texHead as UITexture) == null)
 		{
 			try
 			{
