@@ -105,12 +105,16 @@ public class ProtocolTimeout : Singleton<ProtocolTimeout>, IInit {
             return;
         }
         var playerId = GlobalData.Instance.PlayerInfo.PlayerId;
-        foreach (var keyValuePair in waitResponseInfos) {
+        foreach (var keyValuePair in new List<KeyValuePair<string, RequestWaitInfo>>(waitResponseInfos)) {
             var requestWaitInfo = keyValuePair.Value;
             if (!requestWaitInfo.IsTimeout()) {
                 continue;
             }
-            if (requestWaitInfo.WaitCount > 0) {
+            var pendingCount = requestWaitInfo.WaitCount;
+            // After a timeout the whole outstanding count for this reply is dropped at once. A
+            // reply that arrives late then finds WaitCount 0 and is logged as unexpected.
+            requestWaitInfo.Reset();
+            if (pendingCount > 0) {
                 requestWaitInfo.Timeout();
                 if (EnvUtil.IsDebug()) {
                     string msg = string.Format("玩家ID: {0}, 服务器没有返回协议: {2} {3} {4}", 
@@ -120,9 +124,6 @@ public class ProtocolTimeout : Singleton<ProtocolTimeout>, IInit {
                     requestWaitInfo.PrintSource();
                 }
             }
-            // After a timeout the whole outstanding count for this reply is dropped at once. A
-            // reply that arrives late then finds WaitCount 0 and is logged as unexpected.
-            requestWaitInfo.Reset();
         }
     }
 
