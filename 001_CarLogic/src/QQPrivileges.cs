@@ -230,8 +230,8 @@ public class QQPrivileges : UIBehaviour
             UIPopZ popZ = p.GetComponent<UIPopZ>() ?? p.gameObject.AddComponent<UIPopZ>();
             popZ.Reflash();
 
-            // A scene change destroys the window. This handler is never removed from
-            // OnChangeToScene, so it stays subscribed after the object is destroyed.
+            // A scene change destroys the window. This handler is removed from
+            // OnChangeToScene when the window is hidden.
             SceneManager.OnChangeToScene += p.OnChangeToScene;
 
             p._pageType = SceneRecharge.QQPrivilegesPageType;
@@ -262,6 +262,7 @@ public class QQPrivileges : UIBehaviour
         }
         else
         {
+            SceneManager.OnChangeToScene -= OnChangeToScene;
             Destroy(gameObject);
         }
     }
