@@ -105,8 +105,8 @@ public abstract class Quest
             data = Singleton<GlobalData>.Instance.QuestDataTmp[questId];
         }
 
-        // This dereferences data, so the id must already exist in QuestDataTmp.
-        if (!string.IsNullOrEmpty(data.iconPath))
+        // data stays null when the id does not exist in QuestDataTmp.
+        if (data != null && !string.IsNullOrEmpty(data.iconPath))
         {
 			// The icon is loaded asynchronously. data.icon stays unset until the load callback
 			// runs.
@@ -116,7 +116,8 @@ public abstract class Quest
             }, null, false, true, false, false, false);
         }
 
-        rewardList.AddRange(Reward.AnalyzeReward(data));
+        if (data != null)
+            rewardList.AddRange(Reward.AnalyzeReward(data));
         // The rewards are rebuilt from data. The list holds only the result of the second parse.
         rewardList.Clear();
         if (data != null)
