@@ -24,6 +24,7 @@ public class RaceOptionMain
     private const string _btnChangeBGM = "RootTween/Content/SoundSetting/ButtonChangeBGM";
     
     private bool _disableShow;
+    private bool _isLoading;
 
     //UI界面
     public GameObject _raceOptionGameObject;
@@ -72,13 +73,18 @@ public class RaceOptionMain
         {
             // The prefab loads asynchronously, so the panel is activated and its toggles are set
             // only inside the completion callback.
-            Init(delegate()
-                {
-                    _raceOptionGameObject.SetActive(true);
-                    InitToggle();
-                    if (showCallback != null)
-                        showCallback();
-                });
+            if (!_isLoading)
+            {
+                _isLoading = true;
+                Init(delegate()
+                    {
+                        _isLoading = false;
+                        _raceOptionGameObject.SetActive(true);
+                        InitToggle();
+                        if (showCallback != null)
+                            showCallback();
+                    });
+            }
         }
         else
         {
@@ -190,14 +196,17 @@ public class RaceOptionMain
         {
             // Set(true) raises onChange, so OnControlTypeToggleClick runs and saves the settings
             // again.
+            ControlType controlType = Singleton<CarRaceGlobal.GlobalData>.Instance.GameSettings.controlType;
+            if (controlType == ControlType.eVirtualControlLeftButton || controlType == ControlType.eVirtualControlRightButton)
+                RightControlToggle.value = controlType == ControlType.eVirtualControlRightButton;
             toggleTransform.GetComponent<UIToggle>().Set(true);
-            if (Singleton<CarRaceGlobal.GlobalData>.Instance.GameSettings.controlType == ControlType.eVirtualControlLeftButton
-                || Singleton<CarRaceGlobal.GlobalData>.Instance.GameSettings.controlType == ControlType.eVirtualControlRightButton)
+            if (controlType == ControlType.eVirtualControlLeftButton
+                || controlType == ControlType.eVirtualControlRightButton)
             {
                 // The same value is written twice, once through the property and once through
                 // SetRightToggleValue; both write UIToggle.value.
-                RightControlToggle.value = Singleton<CarRaceGlobal.GlobalData>.Instance.GameSettings.controlType == ControlType.eVirtualControlRightButton;
-                SetRightToggleValue(Singleton<CarRaceGlobal.GlobalData>.Instance.GameSettings.controlType == ControlType.eVirtualControlRightButton);
+                RightControlToggle.value = controlType == ControlType.eVirtualControlRightButton;
+                SetRightToggleValue(controlType == ControlType.eVirtualControlRightButton);
                 SetRightControlEnable(true);
             }
             else
