@@ -71,7 +71,8 @@ public class RacerLOD : MonoBehaviour {
 		false, false, false, false, false, false, false, false);
 
 	void InitNodes() {
-		GameObject modelNode = transform.Find (ModelNodeName).gameObject;
+		Transform modelTransform = transform.Find (ModelNodeName);
+		GameObject modelNode = (null != modelTransform) ? modelTransform.gameObject : null;
 		if (null != modelNode) {
 			// Children named Human and RearLamp are matched by name. Any other child is taken as
 			// the car body, and if there are several, the last one wins.
@@ -87,8 +88,10 @@ public class RacerLOD : MonoBehaviour {
 			}
 		}
 
-		_n2GasNode = transform.Find (N2GasNodeName).gameObject;
-		_simpleNode = transform.Find (SimpleNodeName).gameObject;
+		Transform n2GasTransform = transform.Find (N2GasNodeName);
+		_n2GasNode = (null != n2GasTransform) ? n2GasTransform.gameObject : null;
+		Transform simpleTransform = transform.Find (SimpleNodeName);
+		_simpleNode = (null != simpleTransform) ? simpleTransform.gameObject : null;
 
 		PetView petView = GetComponentInChildren<PetView> ();
 		if (null != petView) {
