@@ -482,6 +482,7 @@ public class RankExViewCtrl : MonoBehaviour
             string[] clothes = Singleton<GlobalData>.Instance.PlayerInfo.PlayerClothes;
             appear = Singleton<GlobalData>.Instance.PlayerInfo.currentCar.equipSuitPartIds;
             this.UpdateAll(carId, appear, clothes, true);
+            canReceive = false;
 
             LoadPetModel(Singleton<GlobalData>.Instance.PlayerInfo.petId, anchorPet);
         }
@@ -621,9 +622,8 @@ public class RankExViewCtrl : MonoBehaviour
         if (canReceive == false)
             return;
         sex = (SexType)PersonInfoData.m_otherRoleSex;
-        // The profile response is assumed to always carry a lover id; Value is read without a
-        // check.
-        fereId = PersonInfoData.loverData.loverId.Value;
+        // A profile response without a lover id leaves fereId at -1.
+        fereId = PersonInfoData.loverData.loverId ?? -1;
         fereSex = (SexType)PersonInfoData.loverData.loverSex;
         vip = PersonInfoData.m_otherVip;
         glamour = (int)PersonInfoData.m_otherGlamour;
