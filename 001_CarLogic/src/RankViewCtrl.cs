@@ -913,9 +913,8 @@ public class RankViewCtrl : MonoBehaviour
 
 	void Awardreceive()
 	{
-		// This handler unsubscribes itself on its first call, so later award replies are no longer
-		// received by this instance, even when the award list is empty.
-		Rank_Action.Instance.onReceiveRankAwardInfo -= Awardreceive;
+		// This handler stays subscribed until OnDestroy, so every award reply is received by this
+		// instance. An empty award list is ignored.
 		if (Rank_Data.RankAwardInfoList == null || Rank_Data.RankAwardInfoList.Count == 0)
 		{
 			return;
