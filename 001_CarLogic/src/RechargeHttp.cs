@@ -79,9 +79,18 @@ public class RechargeHttp : MonoBehaviour {
                         Toast.MakeText("获取订单失败");
                     }
 				}
+				else
+				{
+					Loading.DismissSimple();
+					Toast.MakeText("获取订单失败");
+				}
 			}
 			else
+			{
 				D.LogError("===www.error====={0}" , www.error);
+				Loading.DismissSimple();
+				Toast.MakeText("获取订单失败");
+			}
 		}
     }
 
