@@ -88,9 +88,8 @@ public class RefitUtily
         long lTime = start.Ticks + (time * 10000000L);
 
         DateTime t2 = new DateTime(lTime);
-        // The DateTime built here has an unspecified Kind, so ToLocalTime treats it as UTC and
-        // shifts it once more by the local offset.
-        return t2.ToLocalTime();
+        // The DateTime built here already holds local time on the same 08:00 base as GetSecond.
+        return t2;
     }
 
     /// <summary>
@@ -112,6 +111,7 @@ public class RefitUtily
         // cleanup becomes the only handler, so invoking it never hits null.
         requestCarFinish += onRequestCarFinish;
         list.Clear();
+        carIdsIndex = 0;
         RefitUtily.Instance.playerId = playerId;
         // Removing before adding prevents duplicate handlers when a request is started again.
         RefitAction.Instance.onReceiveCarInfo -= onReceiveCarInfo;
