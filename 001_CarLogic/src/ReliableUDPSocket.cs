@@ -41,9 +41,11 @@ public class ReliableUDPSocket : AbsSocket
     {
         if(IsConnected)
         {
-			// Closes the previous adapter before replacing it so its port and threads are
-			// released.
-			udpClient.close();
+			// Closes the previous adapter and stops its read thread before replacing it so its
+			// port and threads are released.
+			Disconnect();
+			if (threadRead != null)
+				threadRead.Join();
         }
 		D.Log( "UDP Connect to Server IP:" + adr + " Port:" + port );
 		udpClient = new udp_adapter();
