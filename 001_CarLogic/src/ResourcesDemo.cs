@@ -44,9 +44,9 @@ public class ResourcesDemo : MonoBehaviour
         }
         if(GUI.Button(new Rect(0 , 100  , 200 , 50) , "release gameObject"))
         {
-            // Field cg is never assigned in this class, so this call and the car one below work
-            // only if it gets set elsewhere.
-            cg.OnDestory();
+            // Field cg is never assigned in this class, so this call and the car one below are
+            // skipped unless it gets set elsewhere.
+            if (cg != null) cg.OnDestory();
             Resources.UnloadUnusedAssets();
         }
         if(GUI.Button(new Rect(0 , 150 , 200, 50) , "Resources release"))
@@ -88,7 +88,7 @@ public class ResourcesDemo : MonoBehaviour
         }
         if (GUI.Button(new Rect(400, 100, 200, 50), "releaseCar"))
         {
-            bg.OnDestory();
+            if (bg != null) bg.OnDestory();
             Resources.UnloadUnusedAssets();
         }
         if (GUI.Button(new Rect(400, 150, 200, 50), "Resource release"))
