@@ -322,7 +322,7 @@ public class ResourcesManager : Singleton<ResourcesManager> ,IInit
 	public void CreatBaseMultAudio(string path, Action<AudioClip, object> finishedCallback, object userData)
 	{
 		path = PathExtensions.Combine("MultLang/Audio", Path.GetFileNameWithoutExtension(path).ToLower());
-		AssetBundleLoader.AsyncLoadMainAsset<AudioClip>(path, finishedCallback, null);
+		AssetBundleLoader.AsyncLoadMainAsset<AudioClip>(path, finishedCallback, userData);
 	}
 
 	/// <summary>
