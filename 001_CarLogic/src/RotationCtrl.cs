@@ -147,7 +147,7 @@ public class RotationCtrl : MonoBehaviour
         mCurrAngle.y = mCurrAngle.y > 360 ? mCurrAngle.y - 360 : mCurrAngle.y;
 
         //move camera
-        SetCameraPos(delta);
+        SetCameraAngle(mCurrAngle);
     }
 
     protected void HandleCameraFieldOfView(float delta)
