@@ -112,6 +112,13 @@ public class RouletteViewCtrl : MonoBehaviour
         PvpInvitationAlert.Pause(SceneId.Roulette.ToString());
         SceneLovers.Pause(SceneId.Roulette.ToString());
 
+        Singleton<RouletteViewModel>.Instance._delegateOfOnReceiveRouletteAllItems -= OnReceiveRouletteData;
+        Singleton<RouletteViewModel>.Instance._delegateOfOnReceiveRouletteResult -= OnReceiveRouletteOneTime;
+        Singleton<RouletteViewModel>.Instance._delegateOfOnReceiveRouletteVersion -= OnReceiveRouletteVersion;
+        Singleton<RouletteViewModel>.Instance._delegateOfOnReceiveRouletteAllItems += OnReceiveRouletteData;
+        Singleton<RouletteViewModel>.Instance._delegateOfOnReceiveRouletteResult += OnReceiveRouletteOneTime;
+        Singleton<RouletteViewModel>.Instance._delegateOfOnReceiveRouletteVersion += OnReceiveRouletteVersion;
+
         Singleton<RouletteViewModel>.Instance.RequestRouletteVersion();
     }
 
@@ -844,6 +851,8 @@ public class RouletteViewCtrl : MonoBehaviour
             hasNewAward = false;
             tranEffect.gameObject.SetActive(false);
             gObjBoxColliderMask.gameObject.SetActive(false);
+            Singleton<WindowPriorityMessageQueue>.Instance.Locked = false;
+            Singleton<WindowPriorityMessageQueue>.Instance.Pop();
 
             string tip = Singleton<UIText>.Instance.GetTextValue("Roulette_GetAwardFail");
 
