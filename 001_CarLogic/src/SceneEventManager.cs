@@ -52,8 +52,10 @@ public class SceneEventManager
                 D.LogError("场景对象为Null, 场景加载失败!");
                 return;
             }
-            // The wrapper always unsubscribes from OnEnterEvent before any user code can throw.
+            // The wrapper always unsubscribes from OnEnterEvent and OnCloseEvent before any user
+            // code can throw.
             scene.OnEnterEvent -= action;
+            scene.OnCloseEvent -= action;
             T source = go.GetComponentInChildren<T>();
 
             if (source != null && source is IScene)
