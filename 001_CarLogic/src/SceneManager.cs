@@ -599,8 +599,8 @@ public partial class SceneManager : Singleton<SceneManager>, IInit
             }
         }
 
-        // Assumes CurrentScene is non-null here.
-        if (CurrentScene.GId == "Shop-1")
+        // CurrentScene may be null when the stack is empty.
+        if (CurrentScene != null && CurrentScene.GId == "Shop-1")
         {            
             if (next.Id != SceneId.Shop && next.Id != SceneId.Recharge)
             {
@@ -636,7 +636,7 @@ public partial class SceneManager : Singleton<SceneManager>, IInit
 
         if (next.Id == SceneId.CommonRace)
         {
-            while (CurrentScene.SceneType != SceneGame.GameSceneType.Scene)
+            while (CurrentScene != null && CurrentScene.SceneType != SceneGame.GameSceneType.Scene)
             {
                 if (CurrentScene.IsSubType)
                 {
