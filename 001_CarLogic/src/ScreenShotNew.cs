@@ -312,11 +312,6 @@ public class ScreenShot : Singleton<ScreenShot>, IInit
         UITex.mainTexture = texRT;
         objT = cameraShot.GetComponent<Camera>().targetTexture;
 
-        if (isDestory)
-        {
-            GameObject.Destroy(cameraShot);
-        }
-
         // 需要保存数据
         data.cameraObject = cameraShot;
         data.targetPos = target;
@@ -330,6 +325,12 @@ public class ScreenShot : Singleton<ScreenShot>, IInit
 
         Actor.transform.position = GlobalDefines.actorPos + new Vector3(gameObjectInterval * cameraIndex, 0f, 0f);
         Actor.transform.rotation = Quaternion.Euler(GlobalDefines.actorAng);
+
+        if (isDestory)
+        {
+            cameraShot.GetComponent<Camera>().Render();
+            GameObject.Destroy(cameraShot);
+        }
 
         return data;
     }
@@ -378,11 +379,8 @@ public class ScreenShot : Singleton<ScreenShot>, IInit
         AddLight();
         index += 1;
 
-        if (newCameraShot == null)
-        {
-            newCameraShot = new GameObject("cameraShot");
-            newCameraShot.AddComponent<Camera>();
-        }
+        GameObject newCameraShot = new GameObject("cameraShot");
+        newCameraShot.AddComponent<Camera>();
 
         RenderTexture objT = newCameraShot.GetComponent<Camera>().targetTexture;
         newCameraShot.transform.position = cameraPos + new Vector3(gameObjectInterval * index, 0, 0);
@@ -413,8 +411,7 @@ public class ScreenShot : Singleton<ScreenShot>, IInit
     /// <param name="index"> 相机角色所在的下标 </param>
     public void RemoveCamera(int index)
     {
-        // Removing any camera also removes the shared light and the shared AddCamera camera, even
-        // if other slots still use them.
+        // Removing any camera also removes the shared light, even if other slots still use it.
         if (lightObj != null)
         {
             UnityEngine.Object.Destroy(lightObj);
