@@ -134,8 +134,8 @@ public class ServerChooseCtrl : UIBase {
         }
 
         // Items are appended through an async load callback, so childCount may still exclude items
-        // not yet loaded; with four or fewer children the items stay pinned and cannot be dragged
-        // away.
+        // not yet loaded; each item sets its own restriction and repositions the grid as it
+        // arrives. With four or fewer servers the items stay pinned and cannot be dragged away.
         bool isOriginPos = _gridAllServerContainer.transform.childCount <= MAX_ALLL_SERVER;
         SetRestrictOriginPosition(_gridAllServerContainer.transform, isOriginPos);
         _gridAllServerContainer.Reposition();
@@ -217,6 +217,12 @@ public class ServerChooseCtrl : UIBase {
             
             SetServerListItemWidget(vo, go, _gObjServerList.transform);
 
+            if (_gridAllServerContainer != null && container == _gridAllServerContainer.transform) {
+                go.GetComponent<UIDragItem>().restrictOriginPosition = allServerDataLst.Count <= MAX_ALLL_SERVER;
+                _gridAllServerContainer.Reposition();
+            } else if (_gridRecentServerContainer != null && container == _gridRecentServerContainer.transform) {
+                _gridRecentServerContainer.Reposition();
+            }
         });
     }
 
