@@ -1,3 +1,5 @@
+using System.Linq;
+
 /// <summary>
 /// 存储分享相关参数的配置
 /// </summary>
@@ -21,7 +23,7 @@ public class ShareParamConfigItem: DBaseInfo
     /// </summary>
     public static ShareParamConfigItem GetParamByChannelId(string ChannelId)
     {
-        ShareParamConfigItem rst = TableReader.GetInfos<ShareParamConfigItem>(info => info.channelId == ChannelId).First();
+        ShareParamConfigItem rst = TableReader.GetInfos<ShareParamConfigItem>(info => info.channelId == ChannelId).FirstOrDefault();
         return rst;
     }
 }
