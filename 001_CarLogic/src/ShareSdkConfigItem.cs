@@ -57,10 +57,10 @@ public class ShareSdkConfigItem: DBaseInfo
 			info.carName = tableData.GetValue(i , "carName");
 			info.weibo = tableData.GetValue(i , "weibo");
 			info.qqZone = tableData.GetValue(i , "qqZone");
-			// Assigns columns exactly as written; url is read from the "weixin" column and weixin
-			// from the "url" column.
-			info.url = tableData.GetValue(i , "weixin");
-			info.weixin = tableData.GetValue(i , "url");
+			// Assigns columns exactly as written; url is read from the "url" column and weixin
+			// from the "weixin" column.
+			info.url = tableData.GetValue(i , "url");
+			info.weixin = tableData.GetValue(i , "weixin");
 			infoList.Add(info);
 		}
 		return infoList;
