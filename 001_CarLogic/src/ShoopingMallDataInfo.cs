@@ -36,12 +36,11 @@ public class ShopDataManager
         mallItemList.Clear();
         foreach (var catalog in list)
         {
-            // GetItemById returns null and logs an error for an unknown template id, but this
-            // method has no null check, so a catalog row with no template entry throws when the
-            // template fields are read.
+            // GetItemById returns null and logs an error for an unknown template id, so a catalog
+            // row with no template entry is skipped.
             ItemTemplateInfo templateInfo = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(catalog.m_templateId);
 			
-			if (ShoppingMall_Utils.checkCanSell(catalog))
+			if (templateInfo != null && ShoppingMall_Utils.checkCanSell(catalog))
             {
                 MallItemVo item = new MallItemVo();
                 // Only shop item rows matching this catalog id are copied in; an empty result
@@ -115,7 +114,7 @@ public class ShopDataManager
 			// Sex must match exactly here, so unisex templates (needSex 0) are excluded unless
 			// nSex is 0. This builder also leaves the role limit, king limit, top flag and display
 			// tab at their defaults.
-			if (ShoppingMall_Utils.checkCanSell(catalog) && templateInfo.m_subItemType == nSubType && templateInfo.m_needSex == nSex)
+			if (templateInfo != null && ShoppingMall_Utils.checkCanSell(catalog) && templateInfo.m_subItemType == nSubType && templateInfo.m_needSex == nSex)
 			{
 				MallItemVo item = new MallItemVo();
 				item.ShopItemList = new List<ShopItemInfo>(ShopItemConfig.GetInstance().GetInfoByCatalogId(catalog.m_shopCatalogId).ToArray());
@@ -164,8 +163,7 @@ public class ShopDataManager
 		{
 			ItemTemplateInfo templateInfo = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(catalog.m_templateId);
 			
-			// Unlike the other builders, a catalog row with no template is skipped rather than
-			// dereferenced.
+			// A catalog row with no template is skipped rather than dereferenced.
 			if (templateInfo == null)
 			{
 				continue;
