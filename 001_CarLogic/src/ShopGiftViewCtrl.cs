@@ -240,7 +240,7 @@ public class ShopGiftViewCtrl : MonoBehaviour
         gObjDebrisShop.SetActive(true);
 
         //折扣标示
-        bool isDiscount = itemDebrisShop.discount <= 0 ? true:false;
+        bool isDiscount = (itemDebrisShop.discount > 0 && itemDebrisShop.discount < 100) ? true:false;
         labelDiscount.gameObject.SetActive(isDiscount);
         if(isDiscount)
         {
@@ -256,7 +256,7 @@ public class ShopGiftViewCtrl : MonoBehaviour
         Transform tran = isDiscount ? gObjDebrisShopPriceDiscount.transform : gObjDebrisShopPriceNormal.transform;
 
         // price
-        int curPrice = Mathf.CeilToInt(itemDebrisShop.currency * itemDebrisShop.discount / 100.0f);
+        int curPrice = isDiscount ? Mathf.CeilToInt(itemDebrisShop.currency * itemDebrisShop.discount / 100.0f) : itemDebrisShop.currency;
 
         tran.Find("Label").GetComponent<UILabel>().text = curPrice.ToString();
         int moneytype = itemDebrisShop.currencyType;
