@@ -135,7 +135,7 @@ public class CarAnimationController : UnityEngine.MonoBehaviour
 
         // float.Parse throws on text that is not a number, so a bad config parameter aborts the
         // rest of OnEnable.
-        if (_cfgVo.parameters.Length > 0)
+        if (_cfgVo.parameters.Length > 0 && !string.IsNullOrEmpty(_cfgVo.parameters[0]))
         {
             _miniRandomTime = float.Parse(_cfgVo.parameters[0]);
         }
