@@ -263,7 +263,7 @@ public class TableData : System.IDisposable
             {
                 return (T)System.Enum.Parse(t, str);
             }
-            return (T)System.Convert.ChangeType(str, t);
+            return (T)System.Convert.ChangeType(str, t, System.Globalization.CultureInfo.InvariantCulture);
         }
         return default(T);
     }
