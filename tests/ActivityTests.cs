@@ -54,6 +54,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ABoxDescriptionGoesOnPastAPictureOutOfItsTime()
+        {
+            Connect();
+            var model = ActivitySceneViewModel.Instance;
+            model.Destroy();
+            model.Init();
+            Answer(86, 19, Pack(86, 20, "currentTime", 50));
+            var list = ActivityList(1, 7, (int)AwardState.CanGet);
+            // A picture shown from second 1 to 2, long past, then a line of text.
+            list.SetField("descs", L("[TP:]pic[:]12[:]1[:]a[:]b[:]1[:]2[~][T:]Ends on Sunday"));
+            Server.On(86, 11, req => new[] { list });
+            var screen = Open(SceneId.Activity);
+            Until(() => Texts(screen).Contains("Box"));
+            Until(() => Texts(screen).Contains("Ends on Sunday"));
+            model.Destroy();
+        }
+
+        [Fact]
         public void TaskListIsKeptByTypeAndFinishedTasksLeave()
         {
             NetPacket Task(int id, int type, string jump) => Pack(0, 0, "id", id, "status", 1, "r_type", type, "name", "n" + id, "desc", "",
