@@ -128,6 +128,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AnotherStackOfAnItemAddsToItsCount()
+        {
+            Connect();
+            Bag(Item(2, 4, 2032, 2));
+            server.Push(GameServer.Pack(66, 4, "inventoryType", 4, "place", 4, "item", Item(4, 4, 2032, 1)));
+            Assert.True(Until(() => BackPackModel.Instance.BagPropsList.Count == 2));
+            Assert.Equal(3, BackPackModel.Instance.GetItemCountById(2032));
+            server.Push(GameServer.Pack(66, 4, "inventoryType", 4, "place", 4, "item", Item(4, 4, 2032, 4)));
+            Assert.True(Until(() => BackPackModel.Instance.BagPropsList.Exists(i => i.BagItem_count == 4)));
+            Assert.Equal(6, BackPackModel.Instance.GetItemCountById(2032));
+        }
+
+        [Fact]
         public void BoxOpensOnlyWithItsKey()
         {
             Connect();
