@@ -60,14 +60,33 @@ namespace Tests
             var model = ActivitySceneViewModel.Instance;
             model.Destroy();
             model.Init();
-            Answer(86, 19, Pack(86, 20, "currentTime", 50));
+            Answer(86, 19, Pack(86, 20, "currentTime", 51));
             var list = ActivityList(1, 7, (int)AwardState.CanGet);
+            list.SetField("currentTime", 51);
             // A picture shown from second 1 to 2, long past, then a line of text.
             list.SetField("descs", L("[TP:]pic[:]12[:]1[:]a[:]b[:]1[:]2[~][T:]Ends on Sunday"));
             Server.On(86, 11, req => new[] { list });
             var screen = Open(SceneId.Activity);
             Until(() => Texts(screen).Contains("Box"));
             Until(() => Texts(screen).Contains("Ends on Sunday"));
+            model.Destroy();
+        }
+
+        [Fact]
+        public void RechargeActivitiesWithoutAwardsAreEachListed()
+        {
+            Connect();
+            var model = ActivitySceneViewModel.Instance;
+            model.Destroy();
+            model.Init();
+            Answer(86, 19, Pack(86, 20, "currentTime", 52));
+            var list = ActivityList(1, 7, (int)AwardState.CanGet, (int)AwardState.WaitGet);
+            list.SetField("currentTime", 52);
+            list.SetField("actTypes", L((int)TypeOfActAward.Recharge, (int)TypeOfActAward.Recharge));
+            Server.On(86, 11, req => new[] { list });
+            var screen = Open(SceneId.Activity);
+            Until(() => Texts(screen).Contains("Box"));
+            Until(() => screen.GetComponentsInChildren<ActivityActViewCtrl>().Length == 2);
             model.Destroy();
         }
 
