@@ -132,6 +132,23 @@ namespace Tests
         }
 
         [Fact]
+        public void RecordingLeftWhenFocusIsLostIsNotSentLater()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.Level = (Int)10;
+            var view = OpenChat();
+            var voice = view.voiceViewCtrl;
+            view.OnBtnVoicePress();
+            Assert.True(voice.gObjSpeakingView.activeSelf);
+            Player.Focus(false);
+            Player.Focus(true);
+            Assert.False(voice.gObjSpeakingView.activeSelf);
+            Toast.Recent.Clear();
+            // The hold's countdown runs out after 12 s; the recording left behind is not sent then.
+            Player.RunFrames(15 * 30);
+            Assert.Empty(Toast.Recent);
+        }
+
+        [Fact]
         public void PrivateMessageOpensConversation()
         {
             Receive(ChannelMsg(9, "0", "psst", 1, 7));
