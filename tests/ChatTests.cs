@@ -53,6 +53,21 @@ namespace Tests
         }
 
         [Fact]
+        public void HornMessageInTheChatShowsItsHornIcon()
+        {
+            OpenChat();
+            Receive(Pack(73, Protocol.CHAT_HornMsgBack, "hornId", 3001, "hornType", 1, "hornFunction", 1, "msg", "race me", "playerId", 9, "playerName", "Bob"));
+            // Horn 3001 is a word horn (horn table), so its icon in the message is the big one.
+            Assert.True(Until(() => Icons().Any()));
+            Assert.All(Icons(), s => Assert.Equal("ChatWindow_liaotiandaicon_Background_Normal", s.spriteName));
+        }
+
+        static IEnumerable<UISprite> Icons()
+        {
+            return Object.FindObjectsOfType<UISprite>().Where(s => s.name == "Icon" && s.transform.parent != null && s.transform.parent.name == "Chat_msgItem_Part_Speaker(Clone)");
+        }
+
+        [Fact]
         public void QuickMessagesAreHeldBack()
         {
             Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
