@@ -67,6 +67,31 @@ namespace Tests
             return Object.FindObjectsOfType<UISprite>().Where(s => s.name == "Icon" && s.transform.parent != null && s.transform.parent.name == "Chat_msgItem_Part_Speaker(Clone)");
         }
 
+        static NetPacket Ring(int from, int to, string text)
+        {
+            return Pack(73, Protocol.CHAT_HornMsgBack, "hornId", 3001, "hornType", 2, "hornFunction", 1, "msg", text, "playerId", from, "playerName", "P" + from,
+                "toPlayerId", to, "toPlayerName", "P" + to, "ringId", 1, "customMsg", text);
+        }
+
+        [Fact]
+        public void OwnRingQueuedBehindOwnRingGoesBeforeOthers()
+        {
+            InScene(SceneId.Main);
+            Receive(Ring(7, 8, "first of mine"));
+            Assert.True(Until(() => RingShows("first of mine")));
+            Receive(Ring(9, 8, "one of theirs"));
+            Receive(Ring(7, 8, "second of mine"));
+            // An own ring may take over from an own ring after the horn's minimum of 3 s.
+            Player.RunFrames(4 * 30);
+            Assert.True(Until(() => RingShows("second of mine")));
+        }
+
+        static bool RingShows(string text)
+        {
+            var ring = Object.FindObjectOfType<UIChatSpeakerMsg>();
+            return ring != null && ring.GetComponentsInChildren<UILabel>().Any(l => l.text.Contains(text));
+        }
+
         [Fact]
         public void QuickMessagesAreHeldBack()
         {
