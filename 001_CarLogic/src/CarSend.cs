@@ -178,7 +178,6 @@ public class CarSend
                                        {
                                            ChipId = tempId,
                                            CarId = carId,
-                                           Slot = chipSlot_BackServer,
                                            Level = System.Math.Max(1, chipLevel)
                                        };
 
@@ -186,6 +185,10 @@ public class CarSend
                                        if (chipSlot_BackServer == 0)
                                        {
                                            Toast.Debug(string.Format("服务器返回插槽Slot是0, 这不符合逻辑"), false);
+                                       }
+                                       else
+                                       {
+                                           chipVo.Slot = chipSlot_BackServer;
                                        }
                                        if (result == 0)
                                        {
@@ -330,10 +333,13 @@ public class CarSend
                                                CarId = _carId,
                                                ChipId = _data.GetField<int>("chipId"),
                                                Level = _data.GetField<int>("chipLevel"),
-                                               Exp = _data.GetField<int>("chipExp"),
-                                               Slot = _data.GetField<int>("chipSlot")
+                                               Exp = _data.GetField<int>("chipExp")
                                            };
 
+                                           if (_data.GetField<int>("chipSlot") != 0)
+                                           {
+                                               _chipVo.Slot = _data.GetField<int>("chipSlot");
+                                           }
                                            if (_chipVo.Slot == 0)
                                            {
                                                Toast.Debug(string.Format("服务器返回插槽Slot: {0}, 这不符合逻辑", _chipVo.Slot), false);
