@@ -79,7 +79,10 @@ public class TechViewModel : Singleton<TechViewModel>, IInit
 
             vo.CarId = chipVo.CarId;
             vo.ChipId = chipVo.ChipId;
-            vo.Slot = chipVo.Slot;
+            if (chipVo.Slot != 0)
+            {
+                vo.Slot = chipVo.Slot;
+            }
             vo.Level = chipVo.Level;
             vo.Exp = chipVo.Exp;
             vo.LastExp = chipVo.LastExp;
@@ -183,7 +186,6 @@ public class TechViewModel : Singleton<TechViewModel>, IInit
                     Level = info.Level,
                     Exp = info.Exp,
                     ChipId = chipId,
-                    Slot = info.Slot,
                 };
                 // 备注: 比如5002的车, 他所有的芯片都不会在这个表中, 因为他的芯片是默认的
                 if (info.CarId == 0)
@@ -193,6 +195,10 @@ public class TechViewModel : Singleton<TechViewModel>, IInit
                 if (info.Slot == 0)
                 {
                     Toast.Debug(string.Format("服务器返回插槽Slot是0, 这不符合逻辑"));
+                }
+                else
+                {
+                    vo.Slot = info.Slot;
                 }
 
                 // Add cannot throw here, because this branch runs only when chipId is absent.
