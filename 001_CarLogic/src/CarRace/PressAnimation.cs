@@ -28,6 +28,7 @@ namespace CarRace
             this.scaleHandTweenSmall.from = this.m_handFromScale;
             this.scaleHandTweenSmall.to = this.m_handToScale;
             this.scaleHandTweenSmall.style = UITweener.Style.Once;
+            EventDelegate.Set(this.scaleHandTweenSmall.onFinished, () => this.rippleFromSmallToBig(this.scaleHandTweenSmall));
             this.scaleHandTweenSmall.Play(true);
         }
 
@@ -49,8 +50,8 @@ namespace CarRace
         }
 
         /// <summary>
-        /// Hides only when both tweens exist and, in the code shown, the ripple tween is never
-        /// started.
+        /// Hides only when both tweens exist, so a hint that was never fully played is left as it
+        /// is.
         /// </summary>
         public void StopTweenAndHide()
         {
