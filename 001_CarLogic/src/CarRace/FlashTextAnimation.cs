@@ -3,7 +3,7 @@ namespace CarRace
     using UnityEngine;
 
     /// <summary>
-    /// Flashes a label by scaling it from 24 to 20. Only the big-to-small tween is ever started.
+    /// Flashes a label by scaling it from 24 to 20 and back, over and over.
     /// </summary>
     public class FlashTextAnimation : MonoBehaviour
     {
@@ -26,6 +26,7 @@ namespace CarRace
             this.scaleTxtTweenSmall.from = this.m_vScaleBig;
             this.scaleTxtTweenSmall.to = this.m_vScaleSmall;
             this.scaleTxtTweenSmall.style = UITweener.Style.Once;
+            EventDelegate.Set(this.scaleTxtTweenSmall.onFinished, () => this.textFromSmallToBig(this.scaleTxtTweenSmall));
             this.scaleTxtTweenSmall.Play(true);
         }
 
@@ -35,6 +36,7 @@ namespace CarRace
             this.scaleTxtTweenBig.from = this.m_vScaleSmall;
             this.scaleTxtTweenBig.to = this.m_vScaleBig;
             this.scaleTxtTweenBig.style = UITweener.Style.Once;
+            EventDelegate.Set(this.scaleTxtTweenBig.onFinished, () => this.textFromBigToSmall(this.scaleTxtTweenBig));
             this.scaleTxtTweenBig.Play(true);
         }
 
@@ -46,8 +48,8 @@ namespace CarRace
         }
 
         /// <summary>
-        /// Only big-to-small runs, so scaleTxtTweenBig stays null, this condition is never met, and
-        /// the label is not hidden here.
+        /// Hides only when both tweens exist, so a flash that was never fully played is left as it
+        /// is.
         /// </summary>
         public void StopTweenAndHide()
         {
