@@ -103,6 +103,7 @@ namespace CarRace
             this.m_tweenScaleXY = UITweener.Begin<TweenScale>(this.m_target, 0.3f);
             this.m_tweenScaleXY.from = this.m_vScaleFrom;
             this.m_tweenScaleXY.to = this.m_vScaleTo;
+            EventDelegate.Set(this.m_tweenScaleXY.onFinished, () => this.playDriftProgressAnim(this.m_tweenScaleXY));
             this.m_tweenScaleXY.Play(true);
         }
 
