@@ -232,5 +232,20 @@ namespace Tests
             Assert.Equal("Main", Singleton<CarRaceGlobal.GlobalData>.Instance.GetXml("scenes_config.xml").SearchForChildByTag("Scene").Attribute("id"));
             Assert.Equal(0, cdn.Count("GET /config.zip"));
         }
+
+        [Fact]
+        public void ConfigLoadAskedAgainWhileLoadingAnswersBothCallers()
+        {
+            Boot("Xml/Configs", ConfigBundle(new Dictionary<string, string>()));
+            UiPrefabs("{}", "{}");
+            ResetSingleton<CarRaceGlobal.GlobalData>();
+            ConfigLoader.ConfigState = CarRaceGlobal.DataState.NONE;
+            int first = 0, second = 0;
+            ConfigLoader.Load(cdn.Url + "/config.zip", n => first++);
+            // A second caller asks while the first load is still running.
+            ConfigLoader.Load(cdn.Url + "/config.zip", n => second++);
+            Assert.True(Player.RunUntil(() => first == 1 && second == 1, 300));
+            Assert.True(ConfigLoader.ConfigLoaded);
+        }
     }
 }
