@@ -46,6 +46,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ALicenceRaceSeatsItsRobotsThatHaveNoDresses()
+        {
+            Hall();
+            var vo = new DriverLicenseVo { driverLevel = DriverLevelType.LicenseB, tutorialId = 6, raceCondition = "1:1",
+                robotIds = new[] { 7 }, robotNames = new[] { "Rook" }, robotCarIds = new[] { 2002 } };
+            Singleton<GlobalData>.Instance.CurrentDriverLicense = vo;
+            DriverLicenseData.GoToRace(vo);
+            var seats = Singleton<GlobalData>.Instance.RoomDataTmp.seatDatas;
+            Assert.Equal(2, seats.Count);
+            Assert.Equal(("Rook", 7, 2002), (seats[1].Player.PlayerName, seats[1].Player.RobotId, seats[1].Player.currentCar.car_id));
+        }
+
+        [Fact]
         public void TheHallsMusicAndAdButtonsDoWhatTheirHandlersDo()
         {
             Hall();
