@@ -251,6 +251,28 @@ namespace Tests
         }
 
         [Fact]
+        public void TheRaceOptionsKeepTheRightButtonLayoutChosenWhileTheyWereClosed()
+        {
+            const string modes = "RootTween/Content/RootTweenOperationMode/";
+            Shipped.Load(Dir);
+            var settings = Singleton<GlobalData>.Instance.GameSettings;
+            settings.controlType = ControlType.eScreenTouch;
+            var options = new RaceOptionMain();
+            options.Show(() => { });
+            Assert.True(Player.RunUntil(() => options.GetActive(), 30));
+            Player.RunFrame();
+            var panel = options._raceOptionGameObject.transform;
+            UICamera.Click(panel.Find("RootTween/CloseButton").gameObject);
+
+            settings.controlType = ControlType.eVirtualControlRightButton;
+            options.Show(() => { });
+            Player.RunFrame();
+            Assert.True(panel.Find(modes + "ToggleVirtualkey2").GetComponent<UIToggle>().value && options.RightControlToggle.value);
+            Assert.Equal(ControlType.eVirtualControlRightButton, settings.controlType);
+            Assert.Equal("eVirtualControlRightButton", PlayerPrefs.GetString(GlobalManager.CONFIG_CONTROL_TYPE));
+        }
+
+        [Fact]
         public void PadAndKeyboardGiveTheRaceCommands()
         {
             Keys.Axes["Horizontal_5th"] = -0.5f;
