@@ -44,6 +44,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AFriendListWithoutTheOptionalListsIsKept()
+        {
+            // No logout times, zone ids, avatars or noble lists: each is optional in the reply.
+            Receive(Pack(27, 2, "groupId", 1, "friendMax", 50, "friendNum", 2, "fereId", 0, "friendCount", 2, "friendIds", Ints(21, 22),
+                "friendNames", Strs("F21", "F22"), "levels", Ints(3, 3), "sexs", Ints(1, 1), "status", Ints(1, 0),
+                "guildNames", Strs("G21", "G22"), "rankLogos", Ints(0, 0), "vips", Ints(0, 0), "memLevels", Ints(0, 0), "blacks", Ints(0, 0),
+                "professionRoomPowers", Ints(0, 0), "driverLevels", Ints(0, 0), "friendDegree", Ints(5, 5)));
+            var fm = FriendManager.GetInstance();
+            Assert.True(fm.checkIsFriend(21));
+            Assert.Equal("F22", fm.getFriendVO(22).name);
+        }
+
+        [Fact]
         public void FriendsShowSearchAndApply()
         {
             OpenHub();
