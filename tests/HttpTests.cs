@@ -69,6 +69,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AFreshDownloadReplacesAnOlderFileWhole()
+        {
+            var data = new byte[20000];
+            new System.Random(2).NextBytes(data);
+            web.Files["/f.bin"] = data;
+            var path = Path.Combine(Dir, "dl", "f.bin");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, new byte[12000]);
+            HttpStatusCode? code = null;
+            HttpHelper.DownloadFile(web.Url + "/f.bin", path, (c, b) => code = c);
+            Assert.True(Until(() => code != null));
+            Assert.Equal(HttpStatusCode.OK, code);
+            Assert.Equal(data, File.ReadAllBytes(path));
+            // One plain GET: nothing of the older file is resumed.
+            Assert.Equal(new[] { "GET /f.bin" }, web.Requests);
+        }
+
+        [Fact]
         public void UtilKeepsCachedCopiesAndReadsTheJsonReplyCode()
         {
             web.Files["/a.txt"] = Encoding.UTF8.GetBytes("abc");
