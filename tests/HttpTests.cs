@@ -87,6 +87,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AJsonLoadAnsweredWithAPageThatIsNoJsonSaysSo()
+        {
+            web.Files["/page"] = Encoding.UTF8.GetBytes("<html><body>502 Bad Gateway</body></html>");
+            HttpStatus? answer = null;
+            HttpUtil.LoadJson(web.Url + "/page", (st, j) => answer = st);
+            Assert.True(Until(() => answer != null));
+            Assert.Equal(HttpStatus.NotJson, answer);
+        }
+
+        [Fact]
         public void UtilKeepsCachedCopiesAndReadsTheJsonReplyCode()
         {
             web.Files["/a.txt"] = Encoding.UTF8.GetBytes("abc");
