@@ -761,7 +761,8 @@ public class LoversViewCtrl : MonoBehaviour
         // With no name given, the space's default pose is played.
         if (string.IsNullOrEmpty(actionName))
         {
-            actionName = Singleton<LoversActConfig>.Instance.GetItemById(spaceInfo.loverDefaultActId).resource;
+            LoversActInfo act = Singleton<LoversActConfig>.Instance.GetItemById(spaceInfo.loverDefaultActId);
+            actionName = act == null ? string.Empty : act.resource;
         }
 
         aniPlayerLeft.PlayAnimationByName(actionName);
