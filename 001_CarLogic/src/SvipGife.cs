@@ -193,7 +193,7 @@ public class SvipGife : MonoBehaviour
 	/// </summary>
 	public void SetBuyBoxVisible(bool bVisible)
 	{
-		string name = "MsgBoxPuchaseCarAndDressUp(clone)";
+		string name = "MsgBoxPuchaseCarAndDressUp(Clone)";
 		MsgBoxPuchaseCarAndDressUp msgBox = transParent.Find(name).GetComponent<MsgBoxPuchaseCarAndDressUp>();
 		if(msgBox)
 		{
