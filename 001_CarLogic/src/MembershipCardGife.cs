@@ -194,7 +194,7 @@ public class MembershipCardGife : MonoBehaviour {
         {
             for (int i = 0; i < input.Length; i++)
             {
-                code = char.ConvertToUtf32(input, i);//获取字符UNICODE值
+                code = char.IsSurrogatePair(input, i) ? char.ConvertToUtf32(input, i++) : input[i];//获取字符UNICODE值
                 if (code >= start && code <= end)
                     isZh = true;// 如果在汉字UNICODE起点和终点之间，就是汉字
                 else
