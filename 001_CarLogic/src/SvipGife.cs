@@ -136,14 +136,13 @@ public class SvipGife : MonoBehaviour
 		int chartCodeVal = 0;
 		bool bCheck = false;
 
-		// ConvertToUtf32 throws on a lone low surrogate. For a valid pair, the loop still visits
-		// the second half on its own.
+		// A surrogate pair is read as one character, and its second half is skipped.
 		long dCodeStart = Convert.ToInt32("4e00", 16);
 		long dCodeFinish = Convert.ToInt32("9fff", 16);
 
 		if(input != null){
 			for(int i = 0; i < input.Length; i++){
-				chartCodeVal = Char.ConvertToUtf32(input, i);
+				chartCodeVal = Char.IsSurrogatePair(input, i) ? Char.ConvertToUtf32(input, i++) : input[i];
 				if(chartCodeVal >= dCodeStart && chartCodeVal <= dCodeFinish){
 					bCheck = true;
 				}else{
