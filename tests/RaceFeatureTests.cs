@@ -189,6 +189,27 @@ namespace Tests
         }
 
         [Fact]
+        public void MapChallengeListsTheRanksOfAMapChosenBeforeTheFirstMapsCame()
+        {
+            MapRankData.s_SelectedMapId = -1; // no map chosen on an earlier visit
+            Open(SceneId.MapChallengeRank);
+            Assert.Equal(5001, Sent(72, 81).GetField<int>("map_id"));
+            UICamera.Click(At("MapChallengeRankScene(Clone)/MapChallengeRankListPrefab/RootRight/ButtonMapDetail"));
+            const string rows = "MapChangeChallengeWindow(Clone)/RootTween/RightAnchor/RootTable/Content/WrapContent/UnitTemplate(Clone)";
+            Assert.True(Player.RunUntil(() => GameObject.Find("MapChangeChallengeWindow(Clone)") != null && At(rows) != null, 300));
+            UICamera.Click(At(rows).GetComponentsInChildren<UIMap>().First(m => m.MapId == 6000).gameObject);
+            // The first map's ranks come after the ring was chosen: the ring's are asked for, and only they are listed.
+            Push(Pack(72, 82, "start_rank", 1, "count", 1, "map_id", 5001, "ids", new List<int> { Self }, "names", new List<string> { "me" },
+                "scores", new List<int> { 61230 }, "sexs", new List<int> { 1 }, "avatars", new List<string> { "" }));
+            Assert.True(Player.RunUntil(() => Server.Last(72, 81).GetField<int>("map_id") == 6000, 100));
+            Push(Pack(72, 82, "start_rank", 1, "count", 1, "map_id", 6000, "ids", new List<int> { Other }, "names", new List<string> { "you" },
+                "scores", new List<int> { 59870 }, "sexs", new List<int> { 1 }, "avatars", new List<string> { "" }));
+            const string row = "MapChallengeRankScene(Clone)/MapChallengeRankListPrefab/RootLeft/TotalRankDynamicTable/Content/WrapContent/UnitTemplate(Clone)/item";
+            Assert.Equal("you", Text(row + "0/LabelName"));
+            Assert.Equal(1, Singleton<GlobalData>.Instance.MapRankData.mapRankList.Count);
+        }
+
+        [Fact]
         public void MapChallengeListsTheGhostItsResultUploaded()
         {
             // What a finished challenge leaves: its time, its recorded run and the server's ranking of it (72/54).
