@@ -151,7 +151,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ChipsUnlockOnOpeningAndListTheirLevels()
+        public void ChipsUnlockOnATapAndListTheirLevels()
         {
             Garage(Car(2001));
             server.On(71, 49, req => new[] { GameServer.Pack(71, 50, "car_id", 2001, "chipList", new List<NetPacket> {
@@ -159,6 +159,8 @@ namespace Tests
             server.On(71, 53, req => new[] { GameServer.Pack(71, 54, "result", 0, "car_id", 2001, "chipSlot", req.GetField<int>("chipSlot"), "chipLevel", 1) });
             var chips = Open("ResUIPrefabs/GarageScene/CarChipPrefab").GetComponentInChildren<CarChipsViewCtrl>();
             chips.Show(GarageViewModel.Instance.ShowCar);
+            Assert.False(Until(() => server.Last(71, 53) != null));
+            UICamera.Click(chips.ChipIcons[1].gameObject);
             Assert.Equal(2, Sent(71, 53).GetField<int>("chipSlot"));
             Assert.True(Until(() => Singleton<TechViewModel>.Instance.GetChipVo(2001, 2202).Level == 1));
             Assert.Equal(2, Singleton<TechViewModel>.Instance.GetChipVo(2001, 2201).Level);

@@ -103,12 +103,6 @@ public class ChipIconLargeCtrl : MonoBehaviour
 		{
 			index = vIndex;
 			UpdateUI();
-			// A chip that can be unlocked is acted on at once, as if clicked. The unlock then goes
-			// through the same diamond check or forced-flow path.
-			if (ChipState == ChipState.CanUnLock)
-			{
-				OnIconClick(null);
-			}
 		}
 		else
 		{
