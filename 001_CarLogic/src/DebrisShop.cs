@@ -177,13 +177,14 @@ public class DebrisShop : UIBehaviour
 			GameObject accountLimitObj = tran.Find("ContainterAccountLimit").gameObject;
 			NGUITools.SetActive(accountLimitObj, false);
 			// discount is a percentage where 100 is full price, and the price is rounded up. For
-			// example, currency 45 at discount 85 gives 38.25, which is shown as 39.
-			component.labelPrice.text = Mathf.CeilToInt((item.currency * item.discount) / 100f).ToString();
+			// example, currency 45 at discount 85 gives 38.25, which is shown as 39. A discount of 0 is
+			// no discount.
+			component.labelPrice.text = (item.discount > 0 ? Mathf.CeilToInt((item.currency * item.discount) / 100f) : item.currency).ToString();
 			this.showShopItemStatus(item.mark, spriteTypeFlag, component.spriteTypeFlagTip);
-			// The strike-through original price appears only for discounts from 0 to 99. The
+			// The strike-through original price appears only for discounts from 1 to 99. The
 			// discount tip is hidden on rows flagged new (1) or hot (5), which already show a
 			// corner flag.
-			if ((item.discount < 100) && (item.discount >= 0))
+			if ((item.discount < 100) && (item.discount > 0))
 			{
 				if ((item.mark != 1) && (item.mark != 5))
 				{
@@ -392,7 +393,7 @@ public class DebrisShop : UIBehaviour
 		{
 			if (isFromBuyOrGift)
 			{
-				string priceText = Mathf.CeilToInt((item.currency * item.discount) / 100f).ToString();
+				string priceText = (item.discount > 0 ? Mathf.CeilToInt((item.currency * item.discount) / 100f) : item.currency).ToString();
 				priceText = priceText + UIText.Str("个", new object[0]);
 				// Noble-only items are blocked for non-members. Choosing the confirm option (event
 				// 0) opens the recharge scene.
