@@ -53,6 +53,46 @@ namespace Tests
         }
 
         [Fact]
+        public void HornMessageInTheChatShowsItsHornIcon()
+        {
+            OpenChat();
+            Receive(Pack(73, Protocol.CHAT_HornMsgBack, "hornId", 3001, "hornType", 1, "hornFunction", 1, "msg", "race me", "playerId", 9, "playerName", "Bob"));
+            // Horn 3001 is a word horn (horn table), so its icon in the message is the big one.
+            Assert.True(Until(() => Icons().Any()));
+            Assert.All(Icons(), s => Assert.Equal("ChatWindow_liaotiandaicon_Background_Normal", s.spriteName));
+        }
+
+        static IEnumerable<UISprite> Icons()
+        {
+            return Object.FindObjectsOfType<UISprite>().Where(s => s.name == "Icon" && s.transform.parent != null && s.transform.parent.name == "Chat_msgItem_Part_Speaker(Clone)");
+        }
+
+        static NetPacket Ring(int from, int to, string text)
+        {
+            return Pack(73, Protocol.CHAT_HornMsgBack, "hornId", 3001, "hornType", 2, "hornFunction", 1, "msg", text, "playerId", from, "playerName", "P" + from,
+                "toPlayerId", to, "toPlayerName", "P" + to, "ringId", 1, "customMsg", text);
+        }
+
+        [Fact]
+        public void OwnRingQueuedBehindOwnRingGoesBeforeOthers()
+        {
+            InScene(SceneId.Main);
+            Receive(Ring(7, 8, "first of mine"));
+            Assert.True(Until(() => RingShows("first of mine")));
+            Receive(Ring(9, 8, "one of theirs"));
+            Receive(Ring(7, 8, "second of mine"));
+            // An own ring may take over from an own ring after the horn's minimum of 3 s.
+            Player.RunFrames(4 * 30);
+            Assert.True(Until(() => RingShows("second of mine")));
+        }
+
+        static bool RingShows(string text)
+        {
+            var ring = Object.FindObjectOfType<UIChatSpeakerMsg>();
+            return ring != null && ring.GetComponentsInChildren<UILabel>().Any(l => l.text.Contains(text));
+        }
+
+        [Fact]
         public void QuickMessagesAreHeldBack()
         {
             Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
@@ -129,6 +169,23 @@ namespace Tests
             Assert.True(Shows("3\""));
             Tap("Chat_msgItem_Part_Voice_other(Clone)/click");
             Assert.Equal("网络不稳定，下载语音消息超时", Toast.Recent.Last());
+        }
+
+        [Fact]
+        public void RecordingLeftWhenFocusIsLostIsNotSentLater()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.Level = (Int)10;
+            var view = OpenChat();
+            var voice = view.voiceViewCtrl;
+            view.OnBtnVoicePress();
+            Assert.True(voice.gObjSpeakingView.activeSelf);
+            Player.Focus(false);
+            Player.Focus(true);
+            Assert.False(voice.gObjSpeakingView.activeSelf);
+            Toast.Recent.Clear();
+            // The hold's countdown runs out after 12 s; the recording left behind is not sent then.
+            Player.RunFrames(15 * 30);
+            Assert.Empty(Toast.Recent);
         }
 
         [Fact]

@@ -761,7 +761,8 @@ public class LoversViewCtrl : MonoBehaviour
         // With no name given, the space's default pose is played.
         if (string.IsNullOrEmpty(actionName))
         {
-            actionName = Singleton<LoversActConfig>.Instance.GetItemById(spaceInfo.loverDefaultActId).resource;
+            LoversActInfo act = Singleton<LoversActConfig>.Instance.GetItemById(spaceInfo.loverDefaultActId);
+            actionName = act == null ? string.Empty : act.resource;
         }
 
         aniPlayerLeft.PlayAnimationByName(actionName);
@@ -1542,6 +1543,11 @@ public class LoversViewCtrl : MonoBehaviour
     {
         Loading.DismissSimple();
         gObjRingRootView.SetActive(true);
+        if (rtCode != 0)
+        {
+            Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("LoversScenes_TitleFail"));
+            return;
+        }
         string textContent = Singleton<UIText>.Instance.GetTextValue("LoversScenes_SendRingSuccess");
         textContent = string.Format(textContent, loverName, ringName);
         
