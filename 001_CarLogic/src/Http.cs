@@ -366,18 +366,16 @@ public sealed class Http : IDisposable
                                     TimeSpan timeSpan = DateTime.Now - lastReadTime;
                                     if (timeSpan.TotalSeconds > 0)
                                     {
-                                        lastReadTime = System.DateTime.Now;
-                                        // waiteTime is the measured rate minus the limit. For
-                                        // example, 8192 bytes in 0.004 s is 2048000 B/s. With a
-                                        // limit of 100000, the integer division 1948000 / 100000
-                                        // gives 19, which becomes 19000 ms and is capped at 5000
-                                        // ms.
-                                        long waiteTime = (long)(bytesRead / timeSpan.TotalSeconds - downBytePerSec);
+                                        // waiteTime is how much sooner than the limit allows the
+                                        // bytes came: 8192 bytes at 100000 B/s take 81 ms, so a
+                                        // read in 4 ms waits 77 ms, capped at 5000 ms.
+                                        long waiteTime = (long)(bytesRead * 1000L / downBytePerSec - timeSpan.TotalMilliseconds);
                                         if (waiteTime > 0)
                                         {
-                                            int time = (int)Math.Min((waiteTime / downBytePerSec) * 1000, 5000);
+                                            int time = (int)Math.Min(waiteTime, 5000);
                                             Thread.Sleep(time);
                                         }
+                                        lastReadTime = System.DateTime.Now;
                                     }
                                 }
                             }
