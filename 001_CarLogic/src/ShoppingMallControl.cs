@@ -382,6 +382,10 @@ public class ShoppingMallControl : UIBehaviour
     public void UpdataRedPointSvip()
     {
         //检测Svip红点
+        if (SvipNewSprite == null)
+        {
+            return;
+        }
         string markString = NetManager.GateWay.ServerName + Singleton<GlobalData>.Instance.PlayerInfo.PlayerId + "ShopSvipRedPoint";
         // Same rule as the Future marker, but over every SVIP item rather than only the Future
         // tab. The key is written by UpdateSvipCheck.
@@ -3168,6 +3172,10 @@ public class ShoppingMallControl : UIBehaviour
             texture.gameObject.SetActive(false);
             TakeOffDressUp(mallVo);
             showDressUpData[index] = null;
+        }
+        else
+        {
+            Loading.DismissSimple();
         }
     }
 
