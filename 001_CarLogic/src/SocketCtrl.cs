@@ -702,7 +702,7 @@ public class SocketCtrl : AbstractView
                 {
                     time = Time.realtimeSinceStartup - sendTime;
                 }
-                return sendTime + lostTime + time;
+                return sendTime + lostTime;
             }
 
             set { sendTime = value; }
@@ -743,7 +743,6 @@ public class SocketCtrl : AbstractView
             {
                 var time2 = Time.realtimeSinceStartup - pauseTime;
                 lostTime += time2;
-                sendTime = 0;
                 pauseTime = 0;
                 Toast.Debug(string.Format("您切后台暂停了{0}秒, 本次暂停{1}秒", lostTime, time2));
             }
