@@ -179,6 +179,12 @@ public class TableReader
         string indexFieldName = splitValue.Length > 1 ? splitValue[1] : string.Empty;
         using (TableData tableData = global::Singleton<CarRaceGlobal.GlobalData>.Instance.GetTable(tableName, indexFieldName))
         {
+            if (tableData == null)
+            {
+                D.LogError("解析配置表: {0} 时 tableData 为 null", tableName);
+                return new List<DBaseInfo>();
+            }
+
             // The list is cached before rows are parsed, so a parsing exception leaves a partly
             // filled list cached.
             leftInfos = SettingInfos[type] = new List<DBaseInfo>();
