@@ -90,12 +90,19 @@ public abstract class TechniqueBase
 
     public virtual void Stop()
     {
+        if (_state != TechniqueState.Stop)
+        {
+            _stateBeforeStop = _state;
+        }
         _state = TechniqueState.Stop;
     }
 
     public virtual void Resume()
     {
-        _state = TechniqueState.Ready;
+        if (_state == TechniqueState.Stop)
+        {
+            _state = _stateBeforeStop;
+        }
     }
 
     public abstract void OnEnable();
@@ -108,6 +115,7 @@ public abstract class TechniqueBase
     protected CarView _carView;
     protected TechniqueController _controller; 
     protected TechniqueState _state = TechniqueState.None;
+    private TechniqueState _stateBeforeStop = TechniqueState.None;
     protected TechniqueCfgVo _cfgVo;
     #endregion
 }
