@@ -96,6 +96,11 @@ public class TechniqueDirftGas : TechniqueBase
             {
                 OnComplete();
             }
+            else
+            {
+                // The next exit counts only after another drift starts in time.
+                _state = TechniqueState.Ready;
+            }
         }
     }
 
