@@ -21,7 +21,7 @@ public class TechniqueManager
         // Resets counters each time the race UI is set up.
         Singleton<TechniqueCounter>.Instance.Init();
         // Loading is async, so _techniqueUI stays null until the callback runs, and a completion
-        // before then would throw.
+        // before then is not shown.
         UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(TechniqueUIPath, (obj, data) =>
         {
             GameObject o = Object.Instantiate(obj) as GameObject;
@@ -67,6 +67,8 @@ public class TechniqueManager
 
     protected void OnTechniqueComplete(TechniqueCfgVo cfg)
     {
+        if (_techniqueUI == null)
+            return;
         _techniqueUI.SetShow(cfg);
         int tmc = Singleton<TechniqueCounter>.Instance.GetMutilTriggerTimes();
         if (_dicPraiseName.ContainsKey(tmc))
@@ -77,6 +79,8 @@ public class TechniqueManager
 
     protected void OnUIClear()
     {
+        if (_techniqueUI == null)
+            return;
         _techniqueUI.Clear();
     }
 
