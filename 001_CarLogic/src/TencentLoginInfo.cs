@@ -29,8 +29,8 @@ public class TencentLoginInfo
 
     /// <summary>
     /// Replaces all earlier values, so each call reflects only the latest string. A null param
-    /// throws on Split. For "ID=abc, Key=x=y", ID becomes "abc" and Key becomes "x", because text
-    /// after a second '=' is dropped.
+    /// throws on Split. For "ID=abc, Key=x=y", ID becomes "abc" and Key becomes "x=y", because only
+    /// the first '=' separates the name from the value.
     /// </summary>
     public void ParsingLoginParam(string param)
     {
@@ -44,7 +44,7 @@ public class TencentLoginInfo
                 // Skips the empty entries left by doubled or trailing commas.
                 continue;
             }
-            string[] paramValue = list[i].Split('=');
+            string[] paramValue = list[i].Split(new char[] { '=' }, 2);
             // Entries with no '=' are ignored; a repeated name keeps its last value.
             if (paramValue.Length > 1)
             {
