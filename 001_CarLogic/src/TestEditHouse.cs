@@ -31,6 +31,11 @@ public class TestEditHouse : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        RemoveFingerGesturesDelegate();
+    }
+
     #region FingerGesture
     void AddFingerGesturesDelegate()
     {
@@ -165,8 +170,11 @@ public class TestEditHouse : MonoBehaviour
 
     public void OnRotationDecoration()
     {
-        // This assumes an item was picked.
-        homeDecViewCtrl.OnRotation();
+        // Does nothing when no item was picked.
+        if (homeDecViewCtrl != null)
+        {
+            homeDecViewCtrl.OnRotation();
+        }
     }
     #endregion
 }
