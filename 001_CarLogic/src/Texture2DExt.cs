@@ -10,8 +10,8 @@ public static class Texture2DExt {
 	/// <param name='targetHeight'>目标贴图高度. </param>
 	/// <param name='timeScale'>时间细分倍数. </param>
 	public static Texture2D Scale(this Texture2D source, int targetWidth, int targetHeight, int timeScale){
-		// When either side already matches, the source itself is returned, not a copy.
-		if(targetHeight == source.height || targetWidth == source.width){
+		// When both sides already match, the source itself is returned, not a copy.
+		if(targetHeight == source.height && targetWidth == source.width){
 			return source;
 		}
 		
@@ -31,7 +31,7 @@ public static class Texture2DExt {
 			currentWidth -= offsetWidth * scaleCount;
 			currentHeight -= offsetHeight * scaleCount;
 			
-			if(targetHeight > currentHeight || targetWidth > currentWidth){
+			if(targetHeight > currentHeight || targetWidth > currentWidth || (offsetWidth == 0 && offsetHeight == 0)){
 				break;
 			}
 			
