@@ -82,6 +82,7 @@ public class TipData : DBaseInfo
         newbeeArrow.OnRelease();
         newbeeBlackPanel.OnRelease();
         newbeeFloat.OnRelease();
+        newbeeTweenMouse.OnRelease();
         newbieRedPoint.OnRelease();
     }
 
