@@ -432,7 +432,7 @@ public class TipManager : Singleton<TipManager>, IInit
         int base1 = 99999;
         int temp = sectionId * base1 + levelId;
         int sectionPass = ThroughDefines.SectionId * base1 + ThroughDefines.LevelId;
-        if (temp >= sectionPass)
+        if (temp <= sectionPass)
         {
             return true;
         }
