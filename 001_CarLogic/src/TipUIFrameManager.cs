@@ -203,35 +203,50 @@ public class TipUIFrameManager : Singleton<TipUIFrameManager>, IInit
         temp.DisplayUI(true, () =>
         {
             // The bg checks skip the animation if the frame was already released, for example by
-            // its button. The frame then never reaches the slot-freeing code below.
+            // its button. Its release frees the slot; the next queued frame is then shown.
             if (temp.bg != null) //Lose Target
             {
                 // Sequence: slide in for 0.5 s, hold for holdTime (7 s), slide out for 0.5 s, then
                 // free the slot and show the next queued frame.
-                FrameMove(temp.moveNode, index, () =>
+                FrameMove(temp.moveNode, index, null);
+                Singleton<GlobalDelegate>.Instance.View.CallDelay(() =>
                 {
-                    Singleton<GlobalDelegate>.Instance.View.CallDelay(() =>
+                    if (temp.bg != null) //Lose Target
                     {
-                        if (temp.bg != null) //Lose Target
+                        FrameMove(temp.moveNode, index, () =>
                         {
-                            FrameMove(temp.moveNode, index, () =>
+                            temp.OnRelease();
+                            temp = null;
+                            UImark[index] = false;
+                            int temp_index = UpdateIndex();
+                            if (UIQueue.Count != 0 && temp_index != -1)
                             {
-                                temp.OnRelease();
-                                temp = null;
-                                UImark[index] = false;
-                                int temp_index = UpdateIndex();
-                                if (UIQueue.Count != 0 && temp_index != -1)
-                                {
-                                    DisplayUI(temp_index);
-                                }
-                            }, false);
-                        }
-                    }, holdTime);
-                });
+                                DisplayUI(temp_index);
+                            }
+                        }, false);
+                    }
+                    else
+                    {
+                        ShowNextQueued();
+                    }
+                }, horizontalTime + holdTime);
+            }
+            else
+            {
+                ShowNextQueued();
             }
 
         });
 	}
+
+    private void ShowNextQueued()
+    {
+        int temp_index = UpdateIndex();
+        if (UIQueue.Count != 0 && temp_index != -1)
+        {
+            DisplayUI(temp_index);
+        }
+    }
 
     private bool friendApplyCheck()
     { 
