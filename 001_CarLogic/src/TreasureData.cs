@@ -420,8 +420,8 @@ public class TreasureData : IData
         int closeDuration = 0;
         if (!int.TryParse(str2, out closeDuration)) { closeDuration = 0; }
         // When neither setting parses to a positive value, the quiet window is off and
-        // notifications are allowed without checking IsOpenChestPush.
-        if (openTime <= 0 && closeDuration <= 0) { return true; }
+        // notifications depend only on IsOpenChestPush.
+        if (openTime <= 0 && closeDuration <= 0) { return GlobalConfig.Get<bool>("IsOpenChestPush"); }
 
         int leftTime = vo.leftTime;
         // Turns the remaining seconds into the local time of day when the chest finishes. The
@@ -435,9 +435,10 @@ public class TreasureData : IData
         openTime %= 86400;
         leftTime %= 86400;
         // A notification is allowed only when the finish time is at or before the close time, or
-        // at or after the end of the window. The window is assumed to cross midnight, which the
-        // modulo arithmetic implies.
-        return GlobalConfig.Get<bool>("IsOpenChestPush") && (leftTime <= openTime || leftTime >= closeDuration);
+        // at or after the end of the window. When the window crosses midnight, both must hold.
+        return GlobalConfig.Get<bool>("IsOpenChestPush") && (closeDuration < openTime
+            ? (leftTime <= openTime && leftTime >= closeDuration)
+            : (leftTime <= openTime || leftTime >= closeDuration));
     }
 
     public string ExportTreasureNotifyContent(TreasureSeatNetVo vo)
