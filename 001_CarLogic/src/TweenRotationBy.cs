@@ -31,6 +31,7 @@ public class TweenRotationBy : UITweener
         comp.Rotation = rot;
         comp.Axis = axis;
         comp.space = sp;
+        comp.from = 0;
         
         if (duration <= 0)
         {
