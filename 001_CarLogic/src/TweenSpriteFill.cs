@@ -27,8 +27,11 @@ public class TweenSpriteFill : UITweener
 
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        // Linear blend of from and to; fillAmount is set each tick, so target must not be null.
-        target.fillAmount = from * (1f - factor) + to * factor;
+        // Linear blend of from and to; fillAmount is set each tick when a target is assigned.
+        if (target != null)
+        {
+            target.fillAmount = from * (1f - factor) + to * factor;
+        }
 
         if (OnFillChange != null)
         {
