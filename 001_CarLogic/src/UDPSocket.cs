@@ -280,9 +280,9 @@ public class TCPSocket : AbsSocket
         }
 
 
-		// A Thread can be started only once, so a second Connect on the same instance throws
-		// ThreadStateException here.
-		if( threadConnect == null )
+		// A Thread can be started only once, so a new connect thread is created once the previous
+		// one has been started.
+		if( threadConnect == null || threadConnect.ThreadState != ThreadState.Unstarted )
 		{
     		threadConnect = new Thread( CbConnectCommon );
     		threadConnect.IsBackground = true;
@@ -317,6 +317,7 @@ public class TCPSocket : AbsSocket
 			D.Log( "threadRead.Abort" );
 		}
         networkStream = null;
+        tcpClient = null;
     }
 
     public override void Send(byte[] data)
@@ -394,8 +395,8 @@ public class TCPSocket : AbsSocket
     }
 
     /// <summary>
-    /// Skips everything when tcpClient already exists, so only the first successful connect on an
-    /// instance does any work.
+    /// Skips everything when tcpClient already exists; Disconnect clears it so a later connect
+    /// does the work again.
     /// </summary>
     void CbConnectCommon()
     {
@@ -406,7 +407,18 @@ public class TCPSocket : AbsSocket
         {
             // Resolves host names and literal IPs alike and tries each address in order until one
             // accepts.
-            IPAddress[] address = Dns.GetHostAddresses( ipOrDns );
+            IPAddress[] address;
+            try
+            {
+                address = Dns.GetHostAddresses( ipOrDns );
+            }
+            catch (SocketException e)
+            {
+                if (onError != null)
+                    onError("ConnectThread->Resolve host fail.\n" + e);
+                state = TCPSocketState.Disconnected;
+                return;
+            }
             if (address.Length == 0)
             {
                 D.LogError("[CbConenctCommon] GetHostAddressess retuan value the Length is Zero!");
@@ -536,6 +548,10 @@ public class TCPSocket : AbsSocket
                 else
                 {
                     D.LogWarning("TcpSocket : Empty data.");
+                    state = TCPSocketState.Disconnected;
+                    tcpClient.Close();
+                    if (this.onError != null)
+                        this.onError("TCPSocket Read-> connection closed by server.");
                     break;
                 }
 
