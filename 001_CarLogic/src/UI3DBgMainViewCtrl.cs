@@ -120,7 +120,20 @@ public class UI3DBgMainViewCtrl : MonoBehaviour
                 UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(main3dPath, delegate(GameObject prefab, System.Object userData)
                 {
                     D.Log("================== load3DBackMain finish");
-                    nLoadingModelNum--;
+                    if (nLoadingModelNum > 0)
+                    {
+                        nLoadingModelNum--;
+                    }
+                    if (null != _instance)
+                    {
+                        // Another load already created the backdrop; reuse it instead of making a second one.
+                        if (null != _callBack)
+                        {
+                            _callBack(_instance.gameObject);
+                            _callBack = null;
+                        }
+                        return;
+                    }
                     GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
                     if (null != go)
                     {
