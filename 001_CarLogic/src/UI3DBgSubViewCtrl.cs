@@ -319,8 +319,8 @@ public class UI3DBgSubViewCtrl : MonoBehaviour {
     {
         if (UI3DBgSubViewCtrl.HasInstanceValue() && _instance.isEnter3DView)
         {
-            GuildDefine.ResumeGoToGuildRank("3DBgMain");
-            PvpInvitationAlert.Resume("3DBgMain");
+            GuildDefine.ResumeGoToGuildRank("3DBgSub");
+            PvpInvitationAlert.Resume("3DBgSub");
 
             _instance.isEnter3DView = false;
 
