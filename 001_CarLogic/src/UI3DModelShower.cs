@@ -111,13 +111,19 @@ public class UI3DModelShower : MonoBehaviour
     {
         // Stop runs in two phases: first swing the orbit angle back to the start angle, then tween
         // position, rotation and FOV back to the pose saved before Play.
+        DOTween.Kill(this);
+        OnEndAnimationEvent += callback;
         mEndAngle = GetCameraAngle(ShowCamera.transform.position);
         mEndUpdateAction = PlayEndAction;
         // Takes the shorter way round: at start 10 and end 350 the end becomes -10, a 20 degree
         // swing instead of 340.
-        if (Mathf.Abs(mEndAngle.x - mStartAngle.x) > 180)
+        if (mEndAngle.x - mStartAngle.x > 180)
         {
             mEndAngle.x -= 360;
+        }
+        else if (mEndAngle.x - mStartAngle.x < -180)
+        {
+            mEndAngle.x += 360;
         }
         mStartTime = Time.time;
         mIsRevert = true;
@@ -271,7 +277,7 @@ public class UI3DModelShower : MonoBehaviour
         var time = System.Math.Min(1f, delta.magnitude / 5f);
         // Feeds a shrinking delta into HandleCameraMove every tween step, so the orbit slows to a
         // stop.
-        DOTween.To(()=> delta, HandleCameraMove, Vector2.zero, time);
+        DOTween.To(()=> delta, HandleCameraMove, Vector2.zero, time).SetTarget(this);
         
     }
 

@@ -29,6 +29,7 @@ namespace DG.Tweening
         internal float duration, position;
         internal Ease ease = Ease.OutQuad;
         internal TweenCallback onComplete;
+        internal object target;
         internal bool autoKill = true, started, completed;
 
         // Moves the tween to time t from its start; past the end it completes once.
@@ -134,6 +135,11 @@ namespace DG.Tweening
             return Add(new Tweener { duration = duration, start = () => from = getter(), apply = f => setter(lerp(from, endValue, f)) });
         }
 
+        public static int Kill(object targetOrId)
+        {
+            return active.RemoveAll(t => t.target == targetOrId);
+        }
+
         public static Sequence Sequence()
         {
             return Add(new Sequence());
@@ -154,6 +160,7 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
     }
 
