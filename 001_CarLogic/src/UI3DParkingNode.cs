@@ -178,6 +178,14 @@ public class UI3DParkingNode : UIBehaviour
 	// 加载回调
 	private void loadCarCallBack(BaseGenerate bg, object o)
 	{
+		// A car that no longer matches this carport is dropped
+		if (_cpInfo == null || !object.Equals(o, _cpInfo.carId))
+		{
+			bg.OnDestory(0f);
+			return;
+		}
+
+		removeCar();
 		_currentCar = bg;
 
 		bg.BaseObjectInstance.transform.parent = this.transform;
