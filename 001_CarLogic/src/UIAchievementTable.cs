@@ -62,10 +62,12 @@ public class UIAchievementTable : MonoBehaviour
     private void OnTaskItemChange(int index, Transform target)
     {
         AchievementTableItem item = tabelItems[index];
-        // Widget lookups run once per entry; later calls only refresh text and state.
-        if (item.uiCollections == null)
+        // Widget lookups run again only when the entry is shown on a different row object; other
+        // calls only refresh text and state.
+        UIEventCollections collections = target.GetComponent<UIEventCollections>();
+        if (item.uiCollections != collections)
         {
-            item.uiCollections = target.GetComponent<UIEventCollections>();
+            item.uiCollections = collections;
             item.lblAchievementTitle = item.uiCollections["LabelAchievementTitle"].GetComponent<UILabel>();
             item.lblAchievementTitleCopy = item.uiCollections["LabelAchievementTitleCopy"].GetComponent<UILabel>();
             item.lblAchievementDesc = item.uiCollections["LabelAchievementDesc"].GetComponent<UILabel>();
