@@ -208,12 +208,18 @@ public class UIAeroGlass : UITexture
         GL.Clear(false, true, Color.black);
 
         Graphics.Blit(screenImage, tmpTexture, _AGMaterial);
+        RenderTexture pingTexture = RenderTexture.GetTemporary(_RTWidth, _RTHeight, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Default);
+        pingTexture.filterMode = FilterMode.Bilinear;
+        pingTexture.wrapMode = TextureWrapMode.Clamp;
         for (int i = 0; i < BlurPower - 1; ++i)
         {
-            // Each pass blits the texture onto itself, so every pass blurs the result of the one
-            // before.
-            Graphics.Blit(tmpTexture, tmpTexture, _AGMaterial);
+            // Each pass blurs into a second texture and copies back, so every pass blurs the
+            // result of the one before.
+            Graphics.Blit(tmpTexture, pingTexture, _AGMaterial);
+            Graphics.Blit(pingTexture, tmpTexture);
         }
+        RenderTexture.active = tmpTexture;
+        RenderTexture.ReleaseTemporary(pingTexture);
         DestroyImmediate(screenImage);
 
         // ReadPixels copies from the still-active render texture into a texture kept at the render
@@ -254,8 +260,8 @@ public class UIAeroGlass : UITexture
         Vector3 viewCenter = camera.GetComponent<Camera>().WorldToViewportPoint(worldCenter);
 
         //计算UI需要截图的左下角和右上角的屏幕坐标
-        float xMin = viewCenter.x * scrWidth;
-        float yMin = viewCenter.y * scrHeight;
+        float xMin = viewCenter.x * scrWidth - texWidth * 0.5f;
+        float yMin = viewCenter.y * scrHeight - texHeight * 0.5f;
         Rect rect = new Rect();
         // The rect is clamped to the screen so ReadPixels never reads outside it; near an edge the
         // capture is smaller.
