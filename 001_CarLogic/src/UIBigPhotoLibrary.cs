@@ -273,7 +273,8 @@ public class UIBigPhotoLibrary : MonoBehaviour
                     PhotoLibrarySend.SettingAvatar(_PhotoLibrary[settingPhoto], () =>
                     {
                         Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.Avatar = _PhotoLibrary[settingPhoto];
-                        _personinfo.UpdateAvatar(_PhotoLibrary[settingPhoto]);
+                        if (_personinfo != null)
+                            _personinfo.UpdateAvatar(_PhotoLibrary[settingPhoto]);
                     });
                 }
                 else
