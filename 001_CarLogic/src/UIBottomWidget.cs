@@ -120,7 +120,7 @@ public class UIBottomWidget : UIBase
             {
                 // Assigning null releases the current instance. Assigning any other value does
                 // nothing.
-                Current.OnRelease();
+                if (Current != null) Current.OnRelease();
             }
         }
     }
@@ -202,6 +202,8 @@ public class UIBottomWidget : UIBase
         if (_Current == null) return;
 
         base.OnRelease();
+
+        PersonInfoAction.Instance.OnLevelUpReceive -= LevelUpRecive;
 
         UIRoot root = NGUITools.FindInParents<UIRoot>(_Current.gameObject);
 
