@@ -275,7 +275,7 @@ public class UICarBasicBar : MonoBehaviour {
         // The upgrade car is always read at device level 0.
         RefitUtily.Instance.GetPerformance(upgradeCar, 0, dt, ref upgradeValue, ref upgradeRate);
 
-        float diffValue = curRate - upgradeRate;
+        float diffValue = upgradeRate - curRate;
         // A car_id of zero or below counts as no upgrade, so only the current values are shown.
         if (upgradeCar.car_id > 0)
         { // // there's a upgrade car
