@@ -75,6 +75,8 @@ public class UICellSlider : MonoBehaviour
 				}
 			}
 
+			Set(_Value);
+
 			// Cells at index MaxValue and above are destroyed immediately so the edit-mode grid
 			// reflects the change at once.
 			for (int i = _MaxValue, len = grid.transform.childCount; i < len; i++)
