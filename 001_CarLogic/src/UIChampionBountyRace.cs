@@ -286,9 +286,9 @@ public class UIChampionBountyRace : UIBase
     {
         ChampionRaceAction.Instance.RemoveBountyRaceAllReadyListener(OnResponseBountyRaceAllReady);
 
-        // The method returns only when both conditions hold: no room data and a false result. If
-        // the room is missing but the result is true, it still goes on to InitRoomData.
-        if (this.roomData == null && result == false)
+        // The method returns when there is no room data or the result is false, so InitRoomData
+        // only runs with room data and a true result.
+        if (this.roomData == null || result == false)
             return;
 
         ShowWaitingView(false);
