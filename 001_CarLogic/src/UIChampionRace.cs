@@ -216,6 +216,7 @@ public class UIChampionRace : BaseView
         var lock_ = obj.transform.Find("_Empty").gameObject;
         entry.SetActive(vo.IsOpened);
         lock_.SetActive(vo.IsLocked);
+        obj.SetActive(true);
 
         // Invalid and hidden races hide the whole cell; a race that is neither opened, locked,
         // hidden nor invalid keeps the cell active with whatever children the flags above left on.
