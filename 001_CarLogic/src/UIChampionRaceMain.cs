@@ -494,6 +494,7 @@ public class UIChampionRaceRecord: UIBase
     public GameObject objRecordEmpty;
     private List<RaceRecordVo> listRecord = new List<RaceRecordVo>();
     private int begin = 1;
+    private int pendingRecordRequests = 0;
     RaceRecordVo SelectRecordVo;
 
     int raceMode = (int)RaceModel.SHIP_MATCH;
@@ -569,6 +570,7 @@ public class UIChampionRaceRecord: UIBase
         // for repeatedly, so each reply is handled once.
         ChampionRaceAction.Instance.OnResponseCountsRewardsInfo -= OnResponseCountsRewardsInfo;
         ChampionRaceAction.Instance.OnResponseCountsRewardsInfo += OnResponseCountsRewardsInfo;
+        pendingRecordRequests++;
 
         ChampionRaceSend.RequestChampionRaceRecord(begin, count, raceMode);
         // begin moves ahead as soon as the request is sent, so the next page starts after this one
@@ -577,9 +579,13 @@ public class UIChampionRaceRecord: UIBase
     }
     private void OnResponseCountsRewardsInfo(List<RaceRecordInfo> receiveData)
     {
-		// The handler removes itself because each reply belongs to one request; the next page
+		// The handler removes itself once every sent request has had its reply; the next page
 		// subscribes again.
-		ChampionRaceAction.Instance.OnResponseCountsRewardsInfo -= OnResponseCountsRewardsInfo;
+		if (--pendingRecordRequests <= 0)
+		{
+			pendingRecordRequests = 0;
+			ChampionRaceAction.Instance.OnResponseCountsRewardsInfo -= OnResponseCountsRewardsInfo;
+		}
 		Loading.DismissSimple();
         foreach (var item in receiveData)
         {
@@ -599,9 +605,9 @@ public class UIChampionRaceRecord: UIBase
     private void OnRecordItemChange(int index, Transform target)
     {
         var data = listRecord[index];
-        // Widget lookups run only on the first bind of a record; later calls reuse the stored
-        // references.
-        if (data.ec == null)
+        // Widget lookups run when a record is bound to a row widget it does not already hold;
+        // otherwise the stored references are reused.
+        if (data.ec == null || data.ec.transform != target)
         {
             data.ec = target.GetComponent<UIEventCollections>();
             data.spRewardTitle = data.ec.transform.FindChild("SpriteRecordTittle").GetComponent<UISprite>();
