@@ -163,6 +163,15 @@ public class UIChampionRelayRace : UIBase
             return;
         }
 
+        for (int i = 0; i < this.raceList.Count; ++i)
+        {
+            if (this.raceList[i].timer != null)
+            {
+                this.raceList[i].timer.Stop();
+            }
+        }
+        this.raceList.Clear();
+
         SetData(receiveData);
         ///刷新累计次数
         RANK_ResponseAllMessageVO allMsg = Singleton<CarRaceGlobal.GlobalData>.Instance.MathData.allMessageVO;
@@ -170,8 +179,8 @@ public class UIChampionRelayRace : UIBase
         // this throws.
         lbRaceCount.text = allMsg.relay_race_joins[0].ToString() + "/" + allMsg.relay_race_joins[1].ToString();
 
-        // Old rows are destroyed before rebuilding, but raceList is kept, so row index i must
-        // still line up with the same entry that SetData placed there.
+        // Old rows are destroyed before rebuilding, and raceList was rebuilt from this reply, so
+        // row index i lines up with the entry that SetData placed there.
         foreach (Transform t in Container.GetChildList())
         {
             Container.RemoveChild(t);
