@@ -180,6 +180,7 @@ public class UIChampionShipRace : UIBase
         }
         Loading.ShowSimple(15, false, delegate()
         {
+            canJoin = true;
             Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD"), 2, ToastMark.correct);
         });
         ChampionRaceAction.Instance.OnResponseRobotList -= OnChampionshipGetRobotList;
@@ -222,6 +223,7 @@ public class UIChampionShipRace : UIBase
         Loading.DismissSimple();
         Loading.ShowSimple(15, false, delegate()
         {
+            canJoin = true;
             Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD"), 2, ToastMark.correct);
         });
 
