@@ -96,6 +96,10 @@ public class UIChampionShipRank : UIBase
 
     void onReceiveRankList(int rankType, int startIndex, int listLen)
     {
+        if (rankType != (int)RankType.type1001)
+        {
+            return;
+        }
         // Rows are appended, so the list index matches the table index across pages.
         for (int i = 0; i < Rank_Data.RankItemList.Count; i++)
         {
