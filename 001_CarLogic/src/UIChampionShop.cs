@@ -117,9 +117,9 @@ public class UIChampionShop : MonoBehaviour
 		if(isRefreshing || TblGuildShop == null)
 			return;
 		
-		// RefreshSecondsRemain is never decremented here, so this fires only when the server sends
-		// zero or less.
-		if(TblGuildShop.RefreshSecondsRemain <= 0) {
+		// RefreshSecondsRemain holds the server's reset time, so this fires once the current time
+		// reaches it.
+		if(TblGuildShop.RefreshSecondsRemain - (int)Utils.GetCurrentData() <= 0) {
 			isRefreshing = true;
 			ChampionShopNet.Instance.RequestShopList(ShopType);
 		}else {
