@@ -200,11 +200,11 @@ public class UICharacterScene : UIBehaviour
             return;
         }
 
-        // Spaces are removed from the box, but text below still comes from ret, so the name that
-        // is checked and sent may still contain inner spaces.
+        // Spaces are removed from the box, and text below comes from the box, so the name that
+        // is checked and sent has no inner spaces.
         InputPlayerName.value = InputPlayerName.value.Trim().Replace(" ", string.Empty);
 
-        var text = ret;
+        var text = InputPlayerName.value;
 
         //是否有输入昵称
         if (string.IsNullOrEmpty(text))
@@ -249,9 +249,9 @@ public class UICharacterScene : UIBehaviour
         {
             Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.PlayerName = text;
             // The model is null if the chosen gender's model has not finished loading yet, and the
-            // next line would then throw.
+            // animation is then skipped.
             CharacterGenerate characterModel = _nSelectSex == (int)RoleCategory.Sex.BOY ? characterBgMale : characterBgFeMale;
-            var player = characterModel.BaseObjectInstance.GetComponent<AnimationPlayer>();
+            var player = characterModel != null ? characterModel.BaseObjectInstance.GetComponent<AnimationPlayer>() : null;
             if (null != player)
             {
                 player.PlayAnimationOnce(obj => {
