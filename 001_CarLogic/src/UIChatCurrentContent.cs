@@ -194,7 +194,7 @@ internal class UIChatCurrentContent : UIBase
             if (_node.m_LineCount == 1 || (_node.m_LineCount >= 2 && bound.size.x < Chat_GlobalDefine.m_CurrentMsgWidth * 0.8))
             {
                 float nWidthOffset = Chat_GlobalDefine.m_CurrentMsgWidth - bound.size.x + bgPosOffset;
-                this._node.m_go.transform.localPosition = new Vector3(0, 0, 0);
+                this._node.m_go.transform.localPosition = new Vector3(nWidthOffset, 0, 0);
             }
         }
     }
