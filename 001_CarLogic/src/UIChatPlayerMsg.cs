@@ -115,6 +115,7 @@ public class UIChatPlayerMsg : UIChatMsg {
 		}
 
 		if (isFromServerOther) {
+			serverName.gameObject.SetActive(true);
 			serverName.text = "(" + ServerCfgVo.getServerNameById (_msgDefine.m_ServerId) + ")";
 		} else {
 			serverName.gameObject.SetActive(false);
