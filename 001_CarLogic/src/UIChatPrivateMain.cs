@@ -377,8 +377,6 @@ public class UIChatPrivateMain : UIBase
     {
         int serverId = 0;
 
-        _privateId = id;
-
         if (ChatPrivateMainStatusUI.GetInstance().DicPrivateServer.ContainsKey(id))
         {
             serverId = ChatPrivateMainStatusUI.GetInstance().DicPrivateServer[id];
@@ -386,6 +384,7 @@ public class UIChatPrivateMain : UIBase
 
         // The switch only happens once the send check passes; otherwise the previous view stays.
         ChatHelpfulUtil.CheckSendPrivate(id, serverId, () => {
+            _privateId = id;
             refreshList();
             ChatPrivateMainStatusUI.GetInstance().setPrivate(id);
             clearInput();
@@ -474,6 +473,7 @@ public class UIChatPrivateMain : UIBase
             }
 
             _sendText = text;
+            _frequencyFactor++;
 
             if (_privateId != -1)
             {
