@@ -67,11 +67,11 @@ public class UIDemo : DemoBase
 
         drawSysTest();
 
-        // Returning here skips EndScrollView, leaving the scroll view opened above without its
-        // matching end call.
+        // Returning here closes the scroll view opened above before leaving.
         if (null == car)
         {
             GUILayout.Box("No Car Found.");
+            GUILayout.EndScrollView();
             return;
         }
 
@@ -126,8 +126,8 @@ public class UIDemo : DemoBase
             }
         }
 
-        // Release drops the HUD manager but leaves loaded and inited alone, so the command buttons
-        // that follow would call a null manager.
+        // Release drops the HUD manager and clears inited, so the car selector is shown again
+        // instead of the command buttons.
         if (GUILayout.Button("Release"))
         {
             if (null != uiManager)
@@ -144,6 +144,7 @@ public class UIDemo : DemoBase
 
                 uiManager.UnInit();
                 uiManager = null;
+                inited = false;
             }
 
             Singleton<ResourcesManager>.Instance.ClearGenerateCache();
