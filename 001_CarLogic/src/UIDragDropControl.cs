@@ -141,6 +141,7 @@ public class UIDragDropControl : MonoBehaviour
         else
         {
             mPressed = false;
+            StopDragging(target);
             // Clearing the touch makes later drag events from it fail the mTouch checks.
             mTouch = null;
         }
@@ -489,6 +490,10 @@ public class UIDragDropControl : MonoBehaviour
                     mTrans.localPosition = position;
                 }
             }
+        }
+        else
+        {
+            mTrans.localPosition += (Vector3)delta;
         }
     }
 
