@@ -244,14 +244,15 @@ public class UIDriveLicenseScene : UIBase
 		{
 			if (upgrade == null)
 			{
-				// The panel is created asynchronously; the redraw inside the callback runs after
-				// the assignment below.
+				// The panel is created asynchronously, after the assignment below; it shows the
+				// grade just passed, kept here.
+				DriverLevelType passedLevel = openDriverLevel;
 				DriverLicenseDetailLogic.Create(delegate(DriverLicenseDetailLogic upgrade)
 				{
 					this.upgrade = upgrade;
 					PlayerData player = Singleton<GlobalData>.Instance.PlayerInfo;
 					player.DriverUpTime = upTime;
-					upgrade.Show(openDriverLevel, player);
+					upgrade.Show(passedLevel, player);
 
 					if (dictLicenseTask.ContainsKey(newDriverLevel))
 					{
@@ -284,8 +285,6 @@ public class UIDriveLicenseScene : UIBase
 			}
 		}
 
-		// Stored before the async Create callback runs, so that callback's Show sees the new
-		// level.
 		openDriverLevel = newDriverLevel;
 		Singleton<GlobalData>.Instance.PlayerInfo.OpenedDriverLevel = openDriverLevel;
 	}
@@ -361,14 +360,14 @@ public class UIDriveLicenseScene : UIBase
 	}
 
 	/// <summary>
-	/// Wrap-table rows are reused; widgets are bound to a row only once, the first time it is
-	/// shown, and both buttons carry the row as their parameter.
+	/// Wrap-table rows are reused; widgets are bound again whenever a task is shown in a different
+	/// row, and both buttons carry the row as their parameter.
 	/// </summary>
 	private void OnTaskItemChange(int index, Transform target)
 	{
 		UIDriveLicenseVo vo = tasklist[index];
 
-		if (vo.ec == null)
+		if (vo.ec == null || vo.ec != target.GetComponent<UIEventCollections>())
 		{
 			vo.ec = target.GetComponent<UIEventCollections>();
 			vo.texTutorial = vo.ec.GetTargetComponent<UIIcon>("TextureTutorial");
