@@ -57,7 +57,7 @@ public class UIDynamicTable : AbstractView, DynamicAdapter
             _count = value;
             // Awake is called by hand when Count is set before Unity has awakened the component,
             // so the table exists before Reset uses it.
-            if (!inited)
+            if (table == null)
             {
                 Awake();
                 inited = true;
