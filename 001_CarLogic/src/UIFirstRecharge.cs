@@ -202,9 +202,10 @@ public class UIFirstRecharge : UIBehaviour
         // 0.5 to 1).
         carNameIcon.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
         carNameLabel.transform.SetLocalPositionX(350);
-        // The name is updated before curFrontCar changes, so it still reads the car that was in
-        // front when the swap began.
-        UpdateCarNameLabel();
+        // The name is taken from the incoming front car, since curFrontCar only changes when the
+        // swap completes.
+        var frontCarInfo = frontCar == goCarA ? data.CarAInfo : data.CarBInfo;
+        carNameLabel.text = frontCarInfo != null ? frontCarInfo.m_name : string.Empty;
 
         // All tweens are inserted at time 0, so they run in parallel and the sequence lasts
         // TWEEN_TIME (0.3 s) in total.
