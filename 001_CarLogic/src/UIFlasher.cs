@@ -85,7 +85,9 @@ public class UIFlasher : MonoBehaviour
 	{
 		FlashImage = null;
 		sprite = null;
+		if (tex != null) NGUITools.Destroy(tex.gameObject);
 		tex = null;
+		if (mMaterial != null) NGUITools.Destroy(mMaterial);
 		mMaterial = null;
 		msRender = null;
 	}
