@@ -32,8 +32,10 @@ public class UIFriendList : MonoBehaviour
             if (friendVo != null)
             {
                 friendVo.black = 0;
-                // The player id is passed where the table takes an item index.
-                tableFriendList.UpdateItemByIndex(vo.id);
+                // The row index is looked up from the player id; a player not in this list is skipped.
+                var index = listFriends.FindIndex(f => f.id == vo.id);
+                if (index >= 0)
+                    tableFriendList.UpdateItemByIndex(index);
             }
         });
     }
