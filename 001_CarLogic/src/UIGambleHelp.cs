@@ -192,6 +192,11 @@ public class UIGambleHelp : UIBehaviour
         // One-shot handler: it unsubscribes itself, so a later peep response does not rebuild the
         // grid.
         GambleAction.Instance.OnPeepResponse -= OnPeepResponse;
+        // The panel was closed before the response arrived; the next opening requests again.
+        if (CurrencyType == GambleCurrencyType.NOSET)
+        {
+            return;
+        }
         // Loading stays up until the last icon load calls DismissSimple in loadFinished.
         Loading.ShowSimple(-1);
         _listPrizes = prizes;
@@ -203,9 +208,16 @@ public class UIGambleHelp : UIBehaviour
         for (int i = 0; i < _listPrizes.Count; i++)
         {
             MallItemVo vo = ShopDataManager.GetInstance().GetItemInfoByTemplateId(_listPrizes[i].TemplateID);
-            // A prize with no shop entry gets no icon request, so the load count never reaches the
-            // prize count and the loading indicator stays up.
-            if (vo != null)
+            // A prize with no shop entry gets no icon request and is counted as loaded here.
+            if (vo == null)
+            {
+                _nIconLoadCount++;
+                if (_nIconLoadCount == _listPrizes.Count)
+                {
+                    Loading.DismissSimple();
+                }
+            }
+            else
             {
                 string icon = vo.Template_pic;
                 string iconPath = Utils.GetIconPath(icon);
