@@ -251,9 +251,8 @@ public class UIGrabParkingInfo : UIBase
 		// give 3 filled cells and 7 empty ones.
 		for(; i < 10; i++)
 		{
-			// Adds new children even if hidden ones are already there, so the table can keep
-			// growing when the tab is refreshed.
-			GameObject cell = NGUITools.AddChild(tableMyAd.gameObject, cellMyAd_ParkTemplate);
+			// Reuses existing children first and adds new ones only when the table has too few.
+			GameObject cell = i < tableMyAd.transform.childCount ? tableMyAd.transform.GetChild(i).gameObject : NGUITools.AddChild(tableMyAd.gameObject, cellMyAd_ParkTemplate);
 			cell.GetComponent<UICellMyAd_Park>().Info = null;
 			cell.SetActive(true);
 		}
