@@ -193,7 +193,7 @@ public class UIGuildCreateAndModify : MonoBehaviour
         if (CurrentType == Type.MODIFY)
         {
             // Only MODIFY invokes the callback, with the possibly updated team data.
-            OnModifyClose(GuildVoToModify);
+            if (OnModifyClose != null) OnModifyClose(GuildVoToModify);
         }
     }
 
