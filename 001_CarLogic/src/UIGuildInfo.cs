@@ -668,8 +668,8 @@ public class UIGuildInfo : MonoBehaviour
         }
         _dismissCaptainStatus = dismissStatus;
         UIContentMemberList(list);
-        // The header count is set to the size of this reply only, not to the accumulated list.
-        GuildVo.guild_member_count = list.Count;
+        // The header count keeps the team's member count and never drops below the rows loaded.
+        GuildVo.guild_member_count = Mathf.Max(GuildVo.guild_member_count, ListMemberVo.Count);
         UIContent();
     }
 
@@ -770,11 +770,11 @@ public class UIGuildInfo : MonoBehaviour
     {
         ListMemberVo.AddRange(list);
 
-        // The item count follows the size of the latest reply, not ListMemberVo.Count. A lazy page
-        // therefore sets the table to that page's size.
-        if (WrapTable.ItemCount != list.Count)
+        // The item count follows the accumulated ListMemberVo.Count, so a lazy page extends the
+        // table.
+        if (WrapTable.ItemCount != ListMemberVo.Count)
         {
-            WrapTable.ItemCount = list.Count;
+            WrapTable.ItemCount = ListMemberVo.Count;
         }
     }
 }
