@@ -139,6 +139,8 @@ public class UIGuildRanking : MonoBehaviour
     void OnClickClean()
     {
         IptSearch.value = string.Empty;
+        WrapTableGuilds.ItemCount = 0;
+        IndexSelected = -1;
         ListGuilds.Clear();
         requestGetGuildList(1, 20);
         Loading.ShowSimple();
@@ -478,6 +480,7 @@ public class UIGuildRanking : MonoBehaviour
         }
         else
         {
+            IndexSelected = -1;
             ListGuilds.Clear();
             UpdateWrapTable();
             Toast.MakeKeyText("Guild_Ranking_Search_Not_Such_Guild");
