@@ -243,6 +243,9 @@ public class UIGuildRequirements : UIBehaviour {
                 break;
             }
         }
+        if (selectMainToggle == null) {
+            return;
+        }
         UIToggle selectSubToggle = null;
         // Dictionary lookup with a null key throws, so at least one main toggle must be on.
         if (dictToggles.ContainsKey(selectMainToggle)) {
