@@ -108,9 +108,9 @@ public class UIGuildShop : MonoBehaviour
 				{
 					// The batch maximum is the smaller of the remaining limit and what the points
 					// can afford, e.g. limit 5, bought 2, 700 points at price 200 gives min(3, 3)
-					// = 3. With an unlimited (non-positive) limit the first term is zero or
-					// negative.
-					BatchBuy.Show(TblGuildShop.Discount, shopItem, shopItem.Increment, Mathf.Min(shopItem.GetBuyLimit() - shopItem.BoughtTimes, TblGuildShop.GuildPoint / GuildDefine.GetShopRealPrice(shopItem.Worth, shopItem.Discount, TblGuildShop.Discount)), delegate(int id, int count, int amount, System.Action onBuyFinish)
+					// = 3. With an unlimited (non-positive) limit only the points bound
+					// applies.
+					BatchBuy.Show(TblGuildShop.Discount, shopItem, shopItem.Increment, Mathf.Min((shopItem.GetBuyLimit() > 0) ? (shopItem.GetBuyLimit() - shopItem.BoughtTimes) : int.MaxValue, TblGuildShop.GuildPoint / GuildDefine.GetShopRealPrice(shopItem.Worth, shopItem.Discount, TblGuildShop.Discount)), delegate(int id, int count, int amount, System.Action onBuyFinish)
 					{
 						string str2 = UIText.Str("Guild_Shop_Buy_Notice_Format", count, shopItem.Name, (shopItem.Count > 1) ? ("x" + shopItem.Count) : string.Empty, amount);
 						MsgBox.Show(str2, MsgBoxType.OK_CANCEL, delegate(MsgBoxEvent e)
