@@ -306,7 +306,7 @@ public class UIHelper
 	
 	public static Sequence PingPongShow(Transform target, Transform center = null, Transform mask = null)
 	{
-		return PingPongShow(target, null, center, mask != null, null);
+		return PingPongShow(target, center, mask, mask != null, null);
 	}
 	
 	public static Sequence PingPongShow(Transform target, Transform center = null, Transform mask = null, bool delayMask = true, Action callBack = null)
