@@ -56,9 +56,8 @@ public class UIIcon : MonoBehaviour
         }
         set
         {
-            // Null input fails here because Equals is called on the stored string, not on the
-            // value; clear with an empty string instead.
-            if (_iconName.Equals(value))
+            // The static string.Equals compares safely when either name is null.
+            if (string.Equals(_iconName, value))
             {
                 return;
             }
