@@ -26,7 +26,7 @@ public class UIInputFilter : MonoBehaviour
     }
     /// <summary>
     /// Builds the result by string concatenation, so the cost grows with the square of the length;
-    /// zero, the range ends and anything at 128 or above outside the sets are dropped.
+    /// zero, the range's upper end and anything at 128 or above outside the sets are dropped.
     /// </summary>
     public static string RemoveNotPassString(string str)
     {
@@ -34,9 +34,9 @@ public class UIInputFilter : MonoBehaviour
         for (int i = 0; i < str.Length; i++)
         {
             int ascill = str[i];
-            // Both bounds are exclusive, so the first and last code points of this range are
+            // The upper bound is exclusive, so the last code point of this range is
             // removed.
-            if (ascill > 19968 && ascill < 40868)
+            if (ascill >= 19968 && ascill < 40868)
             {
                 D.Log("汉字");
 
