@@ -77,9 +77,8 @@ public class UIItemList : MonoBehaviour
             counts[i] = list[i].count;
             times[i] = list[i].days;
         }
-        // Times are collected but not passed on, so the day counts from the network data are never
-        // shown.
-        Set(ids, counts, null);
+        // Times are passed on, so the day counts from the network data are shown.
+        Set(ids, counts, null, times);
     }
     /// <summary>
     /// 显示物品列表
