@@ -9,7 +9,7 @@ public class UIMSlider : UISlider {
 	private float _max = 1.0f;
 
 	[SerializeField]
-	public string format = "{0:D}";
+	public string format = "{0:F0}";
 
 	[SerializeField]
 	private float _cur = 1.0f;
@@ -37,8 +37,8 @@ public class UIMSlider : UISlider {
 
 			if(lblCur != null)
 			{
-				// The default "{0:D}" only accepts integer types, and cur is a float, so keep
-				// format compatible with float.
+				// cur is a float, so keep format compatible with float (integer-only
+				// specifiers such as "D" are not).
 				lblCur.text = string.Format(format, _cur);
 				lblCur.gameObject.SetActive(true);
 			}
