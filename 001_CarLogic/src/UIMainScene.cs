@@ -397,10 +397,9 @@ public class UIMainScene : MonoBehaviour
 								delegate(PetView petView, object objPet)
 								{
 									D.Log("MainScene load pet finish");
-									if(petView != null)
+									if(petView != null && player != null)
 									{
-										// Parents the pet under the driver model's parent. This
-										// reads player even when the null check above failed, so a
+										// Parents the pet under the driver model's parent, so a
 										// pet only appears when the driver model exists.
 										GameObjectTools.SetParentNode(petView.gameObject,
 										                              player.BaseObjectInstance.transform.parent);
@@ -1727,6 +1726,10 @@ public class UIMainScene : MonoBehaviour
 					WindowPriorityMessageQueue.SendFlashSaleMessage(Singleton<FlashSaleViewModel>.Instance.curPackage.boxId, callback);
 					
 					Singleton<FlashSaleViewModel>.Instance.PopDataAmbush(true);
+				}
+				else
+				{
+					callback();
 				}
             }
             else
