@@ -356,6 +356,10 @@ public class UIMapChangeWindow : BaseView
             { 
                 return -1;
             }
+            if (lhs.mapLevel == rhs.mapLevel && lhs.mapStar == rhs.mapStar&&!isMembershipMapLeft&&isMembershipMapRight)
+            {
+                return 1;
+            }
             return MapConfig.CompareMap(lhs, rhs);
         }
         if (isLockLeft && isLockRight)
@@ -370,9 +374,8 @@ public class UIMapChangeWindow : BaseView
             if (isMembershipMapLeft&&isMembershipMapRight)
                 return MapConfig.CompareMap(lhs, rhs);
         }
-        // Reached when only rhs has the flag, and still returns -1, so the order does not swap
-        // when the arguments are swapped.
-        return -1;
+        // Reached when only rhs has the flag, so rhs comes first.
+        return 1;
     }
 
     /// <summary>
@@ -416,6 +419,10 @@ public class UIMapChangeWindow : BaseView
             {
                 return -1;
             }
+            if (lhs.mapLevel == rhs.mapLevel && lhs.mapStar == rhs.mapStar && !isMembershipMapLeft && isMembershipMapRight)
+            {
+                return 1;
+            }
             return MapConfig.CompareMap(lhs, rhs);
         }
         if (isLockLeft && isLockRight)
@@ -430,6 +437,6 @@ public class UIMapChangeWindow : BaseView
             if (isMembershipMapLeft && isMembershipMapRight)
                 return MapConfig.CompareMap(lhs, rhs);
         }
-        return -1;
+        return 1;
     }
 }
