@@ -84,6 +84,8 @@ public class UIMemberGoldTipsWindow:UIWindow
 
     private void OnWindowClose()
     {
+        isDeath = true;
+        Singleton<SceneManager>.Instance.GetScene<SceneGame>(SceneId.CommonRace.ToString()).OnExitEvent -= OnRaceSceneExit;
         SetVisable(false);
         Destroy(gameObject);
     }
