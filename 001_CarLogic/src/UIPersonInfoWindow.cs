@@ -290,8 +290,7 @@ public class UIPersonInfoWindow : UIBase
         LoadModel(currentCar);
 
         // A pet whose config is missing is skipped and never raises cannotClose. A pet load that
-        // fails returns before its decrement, so cannotClose stays raised and the window cannot
-        // close.
+        // fails still gives its count back before returning.
         if (PetData.GetCfgPet(PlayerInfo.petId) != null)
         {
             Loading.ShowTransparent(LoadingKey.Global);
@@ -307,6 +306,8 @@ public class UIPersonInfoWindow : UIBase
             {
                 if (pet == null)
                 {
+                    cannotClose--;
+                    closeAllColliders(false);
                     Loading.DismissTransparent();
                     D.LogError("load pet fail!");
                     return;
@@ -338,6 +339,8 @@ public class UIPersonInfoWindow : UIBase
             {
                 if (pet == null)
                 {
+                    cannotClose--;
+                    closeAllColliders(false);
                     Loading.DismissTransparent();
                     D.LogError("load pet fail!");
                     return;
