@@ -143,6 +143,10 @@ public class UIPet3DShowWindow : UIWindow
                     {
                         anim = cWHD_2d;
                     }
+                    if (newPetView != null && newPetView != petView)
+                    {
+                        newPetView.Release();
+                    }
                     newPetView = petView;
                     anim.SetActive(true);
                     // Stops any running reveal so a second run cannot start two overlapping
