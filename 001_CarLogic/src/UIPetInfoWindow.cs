@@ -108,8 +108,8 @@ public class UIPetInfoWindow : BaseView {
         
         if (val) {
             // The model holding cameras and anchors arrives through a callback, so UpdateUI and
-            // the tutorial setup run only after it exists; OnVisable's hide branch assumes it and
-            // tipPet were already set.
+            // the tutorial setup run only after it exists; OnVisable's hide branch skips it and
+            // tipPet until they are set.
             ThePetData.PetInfoModel(petInfoModel=> {
                 this.petInfoModel = petInfoModel;
                 this.petInfoModel.gameObject.SetActive(true);
@@ -152,9 +152,13 @@ public class UIPetInfoWindow : BaseView {
             toggle4Preview.Set(false);
             toggle0Base.Set(false);
             // Closing hands the tutorial hint back to the outer GotoPhase position.
-            tipPet.Display(TipPetPos.GotoPhase);
-            petInfoModel.gameObject.SetActive(false);
-            petInfoModel.HideAnchor();
+            if (tipPet != null) {
+                tipPet.Display(TipPetPos.GotoPhase);
+            }
+            if (petInfoModel != null) {
+                petInfoModel.gameObject.SetActive(false);
+                petInfoModel.HideAnchor();
+            }
         }
     }
 
