@@ -188,6 +188,8 @@ public class UIPetMain : BaseView
         ThePetData = Singleton<CarRaceGlobal.GlobalData>.Instance.ThePetData;
         ThePetData.MainView = this;
         ThePlayerData = Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo;
+        if (!val)
+            return;
 
         BuildModel(() =>
         {
