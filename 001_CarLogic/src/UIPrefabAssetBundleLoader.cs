@@ -162,6 +162,7 @@ public static class UIPrefabAssetBundleLoader
             else
             {
                 D.LogError("加载预设体失败，预设体不存在依赖关系配置:" + Name);
+                Loading.DismissSimple();
                 if (null != finishedCallback)
                 {
                     finishedCallback(null, userData);
@@ -280,7 +281,7 @@ public static class UIPrefabAssetBundleLoader
         // of loading it twice.
         _loadingBaseBundles[BaseAssetsName] = true;
 
-        if (!string.IsNullOrEmpty(BaseAssetsData[BaseAssetsName].ToString()))
+        if (null != BaseAssetsData && !string.IsNullOrEmpty(BaseAssetsData[BaseAssetsName].ToString()))
         {
             if (!DependenceBundle.ContainsKey(BaseAssetsName))
             {
@@ -332,7 +333,7 @@ public static class UIPrefabAssetBundleLoader
         }
         else
         {
-            D.LogWarning(" 基础资源： " + BaseAssetsName + " 不存在 ToString()=" + BaseAssetsData[BaseAssetsName].ToString());
+            D.LogWarning(" 基础资源： " + BaseAssetsName + " 不存在 ToString()=" + (null != BaseAssetsData ? BaseAssetsData[BaseAssetsName].ToString() : "null"));
         }
 
         // Released in every branch, including failure and a missing config entry, otherwise
