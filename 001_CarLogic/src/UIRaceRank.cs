@@ -72,6 +72,7 @@ public class UIRaceRank : UIWindow
             table.ItemCount = 0;
             rankExCtrl.RestorePlayerRotation();
             begin = 1;
+            reqLock = false;
             listRank.Clear();
         }
     }
