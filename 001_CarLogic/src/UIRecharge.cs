@@ -19,6 +19,7 @@ public class UIRecharge : MonoBehaviour
 	private void Awake()
 	{
 		wrapRechargeList.OnItemChange = OnItemChange;
+		Singleton<RechargeAction>.Instance.requestMonthCard += requestMonthCardSuccess;
 		NGUIExtension.Find<UILabel>(base.transform, "Root/QQVipTip").text = string.Empty;
 		NGUIExtension.Find<UILabel>(base.transform, "Root/QQVipTip1").text = string.Empty;
 		NGUIExtension.Find<UILabel>(base.transform, "Root/QQVipMore/Label").text = string.Empty;
@@ -27,8 +28,7 @@ public class UIRecharge : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		// Nothing shown subscribes this handler, so removing it here only matters if it is added
-		// elsewhere.
+		// Removes the handler subscribed in Awake.
 		Singleton<RechargeAction>.Instance.requestMonthCard -= requestMonthCardSuccess;
 	}
 
