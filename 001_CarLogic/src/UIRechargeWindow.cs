@@ -249,7 +249,7 @@ public class UIRechargeWindow : UIBase
 				}
 				break;
 			// MonthCard has no tab of its own and opens the Recharge tab. In the hidden-tab branch
-			// _currentType becomes MonthCard, so no page matches it.
+			// _currentType becomes Recharge, so the recharge page is shown.
 			case RechargeType.MonthCard:
 			case RechargeType.Recharge:
 				if (toggleRecharge && toggleRecharge.gameObject.activeInHierarchy)
@@ -265,7 +265,7 @@ public class UIRechargeWindow : UIBase
 				}
 				else
 				{
-					_setCurrentType(type);
+					_setCurrentType(RechargeType.Recharge);
 				}
 				break;
 			case RechargeType.VIP:
