@@ -67,7 +67,7 @@ public class UIRoleSelectTween : MonoBehaviour
             Panel.depth = 2;
             lblName.fontSize = 32;
         }
-        else if (!inited)
+        else
         {
             playTween[0].Play(true);
             playTween[1].Play(true);
