@@ -31,9 +31,9 @@ public class UIScrollTable : MonoBehaviour
             if (timer == null)
             {
                 timer = UITimer.Make();
-                // The first tick comes after one second; each tick then picks a new interval.
-                timer.Play(1f, 1f, OnReqRaceInfoTimer);
             }
+            // The first tick comes after one second; each tick then picks a new interval.
+            timer.Play(1f, 1f, OnReqRaceInfoTimer);
             Attach();
         }
     }
@@ -41,7 +41,7 @@ public class UIScrollTable : MonoBehaviour
     public bool IsInBottom()
     {
         var count = table.transform.childCount;
-        var lastItem = table.transform.Find((count - 1).ToString("D3"));
+        var lastItem = table.transform.Find((maxCount - count + 1).ToString("D2"));
         if (lastItem == null) return false;
         var bounds = NGUIMath.CalculateRelativeWidgetBounds(lastItem);
         var localLastItemPosition = scroll.transform.InverseTransformPoint(lastItem.position);
