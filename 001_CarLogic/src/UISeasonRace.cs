@@ -394,8 +394,17 @@ public class UISeasonRace : UIBehaviour
         }
         if(petModel == null)
         {
-            // This callback has no destroyed-screen check like the character and car loaders.
+            // Like the character and car loaders, this callback disposes the model if the screen was destroyed while loading.
+            UnityEngine.Object _this = this;
             Singleton<ResourcesManager>.Instance.Pet(petId, PetPerformer.PerformPlace.SeasonMain, delegate (PetView v, object userData){
+                if (_this == null)
+                {
+                    if (v != null)
+                    {
+                        v.OnDestroy();
+                    }
+                    return;
+                }
                 petModel = v;
                 petModel.transform.parent = anchorPet.transform;
                 petModel.transform.localPosition = Vector3.zero;
