@@ -166,7 +166,8 @@ public class UISeasonRaceUpgrade : UIBehaviour
         if (seasonData.IsRankUp) //升到更高排名
         {
             downIntegral = oldSeasonInfo.score;
-            upIntegral = upSeasonInfo != null ? upSeasonInfo.score : downIntegral;
+            SeasonRankInfo oldUpInfo = Singleton<MatchConfig>.Instance.GetSeasonUpRankInfo(seasonData.beforeScore);
+            upIntegral = oldUpInfo != null ? oldUpInfo.score : downIntegral;
             if (upIntegral != downIntegral)
             {
                 fromValue = (float)(fromIntegral - downIntegral) / (float)(upIntegral - downIntegral);
