@@ -318,7 +318,17 @@ public class UISectionMainView : BaseView
                 levelGo = child.GetChild(0).gameObject;
             }
 
+            levelGo.SetActive(true);
             SetLevelInfo(levelGo, list[i]);
+        }
+
+        for (int i = list.Count, max = GetLevelChildCount(transStyle); i < max; i++)
+        {
+            Transform child = transStyle.Find("Level" + (i + 1));
+            if (child != null && child.childCount > 0)
+            {
+                child.GetChild(0).gameObject.SetActive(false);
+            }
         }
 
         levelTemplate.SetActive(false);
@@ -429,11 +439,11 @@ public class UISectionMainView : BaseView
         }
 
         //The fifth level of section 1
-        tipDiamondGamble.Register(transLevel, TipId.m_diaGamble_10);
         if (TipManager.CanDiamondGambleFocus() && tipDiamondGamble.CurStep >= TipId.m_diaGamble_3 && tipDiamondGamble.CurStep <= TipId.m_diaGamble_15)
         {
             if (info.cardStyleID == 1 && info.cardID == 5 && !isLock)
             {
+                tipDiamondGamble.Register(transLevel, TipId.m_diaGamble_10);
                 tipDiamondGamble.CurStep = TipId.m_diaGamble_10;
                 tipDiamondGamble.Display(TipId.m_diaGamble_10);
             }
