@@ -142,9 +142,13 @@ public class UIServerChooseTable : MonoBehaviour
 
 		if (currentServerVo[index].State == ServerState.ELITE)
 		{
-			// Rows are reused by the wrap table, and nothing here re-activates this label for
+			// Rows are reused by the wrap table, so the else branch re-activates this label for
 			// non-ELITE rows.
 			labelServerState.gameObject.SetActive(false);
+		}
+		else
+		{
+			labelServerState.gameObject.SetActive(true);
 		}
 
 		if (currentServerVo[index].State == ServerState.CUSTOM)
