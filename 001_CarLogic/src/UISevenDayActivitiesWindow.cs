@@ -50,6 +50,8 @@ public class UISevenDayActivitiesWindow : UIWindow
     private int num_items;
     private bool isBuy = false;
     private int salesIdIndex;
+    private Vector3[] dayTabPositions;
+    private Action buyAction;
 
     private void InitDelegate()
     {
@@ -396,13 +398,21 @@ public class UISevenDayActivitiesWindow : UIWindow
 
         // When there are fewer than 7 days, the shown tabs are shifted onto the positions of the
         // last dayNum slots, and the rest are hidden. For example, with 5 days, tab 0 takes slot
-        // 2's position and tab 4 takes slot 6's. The loop runs upward, so each source slot is read
-        // before it is moved.
+        // 2's position and tab 4 takes slot 6's. The original slot positions are kept from the
+        // first call, so every refresh reads the same sources.
         if (dayNum < this.btnDay.Length)
         {
+            if (dayTabPositions == null)
+            {
+                dayTabPositions = new Vector3[btnDay.Length];
+                for (int i = 0; i < btnDay.Length; i++)
+                {
+                    dayTabPositions[i] = btnDay[i].gameObject.transform.localPosition;
+                }
+            }
             for (int i = 0; i < dayNum; i++)
             {
-                btnDay[i].gameObject.transform.localPosition = btnDay[i + btnDay.Length - dayNum].gameObject.transform.localPosition;
+                btnDay[i].gameObject.transform.localPosition = dayTabPositions[i + btnDay.Length - dayNum];
             }
 
             for (int i = dayNum; i < btnDay.Length; i++)
@@ -451,7 +461,7 @@ public class UISevenDayActivitiesWindow : UIWindow
             int item = 0;
             for (int j = 0; j < activityMissionData.tagSizes[i]; j++)
             {
-                item += activityMissionData.missionItemSizes[j + itemIndex];
+                item += activityMissionData.missionItemSizes[j + missionIndex];
             }
             missionIndex += activityMissionData.tagSizes[i];
             itemIndex += item;
@@ -549,7 +559,8 @@ public class UISevenDayActivitiesWindow : UIWindow
                 buttonBuyAlready.SetActive(false);
 
                 UIButton btn = buttonBuy.GetComponent<UIButton>();
-                NGUIEvent.AddClick(btn, () =>
+                bool addBuyClick = buyAction == null;
+                buyAction = () =>
                 {
                     int moneyType = activityMissionData.missionCostItemIds[salesIndex - 1];
                     int price = activityMissionData.missionCostItemNums[salesIndex - 1];
@@ -559,7 +570,11 @@ public class UISevenDayActivitiesWindow : UIWindow
                     ItemTemplateInfo info2 = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(id_);
                     string str = "购买" + info2.m_itemName + "需要花费" + activityMissionData.missionCostItemNums[salesIndex - 1] + info.m_itemName + ",是否确认购买？";
                     OnBuySales(moneyType, price, missionId, str);
-                });
+                };
+                if (addBuyClick)
+                {
+                    NGUIEvent.AddClick(btn, () => { buyAction(); });
+                }
             }
             else 
             {
