@@ -23,8 +23,8 @@ public class UISpriteSlider : UnityEngine.MonoBehaviour
 		}
 		if(useTween)
 		{
-			// twFill exists only if useTween was set before Awake, and Set needs it whenever
-			// useTween is on.
+			// twFill is created here if useTween was set before Awake; otherwise Set creates it
+			// when it is first needed.
 			twFill = GetComponent<TweenSpriteFill>();
 			if(twFill == null)
 				twFill = gameObject.AddComponent<TweenSpriteFill>();
@@ -47,6 +47,10 @@ public class UISpriteSlider : UnityEngine.MonoBehaviour
 		val = UnityEngine.Mathf.Clamp01(val);
 		if(useTween)
 		{
+			if(twFill == null)
+				twFill = GetComponent<TweenSpriteFill>();
+			if(twFill == null)
+				twFill = gameObject.AddComponent<TweenSpriteFill>();
 			// Each animation starts from the last target. A value of 1 starts from 0, so a full
 			// bar always fills up from empty.
 			twFill.from = ((val >= 1f)? 0f: twFill.to);
