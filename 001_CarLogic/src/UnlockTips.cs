@@ -83,23 +83,24 @@ public class UnlockTips : MonoBehaviour {
         }
         // The title colour tag is opened just after the last lock character, traditional form
         // checked first, then simplified.
-        if (unlockLimitInfo.Title.Contains("鎖")) {
-            unlockLimitInfo.Title = unlockLimitInfo.Title.Insert(unlockLimitInfo.Title.LastIndexOf("鎖") + 1, "[66ff00]");
-        } else if (unlockLimitInfo.Title.Contains("锁")) {
-            unlockLimitInfo.Title = unlockLimitInfo.Title.Insert(unlockLimitInfo.Title.LastIndexOf("锁") + 1, "[66ff00]");
+        string titleText = unlockLimitInfo.Title;
+        if (titleText.Contains("鎖")) {
+            titleText = titleText.Insert(titleText.LastIndexOf("鎖") + 1, "[66ff00]");
+        } else if (titleText.Contains("锁")) {
+            titleText = titleText.Insert(titleText.LastIndexOf("锁") + 1, "[66ff00]");
         } else {
             D.LogError("解锁这两个字得有啊");
         }
 
         // The colour run is closed before the last occurrence of this character, or at the end of
         // the title if it is absent.
-        if (unlockLimitInfo.Title.Contains("功")) {
-            unlockLimitInfo.Title = unlockLimitInfo.Title.Insert(unlockLimitInfo.Title.LastIndexOf("功"), "[-]");
+        if (titleText.Contains("功")) {
+            titleText = titleText.Insert(titleText.LastIndexOf("功"), "[-]");
         } else {
-            unlockLimitInfo.Title += "[-]";
+            titleText += "[-]";
         }
 
-        title.text = unlockLimitInfo.Title;
+        title.text = titleText;
         // The next unlock is only listed after a real unlock, never in preview mode.
         UnlockLimitInfo next = unlockLimitInfo.Next();
         if (!previewMode && next != null) {
