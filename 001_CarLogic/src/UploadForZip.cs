@@ -159,10 +159,9 @@ public class UploadForZip : MonoBehaviour
                 if (_needUplpad != null)
                     _needUplpad(true);
             }
+            else if (_needUplpad != null)
+                _needUplpad(false);
         }));
-
-        if (_needUplpad != null)
-            _needUplpad(false);
     }
 
 
@@ -185,7 +184,9 @@ public class UploadForZip : MonoBehaviour
 
         HttpWebRequest request = (HttpWebRequest)System.Net.WebRequest.Create(uri);
         request.Timeout = 5000;
-        long countLength = request.GetResponse().ContentLength;
+        WebResponse lengthResponse = request.GetResponse();
+        long countLength = lengthResponse.ContentLength;
+        lengthResponse.Close();
         long lStartPos = 0; //文件开始位置
 
         System.IO.FileStream fs;
@@ -196,8 +197,8 @@ public class UploadForZip : MonoBehaviour
 
             if (countLength - lStartPos <= 0)
             {
-                fs.Close();
-                yield break;
+                fs.SetLength(0);
+                lStartPos = 0;
             }
 
             fs.Seek(lStartPos, System.IO.SeekOrigin.Current); //设置流的开始位置
@@ -207,6 +208,8 @@ public class UploadForZip : MonoBehaviour
             fs = new System.IO.FileStream(saveFile, System.IO.FileMode.Create);
         }
 
+        request = (HttpWebRequest)System.Net.WebRequest.Create(uri);
+        request.Timeout = 5000;
         if (lStartPos > 0)
         {
             request.AddRange((int)lStartPos);//设置下载位置
@@ -235,7 +238,13 @@ public class UploadForZip : MonoBehaviour
         request.Abort();
 
         string err;
-        UploadForZip.UnZipFile(Application.persistentDataPath + "/" + "version.zip", Application.persistentDataPath, out err);
+        if (!UploadForZip.UnZipFile(Application.persistentDataPath + "/" + "version.zip", Application.persistentDataPath, out err))
+        {
+            System.IO.File.Delete(Application.persistentDataPath + "/" + "version.zip");
+            if (_funcFinishCallBack != null)
+                _funcFinishCallBack(false);
+            yield break;
+        }
 
         string xml = VersionDataConvert.dictionary2Xml(lVersion);
         StreamWriter sw = new StreamWriter(Application.persistentDataPath + "/" + "version.xml");
