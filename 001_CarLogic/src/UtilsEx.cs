@@ -216,9 +216,8 @@ public static class UtilsEx
     public static string GetLeftDayAndHour(int endTime)
     {
         long localTimeSecond = CulServerUtcTimeSecond();
-        // The subtraction is now minus end time, so this measures time elapsed since endTime, not
-        // time remaining.
-        TimeSpan span = TimeSpan.FromSeconds(localTimeSecond - endTime);
+        // The subtraction is end time minus now, so this measures time remaining.
+        TimeSpan span = TimeSpan.FromSeconds(endTime - localTimeSecond);
         int day = span.Days;
         int hour = span.Hours;
         int minute = span.Minutes;
@@ -744,6 +743,11 @@ public static class UtilsEx
         }
 
         SceneGame scene = Singleton<SceneManager>.Instance.GetScene<SceneGame>(sceneId.ToString());
+        if (scene == null)
+        {
+            strError = "不合法场景 不能跳转";
+            return false;
+        }
         bool canLoad = scene.Loadable(subId1, out strError);
         return canLoad;
     }
@@ -916,7 +920,6 @@ public static class UtilsEx
 
         RenderTexture.active = null;
         RenderTexture.ReleaseTemporary(mRender);
-        Object.Destroy(mRender);
 
         if (saveFile)
         {
