@@ -58,6 +58,8 @@ public class VersionDataConvert
 		Mono.Xml.SecurityParser parser = new Mono.Xml.SecurityParser ();
 		parser.LoadXml (xml);
 		System.Collections.ArrayList rootElementChildren = parser.ToXml ().Children;
+		if (rootElementChildren == null)
+			return dictionary;
 		
 		// Every child of the root is read as a version. A missing child leaves its default of 0, 0
 		// or empty.
