@@ -107,9 +107,12 @@ public class VipSuperPowerConfig : Singleton<VipSuperPowerConfig>, IInit
         temp = (vo) =>
         {
             D.Log("Vip_Action.Instance.onReceiveVipSuperPower 1: ");
-            // Every pending handler sees every reply, so each one detaches on the first reply of
-            // any level. A reply for another level makes this caller return without its callback
-            // ever running.
+            // Every pending handler sees every reply, so a reply for another level is ignored and
+            // the handler stays attached until its own level arrives.
+            if (vipLevel != vo.Vip_Level)
+            {
+                return;
+            }
             Vip_Action.Instance.onReceiveVipSuperPower -= temp;
             requestCount--;
             // Unregistering as soon as the count reaches zero stops further VIP packets from
@@ -117,10 +120,6 @@ public class VipSuperPowerConfig : Singleton<VipSuperPowerConfig>, IInit
             if (requestCount == 0)
                 UnregisterReceiver();
             D.Log("Vip_Action.Instance.onReceiveVipSuperPower 2: ");
-            if (vipLevel != vo.Vip_Level)
-            {
-                return;
-            }
             D.Log("Vip_Action.Instance.onReceiveVipSuperPower 3: ");
             // Several callers asking for the same level each send a request, so the level may
             // already be cached by an earlier reply.
