@@ -377,11 +377,14 @@ public class VoiceManager : Singleton<VoiceManager>, IInit
             return;
         }
         
-		// Only success reaches the caller; on failure the pending callback never runs, so the
-		// loading dismiss in its else branch is not reached from here.
+		// Both success and failure reach the caller, which checks the code to tell them apart.
 		if (code != (int)Const.CALLBACK_UPLOAD_COMPLETE)
 		{
 			D.LogError("== MsgVoice == upload callback has error, rtCode = " + code);
+			if (callbackUpload != null)
+			{
+				callbackUpload(code, filePath, fileid);
+			}
 		}
 		else
 		{
@@ -403,6 +406,10 @@ public class VoiceManager : Singleton<VoiceManager>, IInit
 		if (code != (int)Const.CALLBACK_DOWNLOAD_COMPLETE)
 		{
 			D.LogError("== MsgVoice == download callback has error, rtCode = " + code);
+			if (callbackDownload != null)
+			{
+				callbackDownload(code, filePath, fileId);
+			}
 		}
 		else
 		{
