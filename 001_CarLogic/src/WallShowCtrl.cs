@@ -16,7 +16,7 @@ public class WallShowCtrl : MonoBehaviour
             Vector3 wtsPos = Camera.main.WorldToScreenPoint(tranPointList[i].position);
             // Points on the screen edge or behind the camera count as off-screen. The wall is
             // hidden when any point is on screen.
-            if (wtsPos.x > 0 && wtsPos.x < Screen.width && wtsPos.y > 0 && wtsPos.y < Screen.height)
+            if (wtsPos.z > 0 && wtsPos.x > 0 && wtsPos.x < Screen.width && wtsPos.y > 0 && wtsPos.y < Screen.height)
             {
                 isVisible = true;
                 break;
