@@ -571,7 +571,8 @@ public class ZoneConfig
 
         //Ads URL
         ImageUrls.Clear();
-        JsonArray ticket = jsonRoot.GetJsonData("data").GetJsonArray("ads");
+        JsonData dataNode = jsonRoot.GetJsonData("data");
+        JsonArray ticket = dataNode != null ? dataNode.GetJsonArray("ads") : null;
         if (ticket != null)
         {
             for (int i = 0; i < ticket.Count; i++)
@@ -595,7 +596,7 @@ public class ZoneConfig
         urlsNewVersion = new List<string>();
         // The new-version list is reset on each parse. urlNewVersion keeps its old value when
         // upnotice is absent.
-        rootNewVersion = jsonRoot.GetJsonData("data").GetJsonData("upnotice");
+        rootNewVersion = dataNode != null ? dataNode.GetJsonData("upnotice") : null;
         
         if (rootNewVersion != null)
         {
