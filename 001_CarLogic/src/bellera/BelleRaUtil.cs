@@ -17,8 +17,11 @@ namespace bellera
 			string streamingAssetsPath = null;
 			string path = null;
 			// The jar:file URL never exists as a plain file, so Android always takes the WWW
-			// branch; other platforms also reach WWW unless this odd path exists.
-			streamingAssetsPath = "jar:file://" + Application.dataPath + "!/assets/" + name;
+			// branch; other platforms read the plain file when it exists.
+			if (Application.platform == RuntimePlatform.Android)
+				streamingAssetsPath = "jar:file://" + Application.dataPath + "!/assets/" + name;
+			else
+				streamingAssetsPath = Path.Combine(Application.streamingAssetsPath, name);
 			FileInfo info = new FileInfo(streamingAssetsPath);
 			if (!info.Exists)
 			{
