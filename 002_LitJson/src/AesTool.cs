@@ -133,6 +133,7 @@ public class AesTool
 
     public static byte[] ReadAllBytes(string filePath, string ext = "welveren", bool forceEncode = false)
     {
-        return System.Text.Encoding.UTF8.GetBytes(ReadAllText(filePath, ext, forceEncode));
+        string text = ReadAllText(filePath, ext, forceEncode);
+        return text == null ? null : System.Text.Encoding.UTF8.GetBytes(text);
     }
 }
