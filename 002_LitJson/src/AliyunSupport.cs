@@ -24,8 +24,9 @@ public static class AliyunSupport
     {
         if (_eventHandles.ContainsKey(@event))
         {
-            _eventHandles[@event](repCode);
+            Action<AliYunRepCode> handler = _eventHandles[@event];
             _eventHandles.Remove(@event);
+            handler(repCode);
         }
     }
     public static void Download(string rootDir, string objKey, string filePathSave, Action<AliYunRepCode> onDownloadFinish)
