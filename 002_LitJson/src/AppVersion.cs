@@ -171,10 +171,12 @@ public class AppVersion
     }
 
     public override bool Equals(object obj) {
-        if (object.ReferenceEquals(null, obj))
+        AppVersion other = obj as AppVersion;
+        if (object.ReferenceEquals(null, other))
             return false;
 
-        return obj.GetHashCode() == this.GetHashCode();
+        return Major == other.Major && Minor == other.Minor && Revision == other.Revision && Build == other.Build
+            && (Flag ?? string.Empty) == (other.Flag ?? string.Empty);
     }
 
     private int[] NumberArray {
