@@ -102,7 +102,7 @@ public static class CommandExecutor
         }
 
         // 关闭命令行窗口
-        command += @"osascript -e 'tell application ""Terminal"" to quit'" + "\n";
+        command += "\n" + @"osascript -e 'tell application ""Terminal"" to quit'" + "\n";
         File.WriteAllText(workPath,command);
         FileTool.Chmod777(workPath);
         ProcessStartInfo psi = new ProcessStartInfo();
