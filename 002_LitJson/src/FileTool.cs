@@ -277,7 +277,7 @@ public class FileTool
         bool isProcess = true;
         foreach (var folder in folders)
         {
-            isProcess = isProcess && CleanEmptyDir(folder);
+            isProcess = CleanEmptyDir(folder) && isProcess;
         }
         if (!isProcess)
             return false;
@@ -296,7 +296,7 @@ public class FileTool
         }
         if (isEmpty)
         {
-            Directory.Delete(pathRoot);
+            Directory.Delete(pathRoot, true);
             D.Log(string.Format("删除文件夹: {0}", pathRoot));
             return true;
         }
@@ -361,7 +361,7 @@ public class FileTool
             FileTool.CreateDirectoryIfNoExists(destName);
             CommandExecutor.Exec(CommandExecutor.IsPc() ?
                 string.Format(@"XCOPY ""{0}"" ""{1}"" /Y /E /F /I", sourceName, destName) :
-                string.Format("cp -rf {0} {1}", QuoteShellArg(sourceName), QuoteShellArg(destName)));
+                string.Format("cp -rf {0} {1}", QuoteShellArg(sourceName + "/."), QuoteShellArg(destName)));
         }
         else if (File.Exists(sourceName))
         {
