@@ -308,8 +308,8 @@ public partial class GameSetting
         }
 
         this.Version = AppVersion.Parse(settings.ContainsKey("version") ? settings["version"] : "0.0.1");
-        this.Version.MainAppVersion = settings["version"].ToString();
-        this.Version.ResVersion = settings["res_version"].ToString();
+        if (settings.ContainsKey("version")) this.Version.MainAppVersion = settings["version"].ToString();
+        if (settings.ContainsKey("res_version")) this.Version.ResVersion = settings["res_version"].ToString();
 
         D.Log("Version: {0}", this.Version);
         if (settings.ContainsKey("lang"))
