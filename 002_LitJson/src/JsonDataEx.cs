@@ -25,7 +25,8 @@ public static class JsonDataEx
             return default(T);
         }
 
-        return (T) ChangeType(obj, t);
+        object result = ChangeType(obj, t);
+        return result == null ? default(T) : (T) result;
     }
 
     public static object ChangeType(object source, Type type)
