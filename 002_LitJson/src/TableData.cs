@@ -112,7 +112,7 @@ public class TableData : System.IDisposable
     private void ParseXml(SecurityElement list)
     {
         int i = 0;
-        if (list.Children.Count > 0)
+        if (list.Children != null && list.Children.Count > 0)
         {
             foreach (SecurityElement lv2 in list.Children)
             {
