@@ -45,11 +45,15 @@ public class stWelverenHttpClient
 			Marshal.Copy(bytesData, 0, bufPtr, bytesData.Length);
 			
 			D.Log("AsyncDownloadZip: " + bytesData.ToString());
-			SetCSPrintFunc(HttpPrintLog);			
+			if (m_LocalPrintFunc == null)
+				m_LocalPrintFunc = HttpPrintLog;
+			SetCSPrintFunc(m_LocalPrintFunc);
 
-			// The callback is created for the call only and not kept in a static field, so the GC
-			// may collect it if native code calls back after this method returns.
-			SdkHttp_AsyncDownloadZip(bufPtr, bytesData.Length, (OnHttpRespone)Respone);
+			// The callback is kept in a static field so it stays alive while native code may still
+			// call back after this method returns.
+			if (mOnHttpRespone == null)
+				mOnHttpRespone = Respone;
+			SdkHttp_AsyncDownloadZip(bufPtr, bytesData.Length, mOnHttpRespone);
 			
 			// The buffer is freed immediately after the call, so native code has to copy it before
 			// returning.
