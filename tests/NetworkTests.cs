@@ -143,5 +143,28 @@ namespace Tests
             Assert.Equal(1003, code);
             Assert.Null(server.Last(10, 22));
         }
+
+        [Fact]
+        public void ServerClosingTheConnectionIsReportedAndTheSocketConnectsAgain()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            var socket = new TCPSocket(false);
+            string error = null;
+            socket.addListener(e => error = e, SocketEvent.CONNECT_ERROR);
+            socket.addListener((byte[] data) => { }, SocketEvent.ON_READ);
+            socket.Connect("127.0.0.1", port);
+            listener.AcceptTcpClient().Close();
+            bool reported = Until(() => error != null);
+            socket.Connect("127.0.0.1", port);
+            var peer = listener.AcceptTcpClient();
+            bool connected = Until(() => socket.IsConnected);
+            socket.Disconnect();
+            peer.Close();
+            listener.Stop();
+            Assert.True(reported);
+            Assert.True(connected);
+        }
     }
 }
