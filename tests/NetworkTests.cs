@@ -166,5 +166,19 @@ namespace Tests
             Assert.True(reported);
             Assert.True(connected);
         }
+
+        [Fact]
+        public void RequestWithNoAnswerTimesOut()
+        {
+            Player.RunFrames(300);
+            bool timedOut = false;
+            var request = SocketCtrl.ResponseCallback.Create(103, 2, pack => true, () => timedOut = true);
+            request.TestTimeout();
+            Assert.False(timedOut);
+            // 16 s of frames, past the 15 s timeout.
+            Player.RunFrames(480);
+            request.TestTimeout();
+            Assert.True(timedOut);
+        }
     }
 }
