@@ -490,6 +490,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ChestFinishingInTheNightQuietWindowIsNotNotified()
+        {
+            Connect();
+            // The shipped global config: chest push on, quiet from 22:00 for ten hours.
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
+            int now = (int)Singleton<GlobalManager>.Instance.ServerUtcTime.ToLocalTime().TimeOfDay.TotalSeconds;
+            bellera.LocalPush.getInstance().notifications.Clear();
+            TreasureData.Data.InitNet();
+            // Two unlocking chests: seat 1 done at 23:00, seat 2 at noon.
+            Server.Push(Pack(103, 2, "boxList", L(Pack(0, 0, "index", 1, "boxType", 1, "boxState", 1, "boxId", 77, "leftTime", (82800 - now + 86400) % 86400),
+                Pack(0, 0, "index", 2, "boxType", 1, "boxState", 1, "boxId", 78, "leftTime", (43200 - now + 86400) % 86400)), "modeList", L(1)));
+            Until(() => bellera.LocalPush.getInstance().notifications.Count > 0);
+            Assert.Equal(new[] { "1002" }, bellera.LocalPush.getInstance().notifications.Keys);
+        }
+
+        [Fact]
         public void OfflineGiftCdKeyAndSurvey()
         {
             Connect();
