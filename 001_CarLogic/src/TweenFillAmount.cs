@@ -21,12 +21,12 @@ public class TweenFillAmount : UITweener
     public float to;
 	
 	/// <summary>
-	/// Linear blend of from and to, for example from 0, to 1 at factor 0.25 gives 0.25; target must
-	/// be set or this throws.
+	/// Linear blend of from and to, for example from 0, to 1 at factor 0.25 gives 0.25; the bar is
+	/// set when a target is assigned.
 	/// </summary>
 	protected override void OnUpdate (float factor, bool isFinished)
 	{
-        target.value = from * (1f - factor) + to * factor;
+        if (target != null) target.value = from * (1f - factor) + to * factor;
 
         if (OnFillChange != null) {
             OnFillChange(factor);
