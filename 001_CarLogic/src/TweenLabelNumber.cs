@@ -17,8 +17,8 @@ public class TweenLabelNumber : UITweener
         // Rounded so the label shows whole numbers, for example from 0, to 100 at factor 0.333
         // shows 33.
         value = Mathf.RoundToInt(from * (1f - factor) + to * factor);
-        // target is used without a null check, so it must be assigned.
-        target.text = value.ToString();
+        // The label is set when a target is assigned.
+        if (target != null) target.text = value.ToString();
 
         if (isFinished && OnFinished != null)
         {
