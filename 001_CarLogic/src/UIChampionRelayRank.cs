@@ -14,7 +14,7 @@ public class UIChampionRelayRank : UIBase
     #region vo
 
     /// <summary>
-    /// Per-row cache for the ranking table; widgets are looked up the first time a row is shown.
+    /// Per-row cache for the ranking table; widgets are looked up again when the entry shows on another row.
     /// </summary>
     private class RelayRankVo
     {
@@ -153,7 +153,7 @@ public class UIChampionRelayRank : UIBase
         RelayHelpConfig relayHelpConfig = Singleton<CarRaceGlobal.GlobalData>.Instance.MathData.RelayHelpData;
         RelayRankItem rankItem = rankVO.Data;
 
-        if (rankVO.ec == null)
+        if (rankVO.ec == null || rankVO.ec.transform != target)
         {
             rankVO.ec = target.gameObject.GetComponent<UIEventCollections>();
             rankVO.lblRank = rankVO.ec.GetTargetComponent<UILabel>("LabelRank");
