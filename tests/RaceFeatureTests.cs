@@ -437,6 +437,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ChapterLevelsLightOnlyTheStarsWon()
+        {
+            Push(Pack(29, 2, "sender", 1, "section_id", 1, "level_id", 1, "sections", new List<NetPacket> { Pack(0, 0, "title", "one", "levels", new List<NetPacket> {
+                Pack(0, 0, "section_id", 1, "level_id", 1, "race_mode", (int)ThroughRaceMode.RACE, "lock", 1, "star", 0, "name", "Harbour sprint") }) }));
+            Open(SceneId.Through);
+            // A level not yet won has no star lit.
+            const string stars = "ThroughScene(Clone)/RootTween/RightAnchor/RightTemplate/Style0/Level1/LevelTemplate(Clone)/TemplateCellSliderStars/";
+            Assert.All(new[] { "000", "001", "002" }, cell => Assert.False(At(stars + cell + "/foreground").activeSelf));
+        }
+
+        [Fact]
         public void EntertainmentHallOpensTheBountyRace()
         {
             Open(SceneId.EntertainmentHall);
