@@ -315,6 +315,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ChampionRaceShowsARaceThatOpenedOnReturn()
+        {
+            NetPacket Races(int nightCup) => Pack(96, 2, "raceIds", new List<int> { 5001, 5002 }, "raceOpenTimes", new List<int> { 72000, 75600 }, "raceDurations", new List<int> { 3600, 3600 },
+                "raceOpenState", new List<int> { 2, 2 }, "raceStatus", new List<int> { 1, nightCup }, "racePicUrl", new List<string> { "", "" }, "isShowRank", new List<int> { 1, 1 },
+                "raceStartDates", new List<string> { "", "" }, "raceEndDates", new List<string> { "", "" });
+            const string grid = "ChampionRace(Clone)/RootTween/CenterAnchor/_Offset/_Grid/";
+            Open(SceneId.Champion);
+            Push(Races(0));
+            Assert.False(At(grid + "001").activeSelf);
+            // Shown again, as on the way back from a race's info, the list is asked for again: the night cup has opened.
+            GameObject.Find("ChampionRace(Clone)").GetComponent<UIChampionRace>().SetVisable(true);
+            Push(Races(1));
+            Assert.True(At(grid + "001").activeSelf);
+            Assert.Equal("Night Cup", Text(grid + "001/_Race/Table/_LabelTitle"));
+        }
+
+        [Fact]
         public void CopsShowsTheDailyBoxesAndStartsMatching()
         {
             Push(Pack(10, 45, "carLogos", new List<int> { 0, 0, 0 }));
