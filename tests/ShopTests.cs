@@ -205,6 +205,22 @@ namespace Tests
             Assert.Equal(60, UIChampionShop.GetShopRealPrice(75, 8));
         }
 
+        [Fact]
+        public void ChampionShopAsksItsListAgainAtTheServersResetTime()
+        {
+            Connect();
+            ServerTime(1000);
+            Answer(61, 13, Pack(61, 14, "items", L(Pack(0, 0, "shopType", 2, "itemId", 8, "templateId", 4001, "price", 33, "discount", 7, "leftCount", 1, "resetTime", 1060))));
+            SceneChampionShop.shopType = SceneChampionShopType.ChampionShop;
+            var screen = Open(SceneId.ChampionShop);
+            Until(() => Texts(screen).Contains("Nitro Pack"));
+            Player.RunFrames(5);
+            Assert.Equal(1, Server.Received.FindAll(p => p.protocolMain == 61 && p.protocolSub == 13).Count);
+            // The reset time is the server's clock, not a count of seconds left.
+            ServerTime(1061);
+            Until(() => Server.Received.FindAll(p => p.protocolMain == 61 && p.protocolSub == 13).Count >= 2);
+        }
+
         /// <summary>
         /// Runs buy in an SDK build (as the editor marks one, with its passport config) whose current game server, the stand-in,
         /// serves its orders; gives the order request once the SDK stand-in answered the payment, unpaid.
