@@ -204,6 +204,24 @@ namespace Tests
         }
 
         [Fact]
+        public void QuickPrivateMessagesAreHeldBack()
+        {
+            Receive(ChannelMsg(9, "0", "psst", 1, 7));
+            Tap("_tweenChatPrivate");
+            Assert.NotNull(Sent(73, Protocol.CHAT_CheckCanPrivateChat));
+            // Each private-chat check is answered at once: the first opens the conversation, the others let a message go.
+            Receive(Pack(73, Protocol.CHAT_CheckCanPrivateChatBack, "rtCode", 0), 0);
+            var view = Object.FindObjectOfType<UIChatPrivateMain>();
+            for (int i = 0; i < 7; i++)
+            {
+                view.send("m" + i);
+                Receive(Pack(73, Protocol.CHAT_CheckCanPrivateChatBack, "rtCode", 0), 0);
+            }
+            Assert.Equal("Chat_SendMsgFrequencyHigh", Toast.Recent.LastOrDefault());
+            Assert.True(Until(() => Server.Received.Count(p => p.protocolMain == 73 && p.protocolSub == Protocol.CHAT_SendChannelMsg) == 6));
+        }
+
+        [Fact]
         public void StoredPrivateRecordsSplitByCounts()
         {
             InScene(SceneId.CommonRace);
