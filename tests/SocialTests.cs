@@ -96,6 +96,25 @@ namespace Tests
         }
 
         [Fact]
+        public void AGuildSearchThatFindsNothingLeavesNoGuildToJoin()
+        {
+            Server.On(77, Protocol.GUILD_GetGuildInfoByNameOrId, req => new[] { req.GetField<string>("guild_name_id") == "Fast"
+                ? GameServer.Pack(77, Protocol.GUILD_GetGuildInfoByNameOrId_Result, "guild_count", 1, "guild_id", 42, "guild_name", "Fast", "guild_captain", "Ann")
+                : GameServer.Pack(77, Protocol.GUILD_GetGuildInfoByNameOrId_Result, "guild_count", 0) });
+            UICamera.Click(UIBottomWidget.Current._toggleGuild.gameObject);
+            Assert.True(Until(() => Object.FindObjectOfType<UIGuildRanking>() != null));
+            var ranking = Object.FindObjectOfType<UIGuildRanking>();
+            ranking.IptSearch.value = "Fast";
+            Tap("BtnSearch");
+            Assert.True(Until(() => ranking.LblCaptainName.text == "Ann"));
+            ranking.IptSearch.value = "Slow";
+            Tap("BtnSearch");
+            Assert.True(Until(() => Toast.Recent.Contains("Guild_Ranking_Search_Not_Such_Guild")));
+            Tap("BtnJoinGuild");
+            Assert.Contains("Guild_GuildNotSelectGuild", Toast.Recent);
+        }
+
+        [Fact]
         public void BlacklistPageReplacesBlacklist()
         {
             Receive(Pack(27, 32, "index", 0, "count", 1, "totalCount", 1, "limitCount", 100, "roleIds", Ints(31), "roleNames", Strs("X"),
