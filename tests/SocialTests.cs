@@ -223,6 +223,30 @@ namespace Tests
         }
 
         [Fact]
+        public void AGuildsNextPageOfMembersIsAddedToItsList()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
+            Server.On(77, 9, req => new[] { GameServer.Pack(77, 10, "result", 0, "guild_id", 42, "guild_level", 1) });
+            Server.On(77, Protocol.GUILD_77, req => new[] { GameServer.Pack(77, 78, "result", 0, "guild_id", 42, "guild_name", "Fast",
+                "guild_member_count", 25, "guild_member_max", 50, "player_id", 7) });
+            Server.On(77, Protocol.GUILD_GetMemberList, req =>
+            {
+                var ids = Enumerable.Range(req.GetField<int>("index"), req.GetField<int>("index") == 1 ? 20 : 5).ToList();
+                return new[] { GameServer.Pack(77, Protocol.GUILD_GetMemberList_Result, "member_count", ids.Count, "recall_status", 0, "type", 1,
+                    "player_id", ids, "player_name", ids.Select(i => "M" + i).ToList()) };
+            });
+            Singleton<SceneManager>.Instance.PushScene(SceneId.Guild, (int)GuildSubId.INFO);
+            Assert.True(Until(() => UIGuildScene.Instance != null && UIGuildScene.Instance.GuildInfo.WrapTable.ItemCount == 20));
+            var info = UIGuildScene.Instance.GuildInfo;
+            Assert.Equal("25/50", info.LblMemCount.text);
+            // Scrolled to its last row, the list asks for the next page.
+            info.WrapTable.UpdateWrapTable(20, 19);
+            Assert.True(Until(() => Server.Last(77, Protocol.GUILD_GetMemberList).GetField<int>("index") == 21));
+            Assert.True(Until(() => info.WrapTable.ItemCount == 25));
+            Assert.Equal("25/50", info.LblMemCount.text);
+        }
+
+        [Fact]
         public void GuildInvitationAgreed()
         {
             Receive(Pack(77, 88, "guildId", 42, "relation", 1, "inviterName", "Ann", "guildName", "Fast"));
