@@ -29,6 +29,8 @@ public class UIPetOtherMain : UIPetMain
         ThePetData = scene.thePetData;
         ThePetData.MainView = this;
         ThePlayerData = scene.thePlayerData;
+        if (!val)
+            return;
 
         BuildModel(() =>
             {
