@@ -223,6 +223,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AGuildShopItemWithNoLimitIsBoughtSeveralAtOnce()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
+            Server.On(77, 9, req => new[] { GameServer.Pack(77, 10, "result", 0, "guild_id", 42, "guild_level", 1) });
+            Server.On(77, 57, req => new[] { GameServer.Pack(77, 58, "shop_count", 1, "refreshTime", 0, "indexs", Ints(3), "item_ids", Ints(3002),
+                "item_counts", Ints(1), "prices", Ints(20), "locks", Ints(0), "buys", Ints(0), "maxlimits", Ints(0),
+                "daylimits", Ints(0), "weeklimits", Ints(0), "personlimits", Ints(0), "increments", Ints(1),
+                "discounts", Ints(100), "item_days", Ints(0), "currencys", Ints(0), "gDiscount", 100, "guildPoint", 100) });
+            Singleton<SceneManager>.Instance.PushScene(SceneId.Guild, (int)GuildSubId.SHOP);
+            Assert.True(Shows("Team flag"));
+            Tap("BtnBuy");
+            Tap("BtnAddOne");
+            Tap("BtnConfirm");
+            Answer(MsgBoxEvent.OK);
+            Assert.Equal(2, Sent(77, Protocol.GUILD_BuyGuildShopItem).GetField<int>("num"));
+        }
+
+        [Fact]
         public void AGuildsNextPageOfMembersIsAddedToItsList()
         {
             Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
