@@ -94,6 +94,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheUnlockPreviewShowsTheSameTitleWhenOpenedAgain()
+        {
+            Hall();
+            Tap("EnUnlock");
+            Assert.True(Until(() => Text("[UnlockTips]/Container/Content/Title") != null));
+            string first = Text("[UnlockTips]/Container/Content/Title");
+            Tap("[UnlockTips]/Mask");
+            Assert.True(Until(() => Find("[UnlockTips]") == null));
+            Tap("EnUnlock");
+            Assert.True(Until(() => Text("[UnlockTips]/Container/Content/Title") != null));
+            Assert.Equal(first, Text("[UnlockTips]/Container/Content/Title"));
+        }
+
+        [Fact]
         public void TheProfileShowsWhatTheServerSendsAndAnotherPlayerCanBeReported()
         {
             Hall();
