@@ -282,6 +282,17 @@ namespace Tests
         }
 
         [Fact]
+        public void SeasonRankUpBarStartsWhereTheOldRankStood()
+        {
+            Ship();
+            Push(Pack(70, 18, "beforeScore", 10, "beforeRank", 0, "score", 130, "rank", 1));
+            UISeasonRaceUpgrade.Show(null);
+            Assert.True(Player.RunUntil(() => GameObject.Find("ChampionQualifyingUpgrade(Clone)") != null, 300));
+            // 10 of the 100 points from Rookie (0) to Bronze (100): the bar starts a tenth full.
+            Assert.Equal(0.1f, At("ChampionQualifyingUpgrade(Clone)/RootTween/progressBar").GetComponent<TweenFillAmount>().from, 3);
+        }
+
+        [Fact]
         public void CompetitionShowsTheCountsAndOpensTheShipRace()
         {
             Open(SceneId.ChampionRace);
