@@ -366,6 +366,20 @@ namespace Tests
         }
 
         [Fact]
+        public void VipPrivilegesAskedForTwoLevelsAtOnceEachReachTheirCaller()
+        {
+            ResetSingleton<VipSuperPowerConfig>();
+            var got = new List<int>();
+            Singleton<VipSuperPowerConfig>.Instance.GetValue<int>(1, SuperPowerTypes.Vip_MaxFriend, v => got.Add(v));
+            Singleton<VipSuperPowerConfig>.Instance.GetValue<int>(2, SuperPowerTypes.Vip_MaxFriend, v => got.Add(v));
+            foreach (int level in new[] { 1, 2 })
+                Recv(16, 2, "vipLevel", level, "vipMoney", 1, "giftItem", 0, "giftDress", "", "carId", 0, "maxFriend", 40 * level, "vipLabel", "", "loginNotice", "",
+                    "canGift", 1, "buyGiftItem", 0, "giftPrice", 0, "promotionPrice", 0, "headFrame", "", "ornaments", 0, "wchatColor", "", "roleAction", 0,
+                    "rchatColor", "", "rchatBubble", 0, "coupleAction", 0, "roomAction", "", "roomTips", "", "maxVipLevel", 3);
+            Assert.Equal(L(40, 80), got);
+        }
+
+        [Fact]
         public void PlatformPrivileges()
         {
             Connect();
