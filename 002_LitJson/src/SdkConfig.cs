@@ -291,7 +291,10 @@ public class SdkConfig
     {
         string outTxt = null;
         String filePath = null;
-        filePath = "jar:file://" + Application.dataPath + "!/assets/" + name;
+        if (Application.platform == RuntimePlatform.Android)
+            filePath = "jar:file://" + Application.dataPath + "!/assets/" + name;
+        else
+            filePath = Path.Combine(Application.streamingAssetsPath, name);
 
         D.Log("SdkConfig readStreamingFile:" + filePath);
         FileInfo file = new FileInfo(filePath);
