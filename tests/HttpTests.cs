@@ -97,6 +97,28 @@ namespace Tests
         }
 
         [Fact]
+        public void AServerListErrorReplyWithoutDataStillEndsTheRequest()
+        {
+            web.Files["/serverlist/"] = Encoding.UTF8.GetBytes("{\"rtCode\":1,\"rtMsg\":\"closed\"}");
+            AssetTests.Write(ZoneConfig.ExtraZoneListFilePath, web.Url + ";1;0;");
+            SdkConfig.LoadDefault("{\"SDKConfig\":[{\"SDKType\":\"basic\",\"SDKchannelId\":\"0\",\"SDKInitConfig\":{},\"SDKOtherConfig\":{}}]}");
+            // The UI prefab list with the light that the global manager loads once the list comes.
+            var ui = Path.Combine(AssetPath.PackageBundlePath, "UIPrefab");
+            AssetTests.Write(Path.Combine(ui, "UIPrefabDependencesData.txt"), "{\"ResPublicMisc/CarLight\":{\"Name\":\"carlight\"}}");
+            AssetTests.Write(Path.Combine(ui, "BaseAssetsData.txt"), "{}");
+            bool ready = false;
+            UIPrefabAssetBundleLoader.LoadUIDependenciesDataEx(() => ready = true);
+            Assert.True(Player.RunUntil(() => ready, 30));
+            ResetSingleton<GlobalManager>();
+            ResetSingleton<CarRaceGlobal.GlobalData>();
+            var zone = Singleton<CarRaceGlobal.GlobalData>.Instance.ZoneConfig;
+            bool listed = false;
+            zone.RequestServerList(() => listed = true);
+            Assert.True(Until(() => listed));
+            Assert.Equal("closed", zone.rtMsg);
+        }
+
+        [Fact]
         public void UtilKeepsCachedCopiesAndReadsTheJsonReplyCode()
         {
             web.Files["/a.txt"] = Encoding.UTF8.GetBytes("abc");
