@@ -186,6 +186,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ASettingsFileWithoutItsVersionLinesTakesTheDefaultVersion()
+        {
+            Resource("Settings.txt", "lang=zh_CN\nzone=z1\n");
+            var s = GameSetting.Instance;
+            Assert.Equal(new[] { 0, 0, 1 }, new[] { s.Version.Major, s.Version.Minor, s.Version.Revision });
+            Assert.Equal("z1", s.DefaultZone);
+        }
+
+        [Fact]
         public void AKeyIsRemappedInTheSettingsAndKeptForTheNextStart()
         {
             Hall();
