@@ -201,7 +201,8 @@ namespace Tests
             // The first map's ranks come after the ring was chosen: the ring's are asked for, and only they are listed.
             Push(Pack(72, 82, "start_rank", 1, "count", 1, "map_id", 5001, "ids", new List<int> { Self }, "names", new List<string> { "me" },
                 "scores", new List<int> { 61230 }, "sexs", new List<int> { 1 }, "avatars", new List<string> { "" }));
-            Assert.True(Player.RunUntil(() => Server.Last(72, 81).GetField<int>("map_id") == 6000, 100));
+            // The server reads it on its own thread, so the frames wait in real time.
+            Assert.True(Player.RunUntil(() => { System.Threading.Thread.Sleep(1); return Server.Last(72, 81).GetField<int>("map_id") == 6000; }, 1000));
             Push(Pack(72, 82, "start_rank", 1, "count", 1, "map_id", 6000, "ids", new List<int> { Other }, "names", new List<string> { "you" },
                 "scores", new List<int> { 59870 }, "sexs", new List<int> { 1 }, "avatars", new List<string> { "" }));
             const string row = "MapChallengeRankScene(Clone)/MapChallengeRankListPrefab/RootLeft/TotalRankDynamicTable/Content/WrapContent/UnitTemplate(Clone)/item";
