@@ -143,5 +143,42 @@ namespace Tests
             Assert.Equal(1003, code);
             Assert.Null(server.Last(10, 22));
         }
+
+        [Fact]
+        public void ServerClosingTheConnectionIsReportedAndTheSocketConnectsAgain()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            var socket = new TCPSocket(false);
+            string error = null;
+            socket.addListener(e => error = e, SocketEvent.CONNECT_ERROR);
+            socket.addListener((byte[] data) => { }, SocketEvent.ON_READ);
+            socket.Connect("127.0.0.1", port);
+            listener.AcceptTcpClient().Close();
+            bool reported = Until(() => error != null);
+            socket.Connect("127.0.0.1", port);
+            var peer = listener.AcceptTcpClient();
+            bool connected = Until(() => socket.IsConnected);
+            socket.Disconnect();
+            peer.Close();
+            listener.Stop();
+            Assert.True(reported);
+            Assert.True(connected);
+        }
+
+        [Fact]
+        public void RequestWithNoAnswerTimesOut()
+        {
+            Player.RunFrames(300);
+            bool timedOut = false;
+            var request = SocketCtrl.ResponseCallback.Create(103, 2, pack => true, () => timedOut = true);
+            request.TestTimeout();
+            Assert.False(timedOut);
+            // 16 s of frames, past the 15 s timeout.
+            Player.RunFrames(480);
+            request.TestTimeout();
+            Assert.True(timedOut);
+        }
     }
 }

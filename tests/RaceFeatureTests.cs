@@ -201,7 +201,8 @@ namespace Tests
             // The first map's ranks come after the ring was chosen: the ring's are asked for, and only they are listed.
             Push(Pack(72, 82, "start_rank", 1, "count", 1, "map_id", 5001, "ids", new List<int> { Self }, "names", new List<string> { "me" },
                 "scores", new List<int> { 61230 }, "sexs", new List<int> { 1 }, "avatars", new List<string> { "" }));
-            Assert.True(Player.RunUntil(() => Server.Last(72, 81).GetField<int>("map_id") == 6000, 100));
+            // The server reads it on its own thread, so the frames wait in real time.
+            Assert.True(Player.RunUntil(() => { System.Threading.Thread.Sleep(1); return Server.Last(72, 81).GetField<int>("map_id") == 6000; }, 1000));
             Push(Pack(72, 82, "start_rank", 1, "count", 1, "map_id", 6000, "ids", new List<int> { Other }, "names", new List<string> { "you" },
                 "scores", new List<int> { 59870 }, "sexs", new List<int> { 1 }, "avatars", new List<string> { "" }));
             const string row = "MapChallengeRankScene(Clone)/MapChallengeRankListPrefab/RootLeft/TotalRankDynamicTable/Content/WrapContent/UnitTemplate(Clone)/item";
@@ -282,6 +283,17 @@ namespace Tests
         }
 
         [Fact]
+        public void SeasonRankUpBarStartsWhereTheOldRankStood()
+        {
+            Ship();
+            Push(Pack(70, 18, "beforeScore", 10, "beforeRank", 0, "score", 130, "rank", 1));
+            UISeasonRaceUpgrade.Show(null);
+            Assert.True(Player.RunUntil(() => GameObject.Find("ChampionQualifyingUpgrade(Clone)") != null, 300));
+            // 10 of the 100 points from Rookie (0) to Bronze (100): the bar starts a tenth full.
+            Assert.Equal(0.1f, At("ChampionQualifyingUpgrade(Clone)/RootTween/progressBar").GetComponent<TweenFillAmount>().from, 3);
+        }
+
+        [Fact]
         public void CompetitionShowsTheCountsAndOpensTheShipRace()
         {
             Open(SceneId.ChampionRace);
@@ -312,6 +324,23 @@ namespace Tests
             const string record = "ChampionCareerWindow(Clone)/RootTween/CenterDockAnchor/RootTable/_Table/Content/WrapContent/UnitTemplate(Clone)/item0/_LableDesc";
             Assert.True(Player.RunUntil(() => At(record) != null, 100));
             Assert.Contains("Spring Cup", Text(record));
+        }
+
+        [Fact]
+        public void ChampionRaceShowsARaceThatOpenedOnReturn()
+        {
+            NetPacket Races(int nightCup) => Pack(96, 2, "raceIds", new List<int> { 5001, 5002 }, "raceOpenTimes", new List<int> { 72000, 75600 }, "raceDurations", new List<int> { 3600, 3600 },
+                "raceOpenState", new List<int> { 2, 2 }, "raceStatus", new List<int> { 1, nightCup }, "racePicUrl", new List<string> { "", "" }, "isShowRank", new List<int> { 1, 1 },
+                "raceStartDates", new List<string> { "", "" }, "raceEndDates", new List<string> { "", "" });
+            const string grid = "ChampionRace(Clone)/RootTween/CenterAnchor/_Offset/_Grid/";
+            Open(SceneId.Champion);
+            Push(Races(0));
+            Assert.False(At(grid + "001").activeSelf);
+            // Shown again, as on the way back from a race's info, the list is asked for again: the night cup has opened.
+            GameObject.Find("ChampionRace(Clone)").GetComponent<UIChampionRace>().SetVisable(true);
+            Push(Races(1));
+            Assert.True(At(grid + "001").activeSelf);
+            Assert.Equal("Night Cup", Text(grid + "001/_Race/Table/_LabelTitle"));
         }
 
         [Fact]
@@ -434,6 +463,17 @@ namespace Tests
             Assert.Equal("Harbour sprint", Text("ThroughScene(Clone)/RootTween/RightAnchor/RightTemplate/Style0/Level1/LevelTemplate(Clone)/LabelLevelName"));
             UICamera.Click(At("ThroughScene(Clone)/RootTween/RightAnchor/RightTemplate/Style0/Level1/LevelTemplate(Clone)"));
             Assert.Equal(1, Sent(29, 9).GetField<int>("level_id"));
+        }
+
+        [Fact]
+        public void ChapterLevelsLightOnlyTheStarsWon()
+        {
+            Push(Pack(29, 2, "sender", 1, "section_id", 1, "level_id", 1, "sections", new List<NetPacket> { Pack(0, 0, "title", "one", "levels", new List<NetPacket> {
+                Pack(0, 0, "section_id", 1, "level_id", 1, "race_mode", (int)ThroughRaceMode.RACE, "lock", 1, "star", 0, "name", "Harbour sprint") }) }));
+            Open(SceneId.Through);
+            // A level not yet won has no star lit.
+            const string stars = "ThroughScene(Clone)/RootTween/RightAnchor/RightTemplate/Style0/Level1/LevelTemplate(Clone)/TemplateCellSliderStars/";
+            Assert.All(new[] { "000", "001", "002" }, cell => Assert.False(At(stars + cell + "/foreground").activeSelf));
         }
 
         [Fact]

@@ -205,6 +205,22 @@ namespace Tests
             Assert.Equal(60, UIChampionShop.GetShopRealPrice(75, 8));
         }
 
+        [Fact]
+        public void ChampionShopAsksItsListAgainAtTheServersResetTime()
+        {
+            Connect();
+            ServerTime(1000);
+            Answer(61, 13, Pack(61, 14, "items", L(Pack(0, 0, "shopType", 2, "itemId", 8, "templateId", 4001, "price", 33, "discount", 7, "leftCount", 1, "resetTime", 1060))));
+            SceneChampionShop.shopType = SceneChampionShopType.ChampionShop;
+            var screen = Open(SceneId.ChampionShop);
+            Until(() => Texts(screen).Contains("Nitro Pack"));
+            Player.RunFrames(5);
+            Assert.Equal(1, Server.Received.FindAll(p => p.protocolMain == 61 && p.protocolSub == 13).Count);
+            // The reset time is the server's clock, not a count of seconds left.
+            ServerTime(1061);
+            Until(() => Server.Received.FindAll(p => p.protocolMain == 61 && p.protocolSub == 13).Count >= 2);
+        }
+
         /// <summary>
         /// Runs buy in an SDK build (as the editor marks one, with its passport config) whose current game server, the stand-in,
         /// serves its orders; gives the order request once the SDK stand-in answered the payment, unpaid.
@@ -350,6 +366,20 @@ namespace Tests
         }
 
         [Fact]
+        public void VipPrivilegesAskedForTwoLevelsAtOnceEachReachTheirCaller()
+        {
+            ResetSingleton<VipSuperPowerConfig>();
+            var got = new List<int>();
+            Singleton<VipSuperPowerConfig>.Instance.GetValue<int>(1, SuperPowerTypes.Vip_MaxFriend, v => got.Add(v));
+            Singleton<VipSuperPowerConfig>.Instance.GetValue<int>(2, SuperPowerTypes.Vip_MaxFriend, v => got.Add(v));
+            foreach (int level in new[] { 1, 2 })
+                Recv(16, 2, "vipLevel", level, "vipMoney", 1, "giftItem", 0, "giftDress", "", "carId", 0, "maxFriend", 40 * level, "vipLabel", "", "loginNotice", "",
+                    "canGift", 1, "buyGiftItem", 0, "giftPrice", 0, "promotionPrice", 0, "headFrame", "", "ornaments", 0, "wchatColor", "", "roleAction", 0,
+                    "rchatColor", "", "rchatBubble", 0, "coupleAction", 0, "roomAction", "", "roomTips", "", "maxVipLevel", 3);
+            Assert.Equal(L(40, 80), got);
+        }
+
+        [Fact]
         public void PlatformPrivileges()
         {
             Connect();
@@ -487,6 +517,23 @@ namespace Tests
             Until(() => TreasureData.Data.TheTreasureSeat != null && TreasureData.Data.TheTreasureSeat[1] != null);
             Assert.Equal(77, TreasureData.Data.GetTreasureByIndex(2).treasureId);
 
+        }
+
+        [Fact]
+        public void ChestFinishingInTheNightQuietWindowIsNotNotified()
+        {
+            Connect();
+            // The shipped global config: chest push on, quiet from 22:00 for ten hours.
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
+            int now = (int)Singleton<GlobalManager>.Instance.ServerUtcTime.ToLocalTime().TimeOfDay.TotalSeconds;
+            bellera.LocalPush.getInstance().notifications.Clear();
+            TreasureData.Data.InitNet();
+            // Two unlocking chests: seat 1 done at 23:00, seat 2 at noon.
+            Server.Push(Pack(103, 2, "boxList", L(Pack(0, 0, "index", 1, "boxType", 1, "boxState", 1, "boxId", 77, "leftTime", (82800 - now + 86400) % 86400),
+                Pack(0, 0, "index", 2, "boxType", 1, "boxState", 1, "boxId", 78, "leftTime", (43200 - now + 86400) % 86400)), "modeList", L(1)));
+            Until(() => bellera.LocalPush.getInstance().notifications.Count > 0);
+            Assert.Equal(new[] { "1002" }, bellera.LocalPush.getInstance().notifications.Keys);
         }
 
         [Fact]

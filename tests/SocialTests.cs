@@ -96,6 +96,25 @@ namespace Tests
         }
 
         [Fact]
+        public void AGuildSearchThatFindsNothingLeavesNoGuildToJoin()
+        {
+            Server.On(77, Protocol.GUILD_GetGuildInfoByNameOrId, req => new[] { req.GetField<string>("guild_name_id") == "Fast"
+                ? GameServer.Pack(77, Protocol.GUILD_GetGuildInfoByNameOrId_Result, "guild_count", 1, "guild_id", 42, "guild_name", "Fast", "guild_captain", "Ann")
+                : GameServer.Pack(77, Protocol.GUILD_GetGuildInfoByNameOrId_Result, "guild_count", 0) });
+            UICamera.Click(UIBottomWidget.Current._toggleGuild.gameObject);
+            Assert.True(Until(() => Object.FindObjectOfType<UIGuildRanking>() != null));
+            var ranking = Object.FindObjectOfType<UIGuildRanking>();
+            ranking.IptSearch.value = "Fast";
+            Tap("BtnSearch");
+            Assert.True(Until(() => ranking.LblCaptainName.text == "Ann"));
+            ranking.IptSearch.value = "Slow";
+            Tap("BtnSearch");
+            Assert.True(Until(() => Toast.Recent.Contains("Guild_Ranking_Search_Not_Such_Guild")));
+            Tap("BtnJoinGuild");
+            Assert.Contains("Guild_GuildNotSelectGuild", Toast.Recent);
+        }
+
+        [Fact]
         public void BlacklistPageReplacesBlacklist()
         {
             Receive(Pack(27, 32, "index", 0, "count", 1, "totalCount", 1, "limitCount", 100, "roleIds", Ints(31), "roleNames", Strs("X"),
@@ -201,6 +220,48 @@ namespace Tests
             Assert.True(Shows("Run 50 km"));
             Tap("Sprite1");
             Assert.NotNull(Sent(77, Protocol.GUILD_getWeekMileReward));
+        }
+
+        [Fact]
+        public void AGuildShopItemWithNoLimitIsBoughtSeveralAtOnce()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
+            Server.On(77, 9, req => new[] { GameServer.Pack(77, 10, "result", 0, "guild_id", 42, "guild_level", 1) });
+            Server.On(77, 57, req => new[] { GameServer.Pack(77, 58, "shop_count", 1, "refreshTime", 0, "indexs", Ints(3), "item_ids", Ints(3002),
+                "item_counts", Ints(1), "prices", Ints(20), "locks", Ints(0), "buys", Ints(0), "maxlimits", Ints(0),
+                "daylimits", Ints(0), "weeklimits", Ints(0), "personlimits", Ints(0), "increments", Ints(1),
+                "discounts", Ints(100), "item_days", Ints(0), "currencys", Ints(0), "gDiscount", 100, "guildPoint", 100) });
+            Singleton<SceneManager>.Instance.PushScene(SceneId.Guild, (int)GuildSubId.SHOP);
+            Assert.True(Shows("Team flag"));
+            Tap("BtnBuy");
+            Tap("BtnAddOne");
+            Tap("BtnConfirm");
+            Answer(MsgBoxEvent.OK);
+            Assert.Equal(2, Sent(77, Protocol.GUILD_BuyGuildShopItem).GetField<int>("num"));
+        }
+
+        [Fact]
+        public void AGuildsNextPageOfMembersIsAddedToItsList()
+        {
+            Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;
+            Server.On(77, 9, req => new[] { GameServer.Pack(77, 10, "result", 0, "guild_id", 42, "guild_level", 1) });
+            Server.On(77, Protocol.GUILD_77, req => new[] { GameServer.Pack(77, 78, "result", 0, "guild_id", 42, "guild_name", "Fast",
+                "guild_member_count", 25, "guild_member_max", 50, "player_id", 7) });
+            Server.On(77, Protocol.GUILD_GetMemberList, req =>
+            {
+                var ids = Enumerable.Range(req.GetField<int>("index"), req.GetField<int>("index") == 1 ? 20 : 5).ToList();
+                return new[] { GameServer.Pack(77, Protocol.GUILD_GetMemberList_Result, "member_count", ids.Count, "recall_status", 0, "type", 1,
+                    "player_id", ids, "player_name", ids.Select(i => "M" + i).ToList()) };
+            });
+            Singleton<SceneManager>.Instance.PushScene(SceneId.Guild, (int)GuildSubId.INFO);
+            Assert.True(Until(() => UIGuildScene.Instance != null && UIGuildScene.Instance.GuildInfo.WrapTable.ItemCount == 20));
+            var info = UIGuildScene.Instance.GuildInfo;
+            Assert.Equal("25/50", info.LblMemCount.text);
+            // Scrolled to its last row, the list asks for the next page.
+            info.WrapTable.UpdateWrapTable(20, 19);
+            Assert.True(Until(() => Server.Last(77, Protocol.GUILD_GetMemberList).GetField<int>("index") == 21));
+            Assert.True(Until(() => info.WrapTable.ItemCount == 25));
+            Assert.Equal("25/50", info.LblMemCount.text);
         }
 
         [Fact]
