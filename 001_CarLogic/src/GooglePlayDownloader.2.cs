@@ -1,6 +1,0 @@
-using UnityEngine;
-/// <summary>
-/// Empty placeholder with no members.
-/// </summary>
-public class GooglePlayDownloader {
-}
