@@ -1,282 +1,273 @@
 using System;
-using System.Linq;
+using CarRaceGlobal;
 
-public class ChampionShipScoreDataImp : IScoreData
+/// <summary>
+/// Holds race and ranking results from the server, formats race times, submits the finished time
+/// and opens the result screen.
+/// </summary>
+public class RaceScoreData
 {
+    public const string c_ScoreFomat = "{0:D2}:{1:D2}:{2:D2}";
+    public const string c_RankUpFomat = ")↑{0}(";
+    public const string c_RankScoreUpFomat = "-){0:D2}:{1:D2}:{2:D2}(";
     /// <summary>
-    /// The score data is read once, when the instance is created, so later changes to the global
-    /// RaceScoreData are not picked up.
+    /// Upper limits for rank and score values.
     /// </summary>
-    RaceScoreData raceData = Singleton<CarRaceGlobal.GlobalData>.Instance.RaceScoreData;
+    public const int MaxRank = 999999;
+    public const int MaxScore = 999999999;
 
-    #region 属性
-    /// <summary>
-    /// A zero from the server means no score and becomes 999999999, so that a lower value is a
-    /// better score in every comparison.
-    /// </summary>
-    public virtual int old_score { get { return raceData.old_score == 0 ? 999999999 : raceData.old_score; } set { } }
-    public virtual int new_score { get { return raceData.new_score == 0 ? 999999999 : raceData.new_score; } set { } }
-    public virtual int this_round_score { get { return raceData.this_round_score == 0 ? 999999999 : raceData.this_round_score; } set { } }
-    /// <summary>
-    /// 这个值比较特殊，不是直接从服务器返回，是本轮成绩和老成绩的最小值
-    /// </summary>
-    public virtual int my_best_score { get { return old_score >= 999999999 ? this_round_score : Math.Min(this_round_score, old_score); } set { } }
+    private UIRaceScoreView view = null;
 
-    /// <summary>
-    /// 此处排名初始值统一取为999999，服务端不会显示这样大的排名
-    /// </summary>
-    public virtual int old_ranking { get { return raceData.old_ranking == 0 ? 999999 : raceData.old_ranking; } set { } }
-    /// <summary>
-    /// 此处排名初始值统一取为999999，服务端不会显示这样大的排名
-    /// </summary>
-    public virtual int new_ranking { get { return raceData.new_ranking == 0 ? 999999 : raceData.new_ranking; } set { } }
-    public virtual int server_best { get { return raceData.server_best_Score; } set { } }
-    /// <summary>
-    /// 与服务器最佳成绩的差值，大于0表示超过服务器，小于0表示落后服务器
-    /// </summary>
-    public virtual int with_server_delta { get { return my_best_score - server_best; } set { } }
-    /// <summary>
-    /// 与旧成绩的差值，大于0表示超过玩家自己，小于0表示落后玩家自己
-    /// </summary>
-    public virtual int with_self_delta { get { return my_best_score - old_score; } set { } }
+    private MapScoreDataImp _MapScoreData = null;
+    private ChampionShipScoreDataImp _ChampionShipScoreData = null;
+
+    public RoomHallVo roomData { get; set; }
+
+    #region nd_rank_result 非01
 
     /// <summary>
-    /// 判断是否为新成绩的boolean
+    /// 比赛模式
     /// </summary>
-    public virtual bool IsNewScore { get { return this_round_score < old_score ? true : false; } set {} }
+    public int RaceMode { get; set; }
 
     /// <summary>
-    /// 判断是否显示排名
+    /// 当前排名
     /// </summary>
-    public virtual bool ShowRank
-    {
-        get
-        {
-            RaceScoreData.RaceRankType type = this.GetRaceType();
-            // Needs a real previous rank, an actual rank change, and a result type of Up or
-            // TheBest.
-            return old_ranking != 999999 && (new_ranking - old_ranking) != 0 && (type == RaceScoreData.RaceRankType.Up || type == RaceScoreData.RaceRankType.TheBest);
-        }
-        set { }
-    }
+    public int new_ranking { get; set; }
+    /// <summary>
+    /// 比赛前排名
+    /// </summary>
+    public int old_ranking { get; set; }
 
     /// <summary>
-    /// 判断是否显示地图分数绿色阴影（默认为不显示）
+    /// 比赛前房间号
     /// </summary>
-    public virtual bool UpShadow { get { return false; } set { } }
+    public int old_map_id { get; set; }
+    /// <summary>
+    /// 比赛后房间号
+    /// </summary>
+    public int new_map_id { get; set; }
 
     /// <summary>
-    /// 判断玩家是否在上榜
+    /// 比赛前比赛个人得分
     /// </summary>
-    public virtual bool IsInRanking { get { return new_ranking == 999999 ? false : true; } set { } }
+    public int old_score { get; set; }
+    /// <summary>
+    /// 比赛后比赛个人得分
+    /// </summary>
+    public int new_score { get; set; }
     #endregion
 
-    /// <summary>
-    /// 获取服务器返还结果的状态类型
-    /// </summary>
-    /// <returns></returns>
-    public virtual RaceScoreData.RaceRankType GetRaceType()
-    {
-        int delta = (new_ranking - old_ranking);
-        // A round counts as the best only if it ties or beats the server best and also improves on
-        // the player's own score.
-        bool theBestByMe = (this_round_score <= server_best && (this_round_score < old_score));
-        // This covers keeping first place without improving, and it is checked after isUp so that
-        // a climb takes priority.
-        bool theBestBut = (new_ranking == 1 && old_ranking == 1 && !(this_round_score < old_score));
-
-        bool isUp = (delta < 0);
-        bool isDown = (delta > 0);
-        // Equal ranks only count as NoChange when there was a previous rank; two unranked 999999
-        // values fall through to None.
-        bool isNoChange = (old_ranking == new_ranking) && old_ranking != 999999;
-
-        // The order of these checks matters: TheBest, then Up, then TheBestBut, then Down, then
-        // NoChange.
-        if (theBestByMe)
-        {
-            return RaceScoreData.RaceRankType.TheBest;
-        }
-        else if (isUp)
-        {
-            return RaceScoreData.RaceRankType.Up;
-        }
-        else if (theBestBut)
-        {
-            return RaceScoreData.RaceRankType.TheBestBut;
-        }
-        else if (isDown)
-        {
-            return RaceScoreData.RaceRankType.Down;
-        }
-        else if (isNoChange)
-        {
-            return RaceScoreData.RaceRankType.NoChange;
-        }
-        else
-        {
-            return RaceScoreData.RaceRankType.None;
-        }
-    }
-}
-
-public class MapScoreDataImp : IScoreData
-{
-    RaceScoreData raceData = Singleton<CarRaceGlobal.GlobalData>.Instance.RaceScoreData;
-
-    #region 属性
-    public virtual int old_score { get { return raceData.old_score == 0 ? 999999999 : raceData.old_score; } set { } }
-    public virtual int new_score { get { return raceData.new_score == 0 ? 999999999 : raceData.new_score; } set { } }
-    public virtual int this_round_score { get { return raceData.this_round_score == 0 ? 999999999 : raceData.this_round_score; } set { } }
-    /// <summary>
-    /// Unlike the championship version, the map version takes the best score straight from the
-    /// server, with no 999999999 substitution.
-    /// </summary>
-    public virtual int my_best_score { get { return raceData.my_best_score; } set { } }
+    #region  nd_end_wait_rank 非902
 
     /// <summary>
-    /// 此处排名初始值统一取为999999，服务端不会显示这样大的排名
+    /// 是否最后一个包
     /// </summary>
-    public virtual int old_ranking { get { return raceData.old_ranking == 0 ? 999999 : raceData.old_ranking; } set { } }
-    /// <summary>
-    /// 此处排名初始值统一取为999999，服务端不会显示这样大的排名
-    /// </summary>
-    public virtual int new_ranking { get { return raceData.new_ranking == 0 ? 999999 : raceData.new_ranking; } set { } }
-    public virtual int server_best { get { return raceData.server_best_Score; } set { } }
-    /// <summary>
-    /// 与服务器最佳成绩的差值，大于0表示超过服务器，小于0表示落后服务器
-    /// </summary>
-    public virtual int with_server_delta { get { return raceData.new_score - server_best; } set { } }
-    /// <summary>
-    /// 与旧成绩的差值，大于0表示超过玩家自己，小于0表示落后玩家自己
-    /// </summary>
-    public virtual int with_self_delta { get { return my_best_score - old_score; } set { } }
+    public int is_end{ get; set; }
 
     /// <summary>
-    /// 判断是否为新成绩的boolean
+    /// 历史最高成绩
     /// </summary>
-    public virtual bool IsNewScore { get { return this_round_score == my_best_score ? true : false; } set { } }
+    public int server_best_Score { get; set; }
 
     /// <summary>
-    /// 判断是否显示排名
+    /// 个人最佳成绩
     /// </summary>
-    public virtual bool ShowRank
-    {
-        get
-        {
-            RaceScoreData.RaceRankType type = this.GetRaceType();
-            return old_ranking != 999999 && (new_ranking - old_ranking) != 0 && (type == RaceScoreData.RaceRankType.Up || type == RaceScoreData.RaceRankType.TheBest);
-        }
-        set { }
-    }
+    public int my_best_score { get; set; }
 
     /// <summary>
-    /// 判断是否显示地图分数绿色阴影
+    /// 本次比赛成绩
     /// </summary>
-    public virtual bool UpShadow
-    {
-        get
-        {
-            // Example: old 5000, new 4800, this round 4800 and a real rank shows the shadow.
-            bool isShow = (new_ranking != 999999 && old_score != new_score && this_round_score < old_score) ? true : false;
-            return isShow;
-        }
-        set { }
-    }
+    public int this_round_score { get; set; }
 
     /// <summary>
-    /// 判断玩家是否在上榜
+    /// 超越的玩家昵称
+    /// </summary> 
+    public string BeatPlayer { get; set;}
+
+    /// <summary>
+    /// 超越的玩家比赛成绩
     /// </summary>
-    public virtual bool IsInRanking { get { return new_ranking == 999999 ? false : true; } set { } }
+    public int BeatScore { get; set; }
+
+    public int rank_last_score{ get; set; }
+    public int add_ranking{ get; set; }
+    public int add_score{ get; set; }
+
     #endregion
 
-    /// <summary>
-    /// 获取服务器返还结果的状态类型
-    /// </summary>
-    /// <returns></returns>
-    public virtual RaceScoreData.RaceRankType GetRaceType()
-    {
-        if (IsSameMap()) { return SameMap(); }
-        return NotSameMap();
-    }
-
-    private bool IsSameMap()
-    {
-        // A map id of zero means no previous map, so the result is never treated as the same map.
-        return raceData.old_map_id != 0 && raceData.old_map_id == raceData.new_map_id;
-    }
 
     /// <summary>
-    /// 获取服务器返还结果的状态类型（旧地图和新地图相同时调用）
+    /// 地图比赛数据
     /// </summary>
-    /// <returns></returns>
-    private RaceScoreData.RaceRankType SameMap()
+    public MapScoreDataImp MapScoreData
     {
-        int delta = (new_ranking - old_ranking);
-        bool theBestByMe = (this_round_score <= server_best && (this_round_score < old_score));
-        bool theBestBut = (new_ranking == 1 && old_ranking == 1 && !(this_round_score < old_score));
+        get 
+        {
+            if(_MapScoreData == null)
+            {
+                _MapScoreData = new MapScoreDataImp() ;
+            }
+            return _MapScoreData ; 
+        }
+    }
+    /// <summary>
+    /// 锦标赛比赛数据
+    /// </summary>
+    public ChampionShipScoreDataImp ChampionShipScoreData
+    {
+        get 
+        {
+            if(_ChampionShipScoreData == null)
+            {
+                _ChampionShipScoreData = new ChampionShipScoreDataImp() ;
+            }
+            return _ChampionShipScoreData ;  
+        }
+    }
+    /// <summary>
+    /// 重置比赛结算数据并关闭结算界面
+    /// </summary>
+    public void Reset()
+    {
+        // -1 marks a value as not yet received; IsRankRaceOver depends on this_round_score staying
+        // at or below zero until a score arrives.
+        new_ranking = -1;
+        old_ranking = -1;
+        old_map_id = -1;
+        new_map_id = -1;
+        old_score = -1;
+        new_score = -1;
+        // Reset leaves is_end at 1, so IsMapRaceConfirm returns true until a packet sets it to 0.
+        is_end = 1;
+        server_best_Score = -1;
+        my_best_score = -1;
+        this_round_score = -1;
+        BeatPlayer = string.Empty;
+        BeatScore = -1;
 
-        bool isUp = (delta < 0);
-        bool isDown = (delta > 0);
-        bool isNoChange = (old_ranking == new_ranking) && old_ranking != 999999;
-
-        if (theBestByMe)
+        if (view != null)
         {
-            return RaceScoreData.RaceRankType.TheBest;
-        }
-        else if (isUp)
-        {
-            return RaceScoreData.RaceRankType.Up;
-        }
-        else if (theBestBut)
-        {
-            return RaceScoreData.RaceRankType.TheBestBut;
-        }
-        else if (isDown)
-        {
-            return RaceScoreData.RaceRankType.Down;
-        }
-        else if (isNoChange)
-        {
-            return RaceScoreData.RaceRankType.NoChange;
-        }
-        else
-        {
-            return RaceScoreData.RaceRankType.None;
+            // Only the view created by the most recent load is tracked; view is not cleared, so a
+            // later Reset may call Destroy on an object that is already destroyed.
+            UnityEngine.Object.Destroy(view.gameObject);
         }
     }
 
     /// <summary>
-    /// 获取服务器返还结果的状态类型（旧地图和新地图不相同时调用）
+    /// 提供统一接口
     /// </summary>
     /// <returns></returns>
-    private RaceScoreData.RaceRankType NotSameMap()
+    public static RaceScoreData GetData()
     {
-        int delta = (new_ranking - old_ranking);
-        // On a different map there is no earlier score to beat, so only the comparison with the
-        // server best counts.
-        bool theBestByMe = (my_best_score <= server_best);
-        bool theBestBut = (new_ranking == 1 && old_ranking == 1 && !(this_round_score < old_score));
+        return Singleton<GlobalData>.Instance.RaceScoreData;
+    }
 
-        bool isUp = (delta < 0);
-        bool isDown = (delta > 0);
-        bool isNoChange = (old_ranking == new_ranking) && old_ranking != 999999;
+    /// <summary>
+    /// True once this round's time is positive; zero and the -1 reset value both count as not over.
+    /// </summary>
+    public bool IsRankRaceOver()
+    {
+        return this_round_score > 0;
+    }
 
-        if (theBestByMe)
+    /// <summary>
+    /// Any nonzero is_end counts as the last packet.
+    /// </summary>
+    public bool IsMapRaceConfirm()
+    {
+        return is_end == 0 ? false : true;
+    }
+
+    /// <summary>
+    /// 将比赛用时，数字转成字符串
+    /// </summary>
+    /// <returns></returns>
+    public static string GetScoreStringFromMSec(int score)
+    {
+        TimeSpan span = TimeSpan.FromMilliseconds(score);
+        string str = string.Format("{0}:{1}:{2}", span.Minutes.ToString("D2").Substring(0, 2), span.Seconds.ToString("D2").Substring(0, 2), span.Milliseconds.ToString("D3").Substring(0, 2));
+        return str;
+    }
+    /// <summary>
+    /// 创建比赛结算界面
+    /// </summary>
+    public void ShowRaceScore(ScoreRankViewMainId mainId, ScoreRankViewSubId subId = ScoreRankViewSubId.ScoreView, int time = -1)
+    {
+        UIRaceScoreView.MainId = mainId;
+        UIRaceScoreView.SubId = subId;
+
+        // Modes other than these two keep the previous NoRank value.
+        if (UIRaceScoreView.MainId == ScoreRankViewMainId.ChampionRace)
+            UIRaceScoreView.NoRank = GlobalConfig.ShipRankMax;
+        else if (UIRaceScoreView.MainId == ScoreRankViewMainId.ChallengeRace)
+            UIRaceScoreView.NoRank = 100;
+
+        System.Action uiAsyncLoadedCallback = () =>
         {
-            return RaceScoreData.RaceRankType.TheBest;
-        }
-        else if (isUp)
+            // Clears the handler before loading, so a repeated confirmation does not open a second
+            // screen.
+            ChampionRaceAction.Instance.OnChampionshipSubmitScoreOK = null;
+            AsyncLoadUI("ResUIPrefabs/Common/RaceScoreRankView");
+        };
+
+        // Writes go to the global instance, which may differ from this object if this object is
+        // not the global one.
+        RaceScoreData data = Singleton<GlobalData>.Instance.RaceScoreData;
+
+        switch (UIRaceScoreView.SubId)
         {
-            return RaceScoreData.RaceRankType.Up;
+            case ScoreRankViewSubId.ScoreView:
+                if (UIRaceScoreView.MainId == ScoreRankViewMainId.ChampionRace)
+                {
+                    data.this_round_score = time;
+                    ChampionRaceAction.Instance.OnChampionshipSubmitScoreOK = uiAsyncLoadedCallback ;
+                    ChampionRaceSend.RequestSubmitScore(data.this_round_score);
+                }
+                else if (UIRaceScoreView.MainId == ScoreRankViewMainId.ChallengeRace)
+                {
+                    data.this_round_score = time;
+                    Rank_Action.Instance.onRankResponseChallengeCommit = uiAsyncLoadedCallback;
+                    // roomData must have been set before a challenge race, or this line throws.
+                    RankSend.RequestRankChallengeResult(Singleton<GlobalData>.Instance.RaceScoreData.roomData.mapId, data.this_round_score);
+                }
+                else
+                {
+                    D.LogWarning("没效的UIRaceScoreView.SubId传入");
+                }
+                break;
+            case ScoreRankViewSubId.RankView:
+                AsyncLoadUI("ResUIPrefabs/Common/RaceScoreRankView");
+                break;
+            default:
+                break;
         }
-        else if (isDown || isNoChange || theBestBut)
+
+    }
+    /// <summary>
+    /// Loads the prefab asynchronously and keeps the created view so Reset can destroy it. If the
+    /// load fails, nothing is created and view keeps its old value.
+    /// </summary>
+    private void AsyncLoadUI(string uiName)
+    {
+        System.Action<UnityEngine.Object, object> loadedCallback = (UnityEngine.Object asset, object userData) =>
         {
-            return RaceScoreData.RaceRankType.NoChange;
-        }
-        else
-        {
-            return RaceScoreData.RaceRankType.None;
-        }
+            if (null != asset)
+            {
+                UnityEngine.GameObject clone = UnityEngine.Object.Instantiate(asset) as UnityEngine.GameObject;
+                view = clone.GetComponent<UIRaceScoreView>();
+            }
+        };
+        UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(uiName, (UnityEngine.GameObject obj, object data) => { loadedCallback(obj, data); }, null);
+    }
+
+    public enum RaceRankType
+    {
+        None = 0,   //未创建排名类型1=最快2=有效速度中较快3 = 进步 4=下降5 = 持平
+        TheBest,    //最快
+        TheBestBut, //有效速度中较快
+        Up,    //进步
+        Down,   //下降
+        NoChange,  //持平
     }
 }
