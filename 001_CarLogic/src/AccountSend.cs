@@ -9,35 +9,35 @@ public class AccountSend
 			accName = DebugInfo.Instance.getACCOUNT();
 			token = DebugInfo.Instance.getPWD();
 		}
-		string text = (accName + token).ToLower();
-		string value;
+		string accountAndToken = (accName + token).ToLower();
+		string encryptedPw;
 		if (!string.IsNullOrEmpty(DebugInfo.Instance.getACCOUNT()))
 		{
 			if (string.IsNullOrEmpty(token))
 			{
-				value = string.Empty;
+				encryptedPw = string.Empty;
 			}
 			else
 			{
-				value = ((!string.IsNullOrEmpty(accName)) ? CryptionUtil.Encrypt(text) : string.Empty);
+				encryptedPw = ((!string.IsNullOrEmpty(accName)) ? CryptionUtil.Encrypt(accountAndToken) : string.Empty);
 			}
 		}
 		else if (EnvUtil.IsBasic())
 		{
-			value = ((!string.IsNullOrEmpty(accName)) ? CryptionUtil.Encrypt(text) : string.Empty);
+			encryptedPw = ((!string.IsNullOrEmpty(accName)) ? CryptionUtil.Encrypt(accountAndToken) : string.Empty);
 		}
 		else
 		{
-			value = string.Empty;
+			encryptedPw = string.Empty;
 		}
-		string value2 = (!string.IsNullOrEmpty(accName)) ? SystemInfoUtil.GetDeviceID() : string.Empty;
+		string deviceId = (!string.IsNullOrEmpty(accName)) ? SystemInfoUtil.GetDeviceID() : string.Empty;
 		NetModule.NetPacket netPacket = new NetModule.NetPacket();
 		netPacket.SetField("accName", accName);
 		netPacket.SetField("ctoken", token);
-		netPacket.SetField("pw", value);
+		netPacket.SetField("pw", encryptedPw);
 		netPacket.SetField("pwr", token);
 		netPacket.SetField("cid", bellera.BelleRaUtil.getInstance().getChannelID());
-		netPacket.SetField("deviceID", value2);
+		netPacket.SetField("deviceID", deviceId);
 		netPacket.SetField("zoneid", NetManager.GateWay.ServerID);
 		netPacket.SetField("mac", SystemInfoUtil.GetMacAdress());
 		netPacket.SetField("IDFA", SystemInfoUtil.GetIDFA());
@@ -48,12 +48,12 @@ public class AccountSend
 		netPacket.SetField("accInfo", rsa);
 		string operatingSystem = UnityEngine.SystemInfo.operatingSystem;
 		System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("\\d+(\\.\\d+)+");
-		string text2 = regex.Match(operatingSystem).ToString();
-		if (string.IsNullOrEmpty(text2))
+		string osVersion = regex.Match(operatingSystem).ToString();
+		if (string.IsNullOrEmpty(osVersion))
 		{
-			text2 = operatingSystem;
+			osVersion = operatingSystem;
 		}
-		netPacket.SetField("OS", text2);
+		netPacket.SetField("OS", osVersion);
 		netPacket.SetField("quick", bellera.BelleRaUtil.getInstance().IsQuickSdk());
 		string facebookId = Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.facebookId;
 		if (string.IsNullOrEmpty(facebookId))
@@ -66,24 +66,24 @@ public class AccountSend
 
 	public static void PasserToCustomer(string accName, string token, string passerData, string rsa = "")
 	{
-		string text = (accName + token).ToLower();
-		string value;
+		string accountAndToken = (accName + token).ToLower();
+		string encryptedPw;
 		if (EnvUtil.IsBasic())
 		{
-			value = ((!string.IsNullOrEmpty(accName)) ? CryptionUtil.Encrypt(text) : string.Empty);
+			encryptedPw = ((!string.IsNullOrEmpty(accName)) ? CryptionUtil.Encrypt(accountAndToken) : string.Empty);
 		}
 		else
 		{
-			value = string.Empty;
+			encryptedPw = string.Empty;
 		}
-		string value2 = (!string.IsNullOrEmpty(accName)) ? SystemInfoUtil.GetDeviceID() : string.Empty;
+		string deviceId = (!string.IsNullOrEmpty(accName)) ? SystemInfoUtil.GetDeviceID() : string.Empty;
 		NetModule.NetPacket netPacket = new NetModule.NetPacket();
 		netPacket.SetField("accName", accName);
 		netPacket.SetField("ctoken", token);
-		netPacket.SetField("pw", value);
+		netPacket.SetField("pw", encryptedPw);
 		netPacket.SetField("pwr", token);
 		netPacket.SetField("cid", bellera.BelleRaUtil.getInstance().getChannelID());
-		netPacket.SetField("deviceID", value2);
+		netPacket.SetField("deviceID", deviceId);
 		netPacket.SetField("zoneid", NetManager.GateWay.ServerID);
 		netPacket.SetField("mac", SystemInfoUtil.GetMacAdress());
 		netPacket.SetField("version", SystemInfoUtil.GetVersionName());
@@ -94,38 +94,38 @@ public class AccountSend
 		netPacket.SetField("oldData", passerData);
 		string operatingSystem = UnityEngine.SystemInfo.operatingSystem;
 		System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("\\d+(\\.\\d+)+");
-		string text2 = regex.Match(operatingSystem).ToString();
-		if (string.IsNullOrEmpty(text2))
+		string osVersion = regex.Match(operatingSystem).ToString();
+		if (string.IsNullOrEmpty(osVersion))
 		{
-			text2 = operatingSystem;
+			osVersion = operatingSystem;
 		}
-		netPacket.SetField("OS", text2);
+		netPacket.SetField("OS", osVersion);
 		NetManager.GateWay.TrySend(netPacket, 10, 8);
 	}
 
 	public static void Register(string accName, string pwr)
 	{
 		D.Log("Register 1");
-		string text = (accName + pwr).ToLower();
-		string value;
+		string accountAndPwr = (accName + pwr).ToLower();
+		string encryptedPw;
 		D.Log("Register 2");
 		if (EnvUtil.IsBasic())
 		{
-			value = ((!string.IsNullOrEmpty(accName)) ? CryptionUtil.Encrypt(text) : string.Empty);
+			encryptedPw = ((!string.IsNullOrEmpty(accName)) ? CryptionUtil.Encrypt(accountAndPwr) : string.Empty);
 		}
 		else
 		{
-			value = string.Empty;
+			encryptedPw = string.Empty;
 			pwr = string.Empty;
 		}
 		D.Log("Register 3");
-		string value2 = (!string.IsNullOrEmpty(accName)) ? SystemInfoUtil.GetDeviceID() : string.Empty;
+		string deviceId = (!string.IsNullOrEmpty(accName)) ? SystemInfoUtil.GetDeviceID() : string.Empty;
 		NetModule.NetPacket netPacket = new NetModule.NetPacket();
 		netPacket.SetField("accName", accName);
-		netPacket.SetField("pw", value);
+		netPacket.SetField("pw", encryptedPw);
 		netPacket.SetField("pwr", pwr);
 		netPacket.SetField("cid", bellera.BelleRaUtil.getInstance().getSDKchannelId());
-		netPacket.SetField("deviceID", value2);
+		netPacket.SetField("deviceID", deviceId);
 		netPacket.SetField("version", SystemInfoUtil.GetVersionName());
 		netPacket.SetField("zoneid", NetManager.GateWay.ServerID);
 		string facebookId = Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.facebookId;
@@ -140,10 +140,10 @@ public class AccountSend
 
 	public static void BindingAccountFromOptionAccount(string ID, string password, string email, string key)
 	{
-		string text = (ID + password).ToLower();
+		string idAndPassword = (ID + password).ToLower();
 		NetModule.NetPacket netPacket = new NetModule.NetPacket();
 		netPacket.SetField("name", ID);
-		netPacket.SetField("password", CryptionUtil.Encrypt(text));
+		netPacket.SetField("password", CryptionUtil.Encrypt(idAndPassword));
 		netPacket.SetField("rpassword", password);
 		netPacket.SetField("email", email);
 		netPacket.SetField("Invitecode", key);
@@ -201,12 +201,12 @@ public class AccountSend
 		netPacket.SetField("mac", SystemInfoUtil.GetMacAdress());
 		string operatingSystem = UnityEngine.SystemInfo.operatingSystem;
 		System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("\\d+(\\.\\d+)+");
-		string text = regex.Match(operatingSystem).ToString();
-		if (string.IsNullOrEmpty(text))
+		string osVersion = regex.Match(operatingSystem).ToString();
+		if (string.IsNullOrEmpty(osVersion))
 		{
-			text = operatingSystem;
+			osVersion = operatingSystem;
 		}
-		netPacket.SetField("OS", text);
+		netPacket.SetField("OS", osVersion);
 		switch (SystemInfoUtil.GetNetworkType())
 		{
             case NetworkType.Error:
@@ -223,28 +223,28 @@ public class AccountSend
 		netPacket.SetField("type", SystemInfoUtil.GetClientType());
 		netPacket.SetField("openid", accountId.ToString());
 		string versionName = SystemInfoUtil.GetVersionName();
-		string[] array = versionName.Split('.');
-		int value = 0;
-		if (array != null && array.Length > 0)
+		string[] versionParts = versionName.Split('.');
+		int versionCode = 0;
+		if (versionParts != null && versionParts.Length > 0)
 		{
-			string[] array2 = new string[]
+			string[] paddedParts = new string[]
 			{
 				"0",
 				"0",
 				"0",
 				"0"
 			};
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < versionParts.Length; i++)
 			{
 				if (i >= 4)
 				{
 					break;
 				}
-				array2[i] = array[i];
+				paddedParts[i] = versionParts[i];
 			}
-			value = (array2[0].ToInt32() << 28) + (array2[1].ToInt32() << 21) + (array2[2].ToInt32() << 14) + array2[3].ToInt32();
+			versionCode = (paddedParts[0].ToInt32() << 28) + (paddedParts[1].ToInt32() << 21) + (paddedParts[2].ToInt32() << 14) + paddedParts[3].ToInt32();
 		}
-		netPacket.SetField("version", value);
+		netPacket.SetField("version", versionCode);
 		netPacket.SetField("cfgCode", Singleton<CarRaceGlobal.GlobalData>.Instance.ZoneConfig.ConfigVersion);
 		string facebookId = Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.facebookId;
 		if (string.IsNullOrEmpty(facebookId))
@@ -267,28 +267,28 @@ public class AccountSend
 
 	private static void SendErrorMsg()
 	{
-		System.Collections.Generic.Dictionary<string, string> dictionary = new System.Collections.Generic.Dictionary<string, string>();
-		string value = null;
+		System.Collections.Generic.Dictionary<string, string> eventParams = new System.Collections.Generic.Dictionary<string, string>();
+		string reason = null;
 		if (NetManager.GateWay.IsConnected())
 		{
-			value = "main 10,sub 23 协议没返回";
+			reason = "main 10,sub 23 协议没返回";
 		}
 		else
 		{
-			value = "断网或者没有网络";
+			reason = "断网或者没有网络";
 		}
-		dictionary.Add("reason", value);
-		DataAmbush.OnEvent(AmbushEvent.CharaLoginFailed, dictionary);
+		eventParams.Add("reason", reason);
+		DataAmbush.OnEvent(AmbushEvent.CharaLoginFailed, eventParams);
 	}
 
 	public static void ModifyPwd(string name, string oldpassword, string newpassword)
 	{
 		NetModule.NetPacket netPacket = new NetModule.NetPacket();
-		string text = (name + oldpassword).ToLower();
-		string text2 = (name + newpassword).ToLower();
+		string nameAndOldPassword = (name + oldpassword).ToLower();
+		string nameAndNewPassword = (name + newpassword).ToLower();
 		netPacket.SetField("name", name);
-		netPacket.SetField("oldpassword", CryptionUtil.Encrypt(text));
-		netPacket.SetField("newpassword", CryptionUtil.Encrypt(text2));
+		netPacket.SetField("oldpassword", CryptionUtil.Encrypt(nameAndOldPassword));
+		netPacket.SetField("newpassword", CryptionUtil.Encrypt(nameAndNewPassword));
 		netPacket.SetField("rpassword", newpassword);
 		NetManager.Instance.GSend(netPacket, 10, 50);
 	}
@@ -303,9 +303,9 @@ public class AccountSend
 	public static void BindingAccountFromOptionMain(string ID, string password, string email, string key)
 	{
 		NetModule.NetPacket netPacket = new NetModule.NetPacket();
-		string text = (ID + password).ToLower();
+		string idAndPassword = (ID + password).ToLower();
 		netPacket.SetField("name", ID);
-		netPacket.SetField("password", CryptionUtil.Encrypt(text));
+		netPacket.SetField("password", CryptionUtil.Encrypt(idAndPassword));
 		netPacket.SetField("rpassword", password);
 		netPacket.SetField("email", email);
 		netPacket.SetField("Invitecode", key);
@@ -315,12 +315,12 @@ public class AccountSend
 	public static void BindingAccountFromLogin(string oldId, string oldPassword, string newId, string newPassword, string email, string key)
 	{
 		NetModule.NetPacket netPacket = new NetModule.NetPacket();
-		string text = (oldId + oldPassword).ToLower();
+		string idAndPassword = (oldId + oldPassword).ToLower();
 		netPacket.SetField("oldname", oldId);
-		netPacket.SetField("oldpassword", CryptionUtil.Encrypt(text));
-		text = (newId + newPassword).ToLower();
+		netPacket.SetField("oldpassword", CryptionUtil.Encrypt(idAndPassword));
+		idAndPassword = (newId + newPassword).ToLower();
 		netPacket.SetField("name", newId);
-		netPacket.SetField("password", CryptionUtil.Encrypt(text));
+		netPacket.SetField("password", CryptionUtil.Encrypt(idAndPassword));
 		netPacket.SetField("rpassword", newPassword);
 		netPacket.SetField("email", email);
 		netPacket.SetField("Invitecode", key);
@@ -382,10 +382,10 @@ public class AccountSend
 		NetManager.Instance.GSend(netPacket, 10, 129);
 	}
 
-	public static void SetWeakGuideFlags(System.Collections.Generic.List<int> array)
+	public static void SetWeakGuideFlags(System.Collections.Generic.List<int> weakGuideFlags)
 	{
 		NetModule.NetPacket netPacket = new NetModule.NetPacket();
-		netPacket.SetField("weakGuideFlags", array);
+		netPacket.SetField("weakGuideFlags", weakGuideFlags);
 		NetManager.Instance.GSend(netPacket, 10, 131);
 	}
 
@@ -487,8 +487,8 @@ public class AccountSend
 		netPacket.SetField("idnum", idCard);
 		NetManager.GateWay.Request(netPacket, 10, 15, 16, delegate(NetModule.NetPacket packet)
 		{
-			int field = packet.GetField<int>("rtCode");
-			action.Invoke(field);
+			int rtCode = packet.GetField<int>("rtCode");
+			action.Invoke(rtCode);
 			return true;
 		}, null);
 	}
