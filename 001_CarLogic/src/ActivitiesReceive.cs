@@ -603,18 +603,18 @@ public class ActivitiesReceive : IModuleReceive {
                         {
                             if(!string.IsNullOrEmpty( arr[0]))
                             {
-                                int num;
-                                if (int.TryParse(arr[0], out num))
+                                int parsedJump;
+                                if (int.TryParse(arr[0], out parsedJump))
                                 {
-                                    jumpInt = num;
+                                    jumpInt = parsedJump;
                                 }
                             }
                             if(!string.IsNullOrEmpty(arr[1]))
                             {
-                                int num;
-                                if (int.TryParse(arr[1], out num))
+                                int parsedSubId;
+                                if (int.TryParse(arr[1], out parsedSubId))
                                 {
-                                    jumpSubID = num;
+                                    jumpSubID = parsedSubId;
                                 }
                             }
                         }
