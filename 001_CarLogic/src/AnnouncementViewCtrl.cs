@@ -166,9 +166,9 @@ public class AnnouncementViewCtrl : MonoBehaviour
         {
             // Encoding.Default depends on the platform. If it is single-byte, wide characters may
             // encode to one byte and count as 1.
-            byte[] array = System.Text.Encoding.Default.GetBytes(strRes.Substring(i, 1));
+            byte[] charBytes = System.Text.Encoding.Default.GetBytes(strRes.Substring(i, 1));
 
-            if (array.Length > 1)
+            if (charBytes.Length > 1)
             {
                 srcByteLen += 2;//大于1个字符的字节算两字节长度
                 if (srcByteLen > MaxLength)
@@ -205,8 +205,8 @@ public class AnnouncementViewCtrl : MonoBehaviour
         int srcByteLen = 0;
         for (int i = 0; i < Text.Length; i++)
         {
-            byte[] array = System.Text.Encoding.Default.GetBytes(Text.Substring(i, 1));
-            if (array.Length > 1)
+            byte[] charBytes = System.Text.Encoding.Default.GetBytes(Text.Substring(i, 1));
+            if (charBytes.Length > 1)
             {
                 srcByteLen += 2;//大于1个字符的字节算两字节长度
             }
