@@ -265,17 +265,17 @@ public class CarAnimationController : UnityEngine.MonoBehaviour
             }
             else if (type == CarLogic.ItemCallbackType.End)
             {
-                bool flag = false;
+                bool hasCommonGas = false;
                 var it = carState.ApplyItems.GetEnumerator();
                 while (it.MoveNext())
                 {
                     if (it.Current is CarLogic.CommonGasItem)
                     {
-                        flag = true;
+                        hasCommonGas = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!hasCommonGas)
                 {
                     PlayBigGas(true);
                 }
