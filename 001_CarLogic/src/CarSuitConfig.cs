@@ -151,7 +151,7 @@ public class CarSuitConfig : Singleton<CarSuitConfig>, IInit
 
     public int SuitNum(List<int> suitPartIds, int suitId)
     {
-        int num = 0;
+        int partCount = 0;
         CarSuitTemplate cst = GetItemById(suitId);
         if (cst != null)
         {
@@ -159,12 +159,12 @@ public class CarSuitConfig : Singleton<CarSuitConfig>, IInit
             {
                 if (suitPartIds[i] != 0 && cst.suitPartIds.Contains(suitPartIds[i]))
                 {
-                    num += 1;
+                    partCount += 1;
                 }
             }
         }
 
-        return num;
+        return partCount;
     }
 
     public void SetCoolLookLevelIcon(CarVO car, TextureTemplateViewCtrl ttvc)
