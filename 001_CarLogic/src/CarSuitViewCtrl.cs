@@ -282,8 +282,8 @@ public class CarSuitViewCtrl : MonoBehaviour
                 Transform trans = gridSuitNum.transform.GetChild(temp);
                 CarSuitTemplate suit = Singleton<CarSuitConfig>.Instance.GetItemById(kvp.Key);
                 trans.Find("TextureTemplate").GetComponent<TextureTemplateViewCtrl>().SetTextureByPath(Utils.GetIconPath(suit.suitIcon));
-                int num = kvp.Value >= suit.needNum ? suit.needNum : kvp.Value;
-                trans.Find("Label").GetComponent<UILabel>().text = num.ToString() + "/" + suit.needNum.ToString();
+                int shownCount = kvp.Value >= suit.needNum ? suit.needNum : kvp.Value;
+                trans.Find("Label").GetComponent<UILabel>().text = shownCount.ToString() + "/" + suit.needNum.ToString();
                 trans.gameObject.SetActive(true);
 
                 ++temp;
