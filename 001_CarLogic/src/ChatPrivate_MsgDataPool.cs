@@ -42,12 +42,12 @@ public class ChatPrivate_MsgDataPool
 	}
 	public bool hasNewMsg()
 	{
-		bool flag = false;
+		bool hasNew = false;
 		foreach (KeyValuePair< int, bool > kv in dictNewMsg)
 		{
-			flag = kv.Value ? kv.Value : flag;
+			hasNew = kv.Value ? kv.Value : hasNew;
 		}
-		return flag;
+		return hasNew;
 	}
 	public bool checkHasNewMsg(int playerId)
 	{
