@@ -147,8 +147,8 @@ public class Chat_MsgDataPool{
 #endregion
 #region 当聊天消息超出界面显示时，做数据清除工作
 	private void updateMsg(Queue<ChannelMsgDefine> queue){
-		int num = queue.Count - MSG_SHOW_MAX_COUNT;
-		for(int i = 0;i < num;i++){
+		int overflowCount = queue.Count - MSG_SHOW_MAX_COUNT;
+		for(int i = 0;i < overflowCount;i++){
 			ChannelMsgDefine _uiMsg = queue.Dequeue();
 			if(m_DeleteEvent != null){
 				m_DeleteEvent(_uiMsg.m_UniqueId);
