@@ -1257,8 +1257,7 @@ public class CarVO : System.ICloneable
         int[] ids = Singleton<GarageConfig>.Instance.GetComponentId(this.carLevel, dt);
         // The UpgradeType value is used as the index into the component ids for this class and
         // device.
-        int num = PersonInfo_Util.GetCarChipNumber(ids[(int)type]);
-        return num;
+        return PersonInfo_Util.GetCarChipNumber(ids[(int)type]);
     }
 
     public int GetDeviceComponentId(DeviceType dt, UpgradeType type)
