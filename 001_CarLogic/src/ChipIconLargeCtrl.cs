@@ -123,41 +123,41 @@ public class ChipIconLargeCtrl : MonoBehaviour
 		UpdateStyleByChipState();
 		// These price and level widgets are shared by the can-unlock and unlocked layouts, so they
 		// are looked up once here.
-		GameObject gameObject = _gObjPerUnLockOrLevelUpState.Find<GameObject>("MaskLayer/SpritePriceIcon");
-		UILabel uILabel = _gObjPerUnLockOrLevelUpState.Find<UILabel>("MaskLayer/LabelPriceValue");
-		UILabel uILabel2 = _gObjPerUnLockOrLevelUpState.Find<UILabel>("Des/LabelLV");
-		UILabel uILabel3 = _gObjPerLockState.Find<UILabel>("Des/LabelLV");
+		GameObject priceIcon = _gObjPerUnLockOrLevelUpState.Find<GameObject>("MaskLayer/SpritePriceIcon");
+		UILabel priceLabel = _gObjPerUnLockOrLevelUpState.Find<UILabel>("MaskLayer/LabelPriceValue");
+		UILabel unlockedLevelLabel = _gObjPerUnLockOrLevelUpState.Find<UILabel>("Des/LabelLV");
+		UILabel lockedLevelLabel = _gObjPerLockState.Find<UILabel>("Des/LabelLV");
 		if (ChipState == ChipState.Lock)
 		{
-			UILabel uILabel4 = _gObjPerLockState.Find<UILabel>("Des/LabelName");
-			uILabel4.text = CurrChipVo.Info.ChipName;
+			UILabel lockedNameLabel = _gObjPerLockState.Find<UILabel>("Des/LabelName");
+			lockedNameLabel.text = CurrChipVo.Info.ChipName;
 			CarLevelClass chipUnlockClass = carVo.GetChipUnlockClass(CurrChipVo.ChipId);
-			UISprite uISprite = _gObjPerLockState.Find<UISprite>("Des/SpriteCarLevelIcon");
-			uISprite.spriteName = GarageViewModel.Instance.GetCarLevelIconName(chipUnlockClass);
-			uILabel3.text = 1.ToString();
+			UISprite carLevelIcon = _gObjPerLockState.Find<UISprite>("Des/SpriteCarLevelIcon");
+			carLevelIcon.spriteName = GarageViewModel.Instance.GetCarLevelIconName(chipUnlockClass);
+			lockedLevelLabel.text = 1.ToString();
 		}
 		else if (ChipState == ChipState.CanUnLock)
 		{
-			UILabel uILabel5 = _gObjPerUnLockOrLevelUpState.Find<UILabel>("Des/LabelName");
+			UILabel canUnlockNameLabel = _gObjPerUnLockOrLevelUpState.Find<UILabel>("Des/LabelName");
 			int chipUnlockPrice = carVo.GetChipUnlockPrice(CurrChipVo.ChipId);
-			uILabel.text = chipUnlockPrice.ToString();
+			priceLabel.text = chipUnlockPrice.ToString();
 			// The price sprite and label are hidden when unlocking is free, that is when the price
 			// is 0 or less.
-			gameObject.SetActive(chipUnlockPrice > 0);
-			uILabel.gameObject.SetActive(chipUnlockPrice > 0);
-			uILabel2.text = 1.ToString();
-			uILabel5.text = CurrChipVo.Info.ChipName;
+			priceIcon.SetActive(chipUnlockPrice > 0);
+			priceLabel.gameObject.SetActive(chipUnlockPrice > 0);
+			unlockedLevelLabel.text = 1.ToString();
+			canUnlockNameLabel.text = CurrChipVo.Info.ChipName;
 		}
 		else if (ChipState == ChipState.UnLock)
 		{
-			UILabel uILabel6 = _gObjPerUnLockOrLevelUpState.Find<UILabel>("Des/LabelName");
-			uILabel6.text = CurrChipVo.Info.ChipName;
+			UILabel unlockedNameLabel = _gObjPerUnLockOrLevelUpState.Find<UILabel>("Des/LabelName");
+			unlockedNameLabel.text = CurrChipVo.Info.ChipName;
 			SkillLevelInfo levelInfo = CurrChipVo.LevelInfo;
-			uILabel.text = levelInfo.Diamond.ToString();
-			gameObject.SetActive(levelInfo.Diamond > 0);
-			uILabel.gameObject.SetActive(levelInfo.Diamond > 0);
-			uILabel2.gameObject.SetActive(value: true);
-			uILabel2.text = CurrChipVo.Level.ToString();
+			priceLabel.text = levelInfo.Diamond.ToString();
+			priceIcon.SetActive(levelInfo.Diamond > 0);
+			priceLabel.gameObject.SetActive(levelInfo.Diamond > 0);
+			unlockedLevelLabel.gameObject.SetActive(value: true);
+			unlockedLevelLabel.text = CurrChipVo.Level.ToString();
 		}
 		else
 		{
