@@ -67,8 +67,8 @@ public class CupidInviteController : MonoBehaviour
 		int showCount = GlobalConfig.Get<int>("CoupleRaceMatchingMessageNum")+1;
 		if (invitationList.Count >= showCount)
 		{
-			int num = invitationList.Count - GlobalConfig.Get<int>("CoupleRaceMatchingMessageNum");
-			lblWaiting.text = ColorPresets.FormatColor("还有\n[#10]{0}[-]条\n待处理", num.ToString());
+			int waitingCount = invitationList.Count - GlobalConfig.Get<int>("CoupleRaceMatchingMessageNum");
+			lblWaiting.text = ColorPresets.FormatColor("还有\n[#10]{0}[-]条\n待处理", waitingCount.ToString());
 			lblWaiting.gameObject.SetActive(true);
 			List<PvpInvitationAlert> tempInvitationList = new List<PvpInvitationAlert>();
 			for (int i = 0;i<2;i++)
