@@ -124,14 +124,14 @@ public class DebrisShop : UIBehaviour
 		ItemTemplateInfo itemInfo = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(item.templateId);
 		if (itemInfo != null)
 		{
-			ItemInfo component = tran.GetComponent<ItemInfo>();
+			ItemInfo itemView = tran.GetComponent<ItemInfo>();
 			// Rows are recycled, so each handler list is cleared before one is added. Otherwise
 			// each rebind would stack another click handler.
-			Array.ForEach<UIButton>(component.btnDtail, delegate (UIButton btn) {
+			Array.ForEach<UIButton>(itemView.btnDtail, delegate (UIButton btn) {
 				btn.onClick.Clear();
 				this.AddButtonClick(btn, "onBtnDetail", tran, -1);
 			});
-			component.labelDiscountTip.text = null;
+			itemView.labelDiscountTip.text = null;
 			UIButton button = tran.GetComponent<UIButton>();
 			EventDelegate clickDelegate = new EventDelegate(this, "OnItemClick");
 			// OnItemClick takes (row, isFromBuyOrGift, isGift). A plain row click previews only,
@@ -160,18 +160,18 @@ public class DebrisShop : UIBehaviour
 			}
 			// The gift button is shown only when the item can be presented and is not noble-only.
 			// OnItemClick repeats the noble check because a click can still arrive.
-			component.SetGifeButton((item.canPresent == 1) && (item.type != 3));
+			itemView.SetGifeButton((item.canPresent == 1) && (item.type != 3));
 			Vector2 printedSize = NGUIText.CalculatePrintedSize(itemInfo.m_itemName);
-			float nameWidth = printedSize.x * component.labelItemName.transform.localScale.x;
+			float nameWidth = printedSize.x * itemView.labelItemName.transform.localScale.x;
 			// Names wider than 170 units after label scaling are cut to their first 4 characters
 			// plus an ellipsis.
 			if (nameWidth > 170f)
 			{
-				component.labelItemName.text = itemInfo.m_itemName.Substring(0, 4) + "...";
+				itemView.labelItemName.text = itemInfo.m_itemName.Substring(0, 4) + "...";
 			}
 			else
 			{
-				component.labelItemName.text = itemInfo.m_itemName;
+				itemView.labelItemName.text = itemInfo.m_itemName;
 			}
 			UISprite spriteTypeFlag = tran.Find("ItemTypeFlag/SpriteType").GetComponent<UISprite>();
 			GameObject accountLimitObj = tran.Find("ContainterAccountLimit").gameObject;
@@ -179,8 +179,8 @@ public class DebrisShop : UIBehaviour
 			// discount is a percentage where 100 is full price, and the price is rounded up. For
 			// example, currency 45 at discount 85 gives 38.25, which is shown as 39. A discount of 0 is
 			// no discount.
-			component.labelPrice.text = (item.discount > 0 ? Mathf.CeilToInt((item.currency * item.discount) / 100f) : item.currency).ToString();
-			this.showShopItemStatus(item.mark, spriteTypeFlag, component.spriteTypeFlagTip);
+			itemView.labelPrice.text = (item.discount > 0 ? Mathf.CeilToInt((item.currency * item.discount) / 100f) : item.currency).ToString();
+			this.showShopItemStatus(item.mark, spriteTypeFlag, itemView.spriteTypeFlagTip);
 			// The strike-through original price appears only for discounts from 1 to 99. The
 			// discount tip is hidden on rows flagged new (1) or hot (5), which already show a
 			// corner flag.
@@ -188,25 +188,25 @@ public class DebrisShop : UIBehaviour
 			{
 				if ((item.mark != 1) && (item.mark != 5))
 				{
-					component.DiscountTip.gameObject.SetActive(true);
+					itemView.DiscountTip.gameObject.SetActive(true);
 				}
 				else
 				{
-					component.DiscountTip.gameObject.SetActive(false);
+					itemView.DiscountTip.gameObject.SetActive(false);
 				}
 				// The tenfold scale is shown with a localized suffix, so discount 85 displays as
 				// 8.5.
-				component.labelDiscountTip.text = (item.discount / 10f).ToString() + Singleton<UIText>.Instance.GetTextValue("折");
-				component.disCount.gameObject.SetActive(true);
-				component.transform.Find("DiscountPrice/one/SpriteMoneyType").GetComponent<TextureTemplateViewCtrl>().SetTextureById(item.currencyType, true);
-				component.strOriPrice.text = item.currency.ToString();
-				component.strOriOne.transform.FindChild("Sprite").gameObject.SetActive(true);
-				component.disCount.GetComponent<UISprite>().spriteName = "ShopScene_dazhekoubg_Background_Normal";
+				itemView.labelDiscountTip.text = (item.discount / 10f).ToString() + Singleton<UIText>.Instance.GetTextValue("折");
+				itemView.disCount.gameObject.SetActive(true);
+				itemView.transform.Find("DiscountPrice/one/SpriteMoneyType").GetComponent<TextureTemplateViewCtrl>().SetTextureById(item.currencyType, true);
+				itemView.strOriPrice.text = item.currency.ToString();
+				itemView.strOriOne.transform.FindChild("Sprite").gameObject.SetActive(true);
+				itemView.disCount.GetComponent<UISprite>().spriteName = "ShopScene_dazhekoubg_Background_Normal";
 			}
 			else
 			{
-				component.disCount.gameObject.SetActive(false);
-				component.DiscountTip.gameObject.SetActive(false);
+				itemView.disCount.gameObject.SetActive(false);
+				itemView.DiscountTip.gameObject.SetActive(false);
 			}
 			// A count label appears only for prop-tip items and main type 0. Timed items
 			// (ValidDate above 0) show no count.
@@ -288,27 +288,27 @@ public class DebrisShop : UIBehaviour
 			tran.Find("TextureTemplate").GetComponent<TextureTemplateViewCtrl>().SetTextureById(item.templateId, true);
 			TextureTemplateViewCtrl ctrl = tran.Find("ConMoneyType/one/SpriteMoneyType").GetComponent<TextureTemplateViewCtrl>();
 			ctrl.SetTextureById(item.currencyType, true);
-			component.objCharm.SetActive(false);
+			itemView.objCharm.SetActive(false);
 			if (itemInfo.m_mainItemType == 2)
 			{
-				component.objCharm.SetActive(true);
+				itemView.objCharm.SetActive(true);
 				UILabel labelCharm = tran.Find("ConCharm/LabelCharm").GetComponent<UILabel>();
 				labelCharm.text = itemInfo.m_baseGlamour.ToString();
 			}
-			component.objCharm.SetActive(false);
+			itemView.objCharm.SetActive(false);
 			if (itemInfo.m_mainItemType == 2)
 			{
-				component.objCharm.SetActive(true);
+				itemView.objCharm.SetActive(true);
 				UILabel labelCharmAgain = tran.Find("ConCharm/LabelCharm").GetComponent<UILabel>();
 				labelCharmAgain.text = itemInfo.m_baseGlamour.ToString();
 			}
-			component.carLevelIcon.gameObject.SetActive(false);
+			itemView.carLevelIcon.gameObject.SetActive(false);
 			if (itemInfo.m_mainItemType == 1)
 			{
-				component.carLevelIcon.gameObject.SetActive(true);
+				itemView.carLevelIcon.gameObject.SetActive(true);
 				CarVO car = new CarVO(item.templateId);
 				string carRankIconName = GarageViewModel.Instance.GetCarRankIconName(car);
-				component.carLevelIcon.spriteName = carRankIconName;
+				itemView.carLevelIcon.spriteName = carRankIconName;
 			}
 			// The dress-up tick follows the selection state of the row's kind: several outfit rows
 			// can be selected, but only one pet and one car.
@@ -354,19 +354,19 @@ public class DebrisShop : UIBehaviour
 		{
 			return;
 		}
-		string str = string.Empty;
+		string flagSpriteName = string.Empty;
 		spriteTypeFlag.gameObject.SetActive(true);
 		switch (nStatus)
 		{
 		case 1:
-			str = "ShopScene_newico_Background_Normal";
-			spriteTypeFlag.spriteName = str;
+			flagSpriteName = "ShopScene_newico_Background_Normal";
+			spriteTypeFlag.spriteName = flagSpriteName;
 			spriteTypeFlag.MakePixelPerfect();
 			return;
 
 		case 5:
-			str = "ShopScene_rejiaobiao_Background_Normal";
-			spriteTypeFlag.spriteName = str;
+			flagSpriteName = "ShopScene_rejiaobiao_Background_Normal";
+			spriteTypeFlag.spriteName = flagSpriteName;
 			spriteTypeFlag.MakePixelPerfect();
 			return;
 		}
@@ -656,8 +656,8 @@ public class DebrisShop : UIBehaviour
 				this.objDetailNewPop.transform.localPosition = Vector3.one;
 				this.objDetailNewPop.transform.localScale = Vector3.one;
 				this.objDetailNewPop.transform.localRotation = Quaternion.identity;
-				MallItemDetail component = this.objDetailNewPop.transform.GetComponent<MallItemDetail>();
-				component.UpdateInfo(CurMallItemVo, 1);
+				MallItemDetail itemDetail = this.objDetailNewPop.transform.GetComponent<MallItemDetail>();
+				itemDetail.UpdateInfo(CurMallItemVo, 1);
 				if ((CurMallItemVo != null) && (CurMallItemVo.Template_mainItemType == 1))
 				{
 					ShoppingMallControl.Instance.SetCarInfoVisible(false);
@@ -897,12 +897,12 @@ public class DebrisShop : UIBehaviour
 		List<int> indexesToRemove = new List<int>();
 		for (int i = 0; i < this.selectIndexDressUp.Count; i++)
 		{
-			int item = this.selectIndexDressUp[i];
-			int templateId = this._itemList[item].templateId;
+			int itemIndex = this.selectIndexDressUp[i];
+			int templateId = this._itemList[itemIndex].templateId;
 			ItemTemplateInfo info = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(templateId);
 			if ((info.m_mainItemType == 2) && subTypes.Contains(info.m_subItemType))
 			{
-				indexesToRemove.Add(item);
+				indexesToRemove.Add(itemIndex);
 			}
 		}
 		for (int j = 0; j < indexesToRemove.Count; j++)
