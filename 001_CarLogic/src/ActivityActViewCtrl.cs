@@ -82,7 +82,7 @@ public class ActivityActViewCtrl : MonoBehaviour {
         for(int i = 0;i<itemCount;++i)
         {
             ActivityAward award = activityAct.awardList[i];
-            GameObject item = (GameObject)Instantiate(awardItem);
+            GameObject item = Instantiate(awardItem);
             item.SetActive(true);
             item.transform.parent = grid.transform;
             item.transform.localScale = Vector3.one;
