@@ -276,7 +276,7 @@ public class Announce_ReceiveData
             nlist = noticeobj as List<int>;
             for (int j = 0; j < nlist.Count; j++)
             {
-                int noticeId = (int)nlist[j];
+                int noticeId = nlist[j];
                 intList.Add(noticeId);
             }
         }
