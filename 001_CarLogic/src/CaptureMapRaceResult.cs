@@ -64,7 +64,7 @@ public class CaptureMapRaceResult : MonoBehaviour
                 map.mainTexture = (bg.BaseLoadObject) as Texture;
             }
 
-        }, (object)mapId, true);
+        }, mapId, true);
         if (mapName != null)
         {
             mapName.text = MapInfo.mapName;
