@@ -40,7 +40,7 @@ public class CarAnimationEventHolder : UnityEngine.MonoBehaviour
         {
             AcToPersonStart(duration);
         }
-        SendMessageUpwards("CarAnim_ToPersonStart", (object)duration, UnityEngine.SendMessageOptions.DontRequireReceiver);
+        SendMessageUpwards("CarAnim_ToPersonStart", duration, UnityEngine.SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>
@@ -61,7 +61,7 @@ public class CarAnimationEventHolder : UnityEngine.MonoBehaviour
         {
             AcToCarStart(duration);
         }
-        SendMessageUpwards("CarAnim_ToCarStart", (object)duration, UnityEngine.SendMessageOptions.DontRequireReceiver);
+        SendMessageUpwards("CarAnim_ToCarStart", duration, UnityEngine.SendMessageOptions.DontRequireReceiver);
     }
 
     public void ToCarAnimationEnd(float duration)
@@ -79,7 +79,7 @@ public class CarAnimationEventHolder : UnityEngine.MonoBehaviour
         {
             AcRaceShowStart(duration);
         }
-        SendMessageUpwards("CarAnim_RaceShowStart", (object)duration, UnityEngine.SendMessageOptions.DontRequireReceiver);
+        SendMessageUpwards("CarAnim_RaceShowStart", duration, UnityEngine.SendMessageOptions.DontRequireReceiver);
     }
 
     public void RaceShowEnd(float duration)
@@ -88,6 +88,6 @@ public class CarAnimationEventHolder : UnityEngine.MonoBehaviour
         {
             AcRaceShowEnd();
         }
-        SendMessageUpwards("CarAnim_RaceShowEnd", (object)duration, UnityEngine.SendMessageOptions.DontRequireReceiver);
+        SendMessageUpwards("CarAnim_RaceShowEnd", duration, UnityEngine.SendMessageOptions.DontRequireReceiver);
     }
 }
