@@ -34,7 +34,7 @@ public class CarSend
         var pkg = new NetPacket();
         //设置发包格式
         pkg.SetField("playerId", Singleton<GlobalData>.Instance.PlayerInfo.PlayerId);
-        pkg.SetField("car_id", (int)car_id);
+        pkg.SetField("car_id", car_id);
         pkg.SetField("msg", "RequestCarInfo");
         //设置发送协议号
         NetManager.Instance.GSend(pkg, 71, 3);
@@ -48,7 +48,7 @@ public class CarSend
     {
         var pkg = new NetPacket();
         //设置发包格式
-        pkg.SetField("car_id", (int)otherCarId);
+        pkg.SetField("car_id", otherCarId);
         pkg.SetField("otherPlayerId", otherId);
         pkg.SetField("msg", "RequestOtherCarInfo");
         //设置发送协议号
