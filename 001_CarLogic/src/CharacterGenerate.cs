@@ -454,7 +454,7 @@ public class CharacterGenerate : BaseGenerate
 
             for (int j = 0, jmax = components.Length; j < jmax; ++j)
             {
-                T realComponent = skinnedRenderer.AddComponent<T>() as T;
+                T realComponent = skinnedRenderer.AddComponent<T>();
 
                 FieldInfo[] fieldInfos = realComponent.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
                 int fCount = fieldInfos.Length;
