@@ -258,7 +258,7 @@ public class ChatSpeakerPool
             UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(SuperSpekaerPrefabPath, (objInt, data) =>
             {
                 GameObject obj_Speaker = GameObject.Instantiate(objInt) as GameObject;
-                _uiSuperSpeakerMsg = obj_Speaker.GetComponent<UIChatSpeakerMsg>() as UIChatSpeakerMsg;
+                _uiSuperSpeakerMsg = obj_Speaker.GetComponent<UIChatSpeakerMsg>();
                 _uiSuperSpeakerMsg.transform.SetParent(parent, false);
                 _uiSuperSpeakerMsg.MsgDefeine = msg;
                 _uiSuperSpeakerMsg.ReBuild();
