@@ -82,7 +82,7 @@ public class ChatVoiceViewCtrl : MonoBehaviour
 			var tick = (float)((span - startSpan).TotalMilliseconds);
 
             // For example 2500 ms elapsed gives 2500 / 10000 = 0.25, so 0.75 of the ring remains.
-            var mask = ((float)tick) / (float)totalMilliSec;
+            var mask = tick / (float)totalMilliSec;
 
             spriteMaskCyclic.fillAmount = (1 - mask);
         }
