@@ -608,7 +608,7 @@ public class CopsViewCtrl : MonoBehaviour
 			gObjMatchingView.SetActive(false);
 			
 			//匹配成功倒计时
-			Invoke("StartRaceGame", (float)GlobalConfig.GangsterMatch);
+			Invoke("StartRaceGame", GlobalConfig.GangsterMatch);
 		}
 		else if (rtCode == (int)CopsViewModel.MatchResponse.ResponseWaitForOther)
 		{
