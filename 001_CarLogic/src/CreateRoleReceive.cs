@@ -458,7 +458,7 @@ public class CreateRoleReceive
         /// <summary>
         /// 如果是主城场景，且等级有变化则刷新pve的全局数据
         /// </summary>
-        if (Singleton<SceneManager>.Instance.CurrentScene != null && Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.Main && (int)currentLevel != data.Level)
+        if (Singleton<SceneManager>.Instance.CurrentScene != null && Singleton<SceneManager>.Instance.CurrentScene.Id >= SceneId.Main && currentLevel != data.Level)
         {
             UpdateThroughData();
             //要同时向后台重新请求列表数据，因为不知道还有没有下一个carpack
