@@ -33,35 +33,35 @@ public class Achive_ReceiveData
         // totals are published only after receivePkgCount packets.
         int count = (int)pack.GetField("count");
         m_recevieCount++;
-        NetModule.NetPacket netPacket1 = (NetModule.NetPacket) pack.GetField("reqStucts");
+        NetModule.NetPacket itemPackets = (NetModule.NetPacket) pack.GetField("reqStucts");
         for (int i = 0; i < count; i++)
         {
             // Sub-entries are keyed "_0", "_1" and so on up to count-1. Missing keys are skipped.
             string key = "_" + i.ToString();
-            NetModule.NetPacket netPacket2 = (NetModule.NetPacket) netPacket1.GetField(key);
-            if (netPacket2 != null)
+            NetModule.NetPacket itemPacket = (NetModule.NetPacket) itemPackets.GetField(key);
+            if (itemPacket != null)
             {
                 //添加类型区分
-                int type = (int) netPacket2.GetField("achiType");
+                int type = (int) itemPacket.GetField("achiType");
                 if (!Achive_Data.AchiveTypeList.Contains(type))
                 {
                     Achive_Data.AchiveTypeList.Add(type);
                 }
 
                 Achive_ItemVo itemVo = new Achive_ItemVo();
-                itemVo.achiveItem_Id = (int) netPacket2.GetField("id");
-                itemVo.achiveItem_Status = (int) netPacket2.GetField("status");
-                itemVo.achiveItem_Name = (string) netPacket2.GetField("name");
-                itemVo.achiveItem_Desc = (string) netPacket2.GetField("desc");
-                itemVo.achiveItem_AchiType = (int) netPacket2.GetField("achiType");
-                itemVo.achiveItem_Star = (int) netPacket2.GetField("star");
-                itemVo.achiveItem_ProgLen = (int) netPacket2.GetField("progLen");
-                itemVo.achiveItem_Prog = (int) netPacket2.GetField("prog");
-                itemVo.title = (string) netPacket2.GetField("title");
+                itemVo.achiveItem_Id = (int) itemPacket.GetField("id");
+                itemVo.achiveItem_Status = (int) itemPacket.GetField("status");
+                itemVo.achiveItem_Name = (string) itemPacket.GetField("name");
+                itemVo.achiveItem_Desc = (string) itemPacket.GetField("desc");
+                itemVo.achiveItem_AchiType = (int) itemPacket.GetField("achiType");
+                itemVo.achiveItem_Star = (int) itemPacket.GetField("star");
+                itemVo.achiveItem_ProgLen = (int) itemPacket.GetField("progLen");
+                itemVo.achiveItem_Prog = (int) itemPacket.GetField("prog");
+                itemVo.title = (string) itemPacket.GetField("title");
 
                 // Absent reward fields default to rId -2 and rValue 0.
-                itemVo.rId = (int) (netPacket2.GetField("rId") ?? -2);
-                itemVo.rValue = (int) (netPacket2.GetField("rValue") ?? 0);
+                itemVo.rId = (int) (itemPacket.GetField("rId") ?? -2);
+                itemVo.rValue = (int) (itemPacket.GetField("rValue") ?? 0);
                 // Star total counts items with status 4; for example 2 such items in packet 1 and
                 // 1 in packet 2 give StarNumber 3.
                 if (itemVo.achiveItem_Status == 4)
@@ -77,15 +77,15 @@ public class Achive_ReceiveData
         int titleId = (int) pack.GetField("titleId");
         D.Log("titleId=" + titleId);
         object receivePkgCount = pack.GetField("receivePkgCount");
-        int receivePkgCount1 = 0;
+        int expectedPkgCount = 0;
         // Without receivePkgCount, the count defaults to 0 and the first packet completes the
         // list.
         if (receivePkgCount != null)
         {
-            receivePkgCount1 = (int) receivePkgCount;
+            expectedPkgCount = (int) receivePkgCount;
         }
         // Resets the packet and star counters so the next full request starts again from zero.
-        if (m_recevieCount >= receivePkgCount1)
+        if (m_recevieCount >= expectedPkgCount)
         {
             m_recevieCount = 0;
             Achive_Data.titleId = titleId;
@@ -106,17 +106,17 @@ public class Achive_ReceiveData
         // id.
         Achive_Data.AchiveStatusList.Clear();
         int count = (int)pack.GetField("count");
-        NetModule.NetPacket netPacket1 = (NetModule.NetPacket)pack.GetField("reqStatusStucts");
+        NetModule.NetPacket statusPackets = (NetModule.NetPacket)pack.GetField("reqStatusStucts");
         for (int i = 0; i < count; i++)
         {
             string key = "_" + i.ToString();
-            NetModule.NetPacket netPacket2 = (NetModule.NetPacket)netPacket1.GetField(key);
-            if (netPacket2 != null)
+            NetModule.NetPacket statusPacket = (NetModule.NetPacket)statusPackets.GetField(key);
+            if (statusPacket != null)
             {
                 Achive_StatusVo vo = new Achive_StatusVo();
-                vo.achiveStatus_Id = (int)netPacket2.GetField("id");
-                vo.achiveStatus_Status = (int)netPacket2.GetField("status");
-                vo.achiveStatus_Prog = (int)netPacket2.GetField("prog");
+                vo.achiveStatus_Id = (int)statusPacket.GetField("id");
+                vo.achiveStatus_Status = (int)statusPacket.GetField("status");
+                vo.achiveStatus_Prog = (int)statusPacket.GetField("prog");
                 List<Achive_ItemVo> list = Achive_Data.AchiveItemList;
                 foreach (Achive_ItemVo itemVo in list)
                 {
