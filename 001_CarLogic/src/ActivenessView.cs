@@ -183,11 +183,11 @@ public class ActivenessView : MonoBehaviour
             // NGUI binds the click to getGife by name, so renaming that method or changing its
             // three parameters silently breaks the binding; the parameters fill it with the slot
             // transform, type 1 for daily and the box id.
-            EventDelegate temp0 = new EventDelegate(this, "getGife");
-            temp0.parameters[0] = new EventDelegate.Parameter(_dailyTaskActivenessGroup[i]);
-            temp0.parameters[1] = new EventDelegate.Parameter(1);
-            temp0.parameters[2] = new EventDelegate.Parameter(TodayActivenessid[i]);
-            icon.GetComponent<UIEventTrigger>().onClick.Add(temp0);
+            EventDelegate onClickGift = new EventDelegate(this, "getGife");
+            onClickGift.parameters[0] = new EventDelegate.Parameter(_dailyTaskActivenessGroup[i]);
+            onClickGift.parameters[1] = new EventDelegate.Parameter(1);
+            onClickGift.parameters[2] = new EventDelegate.Parameter(TodayActivenessid[i]);
+            icon.GetComponent<UIEventTrigger>().onClick.Add(onClickGift);
             icon.GetComponent<UIEventTrigger>().onPress.Add(new EventDelegate(_dailyTaskActivenessGroup[i].GetComponent<ActivenessIcon>(), "ShowSkillDes"));
             icon.GetComponent<UIEventTrigger>().onRelease.Add(new EventDelegate(_dailyTaskActivenessGroup[i].GetComponent<ActivenessIcon>(), "HideSkillDes"));
             // Only slots with no texture already assigned get the reward box icon loaded.
@@ -204,11 +204,11 @@ public class ActivenessView : MonoBehaviour
             UILabel _activenessRequirementNumber = _weekDailyTaskActivenessGroup[i].transform.FindChild("Locked/NeedValue").GetComponent<UILabel>();
             // Same positional pairing as the daily slots, using type 2 for the weekly box.
             _weekDailyTaskActivenessGroup[i].GetComponent<ActivenessIcon>().Init(2, WeekActivenessData[WeekActivenessid[i]].box_name, WeekActivenessData[WeekActivenessid[i]].box_desc);
-            EventDelegate temp0 = new EventDelegate(this, "getGife");
-            temp0.parameters[0] = new EventDelegate.Parameter(_weekDailyTaskActivenessGroup[i]);
-            temp0.parameters[1] = new EventDelegate.Parameter(2);
-            temp0.parameters[2] = new EventDelegate.Parameter(WeekActivenessid[i]);
-            icon.GetComponent<UIEventTrigger>().onClick.Add(temp0);
+            EventDelegate onClickGift = new EventDelegate(this, "getGife");
+            onClickGift.parameters[0] = new EventDelegate.Parameter(_weekDailyTaskActivenessGroup[i]);
+            onClickGift.parameters[1] = new EventDelegate.Parameter(2);
+            onClickGift.parameters[2] = new EventDelegate.Parameter(WeekActivenessid[i]);
+            icon.GetComponent<UIEventTrigger>().onClick.Add(onClickGift);
             icon.GetComponent<UIEventTrigger>().onPress.Add(new EventDelegate(_weekDailyTaskActivenessGroup[i].GetComponent<ActivenessIcon>(), "ShowSkillDes"));
             icon.GetComponent<UIEventTrigger>().onRelease.Add(new EventDelegate(_weekDailyTaskActivenessGroup[i].GetComponent<ActivenessIcon>(), "HideSkillDes"));
             if (icon.FindChild("TextureIcon").GetComponent<UITexture>().mainTexture == null)
@@ -225,14 +225,14 @@ public class ActivenessView : MonoBehaviour
         // One loading overlay is shown per request, and each info callback dismisses one, so the
         // daily and weekly requests are paired with their callbacks.
         Loading.ShowSimple(-1f, true, null);
-        NetModule.NetPacket temp1 = new NetModule.NetPacket();
-        temp1.SetField("type", (int)ActivenessType.DayActiveness);
-        NetManager.Instance.GSend(temp1, 86, ACTIVITY_RequestLivenessInfo);
+        NetModule.NetPacket dayRequest = new NetModule.NetPacket();
+        dayRequest.SetField("type", (int)ActivenessType.DayActiveness);
+        NetManager.Instance.GSend(dayRequest, 86, ACTIVITY_RequestLivenessInfo);
 
         Loading.ShowSimple(-1f, true, null);
-        NetModule.NetPacket temp2 = new NetModule.NetPacket();
-        temp2.SetField("type", (int)ActivenessType.WeekActiveness);
-        NetManager.Instance.GSend(temp2, 86, ACTIVITY_RequestLivenessInfo);
+        NetModule.NetPacket weekRequest = new NetModule.NetPacket();
+        weekRequest.SetField("type", (int)ActivenessType.WeekActiveness);
+        NetManager.Instance.GSend(weekRequest, 86, ACTIVITY_RequestLivenessInfo);
     }
 
     /// <summary>
@@ -248,10 +248,10 @@ public class ActivenessView : MonoBehaviour
         switch (tag.GetComponent<ActivenessIcon>().activenessState)
         {
             case ActivenessState.canTakeIds:
-                NetModule.NetPacket temp0 = new NetModule.NetPacket();
-                temp0.SetField("type", type);
-                temp0.SetField("id", gifeId);
-                NetManager.Instance.GSend(temp0, 86, ACTIVITY_RequestLivenessGife);
+                NetModule.NetPacket claimRequest = new NetModule.NetPacket();
+                claimRequest.SetField("type", type);
+                claimRequest.SetField("id", gifeId);
+                NetManager.Instance.GSend(claimRequest, 86, ACTIVITY_RequestLivenessGife);
                 break;
             case ActivenessState.hasTakeIds:
                 Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("已领取此物品"), 2.0f, ToastMark.correct);
