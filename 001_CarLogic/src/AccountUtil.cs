@@ -110,8 +110,7 @@ public static class AccountUtil
             orignJson.Add(items);
         }
 
-        string content1 = orignJson.ToJson();
-        return content1;
+        return orignJson.ToJson();
     }
 
     const string EncryptKey = "@$%xx#";
