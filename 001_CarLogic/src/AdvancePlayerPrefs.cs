@@ -94,8 +94,7 @@ public static class AdvancePlayerPrefs
 		public static string GetString(string key)
 		{
 				string data = PlayerPrefs.GetString(key);
-				string result = Decrypt(data);
-				return result;
+				return Decrypt(data);
 		}
  
 		public static string GetString (string key, string defaultValue)
