@@ -335,8 +335,7 @@ public class Announce_ReceiveData
         {
             piecesIds.Add(int.Parse(str));
         }
-        int[] SinglePiece = piecesIds.ToArray();
-        return SinglePiece;
+        return piecesIds.ToArray();
     }
 
     /**
@@ -359,8 +358,7 @@ public class Announce_ReceiveData
                 booleans.Add(false);
             }
         }
-        bool[] boolean = booleans.ToArray();
-        return boolean;
+        return booleans.ToArray();
     }
 
     public void ClearActions()
