@@ -40,8 +40,7 @@ public class AssetBundleManager
         public int Compare(AssetBundleDataStruct data1, AssetBundleDataStruct data2)
         {
             // Arguments are swapped, so the sort puts the most recently used bundles first.
-            int result = Comparer<float>.Default.Compare(data2.lastUseTime, data1.lastUseTime);
-            return result;
+            return Comparer<float>.Default.Compare(data2.lastUseTime, data1.lastUseTime);
         }
     }
     #endregion
@@ -254,8 +253,7 @@ public class AssetBundleManager
             return null;
         }
 
-        AssetBundle bundle = AssetBundle.LoadFromMemory(data);
-        return bundle;
+        return AssetBundle.LoadFromMemory(data);
     }
 
     private AssetBundleDataStruct getAssetBundleData(string path)
