@@ -52,8 +52,7 @@ public class AvatarManager
 	{
 		// Full and mini pictures of one player are kept under separate keys, such as "42" and
 		// "42_mini".
-		var key = miniPicture ? playerId + "_mini" : playerId.ToString ();
-		return key;
+		return miniPicture ? playerId + "_mini" : playerId.ToString ();
 	}
 
 	/// <summary>
