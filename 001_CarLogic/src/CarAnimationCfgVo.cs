@@ -135,8 +135,7 @@ public class CarAnimationCfgVo : DUniqueInfo
 
     public static CarAnimationCfgVo Get(int id)
     {
-        CarAnimationCfgVo data = TableReader.GetInfo<CarAnimationCfgVo>(id);
-        return data;
+        return TableReader.GetInfo<CarAnimationCfgVo>(id);
     }
     
     // 人车分离车辆是否可以回到人身上
