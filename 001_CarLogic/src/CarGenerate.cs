@@ -72,9 +72,8 @@ public class CarGenerate
         CarItemInfo itemInfo = CarItemConfig.GetInstance().GetCarConfigInfoByCarId(id);
         string highLow = isHightModel ? "_high" : "_low";
 
-        string str = @"Race/car/car{0}";
-        string path = String.Format(str, ("_" + itemInfo.m_carResourceName)) + highLow;
-        return path;
+        string pathFormat = @"Race/car/car{0}";
+        return String.Format(pathFormat, ("_" + itemInfo.m_carResourceName)) + highLow;
     }
 
 	/// <summary>
@@ -658,8 +657,7 @@ public class CarGenerate
 			resourceName = resourceName.Replace( "high", "low" );
 		}
 		
-		string modifyPath = CAR_PART_PATH + resourceName;
-		return modifyPath;
+		return CAR_PART_PATH + resourceName;
 	}
 
 	public void ChangeCarPartIndeed(GameObject carModel,Transform toChangePart, int iCarPartItem,  int iIndex, int iCarId, bool bUseInRace, int Layer, Action<bool> loadFinish = null)
