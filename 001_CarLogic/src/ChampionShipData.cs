@@ -930,8 +930,7 @@ public class ChampionShipData : IData
 
     public ChampionRaceNetVo GetRaceInfo(int id)
     {
-        var vo = CommonExtension.Find(EnableRaces, (ChampionRaceNetVo lhs) => { return lhs.raceId == id; });
-        return vo;
+        return CommonExtension.Find(EnableRaces, (ChampionRaceNetVo lhs) => { return lhs.raceId == id; });
     }
 
     public string GetRaceStateTips(int id)
@@ -1250,8 +1249,7 @@ public class ChampionShipData : IData
     #region 静态资源查询
     public static ChampionRaceCfgVo GetRaceCfg(int id)
     {
-        ChampionRaceCfgVo vo = TableReader.GetInfo<ChampionRaceCfgVo>(id);
-        return vo;
+        return TableReader.GetInfo<ChampionRaceCfgVo>(id);
     }
 
     public static RuleRewardInfoVo GetRewardCfg(int raceId, int rank)
@@ -1340,8 +1338,7 @@ public class ChampionShipData : IData
 
     public ChampionNetOpponentVo GetOtherHistory(int index)
     {
-        ChampionNetOpponentVo vo = ChampionOpponents.Find((lhs) => { return lhs.raceIndex == index; });
-        return vo;
+        return ChampionOpponents.Find((lhs) => { return lhs.raceIndex == index; });
     }
 
     /// <summary>
