@@ -51,8 +51,7 @@ public class ConfigLoader : MonoBehaviour
         // An existing "ConfigLoader" object is reused. AddMissingComponent then keeps a single
         // loader on it, so Awake and queue setup run only once per component.
         go = (null == go) ? new GameObject("ConfigLoader") : go;
-        var cl = NGUITools.AddMissingComponent<ConfigLoader>(go);
-        return cl;
+        return NGUITools.AddMissingComponent<ConfigLoader>(go);
     }
 
     /// <summary>
