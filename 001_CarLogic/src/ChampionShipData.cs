@@ -1125,15 +1125,15 @@ public class ChampionShipData : IData
     /// </summary>
     private void DebugSetGameOverRank(int index)
     {
-        if (index == 6)
+        if (index == CHAMPIONRACE_Final_RACEINDEX)
         {
             gameOverRank = (int)EnumRankIndex.Index1;
         }
-        else if (index == 5)//Is3dFinalRace
+        else if (index == CHAMPIONRACE_3dFinal_RACEINDEX)//Is3dFinalRace
         {
             gameOverRank = (int)EnumRankIndex.Index3;
         }
-        else if (index == 4)
+        else if (index == CHAMPIONRACE_SEMI_RACEINDEX)
         {
             gameOverRank = (int)EnumRankIndex.Index4;
         }
