@@ -116,7 +116,7 @@ using UnityEngine;
             tipTech.Register(ChipIcons[0].gameObject, FocusStep.TechNologyFocus_State_CarChiplock_OnClickChipUnlock);
             // The two focus checks are independent, so at most one tip step is displayed depending
             // on the current actual step.
-            if (TipManager.CanTechNologyFocus() && tipTech.ActualStep == 1)
+            if (TipManager.CanTechNologyFocus() && tipTech.ActualStep == FocusStep.TechNologyFocus_State_CarChipsViewCtrl_Show)
             {
                 tipTech.CurStep = FocusStep.TechNologyFocus_State_ChipIconLargeCtrl_InitParams;
                 tipTech.Display(FocusStep.TechNologyFocus_State_ChipIconLargeCtrl_InitParams);
