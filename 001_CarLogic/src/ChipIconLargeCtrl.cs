@@ -235,7 +235,7 @@ public class ChipIconLargeCtrl : MonoBehaviour
 		{
 			// At step 4 of the technology focus flow the unlock is sent without checking the
 			// diamond balance.
-			if (TipManager.CanTechNologyFocus() && tipTech.CurStep == 4)
+			if (TipManager.CanTechNologyFocus() && tipTech.CurStep == FocusStep.TechNologyFocus_State_CarChiplock_OnClickChipUnlock)
 			{
 				UnLock();
 				D.LogError("强制流程无条件请求解锁");
