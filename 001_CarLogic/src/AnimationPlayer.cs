@@ -390,9 +390,9 @@ public class AnimationPlayer : MonoBehaviour
 				{
 					// Index 1 is the lowest bound so that the standby clip at element 0 is never
 					// picked as the relax clip.
-					var index1 = UnityEngine.Random.Range(1, _animGroups[index].Count);
-					anim.PlayQueued(_animGroups[index][index1]);
-					_animationsLength += anim.GetClip(_animGroups[index][index1]).length;
+					var relaxIndex = UnityEngine.Random.Range(1, _animGroups[index].Count);
+					anim.PlayQueued(_animGroups[index][relaxIndex]);
+					_animationsLength += anim.GetClip(_animGroups[index][relaxIndex]).length;
 				}
 			}
 			else
@@ -440,9 +440,9 @@ public class AnimationPlayer : MonoBehaviour
                 _animationsLength += _go.GetComponent<Animation>().GetClip(_exclusiveAnim.StandbyAnims[index]).length;
             }
 
-            var index1 = UnityEngine.Random.Range(0, _exclusiveAnim.RelaxAnims.Count);
-            _go.GetComponent<Animation>().PlayQueued(_exclusiveAnim.RelaxAnims[index1]);
-            _animationsLength += _go.GetComponent<Animation>().GetClip(_exclusiveAnim.RelaxAnims[index1]).length;
+            var relaxIndex = UnityEngine.Random.Range(0, _exclusiveAnim.RelaxAnims.Count);
+            _go.GetComponent<Animation>().PlayQueued(_exclusiveAnim.RelaxAnims[relaxIndex]);
+            _animationsLength += _go.GetComponent<Animation>().GetClip(_exclusiveAnim.RelaxAnims[relaxIndex]).length;
         }
         else
         {
@@ -846,15 +846,15 @@ public class AnimationPlayer : MonoBehaviour
                 // be the same length.
                 _animationsLength += _lovers[0].GetComponent<Animation>().GetClip(_loversZoneStandby[standbyRandom]).length;
 			}
-            var index1 = UnityEngine.Random.Range(0, _loversZoneRelax.Count);
+            var relaxIndex = UnityEngine.Random.Range(0, _loversZoneRelax.Count);
             for (int i = 0; i < _lovers.Count; i++)
             {
                 if (null != _lovers[i])
                 {
-                    _lovers[i].GetComponent<Animation>().PlayQueued(_loversZoneRelax[index1]);
+                    _lovers[i].GetComponent<Animation>().PlayQueued(_loversZoneRelax[relaxIndex]);
                 }
             }
-            _animationsLength += _lovers[0].GetComponent<Animation>().GetClip(_loversZoneRelax[index1]).length;
+            _animationsLength += _lovers[0].GetComponent<Animation>().GetClip(_loversZoneRelax[relaxIndex]).length;
 
 		}
 	}
