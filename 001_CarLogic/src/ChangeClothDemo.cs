@@ -240,11 +240,11 @@ public class ChangeClothDemo : DemoBase
             else if (_animationsList.Count > 0)
             {
                 System.Random rand = new System.Random();
-                int index1 = rand.Next(_animationsList.Count);
+                int groupIndex = rand.Next(_animationsList.Count);
                 // Picks a random group first and then a random clip inside it; an empty group
                 // makes Next(0) return 0, which then fails as an index.
-                int index2 = rand.Next(_animationsList[index1].Length);
-                anim.Play(_animationsList[index1][index2]);
+                int clipIndex = rand.Next(_animationsList[groupIndex].Length);
+                anim.Play(_animationsList[groupIndex][clipIndex]);
             }
         }
 
