@@ -72,8 +72,8 @@ public class ChatPrivateMain
                     loadMainChat(m_Bg, data);
                     return;
                 }
-                GameObject obj1 = GameObject.Instantiate(obj) as GameObject;
-                loadMainChat(obj1, data);
+                GameObject chatMainGo = GameObject.Instantiate(obj) as GameObject;
+                loadMainChat(chatMainGo, data);
             }, null, false, false);
         }
         else
