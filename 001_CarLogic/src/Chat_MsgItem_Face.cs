@@ -28,9 +28,9 @@ public class Chat_MsgItem_Face : Chat_BaseMsgItem
 		{
 			// The atlas loads asynchronously; the sprite may be destroyed before the callback,
 			// hence the null check.
-			Singleton<ResourcesManager>.Instance.CreatBase(info.AtlasName, (obj1, data1) =>
+			Singleton<ResourcesManager>.Instance.CreatBase(info.AtlasName, (atlasLoader, data1) =>
 			{
-				UIAtlas atlas = ((GameObject)obj1.BaseLoadObject).GetComponent<UIAtlas>();
+				UIAtlas atlas = ((GameObject)atlasLoader.BaseLoadObject).GetComponent<UIAtlas>();
 
 				if (_sprite != null)
 				{
