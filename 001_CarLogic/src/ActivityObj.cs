@@ -89,11 +89,11 @@ public class ActivityBox
         {
             // Times are seconds since the Unix epoch in UTC, turned into local time; for example
             // 86400 is 2 January 1970 UTC before conversion.
-            DateTime t0 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            DateTime t1 = t0.AddSeconds(beginTime).ToLocalTime();
-            DateTime t2 = t0.AddSeconds(endTime).ToLocalTime();
+            DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            DateTime beginDate = epoch.AddSeconds(beginTime).ToLocalTime();
+            DateTime endDate = epoch.AddSeconds(endTime).ToLocalTime();
             // The same localized format is used for both ends, joined by a literal " to ".
-            timeInfo = t1.ToString(Singleton<UIText>.Instance.GetTextValue("ActivityWindowPrefab_TimeFormat")) + " to " + t2.ToString(Singleton<UIText>.Instance.GetTextValue("ActivityWindowPrefab_TimeFormat"));
+            timeInfo = beginDate.ToString(Singleton<UIText>.Instance.GetTextValue("ActivityWindowPrefab_TimeFormat")) + " to " + endDate.ToString(Singleton<UIText>.Instance.GetTextValue("ActivityWindowPrefab_TimeFormat"));
         }
     }
 }
