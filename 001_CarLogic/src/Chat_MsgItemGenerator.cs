@@ -145,15 +145,15 @@ public class Chat_MsgItem_Info : MonoBehaviour
                             // 加入part1 剩下部分到下一行
                             if (mim.m_MainString.Length - strWithLimitWidth.Length > 0)
                             {
-                                string str2 = mim.m_MainString.Substring(strWithLimitWidth.Length,mim.m_MainString.Length - strWithLimitWidth.Length);
+                                string overflowText = mim.m_MainString.Substring(strWithLimitWidth.Length,mim.m_MainString.Length - strWithLimitWidth.Length);
                                 // The overflowing text becomes a new part, inserted right after
                                 // this one, so the same loop places it on the next row.
-                                Chat_BaseMsgItem mim2 = mim.DepartTo2Part(strWithLimitWidth, str2);
+                                Chat_BaseMsgItem overflowItem = mim.DepartTo2Part(strWithLimitWidth, overflowText);
                                 mim.m_go.transform.localPosition = new Vector3(currWidth, currHeight + mim.m_DeltaHeight, -1f);
                                 currWidth = xIndex;
                                 currHeight -= rowSize.y;
                                 row += 1;
-                                m_List.Insert(i + 1, mim2);
+                                m_List.Insert(i + 1, overflowItem);
                             }
                             else
                             {
@@ -402,9 +402,9 @@ public class Chat_MsgItemSimple_Info
                 // 50-wide part, it is 200 - 180 = 20.
                 float limitWidth = ChatDefine.MINI_WIDTH_LIMIT - (width - m_List[lastIndex].GetWidth());
 
-                string str1 = ChatHelpfulUtil.GetStrWithLimitWidth(bmim.m_MainString, limitWidth, bmim.m_go.GetComponent<UILabel>(), out charIndex);
+                string fittingText = ChatHelpfulUtil.GetStrWithLimitWidth(bmim.m_MainString, limitWidth, bmim.m_go.GetComponent<UILabel>(), out charIndex);
 
-                bmim.m_go.GetComponent<UILabel>().text = str1;
+                bmim.m_go.GetComponent<UILabel>().text = fittingText;
             }
             else
             {
@@ -720,19 +720,19 @@ public class Chat_MsgItemCurrent_Info
                         int charIndex = 0;
                         float limitWidth = Chat_GlobalDefine.m_CurrentMsgWidth - currWidth;
 
-                        string str1 = ChatHelpfulUtil.GetStrWithLimitWidth(mim.m_MainString, limitWidth, mim.m_go.GetComponent<UILabel>(), out charIndex);
+                        string fittingText = ChatHelpfulUtil.GetStrWithLimitWidth(mim.m_MainString, limitWidth, mim.m_go.GetComponent<UILabel>(), out charIndex);
 
-                        if (mim.m_MainString.Length - str1.Length > 0)
+                        if (mim.m_MainString.Length - fittingText.Length > 0)
                         {
-                            string str2 = mim.m_MainString.Substring(str1.Length, mim.m_MainString.Length - str1.Length);
-                            Chat_BaseMsgItem mim2 = mim.DepartTo2Part(str1, str2);
+                            string overflowText = mim.m_MainString.Substring(fittingText.Length, mim.m_MainString.Length - fittingText.Length);
+                            Chat_BaseMsgItem overflowItem = mim.DepartTo2Part(fittingText, overflowText);
                             mim.m_go.transform.localPosition = new Vector3(currWidth, currHeight + mim.m_DeltaHeight, -1);
                             currWidth = xIndex;
 
                             currHeight -= Chat_GlobalDefine.m_MsgHeight;
                             row += 1;
 
-                            m_List.Insert(i + 1, mim2);
+                            m_List.Insert(i + 1, overflowItem);
 
                             if (isFull) {
                                 row = row + 1;
