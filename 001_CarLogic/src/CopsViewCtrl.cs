@@ -628,8 +628,8 @@ public class CopsViewCtrl : MonoBehaviour
 			gObjMatchingView.SetActive(false);
 			System.DateTime startTime = Singleton<CopsViewModel>.Instance.GetCopsStartTime();
 			System.DateTime endTime = Singleton<CopsViewModel>.Instance.GetCopsEndTime();
-			string str2 = startTime.Hour + ":" + startTime.Minute.ToString("D2") + "-" + endTime.Hour + ":" + endTime.Minute.ToString("D2") + Singleton<UIText>.Instance.GetTextValue("开启");
-			Toast.MakeText(string.Format("地下狂飚 {0} {1} 开启", Singleton<CopsViewModel>.Instance.stringOpenDates, str2), 2f, ToastMark.correct);
+			string openTimeText = startTime.Hour + ":" + startTime.Minute.ToString("D2") + "-" + endTime.Hour + ":" + endTime.Minute.ToString("D2") + Singleton<UIText>.Instance.GetTextValue("开启");
+			Toast.MakeText(string.Format("地下狂飚 {0} {1} 开启", Singleton<CopsViewModel>.Instance.stringOpenDates, openTimeText), 2f, ToastMark.correct);
 		}
 		else if(rtCode == (int)CopsViewModel.MatchResponse.WaitForOtherTimeout)
 		{
