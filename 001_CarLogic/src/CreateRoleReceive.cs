@@ -495,8 +495,8 @@ public class CreateRoleReceive
     /// <param name="pack"></param>
     public void ReceiveRandomName(NetPacket pack)
     {
-        string str = (String)pack.GetField("name");
-        CreateRoleAction.Instance.OnReceiveRandomName(str);
+        string randomName = (String)pack.GetField("name");
+        CreateRoleAction.Instance.OnReceiveRandomName(randomName);
     }
 
     private void UpdateThroughData()
