@@ -361,7 +361,7 @@ public class ActivitySceneViewCtrl : MonoBehaviour
 
     GameObject AddChildToTable(GameObject objTemplate)
     {
-        GameObject obj = GameObject.Instantiate(objTemplate) as GameObject;
+        GameObject obj = GameObject.Instantiate(objTemplate);
         obj.SetActive(true);
         obj.transform.parent = _table.transform;
         obj.transform.localScale = Vector3.one;
@@ -398,7 +398,7 @@ public class ActivitySceneViewCtrl : MonoBehaviour
         int UnitCnt = nowUnitCnt;
         
 
-        GameObject tmpGO = GameObject.Instantiate(_gObjAwardUnitTemPlate) as GameObject;
+        GameObject tmpGO = GameObject.Instantiate(_gObjAwardUnitTemPlate);
         Transform tran = tmpGO.transform;
 
         // Show Rank
@@ -419,7 +419,7 @@ public class ActivitySceneViewCtrl : MonoBehaviour
         // Show items
         for (int i = 0; i < UnitCnt; i++)
         {
-            GameObject tmpItem = GameObject.Instantiate(_gObjAwardItemTemplate) as GameObject;
+            GameObject tmpItem = GameObject.Instantiate(_gObjAwardItemTemplate);
             Transform tranItem = tmpItem.transform;
 
             tranItem.parent = tran;
@@ -617,7 +617,7 @@ public class ActivitySceneViewCtrl : MonoBehaviour
         {
             return;
         }
-        GameObject gObjCum = GameObject.Instantiate(_gObjCumTemplate) as GameObject;
+        GameObject gObjCum = GameObject.Instantiate(_gObjCumTemplate);
 
         GameObjectTools.SetParentNode(gObjCum, _table.transform, false);
         GameObjectTools.Identity(gObjCum);
@@ -740,7 +740,7 @@ public class ActivitySceneViewCtrl : MonoBehaviour
             ActivityAct act = newSortActList[i];
             // actType 0 uses the older gift template; every other type uses the new one.
             GameObject gObjTemplate = act.actType == 0 ? _gObjGiftUnitTemplate : _gObjGiftUnitTempNew;
-            GameObject go = GameObject.Instantiate(gObjTemplate) as GameObject;
+            GameObject go = GameObject.Instantiate(gObjTemplate);
             go.SetActive(true);
             go.transform.parent = _table.transform;
             go.transform.localScale = Vector3.one;
