@@ -113,7 +113,7 @@ public class CacheObject
                  // at the origin.
                  UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(path, delegate (GameObject prefab, object userData)
                  {
-                     objTemp = null != prefab ? GameObject.Instantiate(prefab) as GameObject : null;
+                     objTemp = null != prefab ? GameObject.Instantiate(prefab) : null;
                      if (null != objTemp)
                      {
                          objTemp.transform.position = Vector3.zero;
