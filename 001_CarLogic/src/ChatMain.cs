@@ -112,7 +112,7 @@ public class ChatMain
 		if(m_Bg == null)
 			UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(path, (GameObject obj, object data)=>{
 				
-				var bg = (GameObject)GameObject.Instantiate(obj);
+				var bg = GameObject.Instantiate(obj);
 				OnEnter(bg);
 			});
 		else
