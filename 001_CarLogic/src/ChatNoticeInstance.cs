@@ -50,7 +50,7 @@ public class ChatNoticeInstance
                 UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(m_PrefabPath, (obj, userData) => {
                     Chat_MsgItemGenerator.InitList(delegate() {
                         if (obj != null) {
-                            m_Go                 = GameObject.Instantiate(obj) as GameObject;
+                            m_Go                 = GameObject.Instantiate(obj);
                             m_Go.transform.localPosition = new Vector3(0f,0f,-700f);
                             m_Go.transform.localRotation = Quaternion.identity;
                             m_Go.transform.localScale    = Vector3.one;
