@@ -16,7 +16,7 @@ public class ChatPersonWindow
         {
             if (obj != null)
             {
-                GameObject target = GameObject.Instantiate(obj) as GameObject;
+                GameObject target = GameObject.Instantiate(obj);
                 UIChatPersonWindow window = target.GetComponent<UIChatPersonWindow>();
                 window.SetShow(pos, playerId, zoneId, -1, playerName, false);
                 target.transform.localScale = Vector3.one;
