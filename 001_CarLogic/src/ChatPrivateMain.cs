@@ -72,7 +72,7 @@ public class ChatPrivateMain
                     loadMainChat(m_Bg, data);
                     return;
                 }
-                GameObject chatMainGo = GameObject.Instantiate(obj) as GameObject;
+                GameObject chatMainGo = GameObject.Instantiate(obj);
                 loadMainChat(chatMainGo, data);
             }, null, false, false);
         }
