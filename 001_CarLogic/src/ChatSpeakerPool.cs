@@ -145,7 +145,7 @@ public class ChatSpeakerPool
             // by the callback, so calls made before it completes each start their own load.
             UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(m_SystemPrefabStr, (_obj, data) =>
             {
-                SystemGo = GameObject.Instantiate(_obj) as GameObject;
+                SystemGo = GameObject.Instantiate(_obj);
                 m_broadcast = SystemGo.GetComponent<Chat_Broadcast>();
                 SystemGo.transform.SetParent(parent, false);
                 SystemGo.SetActive(true);
@@ -257,7 +257,7 @@ public class ChatSpeakerPool
         {
             UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(SuperSpekaerPrefabPath, (objInt, data) =>
             {
-                GameObject obj_Speaker = GameObject.Instantiate(objInt) as GameObject;
+                GameObject obj_Speaker = GameObject.Instantiate(objInt);
                 _uiSuperSpeakerMsg = obj_Speaker.GetComponent<UIChatSpeakerMsg>();
                 _uiSuperSpeakerMsg.transform.SetParent(parent, false);
                 _uiSuperSpeakerMsg.MsgDefeine = msg;
