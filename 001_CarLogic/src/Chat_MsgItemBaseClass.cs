@@ -78,7 +78,7 @@ public class Chat_MsgItem_CommonText : Chat_BaseMsgItem
 
         GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
 
-        m_go = GameObject.Instantiate(temp) as GameObject;
+        m_go = GameObject.Instantiate(temp);
 
         m_go.transform.SetParent(parent);
         m_go.transform.localPosition = localPos;
@@ -159,7 +159,7 @@ public class Chat_MsgItem_Time : Chat_BaseMsgItem
     {
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Time";
         GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp) as GameObject;
+        m_go = GameObject.Instantiate(temp);
         m_go.transform.parent = parent;
         m_go.transform.localScale = Vector3.one;
         // Removes the "<Time:" prefix (6 characters) and the trailing '>': "<Time:12:30>" gives
@@ -195,7 +195,7 @@ public class Chat_MsgItem_Channel : Chat_BaseMsgItem
     {
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Channel";
         GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp) as GameObject;
+        m_go = GameObject.Instantiate(temp);
         m_go.transform.parent = parent;
         m_go.transform.localScale = new Vector3(1,1,1);
         // "<Channel:" is 9 characters, so "<Channel:1>" gives "1". updateChannel must run before
@@ -293,7 +293,7 @@ public class Chat_MsgItem_Rank : Chat_BaseMsgItem
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Rank";
 
         GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp) as GameObject;
+        m_go = GameObject.Instantiate(temp);
         m_go.transform.parent = parent;
         // The rank badge is always placed at x=150, and localPos is ignored. Its width is fixed at
         // 46 whatever sprite is chosen.
@@ -342,7 +342,7 @@ public class Chat_MsgItem_Guild : Chat_BaseMsgItem
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Guild";
 
         GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp) as GameObject;
+        m_go = GameObject.Instantiate(temp);
         m_go.transform.parent = parent;
         m_go.transform.localPosition = new Vector3(150, 0, -5);
         // The guild icon is scaled down to 0.34, and GetWidth returns a fixed 43 to match.
@@ -394,7 +394,7 @@ public class Chat_MsgItem_Vip : Chat_BaseMsgItem
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Vip";
 
         GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp) as GameObject;
+        m_go = GameObject.Instantiate(temp);
         m_go.transform.parent = parent;
         m_go.transform.localScale = new Vector3(1, 1, 1);
         // "<Vip:" is 5 characters: "<Vip:12>" gives "12".
@@ -468,7 +468,7 @@ public class Chat_MsgItem_QQVip : Chat_BaseMsgItem
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_QQVip";
 
         GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp) as GameObject;
+        m_go = GameObject.Instantiate(temp);
         m_go.transform.parent = parent;
         m_go.transform.localScale = new Vector3(1, 1, 1);
 
