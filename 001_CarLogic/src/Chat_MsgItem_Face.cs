@@ -9,7 +9,7 @@ public class Chat_MsgItem_Face : Chat_BaseMsgItem
 	{
 		m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Face";
 		GameObject tmp_prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
-		m_go = GameObject.Instantiate(tmp_prefab) as GameObject;
+		m_go = GameObject.Instantiate(tmp_prefab);
 		m_go.transform.parent = parent;
 		// The position set here is a starting value; the line layout is expected to move the item.
 		m_go.transform.localPosition = new Vector3(120f, 100f, 0f);
