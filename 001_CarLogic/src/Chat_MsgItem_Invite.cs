@@ -21,7 +21,7 @@ public class Chat_MsgItem_Invite : Chat_BaseMsgItem
 
 		m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_InviteApply";
 		GameObject tmp_prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
-		m_go = GameObject.Instantiate(tmp_prefab) as GameObject;
+		m_go = GameObject.Instantiate(tmp_prefab);
 		m_go.transform.SetParent(parent, false);
 
 		UILabel uiLabel = m_go.GetComponent<UILabel>();
