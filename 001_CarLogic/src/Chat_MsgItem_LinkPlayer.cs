@@ -15,7 +15,7 @@ public class Chat_MsgItem_LinkPlayer : Chat_BaseMsgItem
 		m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_LinkPlayer";
 
 		GameObject tmp_prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
-		m_go = GameObject.Instantiate(tmp_prefab) as GameObject;
+		m_go = GameObject.Instantiate(tmp_prefab);
 		m_go.transform.parent = parent;
 		m_go.transform.localScale = Vector3.one;
 
