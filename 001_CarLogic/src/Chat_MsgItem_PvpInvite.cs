@@ -8,7 +8,7 @@ public class Chat_MsgItem_PvpInvite : Chat_BaseMsgItem
 	{
 		m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_InviteApply";
 		GameObject tmp_prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
-		m_go = GameObject.Instantiate(tmp_prefab) as GameObject;
+		m_go = GameObject.Instantiate(tmp_prefab);
 		m_go.transform.SetParent(parent, false);
 
 		string speaker = string.Empty;
