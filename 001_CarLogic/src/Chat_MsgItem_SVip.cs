@@ -8,7 +8,7 @@ public class Chat_MsgItem_SVip : Chat_BaseMsgItem
 	{
 		m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_SVip";
 		GameObject tmp_prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
-		m_go = GameObject.Instantiate(tmp_prefab) as GameObject;
+		m_go = GameObject.Instantiate(tmp_prefab);
 		m_go.transform.parent = parent;
 		m_go.transform.localScale = new Vector3(1f, 1f, 1f);
 
