@@ -11,7 +11,7 @@ public class Chat_MsgItem_SpeakerIcon : Chat_BaseMsgItem
 		m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Speaker";
 
 		GameObject tmp_prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
-		m_go = GameObject.Instantiate(tmp_prefab) as GameObject;
+		m_go = GameObject.Instantiate(tmp_prefab);
 
 		m_go.transform.SetParent(parent, false);
 		string type = Regex.Match(m_Text, @"<Speaker:([-\d]+)>").Groups[1].Value;
