@@ -49,7 +49,7 @@ public class Chat_MsgItem_Voice : Chat_BaseMsgItem
 		}
 
 		GameObject tmp_prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
-		m_go = GameObject.Instantiate(tmp_prefab) as GameObject;
+		m_go = GameObject.Instantiate(tmp_prefab);
 
 		AbstractView view = m_go.GetComponent<AbstractView>();
 		if (view == null)
