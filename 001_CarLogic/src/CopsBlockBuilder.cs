@@ -144,7 +144,7 @@ public class CopsBlockBuilder : Singleton<CopsBlockBuilder>, IInit
                 continue;
             }
 
-            GameObject instance = GameObject.Instantiate(go) as GameObject;
+            GameObject instance = GameObject.Instantiate(go);
             instance.name = CopsLineTag + data.Type;
             instance.transform.position = data.Position;
             instance.transform.rotation = Quaternion.Euler(data.Rotation);
@@ -248,7 +248,7 @@ public class CopsBlockBuilder : Singleton<CopsBlockBuilder>, IInit
             }
 
             // Configures a fresh copy of the loaded template for each mission entry.
-            GameObject instance = GameObject.Instantiate(go) as GameObject;
+            GameObject instance = GameObject.Instantiate(go);
             instance.name = "CopsMissionStart";
             instance.transform.position = data.Position;
             instance.transform.rotation = Quaternion.Euler(data.Rotation);
