@@ -452,7 +452,7 @@ public class CopsCarAIController : MonoBehaviour
             SetCarActive(false);	//player的小地图标识暂时没有出现闪烁情况，所以只修正警车的
 
 			UIPrefabAssetBundleLoader.AsyncLoadUIPrefab("ResUIPrefabs/RaceScene/jf_deng", (GameObject dengPrefab, object data1) => {
-				GameObject deng = GameObject.Instantiate(dengPrefab) as GameObject;
+				GameObject deng = GameObject.Instantiate(dengPrefab);
 				deng.transform.parent = _selfView.MapMarkController.transform.Find ("Scaler");
 				deng.transform.localPosition = Vector3.zero;
 				deng.transform.localRotation = Quaternion.identity;
