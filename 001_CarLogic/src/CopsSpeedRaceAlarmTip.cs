@@ -26,7 +26,7 @@ public class CopsSpeedRaceAlarmTip : MonoBehaviour
         {
             if (null != obj)
             {
-                var mono = GameObject.Instantiate(obj) as GameObject;
+                var mono = GameObject.Instantiate(obj);
                 if (loadedCallback != null)
                 {
                     loadedCallback(mono.GetComponent<CopsSpeedRaceAlarmTip>());
@@ -45,7 +45,7 @@ public class CopsSpeedRaceAlarmTip : MonoBehaviour
         {
             if (null != obj)
             {
-                var mono = GameObject.Instantiate(obj) as GameObject;
+                var mono = GameObject.Instantiate(obj);
                 mono.transform.parent = uiCamera.transform;
                 mono.transform.localScale = Vector3.one;
                 mono.transform.localPosition = Vector3.zero;
