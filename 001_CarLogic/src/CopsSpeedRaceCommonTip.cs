@@ -51,7 +51,7 @@ public class CopsSpeedRaceCommonTip : MonoBehaviour
         {
             if (null != obj)
             {
-                var mono = GameObject.Instantiate(obj) as GameObject;
+                var mono = GameObject.Instantiate(obj);
                 mono.transform.parent = uiCamera.transform;
                 mono.transform.localScale = Vector3.one;
                 mono.transform.localPosition = Vector3.zero;
@@ -212,7 +212,7 @@ public class CopsSpeedRaceCommonTip : MonoBehaviour
         _allCopCarTips.Clear();
         for (var i = 0; i < cops.Count; i++)
         {
-            var tip = Instantiate(_carTipTemplate) as GameObject;
+            var tip = Instantiate(_carTipTemplate);
             tip.name = cops[i].gameObject.name;
             tip.transform.parent = _carTipTemplate.transform.parent;
             tip.transform.localScale = _carTipTemplate.transform.localScale;
