@@ -22,7 +22,7 @@ public class CopsSpeedRaceMissionTip : MonoBehaviour
             {
                 if (null != obj)
                 {
-                    var mono = GameObject.Instantiate(obj) as GameObject;
+                    var mono = GameObject.Instantiate(obj);
                     mono.transform.parent = uiCamera.transform;
                     mono.transform.localScale = Vector3.one;
                     mono.transform.localPosition = Vector3.zero;
