@@ -76,9 +76,9 @@ public class Chat_MsgItem_CommonText : Chat_BaseMsgItem
         m_Parent = parent;
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Common";
 
-        GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
+        GameObject prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
 
-        m_go = GameObject.Instantiate(temp);
+        m_go = GameObject.Instantiate(prefab);
 
         m_go.transform.SetParent(parent);
         m_go.transform.localPosition = localPos;
@@ -158,8 +158,8 @@ public class Chat_MsgItem_Time : Chat_BaseMsgItem
     public override void Generate(Transform parent, Vector3 localPos)
     {
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Time";
-        GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp);
+        GameObject prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
+        m_go = GameObject.Instantiate(prefab);
         m_go.transform.parent = parent;
         m_go.transform.localScale = Vector3.one;
         // Removes the "<Time:" prefix (6 characters) and the trailing '>': "<Time:12:30>" gives
@@ -194,8 +194,8 @@ public class Chat_MsgItem_Channel : Chat_BaseMsgItem
     public override void Generate(Transform parent, Vector3 localPos)
     {
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Channel";
-        GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp);
+        GameObject prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
+        m_go = GameObject.Instantiate(prefab);
         m_go.transform.parent = parent;
         m_go.transform.localScale = new Vector3(1,1,1);
         // "<Channel:" is 9 characters, so "<Channel:1>" gives "1". updateChannel must run before
@@ -292,8 +292,8 @@ public class Chat_MsgItem_Rank : Chat_BaseMsgItem
 
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Rank";
 
-        GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp);
+        GameObject prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
+        m_go = GameObject.Instantiate(prefab);
         m_go.transform.parent = parent;
         // The rank badge is always placed at x=150, and localPos is ignored. Its width is fixed at
         // 46 whatever sprite is chosen.
@@ -341,8 +341,8 @@ public class Chat_MsgItem_Guild : Chat_BaseMsgItem
 
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Guild";
 
-        GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp);
+        GameObject prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
+        m_go = GameObject.Instantiate(prefab);
         m_go.transform.parent = parent;
         m_go.transform.localPosition = new Vector3(150, 0, -5);
         // The guild icon is scaled down to 0.34, and GetWidth returns a fixed 43 to match.
@@ -393,8 +393,8 @@ public class Chat_MsgItem_Vip : Chat_BaseMsgItem
     {
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Vip";
 
-        GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp);
+        GameObject prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
+        m_go = GameObject.Instantiate(prefab);
         m_go.transform.parent = parent;
         m_go.transform.localScale = new Vector3(1, 1, 1);
         // "<Vip:" is 5 characters: "<Vip:12>" gives "12".
@@ -467,8 +467,8 @@ public class Chat_MsgItem_QQVip : Chat_BaseMsgItem
     {
         m_PrefabPath = "Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_QQVip";
 
-        GameObject temp = Chat_MsgItemGenerator.pool[m_PrefabPath];
-        m_go = GameObject.Instantiate(temp);
+        GameObject prefab = Chat_MsgItemGenerator.pool[m_PrefabPath];
+        m_go = GameObject.Instantiate(prefab);
         m_go.transform.parent = parent;
         m_go.transform.localScale = new Vector3(1, 1, 1);
 
