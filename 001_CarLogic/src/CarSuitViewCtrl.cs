@@ -245,9 +245,9 @@ public class CarSuitViewCtrl : MonoBehaviour
         {
             // Needs curCarPartIndex to be valid. A curSuitPartIndex that is not -1 implies a slot
             // was chosen.
-            int temp = currentCarVO.equipSuitPartIds[curCarPartIndex];
+            int equippedPartId = currentCarVO.equipSuitPartIds[curCarPartIndex];
             int oldId = oldEquipSuitPartIds[curCarPartIndex];
-            if (oldId != temp && BackPackModel.Instance.GetItemCountById(temp) > 0)
+            if (oldId != equippedPartId && BackPackModel.Instance.GetItemCountById(equippedPartId) > 0)
             {
                 curSuitPartIndex = -1;
                 currentCarVO.equipSuitPartIds[curCarPartIndex] = oldId;
@@ -274,21 +274,21 @@ public class CarSuitViewCtrl : MonoBehaviour
         Dictionary<int, int> tempDic = Singleton<CarSuitConfig>.Instance.SuitIdAndNum(oldEquipSuitPartIds);
         gridSuitNum.transform.GetChild(0).gameObject.SetActive(false);
         gridSuitNum.transform.GetChild(1).gameObject.SetActive(false);
-        int temp = 0;
+        int shownSuitCount = 0;
         foreach (var kvp in tempDic)
         {
             if (kvp.Value >= 2)
             {
-                Transform trans = gridSuitNum.transform.GetChild(temp);
+                Transform trans = gridSuitNum.transform.GetChild(shownSuitCount);
                 CarSuitTemplate suit = Singleton<CarSuitConfig>.Instance.GetItemById(kvp.Key);
                 trans.Find("TextureTemplate").GetComponent<TextureTemplateViewCtrl>().SetTextureByPath(Utils.GetIconPath(suit.suitIcon));
                 int shownCount = kvp.Value >= suit.needNum ? suit.needNum : kvp.Value;
                 trans.Find("Label").GetComponent<UILabel>().text = shownCount.ToString() + "/" + suit.needNum.ToString();
                 trans.gameObject.SetActive(true);
 
-                ++temp;
+                ++shownSuitCount;
             }
-            if (temp >= 2)
+            if (shownSuitCount >= 2)
             {
                 break;
             }
@@ -296,7 +296,7 @@ public class CarSuitViewCtrl : MonoBehaviour
 
         gridSuitNum.repositionNow = true;
         // The background is shown only when at least one suit row is visible.
-        gridSuitNum.transform.parent.Find("SpriteGirdBg").gameObject.SetActive(temp > 0);
+        gridSuitNum.transform.parent.Find("SpriteGirdBg").gameObject.SetActive(shownSuitCount > 0);
     }
 
     private void OnItemChangeSuitPart(int index, Transform tran)
@@ -312,8 +312,8 @@ public class CarSuitViewCtrl : MonoBehaviour
             TextureTemplateViewCtrl iconTemp = tran.Find("SuitIcon").GetComponent<TextureTemplateViewCtrl>();
             iconTemp.SetTextureByPath(iconStr);
         }
-        bool b = index == curSuitPartIndex;
-        tran.Find("SpriteSelect").gameObject.SetActive(b);
+        bool isSelected = index == curSuitPartIndex;
+        tran.Find("SpriteSelect").gameObject.SetActive(isSelected);
         tran.Find("SpriteGetPath").gameObject.SetActive(!suitPartVO[index].hasOwn);
     }
 
@@ -322,8 +322,8 @@ public class CarSuitViewCtrl : MonoBehaviour
         string str = "GarageScene_xuanzhuanganniu_Button_Normal" + (index + 1).ToString();
         tran.Find("Sprite").GetComponent<UISprite>().spriteName = str;
         tran.Find("SpriteMask").gameObject.SetActive(!currentCarVO.SuitPartOpen[index]);
-        bool b = index == curCarPartIndex;
-        tran.Find("SpriteSelect").gameObject.SetActive(b);
+        bool isSelected = index == curCarPartIndex;
+        tran.Find("SpriteSelect").gameObject.SetActive(isSelected);
     }
     
     private void OnItemChangePreview(int index, Transform tran)
@@ -343,20 +343,20 @@ public class CarSuitViewCtrl : MonoBehaviour
     /// </summary>
     private int SortSuitPart(SuitPartVO item1, SuitPartVO item2)
     {
-        int temp = 0;
+        int order = 0;
         if (item1.hasOwn != item2.hasOwn)
         {
-            temp = item1.hasOwn ? -1 : 1;
+            order = item1.hasOwn ? -1 : 1;
         }
         else if (item1.sortId != item2.sortId)
         {
-            temp = (item1.sortId > item2.sortId) ? -1 : 1;
+            order = (item1.sortId > item2.sortId) ? -1 : 1;
         }
         else
         {
-            temp = (item1.suitId > item2.suitId) ? -1 : 1;
+            order = (item1.suitId > item2.suitId) ? -1 : 1;
         }
-        return temp;
+        return order;
     }
 
     /// <summary>
@@ -608,20 +608,20 @@ public class CarSuitViewCtrl : MonoBehaviour
         int index = wrapTableSuitPart.GetIndexOfItem(tran);
         SuitPartVO suit = suitPartVO[index];
         // Clicking the item that is already selected sends 0, which takes the part off the slot.
-        int temp = (index == curSuitPartIndex) ? 0 : suit.partId;
-        D.Log("======== partId = " + temp);
+        int newPartId = (index == curSuitPartIndex) ? 0 : suit.partId;
+        D.Log("======== partId = " + newPartId);
         Loading.ShowForNet();
 
         // Unowned parts, and going back to the confirmed part, are only tried on locally. Any
         // other owned part goes to the server, and Loading stays up until the response arrives.
-        if (!suit.hasOwn || temp == oldEquipSuitPartIds[curCarPartIndex])
+        if (!suit.hasOwn || newPartId == oldEquipSuitPartIds[curCarPartIndex])
         {
-            currentCarVO.equipSuitPartIds[curCarPartIndex] = temp;
+            currentCarVO.equipSuitPartIds[curCarPartIndex] = newPartId;
             CarGenerate.getInstance().LoadModifyCarPartsByGo(gObjCurCar, currentCarVO.car_id, currentCarVO.equipSuitPartIds, false, (bool result) =>
                 {
                     if (result)
                     {
-                        if (temp == 0)
+                        if (newPartId == 0)
                         {
                             curSuitPartIndex = -1;
                         }
@@ -659,7 +659,7 @@ public class CarSuitViewCtrl : MonoBehaviour
         }
         else
         {
-            RequestEquipSuitPart(currentCarVO.car_id, curCarPartIndex, temp);
+            RequestEquipSuitPart(currentCarVO.car_id, curCarPartIndex, newPartId);
         }
     }
 
