@@ -917,7 +917,7 @@ public class CarGenerate
 
 		// At most seven entries are collected. Any more matches are ignored, and unused entries
 		// remain null.
-		Transform[] temp = new Transform[ loadLength ];
+		Transform[] loadedParts = new Transform[ loadLength ];
 		int index = 0;
 
 		for (int i = 0; i < transLength; i++) 
@@ -927,13 +927,13 @@ public class CarGenerate
 			{
 				if( trans.name.Contains( tempArry[ j ] ) && index < loadLength )
 				{
-					temp[ index ] = trans;
+					loadedParts[ index ] = trans;
 					index++;
 				}
 			}
 		}
 
-		partTrans = temp;
+		partTrans = loadedParts;
 	}
 
 
