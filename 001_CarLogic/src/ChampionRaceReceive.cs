@@ -344,16 +344,16 @@ public class ChampionRaceReceive : IModuleReceive
                 List<NetModule.NetPacket> ItemListPacket = new List<NetModule.NetPacket>();
                     ItemListPacket = (List<NetModule.NetPacket>)pack.GetField("itemList");
 
-                List<ObtainItemData> temp = new List<ObtainItemData>();
+                List<ObtainItemData> obtainItems = new List<ObtainItemData>();
                 for (int i = 0; i < ItemListPacket.Count; i++)
                 {
                     ObtainItemData itemData = new ObtainItemData();
                     itemData.nTemplateId = ItemListPacket[i].GetField<int>("templateId");
                     itemData.nCount = ItemListPacket[i].GetField<int>("count");
                     itemData.nDays = ItemListPacket[i].GetField<int>("validDate");
-                    temp.Add(itemData);
+                    obtainItems.Add(itemData);
                 }
-                WindowPriorityMessageQueue.SendItemObtainMessage(temp, string.Empty);
+                WindowPriorityMessageQueue.SendItemObtainMessage(obtainItems, string.Empty);
                 #endregion
             }
             else
