@@ -886,9 +886,9 @@ public class ChampionShipData : IData
         members.Clear();
         for (int i = 0, n = player.Count; i < n; ++i)
         {
-            RoomMember temp = new RoomMember();
-            temp.Player = player[i];
-            members.Add(temp);
+            RoomMember member = new RoomMember();
+            member.Player = player[i];
+            members.Add(member);
         }
 
         // Records the round being entered, so IsNewRound stays false for it until a pairing notice
@@ -994,21 +994,21 @@ public class ChampionShipData : IData
     public int GetMinRank(int index)
     {
         int cnt = ChampionOpponents.Count;
-        ChampionNetOpponentVo temp = null;
+        ChampionNetOpponentVo opponent = null;
         for (int curIndex = index - 1; curIndex >= 0; --curIndex)
         {
             // When index is larger than the list length, the loop skips the out-of-range slots and
             // keeps walking down instead of stopping.
             if (curIndex < 0 || curIndex >= cnt) continue;
-            temp = ChampionOpponents[curIndex];
-            if (temp != null && temp.minRank > 0) break;
+            opponent = ChampionOpponents[curIndex];
+            if (opponent != null && opponent.minRank > 0) break;
         }
-        if (temp == null)
+        if (opponent == null)
         {
             MsgBox.ShowDebug("找不到当前对局要求的最低排行");
             return 99999;
         }
-        return temp.minRank;
+        return opponent.minRank;
     }
 
     public void ShowRewardWindows(Action cb = null)
@@ -1192,22 +1192,22 @@ public class ChampionShipData : IData
 
         for (int i = 0; i < CHMAPIONRACE_ROUND_MAX_COUNT; ++i)
         {
-            ChampionNetOpponentVo temp = new ChampionNetOpponentVo();
+            ChampionNetOpponentVo opponent = new ChampionNetOpponentVo();
             // The test data marks finished rounds with 2 and the rest with -1, so every round
             // before curIndex appears finished.
-            temp.winFlag = i < curIndex ? 2 : -1;//-1=尚未开始 2=胜利 3=失败
-            temp.raceIndex = i + 1;
-            temp.playerData.PlayerId = 234;
-            temp.playerData.PlayerName = i.ToString() + 1;
-            temp.playerData.Avatar = string.Empty;
-            temp.playerData.Sex = 2;
-            temp.minRank = -1;
+            opponent.winFlag = i < curIndex ? 2 : -1;//-1=尚未开始 2=胜利 3=失败
+            opponent.raceIndex = i + 1;
+            opponent.playerData.PlayerId = 234;
+            opponent.playerData.PlayerName = i.ToString() + 1;
+            opponent.playerData.Avatar = string.Empty;
+            opponent.playerData.Sex = 2;
+            opponent.minRank = -1;
             if (i >= 0 && i < minRanks.Length)
             {
-                temp.minRank = minRanks[i];
+                opponent.minRank = minRanks[i];
             }
             
-            ChampionOpponents.Add(temp);
+            ChampionOpponents.Add(opponent);
         }
         PlayerData playerData1 = new PlayerData();
         playerData1.PlayerId = 234;
