@@ -873,22 +873,22 @@ public class Chat_MsgItemGenerator
 
     static Chat_MsgItemGenerator()
     {
-        List<string> temp = new List<string>();
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Common");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Time");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Channel");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Rank");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Guild");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Vip");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_SVip");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_LinkPlayer");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Face");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_InviteApply");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Speaker");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Voice_self");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Voice_other");
-        temp.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_QQVip");
-        pathList = temp;
+        List<string> paths = new List<string>();
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Common");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Time");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Channel");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Rank");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Guild");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Vip");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_SVip");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_LinkPlayer");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Face");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_InviteApply");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Speaker");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Voice_self");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_Voice_other");
+        paths.Add("Custom/Chat/Prefabs/Chat_msgItem_Parts/Chat_msgItem_Part_QQVip");
+        pathList = paths;
         IsHold = false;
     }
 }
