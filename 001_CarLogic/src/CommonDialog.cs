@@ -486,19 +486,19 @@ public class CommonDialog
             return offset;
         }
 
-        string temp = this.Content.Substring(offset);
-        if (temp[0] != '[')
+        string remaining = this.Content.Substring(offset);
+        if (remaining[0] != '[')
         {
             return offset;
         }
 
-        if (temp.Length >= 3 && temp.Substring(0, 3) == "[-]")
+        if (remaining.Length >= 3 && remaining.Substring(0, 3) == "[-]")
         {
             // "[-]" is three characters; returning offset + 2 lands on its closing bracket so the
             // +1 in the caller moves past it.
             return offset + 2;
         }
-        else if (temp.Length >= 8 && temp[7] == ']' && temp.IndexOf("[-]") != -1)
+        else if (remaining.Length >= 8 && remaining[7] == ']' && remaining.IndexOf("[-]") != -1)
         {
             return offset + 7;
         }
