@@ -207,13 +207,13 @@ public class DemoSettings : MonoBehaviour
 
         debugList.AddLast(time+logString + "\n");
         StringBuilder sb = new StringBuilder();
-        int num = 0;
+        int lineCount = 0;
         for (LinkedListNode<string> node = debugList.Last; node != null; node = node.Previous)
         {
             sb.Append(node.Value);
-            num++;
+            lineCount++;
         }
-        if (num > 40)
+        if (lineCount > 40)
         {
             debugList.RemoveFirst();
         }
