@@ -93,10 +93,10 @@ public class DynamicListDemo : AbstractView,DynamicAdapter
         {
             table.ShowRow(ShowRow);
         }
-        string str2 = ShowRow.ToString();
-        str2 = GUILayout.TextField(str2);
+        string showRowText = ShowRow.ToString();
+        showRowText = GUILayout.TextField(showRowText);
         int indexRow = ShowRow;
-        if(int.TryParse(str2,out indexRow))
+        if(int.TryParse(showRowText,out indexRow))
         {
             ShowRow = indexRow;
         }
