@@ -57,21 +57,21 @@ public class ExpireView : MonoBehaviour
             ItemTemplateInfo userItemInfo = ItemTemplateConfig.GetInstance().m_Defines[templateId];
             // TempDictionary must hold every listed template id, or this lookup throws.
             item.GetComponent<ExpireViewCard>().InitCard(templateId, this.TempDictionary[templateId].leftTimes, this.TempDictionary[templateId].states);
-            bool flag = false;
+            bool isMaintain = false;
             bool hasGoldBTN = false;
             // Only main item type 1 with state 0 asks CarVO for maintenance status, and every
             // other row passes false.
             if ((userItemInfo.m_mainItemType == 1) && (this.TempDictionary[templateId].states == 0))
             {
-                flag = new CarVO(templateId).isMainTain;
+                isMaintain = new CarVO(templateId).isMainTain;
             }
-            ShopCatalogInfo info2 = ShopCatalogConfig.GetInstance().FLGetSingleShopCatalogItemByCatlogId(templateId);
+            ShopCatalogInfo catalogInfo = ShopCatalogConfig.GetInstance().FLGetSingleShopCatalogItemByCatlogId(templateId);
             // The gold button shows only for a catalog entry that exists and is not hidden.
-            if ((info2 != null) && (!info2.m_isHide && info2.m_isExist))
+            if ((catalogInfo != null) && (!catalogInfo.m_isHide && catalogInfo.m_isExist))
             {
                 hasGoldBTN = true;
             }
-            item.GetComponent<ExpireViewCard>().InitButton(flag, hasGoldBTN);
+            item.GetComponent<ExpireViewCard>().InitButton(isMaintain, hasGoldBTN);
         }
     }
 
