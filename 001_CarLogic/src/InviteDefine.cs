@@ -29,14 +29,14 @@ internal static class InviteDefine
 			lastIviteTime.Add(playerId, Time.time);
 			return -1;
 		}
-		float num = lastIviteTime[playerId];
+		float lastTime = lastIviteTime[playerId];
 		// The stored time is replaced only a second past the delay, so results between 0 and -1
 		// keep the old time.
-		if (Time.time - num >= timeDelay + 1f)
+		if (Time.time - lastTime >= timeDelay + 1f)
 		{
 			lastIviteTime[playerId] = Time.time;
 		}
-		return (int)(timeDelay - Time.time + num);
+		return (int)(timeDelay - Time.time + lastTime);
 	}
 
 	public static void ClearTimeRecode()
