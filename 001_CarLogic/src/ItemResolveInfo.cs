@@ -10,34 +10,34 @@ public class ItemResolveInfo : DUniqueInfo
 	/// </summary>
 	public static Dictionary<ItemTemplateInfo, int> GetOutputItemTemplateInfos(int templateId)
 	{
-		Dictionary<ItemTemplateInfo, int> dictionary = new Dictionary<ItemTemplateInfo, int>();
+		Dictionary<ItemTemplateInfo, int> outputCounts = new Dictionary<ItemTemplateInfo, int>();
 		ItemResolveInfo info = TableReader.GetInfo<ItemResolveInfo>(templateId);
 		if (info == null)
 		{
 			D.LogWarning("此物品没有配置分解表! ItemTemplateId: {0}", templateId);
-			return dictionary;
+			return outputCounts;
 		}
-		string[] array = info.Items.Split('|');
-		foreach (string text in array)
+		string[] itemEntries = info.Items.Split('|');
+		foreach (string itemEntry in itemEntries)
 		{
-			string[] array2 = text.Split(':');
-			if (1 < array2.Length)
+			string[] parts = itemEntry.Split(':');
+			if (1 < parts.Length)
 			{
-				ItemTemplateInfo templateItemInfoByTemplateId = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(array2[0].ToInt32());
+				ItemTemplateInfo outputTemplate = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(parts[0].ToInt32());
 				// Unknown output templates are logged and left out rather than failing the whole
 				// list.
-				if (templateItemInfoByTemplateId == null)
+				if (outputTemplate == null)
 				{
-					D.LogWarning("分解表配置产出物品不存在! ItemTemplateId: {0}", array2[0]);
+					D.LogWarning("分解表配置产出物品不存在! ItemTemplateId: {0}", parts[0]);
 				}
 				else
 				{
 					// A repeated template keeps the last count instead of summing.
-					dictionary[templateItemInfoByTemplateId] = array2[1].ToInt32();
+					outputCounts[outputTemplate] = parts[1].ToInt32();
 				}
 			}
 		}
-		return dictionary;
+		return outputCounts;
 	}
 
 	/// <summary>
