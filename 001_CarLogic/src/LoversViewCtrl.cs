@@ -542,19 +542,19 @@ public class LoversViewCtrl : MonoBehaviour
             Toast.MakeText("load model fail");
         });
 
-        int flag = 0;
+        int loadedCount = 0;
 
         Action loadOver = () =>
         {
-            flag++;
+            loadedCount++;
 
             // All six loaders (two players, two pets, two cars) call loadOver exactly once each,
             // including the pet loader when the pet id has no config, so the count reaches 6 only
             // when every model has attached; changing the number of loads means changing this
             // count too.
-            if (flag == 6)
+            if (loadedCount == 6)
             {
-                flag = 0;
+                loadedCount = 0;
                 D.Log("=================== load models finish");
                 PlayAnimation();
                 Loading.DismissSimple();
