@@ -125,10 +125,10 @@ public class MsgBoxGiveGift : MonoBehaviour
      */
     private bool checkMsgLength(string strWords)
     {
-        bool flag = true;
+        bool isWithinLimit = true;
         if (strWords == null)
         {
-            return flag;
+            return isWithinLimit;
         }
         // Strings of 15 chars or fewer are accepted without weighing, since even at 2 per char
         // they cannot pass 30. A null string also counts as within the limit.
@@ -137,14 +137,14 @@ public class MsgBoxGiveGift : MonoBehaviour
             int strLength = GetStringLenght(strWords);
             if (strLength > STR_LENGHTH)
             {
-                flag = false;
+                isWithinLimit = false;
             }
         }
         else
         {
-            flag = true;
+            isWithinLimit = true;
         }
-        return flag;
+        return isWithinLimit;
     }
 
     /// <summary>
@@ -159,8 +159,8 @@ public class MsgBoxGiveGift : MonoBehaviour
         // Code points from 0x4E00 to 0x9FFF (the CJK Unified Ideographs block) weigh 2 and
         // everything else weighs 1. For example, "ab" plus three such ideographs gives 2 + 6 = 8
         // against the limit of 30.
-        int num19968 = System.Convert.ToInt32("4e00", 16);
-        int num40869 = System.Convert.ToInt32("9fff", 16);
+        int cjkFirst = System.Convert.ToInt32("4e00", 16);
+        int cjkLast = System.Convert.ToInt32("9fff", 16);
         if (input != null)
         {
             for (int i = 0; i < input.Length; i++)
@@ -169,7 +169,7 @@ public class MsgBoxGiveGift : MonoBehaviour
                 bVal = char.IsSurrogatePair(input, i) ? char.ConvertToUtf32(input, i) : input[i];
                 if (char.IsSurrogatePair(input, i)) i++;
                 //判断是否是汉字。
-                if (bVal >= num19968 && bVal <= num40869)
+                if (bVal >= cjkFirst && bVal <= cjkLast)
                 {
                     bChinese = true;
                 }
