@@ -721,10 +721,9 @@ public class MatchRaceData
 	/// </summary>
 	public string GetItemsText()
 	{
-		string text = UIHelper.GetRewardText(RelayHelpData.creator_rewards[0], RelayHelpData.creator_rewardCounts[0]);
-		string text2 = UIHelper.GetRewardText(RelayHelpData.creator_rewards[1], RelayHelpData.creator_rewardCounts[1]);
-		string items = string.Format("{0}、{1}", text, text2);
-		return items;
+		string firstReward = UIHelper.GetRewardText(RelayHelpData.creator_rewards[0], RelayHelpData.creator_rewardCounts[0]);
+		string secondReward = UIHelper.GetRewardText(RelayHelpData.creator_rewards[1], RelayHelpData.creator_rewardCounts[1]);
+		return string.Format("{0}、{1}", firstReward, secondReward);
 	}
 	public string GetRelayCreatorText()
 	{				
