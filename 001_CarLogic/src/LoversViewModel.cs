@@ -389,7 +389,7 @@ public class LoversViewModel : Singleton<LoversViewModel>, IInit
         // info as it was.
         if (rtCode != 0 && rtCode != 9)
         {
-            Toast.MakeText((string)pack.GetField<string>("msg"), 2, ToastMark.correct);
+            Toast.MakeText(pack.GetField<string>("msg"), 2, ToastMark.correct);
             return;
         }
         // The server sends 0 for true in these flags, so the meaning is flipped here.
