@@ -1102,8 +1102,7 @@ public class GuildReceiveData : IModuleReceive
         {
             list.Add(bool.Parse(item));
         }
-        bool[] result = list.ToArray();
-        return result;
+        return list.ToArray();
     }
 
     /// <summary>
@@ -1118,14 +1117,12 @@ public class GuildReceiveData : IModuleReceive
         {
             list.Add(int.Parse(item));
         }
-        int[] result = list.ToArray();
-        return result;
+        return list.ToArray();
     }
 
     string[] StringToStringArray(string info)
     {
-        string[] result = info.Split('|');
-        return result;
+        return info.Split('|');
     }
 
 
