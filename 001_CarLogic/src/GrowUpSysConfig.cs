@@ -136,7 +136,6 @@ public class GrowUpSysConfig : Singleton<GrowUpSysConfig>, IInit
     /// </summary>
     private int sortCate(GrowUpSysCate item1, GrowUpSysCate item2)
     {
-        int result = item1.cateId < item2.cateId ? -1 : 1;
-        return result;
+        return item1.cateId < item2.cateId ? -1 : 1;
     }
 }
