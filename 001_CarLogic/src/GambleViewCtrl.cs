@@ -216,14 +216,14 @@ public class GambleViewCtrl : MonoBehaviour
     {
         // Each child of liang_kaiguan is a light. Its "liang" child is the lit state, turned off
         // here, and press and drag-over are hooked up to trace the line.
-        Transform tran1 = gObjEffectToLine.transform.Find("liang_kaiguan");
-        int count = tran1.childCount;
+        Transform lightsRoot = gObjEffectToLine.transform.Find("liang_kaiguan");
+        int count = lightsRoot.childCount;
         for (int i = 0; i < count; i++)
         {
-            Transform tran2 = tran1.GetChild(i);
-            tran2.Find("liang").gameObject.SetActive(false);
+            Transform light = lightsRoot.GetChild(i);
+            light.Find("liang").gameObject.SetActive(false);
 
-            UIEventListener listen = UIEventListener.Get(tran2.gameObject);
+            UIEventListener listen = UIEventListener.Get(light.gameObject);
             listen.onPress = OnLightPress;
             listen.onDragOver = OnLightOn;
         }
@@ -252,12 +252,12 @@ public class GambleViewCtrl : MonoBehaviour
 
     void ResetLights()
     {
-        Transform tran1 = gObjEffectToLine.transform.Find("liang_kaiguan");
-        int count = tran1.childCount;
+        Transform lightsRoot = gObjEffectToLine.transform.Find("liang_kaiguan");
+        int count = lightsRoot.childCount;
         for (int i = 0; i < count; i++)
         {
-            Transform tran2 = tran1.GetChild(i);
-            tran2.Find("liang").gameObject.SetActive(false);
+            Transform light = lightsRoot.GetChild(i);
+            light.Find("liang").gameObject.SetActive(false);
         }
     }
 
@@ -482,10 +482,10 @@ public class GambleViewCtrl : MonoBehaviour
             if (resolute > 0)
             {
                 int origID = curAwardData[i].orginId;
-                ItemTemplateInfo item1 = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId((int)origID);
-                ItemTemplateInfo item2 = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(curAwardData[i].TemplateID);
+                ItemTemplateInfo originalItem = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(origID);
+                ItemTemplateInfo givenItem = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(curAwardData[i].TemplateID);
 
-                tipStr += item1.m_itemName + Singleton<UIText>.Instance.GetTextValue("Roulette_Resolve") + item2.m_itemName + "x" + curAwardData[i].Count.ToString() + ";";
+                tipStr += originalItem.m_itemName + Singleton<UIText>.Instance.GetTextValue("Roulette_Resolve") + givenItem.m_itemName + "x" + curAwardData[i].Count.ToString() + ";";
             }
         }
         if (!string.IsNullOrEmpty(tipStr))
