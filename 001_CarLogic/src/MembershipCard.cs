@@ -778,65 +778,65 @@ public class MembershipCardData
             var guestInfo = new vipGuestInfo();
             var vipType = info.vip_type;
             //由玩家状态确定的对map的控制
-            var temp1 = info.map_off;
-            for (int i = 0; i < temp1.Length; i++)
+            var mapOffs = info.map_off;
+            for (int i = 0; i < mapOffs.Length; i++)
             {
                 // Empty segments from the split, such as the one after a trailing ";", are skipped
                 // rather than parsed.
-                if (!string.IsNullOrEmpty(temp1[i]))
+                if (!string.IsNullOrEmpty(mapOffs[i]))
                 {
-                    guestInfo.map_off.Add(int.Parse(temp1[i]));
+                    guestInfo.map_off.Add(int.Parse(mapOffs[i]));
                 }
 
             }
             //由玩家状态确定的对计划外的控制
-            var temp2 = info.is_go_out;
-            for (int i = 0; i < temp2.Length; i++)
+            var goOutFlags = info.is_go_out;
+            for (int i = 0; i < goOutFlags.Length; i++)
             {
-                if (!string.IsNullOrEmpty(temp2[i]))
+                if (!string.IsNullOrEmpty(goOutFlags[i]))
                 {
-                    guestInfo.is_go_out.Add(int.Parse(temp2[i]));
+                    guestInfo.is_go_out.Add(int.Parse(goOutFlags[i]));
                 }
 
             }
             //由玩家状态确定的对计划外的类型控制
-            var temp3 = info.go_out_type;
-            for (int i = 0; i < temp3.Length; i++)
+            var goOutTypes = info.go_out_type;
+            for (int i = 0; i < goOutTypes.Length; i++)
             {
-                if (!string.IsNullOrEmpty(temp3[i]))
+                if (!string.IsNullOrEmpty(goOutTypes[i]))
                 {
-                    guestInfo.go_out_type.Add(int.Parse(temp3[i]));
+                    guestInfo.go_out_type.Add(int.Parse(goOutTypes[i]));
                 }
 
             }
             //由玩家状态确定的对任务限制
-            var temp4 = info.exclusive_mission;
-            for (int i = 0; i < temp4.Length; i++)
+            var exclusiveMissions = info.exclusive_mission;
+            for (int i = 0; i < exclusiveMissions.Length; i++)
             {
-                if (!string.IsNullOrEmpty(temp4[i]))
+                if (!string.IsNullOrEmpty(exclusiveMissions[i]))
                 {
-                    guestInfo.exclusive_mission.Add(int.Parse(temp4[i]));
+                    guestInfo.exclusive_mission.Add(int.Parse(exclusiveMissions[i]));
                 }
 
             }
             //由玩家状态确定的Icon状态
             guestInfo.badge_icon = new List<string>(info.badge_icon); 
             //由玩家状态确定资源增加倍数
-            var temp5 = info.resource_id;
-            var temp6 = info.resource_add_rate; 
-            var temp7 = info.limit_number;
-            var temp8 = info.limit_rate;
-            var temp9 = info.guest_resource_add_rate; 
+            var resourceIds = info.resource_id;
+            var resourceAddRates = info.resource_add_rate; 
+            var limitNumbers = info.limit_number;
+            var limitRates = info.limit_rate;
+            var guestResourceAddRates = info.guest_resource_add_rate; 
             // All four per-resource columns are indexed by the position in resource_id, so each
             // must have at least as many entries as resource_id; a shorter column throws, a
             // non-numeric entry makes Parse throw, and a repeated resource id makes Dictionary.Add
             // throw.
-            for (int i = 0; i < temp5.Length; i++)
+            for (int i = 0; i < resourceIds.Length; i++)
             {
-                guestInfo.resource_add_rate.Add(int.Parse(temp5[i]), float.Parse(temp6[i]));
-                guestInfo.limit_number.Add(int.Parse(temp5[i]), int.Parse(temp7[i]));
-                guestInfo.limit_rate.Add(int.Parse(temp5[i]), float.Parse(temp8[i]));
-                guestInfo.guestResourceAddRate.Add(int.Parse(temp5[i]), float.Parse(temp9[i]));
+                guestInfo.resource_add_rate.Add(int.Parse(resourceIds[i]), float.Parse(resourceAddRates[i]));
+                guestInfo.limit_number.Add(int.Parse(resourceIds[i]), int.Parse(limitNumbers[i]));
+                guestInfo.limit_rate.Add(int.Parse(resourceIds[i]), float.Parse(limitRates[i]));
+                guestInfo.guestResourceAddRate.Add(int.Parse(resourceIds[i]), float.Parse(guestResourceAddRates[i]));
             }
             // One entry per vip_type; a repeated vip_type in the table makes Add throw and stops
             // loading the remaining rows. The lookups in this class expect keys 0, 1 and 2 to
