@@ -178,10 +178,10 @@ public class MsgBoxPurchase : MonoBehaviour
                     transform.Find(sRight).GetComponent<UISprite>().MakePixelPerfect();
                 }
 
-                Transform testTrans = transform.Find(sRightPrice + "/SvipFreeTipChoose/Sprite");
-                if (testTrans)
+                Transform freeTipSprite = transform.Find(sRightPrice + "/SvipFreeTipChoose/Sprite");
+                if (freeTipSprite)
                 {
-                    testTrans.gameObject.SetActive(true);
+                    freeTipSprite.gameObject.SetActive(true);
                 }
 
                 if (transform.Find(sRightPrice + "/SvipFreeTipChoose") != null)
@@ -200,10 +200,10 @@ public class MsgBoxPurchase : MonoBehaviour
                     transform.Find(sRight).GetComponent<UISprite>().spriteName = "ShopScene_lvseanniu_Button_Normal";
                     transform.Find(sRight).GetComponent<UISprite>().MakePixelPerfect();
                 }
-                Transform testTrans = transform.Find(sRightPrice + "/SvipFreeTipChoose/Sprite");
-                if (testTrans)
+                Transform freeTipSprite = transform.Find(sRightPrice + "/SvipFreeTipChoose/Sprite");
+                if (freeTipSprite)
                 {
-                    testTrans.gameObject.SetActive(false);
+                    freeTipSprite.gameObject.SetActive(false);
                 }
 
                 if (transform.Find(sRightPrice + "/SvipFreeTipChoose") != null)
@@ -242,25 +242,25 @@ public class MsgBoxPurchase : MonoBehaviour
             CommonExtension.SetLocalPositionY(transform.Find(sTemplate + "/One"), 13);
             CommonExtension.SetLocalPositionY(transform.Find(sTemplate + "/Two"), 13);
 
-            Transform testTrans = transform.Find(sTemplate + "/SvipSpriteBg");
-            if (testTrans)
+            Transform svipBgTrans = transform.Find(sTemplate + "/SvipSpriteBg");
+            if (svipBgTrans)
             {
-                testTrans.gameObject.SetActive(false);
+                svipBgTrans.gameObject.SetActive(false);
             }
-            Transform testTrans1 = transform.Find(sTemplate + "/SvipLabel");
-            if (testTrans1)
+            Transform svipLabelTrans = transform.Find(sTemplate + "/SvipLabel");
+            if (svipLabelTrans)
             {
-                testTrans1.gameObject.SetActive(false);
+                svipLabelTrans.gameObject.SetActive(false);
             }
-            Transform testTrans2 = transform.Find(sTemplate + "/LabelNoSvip");
-            if (testTrans2)
+            Transform noSvipLabelTrans = transform.Find(sTemplate + "/LabelNoSvip");
+            if (noSvipLabelTrans)
             {
-                testTrans2.gameObject.SetActive(false);
+                noSvipLabelTrans.gameObject.SetActive(false);
             }
-            Transform testTrans3 = transform.Find(sTemplate + "/LabelHasSvip");
-            if (testTrans3)
+            Transform hasSvipLabelTrans = transform.Find(sTemplate + "/LabelHasSvip");
+            if (hasSvipLabelTrans)
             {
-                testTrans3.gameObject.SetActive(false);
+                hasSvipLabelTrans.gameObject.SetActive(false);
             }
 
             EventDelegate evt = new EventDelegate(this, "onBuyItem");
@@ -292,25 +292,25 @@ public class MsgBoxPurchase : MonoBehaviour
                     trans.Find("SvipTwo").gameObject.SetActive(true);
 
 
-                    Transform testTrans = trans.Find("SvipSpriteBg");
-                    if (testTrans)
+                    Transform svipBgTrans = trans.Find("SvipSpriteBg");
+                    if (svipBgTrans)
                     {
-                        testTrans.gameObject.SetActive(true);
+                        svipBgTrans.gameObject.SetActive(true);
                     }
-                    Transform testTrans1 = trans.Find("SvipLabel");
-                    if (testTrans1)
+                    Transform svipLabelTrans = trans.Find("SvipLabel");
+                    if (svipLabelTrans)
                     {
-                        testTrans1.gameObject.SetActive(true);
+                        svipLabelTrans.gameObject.SetActive(true);
                     }
-                    Transform testTrans2 = trans.Find("LabelNoSvip");
-                    if (testTrans2)
+                    Transform noSvipLabelTrans = trans.Find("LabelNoSvip");
+                    if (noSvipLabelTrans)
                     {
-                        testTrans2.gameObject.SetActive(true);
+                        noSvipLabelTrans.gameObject.SetActive(true);
                     }
-                    Transform testTrans3 = trans.Find("LabelHasSvip");
-                    if (testTrans3)
+                    Transform hasSvipLabelTrans = trans.Find("LabelHasSvip");
+                    if (hasSvipLabelTrans)
                     {
-                        testTrans3.gameObject.SetActive(true);
+                        hasSvipLabelTrans.gameObject.SetActive(true);
                     }
 
                     UILabel lablePrice1 = transform.Find(sTemplate + "/SvipTwo/LabelMoneyCount1").GetComponent<UILabel>();
@@ -341,25 +341,25 @@ public class MsgBoxPurchase : MonoBehaviour
                     transform.Find(sTemplate + "/SvipOne").gameObject.SetActive(false);
                     transform.Find(sTemplate + "/SvipTwo").gameObject.SetActive(false);
 
-                    Transform testTrans = trans.Find("SvipSpriteBg");
-                    if (testTrans)
+                    Transform svipBgTrans = trans.Find("SvipSpriteBg");
+                    if (svipBgTrans)
                     {
-                        testTrans.gameObject.SetActive(false);
+                        svipBgTrans.gameObject.SetActive(false);
                     }
-                    Transform testTrans1 = trans.Find("SvipLabel");
-                    if (testTrans1)
+                    Transform svipLabelTrans = trans.Find("SvipLabel");
+                    if (svipLabelTrans)
                     {
-                        testTrans1.gameObject.SetActive(false);
+                        svipLabelTrans.gameObject.SetActive(false);
                     }
-                    Transform testTrans2 = trans.Find("LabelNoSvip");
-                    if (testTrans2)
+                    Transform noSvipLabelTrans = trans.Find("LabelNoSvip");
+                    if (noSvipLabelTrans)
                     {
-                        testTrans2.gameObject.SetActive(false);
+                        noSvipLabelTrans.gameObject.SetActive(false);
                     }
-                    Transform testTrans3 = trans.Find("LabelHasSvip");
-                    if (testTrans3)
+                    Transform hasSvipLabelTrans = trans.Find("LabelHasSvip");
+                    if (hasSvipLabelTrans)
                     {
-                        testTrans3.gameObject.SetActive(false);
+                        hasSvipLabelTrans.gameObject.SetActive(false);
                     }
                 }
 
@@ -408,25 +408,25 @@ public class MsgBoxPurchase : MonoBehaviour
                     CommonExtension.SetLocalPositionY(trans.Find("One"), 25.5f);
                     CommonExtension.SetLocalPositionY(trans.Find("Two"), 25.5f);
 
-                    Transform testTrans = trans.Find("SvipSpriteBg");
-                    if (testTrans)
+                    Transform svipBgTrans = trans.Find("SvipSpriteBg");
+                    if (svipBgTrans)
                     {
-                        testTrans.gameObject.SetActive(true);
+                        svipBgTrans.gameObject.SetActive(true);
                     }
-                    Transform testTrans1 = trans.Find("SvipLabel");
-                    if (testTrans1)
+                    Transform svipLabelTrans = trans.Find("SvipLabel");
+                    if (svipLabelTrans)
                     {
-                        testTrans1.gameObject.SetActive(true);
+                        svipLabelTrans.gameObject.SetActive(true);
                     }
-                    Transform testTrans2 = trans.Find("LabelNoSvip");
-                    if (testTrans2)
+                    Transform noSvipLabelTrans = trans.Find("LabelNoSvip");
+                    if (noSvipLabelTrans)
                     {
-                        testTrans2.gameObject.SetActive(true);
+                        noSvipLabelTrans.gameObject.SetActive(true);
                     }
-                    Transform testTrans3 = trans.Find("LabelHasSvip");
-                    if (testTrans3)
+                    Transform hasSvipLabelTrans = trans.Find("LabelHasSvip");
+                    if (hasSvipLabelTrans)
                     {
-                        testTrans3.gameObject.SetActive(true);
+                        hasSvipLabelTrans.gameObject.SetActive(true);
                     }
 
                     UILabel lablePrice = transform.Find(sTemplate + "/SvipOne/LabelMoneyCount").GetComponent<UILabel>();
@@ -448,25 +448,25 @@ public class MsgBoxPurchase : MonoBehaviour
                     CommonExtension.SetLocalPositionY(trans.Find("One"), 13);
                     CommonExtension.SetLocalPositionY(trans.Find("Two"), 13);
 
-                    Transform testTrans = trans.Find("SvipSpriteBg");
-                    if (testTrans)
+                    Transform svipBgTrans = trans.Find("SvipSpriteBg");
+                    if (svipBgTrans)
                     {
-                        testTrans.gameObject.SetActive(false);
+                        svipBgTrans.gameObject.SetActive(false);
                     }
-                    Transform testTrans1 = trans.Find("SvipLabel");
-                    if (testTrans1)
+                    Transform svipLabelTrans = trans.Find("SvipLabel");
+                    if (svipLabelTrans)
                     {
-                        testTrans1.gameObject.SetActive(false);
+                        svipLabelTrans.gameObject.SetActive(false);
                     }
-                    Transform testTrans2 = trans.Find("LabelNoSvip");
-                    if (testTrans2)
+                    Transform noSvipLabelTrans = trans.Find("LabelNoSvip");
+                    if (noSvipLabelTrans)
                     {
-                        testTrans2.gameObject.SetActive(false);
+                        noSvipLabelTrans.gameObject.SetActive(false);
                     }
-                    Transform testTrans3 = trans.Find("LabelHasSvip");
-                    if (testTrans3)
+                    Transform hasSvipLabelTrans = trans.Find("LabelHasSvip");
+                    if (hasSvipLabelTrans)
                     {
-                        testTrans3.gameObject.SetActive(false);
+                        hasSvipLabelTrans.gameObject.SetActive(false);
                     }
                 }
 
