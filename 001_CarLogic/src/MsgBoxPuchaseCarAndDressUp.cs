@@ -85,8 +85,8 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
         labelbtnSubmit = transform.Find(sTemplate + "/BuyButton/ButtonSubmit/Label").GetComponent<UILabel>();
         // The first buy button's x position is stored so it can be restored after the single-price
         // layout centers it.
-        var itemObj4 = transform.Find("RootTween/Template/BuyButton/ButtonSubmit1").gameObject;
-        bottonX = itemObj4.transform.localPosition.x;
+        var firstSubmitButton = transform.Find("RootTween/Template/BuyButton/ButtonSubmit1").gameObject;
+        bottonX = firstSubmitButton.transform.localPosition.x;
         scrollView = transform.Find(sContent).GetComponent<UIScrollView>();
         _toBuyList = new List<MsgBoxPuchaseItem>();
         wrapTable.OnItemChange += OnItemChange;
@@ -109,10 +109,10 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
             ToggleArray[nIndexItem] = nIndexDay;
             // Both submit buttons have their click lists cleared here, because the branches below
             // add a new handler every time. Without the clear, old prices would stay bound.
-            var itemObj = transform.Find("RootTween/Template/BuyButton/ButtonSubmit1").gameObject;
-            itemObj.GetComponent<UIButton>().onClick.Clear();
-            var itemObj2 = transform.Find("RootTween/Template/BuyButton/ButtonSubmit2").gameObject;
-            itemObj2.GetComponent<UIButton>().onClick.Clear();
+            var firstSubmitButton = transform.Find("RootTween/Template/BuyButton/ButtonSubmit1").gameObject;
+            firstSubmitButton.GetComponent<UIButton>().onClick.Clear();
+            var secondSubmitButton = transform.Find("RootTween/Template/BuyButton/ButtonSubmit2").gameObject;
+            secondSubmitButton.GetComponent<UIButton>().onClick.Clear();
 
             MallItemVo itemVo = _toBuyList[nIndexItem].mallItemVo;
             ShopItemInfo x = itemVo.ShopItemList[nIndexDay];
@@ -222,8 +222,8 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
 			{
 				t.Find("One").gameObject.SetActive(true);
 				t.Find("Two").gameObject.SetActive(false);
-				itemObj2.SetActive(false);
-				itemObj.transform.localPosition = new Vector3(0, itemObj.transform.localPosition.y);
+				secondSubmitButton.SetActive(false);
+				firstSubmitButton.transform.localPosition = new Vector3(0, firstSubmitButton.transform.localPosition.y);
 				UILabel path = t.Find("One/LabelMoneyCount").GetComponent<UILabel>();
 				path.text = (0).ToString();
 				UISprite moneyType = t.Find("One/ConMoneyType/SpriteMoneyType").GetComponent<UISprite>();
@@ -251,8 +251,8 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
 				eventDelegate.parameters[0] = new EventDelegate.Parameter((int)x.m_currencyType);
 				eventDelegate.parameters[1] = new EventDelegate.Parameter(0);
 				
-				itemObj.GetComponent<UIButton>().onClick.Add(eventDelegate);
-				itemObj.transform.Find("Label").GetComponent<UILabel>().text = setButtonName( 0 );
+				firstSubmitButton.GetComponent<UIButton>().onClick.Add(eventDelegate);
+				firstSubmitButton.transform.Find("Label").GetComponent<UILabel>().text = setButtonName( 0 );
 
 			}
 			else if (x.m_currencyType2 != 0)
@@ -331,15 +331,15 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
 				}
 
                 
-				itemObj.transform.Find("Label").GetComponent<UILabel>().text = setButtonName((int)x.m_currencyType);
+				firstSubmitButton.transform.Find("Label").GetComponent<UILabel>().text = setButtonName((int)x.m_currencyType);
 				// The first button goes back to the x position recorded in Awake, because the
 				// single-currency paths move it to 0.
-				itemObj.transform.localPosition = new Vector3(bottonX, itemObj.transform.localPosition.y);
+				firstSubmitButton.transform.localPosition = new Vector3(bottonX, firstSubmitButton.transform.localPosition.y);
 				if (_listitemVoToBuy != null && _listitemVoToBuy.Count == 1)
 				{
-					itemObj2.SetActive(true);
+					secondSubmitButton.SetActive(true);
 				}
-				itemObj2.transform.Find("Label").GetComponent<UILabel>().text = setButtonName((int)x.m_currencyType2);
+				secondSubmitButton.transform.Find("Label").GetComponent<UILabel>().text = setButtonName((int)x.m_currencyType2);
 
 				EventDelegate eventDelegate = new EventDelegate(this, "onBuyItem");
 				eventDelegate.parameters[0] = new EventDelegate.Parameter((int)x.m_currencyType);
@@ -355,7 +355,7 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
 					eventDelegate.parameters[1] = new EventDelegate.Parameter(count);
 				}
 				
-				itemObj.GetComponent<UIButton>().onClick.Add(eventDelegate);
+				firstSubmitButton.GetComponent<UIButton>().onClick.Add(eventDelegate);
 
 				EventDelegate eventDelegate2 = new EventDelegate(this, "onBuyItem");
 				eventDelegate2.parameters[0] = new EventDelegate.Parameter((int)x.m_currencyType2);
@@ -367,15 +367,15 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
 				{
 					eventDelegate2.parameters[1] = new EventDelegate.Parameter(count2);
 				}
-				itemObj2.GetComponent<UIButton>().onClick.Add(eventDelegate2);
+				secondSubmitButton.GetComponent<UIButton>().onClick.Add(eventDelegate2);
 			}
 
 			else
 			{
 				t.Find("One").gameObject.SetActive(true);
 				t.Find("Two").gameObject.SetActive(false);
-				itemObj2.SetActive(false);
-				itemObj.transform.localPosition = new Vector3(0, itemObj.transform.localPosition.y);
+				secondSubmitButton.SetActive(false);
+				firstSubmitButton.transform.localPosition = new Vector3(0, firstSubmitButton.transform.localPosition.y);
 				UILabel path = t.Find("One/LabelMoneyCount").GetComponent<UILabel>();
 				int count = ShoppingMall_Utils.curPrice(itemVo, nIndexDay, 1);
 				path.text = count.ToString();
@@ -416,8 +416,8 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
 					if( LabelTip )
 					{
 						string str = string.Empty,buyday = string.Empty;
-						int hasSvip11 = itemVo.Template_mainItemType;
-						if (hasSvip11 == 4 || hasSvip11 == 6||hasSvip11 == 3||hasSvip11 == 9)
+						int mainItemType = itemVo.Template_mainItemType;
+						if (mainItemType == 4 || mainItemType == 6||mainItemType == 3||mainItemType == 9)
 						{
 							str = Singleton<UIText>.Instance.GetTextValue("MsgBoxPuchaseCarAndDressUp_updateBuyItem_count");
 							buyday = string.Format(str,x.m_count);
@@ -499,8 +499,8 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
 				{
 					eventDelegate.parameters[1] = new EventDelegate.Parameter(count);
 				}
-				itemObj.GetComponent<UIButton>().onClick.Add(eventDelegate);
-				itemObj.transform.Find("Label").GetComponent<UILabel>().text = setButtonName((int)x.m_currencyType);
+				firstSubmitButton.GetComponent<UIButton>().onClick.Add(eventDelegate);
+				firstSubmitButton.transform.Find("Label").GetComponent<UILabel>().text = setButtonName((int)x.m_currencyType);
                 
 			}
 			// The choice is keyed by templateId, so two cart rows with the same template share one
@@ -964,8 +964,8 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
         {
             return;
         }
-        GameObject itemObj3 = transform.Find("RootTween/Template/BuyButton/ButtonSubmit1").gameObject;
-        GameObject itemObj4 = transform.Find("RootTween/Template/BuyButton/ButtonSubmit2").gameObject;
+        GameObject firstSubmitButton = transform.Find("RootTween/Template/BuyButton/ButtonSubmit1").gameObject;
+        GameObject secondSubmitButton = transform.Find("RootTween/Template/BuyButton/ButtonSubmit2").gameObject;
         
         if ( null == ShoppingMallControl.Instance )
         {
@@ -1012,29 +1012,29 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
             {
                 if(listitemVoToBuy[0].mallItemVo.ShopItemList[0].m_currencyType2 != 0)
                 {
-                    itemObj3.SetActive(true);
-                    itemObj4.SetActive(true);
+                    firstSubmitButton.SetActive(true);
+                    secondSubmitButton.SetActive(true);
                 }
                 else
                 {
-                    itemObj3.transform.localPosition = new Vector3(0, itemObj3.transform.localPosition.y);
-                    itemObj3.SetActive(true);
-                    itemObj4.SetActive(false);
+                    firstSubmitButton.transform.localPosition = new Vector3(0, firstSubmitButton.transform.localPosition.y);
+                    firstSubmitButton.SetActive(true);
+                    secondSubmitButton.SetActive(false);
                 }
             }
             else
             {
-                itemObj3.transform.localPosition = new Vector3(0, itemObj3.transform.localPosition.y);
-                itemObj3.SetActive(true);
-                itemObj4.SetActive(false);
+                firstSubmitButton.transform.localPosition = new Vector3(0, firstSubmitButton.transform.localPosition.y);
+                firstSubmitButton.SetActive(true);
+                secondSubmitButton.SetActive(false);
             }
             transform.Find("RootTween/Template/BuyButton/ButtonSubmit").gameObject.SetActive(false);
             transform.Find("RootTween/TotalPrice").gameObject.SetActive(false);
         }
         else
         {
-            itemObj3.SetActive(false);
-            itemObj4.SetActive(false);
+            firstSubmitButton.SetActive(false);
+            secondSubmitButton.SetActive(false);
             objDel.SetActive(true);
         }
 
@@ -1057,8 +1057,8 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
     /// </summary>
     void updateUI()
     {
-        GameObject itemObj3 = transform.Find("RootTween/Template/BuyButton/ButtonSubmit1").gameObject;
-        GameObject itemObj4 = transform.Find("RootTween/Template/BuyButton/ButtonSubmit2").gameObject;
+        GameObject firstSubmitButton = transform.Find("RootTween/Template/BuyButton/ButtonSubmit1").gameObject;
+        GameObject secondSubmitButton = transform.Find("RootTween/Template/BuyButton/ButtonSubmit2").gameObject;
 
         if (null == ShoppingMallControl.Instance)
         {
@@ -1103,29 +1103,29 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
             {
                 if (_listitemVoToBuy[0].mallItemVo.ShopItemList[0].m_currencyType2 != 0)
                 {
-                    itemObj3.SetActive(true);
-                    itemObj4.SetActive(true);
+                    firstSubmitButton.SetActive(true);
+                    secondSubmitButton.SetActive(true);
                 }
                 else
                 {
-                    itemObj3.transform.localPosition = new Vector3(0, itemObj3.transform.localPosition.y);
-                    itemObj3.SetActive(true);
-                    itemObj4.SetActive(false);
+                    firstSubmitButton.transform.localPosition = new Vector3(0, firstSubmitButton.transform.localPosition.y);
+                    firstSubmitButton.SetActive(true);
+                    secondSubmitButton.SetActive(false);
                 }
             }
             else
             {
-                itemObj3.transform.localPosition = new Vector3(0, itemObj3.transform.localPosition.y);
-                itemObj3.SetActive(true);
-                itemObj4.SetActive(false);
+                firstSubmitButton.transform.localPosition = new Vector3(0, firstSubmitButton.transform.localPosition.y);
+                firstSubmitButton.SetActive(true);
+                secondSubmitButton.SetActive(false);
             }
             transform.Find("RootTween/Template/BuyButton/ButtonSubmit").gameObject.SetActive(false);
             transform.Find("RootTween/TotalPrice").gameObject.SetActive(false);
         }
         else
         {
-            itemObj3.SetActive(false);
-            itemObj4.SetActive(false);
+            firstSubmitButton.SetActive(false);
+            secondSubmitButton.SetActive(false);
             objDel.SetActive(true);
         }
 
@@ -1145,8 +1145,8 @@ public class MsgBoxPuchaseCarAndDressUp : MonoBehaviour
 	public string GetDayOrCount( MallItemVo itemVo, ShopItemInfo tempShopItem )
     {
 		string path = string.Empty,buyday = string.Empty;
-		int hasSvip11 = itemVo.Template_mainItemType;
-		if (hasSvip11 == 4 || hasSvip11 == 6||hasSvip11 == 3||hasSvip11 == 9)
+		int mainItemType = itemVo.Template_mainItemType;
+		if (mainItemType == 4 || mainItemType == 6||mainItemType == 3||mainItemType == 9)
 		{
 			path = Singleton<UIText>.Instance.GetTextValue("MsgBoxPuchaseCarAndDressUp_updateBuyItem_count");
 			buyday = string.Format(path,tempShopItem.m_count);
