@@ -56,9 +56,9 @@ public class FRechargeReceiver : IModuleReceive
                     // These casts assume the packet stores the fields as boxed ints; any other
                     // boxed type throws InvalidCastException.
                     int reward = (int)rewardObj;
-                    int dayPara2 = (int)rewarddayObj;
-                    int mTypePara2 = (int)mTypeObj;
-                    Singleton<FirstRechargeAction>.Instance.reward(reward, mTypePara2, dayPara2);
+                    int rewardDay = (int)rewarddayObj;
+                    int mType = (int)mTypeObj;
+                    Singleton<FirstRechargeAction>.Instance.reward(reward, mType, rewardDay);
                     break;
                     
                 case RESPONSE_STATUS:
