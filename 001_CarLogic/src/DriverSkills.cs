@@ -107,8 +107,8 @@ public abstract class DriverSkillBase
         DriverSkillBase dsb = null;
         // Parsing throws on a non-numeric type; an unknown numeric type returns null and no icon
         // is loaded.
-        int i = int.Parse(skillType);
-        switch (i)
+        int skillTypeId = int.Parse(skillType);
+        switch (skillTypeId)
         {
             case 1: //经验率
             case 2: //路程增长
@@ -133,7 +133,7 @@ public abstract class DriverSkillBase
         if (dsb != null)
         {
             dsb.SkillID = int.Parse(skillId);
-            dsb.SkillType = i;
+            dsb.SkillType = skillTypeId;
             dsb.SkillName = skillName;
             // Scope is a ';' separated list of race modes, e.g. "1;3" gives [1, 3]; an empty or
             // trailing entry makes int.Parse throw.
