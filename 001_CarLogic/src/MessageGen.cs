@@ -181,11 +181,11 @@ public class WindowPriorityMessage : PriorityMessage
     {
         if (after == null)
             return;
-        int b = 1;
+        int beforePriority = 1;
         if (before != null)
             if (s_PriorityDomain.ContainsKey(before))
-                b = s_PriorityDomain[before];
-        s_PriorityDomain[after] = b + PRIORITY_DOMAIN;
+                beforePriority = s_PriorityDomain[before];
+        s_PriorityDomain[after] = beforePriority + PRIORITY_DOMAIN;
     }
 }
 
