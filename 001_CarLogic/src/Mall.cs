@@ -365,7 +365,7 @@ public class ViewCatalogManager
         {
             return;
         }
-        SetCheckBoxTextByType((int)mainToggleType);
+        SetCheckBoxTextByType(mainToggleType);
     }
 
     private void SetCheckBoxTextByType(int type)
