@@ -38,7 +38,7 @@ public class MemoryShower : MonoBehaviour
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
             // Uses a 1024 shift then 0.001, so 2,048,000 bytes gives 2.
-            float floatspaceFreeMem = 0.001f * ((long)freeMem >> 10);
+            float floatspaceFreeMem = 0.001f * (freeMem >> 10);
             FPSShower.Messages["Free Memory"] = floatspaceFreeMem.ToString() + total;
 
             floatspaceFreeMem = 0.001f * (usedMem / 1000f);
