@@ -77,7 +77,7 @@ public class GambleSender {
         // Shows a 15-second loading indicator that the matching reply is expected to close; the
         // timeout callback only looks up the error text.
         Loading.ShowSimple(15, false, () => {
-            string temp = Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD");
+            string errorText = Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD");
         });
     }
 
@@ -88,7 +88,7 @@ public class GambleSender {
         pack.SetField("mType", (int)type);
         NetManager.Instance.GSend(pack, (int)Protocol_MainId.MAINID_GAMBLEANIM, (int)Protocol_SubId.SUBID_GAMBLE_FREE_REQUEST);
         Loading.ShowSimple(15, false, () => {
-            String temp = Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD");
+            String errorText = Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD");
         });
     }
 
@@ -100,7 +100,7 @@ public class GambleSender {
         pack.SetField("sType", (int)typeNumber);
         NetManager.Instance.GSend(pack, (int)Protocol_MainId.MAINID_GAMBLEANIM, (int)Protocol_SubId.SUBID_GAMBLE_UNFREE_REQUEST);
         Loading.ShowSimple(15, false, () => {
-            String temp = Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD");
+            String errorText = Singleton<UIText>.Instance.GetTextValue("CAR_GENERALERROR_NETFAILD");
         });
     }
 
