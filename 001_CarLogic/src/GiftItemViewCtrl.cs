@@ -223,9 +223,9 @@ public class GiftItemViewCtrl : MonoBehaviour
         TemplateId = itemId;//template id
         TemplateCount = itemCount;
         TemplateDay = itemDay;
-        ItemTemplateInfo temp = ItemTemplateConfig.GetInstance().m_Defines[itemId];
+        ItemTemplateInfo templateInfo = ItemTemplateConfig.GetInstance().m_Defines[itemId];
         // Vip and Item templates show a duration from itemDay; other types show the count.
-        if (temp.m_mainItemType == (int)TemplateType.Vip || temp.m_mainItemType == (int)TemplateType.Item)
+        if (templateInfo.m_mainItemType == (int)TemplateType.Vip || templateInfo.m_mainItemType == (int)TemplateType.Item)
         {
             ItemCount.text = UtilsEx.GetStrOfTimeHour(itemDay);
         }
