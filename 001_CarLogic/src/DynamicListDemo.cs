@@ -221,11 +221,11 @@ public class DynamicListDemo : AbstractView,DynamicAdapter
 
         base.Start();
 
-        Transform temp = ds.panel.transform.FindChild("ClipBG");
+        Transform clipBg = ds.panel.transform.FindChild("ClipBG");
 
-        if (temp)
+        if (clipBg)
         {
-            var di = temp.gameObject.AddComponent<UIDragItem>();
+            var di = clipBg.gameObject.AddComponent<UIDragItem>();
             di.target = container;
             di.restrictWithinPanel = false;
             di.scale = Vector3.up;
