@@ -368,8 +368,8 @@ public class RefitUtily
 
     private float CalcuGasDigit(CarItemInfo carInfo, float addValue = 0)
     {
-        int num4 = (int)carInfo.m_gas_collection;
-        float a = num4 + addValue;
+        int gasCollection = (int)carInfo.m_gas_collection;
+        float a = gasCollection + addValue;
         // Example: a gas collection of 4 gives 4 * 150 - 320 = 280.
         a = a * 150 - 320;
         return a;
