@@ -72,13 +72,13 @@ public class RouletteViewModel : Singleton<RouletteViewModel>, IInit
 		{
 			return 0;
 		}
-		int num = rouletteItemList.FindIndex((RouletteItem item1) => item1.id == id);
-		if (num == -1)
+		int index = rouletteItemList.FindIndex((RouletteItem item) => item.id == id);
+		if (index == -1)
 		{
-			num = 0;
+			index = 0;
 			D.LogError("====== roulette id is illegal: " + id);
 		}
-		return num;
+		return index;
 	}
 
 	/// <summary>
