@@ -37,28 +37,28 @@ public class SceneShowNewCar : SceneGame
 
 	public static void ShowNewCarMessage(List<ObtainItemData> listData, Action _onFinishShowNewCar = null, bool _skipAnimationAuto = false)
 	{
-		List<int> list = new List<int>();
-		List<int> list2 = new List<int>();
+		List<int> templateIds = new List<int>();
+		List<int> days = new List<int>();
 		// Pairs template ids with nDays by index.
 		for (int i = 0; i < listData.Count; i++)
 		{
-			list.Add(listData[i].nTemplateId);
-			list2.Add(listData[i].nDays);
+			templateIds.Add(listData[i].nTemplateId);
+			days.Add(listData[i].nDays);
 		}
-		ShowNewCarMessage(list, list2, _onFinishShowNewCar, _skipAnimationAuto);
+		ShowNewCarMessage(templateIds, days, _onFinishShowNewCar, _skipAnimationAuto);
 	}
 
 	public static void ShowNewCarMessage(int id, int time, Action _onFinishShowNewCar = null, bool _skipAnimationAuto = false)
 	{
-		List<int> list = new List<int>
+		List<int> ids = new List<int>
 		{
 			id
 		};
-		List<int> list2 = new List<int>
+		List<int> times = new List<int>
 		{
 			time
 		};
-		ShowNewCarMessage(list, list2, _onFinishShowNewCar, _skipAnimationAuto);
+		ShowNewCarMessage(ids, times, _onFinishShowNewCar, _skipAnimationAuto);
 	}
 
 	/// <summary>
@@ -68,26 +68,26 @@ public class SceneShowNewCar : SceneGame
 	/// </summary>
 	public static void ShowNewCarMessage(List<int> _ids, List<int> _endTimes, Action _onFinishShowNewCar = null, bool _skipAnimationAuto = false)
 	{
-		List<int> list = new List<int>();
-		List<int> list2 = new List<int>();
+		List<int> shownCarIds = new List<int>();
+		List<int> shownEndTimes = new List<int>();
 		PlayerData playerInfo = global::Singleton<global::CarRaceGlobal.GlobalData>.Instance.PlayerInfo;
 		for (int i = 0; i < _ids.Count; i++)
 		{
-			int num = _ids[i];
-			if (global::CarItemConfig.GetInstance().m_Defines.ContainsKey(num))
+			int carId = _ids[i];
+			if (global::CarItemConfig.GetInstance().m_Defines.ContainsKey(carId))
 			{
-				global::CarItemInfo carConfigInfoByCarId = global::CarItemConfig.GetInstance().GetCarConfigInfoByCarId(num);
+				global::CarItemInfo carConfigInfoByCarId = global::CarItemConfig.GetInstance().GetCarConfigInfoByCarId(carId);
 				// Filters by category, not id: any permanent car of that category hides this one.
 				if (!playerInfo.HasThisCategoryForeverCar(carConfigInfoByCarId.Caregory))
 				{
-					list.Add(num);
-					list2.Add(_endTimes[i]);
+					shownCarIds.Add(carId);
+					shownEndTimes.Add(_endTimes[i]);
 				}
 			}
 		}
-		if (list.Count > 0)
+		if (shownCarIds.Count > 0)
 		{
-			WindowPriorityMessageQueue.SendCarShowMessage(list, list2, _onFinishShowNewCar, _skipAnimationAuto);
+			WindowPriorityMessageQueue.SendCarShowMessage(shownCarIds, shownEndTimes, _onFinishShowNewCar, _skipAnimationAuto);
 		}
 		else if (_onFinishShowNewCar != null)
 		{
