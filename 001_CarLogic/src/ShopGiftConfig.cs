@@ -123,23 +123,23 @@ public class ShopGiftItemInfo : DUniqueInfo
         for (int i = 0; i < ids.Length; i++)
         {
             var id = int.Parse(ids[i]);
-            var num = int.Parse(nums[i]);
+            var giftTimeOrNum = int.Parse(nums[i]);
             // showTimeOrNum is one flag for the whole pack, not split per gift; a value of 1 shows
             // the count or duration on every gift.
             var needShowTimeOrNum = int.Parse(showTimeOrNum) == 1;
-            var value1 = int.Parse(values[i]);
-            var type1 = int.Parse(types[i]);
-            var sex1 = int.Parse(sexs[i]);
-            ShopGiftItem item = new ShopGiftItem(id, num, needShowTimeOrNum, value1, type1,sex1);
+            var giftValue = int.Parse(values[i]);
+            var giftType = int.Parse(types[i]);
+            var giftSex = int.Parse(sexs[i]);
+            ShopGiftItem item = new ShopGiftItem(id, giftTimeOrNum, needShowTimeOrNum, giftValue, giftType,giftSex);
             this.giftList.Add(item);
 
             // Sex 1 is male and 2 is female; any other value, such as 0, puts the gift in both
             // lists.
-            if (sex1 != 2)
+            if (giftSex != 2)
             {
                 this.giftListMale.Add(item);
             }
-            if (sex1 != 1)
+            if (giftSex != 1)
             {
                 this.giftListFemale.Add(item);
             }
