@@ -62,11 +62,11 @@ public class StoryTriggerInfo : DBaseInfo
 					// Only one level of follow-ups is added; a follow-up's own follow-ups are not
 					// chained.
 					List<StoryTriggerInfo> afterTriggerInfos = GetAfterTriggerInfos(item.StoryId);
-					foreach (StoryTriggerInfo item2 in afterTriggerInfos)
+					foreach (StoryTriggerInfo afterInfo in afterTriggerInfos)
 					{
-						if (!item2.IsContainedIn(list))
+						if (!afterInfo.IsContainedIn(list))
 						{
-							list.Add(item2);
+							list.Add(afterInfo);
 						}
 					}
 				}
