@@ -306,8 +306,8 @@ public class SceneCommonRace : SceneGame
 
                     UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(
                             "Assets/RawResources/Custom/Race/Prefabs/RaceMainCamera",
-                            (obj2,userData2) => {
-                                RaceCamera = GameObject.Instantiate(obj2) as GameObject;
+                            (cameraPrefab,userData2) => {
+                                RaceCamera = GameObject.Instantiate(cameraPrefab) as GameObject;
                                 RaceCamera.name = "RaceMainCamera";
                                 AudioListener audListener = RaceCamera.GetComponentInChildren<AudioListener>();
                                 if (audListener != null)
@@ -317,8 +317,8 @@ public class SceneCommonRace : SceneGame
 
                                 UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(
                                         RACE_PIPLELINE_MANAGER,
-                                        (obj3, userData3) => { 
-                                            RaceGo = GameObject.Instantiate(obj3) as GameObject;
+                                        (managerPrefab, userData3) => { 
+                                            RaceGo = GameObject.Instantiate(managerPrefab) as GameObject;
                                             loadPrefabs();
                                         },
                                         null, false, false);
