@@ -821,13 +821,13 @@ public class RankExViewCtrl : MonoBehaviour
 
         // Counts the four completion callbacks: two characters and two cars. The animation starts
         // only after all four are in place.
-        int flag = 0;   // 模型载入标记
+        int loadedModelCount = 0;   // 模型载入标记
         Action loadFinishCallback = () =>
         {
-            flag++;
-            if (flag == 4)
+            loadedModelCount++;
+            if (loadedModelCount == 4)
             {
-                flag = 0;
+                loadedModelCount = 0;
                 D.Log("=================== load models finish");
                 // The animation players are cleared so PlayAnimation fetches them from the newly
                 // loaded characters.
