@@ -54,7 +54,7 @@ public class RouletteAwardItem
         nameEx = name;
         if (awardType == RouletteAwardType.Type_Time)
         {
-            string flag = timeAdd > 0 ? "+" : string.Empty;
+            string plusSuffix = timeAdd > 0 ? "+" : string.Empty;
             // A time of 0 means a permanent item.
             if (time != 0)
             {
@@ -67,10 +67,10 @@ public class RouletteAwardItem
         }
         else if (awardType == RouletteAwardType.Type_Count)
         {
-            string flag = countAdd > 0 ? "+" : string.Empty;
+            string plusSuffix = countAdd > 0 ? "+" : string.Empty;
             // Example: a count of 5 with countAdd greater than 0 gives "5+", and the name becomes
             // "Name x5+".
-            strTimeOrCount = string.Empty + count + flag;
+            strTimeOrCount = string.Empty + count + plusSuffix;
             nameEx = name + " x" + strTimeOrCount;
         }
     }
