@@ -14,8 +14,8 @@ public class SceneThrough : SceneGame
 	{
 		// Sections past the player's current style and card pack to a larger subId and are
 		// refused.
-		int num = ThroughDefines.ConvertToSubId(ThroughDefines.CurrentStyle, ThroughDefines.CurrentCard);
-		if (subId > num)
+		int currentSubId = ThroughDefines.ConvertToSubId(ThroughDefines.CurrentStyle, ThroughDefines.CurrentCard);
+		if (subId > currentSubId)
 		{
 			msg = Singleton<global::UIText>.Instance.GetTextValue("ThroughThisSectionIsNotOpen");
 			return false;
