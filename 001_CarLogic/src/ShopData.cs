@@ -76,7 +76,7 @@ public class ShoppingCartData
     /// </summary>
     public static void AddCartItemIsSingle(MallItemVo itemVo, Boolean isSameTypeInSuit, Boolean suitIsSpecial)
     {
-        int num = 0;
+        int i = 0;
         if (isSameTypeInSuit)
         {
             if (suitIsSpecial)
@@ -85,12 +85,12 @@ public class ShoppingCartData
                 {
                     // RemoveAt inside an ascending loop skips the entry that shifts into the
                     // removed slot, so adjacent matches can remain.
-                    for (num = 0; num < ShoppingCartDataTryWearList.Count; num++)
+                    for (i = 0; i < ShoppingCartDataTryWearList.Count; i++)
                     {
                         //itemVo是英雄的服装->清除现在拥有的英雄服装
-                        if (ShoppingCartDataTryWearList[num].Template_subItemType==1)
+                        if (ShoppingCartDataTryWearList[i].Template_subItemType==1)
                         {
-                            ShoppingCartDataTryWearList.RemoveAt(num);
+                            ShoppingCartDataTryWearList.RemoveAt(i);
 
                         }
                     }
@@ -104,16 +104,16 @@ public class ShoppingCartData
 
                 // PlayerClothes and TempClothes are compared by slot, so both must keep the same
                 // length (21).
-                for (num = 0; num < TempClothes.Length; num++)
+                for (i = 0; i < TempClothes.Length; i++)
                 {
-                    if (!string.IsNullOrEmpty(TempClothes[num]) && PlayerClothes[num] != TempClothes[num])
+                    if (!string.IsNullOrEmpty(TempClothes[i]) && PlayerClothes[i] != TempClothes[i])
                     {
-                        DifferentCloth.Add(TempClothes[num]);//试穿差异被获取
+                        DifferentCloth.Add(TempClothes[i]);//试穿差异被获取
                     }
                 }
-                for (num = 0; num < DifferentCloth.Count; num++)
+                for (i = 0; i < DifferentCloth.Count; i++)
                 {
-                    int templateID = ShopDataManager.GetInstance().GetTemplateIdByPicPath(DifferentCloth[num]);
+                    int templateID = ShopDataManager.GetInstance().GetTemplateIdByPicPath(DifferentCloth[i]);
                     // -3 means no template was found for the picture path, and that entry is
                     // skipped.
                     if (templateID != -3)
@@ -145,11 +145,11 @@ public class ShoppingCartData
         {
             if (!ShoppingCartDataTryWearList.Contains(itemVo))
             {
-                for (num = 0; num < ShoppingCartDataTryWearList.Count; num++)
+                for (i = 0; i < ShoppingCartDataTryWearList.Count; i++)
                 {
-                    if (ShoppingCartDataTryWearList[num].Template_subItemType == itemVo.Template_subItemType)
+                    if (ShoppingCartDataTryWearList[i].Template_subItemType == itemVo.Template_subItemType)
                     {
-                        ShoppingCartDataTryWearList.RemoveAt(num);
+                        ShoppingCartDataTryWearList.RemoveAt(i);
                     }
                 }
                 AddCartInTryWearList(itemVo);
