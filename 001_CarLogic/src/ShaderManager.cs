@@ -69,9 +69,9 @@ public class ShaderManager : MonoBehaviour
         if(_assetbundle != null)
         {
             StringHolder namesHolder = _assetbundle.mainAsset as StringHolder;
-            int num = namesHolder.content.Length;
+            int shaderCount = namesHolder.content.Length;
 
-            for(int index = 0; index < num; index++)
+            for(int index = 0; index < shaderCount; index++)
             {
                 string assetName = namesHolder.content[index];
                 D.LogError("Load Shader : " + assetName);
