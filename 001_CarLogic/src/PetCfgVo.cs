@@ -69,21 +69,21 @@ public class PetCfgVo : DUniqueInfo
 		get
 		{
 			List<PetCfgVo> petPhases = PetData.GetPetPhases(petId);
-			int num = -1;
+			int prePhaseIndex = -1;
 			int i = 0;
 			for (int count = petPhases.Count; i < count; i++)
 			{
 				if (petPhases[i].petId == petId)
 				{
-					num = i - 1;
+					prePhaseIndex = i - 1;
 					break;
 				}
 			}
-			if (num < 0 || num >= petPhases.Count)
+			if (prePhaseIndex < 0 || prePhaseIndex >= petPhases.Count)
 			{
 				return -1;
 			}
-			return petPhases[num].petId;
+			return petPhases[prePhaseIndex].petId;
 		}
 	}
 
