@@ -32,8 +32,8 @@ public class PetPlacePosition : DUniqueInfo
 	/// </summary>
 	protected void SetVector(float[] target, float[] value)
 	{
-		int num = Mathf.Min(target.Length, value.Length);
-		for (int i = 0; i < num; i++)
+		int count = Mathf.Min(target.Length, value.Length);
+		for (int i = 0; i < count; i++)
 		{
 			target[i] = value[i];
 		}
