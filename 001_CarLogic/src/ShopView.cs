@@ -24,9 +24,9 @@ public class ShopView : MonoBehaviour
 	/// refresh.
 	/// </summary>
 	private void TypeCheckBoxActivate(MonoBehaviour source){
-		string go = source.name;
-		D.Log( go );
-		switch( go ){
+		string sourceName = source.name;
+		D.Log( sourceName );
+		switch( sourceName ){
 		case "Checkbox1":
 			_page = 1;
 			Transform panelItemT = _panelObjT.FindChild ("ItemsPanel");
@@ -66,9 +66,9 @@ public class ShopView : MonoBehaviour
 	}
 	
 	private void TypeCheckBox(MonoBehaviour source){
-		string go = source.name;
-		D.Log( go );
-		switch( go ){
+		string sourceName = source.name;
+		D.Log( sourceName );
+		switch( sourceName ){
 		case "Checkbox1":
 			_page = 1;
 			Transform panelItemT = _panelObjT.FindChild ("ItemsPanel");
