@@ -315,7 +315,7 @@ public class ShopGiftViewCtrl : MonoBehaviour
             && mallItem.Catalog_shopItemStatus !=4
             && mallItem.Catalog_endTime != 0)
         {
-            string str = string.Empty;
+            string soldOutText = string.Empty;
             
             // Whole seconds left until the catalog end time, measured against server UTC time
             // rather than the device clock. Example: 200000 s gives day 2, so the label reads "2
@@ -329,18 +329,18 @@ public class ShopGiftViewCtrl : MonoBehaviour
             // 0.
             if(day > 7)
             {
-                str = "限时";
+                soldOutText = "限时";
             }
             else if(day >= 1)
             {
-                str = Singleton<UIText>.Instance.GetTextValue("距下架") + day + Singleton<UIText>.Instance.GetTextValue("天");
+                soldOutText = Singleton<UIText>.Instance.GetTextValue("距下架") + day + Singleton<UIText>.Instance.GetTextValue("天");
             }
             else
             {
-                str = Singleton<UIText>.Instance.GetTextValue("距下架") + hour + Singleton<UIText>.Instance.GetTextValue("小时");
+                soldOutText = Singleton<UIText>.Instance.GetTextValue("距下架") + hour + Singleton<UIText>.Instance.GetTextValue("小时");
             }
             
-            labelSoldOut.text = str;
+            labelSoldOut.text = soldOutText;
             labelSoldOut.gameObject.SetActive(true);
         }
         else
