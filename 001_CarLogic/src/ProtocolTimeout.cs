@@ -27,12 +27,12 @@ public class ProtocolTimeout : Singleton<ProtocolTimeout>, IInit {
 
     private void AddToNeedWatchInfos(int reqSub, int respSub, string responseName) {
         //这里假设了相应协议的前缀部分是相同的
-        var s = responseName.Split('_')[0];
+        var prefix = responseName.Split('_')[0];
         //通过命名规则找到请求的major
         foreach (var keyValue in mainFields) {
             // The first key that matches is taken. Dictionary order is not defined, so if several
             // keys share a prefix, any one of them may be used.
-            if (keyValue.Key.StartsWith(string.Format("MAIN_{0}", s), StringComparison.OrdinalIgnoreCase)) {
+            if (keyValue.Key.StartsWith(string.Format("MAIN_{0}", prefix), StringComparison.OrdinalIgnoreCase)) {
                 int reqMain = keyValue.Value;
                 var wi = RequestWaitInfo.Get(reqMain, reqSub, respSub);
                 wi.ProtocolName = responseName;
