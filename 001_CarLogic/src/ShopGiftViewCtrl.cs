@@ -547,7 +547,7 @@ public class ShopGiftViewCtrl : MonoBehaviour
         {
             actorBaseGene.BaseObjectInstance.SetActive(false);
             selectIndexDressUp.Clear();
-            SexType theOtherSex = (SexType)((currentSex == (int)SexType.Boy) ? SexType.Girl : SexType.Boy);
+            SexType theOtherSex = (currentSex == (int)SexType.Boy) ? SexType.Girl : SexType.Boy;
             string[] newClothes = new string[21];
             ChangeClothesLogic.SetupDefaultClothes(theOtherSex, ref newClothes);
             actorBaseGene.BaseObjectInstance.GetComponent<ActorView>().ResetClothes(newClothes, false, act);
@@ -670,21 +670,21 @@ public class ShopGiftViewCtrl : MonoBehaviour
         List<int> newSubTypeList = new List<int>();
         // Full outfits replace both the top and bottom slots, and each half replaces a full
         // outfit. Every other sub-type replaces only its own slot.
-        if(itemInfo.m_subItemType == (int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow])
+        if(itemInfo.m_subItemType == UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow])
         {
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow]);
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
         }
-        else if(itemInfo.m_subItemType == (int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp])
+        else if(itemInfo.m_subItemType == UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp])
         {
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp]);
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
         }
-        else if(itemInfo.m_subItemType == (int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes])
+        else if(itemInfo.m_subItemType == UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes])
         {
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow]);
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp]);
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
         }
         else
         {
