@@ -433,7 +433,7 @@ public class ShoppingMallControl : UIBehaviour
     private int ClothesSubTypeToEnum(int type)
     {
         // Throws if the type is missing from dressUpTypeToSubType.
-        return (int)UtilsEx.dressUpTypeToSubType[(DressUpType)type] - 1;
+        return UtilsEx.dressUpTypeToSubType[(DressUpType)type] - 1;
     }
     public void UpdateTableADonChange(int index, Transform itemTransform)
     {
@@ -727,7 +727,7 @@ public class ShoppingMallControl : UIBehaviour
             EventDelegate eventSvip = new EventDelegate(this, "GetSvipByType");
             eventSvip.parameters[0] = new EventDelegate.Parameter((ShopSvipType)i);
             gameObjChildren.GetComponent<UIButton>().onClick.Add(eventSvip);
-            if (!tempSvipbool[(int)i])
+            if (!tempSvipbool[i])
             {
                 
                 gameObjChildren.SetActive(false);
@@ -754,7 +754,7 @@ public class ShoppingMallControl : UIBehaviour
                 EventDelegate eventQuality = new EventDelegate(this, "GetCarByQuality");
                 eventQuality.parameters[0] = new EventDelegate.Parameter((CarQualityClass)i);
                 gameObjChildren.GetComponent<UIButton>().onClick.Add(eventQuality);
-                if (!tempbool[(int)i])
+                if (!tempbool[i])
                 {
                     gameObjChildren.SetActive(false);
                     gameObjChildren.transform.parent.GetComponent<UIGrid>().repositionNow = true;
@@ -777,9 +777,9 @@ public class ShoppingMallControl : UIBehaviour
                 EventDelegate eventdress = new EventDelegate(this, "GetDressUpBySexAndSubItemType");
                 // The click passes the mapped sub item type, and dressOpen is indexed by that same
                 // mapped value.
-                eventdress.parameters[0] = new EventDelegate.Parameter((int)UtilsEx.dressUpTypeToSubType[(DressUpType)i]);
+                eventdress.parameters[0] = new EventDelegate.Parameter(UtilsEx.dressUpTypeToSubType[(DressUpType)i]);
                 gameObjChildren.GetComponent<UIButton>().onClick.Add(eventdress);
-                if (!tempdressbool[(int)UtilsEx.dressUpTypeToSubType[(DressUpType)i]])
+                if (!tempdressbool[UtilsEx.dressUpTypeToSubType[(DressUpType)i]])
                 {
                     gameObjChildren.SetActive(false);
                     gameObjChildren.transform.parent.GetComponent<UIGrid>().repositionNow = true;
@@ -795,7 +795,7 @@ public class ShoppingMallControl : UIBehaviour
             EventDelegate eventPet = new EventDelegate(this, "GetPetByType");
             eventPet.parameters[0] = new EventDelegate.Parameter((SHOP_Pet_TYPE)i);
             gameObjChildren.GetComponent<UIButton>().onClick.Add(eventPet);
-            if (!petbool[(int)i])
+            if (!petbool[i])
             {
                 gameObjChildren.SetActive(false);
                 gameObjChildren.transform.parent.GetComponent<UIGrid>().repositionNow = true;
@@ -813,7 +813,7 @@ public class ShoppingMallControl : UIBehaviour
             EventDelegate eventPet = new EventDelegate(this, "GetPropsByType");
             eventPet.parameters[0] = new EventDelegate.Parameter((SHOP_Props_TYPE)i);
             gameObjChildren.GetComponent<UIButton>().onClick.Add(eventPet);
-            if (!propsbool[(int)i])
+            if (!propsbool[i])
             {
                 gameObjChildren.SetActive(false);
                 gameObjChildren.transform.parent.GetComponent<UIGrid>().repositionNow = true;
