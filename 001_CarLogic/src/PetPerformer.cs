@@ -296,7 +296,7 @@ public class PetPerformer : MonoBehaviour
         List<string> tmpClips = new List<string>();
         // Next's upper bound is exclusive, so the standby clip plays 1 to 3 times before one
         // random clip.
-        int intfRand = rand.Next((int)RandomMinTimes, (int)RandomMaxTimes);//站立的调用次数
+        int intfRand = rand.Next(RandomMinTimes, RandomMaxTimes);//站立的调用次数
         for (int i = 0; i < intfRand; i++)
         {
             tmpClips.Add(_animCfg.standby);
