@@ -199,8 +199,7 @@ public class PetCfgVo : DUniqueInfo
 	[TableCovert(Type = typeof(JsonData))]
 	private static JsonData ToJsonData(string value)
 	{
-		JsonData result = JsonData.Parse(value);
-		return result;
+		return JsonData.Parse(value);
 	}
 
 	public int[] ArrayStringToArrayInt(string[] str)
