@@ -80,14 +80,12 @@ public class RefitDefine
     /// </summary>
     public string GetPartNameSprite(int id)
     {
-        string stringSprit = "part_name_" + id;
-        return stringSprit;
+        return "part_name_" + id;
     }
 
     public string GetPartIconSprite(int id)
     {
-        string stringSprit = "part_" + id;
-        return stringSprit;
+        return "part_" + id;
     }
 
     /// <summary>
@@ -95,14 +93,12 @@ public class RefitDefine
     /// </summary>
     public string GetGlyphNameSprite(int id)
     {
-        string stringSprit = "gem_name_1";
-        return stringSprit;
+        return "gem_name_1";
     }
 
     public string GetGlyphIconSprite(int id)
     {
-        string stringSprit = "gem_" + id;
-        return stringSprit;
+        return "gem_" + id;
     }
 
     /// <summary>
@@ -117,8 +113,7 @@ public class RefitDefine
 
     public string GetCarModelPathByTempId(int tmp_id)
     {
-        string stringPath = CarGenerate.GetCarPath(tmp_id);
-        return stringPath;
+        return CarGenerate.GetCarPath(tmp_id);
     }
 
     /// <summary>
