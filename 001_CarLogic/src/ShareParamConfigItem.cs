@@ -23,7 +23,6 @@ public class ShareParamConfigItem: DBaseInfo
     /// </summary>
     public static ShareParamConfigItem GetParamByChannelId(string ChannelId)
     {
-        ShareParamConfigItem rst = TableReader.GetInfos<ShareParamConfigItem>(info => info.channelId == ChannelId).FirstOrDefault();
-        return rst;
+        return TableReader.GetInfos<ShareParamConfigItem>(info => info.channelId == ChannelId).FirstOrDefault();
     }
 }
