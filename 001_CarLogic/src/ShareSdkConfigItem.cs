@@ -24,8 +24,7 @@ public class ShareSdkConfigItem: DBaseInfo
 	/// </summary>
 	public static ShareSdkConfigItem GetByDriverLicenseLevel(string quality)
 	{
-		ShareSdkConfigItem rst =  TableReader.GetInfos<ShareSdkConfigItem>(info=>info.type == ShareType.DriverLicense && info.driverLicenseLevel == quality).First();
-		return rst;
+		return TableReader.GetInfos<ShareSdkConfigItem>(info=>info.type == ShareType.DriverLicense && info.driverLicenseLevel == quality).First();
 	}
 	
 	/// <summary>
@@ -33,8 +32,7 @@ public class ShareSdkConfigItem: DBaseInfo
 	/// </summary>
 	public static ShareSdkConfigItem GetByCarId(int carId)
 	{
-		ShareSdkConfigItem rst =  TableReader.GetInfos<ShareSdkConfigItem>(info=>info.type == ShareType.ShowCar && info.carId == carId).First();
-		return rst;
+		return TableReader.GetInfos<ShareSdkConfigItem>(info=>info.type == ShareType.ShowCar && info.carId == carId).First();
 	}
 	
 	
