@@ -44,8 +44,7 @@ public class ShoppingMall_Utils
     }
     public static string GetCharmSprite()
     {
-        string strReturn = "fight lobby-heart";
-        return strReturn;
+        return "fight lobby-heart";
     }
     /// <summary>
     /// Currency codes are negative ids; any code outside -1, -2, -12 and -15 returns an empty
