@@ -49,7 +49,6 @@ public class TechniqueCfgVo : DUniqueInfo
 
     public static TechniqueCfgVo Get(int id)
     {
-        TechniqueCfgVo data = TableReader.GetInfo<TechniqueCfgVo>(id);
-        return data;
+        return TableReader.GetInfo<TechniqueCfgVo>(id);
     }
 }
