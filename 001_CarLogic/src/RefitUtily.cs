@@ -87,9 +87,9 @@ public class RefitUtily
         // The long suffix keeps the multiply in 64 bits; 10,000,000 ticks make one second.
         long lTime = start.Ticks + (time * 10000000L);
 
-        DateTime t2 = new DateTime(lTime);
+        DateTime dateTime = new DateTime(lTime);
         // The DateTime built here already holds local time on the same 08:00 base as GetSecond.
-        return t2;
+        return dateTime;
     }
 
     /// <summary>
