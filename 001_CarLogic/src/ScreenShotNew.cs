@@ -388,12 +388,12 @@ public class ScreenShot : Singleton<ScreenShot>, IInit
         newCameraShot.GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("Default");
         newCameraShot.GetComponent<Camera>().aspect = 1f;
 
-        var v3 = target + new Vector3(gameObjectInterval * index, 0, 0);
+        var targetPos = target + new Vector3(gameObjectInterval * index, 0, 0);
         newCameraShot.transform.LookAt(target + new Vector3(gameObjectInterval * index, 0, 0));
 
         var cameraData = new CameraData();
         cameraData.index = index;
-        cameraData.targetPos = v3;
+        cameraData.targetPos = targetPos;
         cameraData.cameraObject = newCameraShot;
         cameraData.actorAng = Quaternion.Euler(GlobalDefines.actorAng);
         cameraData.actorPos = GlobalDefines.actorPos + new Vector3(gameObjectInterval * index, 0f, 0f);
@@ -444,12 +444,12 @@ public class ScreenShot : Singleton<ScreenShot>, IInit
         newCameraShot.GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("Default");
         newCameraShot.GetComponent<Camera>().aspect = 1f;
 
-        var v3 = target + new Vector3(gameObjectInterval * index, 0, 0);
+        var targetPos = target + new Vector3(gameObjectInterval * index, 0, 0);
         newCameraShot.transform.LookAt(target + new Vector3(gameObjectInterval * index, 0, 0));
 
         var cameraData = new CameraData();
         cameraData.index = index;
-        cameraData.targetPos = v3;
+        cameraData.targetPos = targetPos;
         cameraData.cameraObject = newCameraShot;
         cameraData.actorAng = Quaternion.Euler(GlobalDefines.actorAng);
         cameraData.actorPos = GlobalDefines.actorPos + new Vector3(gameObjectInterval * index, 0f, 0f);
@@ -474,12 +474,12 @@ public class ScreenShot : Singleton<ScreenShot>, IInit
         newCameraShot.GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("Default");
         newCameraShot.GetComponent<Camera>().aspect = 1f;
 
-        var v3 = target + new Vector3(gameObjectInterval * index, 0, 0);
+        var targetPos = target + new Vector3(gameObjectInterval * index, 0, 0);
         newCameraShot.transform.LookAt(target + new Vector3(gameObjectInterval * index, 0, 0));
 
         var cameraData = new CameraData();
         cameraData.index = index;
-        cameraData.targetPos = v3;
+        cameraData.targetPos = targetPos;
         cameraData.cameraObject = newCameraShot;
         cameraData.actorAng = Quaternion.Euler(GlobalDefines.actorAng);
         cameraData.actorPos = GlobalDefines.actorPos + new Vector3(gameObjectInterval * index, 0f, 0f);
