@@ -491,30 +491,30 @@ public class ShoppingMallControl : UIBehaviour
     }
     private void UpDataToggle()
     {
-        UIToggle temp = NGUIExtension.Find<UIToggle>(transform, anchorLeft + "/ConMainToggle/Grid/CheckBox_Category_Recommend");
-        if (temp)
+        UIToggle toggle = NGUIExtension.Find<UIToggle>(transform, anchorLeft + "/ConMainToggle/Grid/CheckBox_Category_Recommend");
+        if (toggle)
         {
-            temp.GetComponent<UIToggledObjects>().FlToggle(temp.value);
+            toggle.GetComponent<UIToggledObjects>().FlToggle(toggle.value);
         }
-        temp = NGUIExtension.Find<UIToggle>(transform, anchorLeft + "/ConMainToggle/Grid/CheckBox_Category_Svip");
-        if (temp)
+        toggle = NGUIExtension.Find<UIToggle>(transform, anchorLeft + "/ConMainToggle/Grid/CheckBox_Category_Svip");
+        if (toggle)
         {
-            temp.GetComponent<UIToggledObjects>().FlToggle(temp.value);
+            toggle.GetComponent<UIToggledObjects>().FlToggle(toggle.value);
         }
-        temp = NGUIExtension.Find<UIToggle>(transform, anchorLeft + "/ConMainToggle/Grid/CheckBox_Category_Car");
-        if (temp)
+        toggle = NGUIExtension.Find<UIToggle>(transform, anchorLeft + "/ConMainToggle/Grid/CheckBox_Category_Car");
+        if (toggle)
         {
-            temp.GetComponent<UIToggledObjects>().FlToggle(temp.value);
+            toggle.GetComponent<UIToggledObjects>().FlToggle(toggle.value);
         }
-        temp = NGUIExtension.Find<UIToggle>(transform, anchorLeft + "/ConMainToggle/Grid/CheckBox_Category_DressUp");
-        if (temp)
+        toggle = NGUIExtension.Find<UIToggle>(transform, anchorLeft + "/ConMainToggle/Grid/CheckBox_Category_DressUp");
+        if (toggle)
         {
-            temp.GetComponent<UIToggledObjects>().FlToggle(temp.value);
+            toggle.GetComponent<UIToggledObjects>().FlToggle(toggle.value);
         }
-        temp = NGUIExtension.Find<UIToggle>(transform, anchorLeft + "/ConMainToggle/Grid/CheckBox_Category_Props");
-        if (temp)
+        toggle = NGUIExtension.Find<UIToggle>(transform, anchorLeft + "/ConMainToggle/Grid/CheckBox_Category_Props");
+        if (toggle)
         {
-            temp.GetComponent<UIToggledObjects>().FlToggle(temp.value);
+            toggle.GetComponent<UIToggledObjects>().FlToggle(toggle.value);
         }
 
     }
@@ -888,10 +888,10 @@ public class ShoppingMallControl : UIBehaviour
     private GameObject GetChildrenToggleList(GameObject fatherGameObject, string findString)
     {
         // Returns null when no "Grid/CheckBox_<name>" child exists.
-        Transform temp = fatherGameObject.transform.FindChild("Grid/CheckBox_" + findString);
-        if (temp)
+        Transform child = fatherGameObject.transform.FindChild("Grid/CheckBox_" + findString);
+        if (child)
         {
-            return temp.gameObject;
+            return child.gameObject;
         }
         return null;
     }
@@ -928,8 +928,8 @@ public class ShoppingMallControl : UIBehaviour
         // A CarVO is built per listed item to read its quality. Only main type 1 (cars) survives
         // the filter.
         var sourceList = ItemList.Select(temp => new { temp = temp, carInfoTemp = new CarVO(temp.templateId) });
-        var tempbould = sourceList.Where(a => a.carInfoTemp.carInfo.m_carQuality == chooseCarQuality && a.temp.Template_mainItemType == 1);
-        List<MallItemVo> tempListByCarQuality = tempbould.Select(a => a.temp).ToList();
+        var carsOfQuality = sourceList.Where(a => a.carInfoTemp.carInfo.m_carQuality == chooseCarQuality && a.temp.Template_mainItemType == 1);
+        List<MallItemVo> tempListByCarQuality = carsOfQuality.Select(a => a.temp).ToList();
         _MallTableControl.NCurSelectIndex = -1;
         _MallTableControl.CurMallItemVo = null;
         _MallTableControl.ShowDetail(false);
@@ -2378,11 +2378,11 @@ public class ShoppingMallControl : UIBehaviour
 
         // The gift window is found by its clone name. An existing one is reused instead of created
         // again.
-        Transform temp = transform.Find(strGiveGift);
-        if (temp)
+        Transform giveGiftWindow = transform.Find(strGiveGift);
+        if (giveGiftWindow)
         {
-            MsgBoxGiveGift temp1 = temp.GetComponent<MsgBoxGiveGift>();
-            temp1.SetVisible(true);
+            MsgBoxGiveGift giveGiftBox = giveGiftWindow.GetComponent<MsgBoxGiveGift>();
+            giveGiftBox.SetVisible(true);
             Singleton<SoundUtily>.Instance.PlaySound("Audio/Sounds/sound_tanchu", null, -1f);
         }
         else
@@ -3369,11 +3369,11 @@ public class ShoppingMallControl : UIBehaviour
         FragmentShopType = new List<DebrisShopType>();
         for (int i = 0; i < ids_temp.Count; i++)
         {
-            DebrisShopType temp = new DebrisShopType();
-            temp.id = ids_temp[i];
-            temp.name = names_temp[i];
-            temp.Order = orders_temp[i];
-            FragmentShopType.Add(temp);
+            DebrisShopType shopType = new DebrisShopType();
+            shopType.id = ids_temp[i];
+            shopType.name = names_temp[i];
+            shopType.Order = orders_temp[i];
+            FragmentShopType.Add(shopType);
         }
         // Tabs are shown in ascending Order, not in the order received. The three lists must have
         // equal length.
