@@ -166,9 +166,9 @@ public class SvipViewControl : MonoBehaviour
         // the start time lies ahead of the local clock.
         if (bTime > 0)
         {
-            System.TimeSpan s1 = new System.TimeSpan(System.DateTime.Now.Ticks);
-            System.TimeSpan s2 = new System.TimeSpan((FLUtils.ConvertIntDateTime(bTime)).Ticks);
-            Help += Singleton<UIText>.Instance.GetTextValue("您已成为王爵") + ":[#10]" + s1.Subtract(s2).Duration().Days + Singleton<UIText>.Instance.GetTextValue("MailExView_Days") + "[-]\n";
+            System.TimeSpan nowSpan = new System.TimeSpan(System.DateTime.Now.Ticks);
+            System.TimeSpan beginSpan = new System.TimeSpan((FLUtils.ConvertIntDateTime(bTime)).Ticks);
+            Help += Singleton<UIText>.Instance.GetTextValue("您已成为王爵") + ":[#10]" + nowSpan.Subtract(beginSpan).Duration().Days + Singleton<UIText>.Instance.GetTextValue("MailExView_Days") + "[-]\n";
         }
         Help += Singleton<UIText>.Instance.GetTextValue("当前为") + ":[#10]" + Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.GetSvipGradeString() + "[-]\n";
         // Each expiry value is listed only when it is above 0. Trial and paid lines alternate per
