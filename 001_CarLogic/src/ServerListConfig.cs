@@ -187,10 +187,10 @@ public class ServerListConfig : Singleton<ServerListConfig>, IInit {
 
         //保存LoginServerVo列表
         for (int i = 0; i < recentServerVoList.Count; i++) {
-            LoginServerVo temp = recentServerVoList[i];
-            if (temp != null) {
-                string s = temp.ServerName.ToString() + "|" + temp.ZoneName.ToString();
-                PlayerPrefs.SetString("Recently ServerZone " + i, WWW.EscapeURL(s));
+            LoginServerVo serverVo = recentServerVoList[i];
+            if (serverVo != null) {
+                string serverZone = serverVo.ServerName.ToString() + "|" + serverVo.ZoneName.ToString();
+                PlayerPrefs.SetString("Recently ServerZone " + i, WWW.EscapeURL(serverZone));
                 PlayerPrefs.Save();
             }
         }
