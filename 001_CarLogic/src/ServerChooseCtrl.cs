@@ -299,9 +299,9 @@ public class ServerChooseCtrl : UIBase {
     private GameObject GetServerListItemByVO(Transform container, LoginServerVo vo) {
         for (int i = container.childCount, j = 0; j < i; j++) {
             GameObject item = container.GetChild(j).gameObject;
-            LoginServerVo temp = item.GetComponent<ServerItemListCtrl>().UserData;
+            LoginServerVo itemVo = item.GetComponent<ServerItemListCtrl>().UserData;
             // Items match on server name plus zone name, not object identity.
-            if (temp != null && temp.ServerName == vo.ServerName && temp.ZoneName == vo.ZoneName) {
+            if (itemVo != null && itemVo.ServerName == vo.ServerName && itemVo.ZoneName == vo.ZoneName) {
                 return item;
             }
         }
