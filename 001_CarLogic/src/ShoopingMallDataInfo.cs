@@ -378,11 +378,11 @@ public class ShopDataManager
 
         // An unknown template leaves mainType and subType at 0, and GetItemById also logs an
         // error.
-        ItemTemplateInfo temp = GetInstance().GetTemplateVoByTemplateId(_templateId);
-        if (temp != null)
+        ItemTemplateInfo templateInfo = GetInstance().GetTemplateVoByTemplateId(_templateId);
+        if (templateInfo != null)
         {
-            mainType = temp.m_mainItemType;
-            subType = temp.m_subItemType;
+            mainType = templateInfo.m_mainItemType;
+            subType = templateInfo.m_subItemType;
         }
 
 		if (_daysType == 0)
@@ -443,10 +443,10 @@ public class ShopDataManager
         int catalogId = ShopCatalogConfig.GetInstance().GetCatalogIdByTemplateId(_templateId);
         item.ShopItemList = new List<ShopItemInfo>(ShopItemConfig.GetInstance().GetInfoByTemplateId(catalogId).ToArray());
 
-        ItemTemplateInfo temp = GetInstance().GetTemplateVoByTemplateId(_templateId);
-        if (temp != null)
+        ItemTemplateInfo templateInfo = GetInstance().GetTemplateVoByTemplateId(_templateId);
+        if (templateInfo != null)
         {
-            mainType = temp.m_mainItemType;
+            mainType = templateInfo.m_mainItemType;
         }
         shopItemId = item.ShopItemList[0].m_shopItemId;
         currencyType = item.ShopItemList[0].m_currencyType;
