@@ -21,16 +21,16 @@ public class PerformanceManager : MonoBehaviour {
 	#endregion
 	
 	public IPerformance Get (string className) {
-		Component temp = gameObject.GetComponent (className);
+		Component component = gameObject.GetComponent (className);
 		
-		if (temp == null && (temp as IPerformance) == null) {
+		if (component == null && (component as IPerformance) == null) {
 			D.LogWarning ("no monobehaviour class name:" + className);
 			// NullPerformance is a MonoBehaviour, so building it with new gives a component not
 			// attached to any object.
-			temp = new NullPerformance ();
+			component = new NullPerformance ();
 		}
 
-		return temp as IPerformance;
+		return component as IPerformance;
 	}
 	
 	static PerformanceManager m_Instance = null;
