@@ -583,14 +583,14 @@ public class RouletteViewCtrl : MonoBehaviour
 
         D.Log("=========== 87  56  get roulette award: itemId = " + itemId);
 
-        RouletteAwardData temp = new RouletteAwardData(0,
+        RouletteAwardData awardData = new RouletteAwardData(0,
             curRouletteItem.id,
             idex,
             1,
             false,
             new List<RouletteGift>(){giftV});
 
-        Singleton<RouletteViewModel>.Instance.OnReceiveRouletteOneTime(temp);
+        Singleton<RouletteViewModel>.Instance.OnReceiveRouletteOneTime(awardData);
     }
 
     private int GetRandomTempId(out int itemIndex)
