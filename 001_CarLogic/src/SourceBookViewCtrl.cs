@@ -414,13 +414,13 @@ public class SourceBookViewCtrl : MonoBehaviour {
 		if (nSex == Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.Sex) {
 			Array.Copy(Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.PlayerClothes, clothes, 21);
 		}else {
-			string[] tmp = null;
+			string[] defaultClothes = null;
 			if (nSex == 1) {
-				tmp = GlobalDefines.DefaultMalePicPath;
+				defaultClothes = GlobalDefines.DefaultMalePicPath;
 			} else {
-				tmp = GlobalDefines.DefaultFemalePicPath;
+				defaultClothes = GlobalDefines.DefaultFemalePicPath;
 			}
-			Array.Copy(tmp, clothes, 21);
+			Array.Copy(defaultClothes, clothes, 21);
 		}
 	}
 	#endregion
