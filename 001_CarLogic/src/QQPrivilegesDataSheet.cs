@@ -43,8 +43,8 @@ public class QQPrivilegesSkillInfo : DUniqueInfo
         List<string> retList = new List<string>();
         for (int i = 0; i < value.Count; i++)
         {
-            string[] tmp = value[i].Split(':');
-            if (int.Parse(tmp[1]) == 0 || int.Parse(tmp[1]) == Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.Sex)
+            string[] parts = value[i].Split(':');
+            if (int.Parse(parts[1]) == 0 || int.Parse(parts[1]) == Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.Sex)
             {
                 retList.Add(value[i]);
             }
