@@ -94,11 +94,11 @@ public class QQPrivilegesNet
                             int iTmpId = (int)templateIdObj;
                             int iCount = (int)countObj;
                             int iValidDate = (int)validDateObj;
-                            ObtainItemData temp = new ObtainItemData();
-                            temp.nTemplateId = iTmpId;
-                            temp.nDays = iValidDate;
-                            temp.nCount = iCount;
-                            itemTempList.Add(temp);
+                            ObtainItemData itemData = new ObtainItemData();
+                            itemData.nTemplateId = iTmpId;
+                            itemData.nDays = iValidDate;
+                            itemData.nCount = iCount;
+                            itemTempList.Add(itemData);
                         }
                         // Claimed items go through the priority message queue rather than being
                         // shown directly, so the obtain window waits its turn.
