@@ -373,13 +373,13 @@ public class RouletteViewCtrl : MonoBehaviour
                                                                                      i < giftItems.Count;
                                                                                      i++)
                                                                                 {
-                                                                                    int count = giftItems[i].itemId;
-                                                                                    int count2 = giftItems[i].giftCount;
-                                                                                    strAdd += count2.ToString() +
+                                                                                    int itemId = giftItems[i].itemId;
+                                                                                    int giftCount = giftItems[i].giftCount;
+                                                                                    strAdd += giftCount.ToString() +
                                                                                               ItemTemplateConfig
                                                                                                   .GetInstance()
                                                                                                   .GetTemplateItemInfoByTemplateId
-                                                                                                      (count).m_itemName;
+                                                                                                      (itemId).m_itemName;
                                                                                     strAdd += "";
                                                                                 }
 
