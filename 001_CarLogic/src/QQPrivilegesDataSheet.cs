@@ -78,22 +78,22 @@ public class QQPrivilegesDataSheet
     QQPrivilegesDataSheet()
     {
         _privilegesInfo.Clear();
-        var infos1 = TableReader.GetInfos<QQPrivilegesInfo>();
-        foreach (var item in infos1)
+        var privilegesInfos = TableReader.GetInfos<QQPrivilegesInfo>();
+        foreach (var item in privilegesInfos)
         {
             _privilegesInfo.Add(item.vipType + "_" + item.level, item);
         }
 
         _privilegesSkillInfo.Clear();
-        var infos2 = TableReader.GetInfos<QQPrivilegesSkillInfo>();
-        foreach (var item in infos2)
+        var skillInfos = TableReader.GetInfos<QQPrivilegesSkillInfo>();
+        foreach (var item in skillInfos)
         {
             _privilegesSkillInfo.Add(item.id.ToString(), item);
         }
 
         _privilegesDes.Clear();
-        var infos3 = TableReader.GetInfos<QQPrivilegesDes>();
-        foreach (var item in infos3)
+        var desInfos = TableReader.GetInfos<QQPrivilegesDes>();
+        foreach (var item in desInfos)
         {
             _privilegesDes.Add(item.id.ToString(), item);
         }
