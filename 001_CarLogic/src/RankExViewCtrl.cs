@@ -582,14 +582,14 @@ public class RankExViewCtrl : MonoBehaviour
             return;
         }
 
-        var as2 = cg.BaseObjectInstance.GetComponent<AnimationPlayer>();
-        if (null == as2)
+        var animPlayer = cg.BaseObjectInstance.GetComponent<AnimationPlayer>();
+        if (null == animPlayer)
         {
-            as2 = cg.BaseObjectInstance.AddComponent<AnimationPlayer>();
+            animPlayer = cg.BaseObjectInstance.AddComponent<AnimationPlayer>();
         }
         // A component is added if the model has none, so the info animation group can always be
         // set.
-        as2.SetCurAnimGroup(AnimationPlayer.AnimationGroup.PlayerInfo);
+        animPlayer.SetCurAnimGroup(AnimationPlayer.AnimationGroup.PlayerInfo);
 
         if (null != this.personForShowPCar3D)
         {
