@@ -119,15 +119,15 @@ public class SceneLovers : SceneGame
 
         SceneGame scene = Singleton<SceneManager>.Instance.CurrentScene;//当前场景//派对模式或单人模式
         // Reads the parent scene; this throws if there is no current scene.
-        var scene2 = Singleton<SceneManager>.Instance.CurrentScene.ParentScene;
-        if (scene2 == null)
+        var parentScene = Singleton<SceneManager>.Instance.CurrentScene.ParentScene;
+        if (parentScene == null)
         {
             D.LogError("============= scene is null !!!!");
             return false;
         }
 
-        SceneId sceneId = scene2.Id;
-        int subId = scene2.subId;
+        SceneId sceneId = parentScene.Id;
+        int subId = parentScene.subId;
 
         // 比赛中 or 大厅
         if (TipManager.IsRuningFocus() || sceneId == SceneId.CommonRace || (sceneId == SceneId.Pvp && subId == 6)
