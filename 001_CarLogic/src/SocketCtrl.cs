@@ -741,10 +741,10 @@ public class SocketCtrl : AbstractView
         {
             if (pauseTime > 0)
             {
-                var time2 = Time.realtimeSinceStartup - pauseTime;
-                lostTime += time2;
+                var pausedSeconds = Time.realtimeSinceStartup - pauseTime;
+                lostTime += pausedSeconds;
                 pauseTime = 0;
-                Toast.Debug(string.Format("您切后台暂停了{0}秒, 本次暂停{1}秒", lostTime, time2));
+                Toast.Debug(string.Format("您切后台暂停了{0}秒, 本次暂停{1}秒", lostTime, pausedSeconds));
             }
             else
             {//可能监听的程序重新启动??
