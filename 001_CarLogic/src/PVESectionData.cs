@@ -75,15 +75,15 @@ public class PVESectionData
             return;
         }
         //登录返回包（通关数据包）到时，则创建选关窗口
-        Action<object> temp = null;
-        temp = (object obj) =>
+        Action<object> handler = null;
+        handler = (object obj) =>
         {
-            ThroughAction.Instance.onReceiveCheckpointInfo -= temp;
+            ThroughAction.Instance.onReceiveCheckpointInfo -= handler;
             if (cb != null)
                 cb();
         };
-        ThroughAction.Instance.onReceiveCheckpointInfo -= temp;
-        ThroughAction.Instance.onReceiveCheckpointInfo += temp;
+        ThroughAction.Instance.onReceiveCheckpointInfo -= handler;
+        ThroughAction.Instance.onReceiveCheckpointInfo += handler;
         ThroughSend.RequestCheckpointInfo(cardInfo.cardStyleID, cardInfo.cardID);
 
     }
@@ -94,10 +94,10 @@ public class PVESectionData
     public void SetGiftWindow(Action cb)
     {
         // Same one-shot pattern: the handler removes itself when the gift reply arrives.
-        Action<int> temp = null;
-        temp = (int val) =>
+        Action<int> handler = null;
+        handler = (int val) =>
         {
-            ThroughAction.Instance.onReceiveGift -= temp;
+            ThroughAction.Instance.onReceiveGift -= handler;
             if (cb != null) cb();
         };
         ThroughStyleInfo card = ThroughDefines.GiftCard;
@@ -105,8 +105,8 @@ public class PVESectionData
         // The style id is taken from the first card, so CardInfo must not be empty.
         int cardStyleID = card.CardInfo[0].cardStyleID;
         int type = ThroughDefines.GiftType;
-        ThroughAction.Instance.onReceiveGift -= temp;
-        ThroughAction.Instance.onReceiveGift += temp;
+        ThroughAction.Instance.onReceiveGift -= handler;
+        ThroughAction.Instance.onReceiveGift += handler;
         ThroughSend.ThroughRequestGift(cardStyleID, type);
     }
     /// <summary>
@@ -118,10 +118,10 @@ public class PVESectionData
         ThroughStyleInfo info = ThroughDefines.GiftCard;
         int cardStyleID = info.CardInfo[0].cardStyleID;
         int type = ThroughDefines.GiftType;
-        Action<bool> temp = null;
-        temp = (bool val) =>
+        Action<bool> handler = null;
+        handler = (bool val) =>
         {
-            ThroughAction.Instance.onReceiveGetGift -= temp;
+            ThroughAction.Instance.onReceiveGetGift -= handler;
             // type is 1-based here. Status 2 is written into this gift's slot before the obtained
             // items are shown.
             info.giftStatus[type - 1] = 2;
@@ -138,8 +138,8 @@ public class PVESectionData
             if (cb != null) cb();
 
         };
-        ThroughAction.Instance.onReceiveGetGift -= temp;
-        ThroughAction.Instance.onReceiveGetGift += temp;
+        ThroughAction.Instance.onReceiveGetGift -= handler;
+        ThroughAction.Instance.onReceiveGetGift += handler;
         ThroughSend.ThroughRequestGetGift(cardStyleID, type);
 
     }
