@@ -10,11 +10,11 @@ public class SceneChampionRace : SceneGame
         UIChampionRaceMain main = obj.Find<UIChampionRaceMain>("ChampionRaceMain");
 
         //延时响应，等服务器数据到达
-        Action<RANK_ResponseAllMessageVO> temp = null;
-        temp = vo =>
+        Action<RANK_ResponseAllMessageVO> handler = null;
+        handler = vo =>
         {
             // One-shot handler that removes itself on the first reply.
-            ChampionRaceAction.Instance.OnResponseAllMessage -= temp;
+            ChampionRaceAction.Instance.OnResponseAllMessage -= handler;
 
             SceneChampionRace thisScene = Singleton<SceneManager>.Instance.GetScene<SceneChampionRace>(SceneId.ChampionRace.ToString());
             ChampionRaceSubId subId = (ChampionRaceSubId)thisScene.subId;
@@ -28,8 +28,8 @@ public class SceneChampionRace : SceneGame
         };
         // Removing the handler before adding it avoids a duplicate subscription. A new lambda
         // never matches, though, so this removal does not take anything off.
-        ChampionRaceAction.Instance.OnResponseAllMessage -= temp;
-        ChampionRaceAction.Instance.OnResponseAllMessage += temp;
+        ChampionRaceAction.Instance.OnResponseAllMessage -= handler;
+        ChampionRaceAction.Instance.OnResponseAllMessage += handler;
 
         ChampionRaceSend.SendRANK_RequestAllMessage();
         RaceScoreData data = Singleton<CarRaceGlobal.GlobalData>.Instance.RaceScoreData;
