@@ -64,9 +64,9 @@ internal class SceneRecharge : SceneGame
 		}
 		UIFirstRecharge.ShowWindow(null, delegate(UIFirstRecharge recharge)
 		{
-			recharge.OnVisbaleCallBack = delegate(bool val)
+			recharge.OnVisbaleCallBack = delegate(bool visible)
 			{
-				if (!val)
+				if (!visible)
 				{
 					Singleton<global::TipManager>.Instance.Click(global::FocusId.DiamondGambleFocus, 16, false, 1);
 				}
