@@ -141,70 +141,70 @@ public class PlayerData : IData
 	/// Fills the fields shown for a player from a server packet. Fields not in the packet keep
 	/// their current values.
 	/// </summary>
-	public void BuildPlayerData(NetPacket pkg2)
+	public void BuildPlayerData(NetPacket pkg)
 	{
-		this.PlayerName = pkg2.GetField<string>("playerName");
-		this.PlayerId = pkg2.GetField<int>("playerId");
-		this.Sex = pkg2.GetField<int>("playerSex");
-		this.currentCar.car_id = pkg2.GetField<int>("carId");
+		this.PlayerName = pkg.GetField<string>("playerName");
+		this.PlayerId = pkg.GetField<int>("playerId");
+		this.Sex = pkg.GetField<int>("playerSex");
+		this.currentCar.car_id = pkg.GetField<int>("carId");
 		// The car's equipped suit part ids come from the "hyun" field.
-		this.currentCar.equipSuitPartIds = pkg2.GetField<List<int>>("hyun");
-		this.currentCar.end_time = pkg2.GetField<int>("carEndTime");
-		this.team = (RaceTeam)pkg2.GetField<int>("team");
-		this.Glamour = pkg2.GetField<int>("glamour");
-		this.OpenedDriverLevel = (DriverLevelType)pkg2.GetField<int>("driverLevel");
-		this.guildData.guild_logo = pkg2.GetField<int>("guildLogo");
-		this.isEquipping = pkg2.GetField<bool>("isEquipping");
-		this.qualifyRank = pkg2.GetField<int>("qualifyRank");
+		this.currentCar.equipSuitPartIds = pkg.GetField<List<int>>("hyun");
+		this.currentCar.end_time = pkg.GetField<int>("carEndTime");
+		this.team = (RaceTeam)pkg.GetField<int>("team");
+		this.Glamour = pkg.GetField<int>("glamour");
+		this.OpenedDriverLevel = (DriverLevelType)pkg.GetField<int>("driverLevel");
+		this.guildData.guild_logo = pkg.GetField<int>("guildLogo");
+		this.isEquipping = pkg.GetField<bool>("isEquipping");
+		this.qualifyRank = pkg.GetField<int>("qualifyRank");
 
-		this.VipLevel = (Int)pkg2.GetField<int>("vipLevel");
-		this.Level = (Int)pkg2.GetField<int>("level");
+		this.VipLevel = (Int)pkg.GetField<int>("vipLevel");
+		this.Level = (Int)pkg.GetField<int>("level");
 
-		this.MembershipLevel = pkg2.GetField<int>("memShip");
-		if(pkg2.HasField("nobleGrade","DEFAULT"))
+		this.MembershipLevel = pkg.GetField<int>("memShip");
+		if(pkg.HasField("nobleGrade","DEFAULT"))
 		{
-			this.SvipGrade = pkg2.GetField<int>("nobleGrade");
+			this.SvipGrade = pkg.GetField<int>("nobleGrade");
 		}
 
-		if(pkg2.HasField("nobleLevel","DEFAULT"))
+		if(pkg.HasField("nobleLevel","DEFAULT"))
 		{
-			this.Sviplevel = pkg2.GetField<int>("nobleLevel");
+			this.Sviplevel = pkg.GetField<int>("nobleLevel");
 		}
 
 		// qualifyRank is read twice, once without a check and again here behind HasField.
-		if(pkg2.HasField("qualifyRank","DEFAULT"))
+		if(pkg.HasField("qualifyRank","DEFAULT"))
 		{
-			this.qualifyRank = pkg2.GetField<int>("qualifyRank");
+			this.qualifyRank = pkg.GetField<int>("qualifyRank");
 		}
 		
-		if(pkg2.HasField("qqVipInfo", "DEFAULT"))
+		if(pkg.HasField("qqVipInfo", "DEFAULT"))
 		{                       
-		    var qqVipInfoTemp_0_STR = pkg2.GetField<NetPacket>("qqVipInfo");
+		    var qqVipInfoTemp_0_STR = pkg.GetField<NetPacket>("qqVipInfo");
 			this.QqPrivilegesPlayerInfo = QQPrivilegesTools.GetVipInfo(qqVipInfoTemp_0_STR);
 		}
 
-		this.Avatar = pkg2.GetField<string>("avatar");
+		this.Avatar = pkg.GetField<string>("avatar");
 		// The untyped reads fall back to false and 0 when GetField returns null.
-		this.IsRobot = (bool)(pkg2.GetField("isRobot") ?? false);
-		this.RobotId = (int)(pkg2.GetField("behaviorId") ?? 0);
-		this.Title = pkg2.GetField<string>("title");
-		this.titleGrade = pkg2.GetField<int>("titleGrade");
-		this.rankLogo = pkg2.GetField<int>("rankLogo");
-		this.ServerId = pkg2.GetField<int>("zoneid");
-		this.petId = pkg2.GetField<int>(FieldName.petId);
+		this.IsRobot = (bool)(pkg.GetField("isRobot") ?? false);
+		this.RobotId = (int)(pkg.GetField("behaviorId") ?? 0);
+		this.Title = pkg.GetField<string>("title");
+		this.titleGrade = pkg.GetField<int>("titleGrade");
+		this.rankLogo = pkg.GetField<int>("rankLogo");
+		this.ServerId = pkg.GetField<int>("zoneid");
+		this.petId = pkg.GetField<int>(FieldName.petId);
 
 		// A robot has no zone of its own, so it takes the local player's ServerId. This needs
 		// GlobalData.Instance.PlayerInfo to be set.
 		if (this.IsRobot)
 			this.ServerId = GlobalData.Instance.PlayerInfo.ServerId;
 
-		string appearString = pkg2.GetField<string>("appearString");
+		string appearString = pkg.GetField<string>("appearString");
 		// The clothes are only replaced when the appearance string parses to the full 21 slots.
 		// SetPlayerClothes copies exactly 21 entries.
 		if (Utils.AnalyzeApearStringSuit(appearString, 1).Length == 21)
 			this.SetPlayerClothes(Utils.AnalyzeApearStringSuit(appearString,ref this.suitId, this.Sex));
 
-		this.isEquipping = pkg2.GetField<bool>("isEquipping");
+		this.isEquipping = pkg.GetField<bool>("isEquipping");
 	}
 
 	public CarVO currentCar = new CarVO();
