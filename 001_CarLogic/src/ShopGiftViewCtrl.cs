@@ -510,7 +510,7 @@ public class ShopGiftViewCtrl : MonoBehaviour
                 Loading.ShowSimple();
                 D.Log("================= " + itemInfo.m_pic);
 
-                System.Action<object> act1 = (obj) =>
+                System.Action<object> afterChangeClothAction = (obj) =>
                 {
                     AnimationPlayer ap = cg.BaseObjectInstance.GetComponent<AnimationPlayer>();
                     if (ap != null)
@@ -524,7 +524,7 @@ public class ShopGiftViewCtrl : MonoBehaviour
                 // Clicking an outfit that is already selected takes it off instead of putting it
                 // on.
                 bool isUnwear = selectIndexDressUp.Contains (index);
-                Singleton<ResourcesManager>.Instance.ChangeCloth(itemInfo.m_pic, cg, act1, null, false, isUnwear);
+                Singleton<ResourcesManager>.Instance.ChangeCloth(itemInfo.m_pic, cg, afterChangeClothAction, null, false, isUnwear);
                 if(isUnwear)
                 {
                     selectIndexDressUp.Remove (index);
@@ -598,12 +598,12 @@ public class ShopGiftViewCtrl : MonoBehaviour
         }
         SetOldModelsDressUp(false);
 
-        AnimationPlayer ap1 = cg.BaseObjectInstance.GetComponent<AnimationPlayer>();
+        AnimationPlayer animPlayer = cg.BaseObjectInstance.GetComponent<AnimationPlayer>();
         GameObjectTools.SetLayer(cg.BaseObjectInstance, LayerMask.NameToLayer("PlayerModel"));
-        if(ap1 == null)
+        if(animPlayer == null)
         {	
-            ap1.SetCurAnimGroup(AnimationPlayer.AnimationGroup.MallScene);
-            ap1.PlayAnimationOnce(null);
+            animPlayer.SetCurAnimGroup(AnimationPlayer.AnimationGroup.MallScene);
+            animPlayer.PlayAnimationOnce(null);
         }
         
         // The sex passed to ResourcesManager.Character comes back here as the state object and
