@@ -39,8 +39,8 @@ public class SvipData
         }
         
         //玩家表格数据
-        List<SvipInfoItem> lis1 = TableReader.GetInfos<SvipInfoItem>();
-        foreach (var info in lis1)
+        List<SvipInfoItem> svipInfos = TableReader.GetInfos<SvipInfoItem>();
+        foreach (var info in svipInfos)
         {
             listSvipInfoItem.Add(info.id, info);
         }
