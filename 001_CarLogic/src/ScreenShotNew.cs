@@ -537,7 +537,7 @@ public class ScreenShot : Singleton<ScreenShot>, IInit
             carCameraShot.GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("Default");
             carCameraShot.GetComponent<Camera>().aspect = 1f;
 
-            var car_v3 = target + new Vector3(gameObjectInterval * carIndex, 0, 0);
+            var carTargetPos = target + new Vector3(gameObjectInterval * carIndex, 0, 0);
             carCameraShot.transform.LookAt(target + new Vector3(gameObjectInterval * carIndex, 0, 0));
 
             Vector3 camRotOffset = camAngle;
