@@ -18,23 +18,23 @@ public class PhotoLibraryReceive : IModuleReceive {
                 List<int> scores = pack.GetField<List<int>>("scores");
                 List<int> likeds = pack.GetField<List<int>>("likeds");
                 int popularity = pack.GetField<int>("popularity");
-                Dictionary<int, string> dic = new Dictionary<int, string>();
-                Dictionary<int, int> dic2 = new Dictionary<int, int>();
-                Dictionary<int, int> dic3 = new Dictionary<int, int>();
+                Dictionary<int, string> namesByPlace = new Dictionary<int, string>();
+                Dictionary<int, int> scoresByPlace = new Dictionary<int, int>();
+                Dictionary<int, int> likesByPlace = new Dictionary<int, int>();
                 if (places != null)
                 {
                     // Assumes names, scores and likeds line up with places. A repeated place makes
                     // Dictionary.Add throw.
                     for (int i = 0; i < places.Count; i++)
                     {
-                        dic.Add(places[i], names[i]);
-                        dic2.Add(places[i], scores[i]);
-                        dic3.Add(places[i], likeds[i]);
+                        namesByPlace.Add(places[i], names[i]);
+                        scoresByPlace.Add(places[i], scores[i]);
+                        likesByPlace.Add(places[i], likeds[i]);
                     }
                 }
                 if (RefitAction.Instance.onReceivephotoLibraryInfos != null)
                 {
-                    RefitAction.Instance.onReceivephotoLibraryInfos(dic, dic2, dic3,popularity);
+                    RefitAction.Instance.onReceivephotoLibraryInfos(namesByPlace, scoresByPlace, likesByPlace,popularity);
                 }
             }
             else if (proSub == (int)ServiceAvatarSub.SET_AVATAR_RESP)
