@@ -362,8 +362,8 @@ public class RankExViewCtrl : MonoBehaviour
             vip = (int)Singleton<GlobalData>.Instance.PlayerInfo.VipLevel;
             glamour = Singleton<GlobalData>.Instance.PlayerInfo.Glamour;
         }else{
-            vip = (int)PersonInfoData.m_otherVip;
-            glamour = (int)PersonInfoData.m_otherGlamour;
+            vip = PersonInfoData.m_otherVip;
+            glamour = PersonInfoData.m_otherGlamour;
         }
         
         Vip_Util.SetVipICon(this.labelVipLevel.transform.Find("SpriteVip").gameObject, this.labelVipLevel, vip);
@@ -626,7 +626,7 @@ public class RankExViewCtrl : MonoBehaviour
         fereId = PersonInfoData.loverData.loverId ?? -1;
         fereSex = (SexType)PersonInfoData.loverData.loverSex;
         vip = PersonInfoData.m_otherVip;
-        glamour = (int)PersonInfoData.m_otherGlamour;
+        glamour = PersonInfoData.m_otherGlamour;
         var carId = PersonInfoData.m_otherCurrCarId;
         var carParts1 = PersonInfoData.carHyunList;
 
