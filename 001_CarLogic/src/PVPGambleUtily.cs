@@ -119,7 +119,7 @@ public class PVPGambleUtily : Singleton<PVPGambleUtily>, IInit
         // other way from each other.
         var half = cards.Length / 2;
         var anotherHalf = half + 1;
-        const float str = 7f;
+        const float fanStep = 7f;
 
         TweenRotationBy tween = null;
         Vector3 newPos = Vector3.zero;
@@ -130,12 +130,12 @@ public class PVPGambleUtily : Singleton<PVPGambleUtily>, IInit
         for (int i = 1; i <= half; i++)
         {
             newPos = cards[start].gameObject.transform.localPosition;
-            newPos.x = newPos.x - str * i;
+            newPos.x = newPos.x - fanStep * i;
             tween = TweenRotationBy.Begin(cards[start].gameObject, 0.1f, Vector3.forward, 10 * i, Space.Self);
             SpringPosition.Begin(cards[start].gameObject, newPos, 10);
 
             newPos = cards[end].gameObject.transform.localPosition;
-            newPos.x = newPos.x + str * i;
+            newPos.x = newPos.x + fanStep * i;
             tween = TweenRotationBy.Begin(cards[end].gameObject, 0.1f, Vector3.forward, -10 * i, Space.Self);
             SpringPosition.Begin(cards[end].gameObject, newPos, 10);
 
