@@ -175,10 +175,10 @@ public class UIPvpHallGame : UIBase
 		target.GetComponent<UIGameRoomTableItem>()._RoomData = _roomsInfoList[index];
 		NGUITools.SetActive(target.gameObject, state: true);
 		UITexture sprIconRoomType = target.FindChild("SprIconRoomType").GetComponent<UITexture>();
-		UILabelRolling uILabelRolling = target.Find<UILabelRolling>("LblRoomName");
-		uILabelRolling.StartRolling(_roomsInfoList[index].Name, 2f, 0.7f, 1f);
-		int num = ((roomHallVo.isRandom != -5) ? roomHallVo.isRandom : roomHallVo.mapId);
-		MapInfo map = Singleton<MapConfig>.Instance.GetMap(num);
+		UILabelRolling roomNameLabel = target.Find<UILabelRolling>("LblRoomName");
+		roomNameLabel.StartRolling(_roomsInfoList[index].Name, 2f, 0.7f, 1f);
+		int mapId = ((roomHallVo.isRandom != -5) ? roomHallVo.isRandom : roomHallVo.mapId);
+		MapInfo map = Singleton<MapConfig>.Instance.GetMap(mapId);
 		if (map != null)
 		{
 			Singleton<ResourcesManager>.Instance.CreatBase(Utils.GetIconPath(map.mapIcon), map.mapIcon, delegate(BaseGenerate bg, object extra)
@@ -190,44 +190,44 @@ public class UIPvpHallGame : UIBase
 		{
 			D.LogError("没有找到地图ID=" + roomHallVo.mapId);
 		}
-		UISprite component = target.FindChild("SprLblType").GetComponent<UISprite>();
-		component.spriteName = string.Format("PVPScene_icotuyangtxt_Button_Normal{0}", PvpUtil.GetCodeIconRoomType(roomHallVo.gameMode, roomHallVo.roomMode));
-		UISprite component2 = target.FindChild("SprHasPasswd").GetComponent<UISprite>();
-		NGUITools.SetActive(component2.gameObject, !string.IsNullOrEmpty(roomHallVo.password));
-		GameObject gameObject = target.FindChild("SprIsGaming").gameObject;
-		NGUITools.SetActive(gameObject, roomHallVo.roomStatus == 1);
-		UILabel component3 = target.FindChild("LblMemberCount").GetComponent<UILabel>();
-		component3.text = GetRoomTypeText(roomHallVo);
-		UISprite component4 = target.FindChild("MemberShipSprite").GetComponent<UISprite>();
-		UISprite component5 = target.FindChild("SVIPSprite").GetComponent<UISprite>();
+		UISprite roomTypeSprite = target.FindChild("SprLblType").GetComponent<UISprite>();
+		roomTypeSprite.spriteName = string.Format("PVPScene_icotuyangtxt_Button_Normal{0}", PvpUtil.GetCodeIconRoomType(roomHallVo.gameMode, roomHallVo.roomMode));
+		UISprite passwordSprite = target.FindChild("SprHasPasswd").GetComponent<UISprite>();
+		NGUITools.SetActive(passwordSprite.gameObject, !string.IsNullOrEmpty(roomHallVo.password));
+		GameObject gamingMark = target.FindChild("SprIsGaming").gameObject;
+		NGUITools.SetActive(gamingMark, roomHallVo.roomStatus == 1);
+		UILabel memberCountLabel = target.FindChild("LblMemberCount").GetComponent<UILabel>();
+		memberCountLabel.text = GetRoomTypeText(roomHallVo);
+		UISprite memberShipSprite = target.FindChild("MemberShipSprite").GetComponent<UISprite>();
+		UISprite svipSprite = target.FindChild("SVIPSprite").GetComponent<UISprite>();
 		if (roomHallVo.isSvipRoom == 0)
 		{
-			component4.gameObject.SetActive(value: true);
-			component5.gameObject.SetActive(value: false);
-			component4.spriteName = MembershipCardData.GetMemberShipIcon(MembershipCardData.ConvertTo(roomHallVo.isMembershipRoom));
+			memberShipSprite.gameObject.SetActive(value: true);
+			svipSprite.gameObject.SetActive(value: false);
+			memberShipSprite.spriteName = MembershipCardData.GetMemberShipIcon(MembershipCardData.ConvertTo(roomHallVo.isMembershipRoom));
 		}
 		else
 		{
-			component5.gameObject.SetActive(value: true);
-			component5.spriteName = SvipData.svipIcon(1, 0);
-			component4.gameObject.SetActive(value: false);
+			svipSprite.gameObject.SetActive(value: true);
+			svipSprite.spriteName = SvipData.svipIcon(1, 0);
+			memberShipSprite.gameObject.SetActive(value: false);
 		}
-		UISprite component6 = target.FindChild("SpriteBackground").GetComponent<UISprite>();
-		component6.spriteName = ((roomHallVo.isSvipRoom == 0) ? "PVPScene_jijiazhaobg_Background_Normal" : "PVPScene_jijiazhaobg_Background_Normal3");
+		UISprite backgroundSprite = target.FindChild("SpriteBackground").GetComponent<UISprite>();
+		backgroundSprite.spriteName = ((roomHallVo.isSvipRoom == 0) ? "PVPScene_jijiazhaobg_Background_Normal" : "PVPScene_jijiazhaobg_Background_Normal3");
 		int playerNum = roomHallVo.playerNum;
 		int playerNumMax = roomHallVo.playerNumMax;
 		if (playerNum == playerNumMax)
 		{
-			component3.color = new Color(0.94f, 0.09f, 0.09f);
+			memberCountLabel.color = new Color(0.94f, 0.09f, 0.09f);
 		}
 		else
 		{
-			component3.color = new Color(0.72f, 0.91f, 0.2f);
+			memberCountLabel.color = new Color(0.72f, 0.91f, 0.2f);
 		}
-		UILabel component7 = target.FindChild("LblRoomID").GetComponent<UILabel>();
-		component7.text = $"ID:{roomHallVo.roomId}";
-		UILabel component8 = target.FindChild("LblMapName").GetComponent<UILabel>();
-		component8.text = GetMapName(roomHallVo);
+		UILabel roomIdLabel = target.FindChild("LblRoomID").GetComponent<UILabel>();
+		roomIdLabel.text = $"ID:{roomHallVo.roomId}";
+		UILabel mapNameLabel = target.FindChild("LblMapName").GetComponent<UILabel>();
+		mapNameLabel.text = GetMapName(roomHallVo);
 	}
 
 	private void ResetToggleFlag(GameMode gameMode)
@@ -309,18 +309,18 @@ public class UIPvpHallGame : UIBase
 		{
 			ShowGameModeToggle();
 		}
-		UIToggle uIToggle = TglsRoomChannel[(int)channel];
-		if (!uIToggle.value)
+		UIToggle channelToggle = TglsRoomChannel[(int)channel];
+		if (!channelToggle.value)
 		{
 			return;
 		}
-		if (uIToggle == tempToggle)
+		if (channelToggle == tempToggle)
 		{
 			return;
 		}
 		if (_roomChannel == channel)
 		{
-			tempToggle = uIToggle;
+			tempToggle = channelToggle;
 			ResetToggleFlag(_gameMode);
 			GetRoomListByGameMode(_gameMode, _roomChannel);
 			return;
@@ -328,7 +328,7 @@ public class UIPvpHallGame : UIBase
 		string stringPvpRoomChoose = Singleton<PVPChannelData>.Instance.GetStringPvpRoomChoose(channel);
 		if (string.IsNullOrEmpty(stringPvpRoomChoose))
 		{
-			tempToggle = uIToggle;
+			tempToggle = channelToggle;
 			ResetToggleFlag(_gameMode);
 			_roomChannel = channel;
 			GetRoomListByGameMode(_gameMode, _roomChannel);
@@ -407,8 +407,8 @@ public class UIPvpHallGame : UIBase
 		{
 			if (i > 0)
 			{
-				UIToggle uIToggle = TglsGameMode[i];
-				uIToggle.gameObject.SetActive(value: true);
+				UIToggle modeToggle = TglsGameMode[i];
+				modeToggle.gameObject.SetActive(value: true);
 			}
 		}
 		TglsGameModeGrid.repositionNow = true;
@@ -418,14 +418,14 @@ public class UIPvpHallGame : UIBase
 	{
 		for (int i = 0; i < TglsGameMode.Count; i++)
 		{
-			UIToggle uIToggle = TglsGameMode[i];
+			UIToggle modeToggle = TglsGameMode[i];
 			if (i == 0)
 			{
-				uIToggle.value = true;
+				modeToggle.value = true;
 				continue;
 			}
-			uIToggle.value = false;
-			uIToggle.gameObject.SetActive(value: false);
+			modeToggle.value = false;
+			modeToggle.gameObject.SetActive(value: false);
 		}
 	}
 
@@ -438,8 +438,8 @@ public class UIPvpHallGame : UIBase
 		while (true)
 		{
 			yield return new WaitForSeconds(14f);
-			List<Transform> list = new List<Transform>();
-			List<int> list2 = new List<int>();
+			List<Transform> tipItems = new List<Transform>();
+			List<int> tipRoomKinds = new List<int>();
 			for (int i = 0; i < WrapTableRooms.ItemCount; i++)
 			{
 				if (_roomsInfoList[i].isMembershipRoom > 0 || _roomsInfoList[i].isSvipRoom > 0)
@@ -447,24 +447,24 @@ public class UIPvpHallGame : UIBase
 					Transform itemTranByIndex = WrapTableRooms.GetItemTranByIndex(i);
 					if (itemTranByIndex != null)
 					{
-						list.Add(itemTranByIndex);
-						list2.Add((_roomsInfoList[i].isSvipRoom > 0) ? 2 : 1);
+						tipItems.Add(itemTranByIndex);
+						tipRoomKinds.Add((_roomsInfoList[i].isSvipRoom > 0) ? 2 : 1);
 					}
 				}
 			}
-			if (list.Count > 0)
+			if (tipItems.Count > 0)
 			{
-				int index = UnityEngine.Random.Range(0, list.Count);
-				if (list2[index] == 1)
+				int index = UnityEngine.Random.Range(0, tipItems.Count);
+				if (tipRoomKinds[index] == 1)
 				{
-					list[index].FindChild("SpriteDescription/LblDescription").GetComponent<UILabel>().text = Singleton<UIText>.Instance.GetTextValue("UIRoot_Camera_PvpScenePrefab_PvpGameHallPrefab_RootCenter_RoomsTableItem_SpriteDescription_LblDescription");
+					tipItems[index].FindChild("SpriteDescription/LblDescription").GetComponent<UILabel>().text = Singleton<UIText>.Instance.GetTextValue("UIRoot_Camera_PvpScenePrefab_PvpGameHallPrefab_RootCenter_RoomsTableItem_SpriteDescription_LblDescription");
 				}
 				else
 				{
-					list[index].FindChild("SpriteDescription/LblDescription").GetComponent<UILabel>().text = Singleton<UIText>.Instance.GetTextValue("王爵房间结算时有额外加成哦~");
+					tipItems[index].FindChild("SpriteDescription/LblDescription").GetComponent<UILabel>().text = Singleton<UIText>.Instance.GetTextValue("王爵房间结算时有额外加成哦~");
 				}
-				list[index].FindChild("SpriteDescription").GetComponent<TweenAlpha>().ResetToBeginning();
-				list[index].FindChild("SpriteDescription").GetComponent<TweenAlpha>().PlayForward();
+				tipItems[index].FindChild("SpriteDescription").GetComponent<TweenAlpha>().ResetToBeginning();
+				tipItems[index].FindChild("SpriteDescription").GetComponent<TweenAlpha>().PlayForward();
 			}
 		}
 	}
@@ -478,8 +478,8 @@ public class UIPvpHallGame : UIBase
 		}
 		for (int i = 0; i < TglsGameMode.Count; i++)
 		{
-			bool value = i == 0;
-			TglsGameMode[i].value = value;
+			bool isFirst = i == 0;
+			TglsGameMode[i].value = isFirst;
 		}
 		if (!backFromRoom)
 		{
@@ -487,8 +487,8 @@ public class UIPvpHallGame : UIBase
 		}
 		for (int j = 0; j < TglsRoomChannel.Count; j++)
 		{
-			bool value2 = j == (int)_roomChannel;
-			TglsRoomChannel[j].value = value2;
+			bool isCurrentChannel = j == (int)_roomChannel;
+			TglsRoomChannel[j].value = isCurrentChannel;
 		}
 	}
 
@@ -502,12 +502,12 @@ public class UIPvpHallGame : UIBase
 	public void OnLastPage()
 	{
 		Loading.ShowSimple();
-		int num = beginIndex - 6;
-		if (num < 1)
+		int startIndex = beginIndex - 6;
+		if (startIndex < 1)
 		{
-			num = 1;
+			startIndex = 1;
 		}
-		GetRoomListByGameMode(_gameMode, _roomChannel, num);
+		GetRoomListByGameMode(_gameMode, _roomChannel, startIndex);
 	}
 
 	private void UpdatePageUI(int startIndex, int count)
@@ -631,9 +631,9 @@ public class UIPvpHallGame : UIBase
 
 	public void OnToggleLovers()
 	{
-		bool value = UIToggle.current.value;
-		GoRootCenter.SetActive(!value);
-		GoRootBottomRight.SetActive(!value);
-		GoRootLovers.SetActive(value);
+		bool showLovers = UIToggle.current.value;
+		GoRootCenter.SetActive(!showLovers);
+		GoRootBottomRight.SetActive(!showLovers);
+		GoRootLovers.SetActive(showLovers);
 	}
 }
