@@ -52,10 +52,10 @@ public class UIGuildShop : MonoBehaviour
 	{
 		UIPrefabAssetBundleLoader.AsyncLoadUIPrefab("ResUIPrefabs/SocialityScene/GuildPrefabs/GuildShop", delegate(GameObject objInt, object data)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(objInt);
-			onLoadFinished(gameObject);
-			gameObject.SetActive(true);
-			gameObject.GetComponent<UIGuildShop>().onCloseCallback = onClose;
+			GameObject shopObject = UnityEngine.Object.Instantiate(objInt);
+			onLoadFinished(shopObject);
+			shopObject.SetActive(true);
+			shopObject.GetComponent<UIGuildShop>().onCloseCallback = onClose;
 		}, null);
 	}
 
@@ -65,37 +65,37 @@ public class UIGuildShop : MonoBehaviour
 		// index, so every rebind replaces the click handlers for that row.
 		WrapTable.OnItemChange = delegate(int index, Transform trans)
 		{
-			UIGuildShopItem uIItem = trans.GetComponent<UIGuildShopItem>();
+			UIGuildShopItem itemView = trans.GetComponent<UIGuildShopItem>();
 			GuildShop.Item shopItem = TblGuildShop.ListItems[index];
-			uIItem.UIContent(TblGuildShop.Discount, shopItem);
+			itemView.UIContent(TblGuildShop.Discount, shopItem);
 			int priceReal = GuildDefine.GetShopRealPrice(shopItem.Worth, shopItem.Discount, TblGuildShop.Discount);
-			uIItem.BtnTxtIcon.onClick = delegate
+			itemView.BtnTxtIcon.onClick = delegate
 			{
 				OnShowAwardDetailView(shopItem);
 			};
-			uIItem.BtnBuy.onClick = delegate
+			itemView.BtnBuy.onClick = delegate
 			{
 				// Each failing check shows a toast and redraws the row, so a stale lock or
 				// sold-out state is refreshed from current data.
 				if (shopItem.LevelUnlock > Singleton<GlobalData>.Instance.PlayerInfo.guildData.guild_level)
 				{
-					uIItem.UIContent(TblGuildShop.Discount, shopItem);
+					itemView.UIContent(TblGuildShop.Discount, shopItem);
 					Toast.MakeText(UIText.Str("Guild_Need_Condition_Unlock", shopItem.LevelUnlock), 2f, ToastMark.correct);
 				}
 				else if (shopItem.GetBuyLimit() > 0 && shopItem.BoughtTimes >= shopItem.GetBuyLimit())
 				{
 					Toast.MakeKeyText("Guild_Shop_Has_Out_Sell");
-					uIItem.UIContent(TblGuildShop.Discount, shopItem);
+					itemView.UIContent(TblGuildShop.Discount, shopItem);
 				}
 				else if (TblGuildShop.GuildPoint < priceReal)
 				{
 					Toast.MakeKeyText("Guild_ErrorCode_29");
-					uIItem.UIContent(TblGuildShop.Discount, shopItem);
+					itemView.UIContent(TblGuildShop.Discount, shopItem);
 				}
 				else if (shopItem.GetBuyLimit() == 1)
 				{
-					string str = UIText.Str("Guild_Shop_Buy_Notice_Format", 1, shopItem.Name, (shopItem.Count > 1) ? ("x" + shopItem.Count) : string.Empty, priceReal);
-					MsgBox.Show(str, MsgBoxType.OK_CANCEL, delegate(MsgBoxEvent e)
+					string buyNotice = UIText.Str("Guild_Shop_Buy_Notice_Format", 1, shopItem.Name, (shopItem.Count > 1) ? ("x" + shopItem.Count) : string.Empty, priceReal);
+					MsgBox.Show(buyNotice, MsgBoxType.OK_CANCEL, delegate(MsgBoxEvent e)
 					{
 						if (e == MsgBoxEvent.OK)
 						{
@@ -112,8 +112,8 @@ public class UIGuildShop : MonoBehaviour
 					// applies.
 					BatchBuy.Show(TblGuildShop.Discount, shopItem, shopItem.Increment, Mathf.Min((shopItem.GetBuyLimit() > 0) ? (shopItem.GetBuyLimit() - shopItem.BoughtTimes) : int.MaxValue, TblGuildShop.GuildPoint / GuildDefine.GetShopRealPrice(shopItem.Worth, shopItem.Discount, TblGuildShop.Discount)), delegate(int id, int count, int amount, System.Action onBuyFinish)
 					{
-						string str2 = UIText.Str("Guild_Shop_Buy_Notice_Format", count, shopItem.Name, (shopItem.Count > 1) ? ("x" + shopItem.Count) : string.Empty, amount);
-						MsgBox.Show(str2, MsgBoxType.OK_CANCEL, delegate(MsgBoxEvent e)
+						string buyNotice = UIText.Str("Guild_Shop_Buy_Notice_Format", count, shopItem.Name, (shopItem.Count > 1) ? ("x" + shopItem.Count) : string.Empty, amount);
+						MsgBox.Show(buyNotice, MsgBoxType.OK_CANCEL, delegate(MsgBoxEvent e)
 						{
 							if (e == MsgBoxEvent.OK)
 							{
@@ -152,9 +152,9 @@ public class UIGuildShop : MonoBehaviour
 				if (resolveItem.ID != 0)
 				{
 					ItemTemplateInfo templateItemInfoByTemplateId = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(resolveItem.ID);
-					string str = templateItemInfoByTemplateId.m_itemName + ((resolveItem.Time > 0) ? GuildDefine.TimeLeftFormat(resolveItem.Time) : string.Empty) + ((resolveItem.Count > 1) ? ("x" + resolveItem.Count) : string.Empty);
-					string text = Singleton<UIText>.Instance.GetTextValue("GrabParkingShopBuySuccess") + "," + string.Format(Singleton<UIText>.Instance.GetTextValue("{0}分解成了{1}"), shopItem.Name, str);
-					Toast.MakeText(text, 2f, ToastMark.correct);
+					string resolvedItemText = templateItemInfoByTemplateId.m_itemName + ((resolveItem.Time > 0) ? GuildDefine.TimeLeftFormat(resolveItem.Time) : string.Empty) + ((resolveItem.Count > 1) ? ("x" + resolveItem.Count) : string.Empty);
+					string toastText = Singleton<UIText>.Instance.GetTextValue("GrabParkingShopBuySuccess") + "," + string.Format(Singleton<UIText>.Instance.GetTextValue("{0}分解成了{1}"), shopItem.Name, resolvedItemText);
+					Toast.MakeText(toastText, 2f, ToastMark.correct);
 				}
 				else
 				{
@@ -284,11 +284,11 @@ public class UIGuildShop : MonoBehaviour
 		LblPriceRefresh.text = TblGuildShop.RefreshPrice.ToString();
 		// Discount is in percent of full price and shown as tenths: 85 gives "8点5", 80 gives "8"
 		// with no decimal part. 100 gives tens digit 10 and the label is hidden.
-		int num = TblGuildShop.Discount / 10;
-		int num2 = TblGuildShop.Discount % 10;
-		string text = NumberCN(num) + ((num2 > 0) ? (UIText.Str("点") + NumberCN(num2)) : string.Empty);
-		LblDiscountAll.text = UIText.Str("全场商品{0}折优惠", text);
-		LblDiscountAll.gameObject.SetActive(num != 10);
+		int discountWhole = TblGuildShop.Discount / 10;
+		int discountTenth = TblGuildShop.Discount % 10;
+		string discountText = NumberCN(discountWhole) + ((discountTenth > 0) ? (UIText.Str("点") + NumberCN(discountTenth)) : string.Empty);
+		LblDiscountAll.text = UIText.Str("全场商品{0}折优惠", discountText);
+		LblDiscountAll.gameObject.SetActive(discountWhole != 10);
 	}
 
 	/// <summary>
@@ -300,8 +300,8 @@ public class UIGuildShop : MonoBehaviour
 		int templateId = guildShopItemVo.TemplateId;
 		ItemTemplateInfo templateItemInfoByTemplateId = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(templateId);
 		// The rank icon is toggled before the branch so it is hidden for non-car items.
-		UISprite uISprite = CarItemDetail.Find<UISprite>("SpriteCarrRankIcon");
-		uISprite.gameObject.SetActive(templateItemInfoByTemplateId.IsCar);
+		UISprite rankIcon = CarItemDetail.Find<UISprite>("SpriteCarrRankIcon");
+		rankIcon.gameObject.SetActive(templateItemInfoByTemplateId.IsCar);
 		if (templateItemInfoByTemplateId.IsCar)
 		{
 			CarItemDetail.SetActive(true);
@@ -309,38 +309,38 @@ public class UIGuildShop : MonoBehaviour
 			{
 				car_id = templateId
 			};
-			UILabel uILabel = CarItemDetail.Find<UILabel>("LabelCarName");
-			uILabel.text = carVo.CarName;
-			uISprite.spriteName = GarageViewModel.Instance.GetCarRankIconName(carVo);
-			UIStars uIStars = CarItemDetail.Find<UIStars>("Stars");
-			uIStars.Count = carVo.starLevel;
-			string text = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(templateId).m_description;
-			UILabel uILabel2 = CarItemDetail.Find<UILabel>("ConDes/LabelCarDes");
-			uILabel2.text = text;
+			UILabel carNameLabel = CarItemDetail.Find<UILabel>("LabelCarName");
+			carNameLabel.text = carVo.CarName;
+			rankIcon.spriteName = GarageViewModel.Instance.GetCarRankIconName(carVo);
+			UIStars stars = CarItemDetail.Find<UIStars>("Stars");
+			stars.Count = carVo.starLevel;
+			string carDescription = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(templateId).m_description;
+			UILabel carDescLabel = CarItemDetail.Find<UILabel>("ConDes/LabelCarDes");
+			carDescLabel.text = carDescription;
 			CarPerformanceViewCtrl carPerformanceViewCtrl = CarItemDetail.Find<CarPerformanceViewCtrl>("CarDevicePerformances");
 			carPerformanceViewCtrl.UpdateAllBasicUI(carVo);
 		}
 		else
 		{
 			OthersDetail.gameObject.SetActive(true);
-			UILabel uILabel3 = OthersDetail.Find<UILabel>("LabelName");
-			uILabel3.text = templateItemInfoByTemplateId.m_itemName;
-			UILabel uILabel4 = OthersDetail.Find<UILabel>("LabelDes");
-			uILabel4.text = templateItemInfoByTemplateId.m_description;
-			UILabel uILabel5 = OthersDetail.Find<UILabel>("LabelCountOrTime");
+			UILabel nameLabel = OthersDetail.Find<UILabel>("LabelName");
+			nameLabel.text = templateItemInfoByTemplateId.m_itemName;
+			UILabel descLabel = OthersDetail.Find<UILabel>("LabelDes");
+			descLabel.text = templateItemInfoByTemplateId.m_description;
+			UILabel countOrTimeLabel = OthersDetail.Find<UILabel>("LabelCountOrTime");
 			// Duration takes precedence over count; if neither is positive the label is left
 			// empty.
 			if (guildShopItemVo.TimeLeft > 0)
 			{
-				uILabel5.text = GuildDefine.TimeLeftFormat(guildShopItemVo.TimeLeft);
+				countOrTimeLabel.text = GuildDefine.TimeLeftFormat(guildShopItemVo.TimeLeft);
 			}
 			else if (guildShopItemVo.Count > 0)
 			{
-				uILabel5.text = UIText.Str("数量：{0}", guildShopItemVo.Count);
+				countOrTimeLabel.text = UIText.Str("数量：{0}", guildShopItemVo.Count);
 			}
 			else
 			{
-				uILabel5.text = string.Empty;
+				countOrTimeLabel.text = string.Empty;
 			}
 			TextureTemplateViewCtrl textureTemplateViewCtrl = OthersDetail.Find<TextureTemplateViewCtrl>("TextureTemplate");
 			string iconPath = Utils.GetIconPath(templateItemInfoByTemplateId.m_pic);
@@ -359,8 +359,8 @@ public class UIGuildShop : MonoBehaviour
 	public void OnClickHelp()
 	{
 		Help.SetActive(true);
-		Transform transform = Help.Find<Transform>("RootTween");
-		UIHelper.PingPongShow(transform, delegate
+		Transform rootTween = Help.Find<Transform>("RootTween");
+		UIHelper.PingPongShow(rootTween, delegate
 		{
 		});
 	}
