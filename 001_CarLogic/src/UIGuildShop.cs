@@ -274,7 +274,7 @@ public class UIGuildShop : MonoBehaviour
 		{
 			throw new System.Exception("数字只支持从0到10");
 		}
-		return "0123456789十"[number];
+		return CN_NUMBER[number];
 	}
 
 	private void UIContent()
