@@ -27,12 +27,12 @@ public static class Utils
         {
             return;
         }
-        bool flag = false;
+        bool digitDrawn = false;
         for (int i = widgets.Length - 1; i >= 0; i--)
         {
-            int num2 = num / numArray[i] % 10;
-            UISprite uISprite = widgets[i];
-            if (uISprite == null)
+            int digit = num / numArray[i] % 10;
+            UISprite widget = widgets[i];
+            if (widget == null)
             {
                 D.LogWarning("Null sprite " + i);
                 continue;
@@ -41,22 +41,22 @@ public static class Utils
             // been drawn. Because the loop runs from the highest index down, this blanks leading
             // zeros only when the highest index holds the most significant digit. With fillZero
             // set, every zero is drawn.
-            if (num2 == 0 && !flag && !fillZero)
+            if (digit == 0 && !digitDrawn && !fillZero)
             {
-                uISprite.spriteName = empty;
-                uISprite.enabled = isShow;
+                widget.spriteName = empty;
+                widget.enabled = isShow;
                 continue;
             }
             // A negative num gives negative digits, which fail this range check and leave that
             // widget unchanged.
-            if (num2 < 0 || num2 >= sprites.Length)
+            if (digit < 0 || digit >= sprites.Length)
             {
-                D.LogWarning("Error Sprite Index : " + num2 + " max should be " + sprites.Length);
+                D.LogWarning("Error Sprite Index : " + digit + " max should be " + sprites.Length);
                 continue;
             }
-            uISprite.spriteName = sprites[num2];
-            uISprite.MakePixelPerfect();
-            flag = true;
+            widget.spriteName = sprites[digit];
+            widget.MakePixelPerfect();
+            digitDrawn = true;
         }
     }
 
@@ -73,13 +73,13 @@ public static class Utils
             Bounds bounds = componentsInChildren[0].bounds;
             return (space == Space.World) ? bounds.center : mesh.InverseTransformPoint(bounds.center);
         }
-        Bounds bounds2 = componentsInChildren[0].bounds;
+        Bounds allBounds = componentsInChildren[0].bounds;
         MeshRenderer[] array = componentsInChildren;
         foreach (MeshRenderer meshRenderer in array)
         {
-            bounds2.Encapsulate(meshRenderer.bounds);
+            allBounds.Encapsulate(meshRenderer.bounds);
         }
-        result = ((space == Space.World) ? bounds2.center : mesh.InverseTransformPoint(bounds2.center));
+        result = ((space == Space.World) ? allBounds.center : mesh.InverseTransformPoint(allBounds.center));
         return result;
     }
 
@@ -158,13 +158,13 @@ public static class Utils
         Rigidbody rigidbody = car.carState.rigidbody;
         rigidbody.isKinematic = false;
         RigidbodyTool.SetConstraints(car, RigidbodyConstraints.None);
-        CharacterController component = car.GetComponent<CharacterController>();
+        CharacterController characterController = car.GetComponent<CharacterController>();
         // With a CharacterController present it is disabled so it cannot fight the rigidbody.
         // Vertical speed is zeroed before being copied to the rigidbody so the car does not launch
         // up or down.
-        if ((bool)component)
+        if ((bool)characterController)
         {
-            component.enabled = false;
+            characterController.enabled = false;
             car.carState.velocity.y = 0f;
             rigidbody.velocity = car.carState.velocity;
             rigidbody.useGravity = true;
@@ -207,8 +207,8 @@ public static class Utils
         Transform transform = node.transform.FindChild(wingName);
         if ((bool)transform)
         {
-            GameObject gameObject = transform.gameObject;
-            SkinnedMeshRenderer[] componentsInChildren = gameObject.GetComponentsInChildren<SkinnedMeshRenderer>();
+            GameObject wingObject = transform.gameObject;
+            SkinnedMeshRenderer[] componentsInChildren = wingObject.GetComponentsInChildren<SkinnedMeshRenderer>();
             if (componentsInChildren != null)
             {
                 for (int i = 0; i < componentsInChildren.Length; i++)
@@ -227,8 +227,8 @@ public static class Utils
             transform = node.transform.GetChild(j);
             if ((bool)transform)
             {
-                GameObject node2 = transform.gameObject;
-                changeWingShaderForShow3D(node2, wingName);
+                GameObject child = transform.gameObject;
+                changeWingShaderForShow3D(child, wingName);
             }
         }
     }
@@ -284,8 +284,8 @@ public static class Utils
         }
         if ((bool)transform)
         {
-            GameObject gameObject = transform.gameObject;
-            SkinnedMeshRenderer[] renderers = gameObject.GetComponentsInChildren<SkinnedMeshRenderer>();
+            GameObject matchedObject = transform.gameObject;
+            SkinnedMeshRenderer[] renderers = matchedObject.GetComponentsInChildren<SkinnedMeshRenderer>();
             if (renderers != null)
             {
                 for (int i = 0; i < renderers.Length; i++)
