@@ -74,8 +74,7 @@ public static class Utils
             return (space == Space.World) ? bounds.center : mesh.InverseTransformPoint(bounds.center);
         }
         Bounds allBounds = componentsInChildren[0].bounds;
-        MeshRenderer[] array = componentsInChildren;
-        foreach (MeshRenderer meshRenderer in array)
+        foreach (MeshRenderer meshRenderer in componentsInChildren)
         {
             allBounds.Encapsulate(meshRenderer.bounds);
         }
@@ -991,8 +990,7 @@ public static class Utils
                 list.Add(defaultVal);
             }
         }
-        int[] result = list.ToArray();
-        return result;
+        return list.ToArray();
     }
 
     /// <summary>
@@ -1013,8 +1011,7 @@ public static class Utils
                 list.Add(false);
             }
         }
-        bool[] result = list.ToArray();
-        return result;
+        return list.ToArray();
     }
 
     /// <summary>
