@@ -316,7 +316,7 @@ public class UICharacterScene : UIBehaviour
 
         Transform spriteBegin = GetTransformByName("SpriteBegin");
         UIButton btnPlay = spriteBegin.GetComponent<UIButton>();
-        if ((bool)btnPlay)
+        if (btnPlay)
             btnPlay.isEnabled = false;
     }
 
@@ -488,10 +488,10 @@ public class UICharacterScene : UIBehaviour
     public void SetButtonEnable()
     {
         Transform spriteBegin = GetTransformByName("SpriteBegin");
-        if ((bool)spriteBegin)
+        if (spriteBegin)
         {
             UIButton btnPlay = spriteBegin.GetComponent<UIButton>();
-            if ((bool)btnPlay)
+            if (btnPlay)
                 btnPlay.isEnabled = true;
         }
     }

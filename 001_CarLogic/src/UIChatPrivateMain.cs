@@ -272,7 +272,7 @@ public class UIChatPrivateMain : UIBase
                 info.closePrivate = closeSimplePrivate;
             }
 
-            if ((bool)info)
+            if (info)
             {
                 info.ID = id;
                 info.Name = ChatPrivateMainStatusUI.GetInstance().DictPrivate[id];

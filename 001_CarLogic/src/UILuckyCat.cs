@@ -101,7 +101,7 @@ public class UILuckyCat : UIBase
 			// The multiplier prefab is loaded lazily under multiplyUI, so a null here means it has
 			// not been created yet, which playMultiEffect relies on.
 			Transform transform = multiplyUI.transform.FindChild("zhaocaimao_baoji/Panel/anim/zhi1");
-			if ((bool)transform)
+			if (transform)
 			{
 				return transform.GetComponent<UISprite>();
 			}
@@ -118,7 +118,7 @@ public class UILuckyCat : UIBase
 				return null;
 			}
 			Transform transform = multiplyUI.transform.FindChild("zhaocaimao_baoji/Panel/anim/zhi11");
-			if ((bool)transform)
+			if (transform)
 			{
 				return transform.GetComponent<UISprite>();
 			}

@@ -102,7 +102,7 @@ public static class Utils
             // asset used by other cars.
             AssetBundleLoader.AsyncLoadMainAsset<Cubemap>("ResPublicMisc/CubeCarShow", delegate(Cubemap cb, object obj)
             {
-                if ((bool)v.CarMaterial)
+                if (v.CarMaterial)
                 {
                     v.CarMaterial = new Material(v.CarMaterial);
                     v.CarMaterial.shader = sd;
@@ -161,7 +161,7 @@ public static class Utils
         // With a CharacterController present it is disabled so it cannot fight the rigidbody.
         // Vertical speed is zeroed before being copied to the rigidbody so the car does not launch
         // up or down.
-        if ((bool)characterController)
+        if (characterController)
         {
             characterController.enabled = false;
             car.carState.velocity.y = 0f;
@@ -180,7 +180,7 @@ public static class Utils
         {
             for (int i = 0; i < car.BodyColliders.Length; i++)
             {
-                if ((bool)car.BodyColliders[i])
+                if (car.BodyColliders[i])
                 {
                     car.BodyColliders[i].isTrigger = false;
                     // Body colliders become solid and move to the Default layer so they collide
@@ -204,7 +204,7 @@ public static class Utils
     private static void changeWingShaderForShow3D(GameObject node, string wingName)
     {
         Transform transform = node.transform.FindChild(wingName);
-        if ((bool)transform)
+        if (transform)
         {
             GameObject wingObject = transform.gameObject;
             SkinnedMeshRenderer[] componentsInChildren = wingObject.GetComponentsInChildren<SkinnedMeshRenderer>();
@@ -224,7 +224,7 @@ public static class Utils
         for (int j = 0; j < node.transform.childCount; j++)
         {
             transform = node.transform.GetChild(j);
-            if ((bool)transform)
+            if (transform)
             {
                 GameObject child = transform.gameObject;
                 changeWingShaderForShow3D(child, wingName);
@@ -281,7 +281,7 @@ public static class Utils
         {
             transform = node.transform;
         }
-        if ((bool)transform)
+        if (transform)
         {
             GameObject matchedObject = transform.gameObject;
             SkinnedMeshRenderer[] renderers = matchedObject.GetComponentsInChildren<SkinnedMeshRenderer>();
@@ -304,7 +304,7 @@ public static class Utils
         for (int k = 0; k < node.transform.childCount; k++)
         {
             transform = node.transform.GetChild(k);
-            if ((bool)transform)
+            if (transform)
             {
                 GameObject child = transform.gameObject;
                 ChangeShader(child, nodeName, newShaderName, oldShaderName);
@@ -1201,14 +1201,14 @@ public static class Utils
         {
             for (int i = 0; i < _view.frontGraphics.Length; i++)
             {
-                if ((bool)_view.frontGraphics[i])
+                if (_view.frontGraphics[i])
                 {
                     bounds.Encapsulate(_view.frontGraphics[i].GetComponent<MeshRenderer>().bounds);
                 }
             }
             for (int j = 0; j < _view.rearGraphics.Length; j++)
             {
-                if ((bool)_view.rearGraphics[j])
+                if (_view.rearGraphics[j])
                 {
                     bounds.Encapsulate(_view.rearGraphics[j].GetComponent<MeshRenderer>().bounds);
                 }
