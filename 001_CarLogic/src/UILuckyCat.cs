@@ -100,10 +100,10 @@ public class UILuckyCat : UIBase
 			}
 			// The multiplier prefab is loaded lazily under multiplyUI, so a null here means it has
 			// not been created yet, which playMultiEffect relies on.
-			Transform transform = multiplyUI.transform.FindChild("zhaocaimao_baoji/Panel/anim/zhi1");
-			if (transform)
+			Transform digitNode = multiplyUI.transform.FindChild("zhaocaimao_baoji/Panel/anim/zhi1");
+			if (digitNode)
 			{
-				return transform.GetComponent<UISprite>();
+				return digitNode.GetComponent<UISprite>();
 			}
 			return null;
 		}
@@ -117,10 +117,10 @@ public class UILuckyCat : UIBase
 			{
 				return null;
 			}
-			Transform transform = multiplyUI.transform.FindChild("zhaocaimao_baoji/Panel/anim/zhi11");
-			if (transform)
+			Transform digitNode = multiplyUI.transform.FindChild("zhaocaimao_baoji/Panel/anim/zhi11");
+			if (digitNode)
 			{
-				return transform.GetComponent<UISprite>();
+				return digitNode.GetComponent<UISprite>();
 			}
 			return null;
 		}
@@ -277,8 +277,8 @@ public class UILuckyCat : UIBase
 					GameObject baseObjectInstance = bg.BaseObjectInstance;
 					baseObjectInstance.name = bg.BaseLoadObject.name;
 					baseObjectInstance.transform.SetParent(multiplyUI.transform, worldPositionStays: false);
-					UITexture uITexture = multiplyUI.transform.FindChild("GameObject/HalfBoard").gameObject.GetComponent<UITexture>();
-					baseObjectInstance.transform.FindChild("Panel/anim").gameObject.GetComponent<RenderQueueUtilEx>().basicWidget = uITexture;
+					UITexture halfBoard = multiplyUI.transform.FindChild("GameObject/HalfBoard").gameObject.GetComponent<UITexture>();
+					baseObjectInstance.transform.FindChild("Panel/anim").gameObject.GetComponent<RenderQueueUtilEx>().basicWidget = halfBoard;
 					DoPlayMultiEffect(isPlay, multiTime, totalGold);
 				}, string.Empty);
 			}
@@ -347,13 +347,13 @@ public class UILuckyCat : UIBase
 	{
 		if (result == 0)
 		{
-			int num = 0;
+			int totalGold = 0;
 			int multiply = 0;
 			// Total gold across every use in this batch is what the multiplier effect displays,
 			// e.g. three uses of 100, 100 and 300 show 500.
 			for (int i = 0; i < list.Count; i++)
 			{
-				num += list[i].gold;
+				totalGold += list[i].gold;
 			}
 			// The effect shows the last entry's multiplier; list must be non-empty here or
 			// indexing fails.
@@ -364,7 +364,7 @@ public class UILuckyCat : UIBase
 			}
 			if (multiply > 1)
 			{
-				playMultiEffect(isPlay: true, multiply, num);
+				playMultiEffect(isPlay: true, multiply, totalGold);
 			}
 			// Reversed before inserting at the front so the last use in the batch ends up first,
 			// keeping newest-first order.
@@ -394,8 +394,8 @@ public class UILuckyCat : UIBase
 					GameObject baseObjectInstance = bg.BaseObjectInstance;
 					baseObjectInstance.name = bg.BaseLoadObject.name;
 					baseObjectInstance.transform.SetParent(parent, worldPositionStays: false);
-					UISprite uISprite = base.transform.FindChild("RootTween/Root/SpriteBg").gameObject.GetComponent<UISprite>();
-					baseObjectInstance.GetComponent<RenderQueueUtilEx>().basicWidget = uISprite;
+					UISprite background = base.transform.FindChild("RootTween/Root/SpriteBg").gameObject.GetComponent<UISprite>();
+					baseObjectInstance.GetComponent<RenderQueueUtilEx>().basicWidget = background;
 					DoPlayEffectAnimation(state);
 				}, string.Empty);
 			}
@@ -410,32 +410,32 @@ public class UILuckyCat : UIBase
 	{
 		if (!(this == null) && !(base.gameObject == null))
 		{
-			string text = string.Empty;
-			float num = 0f;
+			string clipName = string.Empty;
+			float clipLength = 0f;
 			switch (state)
 			{
 			case LuckyCatState.Money:
-				text = LuckyCatEffectWidgetName.moneyName;
+				clipName = LuckyCatEffectWidgetName.moneyName;
 				break;
 			case LuckyCatState.Normal:
-				text = LuckyCatEffectWidgetName.normalName;
+				clipName = LuckyCatEffectWidgetName.normalName;
 				break;
 			case LuckyCatState.Open:
-				text = LuckyCatEffectWidgetName.openName;
+				clipName = LuckyCatEffectWidgetName.openName;
 				break;
 			}
-			AnimationClip clip = luckyCatEffect.gameObject.GetComponent<Animation>().GetClip(text);
+			AnimationClip clip = luckyCatEffect.gameObject.GetComponent<Animation>().GetClip(clipName);
 			// The clip length sets when to fall back to the idle animation, so the chosen clip
 			// name must exist on the Animation.
-			num = clip.length;
-			luckyCatEffect.gameObject.GetComponent<Animation>().CrossFade(text);
+			clipLength = clip.length;
+			luckyCatEffect.gameObject.GetComponent<Animation>().CrossFade(clipName);
 			Singleton<GlobalDelegate>.Instance.View.CallDelay(delegate
 			{
 				if (listHistory != null && luckyCatEffect != null)
 				{
 					luckyCatEffect.gameObject.GetComponent<Animation>().CrossFade(LuckyCatEffectWidgetName.normalName);
 				}
-			}, num);
+			}, clipLength);
 			if (state == LuckyCatState.Money)
 			{
 				effectJinBi.SetActive(value: true);
@@ -487,15 +487,15 @@ public class UILuckyCat : UIBase
 
 	public void onBuy()
 	{
-		int num = (int)Singleton<GlobalData>.Instance.PlayerInfo.Diamond;
-		int num2 = (int)Singleton<GlobalData>.Instance.PlayerInfo.CashCoupon;
+		int diamond = (int)Singleton<GlobalData>.Instance.PlayerInfo.Diamond;
+		int cashCoupon = (int)Singleton<GlobalData>.Instance.PlayerInfo.CashCoupon;
 		// Diamonds alone fall short but diamonds plus cash coupons cover the cost, so the player
 		// is asked to confirm before coupons are used.
-		if (needDiamond > num && needDiamond <= num + num2)
+		if (needDiamond > diamond && needDiamond <= diamond + cashCoupon)
 		{
 			showNotEnoughDiamond(bFlag: false);
 		}
-		else if (needDiamond > num + num2)
+		else if (needDiamond > diamond + cashCoupon)
 		{
 			showRecharge();
 		}
@@ -535,13 +535,13 @@ public class UILuckyCat : UIBase
 
 	public void onSureMulti()
 	{
-		int num = (int)Singleton<GlobalData>.Instance.PlayerInfo.Diamond;
-		int num2 = (int)Singleton<GlobalData>.Instance.PlayerInfo.CashCoupon;
-		if (needMultiDiamond > num && needMultiDiamond <= num + num2)
+		int diamond = (int)Singleton<GlobalData>.Instance.PlayerInfo.Diamond;
+		int cashCoupon = (int)Singleton<GlobalData>.Instance.PlayerInfo.CashCoupon;
+		if (needMultiDiamond > diamond && needMultiDiamond <= diamond + cashCoupon)
 		{
 			showNotEnoughDiamond(bFlag: true);
 		}
-		else if (needMultiDiamond > num + num2)
+		else if (needMultiDiamond > diamond + cashCoupon)
 		{
 			showRecharge();
 		}
