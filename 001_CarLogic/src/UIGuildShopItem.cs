@@ -73,11 +73,11 @@ public class UIGuildShopItem : MonoBehaviour
 		}
 		// Cars and dress-up items with no time limit are shown as permanent, which hides both
 		// count and time.
-		bool flag = itemInfo.TimeLeft <= 0 && (templateItemInfoByTemplateId.IsCar || templateItemInfoByTemplateId.IsDressUp);
-		SprPemanent.SetActive(flag);
+		bool isPermanent = itemInfo.TimeLeft <= 0 && (templateItemInfoByTemplateId.IsCar || templateItemInfoByTemplateId.IsDressUp);
+		SprPemanent.SetActive(isPermanent);
 		// Count shows only for items that are neither permanent nor timed.
-		LblCount.text = ((flag || itemInfo.TimeLeft > 0) ? string.Empty : ("x" + GuildShopItem.Count));
-		LblTimeLeft.text = ((flag || itemInfo.TimeLeft <= 0) ? string.Empty : GuildDefine.TimeLeftFormat(itemInfo.TimeLeft));
+		LblCount.text = ((isPermanent || itemInfo.TimeLeft > 0) ? string.Empty : ("x" + GuildShopItem.Count));
+		LblTimeLeft.text = ((isPermanent || itemInfo.TimeLeft <= 0) ? string.Empty : GuildDefine.TimeLeftFormat(itemInfo.TimeLeft));
 		int shopRealPrice = GuildDefine.GetShopRealPrice(GuildShopItem.Worth, GuildShopItem.Discount, discountAll);
 		LblPrice.text = shopRealPrice.ToString();
 		LblCondition.text = string.Format(Singleton<UIText>.Instance.GetTextValue("Guild_Need_Condition_Unlock"), GuildShopItem.LevelUnlock);
@@ -91,16 +91,16 @@ public class UIGuildShopItem : MonoBehaviour
 	{
 		GuildVO guildData = Singleton<GlobalData>.Instance.PlayerInfo.guildData;
 		// Locked items hide the price and currency and show the unlock condition instead.
-		bool flag = guildData.guild_level < GuildShopItem.LevelUnlock;
+		bool isLocked = guildData.guild_level < GuildShopItem.LevelUnlock;
 		// Sold out only when a positive limit has been reached; a non-positive limit is never sold
 		// out.
-		bool flag2 = GuildShopItem.GetBuyLimit() > 0 && !(GuildShopItem.BoughtTimes < GuildShopItem.GetBuyLimit());
-		GoStateLock.SetActive(flag);
-		GoStateSellOut.SetActive(flag2);
-		GoBlackMask.SetActive(flag || flag2);
-		LblCondition.gameObject.SetActive(flag);
-		LblPrice.gameObject.SetActive(!flag);
-		SprCurrencyIcon.gameObject.SetActive(!flag);
+		bool isSoldOut = GuildShopItem.GetBuyLimit() > 0 && !(GuildShopItem.BoughtTimes < GuildShopItem.GetBuyLimit());
+		GoStateLock.SetActive(isLocked);
+		GoStateSellOut.SetActive(isSoldOut);
+		GoBlackMask.SetActive(isLocked || isSoldOut);
+		LblCondition.gameObject.SetActive(isLocked);
+		LblPrice.gameObject.SetActive(!isLocked);
+		SprCurrencyIcon.gameObject.SetActive(!isLocked);
 		// The discount badge shows only when the item price is below 100 percent.
 		GoDiscount.SetActive(GuildShopItem.Discount < 100);
 	}
