@@ -19,37 +19,37 @@ public class ZoneInfo : DUniqueInfo
 		TableData tableData = TableData.LoadFromContent(textAsset.text);
 		for (int i = 0; i < tableData.RowCount; i++)
 		{
-			string value = tableData.GetValue<string>(i, "Id");
-			string value2 = tableData.GetValue<string>(i, "HostUrl");
-			string value3 = tableData.GetValue<string>(i, "AmbushUrl");
-			if (value.Equals("online") && !EnvUtil.IsReleaseSdk())
+			string zoneId = tableData.GetValue<string>(i, "Id");
+			string hostUrl = tableData.GetValue<string>(i, "HostUrl");
+			string ambushUrl = tableData.GetValue<string>(i, "AmbushUrl");
+			if (zoneId.Equals("online") && !EnvUtil.IsReleaseSdk())
 			{
 				continue;
 			}
-			if (!string.IsNullOrEmpty(value))
+			if (!string.IsNullOrEmpty(zoneId))
 			{
 				ZoneInfo zoneInfo = new ZoneInfo
 				{
-					Id = value,
-					HostUrl = value2,
-					AmbushUrl = value3
+					Id = zoneId,
+					HostUrl = hostUrl,
+					AmbushUrl = ambushUrl
 				};
-				infos[value] = zoneInfo;
+				infos[zoneId] = zoneInfo;
 			}
 		}
 		// Blank addresses fall back to the en_ASIA zone, so that row must exist and be loaded
 		// first.
-		ZoneInfo zoneInfo2 = Get(Languague.en_ASIA);
+		ZoneInfo fallbackZone = Get(Languague.en_ASIA);
 		foreach (KeyValuePair<string, ZoneInfo> info in infos)
 		{
-			ZoneInfo value4 = info.Value;
-			if (string.IsNullOrEmpty(value4.HostUrl))
+			ZoneInfo zone = info.Value;
+			if (string.IsNullOrEmpty(zone.HostUrl))
 			{
-				value4.HostUrl = zoneInfo2.HostUrl;
+				zone.HostUrl = fallbackZone.HostUrl;
 			}
-			if (string.IsNullOrEmpty(value4.AmbushUrl))
+			if (string.IsNullOrEmpty(zone.AmbushUrl))
 			{
-				value4.AmbushUrl = zoneInfo2.AmbushUrl;
+				zone.AmbushUrl = fallbackZone.AmbushUrl;
 			}
 		}
 	}
@@ -71,9 +71,9 @@ public class ZoneInfo : DUniqueInfo
 		}
 		if (EnvUtil.IsReleaseSdk())
 		{
-			string text = $"没有找到ZoneId为{key}的埋点地址配置!";
-			D.LogError(text);
-			MsgBox.Show(text, MsgBoxType.OK_ONLY, null);
+			string message = $"没有找到ZoneId为{key}的埋点地址配置!";
+			D.LogError(message);
+			MsgBox.Show(message, MsgBoxType.OK_ONLY, null);
 			return null;
 		}
 		return infos["default"];
