@@ -34,20 +34,20 @@ public class UIRecharge : MonoBehaviour
 
 	private void OnItemChange(int idx, Transform tran)
 	{
-		int num = 0;
+		int rowOffset = 0;
 		if (monthCardData != null)
 		{
-			num = 1;
+			rowOffset = 1;
 		}
 		// With a month card present every pack row shifts down by one, so pack idx-1 fills row
 		// idx; without one the offset is 0.
-		if (idx == 0 && num == 1)
+		if (idx == 0 && rowOffset == 1)
 		{
 			tran.GetComponent<UICellRechargeList>().Data = monthCardData;
 		}
 		else
 		{
-			tran.GetComponent<UICellRechargeList>().Data = Singleton<GlobalData>.Instance.PlayerInfo.productList[idx - num];
+			tran.GetComponent<UICellRechargeList>().Data = Singleton<GlobalData>.Instance.PlayerInfo.productList[idx - rowOffset];
 		}
 	}
 
@@ -86,14 +86,13 @@ public class UIRecharge : MonoBehaviour
 	private void updateGrid()
 	{
 		List<ProductData> productList = Singleton<GlobalData>.Instance.PlayerInfo.productList;
-		UIWrapTable uIWrapTable = wrapRechargeList;
-		int num = productList.Count;
-		int num2 = 0;
+		int packCount = productList.Count;
+		int rowOffset = 0;
 		if (monthCardData != null)
 		{
-			num2 = 1;
+			rowOffset = 1;
 		}
 		// Row count must match OnItemChange's offset, e.g. 5 packs plus a card gives 6 rows.
-		uIWrapTable.ItemCount = num + num2;
+		wrapRechargeList.ItemCount = packCount + rowOffset;
 	}
 }
