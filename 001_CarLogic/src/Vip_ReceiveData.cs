@@ -107,8 +107,7 @@ public class Vip_ReceiveData
         {
             arr.Add(int.Parse(str));
         }
-        int[] array = arr.ToArray();
-        return array;
+        return arr.ToArray();
     }
 
     /// <summary>
@@ -130,8 +129,7 @@ public class Vip_ReceiveData
                 arr.Add(false);
             }
         }
-        bool[] array = arr.ToArray();
-        return array;
+        return arr.ToArray();
     }
 
 	public void ClearActions()
