@@ -182,7 +182,7 @@ public class UISeasonRace : UIBehaviour
 
 		// The season counts as open only when its begin time comes before its end time; otherwise
 		// the tip shows the not-open text.
-		bool flag = matchData.BeginTime < matchData.EndTime;
+		bool isSeasonOpen = matchData.BeginTime < matchData.EndTime;
 		string beginday = Utils.GetLocalUtcString(matchData.BeginTime, "{0:D2}-{1:D2}-{2}");//年月日
 		string endday = Utils.GetLocalUtcString1(matchData.EndTime, Singleton<UIText>.Instance.GetTextValue("{1}月{2}日 {3:D2}:{4:D2}"));//X月X日 时分
 		string beginTime = Utils.GetHourMin(matchData.BeginDayTime, "{0:D2}:{1:D2}");
@@ -247,7 +247,7 @@ public class UISeasonRace : UIBehaviour
         labelSeasonRank.text = rankText;
         labelSeasonWinCount.text = playerData.matchWon.ToString();
 
-        if (flag)
+        if (isSeasonOpen)
         {
             //显示开启时间
             labelSeasonTip.text = endday;
@@ -291,8 +291,8 @@ public class UISeasonRace : UIBehaviour
     //赛季任务信息 item change
     private void OnItemChange(int index, Transform target)
     {
-		string str = string.Empty;
-		string str1 = string.Empty;
+		string progressText = string.Empty;
+		string finishedText = string.Empty;
 		// The table shows at most three tasks; higher indices are ignored even if TaskDesc holds
 		// more entries.
 		if(index > 2)
@@ -303,11 +303,11 @@ public class UISeasonRace : UIBehaviour
 		
 		
 		descLabel.text = matchData.TaskDesc[index];
-		str = matchData.TaskProgres[index];
-		str1 = Singleton<UIText>.Instance.GetTextValue ("FirstTaskFinish");
+		progressText = matchData.TaskProgres[index];
+		finishedText = Singleton<UIText>.Instance.GetTextValue ("FirstTaskFinish");
 		// A task counts as finished when its progress text equals the localized "finished" string,
 		// and only then is it colored green.
-		if(  str == str1 )
+		if(  progressText == finishedText )
 		{
 			progressLabel.color = Color.green;
 		}
