@@ -110,17 +110,17 @@ public class UIPetFeedPanel : BaseView
         {
             iconItem.gameObject.SetColor(new Color32(98, 98, 98, 255));
         }
-        UIEventListener uIEventListener = UIEventListener.Get(target.gameObject);
+        UIEventListener listener = UIEventListener.Get(target.gameObject);
         // The bag item rides on the listener so the click handler can read it when rows are
         // reused.
-        uIEventListener.parameter = personInfo_BagItemVo;
-        uIEventListener.onClick = OnFoodItemClick;
+        listener.parameter = personInfo_BagItemVo;
+        listener.onClick = OnFoodItemClick;
     }
 
     private void OnFoodItemClick(GameObject target)
     {
-        UIEventListener uIEventListener = UIEventListener.Get(target);
-        PersonInfo_BagItemVo item = uIEventListener.parameter as PersonInfo_BagItemVo;
+        UIEventListener listener = UIEventListener.Get(target);
+        PersonInfo_BagItemVo item = listener.parameter as PersonInfo_BagItemVo;
         if (item.BagItem_count <= 0)
         {
             Singleton<ItemGetPathTips>.Instance.ShowView(null, item.BagItem_itemTemplateId);
@@ -158,8 +158,8 @@ public class UIPetFeedPanel : BaseView
             {
                 // multiply is in units of 1/10000, cut to one decimal: 15000 gives 1.5, 12345
                 // gives 1.2.
-                float num = (int)((float)multiply / 10000f * 10f) / 10f;
-                petInfoWindow.PlayBaoJi(num);
+                float critMultiple = (int)((float)multiply / 10000f * 10f) / 10f;
+                petInfoWindow.PlayBaoJi(critMultiple);
             }
 
             if (up)
