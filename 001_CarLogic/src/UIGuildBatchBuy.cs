@@ -99,14 +99,14 @@ public class UIGuildBatchBuy :MonoBehaviour
     {
         if (isAdd)
         {
-            int num = _count + _numChange;
+            int newCount = _count + _numChange;
             // Large steps stop at the max, so count 8, step 5 and max 10 gives 10.
-            _count = Mathf.Min(_countMax, num);
+            _count = Mathf.Min(_countMax, newCount);
         }
         else
         {
-            int num = _count - _numChange;
-            _count = Mathf.Max(_countMini, num);
+            int newCount = _count - _numChange;
+            _count = Mathf.Max(_countMini, newCount);
         }
         LabelCount.text = _count.ToString();
         LabelAmount.text = Amount.ToString();
@@ -116,13 +116,13 @@ public class UIGuildBatchBuy :MonoBehaviour
     {
         if (isAdd)
         {
-            int num = _count +1 ;
-            _count = Mathf.Min(_countMax, num);
+            int newCount = _count +1 ;
+            _count = Mathf.Min(_countMax, newCount);
         }
         else
         {
-            int num = _count -1;
-            _count = Mathf.Max(_countMini, num);
+            int newCount = _count -1;
+            _count = Mathf.Max(_countMini, newCount);
         }
         LabelCount.text = _count.ToString();
         LabelAmount.text = Amount.ToString();
