@@ -21,8 +21,8 @@ public class FacebookReceive : IModuleReceive
         int protocolSub = pack.protocolSub;
         if (protocolMain == 101 && protocolSub == 2)
         {
-            int num = (int)pack.GetField("fbLikeNum");
-            FacebookFun.LikeTotalNumCell(num);
+            int likeCount = (int)pack.GetField("fbLikeNum");
+            FacebookFun.LikeTotalNumCell(likeCount);
         }
         return true;
     }
@@ -239,14 +239,14 @@ public class UIFBLikeWindow : UIBase
     {
         FacebookFun.like(FBLikeCall);
     }
-    private void FBLikeCall(bool ret, string num)
+    private void FBLikeCall(bool ret, string likeCount)
     {
         if (ret)
         {
             UpdateButton();
             // The SDK's returned text is taken as the new like total, then the task list refetches
             // it.
-            FacebookFun.SetLikeTotalNum(int.Parse(num));
+            FacebookFun.SetLikeTotalNum(int.Parse(likeCount));
             OnTaskListUpdateReceive();
             Toast.MakeText(Singleton<UIText>.Instance.GetTextValue("Point_to_success"), 2, ToastMark.correct);
         }
