@@ -182,12 +182,12 @@ public class TipData : DBaseInfo
         }
         if ((tipStyle & TipStyle.TweenMouse) == TipStyle.TweenMouse)
         {
-            GameObject obj2 = focusTarget;
+            GameObject depthTarget = focusTarget;
             if (newbeeBlackPanel.Visbale)
             {
-                obj2 = newbeeBlackPanel.Target;
+                depthTarget = newbeeBlackPanel.Target;
             }
-            newbeeTweenMouse.depthFocue = obj2;
+            newbeeTweenMouse.depthFocue = depthTarget;
             newbeeTweenMouse.focus = focusTarget.transform;
             newbeeTweenMouse.pos = focusTargetOffset;
             newbeeTweenMouse.Visable = true;
