@@ -40,12 +40,12 @@ public class TipFlags : Singleton<TipFlags>, IInit
         else
             Flags = list;
 
-        string flag = string.Empty;
+        string flagList = string.Empty;
         for (int i = 0; i < Flags.Count; ++i)
         {
-            flag += Flags[i] + " ";
+            flagList += Flags[i] + " ";
         }
-        D.Log(flag);
+        D.Log(flagList);
     }
 
     /// <summary>  
