@@ -214,10 +214,10 @@ public class UIEntertainmentMain : UIBehaviour
 
         // Relay needs both the level unlock and guild membership. The lock layer shows a hint for
         // each missing condition.
-        var val1 = UnlockLimitInfo.IsSystemEnable(SystemLimitType.ChampionRelay);
-        var val2 = GuildDefine.HadGuild();
+        var relayUnlocked = UnlockLimitInfo.IsSystemEnable(SystemLimitType.ChampionRelay);
+        var hasGuild = GuildDefine.HadGuild();
         // When both conditions are missing, only the level hint shows, not the guild label.
-        if (!val1 && !val2)
+        if (!relayUnlocked && !hasGuild)
         {
             RootNormal_.SetActive(false);
             RootLock_.SetActive(true);
@@ -226,10 +226,10 @@ public class UIEntertainmentMain : UIBehaviour
         }
         else
         {
-            RootNormal_.SetActive(val1 && val2);
-            RootLock_.SetActive(!val1 || !val2);
-            Level_.SetActive(!val1);
-            TextGuild_.SetActive(!val2);
+            RootNormal_.SetActive(relayUnlocked && hasGuild);
+            RootLock_.SetActive(!relayUnlocked || !hasGuild);
+            Level_.SetActive(!relayUnlocked);
+            TextGuild_.SetActive(!hasGuild);
         }
         //无联赛，强制解锁
         if (!GlobalConfig.IsOpenNewFeature)
