@@ -185,8 +185,8 @@ public class UIGoldGamble : UIBehaviour
             if (e == MsgBoxEvent.YES)
             {
 
-                bool flag = SceneRecharge.CreateRechargeWindow();
-                if (flag)
+                bool windowOpened = SceneRecharge.CreateRechargeWindow();
+                if (windowOpened)
                 {
                     // The draw window is hidden only when the recharge window opened, and it is
                     // shown again when that window closes.
