@@ -117,8 +117,8 @@ public class UIPvpMatches : MonoBehaviour
 		while (true)
 		{
 			System.Random random = new System.Random();
-			int num = random.Next(0, _tips.Length);
-			LblTips.text = _tips[num];
+			int tipIndex = random.Next(0, _tips.Length);
+			LblTips.text = _tips[tipIndex];
 			yield return new WaitForSeconds(seconds);
 		}
 	}
