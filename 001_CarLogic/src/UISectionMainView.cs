@@ -499,9 +499,9 @@ public class UISectionMainView : BaseView
         // met still opens the fight window.
         if (playerLevel < needLevel && level.IsLock())
         {
-            string text = Singleton<UIText>.Instance.GetTextValue("SectionPassNeedLevel");//"通关下个章节条件"
-            string text1 = string.Format(text, needLevel);
-            Toast.MakeText(text1, 2f, ToastMark.correct);
+            string needLevelFormat = Singleton<UIText>.Instance.GetTextValue("SectionPassNeedLevel");//"通关下个章节条件"
+            string message = string.Format(needLevelFormat, needLevel);
+            Toast.MakeText(message, 2f, ToastMark.correct);
             return;
         }
 
