@@ -312,7 +312,7 @@ public class UISevenDayActivitiesWindow : UIWindow
             names[i] = activityMissionData.missionDescs[i];
         }
 
-        int num = 0;
+        int itemOffset = 0;
 
         List<SevenDayActivitiesViewModel.EachDayViewInfo> listInfo2 = new List<SevenDayActivitiesViewModel.EachDayViewInfo>();
         for (int i = 0; i < names.Length; i++)
@@ -325,7 +325,7 @@ public class UISevenDayActivitiesWindow : UIWindow
             for (int j = 0; j < activityMissionData.missionItemSizes[i]; j++)
             {
                 SevenDayActivitiesViewModel.EachDayItemViewInfo info = new SevenDayActivitiesViewModel.EachDayItemViewInfo(
-                       activityMissionData.missionItemIds[j + num],
+                       activityMissionData.missionItemIds[j + itemOffset],
                        -10086,
                        "",
                        "",
@@ -333,7 +333,7 @@ public class UISevenDayActivitiesWindow : UIWindow
                    );
                 infos.Add(info);
             }
-            num += activityMissionData.missionItemSizes[i];
+            itemOffset += activityMissionData.missionItemSizes[i];
 
             string progress = "";
             SevenDayActivitiesViewModel.EachDayViewInfo infoo = new SevenDayActivitiesViewModel.EachDayViewInfo(
