@@ -231,8 +231,8 @@ public class UISocialityScene : UIBase
     {
         // Looked up on every call rather than cached.
         UILabel FriendNumLabel = transform.Find(strFriendContent + "/LabelInfo/FriendNum").GetComponent<UILabel>();
-        int num = FriendManager.GetInstance().getFriendList().Count;
-        FriendNumLabel.text = num.ToString();
+        int friendCount = FriendManager.GetInstance().getFriendList().Count;
+        FriendNumLabel.text = friendCount.ToString();
         _objSpriteFriendPoint.SetActive(FriendManager.GetInstance().hasApplyAddFriend());
     }
     #endregion
