@@ -299,8 +299,8 @@ public class UIRaceModelScene : UIBase
                 _labelCupidTime.gameObject.SetActive(true);
                 _labelCupidBox.text = Singleton<UIText>.Instance.GetTextValue("每日宝箱：") + GlobalData.Instance.PlayerInfo.active_cupid_box + "/"
                     + GlobalData.Instance.PlayerInfo.max_cupid_box;
-                var flag = SceneTheLoveOfCupid.GetCupidStartTime();
-                var endflag = SceneTheLoveOfCupid.GetCupidEndTime();
+                var cupidStartTime = SceneTheLoveOfCupid.GetCupidStartTime();
+                var cupidEndTime = SceneTheLoveOfCupid.GetCupidEndTime();
                 // The time window comes from the open time plus the duration, both formatted by
                 // Utils.GetHourMin.
                 _labelCupidTime.text = Utils.GetHourMin(GlobalConfig.CoupleRaceOpenTime, "{0:D2}:{1:D2}") 
