@@ -176,12 +176,12 @@ public class UIAchievementTable : MonoBehaviour
             Achive_Action.Instance.onReceiveAchiveAward = (i) => { };
             if (vo != null)
             {
-                var obj = new List<ObtainItemData>();
+                var obtainItems = new List<ObtainItemData>();
                 var old = new ObtainItemData();
                 old.nCount = vo.rValue;
                 old.nTemplateId = vo.rId;
-                obj.Add(old);
-                WindowPriorityMessageQueue.SendItemObtainMessage(obj, string.Empty);
+                obtainItems.Add(old);
+                WindowPriorityMessageQueue.SendItemObtainMessage(obtainItems, string.Empty);
 
                 Action finishCallback = ()=>
                 {
