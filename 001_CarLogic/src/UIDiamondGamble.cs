@@ -179,8 +179,8 @@ public class UIDiamondGamble : UIBehaviour
             {
                 // The gamble window is hidden only if the recharge window opened, and shown again
                 // when it closes.
-                bool b = SceneRecharge.CreateRechargeWindow(RechargeType.Recharge);
-                if (b)
+                bool windowOpened = SceneRecharge.CreateRechargeWindow(RechargeType.Recharge);
+                if (windowOpened)
                 {
                     UIGambleWindow.Current.gameObject.SetActive(false);
                     UIRechargeWindow.OnWindowCloseEvent -= CallbackCloseRechargeWindow;
