@@ -166,13 +166,13 @@ public class UIGuildMileage : MonoBehaviour
         }
         // Key is per server and player, so the help box pops up automatically only the first time
         // each account opens this screen on that device.
-        string ss = NetManager.GateWay.ServerName + Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.PlayerId + "GuildMileageHelpRedPoint";
-        bool b = PlayerPrefs.HasKey(ss);
-        if (!b)
+        string helpKey = NetManager.GateWay.ServerName + Singleton<CarRaceGlobal.GlobalData>.Instance.PlayerInfo.PlayerId + "GuildMileageHelpRedPoint";
+        bool helpShown = PlayerPrefs.HasKey(helpKey);
+        if (!helpShown)
         {
             ShowHelp();
         }
-        PlayerPrefs.SetInt(ss, 1);
+        PlayerPrefs.SetInt(helpKey, 1);
 
 
         _lbTotalMileage.text = Singleton<UIText>.Instance.GetTextValue("本周里程") + ":" + UIGuildMileageDate.Instance.curTarget;
