@@ -175,8 +175,8 @@ public class UIServerChooseTable : MonoBehaviour
 		// signature.
 		EventDelegate eventDel3 = new EventDelegate(this, "SetSelectedServerVo");
 		eventDel3.parameters[0] = new EventDelegate.Parameter(currentServerVo[index]);
-		bool b = true;
-		eventDel3.parameters[1] = new EventDelegate.Parameter(b);
+		bool isFromAllServer = true;
+		eventDel3.parameters[1] = new EventDelegate.Parameter(isFromAllServer);
 		eventDel3.parameters[2] = new EventDelegate.Parameter(gameObject);
 		UIButton sb = target.GetComponent<UIButton>();
 		// Cleared first because recycled rows would otherwise keep the handlers of earlier
