@@ -673,7 +673,7 @@ public class UI3DBgMainViewCtrl : MonoBehaviour
                 },
                 false, 
                 -1,
-                (object)nAssetId
+                nAssetId
             ); 
         }
         else
