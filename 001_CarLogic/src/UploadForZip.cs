@@ -63,7 +63,7 @@ public class UploadForZip : MonoBehaviour
             byte[] by = new byte[1024];
 
 
-            int osize = st.Read(by, 0, (int)by.Length);
+            int osize = st.Read(by, 0, by.Length);
             if (osize <= 0)
                 break;
             totalDownloadedByte = osize + totalDownloadedByte;
