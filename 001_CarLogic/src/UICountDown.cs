@@ -95,7 +95,7 @@ public class UICountDown : UITimer
 		}
 
 		int tmpSec = ((int)totalSec) % (24 * 60 * 60);
-		int hour = (int)tmpSec / (60 * 60);
+		int hour = tmpSec / (60 * 60);
 		if (day <= 0 && hour > 0)
 		{
 			//小时/分/秒
@@ -103,7 +103,7 @@ public class UICountDown : UITimer
 		}
 
 		tmpSec = tmpSec % (60 * 60);
-		int minute = (int)tmpSec / 60;
+		int minute = tmpSec / 60;
 
 		if (day <= 0 && hour <= 0 && minute > 0)
 		{
@@ -111,7 +111,7 @@ public class UICountDown : UITimer
 			cdType = CountDownFormatType.MMSS;
 		}
 
-		int second = (int)tmpSec % 60;
+		int second = tmpSec % 60;
 
 		// Because second is never negative, Auto always picks a format here, namely the largest
 		// unit that is non-zero.
