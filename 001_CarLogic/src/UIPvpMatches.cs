@@ -36,10 +36,10 @@ public class UIPvpMatches : MonoBehaviour
 		BtnCancel.onClick.Add(new EventDelegate(OnBtnCancelClick));
 		PvpMatchTest.AddQuickMatchListener(delegate(NetPacket packet)
 		{
-			int field = packet.GetField<int>("rtCode");
-			if (field == 0)
+			int rtCode = packet.GetField<int>("rtCode");
+			if (rtCode == 0)
 			{
-				int field2 = packet.GetField<int>("mapId");
+				int mapId = packet.GetField<int>("mapId");
 				MapPreView.SetActive(value: true);
 				Tips.SetActive(value: false);
 				BtnCancel.gameObject.SetActive(value: false);
@@ -47,7 +47,7 @@ public class UIPvpMatches : MonoBehaviour
 				StateSearching.SetActive(value: false);
 				LblMessage.gameObject.SetActive(value: false);
 				HourGlass.Stop("PvpMatchesHourGlass");
-				PvpUtil.LoadMapIcon(field2, delegate(Texture texture, int star, string mapName)
+				PvpUtil.LoadMapIcon(mapId, delegate(Texture texture, int star, string mapName)
 				{
 					LblMapName.text = mapName;
 					MapIcon.mainTexture = texture;
