@@ -113,17 +113,17 @@ public class UI3DParking : UIBehaviour
 			_listNode[i].Pos = i;
 		}
 
-		Transform trans1 = FindName<Transform>("chewei_00");
-		Transform trans2 = trans1.FindChild("prop");
+		Transform firstCarport = FindName<Transform>("chewei_00");
+		Transform carportProps = firstCarport.FindChild("prop");
 		_listTransformAd = new List<Transform>();
 		_listTransformLocked = new List<Transform>();
 		for (int i = 0; i < CARPORT_SUM; i++)
 		{
-			_listTransformAd.Add(trans2.FindChild("chewei_zhaopai0" + GrabParkingCommon.getCarportIdByPos(i)));
+			_listTransformAd.Add(carportProps.FindChild("chewei_zhaopai0" + GrabParkingCommon.getCarportIdByPos(i)));
 		}
 		for (int i = 0; i < CARPORT_SUM; i++)
 		{
-			_listTransformLocked.Add(trans2.FindChild("chewei_00_tcp0" + GrabParkingCommon.getCarportIdByPos(i)));
+			_listTransformLocked.Add(carportProps.FindChild("chewei_00_tcp0" + GrabParkingCommon.getCarportIdByPos(i)));
 		}
 	}
 
