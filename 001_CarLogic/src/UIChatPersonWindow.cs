@@ -273,8 +273,8 @@ public class UIChatPersonWindow : MonoBehaviour
             }
 
             Toast.MakeKeyText(UIText.Str("已经成功发出邀请"));
-            RoomHallVo vo2 = GlobalData.Instance.RoomDataTmp.roomHallVo;
-            FriendSendData.RequestInvitationPlayer(_playerId, FriendListType.Online, vo2.roomId, vo2.password, (int)vo2.roomMode, (int)vo2.gameMode, (int)vo2.roomChannel, vo2.driverLevel, vo.serverid, false);
+            RoomHallVo room = GlobalData.Instance.RoomDataTmp.roomHallVo;
+            FriendSendData.RequestInvitationPlayer(_playerId, FriendListType.Online, room.roomId, room.password, (int)room.roomMode, (int)room.gameMode, (int)room.roomChannel, room.driverLevel, vo.serverid, false);
         });
     }
 
