@@ -413,12 +413,12 @@ public class TreasureData : IData
 
     private static bool CanTreasureNotify(TreasureSeatNetVo vo)
     {
-        var str = GlobalConfig.Get<string>("ChestPushCloseTime");
-        var str2 = GlobalConfig.Get<string>("ChestPushCloseDuration");
+        var closeTimeText = GlobalConfig.Get<string>("ChestPushCloseTime");
+        var closeDurationText = GlobalConfig.Get<string>("ChestPushCloseDuration");
         int openTime = 0;
-        if (!int.TryParse(str, out openTime)) { openTime = 0; }
+        if (!int.TryParse(closeTimeText, out openTime)) { openTime = 0; }
         int closeDuration = 0;
-        if (!int.TryParse(str2, out closeDuration)) { closeDuration = 0; }
+        if (!int.TryParse(closeDurationText, out closeDuration)) { closeDuration = 0; }
         // When neither setting parses to a positive value, the quiet window is off and
         // notifications depend only on IsOpenChestPush.
         if (openTime <= 0 && closeDuration <= 0) { return GlobalConfig.Get<bool>("IsOpenChestPush"); }
