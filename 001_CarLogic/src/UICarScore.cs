@@ -29,20 +29,20 @@ public class UICarScore : MonoBehaviour {
             // Restores the original level. Without this the car would stay one level up after a
             // mere preview.
             vo.SetDeviceLevel(dt, curLevel);
-            float score2 = newScore - oldScore;
+            float scoreDelta = newScore - oldScore;
             if (addScore != null)
             {
                 // Only the magnitude is shown. For example, 540 to 552 shows "12" in green, and no
                 // change hides the label and the arrow.
-                addScore.text = Mathf.Abs(score2).ToString();
+                addScore.text = Mathf.Abs(scoreDelta).ToString();
                 //大于 增加
-                addScore.color = score2 > 0 ? UICarBasicBar.c32Green : UICarBasicBar.c32Red;
-                addScore.gameObject.SetActive(score2 != 0);
+                addScore.color = scoreDelta > 0 ? UICarBasicBar.c32Green : UICarBasicBar.c32Red;
+                addScore.gameObject.SetActive(scoreDelta != 0);
             }
             if (notation != null)
             {
-                notation.spriteName = score2 > 0 ? "jiantou-lv" : "jiantou-hong";
-                notation.gameObject.SetActive(score2 != 0);
+                notation.spriteName = scoreDelta > 0 ? "jiantou-lv" : "jiantou-hong";
+                notation.gameObject.SetActive(scoreDelta != 0);
             }
         }
     }
