@@ -218,9 +218,9 @@ public class UIPet3DShowWindow : UIWindow
             var leftTopAnchor = t.Find("_LeftTopAnchor").GetComponent<UIWidget>();
             var head = t.Find("_TextureHead").GetComponent<UITexture>();
             var playerName = t.Find("_TextureHead/LabelPlayerName").GetComponent<UIMLabel>();
-            var data2 = PlayerData.Data;
-            playerName.text = data2.PlayerName;
-            AvatarUtil.GetAvatarTexture(data2, head);
+            var playerData = PlayerData.Data;
+            playerName.text = playerData.PlayerName;
+            AvatarUtil.GetAvatarTexture(playerData, head);
 
             // Closes the capture view when its top-left anchor is clicked.
             System.Action toBack = () =>
