@@ -282,7 +282,7 @@ public class UIRankWindow : UIBase
     {
         BoxConfigInfo boxInfo = Singleton<BoxConfig>.Instance.GetBoxInfo(awardInfo.BoxId);
         int max = boxInfo.itemIds.Count;
-        int in1 = max;
+        int awardCount = max;
         UILabel sptRankNum = tran.Find("L\u0008blRankNum").GetComponent<UILabel>();
         UISprite sprRankNum = tran.Find("SptRankNum").GetComponent<UISprite>();
 
@@ -331,7 +331,7 @@ public class UIRankWindow : UIBase
         }
         // One gift slot per box item, found by name as GiftItemPrefab0, GiftItemPrefab1 and so on;
         // the prefab needs a slot for every item in the box.
-        for (int i = 0; i < in1; i++)
+        for (int i = 0; i < awardCount; i++)
         {
             // A key such as "3+1" (rank 3, item 1) marks the slot, so the icon callback finds the
             // slot that currently shows that item even if table items were reused while the icon
