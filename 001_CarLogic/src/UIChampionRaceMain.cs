@@ -199,12 +199,12 @@ public class UIChampionRaceMain : UIBehaviour
     void SetLockView(GameObject target, bool val, int playerLevel)
     {
 
-        var root1 = NGUIExtension.Find<GameObject>(target, "RootNormal");
-        var root2 = NGUIExtension.Find<GameObject>(target, "RootLock");
-        var lbl = NGUIExtension.Find<UILabel>(root2, "Level");
+        var rootNormal = NGUIExtension.Find<GameObject>(target, "RootNormal");
+        var rootLock = NGUIExtension.Find<GameObject>(target, "RootLock");
+        var lbl = NGUIExtension.Find<UILabel>(rootLock, "Level");
 
-        root1.SetActive(val);
-        root2.SetActive(!val);
+        rootNormal.SetActive(val);
+        rootLock.SetActive(!val);
         lbl.text = playerLevel.ToString();
     }
 
