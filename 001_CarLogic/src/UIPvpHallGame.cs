@@ -495,14 +495,14 @@ public class UIPvpHallGame : UIBase
 	public void OnNextPage()
 	{
 		Loading.ShowSimple();
-		int startIndex = beginIndex + 6;
+		int startIndex = beginIndex + PAGE_COUNT;
 		GetRoomListByGameMode(_gameMode, _roomChannel, startIndex);
 	}
 
 	public void OnLastPage()
 	{
 		Loading.ShowSimple();
-		int startIndex = beginIndex - 6;
+		int startIndex = beginIndex - PAGE_COUNT;
 		if (startIndex < 1)
 		{
 			startIndex = 1;
@@ -514,8 +514,8 @@ public class UIPvpHallGame : UIBase
 	{
 		GoShadeLastPage.SetActive(startIndex == 1);
 		GoShadeLastPage.transform.parent.Find("Sprite").gameObject.SetActive(startIndex != 1);
-		GoShadeNextPage.SetActive(count != 6);
-		GoShadeNextPage.transform.parent.Find("Sprite").gameObject.SetActive(count == 6);
+		GoShadeNextPage.SetActive(count != PAGE_COUNT);
+		GoShadeNextPage.transform.parent.Find("Sprite").gameObject.SetActive(count == PAGE_COUNT);
 	}
 
 	public void OnBtnFastEnter()
@@ -608,7 +608,7 @@ public class UIPvpHallGame : UIBase
 			startIndex = beginIndex;
 		}
 		Loading.ShowSimple();
-		RoomHallSend.GetRoomList((int)roomType, (int)roomChannel, startIndex, 6);
+		RoomHallSend.GetRoomList((int)roomType, (int)roomChannel, startIndex, PAGE_COUNT);
 	}
 
 	public void SetSelectedChannel(RoomChannel roomChannel)
