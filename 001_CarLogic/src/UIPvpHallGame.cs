@@ -557,8 +557,7 @@ public class UIPvpHallGame : UIBase
 	{
 		int playerNum = roomVo.playerNum;
 		int playerNumMax = roomVo.playerNumMax;
-		string result = $"{playerNum}/{playerNumMax}";
-		return result;
+		return $"{playerNum}/{playerNumMax}";
 	}
 
 	private string GetMapName(RoomHallVo roomVo)
@@ -592,8 +591,7 @@ public class UIPvpHallGame : UIBase
 				mapName = mapName + '(' + levelName + ')';
 			}
 		}
-		string result = $"{mapName}";
-		return result;
+		return $"{mapName}";
 	}
 
 	private void GetRoomListByGameMode(GameMode roomType)
