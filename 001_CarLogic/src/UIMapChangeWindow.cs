@@ -187,8 +187,7 @@ public class UIMapChangeWindow : BaseView
     private int GetStartIndex(int mapId, List<MapInfo> list)
     {
         if (mapId == -99999) return 0;
-        var result = list.FindIndex(lhs => mapId == lhs.mapId);
-        return result;
+        return list.FindIndex(lhs => mapId == lhs.mapId);
     }
 
     protected virtual void OnItemChange(int index, Transform target)
