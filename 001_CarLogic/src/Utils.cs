@@ -1029,8 +1029,7 @@ public static class Utils
         int length = (int)Math.Ceiling(bytes.Length / 3d) * 4;
         char[] chars = new char[length];
         Convert.ToBase64CharArray(bytes, 0, bytes.Length, chars, 0);
-        string result = new string(chars);
-        return result;
+        return new string(chars);
     }
 
     public static string Base64ToString(string base64)
@@ -1444,8 +1443,7 @@ public static class Utils
     {
         DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         long ticks = epoch.Ticks + sec * 10000000L;
-        DateTime result = new DateTime(ticks, DateTimeKind.Utc);
-        return result;
+        return new DateTime(ticks, DateTimeKind.Utc);
     }
 
     /// <summary>
