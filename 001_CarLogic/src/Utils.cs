@@ -63,18 +63,18 @@ public static class Utils
     public static Vector3 GetMeshCenter(Transform mesh, Space space = Space.World)
     {
         Vector3 result = new Vector3(0.0f, 0.0f, 0.0f);
-        MeshRenderer[] componentsInChildren = mesh.GetComponentsInChildren<MeshRenderer>();
-        if (componentsInChildren.Length == 0)
+        MeshRenderer[] renderers = mesh.GetComponentsInChildren<MeshRenderer>();
+        if (renderers.Length == 0)
         {
             return result;
         }
-        if (componentsInChildren.Length == 1)
+        if (renderers.Length == 1)
         {
-            Bounds bounds = componentsInChildren[0].bounds;
+            Bounds bounds = renderers[0].bounds;
             return (space == Space.World) ? bounds.center : mesh.InverseTransformPoint(bounds.center);
         }
-        Bounds allBounds = componentsInChildren[0].bounds;
-        foreach (MeshRenderer meshRenderer in componentsInChildren)
+        Bounds allBounds = renderers[0].bounds;
+        foreach (MeshRenderer meshRenderer in renderers)
         {
             allBounds.Encapsulate(meshRenderer.bounds);
         }
@@ -84,10 +84,10 @@ public static class Utils
 
     public static void SetCarColor(Transform car, int colorIndex)
     {
-        CarView componentInChildren = car.GetComponent<CarView>();
-        if (componentInChildren != null)
+        CarView carView = car.GetComponent<CarView>();
+        if (carView != null)
         {
-            SetViewColor(componentInChildren, colorIndex);
+            SetViewColor(carView, colorIndex);
         }
     }
 
@@ -207,15 +207,15 @@ public static class Utils
         if (transform)
         {
             GameObject wingObject = transform.gameObject;
-            SkinnedMeshRenderer[] componentsInChildren = wingObject.GetComponentsInChildren<SkinnedMeshRenderer>();
-            if (componentsInChildren != null)
+            SkinnedMeshRenderer[] renderers = wingObject.GetComponentsInChildren<SkinnedMeshRenderer>();
+            if (renderers != null)
             {
-                for (int i = 0; i < componentsInChildren.Length; i++)
+                for (int i = 0; i < renderers.Length; i++)
                 {
-                    if (componentsInChildren[i].material.shader.name == "Transparent/Cutout/Diffuse")
+                    if (renderers[i].material.shader.name == "Transparent/Cutout/Diffuse")
                     {
-                        componentsInChildren[i].material = new Material(componentsInChildren[i].material);
-                        componentsInChildren[i].material.shader = Shader.Find("Transparent/Cutout/CustomDiffuse");
+                        renderers[i].material = new Material(renderers[i].material);
+                        renderers[i].material.shader = Shader.Find("Transparent/Cutout/CustomDiffuse");
                     }
                 }
             }
