@@ -92,9 +92,9 @@ public class UIDiamondGamble : UIBehaviour
             if (GetTransformByNodePath("RootTween/RootAds").GetComponent<TextureTemplateViewCtrl>() == null)
             {
                 _txtrViewCtrlAds = GetTransformByNodePath("RootTween/RootAds").gameObject.AddComponent<TextureTemplateViewCtrl>();
-                UITexture icon2 = _txtrViewCtrlAds.transform.FindChild("TextureIcon").GetComponent <UITexture>();
-                icon2.width = 310;
-                icon2.height = 420;
+                UITexture adIcon = _txtrViewCtrlAds.transform.FindChild("TextureIcon").GetComponent <UITexture>();
+                adIcon.width = 310;
+                adIcon.height = 420;
                 _txtrViewCtrlAds.SetTextureByPath("Icon/" + StatusData.TxtrNameDiamond, false);
 
             }
