@@ -268,9 +268,9 @@ public class UIPetMain : BaseView
             UIMLabel labelName = trans.Find("Sprite/_LabelPlayerName").GetComponent<UIMLabel>();
             UIWidget _LeftTopAnchor = trans.Find("_LeftTopAnchor").GetComponent<UIWidget>();
             UITexture headTexture = trans.Find("_TextureHead").GetComponent<UITexture>();
-            UIMLabel playerName2 = trans.Find("_TextureHead/LabelPlayerName").GetComponent<UIMLabel>();
+            UIMLabel headPlayerName = trans.Find("_TextureHead/LabelPlayerName").GetComponent<UIMLabel>();
             labelName.text = ThePlayerData.PlayerName;
-            playerName2.text = ThePlayerData.PlayerName;
+            headPlayerName.text = ThePlayerData.PlayerName;
             capture.onShareConfigDelegate = delegate()
                 {
                     // First throws if the table has no capture share entry with car id 100.
