@@ -104,13 +104,13 @@ public class UIPetPhasePreviewPanel : BaseView
             UILabel label = obj.transform.Find("Label").GetComponent<UILabel>();
             // A new UIDataBind is added on every bind, so a reused row can carry several; the one
             // passed to the handler holds the current stage.
-            UIDataBind ub2 = toggle.gameObject.AddComponent<UIDataBind>();
+            UIDataBind stageBind = toggle.gameObject.AddComponent<UIDataBind>();
 
             label.text = cfg.PetStageName;
-            ub2.parameter = cfg;
+            stageBind.parameter = cfg;
             // Removing before adding keeps one click handler per toggle when rows are rebound.
             NGUIEvent.RemoveToggle(toggle, OnPetPhaseToggleClick);
-            NGUIEvent.AddToggle(toggle, OnPetPhaseToggleClick, ub2);
+            NGUIEvent.AddToggle(toggle, OnPetPhaseToggleClick, stageBind);
         };
         repeatPhase.Count = list.Count;
         if (targetTog != null)
