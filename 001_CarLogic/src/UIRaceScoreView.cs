@@ -331,10 +331,10 @@ public class UIRaceScoreView : UIBase
 
     public void OnSpriteGoBlackClick()
     {
-        GameObject object1 = GameObject.Find("SpeedRaceUI(Clone)");
-        if (null != object1)
+        GameObject speedRaceUI = GameObject.Find("SpeedRaceUI(Clone)");
+        if (null != speedRaceUI)
         {
-            object1.SetActive(false);
+            speedRaceUI.SetActive(false);
         }
 
         // The scene is popped only for ScoreView. RankView is assumed to have been opened without
