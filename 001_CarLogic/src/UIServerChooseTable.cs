@@ -173,16 +173,16 @@ public class UIServerChooseTable : MonoBehaviour
 
 		// The parameters are filled by index, so their order must match SetSelectedServerVo's
 		// signature.
-		EventDelegate eventDel3 = new EventDelegate(this, "SetSelectedServerVo");
-		eventDel3.parameters[0] = new EventDelegate.Parameter(currentServerVo[index]);
+		EventDelegate selectServerDelegate = new EventDelegate(this, "SetSelectedServerVo");
+		selectServerDelegate.parameters[0] = new EventDelegate.Parameter(currentServerVo[index]);
 		bool isFromAllServer = true;
-		eventDel3.parameters[1] = new EventDelegate.Parameter(isFromAllServer);
-		eventDel3.parameters[2] = new EventDelegate.Parameter(gameObject);
+		selectServerDelegate.parameters[1] = new EventDelegate.Parameter(isFromAllServer);
+		selectServerDelegate.parameters[2] = new EventDelegate.Parameter(gameObject);
 		UIButton sb = target.GetComponent<UIButton>();
 		// Cleared first because recycled rows would otherwise keep the handlers of earlier
 		// servers.
 		sb.onClick.Clear();
-		EventDelegate.Add(sb.onClick, eventDel3);
+		EventDelegate.Add(sb.onClick, selectServerDelegate);
 	}
 
 	public void SetSelectedServerVo(LoginServerVo vo, bool isFromAllServer = true, GameObject serverItem = null)
