@@ -603,14 +603,14 @@ public class ZoneConfig
             isShowNewVersionUI = true;
             urlNewVersion = rootNewVersion.Get<string>("complete");
 
-            JsonArray ticket2  = rootNewVersion.GetJsonArray("update");
-            if (ticket2 != null)
+            JsonArray updateUrls  = rootNewVersion.GetJsonArray("update");
+            if (updateUrls != null)
             {
-                for (int i = 0; i < ticket2.Count; i++)
+                for (int i = 0; i < updateUrls.Count; i++)
                 {
-                    JsonData jsonData = ticket2[i];
-                    string s1 = (string)jsonData;
-                    urlsNewVersion.Add(s1);
+                    JsonData jsonData = updateUrls[i];
+                    string updateUrl = (string)jsonData;
+                    urlsNewVersion.Add(updateUrl);
                 }
             }
         }
