@@ -63,8 +63,8 @@ public class UIGuildMileageDate
         {
             ListGuildMileageDate.Add(info.id, info);
         }
-        List<GuildMileagelimits> infos2 = TableReader.GetInfos<GuildMileagelimits>();
-        foreach (GuildMileagelimits info in infos2)
+        List<GuildMileagelimits> limitInfos = TableReader.GetInfos<GuildMileagelimits>();
+        foreach (GuildMileagelimits info in limitInfos)
         {
             ListGuildMileagelimitsDate.Add(info.id, info);
             ListGuildMileagelimitsMilestoneToId.Add(info.milestone, info.id);
