@@ -314,7 +314,7 @@ public class UISevenDayActivitiesWindow : UIWindow
 
         int itemOffset = 0;
 
-        List<SevenDayActivitiesViewModel.EachDayViewInfo> listInfo2 = new List<SevenDayActivitiesViewModel.EachDayViewInfo>();
+        List<SevenDayActivitiesViewModel.EachDayViewInfo> previewInfos = new List<SevenDayActivitiesViewModel.EachDayViewInfo>();
         for (int i = 0; i < names.Length; i++)
         {
             // The same value fills every state, count and id field that the preview data does not
@@ -346,7 +346,7 @@ public class UISevenDayActivitiesWindow : UIWindow
                    -10086,
                    -10086
                );
-            listInfo2.Add(infoo);
+            previewInfos.Add(infoo);
         }
 
         // The overlay prefab is loaded once and then reused. It is placed under this window's
@@ -359,14 +359,14 @@ public class UISevenDayActivitiesWindow : UIWindow
                 obj2_.transform.parent = this.transform.parent;
                 obj2_.transform.localPosition = this.transform.localPosition;
                 obj2_.transform.localScale = this.transform.localScale;
-                obj2_.GetComponent<UISevenDayActivitiesTipsView>().Init(names, listInfo2);
+                obj2_.GetComponent<UISevenDayActivitiesTipsView>().Init(names, previewInfos);
                 obj2_.SetActive(true);
             }
             );
         }
         else 
         {
-            obj2_.GetComponent<UISevenDayActivitiesTipsView>().Init(names, listInfo2);
+            obj2_.GetComponent<UISevenDayActivitiesTipsView>().Init(names, previewInfos);
             obj2_.SetActive(true);
         }
     }
@@ -566,10 +566,10 @@ public class UISevenDayActivitiesWindow : UIWindow
                     int price = activityMissionData.missionCostItemNums[salesIndex - 1];
                     
                     int moneyType_ = activityMissionData.missionCostItemIds[salesIndex - 1];
-                    ItemTemplateInfo info = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(moneyType_);
-                    ItemTemplateInfo info2 = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(id_);
-                    string str = "购买" + info2.m_itemName + "需要花费" + activityMissionData.missionCostItemNums[salesIndex - 1] + info.m_itemName + ",是否确认购买？";
-                    OnBuySales(moneyType, price, missionId, str);
+                    ItemTemplateInfo costInfo = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(moneyType_);
+                    ItemTemplateInfo goodsInfo = ItemTemplateConfig.GetInstance().GetTemplateItemInfoByTemplateId(id_);
+                    string confirmText = "购买" + goodsInfo.m_itemName + "需要花费" + activityMissionData.missionCostItemNums[salesIndex - 1] + costInfo.m_itemName + ",是否确认购买？";
+                    OnBuySales(moneyType, price, missionId, confirmText);
                 };
                 if (addBuyClick)
                 {
@@ -599,8 +599,8 @@ public class UISevenDayActivitiesWindow : UIWindow
                 LoadSalsePic(activityMissionData.missionBackgroundPic[salesIndex - 1]);
             }
 
-            UIButton btn2 = Prize.GetComponent<UIButton>();
-            NGUIEvent.AddClick(btn2, () =>
+            UIButton prizeButton = Prize.GetComponent<UIButton>();
+            NGUIEvent.AddClick(prizeButton, () =>
             {
                 this.transform.Find("window_anim/RootContent/View/ScrollView").GetComponent<UISevenDayActivitiesTipsView>().OnShowAwardDetailView(
                     activityMissionData.missionItemIds[itemIndex],
