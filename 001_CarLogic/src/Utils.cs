@@ -494,10 +494,10 @@ public static class Utils
             string[] boxPaths = Singleton<BoxConfig>.Instance.GetClothesBoxStr(int.Parse(ids[0]));
             for (int j = 0; j < boxPaths.Length; j++)
             {
-                ClothesIdentifier identifier2 = SuitConfig.PicPathToIdentifier(boxPaths[j]);
-                if (identifier2 != ClothesIdentifier.None)
+                ClothesIdentifier boxIdentifier = SuitConfig.PicPathToIdentifier(boxPaths[j]);
+                if (boxIdentifier != ClothesIdentifier.None)
                 {
-                    result[(int)identifier2] = boxPaths[j];
+                    result[(int)boxIdentifier] = boxPaths[j];
                 }
             }
         }
