@@ -765,12 +765,12 @@ public class UI3DBgMainViewCtrl : MonoBehaviour
             return true;
         }
 
-        string[] params1 = Singleton<GlobalData>.Instance.PlayerInfo.PlayerClothes;
+        string[] playerClothes = Singleton<GlobalData>.Instance.PlayerInfo.PlayerClothes;
         // Entries are compared by string value; PlayerClothes longer than the 21-entry cache would
         // index past its end.
-        for (int i = 0; i < params1.Length; ++i)
+        for (int i = 0; i < playerClothes.Length; ++i)
         {
-            if (params1[i] != cachePlayerAppear[i])
+            if (playerClothes[i] != cachePlayerAppear[i])
                 return true;
         }
 
