@@ -514,26 +514,26 @@ public class UICellFriendHead : MonoBehaviour
             System.TimeSpan subNow = new System.TimeSpan(logoutTime.Ticks);
             System.TimeSpan ss = System.TimeSpan.FromSeconds((double)UtilsEx.CulServerUtcTimeSecond());
             long second=UtilsEx.CulServerUtcTimeSecond() - info.logoutTimes;
-            System.TimeSpan systemTime1 = System.TimeSpan.FromSeconds((double)(second));
+            System.TimeSpan offlineSpan = System.TimeSpan.FromSeconds((double)(second));
             string logoutTimeS =string.Empty;
-            if(!(systemTime1.Days.ToString()).IsNullOrEmpty() && systemTime1.Days != 0)
+            if(!(offlineSpan.Days.ToString()).IsNullOrEmpty() && offlineSpan.Days != 0)
             {
-                if (systemTime1.Days < 3)
+                if (offlineSpan.Days < 3)
                 {
-                    logoutTimeS = systemTime1.Days.ToString() + Singleton<UIText>.Instance.GetTextValue("GrabParking_Day");
+                    logoutTimeS = offlineSpan.Days.ToString() + Singleton<UIText>.Instance.GetTextValue("GrabParking_Day");
                 }
                 else
                 {
                     logoutTimeS = 3  + Singleton<UIText>.Instance.GetTextValue("GrabParking_Day") ;
                 }
             }
-            if (!(systemTime1.Hours.ToString()).IsNullOrEmpty() && systemTime1.Hours != 0 && systemTime1.Days == 0)
+            if (!(offlineSpan.Hours.ToString()).IsNullOrEmpty() && offlineSpan.Hours != 0 && offlineSpan.Days == 0)
             {
-                logoutTimeS = systemTime1.Hours.ToString() + Singleton<UIText>.Instance.GetTextValue("GrabParking_Hour");
+                logoutTimeS = offlineSpan.Hours.ToString() + Singleton<UIText>.Instance.GetTextValue("GrabParking_Hour");
             }
-            if (!(systemTime1.Minutes.ToString()).IsNullOrEmpty() && systemTime1.Hours == 0 && systemTime1.Days == 0)
+            if (!(offlineSpan.Minutes.ToString()).IsNullOrEmpty() && offlineSpan.Hours == 0 && offlineSpan.Days == 0)
             {
-                logoutTimeS = systemTime1.Minutes.ToString() + Singleton<UIText>.Instance.GetTextValue("GrabParking_Minute1");
+                logoutTimeS = offlineSpan.Minutes.ToString() + Singleton<UIText>.Instance.GetTextValue("GrabParking_Minute1");
             }
             labelOnline.text = "[000000]" + logoutTimeS + " " + Singleton<UIText>.Instance.GetTextValue("GUILD_AGO") + "[-]";
             labelApplyDate.gameObject.SetActive(false);
