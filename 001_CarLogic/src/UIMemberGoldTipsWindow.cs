@@ -34,9 +34,9 @@ public class UIMemberGoldTipsWindow:UIWindow
         int advCard = MembershipCardData.Instance.GetLimitNumber(ID_MEMBERSHIP_CARD.AdvancedMembershipCard);
         // Bonus percentage over the base tier, e.g. def 1000 and memCard 1500 gives 50; a def of 0
         // divides by zero.
-        int cof1 = (int)(((float)(memCard - def) / def) * 100);
-        int cof2 = (int)(((float)(advCard - def) / def) * 100);
-        lbl.text = string.Format(txt, def, cof1, cof2);
+        int memCardBonus = (int)(((float)(memCard - def) / def) * 100);
+        int advCardBonus = (int)(((float)(advCard - def) / def) * 100);
+        lbl.text = string.Format(txt, def, memCardBonus, advCardBonus);
     }
     public override void Release()
     {
