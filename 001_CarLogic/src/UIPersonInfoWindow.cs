@@ -1671,12 +1671,12 @@ public class UIPersonInfoWindow : UIBase
         };
 
         DestroyModels();
-        Transform t1 = anchorPlayerCenter;
+        Transform leftAnchor = anchorPlayerCenter;
         // Both models attach to the centre anchor. Their positions come from the lover animations,
         // not from the anchors.
-        Transform t2 = anchorPlayerCenter;
-        LoadPlayerModel(t1, PlayerInfo.PlayerClothes, loadOneFin, "left");
-        LoadPlayerModel(t2, PlayerInfo.loverData.loverClothes, loadOneFin, "right");
+        Transform rightAnchor = anchorPlayerCenter;
+        LoadPlayerModel(leftAnchor, PlayerInfo.PlayerClothes, loadOneFin, "left");
+        LoadPlayerModel(rightAnchor, PlayerInfo.loverData.loverClothes, loadOneFin, "right");
     }
 
     void LoadPlayerModel(Transform anchor, string[] clothes, Action callback, string msgEx = "")
