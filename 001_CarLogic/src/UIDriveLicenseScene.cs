@@ -158,8 +158,8 @@ public class UIDriveLicenseScene : UIBase
 			}
 
 			string sprite = c_SpriteNameGotLicense;
-			string text = string.Format(c_DriverTaskProgress, dicList.Count, dicList.Count);
-			UpdateLicense(_rootLicense[i], type, sprite, text);
+			string progressText = string.Format(c_DriverTaskProgress, dicList.Count, dicList.Count);
+			UpdateLicense(_rootLicense[i], type, sprite, progressText);
 		}
 
 		// Every listed grade is earned, so there is no in-progress card; only the open task table
@@ -185,14 +185,14 @@ public class UIDriveLicenseScene : UIBase
 		if (!dictLicenseTask.ContainsKey(openDriverLevel) && status.Length <= 0)
 		{
 			string sprite = c_SpriteNameGotLicense;
-			string text = string.Format(c_DriverTaskProgress, 1, 1);
-			UpdateLicense(_rootLicense[cnt], openDriverLevel, sprite, text);
+			string progressText = string.Format(c_DriverTaskProgress, 1, 1);
+			UpdateLicense(_rootLicense[cnt], openDriverLevel, sprite, progressText);
 		}
 		else
 		{
 			string sprite = c_SpriteNameRunLicense;
-			string text = string.Format(c_DriverTaskProgress, achieveProgress, status.Length);
-			UpdateLicense(_rootLicense[cnt], openDriverLevel, sprite, text);
+			string progressText = string.Format(c_DriverTaskProgress, achieveProgress, status.Length);
+			UpdateLicense(_rootLicense[cnt], openDriverLevel, sprite, progressText);
 		}
 
 		for (int i = cnt + 1; i < _rootLicense.Length; i++)
@@ -206,8 +206,8 @@ public class UIDriveLicenseScene : UIBase
 			}
 
 			string sprite = c_SpriteNameLockLicense;
-			string text = string.Format(c_DriverTaskProgress, 0, dicList.Count);
-			UpdateLicense(_rootLicense[i], type, sprite, text);
+			string progressText = string.Format(c_DriverTaskProgress, 0, dicList.Count);
+			UpdateLicense(_rootLicense[i], type, sprite, progressText);
 		}
 
 
