@@ -633,7 +633,7 @@ public class UIChampionRaceRecord: UIBase
 
     void OnDrageBottom()
     {
-        _RequestRaceRecords((int)raceMode);
+        _RequestRaceRecords(raceMode);
     }
 
     #endregion
