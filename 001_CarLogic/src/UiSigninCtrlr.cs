@@ -395,7 +395,7 @@ public class UiSignInCtrlr : UIBase
         {
             ItemId = uiSignInItem.ItemID;
         }
-        MallItemVo mallItemVo = ShopDataManager.GetInstance().GetItemInfoByTemplateId((int)ItemId);
+        MallItemVo mallItemVo = ShopDataManager.GetInstance().GetItemInfoByTemplateId(ItemId);
         // Type 1 is a car and type 4 an item, as marked below; any other type gets the plain
         // panel.
         switch (mallItemVo.Template_mainItemType)
