@@ -62,7 +62,7 @@ public class NGGamepadListener : MonoBehaviour {
 		string element = (string)json["element"];
 		if (element == "buttonA")
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -75,7 +75,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "buttonB")
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -89,7 +89,7 @@ public class NGGamepadListener : MonoBehaviour {
 
 		else if (element == "buttonX")
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -102,7 +102,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "buttonY")
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -115,7 +115,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "leftShoulder")//L1
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -128,7 +128,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "rightShoulder")//R1
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -142,7 +142,7 @@ public class NGGamepadListener : MonoBehaviour {
 		else if (element == "leftTrigger")//L2
 		{
 			// Triggers read value.pressure, and any pressure above 0 counts as pressed.
-			float buttonStatus = (float)json["value"]["pressure"].AsFloat;
+			float buttonStatus = json["value"]["pressure"].AsFloat;
 
 			if(buttonStatus  > 0)
 			{
@@ -155,7 +155,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "rightTrigger")//R2
 		{
-			float buttonStatus = (float)json["value"]["pressure"].AsFloat;
+			float buttonStatus = json["value"]["pressure"].AsFloat;
 
 			if(buttonStatus  > 0)
 			{
@@ -168,7 +168,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "dpadLeft")//DPAD_LEFT
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -181,7 +181,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "dpadRight")//DPAD_RIGHT
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -194,7 +194,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "dpadUp")//DPAD_UP
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -207,7 +207,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "dpadDown")//DPAD_DOWN
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -220,7 +220,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "buttonStart")
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -233,7 +233,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "buttonBack")
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -246,8 +246,8 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "leftThumbStick")
 		{
-			float xAxis = (float)json["value"]["xAxis"].AsFloat;
-			float yAxis = (float)json["value"]["yAxis"].AsFloat;
+			float xAxis = json["value"]["xAxis"].AsFloat;
+			float yAxis = json["value"]["yAxis"].AsFloat;
 
 			// The stick writes the same bits as the D-pad, so centering it clears a D-pad
 			// direction that is still held. Example: xAxis -0.8 sets 4, and -0.5 clears both 4 and
@@ -283,13 +283,13 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "rightThumbStick")
 		{
-			float xAxis = (float)json["value"]["xAxis"].AsFloat;
-			float yAxis = (float)json["value"]["yAxis"].AsFloat;
+			float xAxis = json["value"]["xAxis"].AsFloat;
+			float yAxis = json["value"]["yAxis"].AsFloat;
 
 		}
 		else if (element == "buttonLeftThumb")
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -302,7 +302,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "buttonRightThumb")
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
@@ -315,7 +315,7 @@ public class NGGamepadListener : MonoBehaviour {
 		}
 		else if (element == "buttonHelp")
 		{
-			int buttonStatus = (int)json["value"]["pressed"].AsInt;
+			int buttonStatus = json["value"]["pressed"].AsInt;
 
 			if(buttonStatus  == 1)
 			{
