@@ -13,9 +13,9 @@ namespace CarLogic {
         /// this order shifts every later field. Ranks start at 0.
         /// </summary>
         protected override void readData(BinaryReader reader) {
-            byte num = reader.ReadByte();
-            players = new RacePlayerResult[num];
-            for (int i = 0; i < num; i++) {
+            byte playerCount = reader.ReadByte();
+            players = new RacePlayerResult[playerCount];
+            for (int i = 0; i < playerCount; i++) {
                 ChamponRacePlayerResult racePlayerResult = new ChamponRacePlayerResult();
                 racePlayerResult.PlayerId = reader.ReadUInt32();
                 racePlayerResult.TimeCost = reader.ReadUInt32();

@@ -15,9 +15,9 @@ namespace CarLogic {
         /// </summary>
         protected override void readData(BinaryReader reader) {
             Team = reader.ReadUInt32();
-            byte num = reader.ReadByte();
-            players = new RacePlayerResult[num];
-            for (int i = 0; i < num; i++) {
+            byte playerCount = reader.ReadByte();
+            players = new RacePlayerResult[playerCount];
+            for (int i = 0; i < playerCount; i++) {
                 CoupleRacePlayerResult racePlayerResult = new CoupleRacePlayerResult();
                 racePlayerResult.PlayerId = reader.ReadUInt32();
                 racePlayerResult.TimeCost = reader.ReadUInt32();

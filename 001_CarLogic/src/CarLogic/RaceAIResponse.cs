@@ -28,9 +28,9 @@ namespace CarLogic
             this.ItemId = reader.ReadByte();
             this.InstanceId = reader.ReadUInt16();
             // Target count is one byte, at most 255 ids.
-            int num = reader.ReadByte();
-            this.Targets = new uint[num];
-            for (int i = 0; i < num; i++)
+            int targetCount = reader.ReadByte();
+            this.Targets = new uint[targetCount];
+            for (int i = 0; i < targetCount; i++)
             {
                 this.Targets[i] = reader.ReadUInt32();
             }

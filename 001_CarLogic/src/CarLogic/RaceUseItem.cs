@@ -36,9 +36,9 @@ namespace CarLogic
             this.Position.y = reader.ReadSingle();
             this.Position.z = reader.ReadSingle();
             // Target count is a single byte, so at most 255 targets are read.
-            int num = reader.ReadByte();
-            this.TargetIds = new uint[num];
-            for (int i = 0; i < num; i++)
+            int targetCount = reader.ReadByte();
+            this.TargetIds = new uint[targetCount];
+            for (int i = 0; i < targetCount; i++)
             {
                 this.TargetIds[i] = reader.ReadUInt32();
             }

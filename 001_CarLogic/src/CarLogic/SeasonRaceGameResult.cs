@@ -12,9 +12,9 @@ namespace CarLogic
         {
             // Unlike the base class, the count is not capped by the remaining bytes, and winTeam
             // is not read, so it keeps its default value.
-            byte num = reader.ReadByte();
-            base.players = new RacePlayerResult[num];
-            for (int i = 0; i < num; i++)
+            byte playerCount = reader.ReadByte();
+            base.players = new RacePlayerResult[playerCount];
+            for (int i = 0; i < playerCount; i++)
             {
                 // Entries are the season subtype stored in the base array; consumers must cast to
                 // reach season fields.
