@@ -61,8 +61,8 @@ namespace CarRaceLogic
     	    {
     	        // The callback is hooked on the first item whatever index was clicked. The tip
     	        // fires only the first time the item breaks.
-    	        CommonGasItem ste = (items[0] as CommonGasItem);
-    	        ste.BreakCallback = new System.Action<CommonGasItem>((CommonGasItem val) =>
+    	        CommonGasItem gasItem = (items[0] as CommonGasItem);
+    	        gasItem.BreakCallback = new System.Action<CommonGasItem>((CommonGasItem val) =>
     	        {
     	            if(!first)showTip();
     	            first= true;
