@@ -124,11 +124,11 @@ namespace CarRaceLogic
             // missing, the car gets no skidmarks at all.
             string path = PathExtensions.Combine(new string[] { "Other", "Skidmark", "skidmarks" });
             string verSkidmarkName = PathExtensions.Combine(new string[] { "Other", "Skidmark", "verticalmarks" });
-            AssetBundleLoader.AsyncLoadMainAsset<Object>(path, delegate(Object skidAsset, object userData1)
+            AssetBundleLoader.AsyncLoadMainAsset<Object>(path, delegate(Object skidAsset, object skidUserData)
             {
                 if (null != skidAsset)
                 {
-                    AssetBundleLoader.AsyncLoadMainAsset<Object>(verSkidmarkName, delegate(Object verSkidAsset, object userData2)
+                    AssetBundleLoader.AsyncLoadMainAsset<Object>(verSkidmarkName, delegate(Object verSkidAsset, object verSkidUserData)
                     {
                         if (null != verSkidAsset)
                         {
