@@ -61,9 +61,9 @@ namespace CarRaceLogic
 
                     UIPrefabAssetBundleLoader.AsyncLoadUIPrefab(
                     "ResUIPrefabs/DriversLicence/DriverLicenseDriftTeach",
-                    (obj1, data1) =>
+                    (techAsset, techData) =>
                     {
-                        assetTech = obj1;
+                        assetTech = techAsset;
                     });
                 });
             // Captured here, before any result is sent, so that it can later be compared against
