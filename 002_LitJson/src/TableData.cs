@@ -114,15 +114,15 @@ public class TableData : System.IDisposable
         int i = 0;
         if (list.Children != null && list.Children.Count > 0)
         {
-            foreach (SecurityElement lv2 in list.Children)
+            foreach (SecurityElement row in list.Children)
             {
                 int j = 0;
                 if (i == 0)
                 {
                     // Column names come from the first child's attribute names. That child is also
                     // added below as a data row.
-                    SecurityElement temp = list.Children[0] as SecurityElement;
-                    foreach (System.Collections.DictionaryEntry s_header in temp.Attributes)
+                    SecurityElement firstRow = list.Children[0] as SecurityElement;
+                    foreach (System.Collections.DictionaryEntry s_header in firstRow.Attributes)
                     {
                         this.headers[s_header.Key.ToString()] = j;
                         this.headerNames.Add(s_header.Key.ToString());
@@ -132,10 +132,10 @@ public class TableData : System.IDisposable
                 }
                 // Column indexes assume that each child enumerates its attribute values in the
                 // same order as the first child's keys.
-                System.Collections.ICollection st = lv2.Attributes.Values;
-                string[] sts = new string[st.Count];
-                st.CopyTo(sts, 0);
-                this.datas.Add(sts);
+                System.Collections.ICollection attributeValues = row.Attributes.Values;
+                string[] rowValues = new string[attributeValues.Count];
+                attributeValues.CopyTo(rowValues, 0);
+                this.datas.Add(rowValues);
                 i++;
             }
         }
@@ -172,9 +172,9 @@ public class TableData : System.IDisposable
     public bool HasColumn(string columnName)
     {
         // Same language-first rule as GetIndexByHeader.
-        string tmp_col = columnName + "_" + GameSetting.Instance.Lang;
+        string langColumnName = columnName + "_" + GameSetting.Instance.Lang;
 
-        if (this.headers.ContainsKey(tmp_col))
+        if (this.headers.ContainsKey(langColumnName))
         {
             return true;
         }
@@ -311,11 +311,11 @@ public class TableData : System.IDisposable
     public int GetIndexByHeader(string columnName)
     {
         // A language-specific column wins: with Lang "en", "name" first looks up "name_en".
-        string tmp_name = columnName + "_" + GameSetting.Instance.Lang;
+        string langColumnName = columnName + "_" + GameSetting.Instance.Lang;
 
-        if (this.headers.ContainsKey(tmp_name))
+        if (this.headers.ContainsKey(langColumnName))
         {
-            return this.headers[tmp_name];
+            return this.headers[langColumnName];
         }
 
         if (this.headers.ContainsKey(columnName))
