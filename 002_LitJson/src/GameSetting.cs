@@ -285,8 +285,8 @@ public partial class GameSetting
         List<Languague> langs = new List<Languague>();
         foreach (var g in get)
         {
-            Languague g1 = (Languague)Enum.Parse(typeof(Languague), g);
-            langs.Add(g1);
+            Languague parsedLang = (Languague)Enum.Parse(typeof(Languague), g);
+            langs.Add(parsedLang);
         }
         if (langs.Contains(lang))
         {
