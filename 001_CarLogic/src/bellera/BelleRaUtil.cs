@@ -130,9 +130,9 @@ namespace bellera
 			string[] arrayVar = value.Split(',');
 			List<string> vars = new List<string>();
 			if (arrayVar != null) {
-				foreach(string aa in arrayVar)
+				foreach(string part in arrayVar)
 				{
-					vars.Add(aa);
+					vars.Add(part);
 				}
 			}
 
