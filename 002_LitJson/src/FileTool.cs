@@ -600,13 +600,13 @@ public class FileTool
                     return cacheFilePath;
                 }
 
-                string filePath2 = string.Format(Application.persistentDataPath + "/{0}/" + fileName, FileConfig.ResVersion);
-                D.Log("filePath={0}", filePath2);
+                string persistentFilePath = string.Format(Application.persistentDataPath + "/{0}/" + fileName, FileConfig.ResVersion);
+                D.Log("filePath={0}", persistentFilePath);
 
-                FileInfo f = new FileInfo(filePath2);
+                FileInfo f = new FileInfo(persistentFilePath);
                 if (f.Exists)
                 {
-                    return "file:///" + filePath2;
+                    return "file:///" + persistentFilePath;
                 }
 
                 break;
@@ -615,8 +615,7 @@ public class FileTool
 
         string url = bundleUrl.Replace("file:///", string.Empty);
         string lastFix = Path.GetFileName(url);
-        string url2 = url.Replace(lastFix, fileName);
-        return url2;
+        return url.Replace(lastFix, fileName);
     }
 
     /// <summary>
