@@ -47,20 +47,20 @@ namespace test
 
         void StopDelay()
         {
-            if (asy != null)
+            if (titleAsync != null)
             {
-                asy.Cancel();
+                titleAsync.Cancel();
             }
-            asy = null;
-            if (asy2 != null)
+            titleAsync = null;
+            if (tipsAsync != null)
             {
-                asy2.Cancel();
+                tipsAsync.Cancel();
             }
-            asy2 = null;
+            tipsAsync = null;
         }
 
-        Async asy;
-        Async asy2;
+        Async titleAsync;
+        Async tipsAsync;
         public override void SetVisable(bool val)
         {
             base.SetVisable(val);
@@ -131,7 +131,7 @@ namespace test
 
             // The title pops up at 0.3 seconds and the tips at 1.3 seconds; the race starts at 4.0
             // seconds, 1.3 plus 2.7.
-            asy = Async.Start().WaitForSeconds(0.3f).Then(()=>
+            titleAsync = Async.Start().WaitForSeconds(0.3f).Then(()=>
                 {
                     labelTitle.gameObject.SetActive(true);
                     Utils.ShowPopWindow(labelTitle.gameObject);
@@ -139,7 +139,7 @@ namespace test
 
             // The tips are hidden first so that reopening the window shows them popping in again.
             labelTips.gameObject.SetActive(false);
-            asy2 = Async.Start().WaitForSeconds(1.3f).Then((next)=>
+            tipsAsync = Async.Start().WaitForSeconds(1.3f).Then((next)=>
                 {
                     labelTips.gameObject.SetActive(true);
                     Utils.ShowPopWindow(labelTips.gameObject);
