@@ -315,8 +315,7 @@ namespace CarRaceGlobal
                     MsgBox.Show("Error", UIText.Str("Xml解析失败 {0}", configName), "退出游戏", @event=> { UnityEngine.Application.Quit(); });
                 }
             }
-            SecurityElement se = parser.ToXml();
-            return se;
+            return parser.ToXml();
         }
 
         public string GetString(string configName)
