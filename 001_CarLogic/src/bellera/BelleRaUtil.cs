@@ -50,8 +50,7 @@ namespace bellera
 		public string decodeJsonForJava (string strJson)
 		{
 			JSONNode json = JSON.Parse (strJson);
-			string strSDKs = null;
-			return strSDKs;
+			return null;
 		}
 
 		//------------------------------- begin ---------------------------------
@@ -120,8 +119,7 @@ namespace bellera
 
 			byte[] bytes = Encoding.UTF8.GetBytes(sbFormatList.ToString());
 			
-			string sValue = Encoding.Default.GetString(bytes);
-			return sValue;
+			return Encoding.Default.GetString(bytes);
 		}
 		
 		static public List<string> StringToList(string value)
