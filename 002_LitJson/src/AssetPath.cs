@@ -161,8 +161,7 @@ public static class AssetPath
         {
             if (Application.platform == RuntimePlatform.IPhonePlayer)  // iPhone平台
             {
-                string MyIphoneDownLoadPath = Application.dataPath + "/Raw/";
-                return MyIphoneDownLoadPath;
+                return Application.dataPath + "/Raw/";
             }
             if (Application.platform == RuntimePlatform.Android)      // Android平台 安卓平台，这里返回存储文件夹路径
             {

@@ -82,8 +82,7 @@ public static class AssetUrl
         {
             if (Application.platform == RuntimePlatform.IPhonePlayer)  // iPhone平台
             {
-                string MyIphoneDownLoadPath = PathExtensions.Combine("file://" + AssetPath.StreamingAssetsUrl);
-                return MyIphoneDownLoadPath;
+                return PathExtensions.Combine("file://" + AssetPath.StreamingAssetsUrl);
             }
             if (Application.platform == RuntimePlatform.Android)      // Android平台
             {
