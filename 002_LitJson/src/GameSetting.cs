@@ -270,8 +270,7 @@ public partial class GameSetting
 
     public Languague getCurLang()
     {
-        Languague lang = Languague.zh_CN;
-        return lang;
+        return Languague.zh_CN;
     }
 
     Languague CanLang(Languague lang)
