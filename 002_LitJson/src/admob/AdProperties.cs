@@ -24,8 +24,7 @@ namespace admob {
         /// </summary>
         /// <returns>string</returns>
         public string toString() {
-            string json = JsonUtility.ToJson(this);
-            return json;
+            return JsonUtility.ToJson(this);
         }
     }
 }
