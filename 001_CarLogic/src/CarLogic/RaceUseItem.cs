@@ -56,8 +56,8 @@ namespace CarLogic
             writer.Write((byte) this.TargetIds.Length);
             for (int i = 0; i < this.TargetIds.Length; i++)
             {
-                uint data = this.TargetIds[i];
-                writer.Write(data);
+                uint targetId = this.TargetIds[i];
+                writer.Write(targetId);
             }
         }
     }
