@@ -47,10 +47,10 @@ namespace GuildShop {
 		public int GetBuyLimit(){
 			// Takes the largest of the day, week and personal limits, e.g. day 0, week 5, personal
 			// -1 gives 5.
-			int val = Mathf.Max (BuyLimitDay, BuyLimitWeek, BuyLimitPerson);
+			int largestLimit = Mathf.Max (BuyLimitDay, BuyLimitWeek, BuyLimitPerson);
 
 			//避免三个值都为0的情况
-			return val == 0 ? BuyLimitBatch : val;
+			return largestLimit == 0 ? BuyLimitBatch : largestLimit;
 		}
 
 		/// <summary>
@@ -59,25 +59,25 @@ namespace GuildShop {
 		/// </summary>
 		public string GetLimitStr()
 		{
-			string str = string.Empty;
+			string timePrefix = string.Empty;
 			if(BuyLimitDay > 0)
 			{
-				str = UIText.Str("今日");
-				return UIText.Str("{0}可购买{1}次", str, BuyLimitDay - BoughtTimes);
+				timePrefix = UIText.Str("今日");
+				return UIText.Str("{0}可购买{1}次", timePrefix, BuyLimitDay - BoughtTimes);
 			}
 
 			if(BuyLimitWeek > 0)
 			{
-				str = UIText.Str("本周");
-				return UIText.Str("{0}可购买{1}次", str, BuyLimitWeek - BoughtTimes);
+				timePrefix = UIText.Str("本周");
+				return UIText.Str("{0}可购买{1}次", timePrefix, BuyLimitWeek - BoughtTimes);
 			}
 
 			if(BuyLimitPerson > 0)
 			{
 				// The personal limit has no time prefix, so the slot is filled with an empty
 				// string.
-				str = string.Empty;
-				return UIText.Str("{0}可购买{1}次", str, BuyLimitPerson - BoughtTimes);
+				timePrefix = string.Empty;
+				return UIText.Str("{0}可购买{1}次", timePrefix, BuyLimitPerson - BoughtTimes);
 			}
 
 			return string.Empty;
