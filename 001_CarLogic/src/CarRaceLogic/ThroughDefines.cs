@@ -329,16 +329,16 @@ public class ThroughDefines
         // GetSection returns null for an unknown ID, so this dereference throws; any status equal
         // to 1 means the section has a gift.
         ThroughStyleInfo style = ThroughDefines.GetSection(sectionId);
-        bool tag = false;
+        bool hasGift = false;
         for (int i = 0, length = style.giftStatus.Count; i < length; ++i)
         {
             if (style.giftStatus[i] == 1)
             {
-                tag = true;
+                hasGift = true;
                 break;
             }
         }
-        return tag;
+        return hasGift;
     }
 
 
