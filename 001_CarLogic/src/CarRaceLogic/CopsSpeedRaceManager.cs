@@ -681,12 +681,12 @@ namespace CarRaceLogic
             //cut item layer
             if (Singleton<PerformanceLevelManager>.Instance.CopsItemLayerCullScale > 0)
             {
-                float[] dis = CameraController.Current.ViewCamera.layerCullDistances;
-                var id = LayerMask.NameToLayer("Item");
+                float[] cullDistances = CameraController.Current.ViewCamera.layerCullDistances;
+                var itemLayer = LayerMask.NameToLayer("Item");
                 // Items are culled at a fraction of the far clip; for example, a far clip of 1000
                 // with a scale of 0.3 gives 300.
-                dis[id] = RacePathManager.ActiveInstance.CameraFarClip * Singleton<PerformanceLevelManager>.Instance.CopsItemLayerCullScale;
-                CameraController.Current.ViewCamera.layerCullDistances = dis;
+                cullDistances[itemLayer] = RacePathManager.ActiveInstance.CameraFarClip * Singleton<PerformanceLevelManager>.Instance.CopsItemLayerCullScale;
+                CameraController.Current.ViewCamera.layerCullDistances = cullDistances;
             }
         }
 
@@ -914,10 +914,10 @@ namespace CarRaceLogic
 
             if (GlobalConfig.MapColorFilter)
             {
-                var ccb = GetBravoXData(BravoXDataType.Common);
-                if (null != ccb)
+                var commonFilterData = GetBravoXData(BravoXDataType.Common);
+                if (null != commonFilterData)
                 {
-                    InitMapColorFilter(CameraController.Current.ViewCamera.GetComponent<BravoX>(), ccb);
+                    InitMapColorFilter(CameraController.Current.ViewCamera.GetComponent<BravoX>(), commonFilterData);
                 }
                 else
                 {
