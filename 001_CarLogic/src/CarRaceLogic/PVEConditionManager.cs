@@ -58,14 +58,14 @@ namespace CarRaceLogic
             List<RaceConditionBase> list = new List<RaceConditionBase>();
             for (int i = 0; i < condStrs.Length; i++)
             {
-                string str = condStrs[i].Trim();
+                string condStr = condStrs[i].Trim();
                 // Blank items, such as the one after a trailing ';', are logged and skipped, so
                 // the result can be shorter than the item count.
-                if (string.IsNullOrEmpty(str))
+                if (string.IsNullOrEmpty(condStr))
                     D.LogWarning(condition + " 条件项为空");
                 else
                 {
-                    string[] ss = str.Split(':');
+                    string[] ss = condStr.Split(':');
                     if (ss.Length <= 0)
                         D.LogError(condition + " 没有发现条件ID");
                     else
