@@ -147,22 +147,22 @@ public static class ColorPresets
         string result = src;
         System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"\[#\d+\]", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
-        var mc = reg.Matches(src);
-        foreach (System.Text.RegularExpressions.Match m in mc)
+        var matches = reg.Matches(src);
+        foreach (System.Text.RegularExpressions.Match m in matches)
         {
-            string t = m.Value;
+            string marker = m.Value;
             // Strips "[#" and "]", so "[#12]" gives "12".
-            string s = t.Substring(2, t.Length - 3).Trim().ToUpper();
+            string presetNum = marker.Substring(2, marker.Length - 3).Trim().ToUpper();
         
             
-            string colKey = COLOR_PREFIX + s;
+            string colKey = COLOR_PREFIX + presetNum;
             if (colors.ContainsKey(colKey))
             {
-                string c = colors[colKey];
-                string replace = string.Format("[{0}]", c);
+                string hex = colors[colKey];
+                string replace = string.Format("[{0}]", hex);
                 // Replace swaps every copy of the marker at once, so later matches of the same
                 // marker find nothing left and change nothing.
-                result = result.Replace(t,replace);
+                result = result.Replace(marker,replace);
             }
         }
 
