@@ -315,9 +315,9 @@ namespace AdditionalMethod
                 // Inactive children are skipped and keep their layer. An unknown name gives -1
                 // from NameToLayer.
                 Transform[] trans = obj.GetComponentsInChildren<Transform>();
-                foreach (Transform tan in trans)
+                foreach (Transform child in trans)
                 {
-                    tan.gameObject.layer = layer;
+                    child.gameObject.layer = layer;
                 }
             }
             else
