@@ -146,13 +146,13 @@ public class FileTool
         string dirName = GetDirectoryPath(path);
         try
         {
-            string p = dirName;
-            if (p.EndsWith("/"))
+            string trimmedDir = dirName;
+            if (trimmedDir.EndsWith("/"))
             {
-                p = p.Substring(0, p.Length - 1);
+                trimmedDir = trimmedDir.Substring(0, trimmedDir.Length - 1);
             }
 
-            string parentPath = System.IO.Path.GetDirectoryName(p);
+            string parentPath = System.IO.Path.GetDirectoryName(trimmedDir);
             if (false == Directory.Exists(parentPath))
                 CreateDirectoryIfNoExists(parentPath);
 
@@ -471,8 +471,8 @@ public class FileTool
     {
         filePath = PathExtensions.Normalize(filePath);
         filePath = filePath.TrimEnd('/');
-        int ind = filePath.LastIndexOf("/", StringComparison.OrdinalIgnoreCase);
-        return PathExtensions.Combine(filePath.Substring(0, ind), filePath.Substring(ind + 1).ToFirstUpper());
+        int lastSlash = filePath.LastIndexOf("/", StringComparison.OrdinalIgnoreCase);
+        return PathExtensions.Combine(filePath.Substring(0, lastSlash), filePath.Substring(lastSlash + 1).ToFirstUpper());
     }
 
 	// clean file data start with 0xEF,0xBB,0xBF
@@ -529,9 +529,9 @@ public class FileTool
     /// </summary>
     public static string GetDirectoryName(string path)
     {
-        string str = Path.GetDirectoryName(path);
-        str =  str.Substring(str.LastIndexOf('\\') + 1);
-        return str;
+        string dirName = Path.GetDirectoryName(path);
+        dirName =  dirName.Substring(dirName.LastIndexOf('\\') + 1);
+        return dirName;
 
     }
 
