@@ -134,20 +134,20 @@ public static class PropertiesUtil
         string[] pairs = content.Split(new char[] { sp1 });
         for (int i = 0, size = pairs.Length; i < size; ++i)
         {
-            String tmp_pro = pairs[i];
-            if (string.IsNullOrEmpty(tmp_pro))
+            String pair = pairs[i];
+            if (string.IsNullOrEmpty(pair))
                 continue;
-            string[] tmp_pairs = tmp_pro.Split(new char[] { '=' });
+            string[] parts = pair.Split(new char[] { '=' });
 
-            int len = tmp_pairs.Length;
+            int len = parts.Length;
             // "k=v" splits into two parts and is kept. An entry without '=' or with two '=' gives
             // an odd count and is skipped.
             if (len % 2 != 0)
             {
                 continue;
             }
-            var key = tmp_pairs[0];
-            var val = tmp_pairs[1];
+            var key = parts[0];
+            var val = parts[1];
 
             if (dic.ContainsKey(key))
             {
