@@ -18,9 +18,9 @@ namespace UdpAdapterClient
             {
                 adapter.connect(args.Length > 0 ? args[0] : "192.168.1.101", 5678); // the first argument overrides the address
 
-				Thread version_tid = new Thread(new ThreadStart(recv_loop));
-				version_tid.IsBackground = true;
-				version_tid.Start();
+				Thread recv_thread = new Thread(new ThreadStart(recv_loop));
+				recv_thread.IsBackground = true;
+				recv_thread.Start();
 
 				for (long i = 0; i < 10000; ++i)
 				{
