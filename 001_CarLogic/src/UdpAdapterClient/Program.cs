@@ -30,7 +30,7 @@ namespace UdpAdapterClient
 					}
 					else
 					{
-				        adapter.send(BitConverter.GetBytes(i), 512);
+				        adapter.send(BitConverter.GetBytes(i), (int)udp_adapter.unsave);
 					}
 				}
 
