@@ -86,10 +86,10 @@ namespace bellera
 				// Expects "k1=v1,k2=v2"; a pair without '=' throws IndexOutOfRange, a duplicate
 				// key throws ArgumentException, and '=' inside a value is cut off.
 				string[] sArray = message.Split(',');      
-				foreach (string i in sArray)
+				foreach (string pair in sArray)
 				{
-					string[] temp = i.Split('=');
-					dic.Add(temp[0], temp[1]);
+					string[] keyAndValue = pair.Split('=');
+					dic.Add(keyAndValue[0], keyAndValue[1]);
 				}
 			}
 			
