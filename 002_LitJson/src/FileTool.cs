@@ -182,15 +182,15 @@ public class FileTool
 
             FileSystemInfo[] fileinfo = dir.GetFileSystemInfos();  //返回目录中所有文件和子目录
 
-            foreach (FileSystemInfo i in fileinfo)
+            foreach (FileSystemInfo entry in fileinfo)
 
             {
 
-                if (i is DirectoryInfo)            //判断是否文件夹
+                if (entry is DirectoryInfo)            //判断是否文件夹
 
                 {
 
-                    DirectoryInfo subdir = new DirectoryInfo(i.FullName);
+                    DirectoryInfo subdir = new DirectoryInfo(entry.FullName);
 
                     subdir.Delete(true);          //删除子目录和文件
 
@@ -200,7 +200,7 @@ public class FileTool
 
                 {
 
-                    System.IO.File.Delete(i.FullName);      //删除指定文件
+                    System.IO.File.Delete(entry.FullName);      //删除指定文件
 
                 }
 
