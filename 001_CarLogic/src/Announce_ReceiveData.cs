@@ -276,7 +276,7 @@ public class Announce_ReceiveData
             nlist = noticeobj as List<int>;
             for (int j = 0; j < nlist.Count; j++)
             {
-                int noticeId = (int)nlist[j];
+                int noticeId = nlist[j];
                 intList.Add(noticeId);
             }
         }
@@ -335,8 +335,7 @@ public class Announce_ReceiveData
         {
             piecesIds.Add(int.Parse(str));
         }
-        int[] SinglePiece = piecesIds.ToArray();
-        return SinglePiece;
+        return piecesIds.ToArray();
     }
 
     /**
@@ -359,8 +358,7 @@ public class Announce_ReceiveData
                 booleans.Add(false);
             }
         }
-        bool[] boolean = booleans.ToArray();
-        return boolean;
+        return booleans.ToArray();
     }
 
     public void ClearActions()

@@ -93,10 +93,10 @@ public class DynamicListDemo : AbstractView,DynamicAdapter
         {
             table.ShowRow(ShowRow);
         }
-        string str2 = ShowRow.ToString();
-        str2 = GUILayout.TextField(str2);
+        string showRowText = ShowRow.ToString();
+        showRowText = GUILayout.TextField(showRowText);
         int indexRow = ShowRow;
-        if(int.TryParse(str2,out indexRow))
+        if(int.TryParse(showRowText,out indexRow))
         {
             ShowRow = indexRow;
         }
@@ -221,11 +221,11 @@ public class DynamicListDemo : AbstractView,DynamicAdapter
 
         base.Start();
 
-        Transform temp = ds.panel.transform.FindChild("ClipBG");
+        Transform clipBg = ds.panel.transform.FindChild("ClipBG");
 
-        if (temp)
+        if (clipBg)
         {
-            var di = temp.gameObject.AddComponent<UIDragItem>();
+            var di = clipBg.gameObject.AddComponent<UIDragItem>();
             di.target = container;
             di.restrictWithinPanel = false;
             di.scale = Vector3.up;

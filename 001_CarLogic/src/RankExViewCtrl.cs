@@ -362,8 +362,8 @@ public class RankExViewCtrl : MonoBehaviour
             vip = (int)Singleton<GlobalData>.Instance.PlayerInfo.VipLevel;
             glamour = Singleton<GlobalData>.Instance.PlayerInfo.Glamour;
         }else{
-            vip = (int)PersonInfoData.m_otherVip;
-            glamour = (int)PersonInfoData.m_otherGlamour;
+            vip = PersonInfoData.m_otherVip;
+            glamour = PersonInfoData.m_otherGlamour;
         }
         
         Vip_Util.SetVipICon(this.labelVipLevel.transform.Find("SpriteVip").gameObject, this.labelVipLevel, vip);
@@ -582,14 +582,14 @@ public class RankExViewCtrl : MonoBehaviour
             return;
         }
 
-        var as2 = cg.BaseObjectInstance.GetComponent<AnimationPlayer>();
-        if (null == as2)
+        var animPlayer = cg.BaseObjectInstance.GetComponent<AnimationPlayer>();
+        if (null == animPlayer)
         {
-            as2 = cg.BaseObjectInstance.AddComponent<AnimationPlayer>();
+            animPlayer = cg.BaseObjectInstance.AddComponent<AnimationPlayer>();
         }
         // A component is added if the model has none, so the info animation group can always be
         // set.
-        as2.SetCurAnimGroup(AnimationPlayer.AnimationGroup.PlayerInfo);
+        animPlayer.SetCurAnimGroup(AnimationPlayer.AnimationGroup.PlayerInfo);
 
         if (null != this.personForShowPCar3D)
         {
@@ -626,7 +626,7 @@ public class RankExViewCtrl : MonoBehaviour
         fereId = PersonInfoData.loverData.loverId ?? -1;
         fereSex = (SexType)PersonInfoData.loverData.loverSex;
         vip = PersonInfoData.m_otherVip;
-        glamour = (int)PersonInfoData.m_otherGlamour;
+        glamour = PersonInfoData.m_otherGlamour;
         var carId = PersonInfoData.m_otherCurrCarId;
         var carParts1 = PersonInfoData.carHyunList;
 
@@ -821,13 +821,13 @@ public class RankExViewCtrl : MonoBehaviour
 
         // Counts the four completion callbacks: two characters and two cars. The animation starts
         // only after all four are in place.
-        int flag = 0;   // 模型载入标记
+        int loadedModelCount = 0;   // 模型载入标记
         Action loadFinishCallback = () =>
         {
-            flag++;
-            if (flag == 4)
+            loadedModelCount++;
+            if (loadedModelCount == 4)
             {
-                flag = 0;
+                loadedModelCount = 0;
                 D.Log("=================== load models finish");
                 // The animation players are cleared so PlayAnimation fetches them from the newly
                 // loaded characters.

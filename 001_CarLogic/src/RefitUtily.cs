@@ -87,9 +87,9 @@ public class RefitUtily
         // The long suffix keeps the multiply in 64 bits; 10,000,000 ticks make one second.
         long lTime = start.Ticks + (time * 10000000L);
 
-        DateTime t2 = new DateTime(lTime);
+        DateTime dateTime = new DateTime(lTime);
         // The DateTime built here already holds local time on the same 08:00 base as GetSecond.
-        return t2;
+        return dateTime;
     }
 
     /// <summary>
@@ -368,8 +368,8 @@ public class RefitUtily
 
     private float CalcuGasDigit(CarItemInfo carInfo, float addValue = 0)
     {
-        int num4 = (int)carInfo.m_gas_collection;
-        float a = num4 + addValue;
+        int gasCollection = (int)carInfo.m_gas_collection;
+        float a = gasCollection + addValue;
         // Example: a gas collection of 4 gives 4 * 150 - 320 = 280.
         a = a * 150 - 320;
         return a;

@@ -373,13 +373,13 @@ public class RouletteViewCtrl : MonoBehaviour
                                                                                      i < giftItems.Count;
                                                                                      i++)
                                                                                 {
-                                                                                    int count = giftItems[i].itemId;
-                                                                                    int count2 = giftItems[i].giftCount;
-                                                                                    strAdd += count2.ToString() +
+                                                                                    int itemId = giftItems[i].itemId;
+                                                                                    int giftCount = giftItems[i].giftCount;
+                                                                                    strAdd += giftCount.ToString() +
                                                                                               ItemTemplateConfig
                                                                                                   .GetInstance()
                                                                                                   .GetTemplateItemInfoByTemplateId
-                                                                                                      (count).m_itemName;
+                                                                                                      (itemId).m_itemName;
                                                                                     strAdd += "";
                                                                                 }
 
@@ -583,14 +583,14 @@ public class RouletteViewCtrl : MonoBehaviour
 
         D.Log("=========== 87  56  get roulette award: itemId = " + itemId);
 
-        RouletteAwardData temp = new RouletteAwardData(0,
+        RouletteAwardData awardData = new RouletteAwardData(0,
             curRouletteItem.id,
             idex,
             1,
             false,
             new List<RouletteGift>(){giftV});
 
-        Singleton<RouletteViewModel>.Instance.OnReceiveRouletteOneTime(temp);
+        Singleton<RouletteViewModel>.Instance.OnReceiveRouletteOneTime(awardData);
     }
 
     private int GetRandomTempId(out int itemIndex)

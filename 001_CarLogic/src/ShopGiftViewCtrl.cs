@@ -315,7 +315,7 @@ public class ShopGiftViewCtrl : MonoBehaviour
             && mallItem.Catalog_shopItemStatus !=4
             && mallItem.Catalog_endTime != 0)
         {
-            string str = string.Empty;
+            string soldOutText = string.Empty;
             
             // Whole seconds left until the catalog end time, measured against server UTC time
             // rather than the device clock. Example: 200000 s gives day 2, so the label reads "2
@@ -329,18 +329,18 @@ public class ShopGiftViewCtrl : MonoBehaviour
             // 0.
             if(day > 7)
             {
-                str = "限时";
+                soldOutText = "限时";
             }
             else if(day >= 1)
             {
-                str = Singleton<UIText>.Instance.GetTextValue("距下架") + day + Singleton<UIText>.Instance.GetTextValue("天");
+                soldOutText = Singleton<UIText>.Instance.GetTextValue("距下架") + day + Singleton<UIText>.Instance.GetTextValue("天");
             }
             else
             {
-                str = Singleton<UIText>.Instance.GetTextValue("距下架") + hour + Singleton<UIText>.Instance.GetTextValue("小时");
+                soldOutText = Singleton<UIText>.Instance.GetTextValue("距下架") + hour + Singleton<UIText>.Instance.GetTextValue("小时");
             }
             
-            labelSoldOut.text = str;
+            labelSoldOut.text = soldOutText;
             labelSoldOut.gameObject.SetActive(true);
         }
         else
@@ -510,7 +510,7 @@ public class ShopGiftViewCtrl : MonoBehaviour
                 Loading.ShowSimple();
                 D.Log("================= " + itemInfo.m_pic);
 
-                System.Action<object> act1 = (obj) =>
+                System.Action<object> afterChangeClothAction = (obj) =>
                 {
                     AnimationPlayer ap = cg.BaseObjectInstance.GetComponent<AnimationPlayer>();
                     if (ap != null)
@@ -524,7 +524,7 @@ public class ShopGiftViewCtrl : MonoBehaviour
                 // Clicking an outfit that is already selected takes it off instead of putting it
                 // on.
                 bool isUnwear = selectIndexDressUp.Contains (index);
-                Singleton<ResourcesManager>.Instance.ChangeCloth(itemInfo.m_pic, cg, act1, null, false, isUnwear);
+                Singleton<ResourcesManager>.Instance.ChangeCloth(itemInfo.m_pic, cg, afterChangeClothAction, null, false, isUnwear);
                 if(isUnwear)
                 {
                     selectIndexDressUp.Remove (index);
@@ -547,7 +547,7 @@ public class ShopGiftViewCtrl : MonoBehaviour
         {
             actorBaseGene.BaseObjectInstance.SetActive(false);
             selectIndexDressUp.Clear();
-            SexType theOtherSex = (SexType)((currentSex == (int)SexType.Boy) ? SexType.Girl : SexType.Boy);
+            SexType theOtherSex = (currentSex == (int)SexType.Boy) ? SexType.Girl : SexType.Boy;
             string[] newClothes = new string[21];
             ChangeClothesLogic.SetupDefaultClothes(theOtherSex, ref newClothes);
             actorBaseGene.BaseObjectInstance.GetComponent<ActorView>().ResetClothes(newClothes, false, act);
@@ -598,12 +598,12 @@ public class ShopGiftViewCtrl : MonoBehaviour
         }
         SetOldModelsDressUp(false);
 
-        AnimationPlayer ap1 = cg.BaseObjectInstance.GetComponent<AnimationPlayer>();
+        AnimationPlayer animPlayer = cg.BaseObjectInstance.GetComponent<AnimationPlayer>();
         GameObjectTools.SetLayer(cg.BaseObjectInstance, LayerMask.NameToLayer("PlayerModel"));
-        if(ap1 == null)
+        if(animPlayer == null)
         {	
-            ap1.SetCurAnimGroup(AnimationPlayer.AnimationGroup.MallScene);
-            ap1.PlayAnimationOnce(null);
+            animPlayer.SetCurAnimGroup(AnimationPlayer.AnimationGroup.MallScene);
+            animPlayer.PlayAnimationOnce(null);
         }
         
         // The sex passed to ResourcesManager.Character comes back here as the state object and
@@ -670,21 +670,21 @@ public class ShopGiftViewCtrl : MonoBehaviour
         List<int> newSubTypeList = new List<int>();
         // Full outfits replace both the top and bottom slots, and each half replaces a full
         // outfit. Every other sub-type replaces only its own slot.
-        if(itemInfo.m_subItemType == (int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow])
+        if(itemInfo.m_subItemType == UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow])
         {
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow]);
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
         }
-        else if(itemInfo.m_subItemType == (int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp])
+        else if(itemInfo.m_subItemType == UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp])
         {
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp]);
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
         }
-        else if(itemInfo.m_subItemType == (int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes])
+        else if(itemInfo.m_subItemType == UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes])
         {
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow]);
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp]);
-            newSubTypeList.Add((int)UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesLow]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothesUp]);
+            newSubTypeList.Add(UtilsEx.dressUpTypeToSubType[DressUpType.DressUpClothes]);
         }
         else
         {

@@ -27,12 +27,12 @@ public static class Utils
         {
             return;
         }
-        bool flag = false;
+        bool digitDrawn = false;
         for (int i = widgets.Length - 1; i >= 0; i--)
         {
-            int num2 = num / numArray[i] % 10;
-            UISprite uISprite = widgets[i];
-            if (uISprite == null)
+            int digit = num / numArray[i] % 10;
+            UISprite widget = widgets[i];
+            if (widget == null)
             {
                 D.LogWarning("Null sprite " + i);
                 continue;
@@ -41,54 +41,53 @@ public static class Utils
             // been drawn. Because the loop runs from the highest index down, this blanks leading
             // zeros only when the highest index holds the most significant digit. With fillZero
             // set, every zero is drawn.
-            if (num2 == 0 && !flag && !fillZero)
+            if (digit == 0 && !digitDrawn && !fillZero)
             {
-                uISprite.spriteName = empty;
-                uISprite.enabled = isShow;
+                widget.spriteName = empty;
+                widget.enabled = isShow;
                 continue;
             }
             // A negative num gives negative digits, which fail this range check and leave that
             // widget unchanged.
-            if (num2 < 0 || num2 >= sprites.Length)
+            if (digit < 0 || digit >= sprites.Length)
             {
-                D.LogWarning("Error Sprite Index : " + num2 + " max should be " + sprites.Length);
+                D.LogWarning("Error Sprite Index : " + digit + " max should be " + sprites.Length);
                 continue;
             }
-            uISprite.spriteName = sprites[num2];
-            uISprite.MakePixelPerfect();
-            flag = true;
+            widget.spriteName = sprites[digit];
+            widget.MakePixelPerfect();
+            digitDrawn = true;
         }
     }
 
     public static Vector3 GetMeshCenter(Transform mesh, Space space = Space.World)
     {
         Vector3 result = new Vector3(0.0f, 0.0f, 0.0f);
-        MeshRenderer[] componentsInChildren = mesh.GetComponentsInChildren<MeshRenderer>();
-        if (componentsInChildren.Length == 0)
+        MeshRenderer[] renderers = mesh.GetComponentsInChildren<MeshRenderer>();
+        if (renderers.Length == 0)
         {
             return result;
         }
-        if (componentsInChildren.Length == 1)
+        if (renderers.Length == 1)
         {
-            Bounds bounds = componentsInChildren[0].bounds;
+            Bounds bounds = renderers[0].bounds;
             return (space == Space.World) ? bounds.center : mesh.InverseTransformPoint(bounds.center);
         }
-        Bounds bounds2 = componentsInChildren[0].bounds;
-        MeshRenderer[] array = componentsInChildren;
-        foreach (MeshRenderer meshRenderer in array)
+        Bounds allBounds = renderers[0].bounds;
+        foreach (MeshRenderer meshRenderer in renderers)
         {
-            bounds2.Encapsulate(meshRenderer.bounds);
+            allBounds.Encapsulate(meshRenderer.bounds);
         }
-        result = ((space == Space.World) ? bounds2.center : mesh.InverseTransformPoint(bounds2.center));
+        result = ((space == Space.World) ? allBounds.center : mesh.InverseTransformPoint(allBounds.center));
         return result;
     }
 
     public static void SetCarColor(Transform car, int colorIndex)
     {
-        CarView componentInChildren = car.GetComponent<CarView>();
-        if (componentInChildren != null)
+        CarView carView = car.GetComponent<CarView>();
+        if (carView != null)
         {
-            SetViewColor(componentInChildren, colorIndex);
+            SetViewColor(carView, colorIndex);
         }
     }
 
@@ -103,7 +102,7 @@ public static class Utils
             // asset used by other cars.
             AssetBundleLoader.AsyncLoadMainAsset<Cubemap>("ResPublicMisc/CubeCarShow", delegate(Cubemap cb, object obj)
             {
-                if ((bool)v.CarMaterial)
+                if (v.CarMaterial)
                 {
                     v.CarMaterial = new Material(v.CarMaterial);
                     v.CarMaterial.shader = sd;
@@ -158,13 +157,13 @@ public static class Utils
         Rigidbody rigidbody = car.carState.rigidbody;
         rigidbody.isKinematic = false;
         RigidbodyTool.SetConstraints(car, RigidbodyConstraints.None);
-        CharacterController component = car.GetComponent<CharacterController>();
+        CharacterController characterController = car.GetComponent<CharacterController>();
         // With a CharacterController present it is disabled so it cannot fight the rigidbody.
         // Vertical speed is zeroed before being copied to the rigidbody so the car does not launch
         // up or down.
-        if ((bool)component)
+        if (characterController)
         {
-            component.enabled = false;
+            characterController.enabled = false;
             car.carState.velocity.y = 0f;
             rigidbody.velocity = car.carState.velocity;
             rigidbody.useGravity = true;
@@ -181,7 +180,7 @@ public static class Utils
         {
             for (int i = 0; i < car.BodyColliders.Length; i++)
             {
-                if ((bool)car.BodyColliders[i])
+                if (car.BodyColliders[i])
                 {
                     car.BodyColliders[i].isTrigger = false;
                     // Body colliders become solid and move to the Default layer so they collide
@@ -205,18 +204,18 @@ public static class Utils
     private static void changeWingShaderForShow3D(GameObject node, string wingName)
     {
         Transform transform = node.transform.FindChild(wingName);
-        if ((bool)transform)
+        if (transform)
         {
-            GameObject gameObject = transform.gameObject;
-            SkinnedMeshRenderer[] componentsInChildren = gameObject.GetComponentsInChildren<SkinnedMeshRenderer>();
-            if (componentsInChildren != null)
+            GameObject wingObject = transform.gameObject;
+            SkinnedMeshRenderer[] renderers = wingObject.GetComponentsInChildren<SkinnedMeshRenderer>();
+            if (renderers != null)
             {
-                for (int i = 0; i < componentsInChildren.Length; i++)
+                for (int i = 0; i < renderers.Length; i++)
                 {
-                    if (componentsInChildren[i].material.shader.name == "Transparent/Cutout/Diffuse")
+                    if (renderers[i].material.shader.name == "Transparent/Cutout/Diffuse")
                     {
-                        componentsInChildren[i].material = new Material(componentsInChildren[i].material);
-                        componentsInChildren[i].material.shader = Shader.Find("Transparent/Cutout/CustomDiffuse");
+                        renderers[i].material = new Material(renderers[i].material);
+                        renderers[i].material.shader = Shader.Find("Transparent/Cutout/CustomDiffuse");
                     }
                 }
             }
@@ -225,10 +224,10 @@ public static class Utils
         for (int j = 0; j < node.transform.childCount; j++)
         {
             transform = node.transform.GetChild(j);
-            if ((bool)transform)
+            if (transform)
             {
-                GameObject node2 = transform.gameObject;
-                changeWingShaderForShow3D(node2, wingName);
+                GameObject child = transform.gameObject;
+                changeWingShaderForShow3D(child, wingName);
             }
         }
     }
@@ -282,10 +281,10 @@ public static class Utils
         {
             transform = node.transform;
         }
-        if ((bool)transform)
+        if (transform)
         {
-            GameObject gameObject = transform.gameObject;
-            SkinnedMeshRenderer[] renderers = gameObject.GetComponentsInChildren<SkinnedMeshRenderer>();
+            GameObject matchedObject = transform.gameObject;
+            SkinnedMeshRenderer[] renderers = matchedObject.GetComponentsInChildren<SkinnedMeshRenderer>();
             if (renderers != null)
             {
                 for (int i = 0; i < renderers.Length; i++)
@@ -305,7 +304,7 @@ public static class Utils
         for (int k = 0; k < node.transform.childCount; k++)
         {
             transform = node.transform.GetChild(k);
-            if ((bool)transform)
+            if (transform)
             {
                 GameObject child = transform.gameObject;
                 ChangeShader(child, nodeName, newShaderName, oldShaderName);
@@ -495,10 +494,10 @@ public static class Utils
             string[] boxPaths = Singleton<BoxConfig>.Instance.GetClothesBoxStr(int.Parse(ids[0]));
             for (int j = 0; j < boxPaths.Length; j++)
             {
-                ClothesIdentifier identifier2 = SuitConfig.PicPathToIdentifier(boxPaths[j]);
-                if (identifier2 != ClothesIdentifier.None)
+                ClothesIdentifier boxIdentifier = SuitConfig.PicPathToIdentifier(boxPaths[j]);
+                if (boxIdentifier != ClothesIdentifier.None)
                 {
-                    result[(int)identifier2] = boxPaths[j];
+                    result[(int)boxIdentifier] = boxPaths[j];
                 }
             }
         }
@@ -991,8 +990,7 @@ public static class Utils
                 list.Add(defaultVal);
             }
         }
-        int[] result = list.ToArray();
-        return result;
+        return list.ToArray();
     }
 
     /// <summary>
@@ -1013,8 +1011,7 @@ public static class Utils
                 list.Add(false);
             }
         }
-        bool[] result = list.ToArray();
-        return result;
+        return list.ToArray();
     }
 
     /// <summary>
@@ -1032,8 +1029,7 @@ public static class Utils
         int length = (int)Math.Ceiling(bytes.Length / 3d) * 4;
         char[] chars = new char[length];
         Convert.ToBase64CharArray(bytes, 0, bytes.Length, chars, 0);
-        string result = new string(chars);
-        return result;
+        return new string(chars);
     }
 
     public static string Base64ToString(string base64)
@@ -1204,14 +1200,14 @@ public static class Utils
         {
             for (int i = 0; i < _view.frontGraphics.Length; i++)
             {
-                if ((bool)_view.frontGraphics[i])
+                if (_view.frontGraphics[i])
                 {
                     bounds.Encapsulate(_view.frontGraphics[i].GetComponent<MeshRenderer>().bounds);
                 }
             }
             for (int j = 0; j < _view.rearGraphics.Length; j++)
             {
-                if ((bool)_view.rearGraphics[j])
+                if (_view.rearGraphics[j])
                 {
                     bounds.Encapsulate(_view.rearGraphics[j].GetComponent<MeshRenderer>().bounds);
                 }
@@ -1447,8 +1443,7 @@ public static class Utils
     {
         DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         long ticks = epoch.Ticks + sec * 10000000L;
-        DateTime result = new DateTime(ticks, DateTimeKind.Utc);
-        return result;
+        return new DateTime(ticks, DateTimeKind.Utc);
     }
 
     /// <summary>

@@ -146,13 +146,13 @@ public class FileTool
         string dirName = GetDirectoryPath(path);
         try
         {
-            string p = dirName;
-            if (p.EndsWith("/"))
+            string trimmedDir = dirName;
+            if (trimmedDir.EndsWith("/"))
             {
-                p = p.Substring(0, p.Length - 1);
+                trimmedDir = trimmedDir.Substring(0, trimmedDir.Length - 1);
             }
 
-            string parentPath = System.IO.Path.GetDirectoryName(p);
+            string parentPath = System.IO.Path.GetDirectoryName(trimmedDir);
             if (false == Directory.Exists(parentPath))
                 CreateDirectoryIfNoExists(parentPath);
 
@@ -182,15 +182,15 @@ public class FileTool
 
             FileSystemInfo[] fileinfo = dir.GetFileSystemInfos();  //返回目录中所有文件和子目录
 
-            foreach (FileSystemInfo i in fileinfo)
+            foreach (FileSystemInfo entry in fileinfo)
 
             {
 
-                if (i is DirectoryInfo)            //判断是否文件夹
+                if (entry is DirectoryInfo)            //判断是否文件夹
 
                 {
 
-                    DirectoryInfo subdir = new DirectoryInfo(i.FullName);
+                    DirectoryInfo subdir = new DirectoryInfo(entry.FullName);
 
                     subdir.Delete(true);          //删除子目录和文件
 
@@ -200,7 +200,7 @@ public class FileTool
 
                 {
 
-                    System.IO.File.Delete(i.FullName);      //删除指定文件
+                    System.IO.File.Delete(entry.FullName);      //删除指定文件
 
                 }
 
@@ -471,8 +471,8 @@ public class FileTool
     {
         filePath = PathExtensions.Normalize(filePath);
         filePath = filePath.TrimEnd('/');
-        int ind = filePath.LastIndexOf("/", StringComparison.OrdinalIgnoreCase);
-        return PathExtensions.Combine(filePath.Substring(0, ind), filePath.Substring(ind + 1).ToFirstUpper());
+        int lastSlash = filePath.LastIndexOf("/", StringComparison.OrdinalIgnoreCase);
+        return PathExtensions.Combine(filePath.Substring(0, lastSlash), filePath.Substring(lastSlash + 1).ToFirstUpper());
     }
 
 	// clean file data start with 0xEF,0xBB,0xBF
@@ -529,9 +529,9 @@ public class FileTool
     /// </summary>
     public static string GetDirectoryName(string path)
     {
-        string str = Path.GetDirectoryName(path);
-        str =  str.Substring(str.LastIndexOf('\\') + 1);
-        return str;
+        string dirName = Path.GetDirectoryName(path);
+        dirName =  dirName.Substring(dirName.LastIndexOf('\\') + 1);
+        return dirName;
 
     }
 
@@ -600,13 +600,13 @@ public class FileTool
                     return cacheFilePath;
                 }
 
-                string filePath2 = string.Format(Application.persistentDataPath + "/{0}/" + fileName, FileConfig.ResVersion);
-                D.Log("filePath={0}", filePath2);
+                string persistentFilePath = string.Format(Application.persistentDataPath + "/{0}/" + fileName, FileConfig.ResVersion);
+                D.Log("filePath={0}", persistentFilePath);
 
-                FileInfo f = new FileInfo(filePath2);
+                FileInfo f = new FileInfo(persistentFilePath);
                 if (f.Exists)
                 {
-                    return "file:///" + filePath2;
+                    return "file:///" + persistentFilePath;
                 }
 
                 break;
@@ -615,8 +615,7 @@ public class FileTool
 
         string url = bundleUrl.Replace("file:///", string.Empty);
         string lastFix = Path.GetFileName(url);
-        string url2 = url.Replace(lastFix, fileName);
-        return url2;
+        return url.Replace(lastFix, fileName);
     }
 
     /// <summary>

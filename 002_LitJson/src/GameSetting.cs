@@ -270,8 +270,7 @@ public partial class GameSetting
 
     public Languague getCurLang()
     {
-        Languague lang = Languague.zh_CN;
-        return lang;
+        return Languague.zh_CN;
     }
 
     Languague CanLang(Languague lang)
@@ -285,8 +284,8 @@ public partial class GameSetting
         List<Languague> langs = new List<Languague>();
         foreach (var g in get)
         {
-            Languague g1 = (Languague)Enum.Parse(typeof(Languague), g);
-            langs.Add(g1);
+            Languague parsedLang = (Languague)Enum.Parse(typeof(Languague), g);
+            langs.Add(parsedLang);
         }
         if (langs.Contains(lang))
         {

@@ -36,9 +36,9 @@ namespace CarLogic
             this.Position.y = reader.ReadSingle();
             this.Position.z = reader.ReadSingle();
             // Target count is a single byte, so at most 255 targets are read.
-            int num = reader.ReadByte();
-            this.TargetIds = new uint[num];
-            for (int i = 0; i < num; i++)
+            int targetCount = reader.ReadByte();
+            this.TargetIds = new uint[targetCount];
+            for (int i = 0; i < targetCount; i++)
             {
                 this.TargetIds[i] = reader.ReadUInt32();
             }
@@ -56,8 +56,8 @@ namespace CarLogic
             writer.Write((byte) this.TargetIds.Length);
             for (int i = 0; i < this.TargetIds.Length; i++)
             {
-                uint data = this.TargetIds[i];
-                writer.Write(data);
+                uint targetId = this.TargetIds[i];
+                writer.Write(targetId);
             }
         }
     }

@@ -50,8 +50,7 @@ namespace bellera
 		public string decodeJsonForJava (string strJson)
 		{
 			JSONNode json = JSON.Parse (strJson);
-			string strSDKs = null;
-			return strSDKs;
+			return null;
 		}
 
 		//------------------------------- begin ---------------------------------
@@ -87,10 +86,10 @@ namespace bellera
 				// Expects "k1=v1,k2=v2"; a pair without '=' throws IndexOutOfRange, a duplicate
 				// key throws ArgumentException, and '=' inside a value is cut off.
 				string[] sArray = message.Split(',');      
-				foreach (string i in sArray)
+				foreach (string pair in sArray)
 				{
-					string[] temp = i.Split('=');
-					dic.Add(temp[0], temp[1]);
+					string[] keyAndValue = pair.Split('=');
+					dic.Add(keyAndValue[0], keyAndValue[1]);
 				}
 			}
 			
@@ -120,8 +119,7 @@ namespace bellera
 
 			byte[] bytes = Encoding.UTF8.GetBytes(sbFormatList.ToString());
 			
-			string sValue = Encoding.Default.GetString(bytes);
-			return sValue;
+			return Encoding.Default.GetString(bytes);
 		}
 		
 		static public List<string> StringToList(string value)
@@ -130,9 +128,9 @@ namespace bellera
 			string[] arrayVar = value.Split(',');
 			List<string> vars = new List<string>();
 			if (arrayVar != null) {
-				foreach(string aa in arrayVar)
+				foreach(string part in arrayVar)
 				{
-					vars.Add(aa);
+					vars.Add(part);
 				}
 			}
 
