@@ -20,7 +20,7 @@ public class UploadForZip : MonoBehaviour
     /// <summary>
     /// 远程地图资源地址
     /// </summary>
-    public static readonly string SERVER_RES_URL = "http://203.0.113.10/www/car/upload/android/";
+    public static readonly string SERVER_RES_URL = "https://203.0.113.10/www/car/upload/android/";
 
     System.Action<int> _funcCallBack;
     System.Action<bool> _needUplpad;
