@@ -74,6 +74,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ASavedLoginKeepsItsBoundFlagApartFromTheAccountSwitchFlag()
+        {
+            var login = Singleton<LoginUtily>.Instance;
+            login.SaveLogin("s1", "player1", "pw", true, false);
+            Assert.True(login.AccountBound("s1"));
+            login.SaveLogin("s1", "player1", "pw", false, true);
+            Assert.False(login.AccountBound("s1"));
+        }
+
+        [Fact]
         public void ANewAccountIsRegisteredWhenBothPasswordsAgree()
         {
             LoginScreen();

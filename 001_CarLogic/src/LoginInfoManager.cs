@@ -11,6 +11,7 @@ public class LoginUtily : Singleton<LoginUtily>, IInit
     public const string c_AccountName = "{0}AccountName";
     public const string c_Password = "{0}Password";
     public const string c_AccountBound = "{0}{1}AccountBinded";
+    public const string c_CanChangeAccount = "{0}{1}CanChangeAccount";
 
 
     private int ReconnectTryTime;
@@ -64,7 +65,7 @@ public class LoginUtily : Singleton<LoginUtily>, IInit
         AdvancePlayerPrefs.SetString(string.Format(c_AccountName, serverName), accountName);
         AdvancePlayerPrefs.SetString(string.Format(c_Password, serverName), password);
         AdvancePlayerPrefs.SetInt(string.Format(c_AccountBound, serverName, accountName), bound ? 1 : 0);
-        AdvancePlayerPrefs.SetInt(string.Format(c_AccountBound, serverName, accountName), isCanChangeAccount ? 1 : 0);
+        AdvancePlayerPrefs.SetInt(string.Format(c_CanChangeAccount, serverName, accountName), isCanChangeAccount ? 1 : 0);
         AdvancePlayerPrefs.Save();
 
         D.LogWarning(string.Format("Save Login {0}\t{1}\t{2}", serverName, accountName, bound));
