@@ -145,6 +145,21 @@ namespace Tests
         }
 
         [Fact]
+        public void PauseTellsTheServerTheSdkLoginIsOn()
+        {
+            Boot();
+            NetManager.GateWay.Url = "127.0.0.1";
+            NetManager.GateWay.Port = server.TcpPort;
+            NetManager.GateWay.Connect();
+            Assert.True(Until(() => NetManager.GateWay.IsConnected()));
+            adManager.Instance.isCloseSerAd = false;
+            NetManager.Instance.setbEntrySDK(true);
+            NetManager.Instance.OnApplicationPause(true);
+            Assert.True(Until(() => server.Last(7, 1) != null));
+            Assert.True(server.Last(7, 1).GetField<bool>("sdkon"));
+        }
+
+        [Fact]
         public void ServerClosingTheConnectionIsReportedAndTheSocketConnectsAgain()
         {
             var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);

@@ -315,10 +315,7 @@ public class NetManager : AbstractView
             }
             else
             {
-                pack.SetField("sdkon", bEntrySDK);//登录SDK
-                // This second SetField on the same key overwrites the first, so the ad flag is
-                // what is sent.
-                pack.SetField("sdkon", adManager.Instance.isCloseSerAd);
+                pack.SetField("sdkon", bEntrySDK || adManager.Instance.isCloseSerAd);//登录SDK或广告
             }
 
             NetManager.GateWay.Send(pack, Module_JsonProtocol.Protocol.MAIN_GAME, Module_JsonProtocol.Protocol.GM_PAUSE);
