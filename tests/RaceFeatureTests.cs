@@ -587,6 +587,15 @@ namespace Tests
         }
 
         [Fact]
+        public void SpeedAndItemGuideProgressGoToTheServerApart()
+        {
+            AccountSend.SetSkillDriverLevel(2, 3);
+            var sent = Sent(10, 127);
+            Assert.Equal(2, sent.GetField<int>(FieldName.SpeedGuideProgress));
+            Assert.Equal(3, sent.GetField<int>(FieldName.ItemGuideProgress));
+        }
+
+        [Fact]
         public void GuideAndUnlocksFollowThePlayersProgress()
         {
             Table<UnlockLimitInfo>("unlock_limit.bytes", "Id\tPlayerLevel\tOpenedDriverLevel\tTitle\tPreTitle\tSpriteName", "SeasonRace\t20\t7\t\t\t");

@@ -338,7 +338,7 @@ public class AccountSend
 	{
 		NetModule.NetPacket netPacket = new NetModule.NetPacket();
 		netPacket.SetField("speedGuideProgress", speedLevel);
-		netPacket.SetField("speedGuideProgress", propLevel);
+		netPacket.SetField("itemGuideProgress", propLevel);
 		NetManager.Instance.GSend(netPacket, 10, 127);
 	}
 

@@ -240,10 +240,9 @@ public class FieldName
     public const string SpeedGuideProgressShort = "SGP";
 
     /// <summary>
-    /// This item-guide constant holds the same "speedGuideProgress" string as SpeedGuideProgress,
-    /// so the two read the same field. Only the short forms differ: IGP here and SGP there.
+    /// Full key for the item guide progress; IGP is its short form.
     /// </summary>
-    public const string ItemGuideProgress = "speedGuideProgress";
+    public const string ItemGuideProgress = "itemGuideProgress";
     public const string ItemGuideProgressShort = "IGP";
 
     /// <summary>
