@@ -126,6 +126,15 @@ namespace Tests
         }
 
         [Fact]
+        public void LookingAtAShadowReportsItsOwnConditionNotTheGuildFriendListOne()
+        {
+            Connect();
+            Assert.NotEqual(CondContainer.MatchCondId(new[] { BaseId.MapRankShadow }), CondContainer.MatchCondId(new[] { BaseId.GuildFriendList }));
+            new MapRankData().SendLookShadowTask();
+            Assert.Equal(304, Sent(75, 19).GetField<int>("condId"));
+        }
+
+        [Fact]
         public void TaskWindowListsTheTasksOfItsTypeAndClaimsAReward()
         {
             Connect();

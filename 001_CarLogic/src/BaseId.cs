@@ -46,10 +46,9 @@ public enum BaseId
     NearByFriendList = 39,
     OnlineFriendList = 40,
     /// <summary>
-    /// GuildFriendList is set to 125 out of sequence, the same value MapRankShadow uses below.
-    /// Casting 125 back gives only one of the two names.
+    /// GuildFriendList takes the first number after the last member, as 41 is taken.
     /// </summary>
-    GuildFriendList = 125,
+    GuildFriendList = 135,
     ItemData = 41,
     SendMessage = 42,
     ChatImage = 43,
@@ -138,9 +137,6 @@ public enum BaseId
     Option_AccountBind = 122,
     Reward_RandomCard = 123,
     PersonBaseInfo = 124,
-    /// <summary>
-    /// This shares 125 with GuildFriendList. Everything after it continues from 126.
-    /// </summary>
     MapRankShadow=125,
     Race_DirftSuccess = 126,
     Race_QTESuccess = 127,

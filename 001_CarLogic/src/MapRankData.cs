@@ -94,7 +94,7 @@ public class MapRankData {
 
     private void BuildTasks() {
         if (CondContainerManager.Manager(CondId.MapRankShadow) == null) {
-            BaseId[] baseIds = { BaseId.GuildFriendList };//不是确定只是做个id占位
+            BaseId[] baseIds = { BaseId.MapRankShadow };
             CondContainer.CreateContainer(CondId.MapRankShadow, baseIds, true, true);
         }
     }
@@ -264,7 +264,7 @@ public class MapRankData {
 
     public void SendLookShadowTask() {
         if (CondContainerManager.Manager(CondId.MapRankShadow) != null) {
-            Singleton<ListenerManager>.Instance.listener(CondId.MapRankShadow, true, BaseId.GuildFriendList, null);
+            Singleton<ListenerManager>.Instance.listener(CondId.MapRankShadow, true, BaseId.MapRankShadow, null);
         }
     }
 
