@@ -29,6 +29,20 @@ namespace Tests
             Assert.Equal(new[] { "garage 5", "person 5" }, got);
         }
 
+        [Fact]
+        public void EventNotifiersGoOnForwardingAfterADelegateThrew()
+        {
+            int clicks = 0;
+            var bad = new GameObject("Bad").AddComponent<UIEventNotify>();
+            bad.onClick = new EventDelegate(() => throw new System.InvalidOperationException("handler failed"));
+            var good = new GameObject("Good").AddComponent<UIEventNotify>();
+            good.onClick = new EventDelegate(() => clicks++);
+            UICamera.Click(bad.gameObject);
+            UICamera.Click(good.gameObject);
+            UICamera.Click(good.gameObject);
+            Assert.Equal(2, clicks);
+        }
+
         static string Scene(string id, string type, string path = "")
         {
             return "<Scene id=\"" + id + "\" GameSceneType=\"" + type + "\" path=\"" + path + "\" DestroyWeight=\"0\" Background=\"0\" BackgroundMusic=\"\" TopWidgetGoBack=\"1\" " +

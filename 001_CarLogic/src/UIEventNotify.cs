@@ -34,12 +34,15 @@ public class UIEventNotify : MonoBehaviour
         if (current != null) return;
         current = this;
 
-        if (isOver) onHoverOver.Execute();
-        else onHoverOut.Execute();
-
-        // If Execute throws, current is never reset, and every later event on every UIEventNotify
-        // is skipped.
-        current = null;
+        try
+        {
+            if (isOver) onHoverOver.Execute();
+            else onHoverOut.Execute();
+        }
+        finally
+        {
+            current = null;
+        }
     }
 
     void OnPress(bool pressed)
@@ -47,10 +50,15 @@ public class UIEventNotify : MonoBehaviour
         if (current != null) return;
         current = this;
 
-        if (pressed) onPress.Execute();
-        else onRelease.Execute();
-
-        current = null;
+        try
+        {
+            if (pressed) onPress.Execute();
+            else onRelease.Execute();
+        }
+        finally
+        {
+            current = null;
+        }
     }
 
     void OnSelect(bool selected)
@@ -58,10 +66,15 @@ public class UIEventNotify : MonoBehaviour
         if (current != null) return;
         current = this;
 
-        if (selected) onSelect.Execute();
-        else onDeselect.Execute();
-
-        current = null;
+        try
+        {
+            if (selected) onSelect.Execute();
+            else onDeselect.Execute();
+        }
+        finally
+        {
+            current = null;
+        }
     }
 
     void OnClick()
@@ -69,9 +82,14 @@ public class UIEventNotify : MonoBehaviour
         if (current != null) return;
         current = this;
 
-        onClick.Execute();
-
-        current = null;
+        try
+        {
+            onClick.Execute();
+        }
+        finally
+        {
+            current = null;
+        }
     }
 
     void OnDoubleClick()
@@ -79,9 +97,14 @@ public class UIEventNotify : MonoBehaviour
         if (current != null) return;
         current = this;
 
-        onDoubleClick.Execute();
-
-        current = null;
+        try
+        {
+            onDoubleClick.Execute();
+        }
+        finally
+        {
+            current = null;
+        }
     }
 
     void OnDragStart()
@@ -89,9 +112,14 @@ public class UIEventNotify : MonoBehaviour
         if (current != null) return;
         current = this;
 
-        onDragStart.Execute();
-
-        current = null;
+        try
+        {
+            onDragStart.Execute();
+        }
+        finally
+        {
+            current = null;
+        }
     }
 
     void OnDragEnd()
@@ -99,9 +127,14 @@ public class UIEventNotify : MonoBehaviour
         if (current != null) return;
         current = this;
 
-        onDragEnd.Execute();
-
-        current = null;
+        try
+        {
+            onDragEnd.Execute();
+        }
+        finally
+        {
+            current = null;
+        }
     }
 
     /// <summary>
@@ -112,9 +145,14 @@ public class UIEventNotify : MonoBehaviour
         if (current != null) return;
         current = this;
 
-        onDragOver.Execute();
-
-        current = null;
+        try
+        {
+            onDragOver.Execute();
+        }
+        finally
+        {
+            current = null;
+        }
     }
 
     void OnDragOut(GameObject go)
@@ -122,9 +160,14 @@ public class UIEventNotify : MonoBehaviour
         if (current != null) return;
         current = this;
 
-        onDragOut.Execute();
-
-        current = null;
+        try
+        {
+            onDragOut.Execute();
+        }
+        finally
+        {
+            current = null;
+        }
     }
 
     void OnDrag(Vector2 delta)
@@ -132,8 +175,13 @@ public class UIEventNotify : MonoBehaviour
         if (current != null) return;
         current = this;
 
-        onDrag.Execute();
-
-        current = null;
+        try
+        {
+            onDrag.Execute();
+        }
+        finally
+        {
+            current = null;
+        }
     }
 }
