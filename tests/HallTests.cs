@@ -94,6 +94,32 @@ namespace Tests
         }
 
         [Fact]
+        public void AStoryTriggeredAsAnotherEndsWaitsForItsTurnLikeTheRest()
+        {
+            Shipped.Load(Dir, configs: true);
+            Singleton<GlobalData>.Instance.XmlDatas["story_trigger.bytes"] = "TriggerEvent\tTriggerArgs\tLv\tHonor\tFriendCount\tLevelRecord\tItemCount\tUnlockSystem\tStoryId\n" +
+                "LevelUp\t5\t0\t0\t0\t\t\t\t7\nLevelUp\t6\t0\t0\t0\t\t\t\t8";
+            Singleton<GlobalData>.Instance.XmlDatas["story.bytes"] = "StoryId\tFace\tPlace\tDialogue\tSoundName\tAvatar\n7\tnormal\t0\tfirst\t\t\n8\tnormal\t0\tsecond\t\t";
+            TableReader.Release<StoryTriggerInfo>();
+            TableReader.Release<StoryInfo>();
+
+            // The level has no story of its own; as it ends, a level-up story is triggered, and another after it.
+            StoryTrigger.TriggerOpenPve(1, 1, () => StoryTrigger.TriggerLevelUp(5));
+            StoryTrigger.TriggerLevelUp(6);
+            var shown = new List<string>();
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(Until(() => Find("NewbeeDialog(Clone)/BlackScreen") != null));
+                Player.RunFrames(30);
+                foreach (var label in Object.FindObjectsOfType<UILabel>())
+                    if (label.name == "LabelLeftWords") shown.Add(label.text);
+                Tap("NewbeeDialog(Clone)/BlackScreen");
+                Assert.True(Until(() => Find("NewbeeDialog(Clone)/BlackScreen") == null));
+            }
+            Assert.Equal(new[] { "first", "second" }, shown);
+        }
+
+        [Fact]
         public void TheUnlockPreviewShowsTheSameTitleWhenOpenedAgain()
         {
             Hall();

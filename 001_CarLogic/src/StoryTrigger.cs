@@ -154,12 +154,13 @@ public static class StoryTrigger
         }
 
         async.Then(() => {
-            // Dequeued only after every story has finished, then the next trigger is played.
-            playQueue.Dequeue();
+            // Dequeued only after every story and the callback have finished, so a trigger the
+            // callback fires waits in the queue; then the next trigger is played.
             if (onFinish != null)
             {
                 onFinish();
             }
+            playQueue.Dequeue();
             NextStory();
         });
     }
