@@ -43,6 +43,25 @@ namespace Tests
             Assert.Equal(2, clicks);
         }
 
+        [Fact]
+        public void AnImageButtonIgnoringItsColliderShowsTheDisabledLookWhenDisabled()
+        {
+            var go = new GameObject("Button");
+            go.AddComponent<BoxCollider>();
+            var sprite = go.AddComponent<UISprite>();
+            sprite.spriteName = "btn";
+            var group = new WidgetStateContainer(sprite, UIImageButtonEx.STATE_COUNT);
+            group.StateList[(int)ButtonState.STATE_DISABLE].stateText = "btn_grey";
+            var button = go.AddComponent<UIImageButtonEx>();
+            button.IgnoreCollider = true;
+            button.Groups = new[] { group };
+
+            button.isEnabled = false;
+            Assert.Equal((false, "btn_grey"), (button.isEnabled, sprite.spriteName));
+            button.isEnabled = true;
+            Assert.Equal((true, "btn"), (button.isEnabled, sprite.spriteName));
+        }
+
         static string Scene(string id, string type, string path = "")
         {
             return "<Scene id=\"" + id + "\" GameSceneType=\"" + type + "\" path=\"" + path + "\" DestroyWeight=\"0\" Background=\"0\" BackgroundMusic=\"\" TopWidgetGoBack=\"1\" " +

@@ -63,13 +63,13 @@ public class UIImageButtonEx : MonoBehaviour
     {
         get
         {
-            // With IgnoreCollider the component's own enabled flag stands for input; otherwise a
-            // missing collider counts as disabled.
+            // With IgnoreCollider the component's own enabled flag and the collider, if any, both
+            // count; otherwise a missing collider counts as disabled.
+            Collider coll = GetComponent<Collider>();
             if (IgnoreCollider)
             {
-                return enabled;
+                return enabled && (!coll || coll.enabled);
             }
-            Collider coll = GetComponent<Collider>();
             return coll && coll.enabled;
         }
         // Without a collider the value is ignored even when IgnoreCollider is set, so such a
