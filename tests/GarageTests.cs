@@ -246,5 +246,18 @@ namespace Tests
             Assert.Equal(5, copy.carModel.NumberOfGears);
             Assert.Equal(0.5f, copy.carModel.SteerCurve.Evaluate(1));
         }
+
+        [Fact]
+        public void CarItemConfigSendsBothGasCurves()
+        {
+            Connect();
+            CarItemConfig.GetInstance().GetCarConfigInfoByCarId(2001).m_gasFactorDmvCurve = new AnimationCurve(new Keyframe(0, 0.5f), new Keyframe(1, 2));
+            var view = new GameObject("Car").AddComponent<CarView>();
+            view.CarId = 2001;
+            new GlobalManager().SendCarItemConfig(view);
+            var sent = Sent(80, 17);
+            Assert.Equal("(0,1)(1,1)", sent.GetField<string>("gasDfsCurve"));
+            Assert.Equal("(0,0.5)(1,2)", sent.GetField<string>("gasDmvCurve"));
+        }
     }
 }

@@ -233,7 +233,7 @@ public class GlobalManager : Singleton<GlobalManager>, IInit, IModuleReceive
         aPacket.SetField("steerCurve", carItemInfo.m_steer_curve.ToStringCurve());
 
         aPacket.SetField("gasDfsCurve", carItemInfo.m_gasFactorDfsCurve.ToStringCurve());
-        aPacket.SetField("gasDmvCurve", carItemInfo.m_gasFactorDfsCurve.ToStringCurve());
+        aPacket.SetField("gasDmvCurve", carItemInfo.m_gasFactorDmvCurve.ToStringCurve());
 
         String strChipIds = String.Empty;
         String strChipOpens = String.Empty;
