@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using CarRaceGlobal;
 using NetModule;
 using UnityEngine;
@@ -245,6 +246,34 @@ namespace Tests
             Assert.Equal(9.5f, (float)copy.carModel.Gravity);
             Assert.Equal(5, copy.carModel.NumberOfGears);
             Assert.Equal(0.5f, copy.carModel.SteerCurve.Evaluate(1));
+        }
+
+        [Fact]
+        public void CarViewDataSavedWithDotDecimalsLoadsUnderACommaCulture()
+        {
+            var car = new GameObject("Car8");
+            var view = car.AddComponent<CarView>();
+            view.Human = new GameObject("Seat").transform;
+            view.Human.parent = car.transform;
+            view.Human.localPosition = new Vector3(0, 0.5f, 0);
+            view.CarRenders = new Renderer[0];
+            view.carModel.Gravity = 9.5f;
+            view.carModel.SteerCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0.5f));
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            try
+            {
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+                var json = CarViewData.ConvertToJson(new CarViewData(view));
+                CultureInfo.CurrentCulture = comma;
+                CarViewData.CreateFromJson(json).GetData(view);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
+            Assert.Equal(9.5f, view.carModel.Gravity);
+            Assert.Equal(new Vector3(0, 0.5f, 0), view.Human.localPosition);
+            Assert.Equal(0.5f, view.carModel.SteerCurve.Evaluate(1));
         }
 
         [Fact]

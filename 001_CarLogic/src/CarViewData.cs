@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using LitJson;
 
@@ -124,47 +125,46 @@ public class CarViewData
                 car.CarMaterial = car.CarRenders[0].material;
             }
 
-            // Parsing uses the current culture, as the ToString calls in SetData do, so data must
-            // be read under the same number format it was written with.
+            // Numbers are read in the invariant format SetData writes, whatever the device's culture.
             car.carModel.AirShip = bool.Parse(AirShip);
             car.carModel.AirShipEffectGroup = ConvertToEffectGroup(AirShipEffectGroup);
-            car.carModel.Gravity = float.Parse(Gravity);
-            car.carModel.ExtraGravity = float.Parse(ExtraGravity);
+            car.carModel.Gravity = float.Parse(Gravity, CultureInfo.InvariantCulture);
+            car.carModel.ExtraGravity = float.Parse(ExtraGravity, CultureInfo.InvariantCulture);
             car.carModel.DragMultiplier = ConvertToVector3(DragMultiplier);
-            car.carModel.GroundFrictionFactor = float.Parse(GroundFrictionFactor);
-            car.carModel.GroundFrictionScale = float.Parse(GroundFrictionScale);
-            car.carModel.AirFrictionFactor = float.Parse(AirFrictionFactor);
-            car.carModel.SideWayFriction = float.Parse(SideWayFriction);
+            car.carModel.GroundFrictionFactor = float.Parse(GroundFrictionFactor, CultureInfo.InvariantCulture);
+            car.carModel.GroundFrictionScale = float.Parse(GroundFrictionScale, CultureInfo.InvariantCulture);
+            car.carModel.AirFrictionFactor = float.Parse(AirFrictionFactor, CultureInfo.InvariantCulture);
+            car.carModel.SideWayFriction = float.Parse(SideWayFriction, CultureInfo.InvariantCulture);
             car.carModel.NumberOfGears = int.Parse(NumberOfGears);
-            car.carModel.AngularDrag = float.Parse(AngularDrag);
-            car.carModel.MaximumTurn = float.Parse(MaxTurn);
-            car.carModel.MinimumTurn = float.Parse(MinTurn);
-            car.carModel.MinRoateRotio = float.Parse(MinRotateRotio);
-            car.carModel.FullRotateTime = float.Parse(FullRotateTime);
-            car.carModel.SteerSpeed = float.Parse(SteerSpeed);
-            car.carModel.MinRatioSteerDragOn = float.Parse(MinRatioSteerDragOn);
+            car.carModel.AngularDrag = float.Parse(AngularDrag, CultureInfo.InvariantCulture);
+            car.carModel.MaximumTurn = float.Parse(MaxTurn, CultureInfo.InvariantCulture);
+            car.carModel.MinimumTurn = float.Parse(MinTurn, CultureInfo.InvariantCulture);
+            car.carModel.MinRoateRotio = float.Parse(MinRotateRotio, CultureInfo.InvariantCulture);
+            car.carModel.FullRotateTime = float.Parse(FullRotateTime, CultureInfo.InvariantCulture);
+            car.carModel.SteerSpeed = float.Parse(SteerSpeed, CultureInfo.InvariantCulture);
+            car.carModel.MinRatioSteerDragOn = float.Parse(MinRatioSteerDragOn, CultureInfo.InvariantCulture);
             car.carModel.SteerCurve = ConvertToAnimationCurve(SteerCurve);
             car.carModel.SteerDragCurve = ConvertToAnimationCurve(SteerDragCurve);
-            car.carModel.MinAngularSpeed = float.Parse(MinAngularSpeed);
-            car.carModel.MinDriftableSpeedRatio = float.Parse(MinDriftableSpeedRatio);
-            car.carModel.MinDriftableSpeed = float.Parse(MinDriftableSpeed);
-            car.carModel.MinDriftRadius = float.Parse(MinDriftRadius);
-            car.carModel.PerfectDriftTime = float.Parse(PerfectDriftTime);
-            car.carModel.Bouncenese = float.Parse(Bouncenese);
-            car.carModel.BackwardFactor = float.Parse(BackwardFactor);
-            car.carModel.suspensionRange = float.Parse(SuspensionRange);
-            car.carModel.suspensionDamper = float.Parse(SuspensionDamper);
-            car.carModel.suspensionSpringFront = float.Parse(SuspensionSpringFront);
-            car.carModel.suspensionSpringRear = float.Parse(SuspensionSpringRear);
+            car.carModel.MinAngularSpeed = float.Parse(MinAngularSpeed, CultureInfo.InvariantCulture);
+            car.carModel.MinDriftableSpeedRatio = float.Parse(MinDriftableSpeedRatio, CultureInfo.InvariantCulture);
+            car.carModel.MinDriftableSpeed = float.Parse(MinDriftableSpeed, CultureInfo.InvariantCulture);
+            car.carModel.MinDriftRadius = float.Parse(MinDriftRadius, CultureInfo.InvariantCulture);
+            car.carModel.PerfectDriftTime = float.Parse(PerfectDriftTime, CultureInfo.InvariantCulture);
+            car.carModel.Bouncenese = float.Parse(Bouncenese, CultureInfo.InvariantCulture);
+            car.carModel.BackwardFactor = float.Parse(BackwardFactor, CultureInfo.InvariantCulture);
+            car.carModel.suspensionRange = float.Parse(SuspensionRange, CultureInfo.InvariantCulture);
+            car.carModel.suspensionDamper = float.Parse(SuspensionDamper, CultureInfo.InvariantCulture);
+            car.carModel.suspensionSpringFront = float.Parse(SuspensionSpringFront, CultureInfo.InvariantCulture);
+            car.carModel.suspensionSpringRear = float.Parse(SuspensionSpringRear, CultureInfo.InvariantCulture);
             car.carModel.centerOfMass = ConvertToVector3(CenterOfMass);
-            car.carModel.FrontWheelRadius = float.Parse(FrontWheelRadius);
-            car.carModel.RearWheelRadius = float.Parse(RearWheelRadius);
-            car.carModel.GasFactor = float.Parse(GasFactor);
+            car.carModel.FrontWheelRadius = float.Parse(FrontWheelRadius, CultureInfo.InvariantCulture);
+            car.carModel.RearWheelRadius = float.Parse(RearWheelRadius, CultureInfo.InvariantCulture);
+            car.carModel.GasFactor = float.Parse(GasFactor, CultureInfo.InvariantCulture);
             car.carModel.GasFactorDfsCurve = ConvertToAnimationCurve(GasFactorDfsCurve);
             car.carModel.GasFactorDmvCurve = ConvertToAnimationCurve(GasFactorDmvCurve);
-            car.carModel.DfsAdjusted = float.Parse(DfsAdjusted);
-            car.carModel.DmvAdjusted = float.Parse(DmvAdjusted);
-            car.carModel.CentrifulgalForce = float.Parse(CentrifulgalForce);
+            car.carModel.DfsAdjusted = float.Parse(DfsAdjusted, CultureInfo.InvariantCulture);
+            car.carModel.DmvAdjusted = float.Parse(DmvAdjusted, CultureInfo.InvariantCulture);
+            car.carModel.CentrifulgalForce = float.Parse(CentrifulgalForce, CultureInfo.InvariantCulture);
         }
     }
 
@@ -198,43 +198,43 @@ public class CarViewData
 
             AirShip = car.carModel.AirShip.ToString();
             AirShipEffectGroup = EffectGroupToString(car.carModel.AirShipEffectGroup);
-            Gravity = ((float)car.carModel.Gravity).ToString();
-            ExtraGravity = car.carModel.ExtraGravity.ToString();
+            Gravity = ((float)car.carModel.Gravity).ToString(CultureInfo.InvariantCulture);
+            ExtraGravity = car.carModel.ExtraGravity.ToString(CultureInfo.InvariantCulture);
             DragMultiplier = Vector3ToString(car.carModel.DragMultiplier);
-            GroundFrictionFactor = car.carModel.GroundFrictionFactor.ToString();
-            GroundFrictionScale = car.carModel.GroundFrictionScale.ToString();
-            AirFrictionFactor = car.carModel.AirFrictionFactor.ToString();
-            SideWayFriction = car.carModel.SideWayFriction.ToString();
+            GroundFrictionFactor = car.carModel.GroundFrictionFactor.ToString(CultureInfo.InvariantCulture);
+            GroundFrictionScale = car.carModel.GroundFrictionScale.ToString(CultureInfo.InvariantCulture);
+            AirFrictionFactor = car.carModel.AirFrictionFactor.ToString(CultureInfo.InvariantCulture);
+            SideWayFriction = car.carModel.SideWayFriction.ToString(CultureInfo.InvariantCulture);
             NumberOfGears = car.carModel.NumberOfGears.ToString();
-            AngularDrag = car.carModel.AngularDrag.ToString();
-            MaxTurn = ((float)car.carModel.MaximumTurn).ToString();
-            MinTurn = ((float)car.carModel.MinimumTurn).ToString();
-            MinRotateRotio = car.carModel.MinRoateRotio.ToString();
-            FullRotateTime = car.carModel.FullRotateTime.ToString();
-            SteerSpeed = car.carModel.SteerSpeed.ToString();
-            MinRatioSteerDragOn = car.carModel.MinRatioSteerDragOn.ToString();
+            AngularDrag = car.carModel.AngularDrag.ToString(CultureInfo.InvariantCulture);
+            MaxTurn = ((float)car.carModel.MaximumTurn).ToString(CultureInfo.InvariantCulture);
+            MinTurn = ((float)car.carModel.MinimumTurn).ToString(CultureInfo.InvariantCulture);
+            MinRotateRotio = car.carModel.MinRoateRotio.ToString(CultureInfo.InvariantCulture);
+            FullRotateTime = car.carModel.FullRotateTime.ToString(CultureInfo.InvariantCulture);
+            SteerSpeed = car.carModel.SteerSpeed.ToString(CultureInfo.InvariantCulture);
+            MinRatioSteerDragOn = car.carModel.MinRatioSteerDragOn.ToString(CultureInfo.InvariantCulture);
             SteerCurve = AnimationCurveToString(car.carModel.SteerCurve);
             SteerDragCurve = AnimationCurveToString(car.carModel.SteerDragCurve);
-            MinAngularSpeed = car.carModel.MinAngularSpeed.ToString();
-            MinDriftableSpeedRatio = car.carModel.MinDriftableSpeedRatio.ToString();
-            MinDriftableSpeed = car.carModel.MinDriftableSpeed.ToString();
-            MinDriftRadius = car.carModel.MinDriftRadius.ToString();
-            PerfectDriftTime = car.carModel.PerfectDriftTime.ToString();
-            Bouncenese = car.carModel.Bouncenese.ToString();
-            BackwardFactor = car.carModel.BackwardFactor.ToString();
-            SuspensionRange = car.carModel.suspensionRange.ToString();
-            SuspensionDamper = car.carModel.suspensionDamper.ToString();
-            SuspensionSpringFront = car.carModel.suspensionSpringFront.ToString();
-            SuspensionSpringRear = car.carModel.suspensionSpringRear.ToString();
+            MinAngularSpeed = car.carModel.MinAngularSpeed.ToString(CultureInfo.InvariantCulture);
+            MinDriftableSpeedRatio = car.carModel.MinDriftableSpeedRatio.ToString(CultureInfo.InvariantCulture);
+            MinDriftableSpeed = car.carModel.MinDriftableSpeed.ToString(CultureInfo.InvariantCulture);
+            MinDriftRadius = car.carModel.MinDriftRadius.ToString(CultureInfo.InvariantCulture);
+            PerfectDriftTime = car.carModel.PerfectDriftTime.ToString(CultureInfo.InvariantCulture);
+            Bouncenese = car.carModel.Bouncenese.ToString(CultureInfo.InvariantCulture);
+            BackwardFactor = car.carModel.BackwardFactor.ToString(CultureInfo.InvariantCulture);
+            SuspensionRange = car.carModel.suspensionRange.ToString(CultureInfo.InvariantCulture);
+            SuspensionDamper = car.carModel.suspensionDamper.ToString(CultureInfo.InvariantCulture);
+            SuspensionSpringFront = car.carModel.suspensionSpringFront.ToString(CultureInfo.InvariantCulture);
+            SuspensionSpringRear = car.carModel.suspensionSpringRear.ToString(CultureInfo.InvariantCulture);
             CenterOfMass = Vector3ToString(car.carModel.centerOfMass);
-            FrontWheelRadius = car.carModel.FrontWheelRadius.ToString();
-            RearWheelRadius = car.carModel.RearWheelRadius.ToString();
-            GasFactor = car.carModel.GasFactor.ToString();
+            FrontWheelRadius = car.carModel.FrontWheelRadius.ToString(CultureInfo.InvariantCulture);
+            RearWheelRadius = car.carModel.RearWheelRadius.ToString(CultureInfo.InvariantCulture);
+            GasFactor = car.carModel.GasFactor.ToString(CultureInfo.InvariantCulture);
             GasFactorDfsCurve = AnimationCurveToString(car.carModel.GasFactorDfsCurve);
             GasFactorDmvCurve = AnimationCurveToString(car.carModel.GasFactorDmvCurve);
-            DfsAdjusted = car.carModel.DfsAdjusted.ToString();
-            DmvAdjusted = car.carModel.DmvAdjusted.ToString();
-            CentrifulgalForce = car.carModel.CentrifulgalForce.ToString();
+            DfsAdjusted = car.carModel.DfsAdjusted.ToString(CultureInfo.InvariantCulture);
+            DmvAdjusted = car.carModel.DmvAdjusted.ToString(CultureInfo.InvariantCulture);
+            CentrifulgalForce = car.carModel.CentrifulgalForce.ToString(CultureInfo.InvariantCulture);
         }
     }
 
@@ -327,7 +327,7 @@ public class CarViewData
             return ret;
         }
 
-        ret.Set(float.Parse(values[0]),float.Parse(values[1]),float.Parse(values[2]));
+        ret.Set(float.Parse(values[0], CultureInfo.InvariantCulture),float.Parse(values[1], CultureInfo.InvariantCulture),float.Parse(values[2], CultureInfo.InvariantCulture));
 
         return ret;
     }
@@ -346,7 +346,7 @@ public class CarViewData
             return ret;
         }
 
-        ret.Set(float.Parse(values[0]), float.Parse(values[1]), float.Parse(values[2]), float.Parse(values[3]));
+        ret.Set(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture), float.Parse(values[2], CultureInfo.InvariantCulture), float.Parse(values[3], CultureInfo.InvariantCulture));
 
         return ret;
     }
@@ -366,8 +366,8 @@ public class CarViewData
             return ret;
         }
 
-        ret.Position.Set(float.Parse(values[0]), float.Parse(values[1]), float.Parse(values[2]));
-        ret.Rotation.Set(float.Parse(values[3]), float.Parse(values[4]), float.Parse(values[5]), float.Parse(values[6]));
+        ret.Position.Set(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture), float.Parse(values[2], CultureInfo.InvariantCulture));
+        ret.Rotation.Set(float.Parse(values[3], CultureInfo.InvariantCulture), float.Parse(values[4], CultureInfo.InvariantCulture), float.Parse(values[5], CultureInfo.InvariantCulture), float.Parse(values[6], CultureInfo.InvariantCulture));
 
         return ret;
     }
@@ -384,7 +384,7 @@ public class CarViewData
         Keyframe[] keys = new Keyframe[count];
         for (int i = 0; i < count; i++)
         {
-            keys[i] = new Keyframe(float.Parse(keyframeStr[i * 5]), float.Parse(keyframeStr[i * 5 + 1]), float.Parse(keyframeStr[i * 5 + 2]), float.Parse(keyframeStr[i * 5 + 3]));
+            keys[i] = new Keyframe(float.Parse(keyframeStr[i * 5], CultureInfo.InvariantCulture), float.Parse(keyframeStr[i * 5 + 1], CultureInfo.InvariantCulture), float.Parse(keyframeStr[i * 5 + 2], CultureInfo.InvariantCulture), float.Parse(keyframeStr[i * 5 + 3], CultureInfo.InvariantCulture));
             keys[i].tangentMode = int.Parse(keyframeStr[i * 5 + 4]);
         }
 
@@ -452,11 +452,11 @@ public class CarViewData
             return curve;
         }
 
-        curve.asymptoteSlip = float.Parse(values[0]);
-        curve.asymptoteValue = float.Parse(values[1]);
-        curve.extremumSlip = float.Parse(values[2]);
-        curve.extremumValue = float.Parse(values[3]);
-        curve.stiffness = float.Parse(values[4]);
+        curve.asymptoteSlip = float.Parse(values[0], CultureInfo.InvariantCulture);
+        curve.asymptoteValue = float.Parse(values[1], CultureInfo.InvariantCulture);
+        curve.extremumSlip = float.Parse(values[2], CultureInfo.InvariantCulture);
+        curve.extremumValue = float.Parse(values[3], CultureInfo.InvariantCulture);
+        curve.stiffness = float.Parse(values[4], CultureInfo.InvariantCulture);
 
         return curve;
     }
@@ -545,7 +545,7 @@ public class CarViewData
 
     static string Vector3ToString(Vector3 vector)
     {
-        return string.Format("{0};{1};{2}", vector.x, vector.y, vector.z);
+        return string.Format(CultureInfo.InvariantCulture, "{0};{1};{2}", vector.x, vector.y, vector.z);
     }
 
     /// <summary>
@@ -563,7 +563,7 @@ public class CarViewData
             {
                 ret += ";";
             }
-            ret += string.Format("{0};{1};{2};{3};{4}", curve.keys[i].time, curve.keys[i].value, curve.keys[i].inTangent, curve.keys[i].outTangent, curve.keys[i].tangentMode);
+            ret += string.Format(CultureInfo.InvariantCulture, "{0};{1};{2};{3};{4}", curve.keys[i].time, curve.keys[i].value, curve.keys[i].inTangent, curve.keys[i].outTangent, curve.keys[i].tangentMode);
         }
 
         return ret;
@@ -584,7 +584,7 @@ public class CarViewData
 
     static string WheelFrictionCurveToString(WheelFrictionCurve curve)
     {
-        return string.Format("{0};{1};{2};{3};{4}", curve.asymptoteSlip, curve.asymptoteValue, curve.extremumSlip, curve.extremumValue, curve.stiffness);
+        return string.Format(CultureInfo.InvariantCulture, "{0};{1};{2};{3};{4}", curve.asymptoteSlip, curve.asymptoteValue, curve.extremumSlip, curve.extremumValue, curve.stiffness);
     }
 
     /// <summary>
@@ -599,7 +599,7 @@ public class CarViewData
         {
             for (int i = 0; i < anchors.Length; i++)
             {
-                ret.Add(string.Format("{0};{1};{2};{3};{4};{5};{6}", anchors[i].Position.x, anchors[i].Position.y, anchors[i].Position.z, anchors[i].Rotation.x, anchors[i].Rotation.y, anchors[i].Rotation.z, anchors[i].Rotation.w));
+                ret.Add(string.Format(CultureInfo.InvariantCulture, "{0};{1};{2};{3};{4};{5};{6}", anchors[i].Position.x, anchors[i].Position.y, anchors[i].Position.z, anchors[i].Rotation.x, anchors[i].Rotation.y, anchors[i].Rotation.z, anchors[i].Rotation.w));
             }
         }
         else
