@@ -276,6 +276,28 @@ namespace Tests
             Assert.Equal(0.5f, view.carModel.SteerCurve.Evaluate(1));
         }
 
+        static Transform Part(Transform car, string name, Texture2D tex)
+        {
+            var part = new GameObject(name);
+            part.transform.parent = car;
+            part.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { Vector3.zero }, uv = new[] { Vector2.zero } };
+            var mat = new Material((Shader)null);
+            mat.SetTexture("_MainTex", tex);
+            part.AddComponent<MeshRenderer>().sharedMaterial = mat;
+            return part.transform;
+        }
+
+        [Fact]
+        public void CarPartsSharingATextureGetItsAtlasCell()
+        {
+            var car = new GameObject("Car").transform;
+            var a = new Texture2D(4, 4) { name = "a" };
+            var b = new Texture2D(4, 4) { name = "b" };
+            MeshCombiner.CombineMeshForCar(new[] { Part(car, "car_1_CC", a), Part(car, "car_2_SS", a), Part(car, "car_3_CC", b) });
+            // a is laid out at (0,0) and b at (4,0) of an 8x8 atlas.
+            Assert.Equal(new[] { new Vector2(0, 0.5f), new Vector2(0, 0.5f), new Vector2(0.5f, 0.5f) }, car.Find("_CC_SS_CC").GetComponent<MeshFilter>().mesh.uv);
+        }
+
         [Fact]
         public void CarItemConfigSendsBothGasCurves()
         {

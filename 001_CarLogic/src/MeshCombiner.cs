@@ -288,11 +288,9 @@ public static class MeshCombiner {
         List<Texture2D> texList = new List<Texture2D>();
         for (int i = 0; i < meshInfo.MaterialList.Count; i++) {
             Texture2D mainTexture = meshInfo.MaterialList[i].GetTexture("_MainTex") as Texture2D;
-            // Textures shared by several parts are collected once, so this array can be shorter
-            // than CombineList and index i may not line up with mesh i.
-            if (texList.Count == 0 || !texList.Contains(mainTexture)) {
-                texList.Add(mainTexture);
-            }
+            // One entry per part, so index i lines up with mesh i; CreateCombineTextureInfo lays
+            // out a shared texture once.
+            texList.Add(mainTexture);
         }
         Texture2D[] texArrayT = texList.ToArray();
 
