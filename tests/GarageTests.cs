@@ -299,6 +299,26 @@ namespace Tests
         }
 
         [Fact]
+        public void EachSubmeshOfACharacterGetsItsOwnAtlasCell()
+        {
+            var one = new Mesh { vertices = new[] { Vector3.zero }, uv = new[] { Vector2.zero }, triangles = new[] { 0, 0, 0 } };
+            var asset = new Mesh();
+            asset.CombineMeshes(new[] { new CombineInstance { mesh = one }, new CombineInstance { mesh = one } }, false, false);
+            var root = new GameObject("Driver");
+            var skin = root.AddComponent<SkinnedMeshRenderer>();
+            skin.sharedMesh = asset;
+            var a = new Material((Shader)null) { mainTexture = new Texture2D(4, 4) { name = "a" } };
+            var b = new Material((Shader)null) { mainTexture = new Texture2D(4, 4) { name = "b" } };
+            skin.sharedMaterials = new[] { a, b };
+            MeshCombiner.CombineSkinnedMesh(root, new List<GameObject> { root }, new List<Transform>());
+            Vector2[] uv = skin.sharedMesh.uv;
+            int[] tri = skin.sharedMesh.triangles;
+            Assert.Equal(new Vector2(0, 0.5f), uv[tri[0]]);
+            Assert.Equal(new Vector2(0.5f, 0.5f), uv[tri[3]]);
+            Assert.Equal(new[] { Vector2.zero, Vector2.zero }, asset.uv);
+        }
+
+        [Fact]
         public void CarItemConfigSendsBothGasCurves()
         {
             Connect();

@@ -198,10 +198,12 @@ public static class MeshCombiner {
                         ((maskSize - rectArray[i].height - rectArray[i].y) + (oldUVsCoor[j].y * rectArray[i].height)) / maskSize
                     );
                 }
-                // This writes into the mesh referenced by the CombineInstance. For skinned input,
-                // every submesh entry shares one mesh, so each write replaces the whole mesh's
-                // UVs.
-                meshInfo.CombineList[i].mesh.uv = newUVsCoor;
+                // Submesh entries share the renderer's asset mesh, so each gets its own copy to
+                // keep its rect.
+                CombineInstance combine = meshInfo.CombineList[i];
+                combine.mesh = Object.Instantiate(combine.mesh);
+                combine.mesh.uv = newUVsCoor;
+                meshInfo.CombineList[i] = combine;
             }
         }
         //合并子网格,不使用变换矩阵
