@@ -319,6 +319,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AKeptShotCameraGivesWayToTheNextShot()
+        {
+            ResetSingleton<ScreenShot>();
+            Singleton<ScreenShot>.Instance.ShowerTexture(null);
+            Singleton<ScreenShot>.Instance.ShowerTexture(null);
+            Player.RunFrame();
+            Assert.Single(Camera.allCameras, c => c.name == "CameraShow");
+        }
+
+        [Fact]
         public void CarItemConfigSendsBothGasCurves()
         {
             Connect();

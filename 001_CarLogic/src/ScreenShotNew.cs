@@ -605,6 +605,12 @@ public class ScreenShot : Singleton<ScreenShot>, IInit
             return null;
         }
 
+        // A kept camera from the last call would go on drawing into the same texRT.
+        if (newCameraShot != null)
+        {
+            UnityEngine.Object.Destroy(newCameraShot);
+        }
+
         GameObject cameraShot = new GameObject("CameraShow");
         cameraShot.transform.position = cameraPos + pos;
         cameraShot.AddComponent<Camera>();
@@ -621,6 +627,10 @@ public class ScreenShot : Singleton<ScreenShot>, IInit
         if (isDestory)
         {
             UnityEngine.Object.Destroy(cameraShot);
+        }
+        else
+        {
+            newCameraShot = cameraShot;
         }
 
         return texRT;
