@@ -299,6 +299,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ASingleWideTextureKeepsItsWholeWidthInTheAtlas()
+        {
+            var car = new GameObject("Car").transform;
+            var part = Part(car, "car_1_CC", new Texture2D(8, 4) { name = "a" });
+            part.GetComponent<MeshFilter>().mesh.uv = new[] { Vector2.one };
+            MeshCombiner.CombineMeshForCar(new[] { part });
+            Assert.Equal(new[] { Vector2.one }, car.Find("_CC").GetComponent<MeshFilter>().mesh.uv);
+        }
+
+        [Fact]
         public void EachSubmeshOfACharacterGetsItsOwnAtlasCell()
         {
             var one = new Mesh { vertices = new[] { Vector3.zero }, uv = new[] { Vector2.zero }, triangles = new[] { 0, 0, 0 } };

@@ -384,7 +384,7 @@ public static class MeshCombiner {
             // and stacks its textures downward from y=0.
             xPos = maxWidth;
             //下一列在上一列最大宽度处开始
-            combineInfo.MaxWidth = maxWidth;
+            combineInfo.MaxWidth = combineInfo.MaxWidth > maxWidth ? combineInfo.MaxWidth : maxWidth;
         }
         combineInfo.Rects = new Rect[texArray.Length];
         //保存Rect
