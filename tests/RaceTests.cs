@@ -454,6 +454,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ItemQuestConditionsKeepTheirItemsWhenOneWasSentLastRace()
+        {
+            CondContainerManager.manager.Clear();
+            Singleton<GlobalData>.Instance.RoomDataTmp = new RoomData();
+            Singleton<GlobalData>.Instance.RoomDataTmp.roomHallVo.gameMode = GameMode.Item;
+            var quests = new RaceQuestManager();
+            quests.Init();
+            // The fog condition was met and sent, so it left; the banana one stayed for the next race.
+            CondContainerManager.RemoveCondId(CondId.ItemRaceUseFog);
+            quests.Init();
+            Singleton<ListenerManager>.Instance.listener(CondId.ItemRaceUseFog, true, BaseId.Fog, null);
+            Assert.Equal(1, CondContainerManager.Manager(CondId.ItemRaceUseFog).SuccessNum);
+            CondContainerManager.manager.Clear();
+            ResetSingleton<ListenerManager>();
+        }
+
+        [Fact]
         public void EveryTechniqueTypeIsBuilt()
         {
             var techniques = new TechniqueManager();

@@ -41,16 +41,14 @@ public class RaceQuestManager {
     public void Init() {
         if(Singleton<CarRaceGlobal.GlobalData>.Instance.RoomDataTmp.roomHallVo.gameMode == GameMode.Item) {
             // Condition ids 2..12 pair in order with base ids 63..73, each alongside ItemMatch.
-            // The counter advances only when a container is created, so if id 3 already exists, id
-            // 4 takes the base id that id 3 would have used.
             int baseIdItems = 63;
             for (int i = 2; i <= 12; i++) {
                 if (CondContainerManager.Manager((CondId) i) == null) {
                     BaseId[] baseIds = new BaseId[] { BaseId.ItemMatch, (BaseId) baseIdItems };
                     D.Log((BaseId) baseIdItems);
-                    baseIdItems ++;
                     CondContainer.CreateContainer((CondId) i, baseIds, false, false);
                 }
+                baseIdItems ++;
             }
 
             // Second pass marks ItemMatch on every item condition, including ones that existed
