@@ -127,6 +127,42 @@ namespace Tests
         }
 
         [Fact]
+        public void ADonationPastTheLastTierIsToldAtThatTiersPrice()
+        {
+            UICamera.Click(UIBottomWidget.Current._toggleGuild.gameObject);
+            Assert.True(Until(() => UIGuildScene.Instance != null));
+            // The donation panel with the parts it looks up, each under RootTween/RootContent.
+            var panel = new GameObject("GuildDonation");
+            panel.SetActive(false);
+            var parts = new List<string> { "LeftSide/WrapTable:UIWrapTable", "RightSide/LabelRemainTimes:UILabel", "RightSide/GridCosts:UIGrid" };
+            foreach (var c in new[] { "Gold", "Diamond" })
+                foreach (var part in new[] { "Button" + c + ":UIButton", "LabelCoin:UILabel", "LabelGuildCoin:UILabel", "LabelGuildIntegral:UILabel" })
+                    parts.Add("RightSide/GridCosts/Root" + c + "/" + part);
+            foreach (var part in parts)
+            {
+                var t = panel.transform;
+                foreach (var name in ("RootTween/RootContent/" + part.Split(':')[0]).Split('/'))
+                {
+                    var child = t.Find(name);
+                    if (child == null) { child = new GameObject(name).transform; child.parent = t; }
+                    t = child;
+                }
+                t.gameObject.AddComponent(part.Split(':')[1]);
+            }
+            var donation = panel.AddComponent<UIGuildDonation>();
+            donation.OnClose = () => { };
+            panel.SetActive(true);
+            donation.Visable = true;
+            // Two gold tiers, of 100 and 200; the player has used four donations and has two left.
+            Receive(Pack(77, 66, "counts", Ints(1, 2), "currencyCounts", Ints(1, 1), "currencys", Ints(-1, -1), "costs", Ints(100, 200), "points", Ints(10, 20)));
+            Receive(Pack(77, 68, "remainTime", 2, "useTime", 4));
+            Singleton<GlobalData>.Instance.PlayerInfo.Gold = (Int)1000;
+            Tap("ButtonGold");
+            Receive(Pack(77, 72, "result", 0, "point", 20));
+            Assert.StartsWith("Donated 200 ", Toast.Recent.Last());
+        }
+
+        [Fact]
         public void GuildInfoFillsOwnGuild()
         {
             Singleton<GlobalData>.Instance.PlayerInfo.GuildID = 42;

@@ -237,7 +237,6 @@ public class UIGuildDonation : UIBehaviour
         // the next donation, whose tier holds the prices shown. For example, 2 used looks up the
         // entry with count 3.
         useTime += 1;
-        donateTimesUsed = useTime;
 
         // Past the last tier the price stays at the last entry. For example, 7 used with 5 tiers
         // still shows tier 5.
@@ -245,6 +244,7 @@ public class UIGuildDonation : UIBehaviour
         {
             useTime = guildDonationList.Count;
         }
+        donateTimesUsed = useTime;
 
         GuildDonationVo vo = guildDonationList.Find(temp => temp.count == useTime);
         // A currencyType of -1 marks the gold option and -2 the diamond option. A tier without one
