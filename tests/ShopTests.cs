@@ -502,6 +502,27 @@ namespace Tests
         }
 
         [Fact]
+        public void AGambleThatWinsACarShowsTheCar()
+        {
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
+            // The draw's Spine opening, with its skeleton and camera, over the gamble window.
+            var anim = new GameObject("Largecar_animation");
+            new GameObject("Largecar_SA").AddComponent<SkeletonAnimation>().transform.parent = anim.transform;
+            new GameObject("Camera").AddComponent<Camera>().transform.parent = anim.transform;
+            var window = new GameObject("GambleWindow");
+            window.SetActive(false);
+            UIGambleWindow.Current = window.AddComponent<UIGambleWindow>();
+            SceneShowNewCar.carIds.Clear();
+            Singleton<WindowPriorityMessageQueue>.Instance.Locked = true; // the show waits its turn in the window queue
+            anim.AddComponent<SpineGambleCtrl>().PlayAnimation(GambleCurrencyType.DIAMOND, L(new GamblePrizeData(2001, 1, 7, 0)));
+            Until(() => SceneShowNewCar.CarIds.Count > 0);
+            Assert.Equal(L(2001), SceneShowNewCar.CarIds);
+            Assert.Equal(L(7), SceneShowNewCar.CarEndTimes);
+            UIGambleWindow.Current = null;
+        }
+
+        [Fact]
         public void TreasureCabinetPushAndOpening()
         {
             Connect();

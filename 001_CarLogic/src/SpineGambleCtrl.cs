@@ -86,12 +86,15 @@ public class SpineGambleCtrl : UIBehaviour
         int[] carIdArray = GambleDefine.GetCarIds(_listPrize);
         int[] leftTimeArray = GambleDefine.GetLeftTime(_listPrize);
 
-        // When the prizes contain cars the method returns and the duplicate toast waits for
+        // When the prizes contain cars they are shown first, and the duplicate toast waits for
         // OnShowCarEndCallback instead.
         if(carIdArray != null && leftTimeArray != null)
         {
             if(carIdArray.Length >0 && leftTimeArray.Length > 0)
             {
+                _camera.enabled = false;
+                UIGambleWindow.Current.Visable = false;
+                SceneShowNewCar.ShowNewCarMessage(new List<int>(carIdArray), new List<int>(leftTimeArray), OnShowCarEndCallback);
                 return;
             }
         }
