@@ -502,6 +502,21 @@ namespace Tests
         }
 
         [Fact]
+        public void PetSubTabsOpenForAPetAndAPetDressOnSale()
+        {
+            var templates = ItemTemplateConfig.GetInstance();
+            var shipped = templates.m_Defines;
+            templates.m_Defines = new Dictionary<int, ItemTemplateInfo> { { 7001, new ItemTemplateInfo { m_mainItemType = 7, m_subItemType = 1 } },
+                { 7002, new ItemTemplateInfo { m_mainItemType = 2, m_subItemType = 10 } } };
+            // Both visible and in stock.
+            Table<ShopCatalogInfo>("shop_catalog_list.bytes", "shopCatalogId\ttemplateId\tisHide\tisExist\tdisplayTab\tId\n7001\t7001\t0\t1\t0:0\t7001\n7002\t7002\t0\t1\t0:0\t7002");
+            var catalog = new ShopCatalogConfig();
+            catalog.InitXML();
+            templates.m_Defines = shipped;
+            Assert.Equal(new[] { true, true }, catalog.petOpen);
+        }
+
+        [Fact]
         public void AGambleThatWinsACarShowsTheCar()
         {
             GameSetting.Clean();

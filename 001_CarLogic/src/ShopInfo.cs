@@ -509,20 +509,18 @@ public class ShopCatalogConfig
                                 propsOpen[4] = true;
                             }
                         }
-                        if (items.Value.m_isExist && !items.Value.m_isHide)
-                        {
-                            // Reached only when main type is 3, 4, 6 or 9, so the type 7 and type
-                            // 2 tests below never match inside this block.
-                            if (tempinfo.m_mainItemType == 7)
-                            {
-                                petOpen[0] = true;
-                            }
-                            if ((tempinfo.m_mainItemType == 4  && (tempinfo.m_subItemType == 50 || tempinfo.m_subItemType == 51)) || 
-                                (tempinfo.m_mainItemType == 2 && tempinfo.m_subItemType == 10))
-                            {
-                                petOpen[1] = true;
-                            }
-                        }
+                    }
+                }
+                if (items.Value.m_isExist && !items.Value.m_isHide)
+                {
+                    if (tempinfo.m_mainItemType == 7)
+                    {
+                        petOpen[0] = true;
+                    }
+                    if ((tempinfo.m_mainItemType == 4  && (tempinfo.m_subItemType == 50 || tempinfo.m_subItemType == 51)) || 
+                        (tempinfo.m_mainItemType == 2 && tempinfo.m_subItemType == 10))
+                    {
+                        petOpen[1] = true;
                     }
                 }
 
