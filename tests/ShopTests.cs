@@ -502,6 +502,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ATemplatesOptionsInACatalogLeaveOutTheCatalogsOtherTemplates()
+        {
+            Table<ShopItemInfo>("shop_item_list.bytes", "shopItemId\ttemplateId\tshopCatalogId\tcurrencyType\tId\n1\t4001\t9\t-2\t1\n2\t4002\t9\t-2\t2\n3\t4001\t9\t0\t3");
+            var options = new ShopItemConfig();
+            options.InitXML();
+            Assert.Equal(new[] { 1, 3 }, options.GetInfoByTemplateIdAndCatalogId(4001, 9).ConvertAll(i => i.m_shopItemId));
+        }
+
+        [Fact]
         public void PetSubTabsOpenForAPetAndAPetDressOnSale()
         {
             var templates = ItemTemplateConfig.GetInstance();

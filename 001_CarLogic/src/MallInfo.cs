@@ -190,14 +190,14 @@ public class ShopItemConfig
     }
 
     /// <summary>
-    /// Filters only by catalog. _templateId plays no part, and currencyType 0 rows are included.
+    /// Filters by template and catalog; currencyType 0 rows are included.
     /// </summary>
     public List<ShopItemInfo> GetInfoByTemplateIdAndCatalogId(Int32 _templateId, Int32 _catalogId)
     {
         shopItemInfo.Clear();
         foreach (KeyValuePair<int, ShopItemInfo> items in m_Defines)
         {
-            if (items.Value.m_shopCatalogId == _catalogId)
+            if (items.Value.m_templateId == _templateId && items.Value.m_shopCatalogId == _catalogId)
             {
                 shopItemInfo.Add(items.Value);
             }
