@@ -29,6 +29,39 @@ namespace Tests
             Assert.Equal(new[] { "garage 5", "person 5" }, got);
         }
 
+        [Fact]
+        public void EventNotifiersGoOnForwardingAfterADelegateThrew()
+        {
+            int clicks = 0;
+            var bad = new GameObject("Bad").AddComponent<UIEventNotify>();
+            bad.onClick = new EventDelegate(() => throw new System.InvalidOperationException("handler failed"));
+            var good = new GameObject("Good").AddComponent<UIEventNotify>();
+            good.onClick = new EventDelegate(() => clicks++);
+            UICamera.Click(bad.gameObject);
+            UICamera.Click(good.gameObject);
+            UICamera.Click(good.gameObject);
+            Assert.Equal(2, clicks);
+        }
+
+        [Fact]
+        public void AnImageButtonIgnoringItsColliderShowsTheDisabledLookWhenDisabled()
+        {
+            var go = new GameObject("Button");
+            go.AddComponent<BoxCollider>();
+            var sprite = go.AddComponent<UISprite>();
+            sprite.spriteName = "btn";
+            var group = new WidgetStateContainer(sprite, UIImageButtonEx.STATE_COUNT);
+            group.StateList[(int)ButtonState.STATE_DISABLE].stateText = "btn_grey";
+            var button = go.AddComponent<UIImageButtonEx>();
+            button.IgnoreCollider = true;
+            button.Groups = new[] { group };
+
+            button.isEnabled = false;
+            Assert.Equal((false, "btn_grey"), (button.isEnabled, sprite.spriteName));
+            button.isEnabled = true;
+            Assert.Equal((true, "btn"), (button.isEnabled, sprite.spriteName));
+        }
+
         static string Scene(string id, string type, string path = "")
         {
             return "<Scene id=\"" + id + "\" GameSceneType=\"" + type + "\" path=\"" + path + "\" DestroyWeight=\"0\" Background=\"0\" BackgroundMusic=\"\" TopWidgetGoBack=\"1\" " +

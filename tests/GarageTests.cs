@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using CarRaceGlobal;
 using NetModule;
 using UnityEngine;
@@ -245,6 +246,109 @@ namespace Tests
             Assert.Equal(9.5f, (float)copy.carModel.Gravity);
             Assert.Equal(5, copy.carModel.NumberOfGears);
             Assert.Equal(0.5f, copy.carModel.SteerCurve.Evaluate(1));
+        }
+
+        [Fact]
+        public void CarViewDataSavedWithDotDecimalsLoadsUnderACommaCulture()
+        {
+            var car = new GameObject("Car8");
+            var view = car.AddComponent<CarView>();
+            view.Human = new GameObject("Seat").transform;
+            view.Human.parent = car.transform;
+            view.Human.localPosition = new Vector3(0, 0.5f, 0);
+            view.CarRenders = new Renderer[0];
+            view.carModel.Gravity = 9.5f;
+            view.carModel.SteerCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0.5f));
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            try
+            {
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+                var json = CarViewData.ConvertToJson(new CarViewData(view));
+                CultureInfo.CurrentCulture = comma;
+                CarViewData.CreateFromJson(json).GetData(view);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
+            Assert.Equal(9.5f, view.carModel.Gravity);
+            Assert.Equal(new Vector3(0, 0.5f, 0), view.Human.localPosition);
+            Assert.Equal(0.5f, view.carModel.SteerCurve.Evaluate(1));
+        }
+
+        static Transform Part(Transform car, string name, Texture2D tex)
+        {
+            var part = new GameObject(name);
+            part.transform.parent = car;
+            part.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { Vector3.zero }, uv = new[] { Vector2.zero } };
+            var mat = new Material((Shader)null);
+            mat.SetTexture("_MainTex", tex);
+            part.AddComponent<MeshRenderer>().sharedMaterial = mat;
+            return part.transform;
+        }
+
+        [Fact]
+        public void CarPartsSharingATextureGetItsAtlasCell()
+        {
+            var car = new GameObject("Car").transform;
+            var a = new Texture2D(4, 4) { name = "a" };
+            var b = new Texture2D(4, 4) { name = "b" };
+            MeshCombiner.CombineMeshForCar(new[] { Part(car, "car_1_CC", a), Part(car, "car_2_SS", a), Part(car, "car_3_CC", b) });
+            // a is laid out at (0,0) and b at (4,0) of an 8x8 atlas.
+            Assert.Equal(new[] { new Vector2(0, 0.5f), new Vector2(0, 0.5f), new Vector2(0.5f, 0.5f) }, car.Find("_CC_SS_CC").GetComponent<MeshFilter>().mesh.uv);
+        }
+
+        [Fact]
+        public void ASingleWideTextureKeepsItsWholeWidthInTheAtlas()
+        {
+            var car = new GameObject("Car").transform;
+            var part = Part(car, "car_1_CC", new Texture2D(8, 4) { name = "a" });
+            part.GetComponent<MeshFilter>().mesh.uv = new[] { Vector2.one };
+            MeshCombiner.CombineMeshForCar(new[] { part });
+            Assert.Equal(new[] { Vector2.one }, car.Find("_CC").GetComponent<MeshFilter>().mesh.uv);
+        }
+
+        [Fact]
+        public void EachSubmeshOfACharacterGetsItsOwnAtlasCell()
+        {
+            var one = new Mesh { vertices = new[] { Vector3.zero }, uv = new[] { Vector2.zero }, triangles = new[] { 0, 0, 0 } };
+            var asset = new Mesh();
+            asset.CombineMeshes(new[] { new CombineInstance { mesh = one }, new CombineInstance { mesh = one } }, false, false);
+            var root = new GameObject("Driver");
+            var skin = root.AddComponent<SkinnedMeshRenderer>();
+            skin.sharedMesh = asset;
+            var a = new Material((Shader)null) { mainTexture = new Texture2D(4, 4) { name = "a" } };
+            var b = new Material((Shader)null) { mainTexture = new Texture2D(4, 4) { name = "b" } };
+            skin.sharedMaterials = new[] { a, b };
+            MeshCombiner.CombineSkinnedMesh(root, new List<GameObject> { root }, new List<Transform>());
+            Vector2[] uv = skin.sharedMesh.uv;
+            int[] tri = skin.sharedMesh.triangles;
+            Assert.Equal(new Vector2(0, 0.5f), uv[tri[0]]);
+            Assert.Equal(new Vector2(0.5f, 0.5f), uv[tri[3]]);
+            Assert.Equal(new[] { Vector2.zero, Vector2.zero }, asset.uv);
+        }
+
+        [Fact]
+        public void AKeptShotCameraGivesWayToTheNextShot()
+        {
+            ResetSingleton<ScreenShot>();
+            Singleton<ScreenShot>.Instance.ShowerTexture(null);
+            Singleton<ScreenShot>.Instance.ShowerTexture(null);
+            Player.RunFrame();
+            Assert.Single(Camera.allCameras, c => c.name == "CameraShow");
+        }
+
+        [Fact]
+        public void CarItemConfigSendsBothGasCurves()
+        {
+            Connect();
+            CarItemConfig.GetInstance().GetCarConfigInfoByCarId(2001).m_gasFactorDmvCurve = new AnimationCurve(new Keyframe(0, 0.5f), new Keyframe(1, 2));
+            var view = new GameObject("Car").AddComponent<CarView>();
+            view.CarId = 2001;
+            new GlobalManager().SendCarItemConfig(view);
+            var sent = Sent(80, 17);
+            Assert.Equal("(0,1)(1,1)", sent.GetField<string>("gasDfsCurve"));
+            Assert.Equal("(0,0.5)(1,2)", sent.GetField<string>("gasDmvCurve"));
         }
     }
 }

@@ -502,6 +502,51 @@ namespace Tests
         }
 
         [Fact]
+        public void ATemplatesOptionsInACatalogLeaveOutTheCatalogsOtherTemplates()
+        {
+            Table<ShopItemInfo>("shop_item_list.bytes", "shopItemId\ttemplateId\tshopCatalogId\tcurrencyType\tId\n1\t4001\t9\t-2\t1\n2\t4002\t9\t-2\t2\n3\t4001\t9\t0\t3");
+            var options = new ShopItemConfig();
+            options.InitXML();
+            Assert.Equal(new[] { 1, 3 }, options.GetInfoByTemplateIdAndCatalogId(4001, 9).ConvertAll(i => i.m_shopItemId));
+        }
+
+        [Fact]
+        public void PetSubTabsOpenForAPetAndAPetDressOnSale()
+        {
+            var templates = ItemTemplateConfig.GetInstance();
+            var shipped = templates.m_Defines;
+            templates.m_Defines = new Dictionary<int, ItemTemplateInfo> { { 7001, new ItemTemplateInfo { m_mainItemType = 7, m_subItemType = 1 } },
+                { 7002, new ItemTemplateInfo { m_mainItemType = 2, m_subItemType = 10 } } };
+            // Both visible and in stock.
+            Table<ShopCatalogInfo>("shop_catalog_list.bytes", "shopCatalogId\ttemplateId\tisHide\tisExist\tdisplayTab\tId\n7001\t7001\t0\t1\t0:0\t7001\n7002\t7002\t0\t1\t0:0\t7002");
+            var catalog = new ShopCatalogConfig();
+            catalog.InitXML();
+            templates.m_Defines = shipped;
+            Assert.Equal(new[] { true, true }, catalog.petOpen);
+        }
+
+        [Fact]
+        public void AGambleThatWinsACarShowsTheCar()
+        {
+            GameSetting.Clean();
+            Shipped.Load(Dir, configs: true);
+            // The draw's Spine opening, with its skeleton and camera, over the gamble window.
+            var anim = new GameObject("Largecar_animation");
+            new GameObject("Largecar_SA").AddComponent<SkeletonAnimation>().transform.parent = anim.transform;
+            new GameObject("Camera").AddComponent<Camera>().transform.parent = anim.transform;
+            var window = new GameObject("GambleWindow");
+            window.SetActive(false);
+            UIGambleWindow.Current = window.AddComponent<UIGambleWindow>();
+            SceneShowNewCar.carIds.Clear();
+            Singleton<WindowPriorityMessageQueue>.Instance.Locked = true; // the show waits its turn in the window queue
+            anim.AddComponent<SpineGambleCtrl>().PlayAnimation(GambleCurrencyType.DIAMOND, L(new GamblePrizeData(2001, 1, 7, 0)));
+            Until(() => SceneShowNewCar.CarIds.Count > 0);
+            Assert.Equal(L(2001), SceneShowNewCar.CarIds);
+            Assert.Equal(L(7), SceneShowNewCar.CarEndTimes);
+            UIGambleWindow.Current = null;
+        }
+
+        [Fact]
         public void TreasureCabinetPushAndOpening()
         {
             Connect();

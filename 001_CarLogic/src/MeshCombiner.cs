@@ -198,10 +198,12 @@ public static class MeshCombiner {
                         ((maskSize - rectArray[i].height - rectArray[i].y) + (oldUVsCoor[j].y * rectArray[i].height)) / maskSize
                     );
                 }
-                // This writes into the mesh referenced by the CombineInstance. For skinned input,
-                // every submesh entry shares one mesh, so each write replaces the whole mesh's
-                // UVs.
-                meshInfo.CombineList[i].mesh.uv = newUVsCoor;
+                // Submesh entries share the renderer's asset mesh, so each gets its own copy to
+                // keep its rect.
+                CombineInstance combine = meshInfo.CombineList[i];
+                combine.mesh = Object.Instantiate(combine.mesh);
+                combine.mesh.uv = newUVsCoor;
+                meshInfo.CombineList[i] = combine;
             }
         }
         //合并子网格,不使用变换矩阵
@@ -288,11 +290,9 @@ public static class MeshCombiner {
         List<Texture2D> texList = new List<Texture2D>();
         for (int i = 0; i < meshInfo.MaterialList.Count; i++) {
             Texture2D mainTexture = meshInfo.MaterialList[i].GetTexture("_MainTex") as Texture2D;
-            // Textures shared by several parts are collected once, so this array can be shorter
-            // than CombineList and index i may not line up with mesh i.
-            if (texList.Count == 0 || !texList.Contains(mainTexture)) {
-                texList.Add(mainTexture);
-            }
+            // One entry per part, so index i lines up with mesh i; CreateCombineTextureInfo lays
+            // out a shared texture once.
+            texList.Add(mainTexture);
         }
         Texture2D[] texArrayT = texList.ToArray();
 
@@ -384,7 +384,7 @@ public static class MeshCombiner {
             // and stacks its textures downward from y=0.
             xPos = maxWidth;
             //下一列在上一列最大宽度处开始
-            combineInfo.MaxWidth = maxWidth;
+            combineInfo.MaxWidth = combineInfo.MaxWidth > maxWidth ? combineInfo.MaxWidth : maxWidth;
         }
         combineInfo.Rects = new Rect[texArray.Length];
         //保存Rect
