@@ -220,6 +220,26 @@ namespace Tests
         }
 
         [Fact]
+        public void AHouseRandomVisitOrQuitAnswerTakesDownTheLoadingAndReachesItsListener()
+        {
+            Loading.Instance.InitOBjLoading(null);
+            Assert.True(Until(() => Loading.Instance.OBjLoading != null));
+            Server.On(91, 53, req => new[] { GameServer.Pack(91, 54, "rtCode", 0, "houseId", req.GetField<int>("inviteId")) });
+            Server.On(91, 3, req => new[] { GameServer.Pack(91, 4, "rtCode", 0) });
+            int visited = -1, quit = -1;
+            HouseViewModel.Instance.delegateOfRandomVisitOK = (rtCode, houseId) => visited = houseId;
+            HouseViewModel.Instance.delegateOfQuitHouseOK = rtCode => quit = rtCode;
+            HouseViewModel.Instance.RequestRandomVisit(7, 21);
+            Assert.True(Loading.Instance.IsShowing);
+            Assert.True(Until(() => visited == 21));
+            Assert.False(Loading.Instance.IsShowing);
+            HouseViewModel.Instance.RequestQuitHouse(7, 21);
+            Assert.True(Loading.Instance.IsShowing);
+            Assert.True(Until(() => quit == 0));
+            Assert.False(Loading.Instance.IsShowing);
+        }
+
+        [Fact]
         public void ParkingFriendsAndTheirCarports()
         {
             Server.On(83, 31, req => new[] { GameServer.Pack(83, 32, "friendId", req.GetField<int>("friendId"), "carportList", new List<NetPacket> {

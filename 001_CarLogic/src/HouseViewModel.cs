@@ -101,6 +101,12 @@ public class HouseViewModel
         HouseReceive.Instance.delegateOfResponseEnterOK -= ResponseEnterHouseOK;
         HouseReceive.Instance.delegateOfResponseEnterOK += ResponseEnterHouseOK;
 
+        HouseReceive.Instance.delegateOfResponseRandomVisitOK -= ResponseRandomVisitOK;
+        HouseReceive.Instance.delegateOfResponseRandomVisitOK += ResponseRandomVisitOK;
+
+        HouseReceive.Instance.delegateOfResponseQuitOK -= ResponseQuitHouseOK;
+        HouseReceive.Instance.delegateOfResponseQuitOK += ResponseQuitHouseOK;
+
 		FriendAction.Instance.onReceiveFriendList -= ResponseGetFriends;
 		FriendAction.Instance.onReceiveFriendList += ResponseGetFriends;
 	}
@@ -136,6 +142,8 @@ public class HouseViewModel
 	/// <param name="houseId">House identifier.</param>
     void ResponseRandomVisitOK(int rtCode, int houseId) 
     {
+        Loading.DismissSimple();
+
         if (delegateOfRandomVisitOK != null)
         {
             delegateOfRandomVisitOK(rtCode, houseId);
@@ -207,6 +215,8 @@ public class HouseViewModel
 	/// <param name="rtCode">Rt code.</param>
     void ResponseQuitHouseOK(int rtCode) 
     {
+        Loading.DismissSimple();
+
         if (delegateOfQuitHouseOK != null)
         {
             delegateOfQuitHouseOK(rtCode);
