@@ -335,6 +335,27 @@ namespace Tests
         }
 
         [Fact]
+        public void FirstRechargeCarSwapBlocksInputWithTheTransparentOverlayAndNoSpinner()
+        {
+            Connect();
+            Answer(13, 1, Pack(13, 2, "count", 1, "product_type", L(1), "product_id", L(101), "appstore_pid", L("a"), "diamond_num", L(60),
+                "real_price", L(6.0), "discount", L(0), "charge_count", L(0), "currency", L("CNY")));
+            Answer(88, 13, Pack(88, 14, "state", 0, "types", L(1, 2), "moneys", L(600, 3000), "ids", L(2001, 2011), "counts", L(1, 1), "times", L(0, 72), "productIds", L(101, 101)));
+            Singleton<GlobalData>.Instance.RechargeData.Clear();
+            var screen = Open(SceneId.Recharge, (int)RechargeType.FirstRecharge);
+            Until(() => Texts(screen).Contains("$30"));
+            Loading.Instance.InitOBjLoading(null);
+            Until(() => Loading.Instance.OBjLoading != null);
+            // Not yet paid: the two reward cars can be swapped, and only the swap's transparent overlay is up while it runs.
+            Tap(screen, "ChangeBtn");
+            Assert.True(Loading.Instance.IsShowing);
+            Assert.True(Loading.counter.IsOnlyTrans);
+            Assert.False(Loading.Instance.target.transform.Find("Cycle").gameObject.activeSelf);
+            Until(() => !Loading.Instance.IsShowing);
+            ResetSingleton<Loading>(); // its loaded prefab is not left to the tests after
+        }
+
+        [Fact]
         public void VipPageShowsTheLevelsPrivilegesAndNobilityAndMembershipReplies()
         {
             Connect();

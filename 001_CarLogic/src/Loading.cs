@@ -523,12 +523,12 @@ public class LoadingCounter
     {
         AddSimpleCount(nSpace);
 
-        // Only adds the key with value 0, so showFlagsTrans never rises above zero and later
-        // subtractions can make it negative.
         if (!showFlagsTrans.ContainsKey(nSpace))//添加透明数组
         {
             showFlagsTrans[nSpace] = 0;
         }
+
+        ++showFlagsTrans[nSpace];
     }
 
     public void SubTransCount(LoadingKey nSpace)
@@ -585,9 +585,11 @@ public class LoadingCounter
     }
 
     /// <summary>
-    /// Compares the sum of transparent counts with the total of simple counts.
+    /// True when transparent shows make up the whole total of simple counts. Each transparent show
+    /// holds two simple counts (ShowSimple's Global one and AddTransCount's) for its one
+    /// transparent count.
     /// </summary>
-    public bool IsOnlyTrans { get { return showFlagTrans == showFlag; } }
+    public bool IsOnlyTrans { get { return showFlagTrans * 2 == showFlag; } }
 
     public bool IsNotZero
     {
