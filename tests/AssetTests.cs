@@ -149,6 +149,29 @@ namespace Tests
         }
 
         [Fact]
+        public void MultiLanguageAtlasListFinishesWhenMissingAndWhenEndingWithItsSeparator()
+        {
+            FreshPaths();
+            ResetSingleton<GlobalDelegate>();
+            DownloadAssetUtil.FileSortPathsLocal = null;
+            LoadFileExtUtil.Clear();
+            Write(Path.Combine(AssetPath.PackageBundlePath, "assetbundleList.txt"), "MultLang/Atlas/SpriteAtlasMultLangInfo.wyd");
+            // No list in the package: its read gives nothing, and the caller goes on with no atlas.
+            bool finished = false;
+            LoadFileExtUtil.LoadAtlasMultList(() => finished = true);
+            Assert.True(Player.RunUntil(() => finished, 10));
+            Assert.Empty(UISpriteMult.DictMultLang);
+            // The list as it is written, each entry closed by its separator.
+            Write(Path.Combine(AssetPath.PackageBundlePath, "MultLang", "Atlas", "SpriteAtlasMultLangInfo.wyd"), "common_ar-common;shop_ar-shop;");
+            finished = false;
+            LoadFileExtUtil.LoadAtlasMultList(() => finished = true);
+            Assert.True(Player.RunUntil(() => finished, 10));
+            Assert.Equal(("common_ar", "shop_ar"), (UISpriteMult.DictMultLang["common"], UISpriteMult.DictMultLang["shop"]));
+            DownloadAssetUtil.FileSortPathsLocal = null;
+            LoadFileExtUtil.Clear();
+        }
+
+        [Fact]
         public void WindowPrefabLoadsAfterItsAtlas()
         {
             Boot("UIPrefab/Atlas/common", (Zip("common.mat", "")), "UIPrefab/Prefab/shop", (Zip("shop.prefab", "{\"name\":\"Shop\"}")));

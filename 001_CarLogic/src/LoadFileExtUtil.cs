@@ -89,7 +89,8 @@ public class LoadFileExtUtil
 			}
 
 			GlobalDelegate.Instance.View.StartCoroutine(AsyncLoadFileNames(url, (content) => {
-				string[] list = content.Split(';');
+				// Empty entries (after a closing ';', or from an empty download) are skipped.
+				string[] list = content.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 				foreach (string item in list) {
 					// Each entry must contain '-'; an entry without one throws, and the value
 					// before the dash is stored under the key after it.
