@@ -309,6 +309,17 @@ namespace Tests
         }
 
         [Fact]
+        public void CarPartsWithoutAMainOrALimitTextureAreStillCombined()
+        {
+            var car = new GameObject("Car").transform;
+            var a = new Texture2D(4, 4) { name = "a" };
+            MeshCombiner.CombineMeshForCar(new[] { Part(car, "car_1_MB", a), Part(car, "car_2_CC", a), Part(car, "car_3_SS", null) });
+            // The MB part has no limit texture and the SS part no main texture; both groups combine.
+            Assert.NotNull(car.Find("_MB"));
+            Assert.NotNull(car.Find("_CC_SS"));
+        }
+
+        [Fact]
         public void EachSubmeshOfACharacterGetsItsOwnAtlasCell()
         {
             var one = new Mesh { vertices = new[] { Vector3.zero }, uv = new[] { Vector2.zero }, triangles = new[] { 0, 0, 0 } };

@@ -183,8 +183,7 @@ public static class MeshCombiner {
         //遍历所有纹理
         for (int i = 0; i < maxLoop; i++) {
 
-            // A null texture skips the UV remap, but CreateCombineTextureInfo already dereferences
-            // every entry's name.
+            // A null texture skips the UV remap; CreateCombineTextureInfo lays out only the others.
             if (null != texArray[i]) {
                 //复制分割后的贴图
                 Utils.BlitAtlas(texArray[i], rtex, rectArray[i], maskSize, i == 0);
@@ -341,7 +340,7 @@ public static class MeshCombiner {
         //去除重复贴图
         Dictionary<string, Texture2D> dictTexMap = new Dictionary<string, Texture2D>();
         for (int i = 0; i < texArray.Length; i++) {
-            if (!dictTexMap.ContainsKey(texArray[i].name)) {
+            if (null != texArray[i] && !dictTexMap.ContainsKey(texArray[i].name)) {
                 dictTexMap[texArray[i].name] = texArray[i];
             }
         }
@@ -390,8 +389,10 @@ public static class MeshCombiner {
         //保存Rect
         for (int i = 0; i < texArray.Length; i++) {
             // Each input slot, including duplicates, gets the rect of its name, so Rects stays
-            // parallel to the input array.
-            combineInfo.Rects[i] = imageRectDict[texArray[i].name];
+            // parallel to the input array. A null slot keeps an empty rect.
+            if (null != texArray[i]) {
+                combineInfo.Rects[i] = imageRectDict[texArray[i].name];
+            }
         }
 
         return combineInfo;
