@@ -237,6 +237,7 @@ namespace Tests
             Assert.True(Loading.Instance.IsShowing);
             Assert.True(Until(() => quit == 0));
             Assert.False(Loading.Instance.IsShowing);
+            ResetSingleton<Loading>(); // its loaded prefab is not left to the tests after
         }
 
         [Fact]
