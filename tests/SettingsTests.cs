@@ -37,6 +37,7 @@ namespace Tests
             ResetSingleton<SceneManager>();
             ResetSingleton<Loading>();
             ResetSingleton<MsgBox>();
+            ResourcesCollect.ReleaseMemory(); // its cache keeps a load that a player reset cut short, marked in flight for good
             ResetSingleton<ResourcesManager>(); // it keeps the view it starts its loads on
             WindowTest.ForgetBundles();
         }
